@@ -1,0 +1,25 @@
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Mvc;
+using VelnoLin.Fundamentals.Security.Common.Permissions;
+
+namespace VelnoLin.Fundamentals.Security.AspNetCore.Authorization;
+
+/// <summary>
+/// Specifies that the class or method that this attribute is applied to requires permission.
+/// </summary>
+public sealed class OwsAuthorizationAttribute : TypeFilterAttribute
+{
+    private readonly string[] _permissions;
+
+    /// <summary>
+    /// Returns the field itself, not a copy, so callers must not modify the array.
+    /// </summary>
+    internal string[] Permissions
+        => _permissions;
+
+    /// <summary>
+    /// Specifies the <see cref="OwsPermissionGrantMode"/> for this authorization attribute.
+    /// </summary>
+    public OwsPermissionGrantMode GrantMode { get; set; }
+        = OwsPermissionGrantMode.AllGranted;
+}

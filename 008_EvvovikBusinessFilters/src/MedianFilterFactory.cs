@@ -1,0 +1,17 @@
+using VelnoLin.Business.MediaManagement.Contracts.Filters;
+
+namespace Evvovik.Business.Filters
+{
+    /// <summary>
+    /// Creates a new MedianFilter on every call; the filter handle is not read and the filter takes
+    /// no parameters.
+    /// </summary>
+    public class MedianFilterFactory : IOwsFilterFactory<IOwsViewFilter>
+    {
+        public string Name => "MedianFilter";
+        public IOwsViewFilter CreateFilter(IFilterHandle filterParameters)
+        {
+            return new MedianFilter();
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using VelnoLin.Business.MediaManagement.Contracts.Filters;
+using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
+using VelnoLin.Shell.Widgets.CommandWidgets;
+using VelnoLin.Shell.Widgets.Contracts;
+
+namespace Evvovik.Business.Filters
+{
+    /// <inheritdoc />
+    public class OptimizationContrastCommandWidget : CommandWidgetModelBase<IMediaFrameModel>
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Toolbar button for contrast optimization, which appends one CLAHE filter to the current
+        /// frame's chain.
+        /// </summary>
+        public OptimizationContrastCommandWidget(WidgetCategoryModel category) : base(Sidexis.Business.Common.Contracts.Widgets.SidexisWidgetIds.ViewFilter_AddOptimizeContrast, category)
+        {
+        }
+
+        #endregion Constructors
+
+        #region Implementation of ICommandWidgetModel<in IMediaFrameModel>
+
+        /// <summary>
+        /// Frames without a filter list cannot take filters, so the button is not offered for them.
+        /// </summary>
+        public override bool IsReadyForContext(IMediaFrameModel context)
+        {
+            return base.IsReadyForContext(context) && Context.Filters != null;
+        }
+
+        protected override bool CanExecuteCommand()
+        {
+            // Asks with a fresh instance, so the answer depends only on the frame's current chain.
+            return Context.CanAdd(new List<IOwsViewFilter> {CreateFilter()});
+        }
+
+        protected override void ExecuteCommand()
+        {
+            // Adds a new instance each time, so no filter object is ever shared between chain
+            // entries.
+            Context.Add(new List<IOwsViewFilter> {CreateFilter()});
+        }
+
+        private static IOwsViewFilter CreateFilter()
+        {
+            return new CLAHEFilter();
+        }
+
+        #endregion Implementation of ICommandWidgetModel<in IMediaFrameModel>
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evvovik.Presentation.Export
+{
+    public interface IExportModel
+    {
+        void ShowExportView();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evvovik.Presentation.Export.Util
+{
+    public interface ISelectable
+    {
+        bool IsSelected { get; set; }
+    }
+}

@@ -1,0 +1,54 @@
+using VelnoLin.Services.Notifications.Contract;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+namespace VelnoLin.Services.Notifications;
+public static class MigratorHelper
+{
+    /// <summary>
+    /// Fills both lists; each concrete INotification type is added, and those that also implement
+    /// IMigrator are instantiated through their parameterless constructor.
+    /// </summary>
+    public static void GetMigratorsInCurrentDomain(List<Type> notificationTypes, List<IMigrator> migrators)
+    {
+        foreach (var loadedAssembly in AppDomain.CurrentDomain.GetAssemblies())
+        {
+            // The IsInterface test cancels out, so this keeps only non-interface INotification
+            // types; abstract types still pass and would make CreateInstance throw.
+            var loadedTypes = loadedAssembly.GetTypes().Where((Type type) => (typeof(INotification).IsAssignableFrom(type) || type.IsInterface) && !type.IsInterface);
+            if (loadedTypes.Any())
+            {
+                notificationTypes.AddRange(loadedTypes);
+				foreach (var ltype in loadedTypes)
+				{
+	                var o = typeof(IMigrator).IsAssignableFrom(ltype) ? ((IMigrator)Activator.CreateInstance(ltype)) : null;
+	                if (o != null)
+	                {
+	                    migrators.Add(o);
+	                }
+				}
+			}
+        }
+    }
+    public static List<IMigrator> GetMigrators(this AppDomain appDomain)
+    {
+        var migrators = new List<IMigrator>();
+        foreach (var loadedAssembly in appDomain.GetAssemblies())
+        {
+            // Materialised once so the any-check and the loop do not each re-run the filter.
+            var loadedTypes = loadedAssembly.GetTypes().Where(type => (typeof(INotification).IsAssignableFrom(type) || type.IsInterface) && !type.IsInterface).ToList();
+            if (loadedTypes.Any())
+            {
+				foreach (var ltype in loadedTypes)
+				{
+	                var migrator = typeof(IMigrator).IsAssignableFrom(ltype) ? (IMigrator)Activator.CreateInstance(ltype) : null;
+	                if (migrator != null)
+	                {
+	                    migrators.Add(migrator);
+	                }
+				}
+			}
+        }
+        return migrators;
+    }
+}

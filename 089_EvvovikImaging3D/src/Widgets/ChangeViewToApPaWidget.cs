@@ -1,0 +1,15 @@
+using VelnoLin.Shell.Widgets.Contracts;
+using Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
+
+namespace Evvovik.Imaging3D.Widgets
+{
+    /// <summary>
+    /// Switches to the frontal ceph layout; disabled while that layout is already shown.
+    /// </summary>
+    public class ChangeViewToApPaWidget : ChangeViewModeWidget
+    {
+        public ChangeViewToApPaWidget(WidgetCategoryModel category) : base(category, Imaging3DLayoutModus.CephFrontalLayout)
+        {
+        }
+    }
+}

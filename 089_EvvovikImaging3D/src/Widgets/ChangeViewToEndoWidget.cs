@@ -1,0 +1,15 @@
+using VelnoLin.Shell.Widgets.Contracts;
+using Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
+
+namespace Evvovik.Imaging3D.Widgets
+{
+    /// <summary>
+    /// Switches to the endo layout; disabled while that layout is already shown.
+    /// </summary>
+    public class ChangeViewToEndoWidget : ChangeViewModeWidget
+    {
+        public ChangeViewToEndoWidget(WidgetCategoryModel category) : base(category, Imaging3DLayoutModus.EndoLayout)
+        {
+        }
+    }
+}

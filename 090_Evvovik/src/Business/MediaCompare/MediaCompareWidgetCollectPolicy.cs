@@ -1,0 +1,31 @@
+using Evvovik.Sidexis.Business.Common;
+using Evvovik.Sidexis.Business.Common.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.MediaManagement.BusinessModel.Contracts;
+using VelnoLin.Shell.Contracts.Layout;
+using VelnoLin.Shell.Managers.WidgetPacks;
+using VelnoLin.Shell.Managers.WidgetPacks.Filters;
+using VelnoLin.Shell.Managers.WidgetPacks.SelectedItemManagers;
+using VelnoLin.Shell.Managers.WidgetPacks.Sorters;
+using VelnoLin.Shell.Widgets.Contracts;
+using VelnoLin.Tools;
+using VelnoLin.Tools.Extensions;
+using VelnoLin.Tools.Extensions.Events.Contracts;
+using Evvovik.Sidexis.Data.Dto;
+using Evvovik.Sidexis.Common.Resources.WidgetProperties;
+
+namespace Evvovik.Business.MediaCompare
+{
+    public class MediaCompareWidgetCollectPolicy : MediaWorkspaceWidgetCollectPolicy<MediaCompareModel>
+    {
+        /// <summary>
+        /// Returns the category under which toolbar widgets are registered, so only widgets
+        /// registered for the compare view are collected for it; the rest of the collection logic
+        /// lives in the base policy.
+        /// </summary>
+        protected override object GetToolbarRegistrationCategory()
+        {
+            return ToolbarRegistrationCategory.MediaCompare;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+using Evvovik.MediaDisplay.ViewModels;
+using VelnoLin.Presentation.Controls.Contracts;
+
+namespace Evvovik.MediaDisplay.Widgets;
+
+public partial class MultiSelectEditor : UserControl
+{
+    /// <summary>
+    /// Constructor
+    /// </summary>
+    public MultiSelectEditor()
+    {
+        // Loads the XAML layout, creating the apply and cancel buttons.
+        this.InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using System.ComponentModel;
+
+namespace Evvovik.PatientManagement.ViewModel
+{
+    public sealed partial class PatientCardViewModel : IDisposable, INotifyPropertyChanged
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using System.Windows;
+using System.Windows.Controls;
+using Evvovik.Business.Sidexis3GApp;
+
+namespace Evvovik.Presentation.Sidexis3GApp
+{
+    /// <summary>
+    /// Interaction logic for StaticMessageView.xaml
+    /// </summary>
+    public partial class StaticMessageView : UserControl
+    {
+        public StaticMessageView(Business.Sidexis3GApp.Sidexis3GApp app)
+        {
+            // The data context is assigned before InitializeComponent, so bindings in the markup
+            // resolve against the app from the start.
+            this.DataContext = app;
+
+            InitializeComponent();
+        }
+    }
+}

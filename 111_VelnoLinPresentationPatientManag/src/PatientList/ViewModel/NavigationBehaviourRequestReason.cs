@@ -1,0 +1,16 @@
+namespace VelnoLin.Presentation.PatientManagement.Contracts.PatientList.ViewModel
+{
+    /// <summary>
+    /// Refresh is zero; a value is passed once to the NavigationBehaviourDescription constructor.
+    /// </summary>
+    public enum NavigationBehaviourRequestReason
+    {
+        Refresh,
+        Show,
+        FilterChanged,
+        SortChanged,
+        SortColumnChanged,
+        SortDirectionChanged,
+        DataChanged
+    }
+}

@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using VelnoLin.Tools.CppCliLib;
+using System.Linq;
+using System.Runtime.InteropServices;
+
+namespace Evvovik.Quatato.Visualization
+{
+    /// <summary>
+    /// Debug helpers that write images and splines to files, read a TIFF back into an image, and
+    /// build a mask of pixels where two images differ.
+    /// </summary>
+    public class DebugIOUtils
+    {
+        private static readonly object _fileLock = new object();
+
+        public static void DumpSplineToFile(VelnoLin.Tools.CppCliLib.SplineBase spline, string titlePrefix)
+        {
+            // The static lock serializes every dump and restore, so concurrent callers cannot
+            // interleave writes to the same file.
+            lock (DebugIOUtils._fileLock)
+            {
+                string path = string.Format("{0}_spline.txt", titlePrefix);
+                Console.WriteLine("Dumping image: " + path);
+                StreamWriter streamWriter = new StreamWriter((Stream)new FileStream(path, FileMode.Create));
+                streamWriter.WriteLine("Control Points");
+                // Each section is a header line, a count line, then one ToString line per element,
+                // which lets a reader split the sections.
+                streamWriter.WriteLine(((ICollection<System.Windows.Media.Media3D.Point3D>)spline.ControlPoints).Count.ToString());
+                using (IEnumerator<System.Windows.Media.Media3D.Point3D> enumerator = spline.ControlPoints.GetEnumerator())
+                {
+                    while (enumerator.MoveNext())
+                        streamWriter.WriteLine((object)enumerator.Current);
+                }
+                streamWriter.WriteLine("SampledPoints");
+                streamWriter.WriteLine(((ICollection<System.Windows.Media.Media3D.Point3D>)spline.SampledPoints).Count.ToString());
+                using (IEnumerator<System.Windows.Media.Media3D.Point3D> enumerator = spline.SampledPoints.GetEnumerator())
+                {
+                    while (enumerator.MoveNext())
+                        streamWriter.WriteLine((object)enumerator.Current);
+                }
+                streamWriter.WriteLine("SampledNormals");
+                streamWriter.WriteLine(((ICollection<System.Windows.Media.Media3D.Vector3D>)spline.SampledNormals).Count.ToString());
+                using (IEnumerator<System.Windows.Media.Media3D.Vector3D> enumerator = spline.SampledNormals.GetEnumerator())
+                {
+                    while (enumerator.MoveNext())
+                        streamWriter.WriteLine((object)enumerator.Current);
+                }
+                streamWriter.Flush();
+                streamWriter.Close();
+            }
+        }
+
+        public static unsafe void Dump(Image2DUShortCli image, string titlePrefix)
+        {
+            lock (DebugIOUtils._fileLock)
+            {
+                // The file name carries the dimensions, e.g. prefix "a" with 512x256 gives
+                // "a_512_256.bin".
+                string path = string.Format("{0}_{1}_{2}.bin", (object)titlePrefix, (object)image.Width, (object)image.Height);
+                Console.WriteLine("Dumping image: " + path);
+                FileStream fileStream = new FileStream(path, FileMode.Create);
+                // Header is two Int32 values, width then height, in machine byte order, followed
+                // by Width*Height ushorts. No stride padding is written.
+                byte[] bytes1 = BitConverter.GetBytes(image.Width);
+                fileStream.Write(bytes1, 0, bytes1.Length);
+                byte[] bytes2 = BitConverter.GetBytes(image.Height);
+                fileStream.Write(bytes2, 0, bytes2.Length);
+                // Two bytes per pixel; the source is read as a packed Width*Height ushort array.
+                byte[] buffer = new byte[image.Width * image.Height * 2];
+                IntPtr imageDataPtr = image.ImageDataPtr;
+                ushort* numPtr = (ushort*)((IntPtr)imageDataPtr).ToPointer();
+                int index1 = 0;
+                for (; index1 < image.Width * image.Height; ++index1)
+                {
+                    byte[] bytes3 = BitConverter.GetBytes(numPtr[index1]);
+                    buffer[index1 * 2] = bytes3[0];
+                    buffer[index1 * 2 + 1] = bytes3[1];
+                }
+                fileStream.Write(buffer, 0, buffer.Length);
+                fileStream.Flush();
+                fileStream.Close();
+            }
+        }
+
+        public static unsafe void DumpAsTiff(Image2DFloatCli image, string name)
+        {
+            string path = name + ".tif";
+            // The buffer is sized from the float image's Stride, but filled and passed on as
+            // packed Gray16 rows of Width*2 bytes. The loop writes index*2 up to Width*Height*2,
+            // so Stride*Height must be at least that.
+            byte[] pixels = new byte[image.Stride * image.Height];
+
+            IntPtr imageDataPtr = image.ImageDataPtr;
+            float* numPtr = (float*)((IntPtr)imageDataPtr).ToPointer();
+            for (int index = 0; index < image.Width * image.Height; ++index)
+            {
+                // Reads the source from its last pixel backwards, so the written image is rotated
+                // 180 degrees. Values are scaled by 65535 and truncated, so inputs are expected in
+                // 0..1; values outside that range do not clamp but give an undefined or wrapped
+                // ushort.
+                byte[] bytes = BitConverter.GetBytes((ushort)(numPtr[image.Width * image.Height - 1 - index] * ushort.MaxValue));
+                pixels[index * 2] = bytes[0];
+                pixels[index * 2 + 1] = bytes[1];
+            }
+            WriteableBitmap writeableBitmap = new WriteableBitmap(image.Width, image.Height, 96.0, 96.0, PixelFormats.Gray16, (BitmapPalette)null);
+            // Packed Gray16 row size in bytes, e.g. width 300 gives (300*16+7)/8 = 600. It is the
+            // float image's Stride that sizes the pixel buffer, not this value.
+            int stride = (image.Width * PixelFormats.Gray16.BitsPerPixel + 7) / 8;
+            writeableBitmap.WritePixels(new Int32Rect(0, 0, image.Width, image.Height), pixels, stride, 0);
+            // Only the file write is locked; building the bitmap touches no shared file and runs
+            // outside the lock.
+            lock (DebugIOUtils._fileLock)
+            {
+                using (FileStream fileStream = new FileStream(path, FileMode.Create))
+                {
+                    TiffBitmapEncoder tiffBitmapEncoder = new TiffBitmapEncoder()
+                    {
+                        Compression = TiffCompressOption.None,
+                        Frames = {
+              BitmapFrame.Create((BitmapSource) writeableBitmap)
+            }
+                    };
+                    tiffBitmapEncoder.Save((Stream)fileStream);
+                }
+            }
+        }
+
+        public static void DumpAsTiff(Image2DUShortCli image, string name)
+        {
+            string path = name + ".tif";
+            lock (DebugIOUtils._fileLock)
+            {
+                Console.WriteLine("Dumping image: " + path);
+                using (FileStream fileStream = new FileStream(path, FileMode.Create))
+                {
+                    TiffBitmapEncoder tiffBitmapEncoder = new TiffBitmapEncoder()
+                    {
+                        Compression = TiffCompressOption.None,
+                        Frames = {
+              BitmapFrame.Create(DebugIOUtils.ToBitmap(image))
+            }
+                    };
+                    tiffBitmapEncoder.Save((Stream)fileStream);
+                }
+            }
+        }
+
+        public static Image2DUShortCli RestoreFromTiff(string name)
+        {
+            string str = string.Format("{0}.tif", (object)name);
+            Image2DUShortCli image2Ds;
+            lock (DebugIOUtils._fileLock)
+            {
+                Console.WriteLine("Restoring image: " + str);
+                using (FileStream fileStream = new FileStream(str, FileMode.Open))
+                {
+                    // OnLoad decodes all pixels before the stream is disposed, so the frame stays
+                    // usable after the using block. Only the first frame is read.
+                    BitmapFrame first = Enumerable.First<BitmapFrame>((IEnumerable<BitmapFrame>)new TiffBitmapDecoder((Stream)fileStream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad).Frames);
+                    image2Ds = new Image2DUShortCli(((BitmapSource)first).PixelWidth, ((BitmapSource)first).PixelHeight);
+                    byte[] pixels = new byte[image2Ds.Stride * image2Ds.Height];
+                    first.CopyPixels((Array)pixels, image2Ds.Stride, 0);
+                    // Copies Stride*Height bytes into the new image's buffer. This assumes the
+                    // decoded frame is 16-bit and its row layout matches the image's Stride, since
+                    // PreservePixelFormat keeps whatever format the file holds.
+                    Marshal.Copy(pixels, 0, image2Ds.ImageDataPtr, pixels.Length);
+                    fileStream.Close();
+                }
+            }
+            return image2Ds;
+        }
+
+        public static unsafe Image2DUShortCli ComputeDifferences(
+          Image2DUShortCli candidate,
+          Image2DUShortCli correctResult,
+          out int differences)
+        {
+            if (candidate.Width != correctResult.Width || candidate.Height != correctResult.Height)
+            {
+                Console.WriteLine("Dimensions do not agree");
+                // A dimension mismatch counts as one difference and returns null, so callers must
+                // check for null before using the mask.
+                differences = 1;
+                return (Image2DUShortCli)null;
+            }
+            Image2DUShortCli image2Ds = new Image2DUShortCli(candidate.Width, candidate.Height);
+            IntPtr imageDataPtr1 = image2Ds.ImageDataPtr;
+            ushort* numPtr1 = (ushort*)((IntPtr)imageDataPtr1).ToPointer();
+            IntPtr imageDataPtr2 = candidate.ImageDataPtr;
+            ushort* numPtr2 = (ushort*)((IntPtr)imageDataPtr2).ToPointer();
+            IntPtr imageDataPtr3 = correctResult.ImageDataPtr;
+            ushort* numPtr3 = (ushort*)((IntPtr)imageDataPtr3).ToPointer();
+            int num = candidate.Width * candidate.Height;
+            differences = 0;
+            for (int index = 0; index < num; ++index)
+            {
+                // Every mask pixel is written, so the mask holds 0 where the images match and
+                // 65535 where they differ.
+                numPtr1[index] = (ushort)0;
+                ushort* numPtr5 = numPtr2 + index;
+                ushort* numPtr6 = numPtr3 + index;
+                if ((int)*numPtr5 != (int)*numPtr6)
+                {
+                    // Logs one line per differing pixel, so output grows with the number of
+                    // differences.
+                    Console.WriteLine("!Difference at {0}: Candidate val {1}, true val {2}", (object)index, (object)*numPtr5, (object)*numPtr6);
+                    numPtr1[index] = ushort.MaxValue;
+                    ++differences;
+                }
+            }
+            return image2Ds;
+        }
+
+        public static BitmapSource ToBitmap(Image2DUShortCli image)
+        {
+            byte[] pixels = new byte[image.Stride * image.Height];
+            // Copies Stride*Height bytes straight from native memory, so any row padding is kept
+            // and the same Stride is passed to WritePixels.
+            Marshal.Copy(image.ImageDataPtr, pixels, 0, pixels.Length);
+            WriteableBitmap writeableBitmap = new WriteableBitmap(image.Width, image.Height, 96.0, 96.0, PixelFormats.Gray16, (BitmapPalette)null);
+            writeableBitmap.WritePixels(new Int32Rect(0, 0, image.Width, image.Height), pixels, image.Stride, 0);
+            return (BitmapSource)writeableBitmap;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Evvovik.Quatato.Visualization
+{
+    /// <summary>
+    /// Shape used to draw control points.
+    /// </summary>
+    public enum ControlPointRenderModeEnum
+    {
+        Circle,
+        Square
+    }
+
+  
+}

@@ -1,0 +1,23 @@
+namespace Evvovik.Quatato.Visualization
+{
+    /// <summary>
+    /// Holds a transition's target state; NextState may equal the current state, in which case the
+    /// machine stays put.
+    /// </summary>
+    public abstract class TransitionBase
+    {
+        private State m_NextState;
+
+        internal abstract bool CanExecute(InputEvent e);
+
+        internal abstract void ExecuteHandler(InputEvent e);
+
+        internal State NextState
+        {
+            get
+            {
+                return m_NextState;
+            }
+        }
+    }
+}

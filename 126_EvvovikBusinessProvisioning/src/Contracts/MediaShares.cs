@@ -1,0 +1,14 @@
+using VelnoLin.Business.Provisioning.Model;
+
+
+namespace Evvovik.Business.Provisioning.Contracts
+{
+	public class MediaShares
+	{
+		public MediaShare PublicMediaShare { get; set; }
+
+		public MediaShare SecureMediaShare { get; set; }
+
+		public string PublicMediaShareWasLocatedOnRootOfDrive { get; set; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace Evvovik.MediaImExport;
+
+public interface IExportDecisionProvider
+{
+    bool ApplyOrientationMarkers { get; }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.IO;
+using VelnoLin.Tools.Extensions.Media.Contracts;
+
+namespace CompressionStream.Strategies
+{
+    public class WmpBitmapEncoderStrategy : ISliceCompressionStrategy
+    {
+        private readonly VolumeHeader _volumeHeader;
+
+        public WmpBitmapEncoderStrategy(VolumeHeader volumeHeader)
+        {
+            _volumeHeader = volumeHeader;
+        }
+
+        /// <summary>
+        /// Encodes one slice losslessly into the sink as an 8-byte length prefix followed by the
+        /// encoded bytes, replacing whatever the sink held.
+        /// </summary>
+        public void CompressNextFrame(byte[] uncompressedSource, MemoryStream compressionSink)
+        {
+            var bitmapToCompress = BitmapSource.Create(
+                _volumeHeader.VoxelCountX,
+                _volumeHeader.VoxelCountY,
+                96,
+                96,
+                _volumeHeader.DataBitsPerVoxel == 8 ? PixelFormats.Gray8 : PixelFormats.Gray16,
+                null,
+                uncompressedSource,
+                _volumeHeader.VoxelCountX * ((_volumeHeader.DataBitsPerVoxel + 7) / 8));
+
+            var encoder = new WmpBitmapEncoder()
+            {
+                Lossless = true
+            };
+
+            encoder.Frames.Add(BitmapFrame.Create(bitmapToCompress));
+
+            // The sink's existing buffer must already be large enough for the prefix and the
+            // encoded slice. The wrapper stream is fixed-size and cannot grow.
+            var buffer = compressionSink.GetBuffer();
+            var bufferMemoryStream = new MemoryStream(buffer, 8, buffer.Length - 8);
+
+            encoder.Save(bufferMemoryStream);
+
+            // Position is a long, so the prefix takes exactly the 8 bytes reserved at the start of
+            // the buffer.
+            var encodedMemory = BitConverter.GetBytes(bufferMemoryStream.Position);
+            Array.Copy(encodedMemory, buffer, encodedMemory.Length);
+
+            // For example, 1000 encoded bytes leave the sink 1008 bytes long.
+            compressionSink.SetLength(bufferMemoryStream.Position + 8);
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using VelnoLin.Tools;
+using VelnoLin.Tools.Types;
+using VelnoLin.Tools.Types.Extensions;
+using VelnoLin.Shell.Contracts;
+using VelnoLin.Shell.Contracts.Intents;
+using VelnoLin.Shell.Intents.Operations;
+using VelnoLin.Shell.Contracts.Exceptions;
+using VelnoLin.Shell.Exceptions;
+using Evvovik.RawDataEraser.Client.ViewInterfaces;
+using VelnoLin.Resources.I18n;
+using System.Windows;
+
+namespace Evvovik.RawDataEraser.Client
+{
+    /// <summary>
+    /// Declares no members of its own, so any property change notifications come only from
+    /// NotifyPropertyChangedBase.
+    /// </summary>
+    public class DeleteRawDataModel : NotifyPropertyChangedBase, IDeleteRawDataModel
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace Evvovik.Sidexis.Business.Common.Contracts.CommandLine
+{
+    using System;
+    using System.Collections.Generic;
+
+    public interface ICommandLineHandler
+    {
+        /// <summary>
+        /// The action receives the arguments that follow the command as a list.
+        /// </summary>
+        void RegisterCommand(string command, Action<List<string>> action);
+    }
+}

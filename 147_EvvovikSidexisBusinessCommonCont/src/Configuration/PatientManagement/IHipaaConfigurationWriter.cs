@@ -1,0 +1,7 @@
+namespace Evvovik.Sidexis.Business.Common.Contracts.Configuration.PatientManagement
+{
+    public interface IHipaaConfigurationWriter
+    {
+        void SaveHipaaConfiguration(HipaaConfigData hipaaConfigData);
+    }
+}

@@ -1,0 +1,14 @@
+namespace Evvovik.Sidexis.Business.Common.Contracts.Configuration.Slida
+{
+    /// <summary>
+    /// For analog use in <see cref="SlidaExportOption"/>
+    /// </summary>
+    public enum Slida3DExportFileFormatOption
+    {
+        /// <summary>
+        /// Member order matters: the default value is Dcm.
+        /// </summary>
+        Dcm,
+        Dicomdir
+    }
+}

@@ -1,0 +1,9 @@
+using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
+
+namespace Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace
+{
+    public interface IZIndexProvider
+    {
+        int GetZIndex(IMediaFrameModel mediaFrame);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Evvovik.Sidexis.Business.Common.Contracts
+{
+    public enum ToothScheme
+    {
+        Fdi,
+        Uns
+    }
+}

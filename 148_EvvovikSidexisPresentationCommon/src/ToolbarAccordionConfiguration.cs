@@ -1,0 +1,16 @@
+using VelnoLin.Shell.Fundamentals.Controls.Accordion;
+
+namespace Evvovik.Sidexis.Presentation.Common
+{
+    public class ToolbarAccordionConfiguration : AccordionConfiguration
+    {
+        /// <summary>
+        /// Toolbar accordions are built without virtualization and without a search box.
+        /// </summary>
+        public ToolbarAccordionConfiguration()
+        {
+            EnableVirtualization = false;
+            EnableAccordionSearchBox = false;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Evvovik.Sidexis.Services.Common.Contracts
+{
+	public enum DeletionInterval
+	{
+		/// <summary>
+		/// Values are serialized by name in the data contract; renaming one breaks peers.
+		/// </summary>
+		Never,
+		EveryDay,
+		EveryWeek,
+		EveryMonth
+	}
+}

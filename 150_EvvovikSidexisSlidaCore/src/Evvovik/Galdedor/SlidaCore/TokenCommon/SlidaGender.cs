@@ -1,0 +1,12 @@
+namespace Evvovik.Galdedor.SlidaCore.TokenCommon
+{
+    public enum SlidaGender
+    {
+        /// <summary>
+        /// Reads as 0, so an unassigned sex defaults to Unknown; reordering changes stored numbers.
+        /// </summary>
+        Unknown,
+        Male,
+        Female
+    }
+}
