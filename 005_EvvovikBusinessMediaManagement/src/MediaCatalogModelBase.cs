@@ -8,7 +8,7 @@ using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Exceptions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Types;
 using Evvovik.Business.MediaManagement.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Import;

@@ -12,7 +12,7 @@ using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Types;
 using VelnoLin.Presentation.Common;
 using Evvovik.Sidexis.Business.Common.Contracts.Tools;

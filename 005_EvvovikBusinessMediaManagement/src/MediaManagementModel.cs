@@ -19,7 +19,7 @@ using VelnoLin.Presentation.Controls.Contracts.OpenMedia;
 using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Types;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Help;

@@ -3,7 +3,7 @@ using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Shell.Layout;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging;
+using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Tools.Types;
 using Evvovik.Business.MediaManagement.Contracts;
 using Evvovik.Presentation.MediaManagement.Contracts;

@@ -23,9 +23,14 @@ namespace VelnoLin.Fundamentals.Security.AspNetCore
                {
                    // The using scope wraps the rest of the pipeline, so the assignment lasts until
                    // every later middleware has finished.
-                   using (OwsSecurityContext.AssignLocal(principal))
+                   var previousPrincipal = OwsSecurityContext.AssignLocal(principal);
+                   try
                    {
                        await next().ConfigureAwait(false);
+                   }
+                   finally
+                   {
+                       OwsSecurityContext.AssignLocal(previousPrincipal);
                    }
                }
                else

@@ -19,7 +19,7 @@ using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Business.HomeScreen;
 using Evvovik.Business.HomeScreen.Contracts;
 using Evvovik.Presentation.HomeScreen.Contracts;

@@ -11,7 +11,7 @@ namespace Evvovik.Presentation.HomeScreen
   using VelnoLin.Presentation.Common.Contracts;
   using VelnoLin.Resources.Properties;
   using VelnoLin.Tools.Extensions;
-  using VelnoLin.Tools.Extensions.Logging.Contracts;
+  using VelnoLin.Fundamentals.Logging.Contracts;
   using Evvovik.Business.HomeScreen.Contracts;
   using Evvovik.HomeScreen.Resources.Properties;
   using Evvovik.Presentation.HomeScreen.Contracts;

@@ -6,7 +6,7 @@ namespace Evvovik.Presentation.HomeScreen
   using VelnoLin.Presentation.Common.Commands;
   using VelnoLin.Presentation.Common.Contracts;
   using VelnoLin.Tools.Extensions;
-  using VelnoLin.Tools.Extensions.Logging.Contracts;
+  using VelnoLin.Fundamentals.Logging.Contracts;
   using Evvovik.Business.HomeScreen;
   using Evvovik.Business.HomeScreen.Contracts;
   using Evvovik.Presentation.HomeScreen.Contracts;

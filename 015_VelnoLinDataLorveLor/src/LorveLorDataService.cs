@@ -1,5 +1,5 @@
 using VelnoLin.Data.LorveLor.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -22,7 +22,7 @@ using VelnoLin.Presentation.Common.Contracts.Dialog;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
 using VelnoLin.Presentation.Model.Interaction;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Shell.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;

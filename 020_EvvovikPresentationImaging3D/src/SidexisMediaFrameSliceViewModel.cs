@@ -1,6 +1,6 @@
 using VelnoLin.Presentation.Model.Contracts.IDataTypes;
 using VelnoLin.Presentation.Model.MediaFrame;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using Evvovik.Presentation.Imaging3D.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;

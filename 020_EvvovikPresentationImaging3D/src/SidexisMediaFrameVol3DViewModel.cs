@@ -1,7 +1,7 @@
 using System;
 using VelnoLin.Presentation.Model.Contracts.IDataTypes;
 using VelnoLin.Presentation.Model.MediaFrame;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using Evvovik.Presentation.Imaging3D.Contracts;
 

@@ -12,7 +12,7 @@ namespace Evvovik.Api.Common.V2.Internal
     using VelnoLin.Tools;
     using VelnoLin.Tools.Extensions.Container;
     using VelnoLin.Tools.Extensions.Container.Contracts;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Tools.Extensions.Modularity;
     using VelnoLin.Tools.Extensions.Modularity.Contracts;
     using VelnoLin.Tools.Extensions.Runtime;

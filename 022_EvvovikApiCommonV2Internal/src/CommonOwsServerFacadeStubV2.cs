@@ -10,7 +10,7 @@ using VelnoLin.Data.Services.Contracts;
 using VelnoLin.Services.Core;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Media.Contracts.Dicom.Parsing;
 using VelnoLin.Tools.Extensions.Media.ViewFilters;
 using VelnoLin.Tools.Extensions.Modularity;

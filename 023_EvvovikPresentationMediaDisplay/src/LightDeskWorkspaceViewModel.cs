@@ -19,7 +19,7 @@ using VelnoLin.Tools.ActionQuery;
 using VelnoLin.Tools.Callbacks.Contracts;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using VelnoLin.Tools.Types;

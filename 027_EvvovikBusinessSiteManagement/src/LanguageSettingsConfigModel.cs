@@ -13,7 +13,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.Help;
 using VelnoLin.Business.Model.Contracts.Events;
 using VelnoLin.Resources.Properties;
 using VelnoLin.Tools.Context;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.SiteManagement.Resources.Properties;
 
 namespace Evvovik.Business.SiteManagement

@@ -21,7 +21,7 @@ using VelnoLin.Tools.EventArguments;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Patient;
 using VelnoLin.Tools.Types;
 using Evvovik.Business.PatientManagement.Contracts;

@@ -18,7 +18,7 @@ using System.Globalization;
 using System.Xml.Serialization;
 
 using VelnoLin.Tools;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 
 using Evvovik.Api.RawDataEraser.V2;
 using Evvovik.Sidexis.Business.Common.Contracts.RawDataEraser;

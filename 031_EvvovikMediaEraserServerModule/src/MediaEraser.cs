@@ -23,7 +23,7 @@ using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Tools.Extensions.Query.Contracts;
 using Evvovik.MediaStorage;

@@ -20,7 +20,7 @@ namespace Evvovik.MediaEraser.ServerModule
     using VelnoLin.Tools;
     using VelnoLin.Tools.Extensions.Container.Contracts;
     using VelnoLin.Tools.Extensions.Container.Contracts.Extensions;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Tools.Extensions.Query;
     using VelnoLin.Tools.Extensions.Query.Contracts;
 

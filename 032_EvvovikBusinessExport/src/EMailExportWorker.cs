@@ -8,7 +8,7 @@ using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.IO;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using VelnoLin.Tools.Messaging.Email.Contracts;
 using Evvovik.Export.Resources.Properties;

@@ -9,7 +9,7 @@ using VelnoLin.Shell.Contracts.Dialog;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using Evvovik.Export.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts.ConfirmMessage;

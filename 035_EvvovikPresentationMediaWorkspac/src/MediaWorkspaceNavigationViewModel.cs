@@ -11,7 +11,7 @@ using VelnoLin.Tools.ActionQuery;
 using VelnoLin.Tools.EventArguments;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using VelnoLin.Tools.Types;

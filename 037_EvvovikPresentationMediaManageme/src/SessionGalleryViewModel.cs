@@ -26,7 +26,7 @@ using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Shell.Contracts.Dialog;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using Evvovik.Business.MediaManagement.Contracts;
 using Evvovik.Presentation.MediaManagement.Contracts;

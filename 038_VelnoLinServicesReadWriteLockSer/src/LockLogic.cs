@@ -1,7 +1,7 @@
 namespace VelnoLin.Services.ReadWriteLockService
 {
     using VelnoLin.Services.ReadWriteLockService.Contracts;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;

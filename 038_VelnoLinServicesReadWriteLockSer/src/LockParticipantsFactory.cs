@@ -1,7 +1,7 @@
 namespace VelnoLin.Services.ReadWriteLockService
 {
     using VelnoLin.Services.ReadWriteLockService.Contracts;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
 
     /// <summary>
     /// Provides functionality for the creation of new lock participants (managers and services).

@@ -33,7 +33,7 @@ using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Memory;
 using VelnoLin.Tools.Extensions.Mixins;
 using VelnoLin.Tools.Extensions.Progress.Contracts;

@@ -22,7 +22,7 @@ using VelnoLin.Shell.Contracts.Dialog;
 using VelnoLin.Shell.Resources.Properties;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Import.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Import;

@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using VelnoLin.Business.Provisioning.Configuration.Provider;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.ServiceDiscovery;
 using VelnoLin.Services.Core;
 

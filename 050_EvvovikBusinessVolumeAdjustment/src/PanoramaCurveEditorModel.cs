@@ -8,7 +8,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Debugging;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Business.VolumeAdjustment.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.VolumeAdjustment.Resources.Properties;

@@ -9,7 +9,7 @@ using VelnoLin.Tools.Callbacks;
 using VelnoLin.Tools.Extensions.Debugging;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Types;
 using Evvovik.Business.VolumeAdjustment.Contracts;
 using Evvovik.Presentation.VolumeAdjustment.Contracts;

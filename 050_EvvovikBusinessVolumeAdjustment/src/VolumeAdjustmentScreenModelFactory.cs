@@ -3,7 +3,7 @@ using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools.Callbacks;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Business.VolumeAdjustment.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Capabilities;

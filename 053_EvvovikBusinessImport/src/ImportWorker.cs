@@ -10,7 +10,7 @@ using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Data.Dto.Extensions;
 using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Business.Import.Contracts;
 using Evvovik.Business.Import.Utils;
 using Evvovik.Import.Resources.Properties;

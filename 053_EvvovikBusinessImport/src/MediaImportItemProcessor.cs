@@ -11,7 +11,7 @@ namespace Evvovik.Business.Import
     using VelnoLin.Business.PatientManagement.Contracts;
     using VelnoLin.Data.MediaManagement.Contracts;
     using VelnoLin.Tools;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Tools.Extensions.Progress.Contracts;
     using System;
     using System.Collections.Generic;

@@ -15,7 +15,7 @@ namespace Evvovik.Presentation.VolumeAdjustment
     using VelnoLin.Tools;
     using VelnoLin.Tools.Extensions.Debugging;
     using VelnoLin.Tools.Extensions.Events.Contracts;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
     using VelnoLin.Tools.TypeMapping;
     using PresentationCommon.Model;

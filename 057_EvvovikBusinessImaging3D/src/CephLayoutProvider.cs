@@ -11,7 +11,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Infrastructure.Core.Exceptions;
 using VelnoLin.Tools.Exceptions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.Memory;
 using Evvovik.Business.Imaging3D.Contracts;

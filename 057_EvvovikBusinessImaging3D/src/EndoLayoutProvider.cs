@@ -13,7 +13,7 @@ using Evvovik.Business.Imaging3D.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using VelnoLin.Business.Model.Contracts.Configuration;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Memory;
 
 namespace Evvovik.Business.Imaging3D

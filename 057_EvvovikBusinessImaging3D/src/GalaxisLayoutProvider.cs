@@ -11,7 +11,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Infrastructure.Core.Exceptions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Business.Imaging3D.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Business.Model.Contracts.Configuration;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Media;
 using Evvovik.Business.Imaging3D.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;

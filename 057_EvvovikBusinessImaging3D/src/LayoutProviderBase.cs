@@ -7,7 +7,7 @@ using VelnoLin.Business.MediaManagement.Contracts.Annotations;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Types;
 using Evvovik.Sidexis.Business.Common.Configuration;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;

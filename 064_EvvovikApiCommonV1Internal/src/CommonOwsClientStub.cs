@@ -8,7 +8,7 @@ using VelnoLin.Common;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Container.Resolution;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
 using VelnoLin.Tools.Extensions.Runtime;

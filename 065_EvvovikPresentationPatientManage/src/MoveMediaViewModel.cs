@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using VelnoLin.Tools;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Commands;
 using VelnoLin.Tools.Commands.Contracts;
 using VelnoLin.Tools.Types;
@@ -77,7 +77,7 @@ namespace Evvovik.Presentation.PatientManagement
             INotificationSender notificationSender,
             IDialogService dialogService,
             IImageRepository imageRepository,
-            VelnoLin.Tools.Extensions.Logging.Contracts.ILoggerService loggerService,
+            VelnoLin.Fundamentals.Logging.Contracts.ILoggerService loggerService,
             IViewsetQueryService viewsetQueryService,
             MediaMovedHelper mediaMovedHelper,
             ILocker locker)

@@ -24,7 +24,7 @@ namespace Evvovik.Presentation.PatientManagement
     using VelnoLin.Tools;
     using VelnoLin.Tools.Extensions;
     using VelnoLin.Tools.Extensions.Events.Contracts;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Tools.Extensions.Patient;
     using VelnoLin.Tools.Extensions.Query;
     using VelnoLin.Tools.Extensions.Query.Contracts;

@@ -13,7 +13,7 @@ using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Tools.Configuration;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.PatientManagement;
 
 using System;

@@ -15,7 +15,7 @@ using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Configuration;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Business.PatientManagement.Contracts;
 using Evvovik.PatientManagement.Resources.Properties;
 using Evvovik.Presentation.PatientManagement.Contracts;

@@ -112,7 +112,7 @@ namespace VelnoLin.Fundamentals.CachingBehavior
 
 					// A cached value of a different type yields a result built from null, not the
 					// empty result.
-					return cachedItem != null ? new CacheGetResult<T>(cachedItem as T) : new CacheGetResult<T>();
+					return cachedItem != null ? new CacheGetResult<T>(cachedItem as T, cacheKey) : new CacheGetResult<T>();
 				}
 			}
 			catch (Exception)

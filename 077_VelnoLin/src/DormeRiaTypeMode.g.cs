@@ -7,6 +7,8 @@ using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Order;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
 {
 	private static void Write(object o, object @as)

@@ -12,6 +12,8 @@ using VelnoLin.Tools.Query.Contracts;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 /// <summary>
 /// Precompiled Protobuf type model for the DTOs and query types.
 /// </summary>

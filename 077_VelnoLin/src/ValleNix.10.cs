@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using ProtoBuf;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
 {
     private static VelnoLin.Data.Dto.Protobuf.Contracts.QueryElementSurrogate<System.Collections.Generic.List<System.Nullable<float>>> Read(VelnoLin.Data.Dto.Protobuf.Contracts.QueryElementSurrogate<System.Collections.Generic.List<System.Nullable<float>>> o, ProtoReader reader)

@@ -4,6 +4,8 @@ using ProtoBuf.Meta;
 using VelnoLin.Data.Dto.Protobuf.Contracts;
 using ProtoBuf;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 
 public sealed partial class ValleNix : TypeModel
 {

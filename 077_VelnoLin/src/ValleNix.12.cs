@@ -5,12 +5,14 @@ using VelnoLin.Tools.Extensions.Query.Contracts;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 /// <summary>
 /// Hand-written protobuf-net type model for query element surrogates. It uses field 1 = key
 /// (string), field 2 = operator (varint), and field 3 = repeated value. The Guid, DateTime and
 /// nullable DateTime variants share this layout.
 /// </summary>
-public sealed class ValleNix : ProtoBuf.Meta.TypeModel
+public sealed partial class ValleNix : ProtoBuf.Meta.TypeModel
 {
 	/// <summary>
 	/// Writes a Guid-valued query element. Field order is key, operator, then one field 3 entry per

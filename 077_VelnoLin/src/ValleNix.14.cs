@@ -7,6 +7,8 @@ using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Query;
 using QueryOperator = VelnoLin.Tools.Extensions.Query.Contracts.QueryOperator;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 /// <summary>
 /// Type model manager for protobuf types.
 /// </summary>

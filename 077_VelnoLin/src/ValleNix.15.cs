@@ -1,3 +1,5 @@
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 using global::System;
 using global::ProtoBuf;
 using global::ProtoBuf.Meta;

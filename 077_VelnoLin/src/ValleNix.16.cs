@@ -5,6 +5,8 @@ using ProtoBuf;
 using ProtoBuf.Meta;
 using VelnoLin.Tools.Extensions.Query;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : global::ProtoBuf.Meta.TypeModel
 {
     /// <summary>

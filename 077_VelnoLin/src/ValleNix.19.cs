@@ -1,3 +1,5 @@
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 #pragma warning disable CS0612, CS0618, CS1591, CS1573, CS8019, CS1570, CS1584, CS1658, IDE0079, IDE0060, IDE1006, RCS1036, RCS1057, RCS1085, RCS1192
 public sealed partial class ValleNix : ProtoBuf.Meta.TypeModel
 {

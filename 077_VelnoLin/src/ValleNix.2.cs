@@ -2,6 +2,8 @@ using VelnoLin.Tools.Extensions.Query.Contracts;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
 {
     /// <summary>

@@ -5,6 +5,8 @@ using ProtoBuf;
 using VelnoLin.Data.Dto.Protobuf.Contracts;
 using VelnoLin.Data.Dto;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : ProtoBuf.Meta.TypeModel
 {
     /// <summary>

@@ -6,6 +6,8 @@ using VelnoLin.Data.Dto.Base;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
 {
     /// <summary>

@@ -5,6 +5,8 @@ using VelnoLin.Tools;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
 {
 	/// <summary>

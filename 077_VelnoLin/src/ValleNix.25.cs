@@ -1,3 +1,5 @@
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 /// <summary>
 /// Provides serializers for Protobuf compliant types
 /// </summary>

@@ -1,3 +1,5 @@
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : global::ProtoBuf.Meta.TypeModel
 {
     /// <summary>

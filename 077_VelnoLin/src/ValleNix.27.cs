@@ -5,6 +5,8 @@ using ProtoBuf.Meta;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.Dto.Base;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
 {
 	/// <summary>

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.Dto.Base;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 /// <summary>
 ///     A protobuf-net compiled type model (metadata) that can be used to serialize and deserialize DTO objects.
 /// </summary>

@@ -1,3 +1,5 @@
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : ProtoBuf.Meta.TypeModel
 {
     /// <summary>

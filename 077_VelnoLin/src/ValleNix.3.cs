@@ -5,6 +5,8 @@ using ProtoBuf;
 using ProtoBuf.Meta;
 using TypeModel = ProtoBuf.Meta.TypeModel;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
 {
 	/// <summary>

@@ -6,6 +6,8 @@ using VelnoLin.Tools.Order;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 /// <summary>
 /// A specialized type model for serializing data transfer objects into protobuf.
 /// </summary>

@@ -2,6 +2,8 @@ using ProtoBuf;
 using ProtoBuf.Meta;
 using System;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel {
   /// <summary>
   /// Reads one OrderDto from the reader and returns it, updating the object passed in if there is

@@ -3,6 +3,8 @@ using ProtoBuf.Meta;
 using System;
 using System.Collections.Generic;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 /// <summary>
 /// <see cref="TypeModel"/> that defines all types used in serialization/deserialization.
 /// </summary>

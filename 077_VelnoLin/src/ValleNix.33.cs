@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+
+namespace VelnoLin.Data.Serialization.Protobuf;
 using global::ProtoBuf;
 using global::ProtoBuf.Meta;
 using VelnoLin.Data.Dto;
@@ -75,7 +77,7 @@ public sealed partial class ValleNix : TypeModel
         if (__interval.HasValue)
         {
             int valueOrDefault2 = __interval.GetValueOrDefault();
-            WriteFieldHeader(7, WireType.Varint, writer);
+            WriteFieldHeader(7, WireType.Variant, writer);
             ProtoWriter.WriteInt32(valueOrDefault2, (ProtoWriter)writer);
         }
         var __standard = ((VelnoLin.Data.Dto.QualityCheckDto)obj).Standard;
@@ -94,13 +96,13 @@ public sealed partial class ValleNix : TypeModel
         }
         // Both flags are written even when false, so a reader always sees fields 10 and 12.
         bool value = GetIsActive(obj);
-        ProtoWriter.WriteFieldHeader(10, WireType.Varint, (ProtoWriter)writer);
+        ProtoWriter.WriteFieldHeader(10, WireType.Variant, (ProtoWriter)writer);
         WriteBoolean(value, writer);
         Guid id = GetStandardGuid(obj);
         WriteFieldHeader(11, WireType.String, writer);
         WriteGuid(id, writer);
         bool isDeleted = GetIsDeleted(obj);
-        WriteFieldHeader(12, WireType.Varint, writer);
+        WriteFieldHeader(12, WireType.Variant, writer);
         WriteBoolean(isDeleted, writer);
         var __deletionDate = ((global::VelnoLin.Data.Dto.Base.DtoStandardBase)obj).DeletionDate;
         if (__deletionDate.HasValue)
@@ -111,7 +113,7 @@ public sealed partial class ValleNix : TypeModel
         }
         // The key is written as a plain varint, so a negative key takes ten bytes.
         int value3 = ((global::VelnoLin.Data.Dto.Base.DtoBase)obj).Key;
-        WriteFieldHeader(14, WireType.Varint, writer);
+        WriteFieldHeader(14, WireType.Variant, writer);
         WriteInt32(value3, writer);
     }
 }

@@ -4,6 +4,8 @@ using VelnoLin.Data.Dto;
 using VelnoLin.Data.Dto.Base;
 using VelnoLin.Data.Dto.Viewsets;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : global::ProtoBuf.Meta.TypeModel
 {
 	/// <summary>

@@ -3,6 +3,8 @@ using VelnoLin.Data.Dto.Viewsets;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
 {
     /// <summary>

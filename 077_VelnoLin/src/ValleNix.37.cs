@@ -3,6 +3,8 @@ using ProtoBuf.Meta;
 using System;
 using System.Collections.Generic;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : ProtoBuf.Meta.TypeModel {
 	private static global::VelnoLin.Data.Dto.Viewsets.ViewBoxDto DeserializeViewBox(object value, object source) {
 		int fieldNumber;

@@ -6,6 +6,8 @@ using VelnoLin.Data.Dto.Viewsets;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : global::ProtoBuf.Meta.TypeModel
 {
     private static ViewsetTemplateDto ReadViewsetTemplate(object obj, object reader)

@@ -5,6 +5,8 @@ using VelnoLin.Data.Dto.Operation;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel {
     /// <summary>
     /// Reads a PatientCompactOperationResultDto from the reader until the field header loop returns

@@ -1,3 +1,5 @@
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 using global::VelnoLin.Data.Dto.DeviceRegistration;
 using global::VelnoLin.Tools.Order;
 using global::ProtoBuf;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using ProtoBuf.Meta;
+
+namespace VelnoLin.Data.Serialization.Protobuf;
 public sealed partial class ValleNix : ProtoBuf.Meta.TypeModel {
     /// <summary>
     /// Maps each known type to its numeric key; a type missing from this map has no key and

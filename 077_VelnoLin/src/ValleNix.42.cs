@@ -17,6 +17,8 @@ using System;
 using System.Collections.Generic;
 using ProtoBuf;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
 {
     /// <summary>
@@ -25,7 +27,7 @@ public sealed partial class ValleNix : TypeModel
     /// with an object of another type throws InvalidCastException at the cast rather than writing
     /// bad data.
     /// </summary>
-    protected internal override void Serialize(int key, object value, ProtoWriter dest)
+    protected override void Serialize(int key, object value, ProtoWriter dest)
     {
         // Keys are dense from 0 to 131 and each names exactly one type; the numbering must stay in
         // step with whatever assigns keys to types, or records are written with the wrong writer.

@@ -17,6 +17,8 @@ using VelnoLin.Tools.Query.Contracts;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
 {
     /// <summary>
@@ -24,7 +26,7 @@ public sealed partial class ValleNix : TypeModel
     /// match the type list registered for this model, since the same number is used on both the
     /// write and read side; inserting a type in the middle shifts every later key.
     /// </summary>
-    protected internal override object Deserialize(int key, object value, ProtoReader reader)
+    protected override object Deserialize(int key, object value, ProtoReader reader)
     {
         // Each case casts the incoming value to the exact type for its key. A value of another
         // type makes the cast throw InvalidCastException, so the caller must pass the instance

@@ -7,6 +7,8 @@ using VelnoLin.Data.Dto;
 using VelnoLin.Data.Dto.Viewsets;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Order;
+
+namespace VelnoLin.Data.Serialization.Protobuf;
 /// <summary>
 /// Serialization assembly for Protobuf
 /// </summary>

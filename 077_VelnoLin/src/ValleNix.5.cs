@@ -1,3 +1,5 @@
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 #pragma warning disable CS1591
 public sealed partial class ValleNix
 	: global::ProtoBuf.Meta.TypeModel

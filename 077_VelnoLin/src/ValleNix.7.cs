@@ -3,6 +3,8 @@ using VelnoLin.Tools.Extensions.Media;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 /// <summary>
 /// Auto generated type model for ProtoBuf.
 /// </summary>

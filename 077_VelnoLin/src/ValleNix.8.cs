@@ -1,3 +1,5 @@
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : global::ProtoBuf.Meta.TypeModel  {
 
     private static void Write(global::VelnoLin.Data.Dto.Protobuf.Contracts.QueryElementSurrogate<global::System.Collections.Generic.List<bool>> o, global::ProtoBuf.ProtoWriter @as) {

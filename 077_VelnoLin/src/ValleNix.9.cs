@@ -7,6 +7,8 @@ using ProtoBuf.Meta;
 using VelnoLin.Tools.Extensions.Query.Contracts;
 using VelnoLin.Data.Dto.Protobuf.Contracts;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
     {
         /// <summary>

@@ -6,6 +6,8 @@ using VelnoLin.Data.Dto.Protobuf.Contracts;
 using VelnoLin.Tools.Extensions.Query.Contracts;
 using VelnoLin.Tools.Order;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel {
     /// <summary>
     /// Writes one filter entry whose value is a nullable date. The key and value are omitted when
@@ -33,7 +35,7 @@ public sealed partial class ValleNix : TypeModel {
         {
             // The operator header is written with no null or default check, so every entry carries
             // field 2, even for the operator's default value.
-            ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, writer);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, writer);
             VelnoLin.Tools.Extensions.Query.Contracts.QueryOperator value = typed.Operator;
 
             VelnoLin.Tools.Extensions.Query.Contracts.QueryOperator queryoperator = value;
@@ -140,7 +142,7 @@ public sealed partial class ValleNix : TypeModel {
     /// </summary>
     private static void Write(VelnoLin.Tools.Order.OrderState typed, object state) {
         ProtoWriter writer = (ProtoWriter)state;
-        ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Varint, writer);
+        ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
 
         if (typed == VelnoLin.Tools.Order.OrderState.New) ProtoBuf.ProtoWriter.WriteInt32(1, writer);
         else if (typed == VelnoLin.Tools.Order.OrderState.Completed) ProtoBuf.ProtoWriter.WriteInt32(2, writer);
@@ -188,7 +190,7 @@ public sealed partial class ValleNix : TypeModel {
 
         // Operator
         {
-            ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, writer);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, writer);
             VelnoLin.Tools.Extensions.Query.Contracts.QueryOperator value = typed.Operator;
 
             VelnoLin.Tools.Extensions.Query.Contracts.QueryOperator queryoperator = value;
@@ -209,7 +211,7 @@ public sealed partial class ValleNix : TypeModel {
         {
             // The status value is not nullable, so field 3 is always written, even when the status
             // is the enum's default.
-            ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Varint, writer);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Variant, writer);
             VelnoLin.Tools.Order.OrderState value = typed.Value;
 
             VelnoLin.Tools.Order.OrderState orderstate = value;
@@ -294,7 +296,7 @@ public sealed partial class ValleNix : TypeModel {
     /// </summary>
     private static void Write(VelnoLin.Tools.Order.OrderExecutionMode typed, object state) {
         ProtoWriter writer = (ProtoWriter)state;
-        ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Varint, writer);
+        ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
 
         if (typed == VelnoLin.Tools.Order.OrderExecutionMode.Single) ProtoBuf.ProtoWriter.WriteInt32(1, writer);
         else if (typed == VelnoLin.Tools.Order.OrderExecutionMode.AllOrNothing) ProtoBuf.ProtoWriter.WriteInt32(2, writer);

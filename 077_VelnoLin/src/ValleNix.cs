@@ -8,6 +8,8 @@ using VelnoLin.Tools.Query.Contracts;
 using ProtoBuf;
 using ProtoBuf.Meta;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
 {
     #region QueryElement Read

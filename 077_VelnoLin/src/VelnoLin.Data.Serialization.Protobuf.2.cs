@@ -5,6 +5,8 @@ using ProtoBuf.Meta;
 using System;
 using System.Collections.Generic;
 
+namespace VelnoLin.Data.Serialization.Protobuf;
+
 public sealed partial class ValleNix : TypeModel
 {
     /// <summary>

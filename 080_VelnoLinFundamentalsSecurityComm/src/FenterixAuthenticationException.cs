@@ -9,7 +9,7 @@ namespace VelnoLin.Fundamentals.Security.Common
     /// Represents FENTERIX authentication exceptions.
     /// </summary>
     [Serializable]
-    public class FenterixAuthenticationException : AuthenticationException
+    public class OwsAuthenticationException : AuthenticationException
     {
         /// <summary>
         /// Set only through the constructor, so the failure reason stays fixed for the life of the
@@ -32,14 +32,22 @@ namespace VelnoLin.Fundamentals.Security.Common
             }
         }
         /// <summary>
-        /// <see cref="FenterixAuthenticationException"/>
+        /// <see cref="OwsAuthenticationException"/>
         /// </summary>
-        public FenterixAuthenticationException(AuthenticationFailureReason reason, String message)
+        public OwsAuthenticationException(AuthenticationFailureReason reason, String message)
             : base(message)
         {
             Reason = reason;
         }
-        protected FenterixAuthenticationException(SerializationInfo info, StreamingContext context)
+        /// <summary>
+        /// <see cref="OwsAuthenticationException"/> caused by another exception.
+        /// </summary>
+        public OwsAuthenticationException(AuthenticationFailureReason reason, String message, Exception innerException)
+            : base(message, innerException)
+        {
+            Reason = reason;
+        }
+        protected OwsAuthenticationException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
             // The "Reason" key must match the one written in GetObjectData, or deserialization

@@ -10,11 +10,11 @@ using System.Security.Principal;
 namespace VelnoLin.Fundamentals.Security.Common
 {
     /// <summary>
-    /// Base <see cref="IFenterixIdentity"/> class.
+    /// Base <see cref="IOwsIdentity"/> class.
     /// </summary>
     [Serializable]
     [System.Security.SecurityCritical]
-    internal abstract class FenterixIdentity : ClaimsIdentity, IFenterixIdentity
+    internal abstract class OwsIdentity : ClaimsIdentity, IOwsIdentity
     {
         //safeguard to prevent re-authentication after identity revocation
         private Boolean _isAuthenticationRevoked;
@@ -103,12 +103,12 @@ namespace VelnoLin.Fundamentals.Security.Common
             }
         }
 
-        protected FenterixIdentity(IEnumerable<Claim> claims, String authenticationType)
+        protected OwsIdentity(IEnumerable<Claim> claims, String authenticationType)
             : base(claims, authenticationType)
         { }
 
         // Guard: Cloning implementation
-        internal FenterixIdentity(FenterixIdentity identity)
+        internal OwsIdentity(OwsIdentity identity)
             : base(identity)
         {
             // The revoked flag is copied so that a clone of a revoked identity cannot authenticate
@@ -116,7 +116,7 @@ namespace VelnoLin.Fundamentals.Security.Common
             _isAuthenticationRevoked = identity._isAuthenticationRevoked;
         }
 
-        internal FenterixIdentity(SerializationInfo info, StreamingContext context)
+        internal OwsIdentity(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
             // The key is the field name without its leading underscore, "isAuthenticationRevoked",
@@ -124,7 +124,7 @@ namespace VelnoLin.Fundamentals.Security.Common
             _isAuthenticationRevoked = info.GetBoolean(nameof(_isAuthenticationRevoked).TrimStart('_'));
         }
 
-        internal FenterixIdentity(SerializationInfo info)
+        internal OwsIdentity(SerializationInfo info)
             : base(info)
         {
             _isAuthenticationRevoked = info.GetBoolean(nameof(_isAuthenticationRevoked).TrimStart('_'));

@@ -12,16 +12,16 @@ using System.Security.Principal;
 namespace VelnoLin.Fundamentals.Security.Common
 {
     /// <summary>
-    /// Base <see cref="IFenterixPrincipal"/> class.
+    /// Base <see cref="IOwsPrincipal"/> class.
     /// </summary>
     [Serializable]
     [System.Security.SecurityCritical]
-    internal sealed class FenterixPrincipal : ClaimsPrincipal, IFenterixPrincipal
+    internal sealed class OwsPrincipal : ClaimsPrincipal, IOwsPrincipal
     {
         private String[] permissionClaimTypes;
 
-        public static FenterixPrincipal Current { get { return FenterixSecurityContext.CurrentPrincipal as FenterixPrincipal; } }
-        public static FenterixPrincipal Global { get { return FenterixSecurityContext.GlobalPrincipal as FenterixPrincipal; } }
+        public static OwsPrincipal Current { get { return OwsSecurityContext.CurrentPrincipal as OwsPrincipal; } }
+        public static OwsPrincipal Global { get { return OwsSecurityContext.GlobalPrincipal as OwsPrincipal; } }
 
         public String[] PermissionClaimTypes
         {
@@ -34,9 +34,9 @@ namespace VelnoLin.Fundamentals.Security.Common
                 permissionClaimTypes = value;
             }
         }
-        public IFenterixIdentity Identity { get { return ((FenterixIdentity)base.Identity); } }
+        public IOwsIdentity Identity { get { return ((OwsIdentity)base.Identity); } }
 
-        public FenterixPrincipal(IEnumerable<FenterixIdentity> identities, IEnumerable<String> permissionClaimTypes)
+        public OwsPrincipal(IEnumerable<OwsIdentity> identities, IEnumerable<String> permissionClaimTypes)
             : base(identities)
         {
             // The types are copied into an array so later changes to the caller's sequence do not
@@ -45,7 +45,7 @@ namespace VelnoLin.Fundamentals.Security.Common
         }
 
         // Guard: Cloning implementation
-        private FenterixPrincipal(FenterixPrincipal principal)
+        private OwsPrincipal(OwsPrincipal principal)
             : base(principal)
         {
             // The clone shares the same array instance as the source principal.
@@ -60,7 +60,7 @@ namespace VelnoLin.Fundamentals.Security.Common
 
         public override ClaimsPrincipal Clone()
         {
-            return new FenterixPrincipal(this);
+            return new OwsPrincipal(this);
         }
 
         public Boolean HasPermission(String permission)
@@ -90,7 +90,7 @@ namespace VelnoLin.Fundamentals.Security.Common
 
                 // Frame 1 is the method that called this one. When the context returns true, the
                 // violation counts as handled and the method returns without throwing.
-                if (!FenterixSecurityContext.RaiseSecurityViolation(this, source ?? new StackFrame(1, true), message)) // Guard: Log the violation or throw an exception
+                if (!OwsSecurityContext.RaiseSecurityViolation(this, source ?? new StackFrame(1, true), message)) // Guard: Log the violation or throw an exception
                     throw new AuthorizationException(message);
 
                 return;
@@ -108,7 +108,7 @@ namespace VelnoLin.Fundamentals.Security.Common
             // entry drops the "s". An empty list never passes and yields "Missing '' permission".
             var _message = "Missing '" + String.Join(", ", _permissions) + "' permission" + (_permissions.Count > 1 ? "s" : String.Empty);
 
-            if (!FenterixSecurityContext.RaiseSecurityViolation(this, source ?? new StackFrame(1, true), _message)) // Guard: Log the violation or throw an exception
+            if (!OwsSecurityContext.RaiseSecurityViolation(this, source ?? new StackFrame(1, true), _message)) // Guard: Log the violation or throw an exception
                 throw new AuthorizationException(_message);
         }
     }

@@ -1,9 +1,7 @@
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Fundamentals.Logging.Models;
 using VelnoLin.Services.Notifications.Contract;
 using VelnoLin.Services.Notifications.Configuration;
 using VelnoLin.Services.Notifications.InternalContracts;
-using VelnoLin.Services.Notifications.Logging;
 using VelnoLin.Tools.Extensions;
 using System;
 using System.Collections.Generic;
@@ -154,7 +152,7 @@ namespace VelnoLin.Services.Notifications
             if (registeredSubscriptions.Count == 0)
             {
                 // Everybody was unsubscribed.
-                fireNotifications.Add(new(context, notificationType, subscribedToAll: false, subscribedCategories: new List<string>(0), subscribedToAllPatients: false, subscribedPatientIds: new List<Guid>(0)));
+                fireNotifications.Add(new(context, notificationType, allCategories: false, categories: new List<string>(0), allPatients: false, patientGuids: new List<Guid>(0)));
             }
             else
             {
@@ -306,15 +304,15 @@ namespace VelnoLin.Services.Notifications
         /// <inheritdoc/>
         public Action<SubscriptionChangedEventArg>? SubscriptionChanged
         {
-            get { return dh; }
-            set { dh = value; }
+            get { return _subscriptionChangedHandler; }
+            set { _subscriptionChangedHandler = value; }
         }
 
         /// <inheritdoc/>
         public Func<SubscriptionChangedEventArg, CancellationToken, Task>? SubscriptionChangedAsync
         {
-            get { return di; }
-            set { di = value; }
+            get { return _subscriptionChangedAsyncHandler; }
+            set { _subscriptionChangedAsyncHandler = value; }
         }
 
         /// <summary>

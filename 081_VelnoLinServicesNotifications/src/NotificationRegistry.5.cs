@@ -1,11 +1,6 @@
-using VelnoLin.Infrastructure.Exceptions;
-using VelnoLin.Logging.Core;
-using VelnoLin.MethodLock;
 using VelnoLin.Services.Notifications.Configuration;
 using VelnoLin.Services.Notifications.Contract;
 using VelnoLin.Services.Notifications.InternalContracts;
-using VelnoLin.Services.Notifications.Models;
-using VelnoLin.Services.Notifications.Models.Dto;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

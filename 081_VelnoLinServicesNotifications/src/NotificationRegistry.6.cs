@@ -26,7 +26,7 @@ namespace VelnoLin.Services.Notifications
 
 				foreach (var dictionaryItem in _subscriptions)
 				{
-					foreach (var notificationContextgroup in dictionaryItem.Value.GroupBy(x => x.NotificationContext))
+					foreach (var notificationContextgroup in dictionaryItem.Value.GroupBy(x => x.Context))
 					{
 						var registration = _registeredNotificationTypes.FirstOrDefault(registration => registration.Context == notificationContextgroup.Key &&
 								registration.NotificationType == dictionaryItem.Key);

@@ -214,7 +214,7 @@ public class RabbitMqConnector : InternalContracts.IConnector, IDisposable
             hostConfiguration.Ssl.Version = SslProtocols.Tls13 | SslProtocols.Tls11 | SslProtocols.Tls;
             hostConfiguration.Ssl.CertificateValidationCallback = new RemoteCertificateValidationCallback(CertificateValidationCallback);
 
-            connectionConfiguration.AuthMechanisms = new List<AuthMechanismFactory>();
+            connectionConfiguration.AuthMechanisms = new List<IAuthMechanismFactory>();
             connectionConfiguration.AuthMechanisms.Add(new ExternalMechanismFactory());
 
             connectionConfiguration.Hosts = new List<HostConfiguration> { hostConfiguration };

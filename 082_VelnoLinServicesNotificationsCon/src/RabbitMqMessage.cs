@@ -9,7 +9,7 @@ namespace VelnoLin.Services.Notifications.Connector.RabbitMq
     /// A specialized EasyNetQ <see cref="IMessage{T}"/> class wrapping our own notification object, <see
     ///     cref="INotification"/>.
     /// </summary>
-    public class RabbitMqMessage : IMessage<INotification>
+    public partial class RabbitMqMessage : IMessage<INotification>
     {
         private MessageProperties _properties;
         private readonly INotification _body;

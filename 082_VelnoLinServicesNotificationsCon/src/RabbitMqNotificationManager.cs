@@ -1,4 +1,3 @@
-using VelnoLin.Services.Notifications.Connector.RabbitMq.Configuration;
 using VelnoLin.Services.Notifications.InternalContracts;
 
 namespace VelnoLin.Services.Notifications.Connector.RabbitMq;

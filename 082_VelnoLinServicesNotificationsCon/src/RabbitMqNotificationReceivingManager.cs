@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Services.Notifications.Connector.RabbitMq.Configuration;
 using VelnoLin.Services.Notifications.Contract;
 using VelnoLin.Services.Notifications.InternalContracts;
 

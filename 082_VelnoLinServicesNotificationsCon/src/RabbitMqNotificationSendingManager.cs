@@ -1,5 +1,4 @@
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Services.Notifications.Connector.RabbitMq.Configuration;
 using VelnoLin.Services.Notifications.InternalContracts;
 
 namespace VelnoLin.Services.Notifications.Connector.RabbitMq;

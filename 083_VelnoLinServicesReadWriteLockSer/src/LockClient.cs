@@ -1089,7 +1089,7 @@ namespace VelnoLin.Services.ReadWriteLockService.Client
             // Changes in or addition of levels requires changes in the if statements to stay consistent.
             if (locklevel == LockLevel.Read && notificationLockLevel == NotificationLockLevel.Read)
                 return true;
-            if (locklevel == LockLevel.ReadWrite && notificationLockLevel == NotificationLockLevel.ReadWrite)
+            if (locklevel == LockLevel.ReadWrite && notificationLockLevel == NotificationLockLevel.Exclusive)
                 return true;
             if (locklevel == LockLevel.None && notificationLockLevel == NotificationLockLevel.None)
                 return true;
@@ -1114,7 +1114,7 @@ namespace VelnoLin.Services.ReadWriteLockService.Client
                     Logger?.Debug("OnLockInfosChanged: " + notificationObjectString);
 
                     // Remove the locks of other owners that have been removed.
-                    foreach (var lockInfo in args.NotificationDto.LockInfos.Where(lockInfo => lockInfo.Action == LockInfoAction.Removed && lockInfo.Owner != Name))
+                    foreach (var lockInfo in args.NotificationDto.LockInfos.Where(lockInfo => lockInfo.Action == LockInfoAction.Remove && lockInfo.Owner != Name))
                     {
                         // A removal for an id that is not known locally is ignored. Only the first
                         // match is removed.
@@ -1126,7 +1126,7 @@ namespace VelnoLin.Services.ReadWriteLockService.Client
                     }
 
                     // Add the locks of other owners that have been added.
-                    var locksToAdd = args.NotificationDto.LockInfos.Where(lockInfo => lockInfo.Action == LockInfoAction.Added && lockInfo.Owner != Name);
+                    var locksToAdd = args.NotificationDto.LockInfos.Where(lockInfo => lockInfo.Action == LockInfoAction.Add && lockInfo.Owner != Name);
                     // Additions are appended without a duplicate check by id.
                     _localLocks.AddRange(locksToAdd.Select(lockInfo => Common.Convert.ToLockInfo(lockInfo)));
                 }

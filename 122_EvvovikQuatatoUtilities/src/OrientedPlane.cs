@@ -20,6 +20,13 @@ namespace Evvovik.Quatato.Utilities
     private readonly Vector3D _dirU;
     private readonly Vector3D _dirV;
 
+    public OrientedPlane(Point3D p, Vector3D dirU, Vector3D dirV)
+    {
+      _p = p;
+      _dirU = dirU;
+      _dirV = dirV;
+    }
+
     public Point3D P
     {
       get

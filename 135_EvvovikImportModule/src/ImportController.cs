@@ -28,7 +28,7 @@ namespace Evvovik.ImportModule
     using VelnoLin.Tools.Extensions;
     using VelnoLin.Tools.Extensions.Events;
     using VelnoLin.Tools.Extensions.Events.Contracts;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Tools.Extensions.Progress;
     using VelnoLin.Tools.Extensions.Threading.Contracts;
     using VelnoLin.Tools.Types;

@@ -1,5 +1,5 @@
-using VelnoLin.Tools.Extensions.Logging;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Linq;

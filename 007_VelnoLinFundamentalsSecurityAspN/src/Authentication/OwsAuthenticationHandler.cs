@@ -52,7 +52,7 @@ namespace VelnoLin.Fundamentals.Security.AspNetCore.Authentication
 
                 // The ticket's scheme name comes from the identity's AuthenticationType, not from
                 // this handler's scheme.
-                return AuthenticateResult.Success(new AuthenticationTicket(_authenticationManager.CreatePrincipal(identity), identity.AuthenticationType));
+                return AuthenticateResult.Success(new AuthenticationTicket((System.Security.Claims.ClaimsPrincipal)_authenticationManager.CreatePrincipal(identity), identity.AuthenticationType));
             }
             catch (Exception e)
             {

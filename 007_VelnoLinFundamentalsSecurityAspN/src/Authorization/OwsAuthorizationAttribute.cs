@@ -12,6 +12,16 @@ public sealed class OwsAuthorizationAttribute : TypeFilterAttribute
     private readonly string[] _permissions;
 
     /// <summary>
+    /// Requires the given permissions; the filter reads them, and the grant mode, from this attribute.
+    /// </summary>
+    public OwsAuthorizationAttribute(params string[] permissions)
+        : base(typeof(OwsAuthorizationFilter))
+    {
+        _permissions = permissions ?? new string[0];
+        Arguments = new object[] { this };
+    }
+
+    /// <summary>
     /// Returns the field itself, not a copy, so callers must not modify the array.
     /// </summary>
     internal string[] Permissions
@@ -21,5 +31,5 @@ public sealed class OwsAuthorizationAttribute : TypeFilterAttribute
     /// Specifies the <see cref="OwsPermissionGrantMode"/> for this authorization attribute.
     /// </summary>
     public OwsPermissionGrantMode GrantMode { get; set; }
-        = OwsPermissionGrantMode.AllGranted;
+        = OwsPermissionGrantMode.All;
 }

@@ -15,6 +15,15 @@ public class OwsAuthorizationFilter : IAuthorizationFilter
     private readonly string[] _requiredPermissions;
     private readonly OwsPermissionGrantMode _grantMode;
 
+    /// <summary>
+    /// Takes the required permissions and the grant mode from the attribute that created the filter.
+    /// </summary>
+    public OwsAuthorizationFilter(OwsAuthorizationAttribute attribute)
+    {
+        _requiredPermissions = attribute.Permissions ?? new string[0];
+        _grantMode = attribute.GrantMode;
+    }
+
     /// <inheritdoc/>
     public void OnAuthorization(AuthorizationFilterContext context)
     {
@@ -46,10 +55,10 @@ public class OwsAuthorizationFilter : IAuthorizationFilter
 
         switch (grantMode)
         {
-            case OwsPermissionGrantMode.AllGranted:
+            case OwsPermissionGrantMode.All:
                 hasRequiredPermissions = _requiredPermissions.All(principal.HasPermission);
                 break;
-            case OwsPermissionGrantMode.AnyGranted:
+            case OwsPermissionGrantMode.Any:
                 hasRequiredPermissions = _requiredPermissions.Any(principal.HasPermission);
                 break;
             default:

@@ -1,7 +1,7 @@
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using Evvovik.Business.Imaging3D.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 
 namespace Evvovik.Presentation.Imaging3D.Layouts
 {

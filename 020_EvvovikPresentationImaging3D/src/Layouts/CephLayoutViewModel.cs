@@ -4,7 +4,7 @@ using Evvovik.Presentation.Imaging3D.Contracts;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Business.MediaManagement.Contracts.Events.PresentationSettingsEvents;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;

@@ -18,7 +18,7 @@ using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Domain.Core;
 using VelnoLin.Tools.TypeMapping;

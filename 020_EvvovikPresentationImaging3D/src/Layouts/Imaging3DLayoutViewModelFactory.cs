@@ -5,7 +5,7 @@ using VelnoLin.Presentation.Model.Contracts.MediaFrame;
 using VelnoLin.Shell.Contracts.DependencyInjection;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions.Events;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.IntegrationTesting;
 using Evvovik.Business.Imaging3D.Contracts;

@@ -6,7 +6,7 @@ using System.Linq.Expressions;
 using VelnoLin.Business.MediaManagement.Contracts.Events.PresentationSettingsEvents;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Types;
 using Evvovik.Sidexis.Business.Common.Tools;
@@ -15,7 +15,7 @@ namespace Evvovik.Presentation.Imaging3D.Layouts
 {
     using VelnoLin.Presentation.Model.Contracts;
     using VelnoLin.Tools.Extensions.Events;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
     using Evvovik.Sidexis.Business.Common.Tools;
     using System.Windows;

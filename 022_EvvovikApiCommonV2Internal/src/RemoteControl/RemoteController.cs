@@ -17,7 +17,7 @@ namespace Evvovik.Api.Common.V2.Internal.RemoteControl
     using VelnoLin.Tools;
     using VelnoLin.Tools.Exceptions;
     using VelnoLin.Tools.Extensions;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Tools.Extensions.Threading.Contracts;
     using VelnoLin.Tools.Types;
 

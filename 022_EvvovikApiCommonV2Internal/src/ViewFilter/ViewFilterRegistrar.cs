@@ -4,7 +4,7 @@ using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.Filters;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Tools.Extensions.Container.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Api.Common.V2.Shell;
 using Evvovik.Api.Common.V2.ViewFilter;
 

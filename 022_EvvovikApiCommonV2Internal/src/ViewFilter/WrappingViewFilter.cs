@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using VelnoLin.Business.MediaManagement.Contracts.Filters;
 using VelnoLin.Business.MediaManagement.Filters;
 using VelnoLin.Shell;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Media.ViewFilters;
 using VelnoLin.Tools.ParameterTypeSystem;
 using VelnoLin.Tools.TypeMapping;

@@ -1,4 +1,4 @@
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.Filters;
 using Evvovik.Api.Common.V2.Shell;
 using Evvovik.Api.Common.V2.ViewFilter;

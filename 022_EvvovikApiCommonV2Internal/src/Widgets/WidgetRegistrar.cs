@@ -22,7 +22,7 @@ namespace Evvovik.Api.Common.V2.Internal.Widgets
     {
         private readonly IOwsContainer _container;
         private readonly WidgetConfigurationPool _configurationPool;
-        private readonly VelnoLin.Tools.Extensions.Logging.Contracts.ILogger _logger;
+        private readonly VelnoLin.Fundamentals.Logging.Contracts.ILogger _logger;
         private readonly ISidexisWidgetOrderRule _sidexisWidgetOrderRule;
 
         public WidgetRegistrar(IOwsContainer container,
@@ -33,7 +33,7 @@ namespace Evvovik.Api.Common.V2.Internal.Widgets
             _sidexisWidgetOrderRule = sidexisWidgetOrderRule;
             _configurationPool = configurationPool;
 
-           _logger = _container.Resolve<VelnoLin.Tools.Extensions.Logging.Contracts.ILoggerService>()
+           _logger = _container.Resolve<VelnoLin.Fundamentals.Logging.Contracts.ILoggerService>()
                 .GetLogger("WidgetRegistrarV2");
 	    }
 

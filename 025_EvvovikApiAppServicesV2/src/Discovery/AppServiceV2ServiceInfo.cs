@@ -1,7 +1,7 @@
 using System;
 using VelnoLin.Services.ProvisioningService.Contracts;
 using Evvovik.Api.AppServicesTools;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 
 namespace Evvovik.Api.AppServices.V2.Discovery
 {

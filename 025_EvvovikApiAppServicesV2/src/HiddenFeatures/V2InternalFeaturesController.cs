@@ -9,7 +9,7 @@ using VelnoLin.Services.ProvisioningService.Contracts;
 using VelnoLin.Data.Management.File;
 using VelnoLin.Data.PatientManagement.Contracts;
 using VelnoLin.Tools;
-using VelnoLin.Tools.Extensions.Logging;
+using VelnoLin.Fundamentals.Logging;
 using Evvovik.Api.AppServicesTools.Framework;
 
 namespace Evvovik.Api.AppServices.V2.HiddenFeatures

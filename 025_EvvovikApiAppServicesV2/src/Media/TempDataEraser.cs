@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Container.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 
 namespace Evvovik.Api.AppServices.V2.Media
 {

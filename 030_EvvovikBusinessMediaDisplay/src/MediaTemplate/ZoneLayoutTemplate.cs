@@ -3,7 +3,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Media;
 using Evvovik.Business.MediaDisplay.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts;

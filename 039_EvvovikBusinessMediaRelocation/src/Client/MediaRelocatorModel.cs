@@ -4,7 +4,7 @@ using VelnoLin.Business.MediaManagement.Contracts.Notifications;
 using VelnoLin.Data.Services.Contracts.Base;
 using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Shell.Contracts.UserInput;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using Evvovik.Business.MediaRelocation.Contracts;
 using System;

@@ -1,6 +1,6 @@
 using VelnoLin.Data.Management.NHibernate;
 using VelnoLin.Data.Management.NHibernate.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 
 namespace Evvovik.Business.MediaRelocation.Server
 {

@@ -17,7 +17,7 @@ using VelnoLin.Tools;
 using VelnoLin.Tools.Assertions;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Tools.Extensions.Query.Contracts;

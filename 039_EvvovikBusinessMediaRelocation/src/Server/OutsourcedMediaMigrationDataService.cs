@@ -3,7 +3,7 @@ using System.ServiceModel;
 using VelnoLin.Data.Management.NHibernate.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Assertions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Business.MediaRelocation.Contracts;
 
 namespace Evvovik.Business.MediaRelocation.Server

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using VelnoLin.Tools.Extensions.Logging;
+using VelnoLin.Fundamentals.Logging;
 using Evvovik.Api.AppServicesTools.Framework;
 
 namespace Evvovik.Api.AppServicesTools.Framework

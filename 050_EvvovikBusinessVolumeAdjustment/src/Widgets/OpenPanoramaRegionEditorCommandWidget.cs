@@ -6,7 +6,7 @@ using VelnoLin.Shell.Contracts.Dialog;
 using VelnoLin.Shell.Widgets.CommandWidgets;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Tools;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Capabilities;
 using Evvovik.Sidexis.Business.Common.Contracts.Widgets;
 using VelnoLin.Tools.Callbacks;

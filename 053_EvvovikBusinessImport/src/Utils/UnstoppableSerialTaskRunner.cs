@@ -5,7 +5,7 @@ namespace Evvovik.Business.Import.Utils
     using Evvovik.Sidexis.Business.Common.Contracts.Import;
     using VelnoLin.Business.Model.Contracts.Events;
     using VelnoLin.Tools.Extensions.Events.Contracts;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using Evvovik.Import.Resources.Properties;
     using System;
     using System.Collections.Generic;

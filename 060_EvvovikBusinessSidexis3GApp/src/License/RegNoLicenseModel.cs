@@ -3,7 +3,7 @@ using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Tools.Configuration;
 using VelnoLin.Tools.Configuration.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Business.Sidexis3GApp.Contracts.License;
 using Evvovik.Sidexis.Business.Common.Contracts.Installation;
 

@@ -15,7 +15,7 @@ using VelnoLin.Tools.ActionQuery;
 using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using VelnoLin.Tools.Types;
 using Evvovik.Business.Import;

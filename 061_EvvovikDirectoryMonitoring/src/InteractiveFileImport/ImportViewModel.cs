@@ -21,7 +21,7 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
     using VelnoLin.Tools.Configuration;
     using VelnoLin.Tools.Extensions;
     using VelnoLin.Tools.Extensions.Events.Contracts;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Tools.Extensions.Progress.Contracts;
 
     using Evvovik.Business.Import.Contracts;

@@ -3,7 +3,7 @@ using Evvovik.Business.Reporting;
 using Evvovik.Business.Reporting.Contracts;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Shell.Widgets.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 
 namespace Evvovik.Presentation.Reporting.Widgets

@@ -7,7 +7,7 @@ using VelnoLin.Presentation.Printing.Contracts;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using Evvovik.Business.Reporting.Contracts;
 using Evvovik.Presentation.Reporting.Contracts;

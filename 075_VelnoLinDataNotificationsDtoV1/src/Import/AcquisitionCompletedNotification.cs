@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Services.Notifications.Contract;
-using VelnoLin.Data.Dto.Version;
 
 namespace VelnoLin.Data.Notifications.Dto.V1.Import;
 

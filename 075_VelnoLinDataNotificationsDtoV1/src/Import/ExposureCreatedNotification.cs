@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Services.Notifications.Contract;
-using VelnoLin.Data.Dto.Version;
 
 #pragma warning disable 1591
 

@@ -1,6 +1,5 @@
 using System;
 using VelnoLin.Services.Notifications.Contract;
-using VelnoLin.Data.Dto.Version;
 
 #pragma warning disable 1591
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using VelnoLin.Services.Notifications.Contract;
-using VelnoLin.Data.Dto.Version;
 using System.ComponentModel;
 
 #pragma warning disable 1591

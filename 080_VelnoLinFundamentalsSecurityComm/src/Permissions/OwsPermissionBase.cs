@@ -113,6 +113,26 @@ namespace VelnoLin.Fundamentals.Security.Common.Permissions
         }
 
         /// <summary>
+        /// Determines whether every permission of the current one is also in the target; an
+        /// empty current permission is a subset of anything, including null.
+        /// </summary>
+        public bool IsSubsetOf(IPermission target)
+        {
+            if (target == null)
+            {
+                return !_permissions.Any();
+            }
+
+            if (target.GetType() != GetType())
+            {
+                throw new AuthorizationException("Wrong permission type");
+            }
+
+            var targetOp = (OwsPermissionBase)target;
+            return _permissions.All(permission => targetOp._permissions.Contains(permission));
+        }
+
+        /// <summary>
         /// Throws a <see cref="AuthorizationException"/> if requirements of this permission are not met.
         /// </summary>
         public abstract void Demand();

@@ -16,7 +16,7 @@ namespace VelnoLin.Services.Notifications.Standalone
     /// This connector class is useful for situations where the application would like to use the service 
     /// for internal purposes, but not send/receive requests via an external service provider (e.g. RabbitMq).
     /// </remarks>
-    public class StandaloneConnector : IConnector
+    public class StandaloneConnector : IConnector, IReceivingConnector, ISendingConnector
     {
         /// <summary>
         /// List of subscriptions.

@@ -14,6 +14,15 @@ namespace VelnoLin.Services.Notifications.Standalone
     /// </remarks>
     public class StandaloneNotificationManager : NotificationManager
     {
+        /// <summary>
+        /// The connector is the one the standalone sending and receiving managers share.
+        /// </summary>
+        public StandaloneNotificationManager(NotificationRegistry registry, ILoggerService loggerService, StandaloneConnector connector)
+            : base(registry, loggerService)
+        {
+            _connector = connector;
+        }
+
         /// <inheritdoc/>
         protected override IConnector GetConnector()
         {

@@ -3,6 +3,7 @@ using EasyNetQ.Logging;
 using EasyNetQ.Logging.LogProviders;
 using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Fundamentals.Logging.Contracts;
+using LogLevel = EasyNetQ.Logging.LogLevel;
 
 namespace VelnoLin.Services.Notifications.Connector.RabbitMq.Logging
 {

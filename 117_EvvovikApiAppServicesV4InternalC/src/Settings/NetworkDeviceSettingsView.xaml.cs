@@ -7,7 +7,7 @@ namespace Evvovik.Api.AppServices.V4.Internal.ClientModule.Settings
     using System.Windows.Threading;
     using VelnoLin.Business.DeviceManagement.Contracts;
     using VelnoLin.Tools.Extensions.Events.Contracts;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using Evvovik.Api.AppServices.V4.Internal.ClientModule.WebView;
     using Evvovik.Api.AppServices.V4.Types.Device;
     using Evvovik.Sidexis.Business.KeyboardCommandManager.Contracts;

@@ -16,7 +16,7 @@ using VelnoLin.Tools.Configuration;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Extensions.Exceptions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Patient;
 using VelnoLin.Tools.Extensions.Progress;
 using VelnoLin.Tools.Extensions.SearchDescriptors;

@@ -3,7 +3,7 @@ using JetBrains.Annotations;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.Rendering;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Mixins;
 using Evvovik.Api.Planning.V4.Internal.Other;
 using Evvovik.Api.Planning.V4.MediaModelTypes;

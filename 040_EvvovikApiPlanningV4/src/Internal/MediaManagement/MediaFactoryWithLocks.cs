@@ -1,7 +1,7 @@
 using System;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Mixins;
 using Evvovik.Api.Planning.V4.Internal.Other;
 using Evvovik.Api.Planning.V4.MediaModelTypes;

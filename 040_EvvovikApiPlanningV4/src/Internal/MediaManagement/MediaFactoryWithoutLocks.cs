@@ -3,7 +3,7 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
     using Api.Planning.V4.MediaModelTypes;
     using VelnoLin.Business.MediaManagement.Contracts;
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using Other;
     using Runtime.Media;
     using Runtime.QueryService;

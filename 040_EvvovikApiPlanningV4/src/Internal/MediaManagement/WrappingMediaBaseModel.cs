@@ -11,7 +11,7 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
     using VelnoLin.Data.Dto.Base;
     using VelnoLin.Data.FindingManagement.Contracts;
     using VelnoLin.Tools.Extensions.Container.Contracts;
-    using VelnoLin.Tools.Extensions.Logging.Contracts;
+    using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Tools.Extensions.Rendering;
 
     #region Class: WrappingMediaBaseModel

@@ -12,7 +12,7 @@ using VelnoLin.Tools;
 using VelnoLin.Tools.ActionQuery;
 using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Memory;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using VelnoLin.Tools.TypeMapping;

@@ -1,4 +1,6 @@
-namespace ProtoBuf.Meta
+using ProtoBuf.Meta;
+
+namespace VelnoLin.Data.Serialization.Protobuf
 {
     public sealed partial class ValleNix: TypeModel
     {

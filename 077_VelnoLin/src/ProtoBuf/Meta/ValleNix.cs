@@ -1,4 +1,7 @@
-namespace ProtoBuf.Meta {
+using ProtoBuf;
+using ProtoBuf.Meta;
+
+namespace VelnoLin.Data.Serialization.Protobuf {
    public sealed partial class ValleNix : TypeModel {
       private static global::VelnoLin.Data.Dto.Protobuf.Contracts.QueryElementSurrogate<global::System.Collections.Generic.List<global::System.Nullable<global::System.DateTime>>> Read(global::VelnoLin.Data.Dto.Protobuf.Contracts.QueryElementSurrogate<global::System.Collections.Generic.List<global::System.Nullable<global::System.DateTime>>> o, object @as) {
          global::VelnoLin.Tools.Extensions.Query.Contracts.QueryOperator queryOperator = default(global::VelnoLin.Tools.Extensions.Query.Contracts.QueryOperator);

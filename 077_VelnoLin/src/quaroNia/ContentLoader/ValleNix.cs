@@ -5,7 +5,7 @@ using ProtoBuf.Meta;
 using VelnoLin.Data.Dto.Protobuf.Contracts;
 using VelnoLin.Tools.Extensions.Query.Contracts;
 
-namespace quaroNia.ContentLoader
+namespace VelnoLin.Data.Serialization.Protobuf
 {
     public sealed partial class ValleNix : TypeModel
     {

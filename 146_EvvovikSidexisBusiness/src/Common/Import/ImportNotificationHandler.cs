@@ -5,7 +5,7 @@ using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Import;
 
 namespace Evvovik.Sidexis.Business.Common.Import

@@ -16,7 +16,7 @@ using VelnoLin.Data.Dto.Viewsets;
 using VelnoLin.Data.MediaManagement.Contracts;
 using VelnoLin.Data.Services.Contracts.Base;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.Logging.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Media.Contracts;
 
 namespace Evvovik.Business.Import

@@ -324,11 +324,6 @@ namespace VelnoLin.Data.Serialization.Protobuf
             return Read(o, @as);
         }
 
-        internal static SensorHolderSystem ReadSensorHolderSystem(SensorHolderSystem o, object @as)
-        {
-            return Read(o, @as);
-        }
-
         internal static DeviceState ReadDeviceState(DeviceState o, object @as)
         {
             return Read(o, @as);

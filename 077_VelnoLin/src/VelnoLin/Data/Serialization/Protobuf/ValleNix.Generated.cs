@@ -3,6 +3,7 @@ namespace VelnoLin.Data.Serialization.Protobuf {
     using VelnoLin.Tools.Extensions.Query.Contracts;
     using VelnoLin.Data.Dto.Protobuf.Contracts;
     using ProtoBuf;
+    using ProtoBuf.Meta;
     using System;
     
     

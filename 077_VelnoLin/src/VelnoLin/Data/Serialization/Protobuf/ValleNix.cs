@@ -1,8 +1,3 @@
-using VelnoLin.Data.Dto.Protobuf.Contracts.Patch;
-using VelnoLin.Data.Dto.Protobuf.Contracts.Root;
-using VelnoLin.Data.Dto.Protobuf.Contracts.Schema;
-using VelnoLin.Data.Dto.Protobuf.Contracts.Sdk.Auth;
-using VelnoLin.Data.Dto.Protobuf.Contracts.Stream;
 using ProtoBuf.Meta;
 using System;
 using System.Collections.Generic;
