@@ -1,17 +1,40 @@
 namespace VelnoLin.Tools.Order
 {
     /// <summary>
-    /// How an order is executed. AutoAccept and Manual keep the numbers of the API contract.
+    /// How an order is executed. Manual and Automatic keep the numbers the order serializer reads (wire 1 and 2).
     /// </summary>
     public enum OrderExecutionMode
     {
-        AutoAccept = 0,
-        Manual = 1,
+        Manual = 0,
+
+        Automatic = 1,
+
         Acquisition = 2,
-        Immediate = 3,
-        Queue = 4,
-        Saved = 5,
-        Server = 6,
-        Temporary = 7
+
+        Saved = 3,
+
+        Temporary = 4,
+
+        Standby = 5,
+
+        ExposureRequired = 6,
+
+        Single = 7,
+
+        AllOrNothing = 8,
+
+        AtomicWrite = 9,
+
+        TimestampUpload = 10,
+
+        Backward = 11,
+
+        Forward = 12,
+
+        Queue = 13,
+
+        Immediate = 14,
+
+        Server = 15
     }
 }

@@ -1,0 +1,34 @@
+namespace VelnoLin.Services.Notifications.Contract
+{
+    /// <summary>
+    /// The channel a notification type belongs to. Crud/CRUD and Info/Infos name the same channel.
+    /// </summary>
+    public enum NotificationContext
+    {
+        Default = 0,
+        UseCase,
+        Crud,
+        CRUD = Crud,
+        Locks,
+        Info,
+        Infos = Info,
+        Reliable,
+        Tracking,
+        Categorical,
+        CategoricalWithData,
+        Custom,
+        Application,
+        ClientDispatch,
+        ServerDispatch,
+        ImageViewer,
+        Otto,
+        User,
+        Patient,
+        Ping,
+        Production,
+        SystemHealth,
+        Theatre,
+        LOCAL_CLIENT,
+        ALL_INSTANCES,
+    }
+}
