@@ -1,0 +1,35 @@
+using System;
+using VelnoLin.Tools.Extensions.Events;
+
+namespace VelnoLin.Tools.Extensions.Events.Contracts
+{
+    /// <summary>
+    /// Hands out the one instance of each event type; publishers and subscribers meet there.
+    /// </summary>
+    public interface IOwsEventAggregator
+    {
+        TEventType GetEvent<TEventType>() where TEventType : OwsEventBase, new();
+    }
+
+    /// <summary>
+    /// The thread a subscriber is called on.
+    /// </summary>
+    public enum OwsThreadOption
+    {
+        /// <summary>On the publisher's thread, before Publish returns.</summary>
+        PublisherThread,
+
+        /// <summary>On the UI thread (the synchronization context the event aggregator was created on), queued.</summary>
+        UIThread,
+
+        /// <summary>On a thread-pool thread.</summary>
+        BackgroundThread
+    }
+
+    /// <summary>
+    /// Identifies one subscription; hand it to Unsubscribe to end it. Disposing it also ends it.
+    /// </summary>
+    public interface IOwsSubscriptionToken : IEquatable<IOwsSubscriptionToken>, IDisposable
+    {
+    }
+}
