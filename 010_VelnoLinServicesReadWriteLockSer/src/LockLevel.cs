@@ -1,0 +1,25 @@
+namespace VelnoLin.Services.ReadWriteLockService.Contracts
+{
+    /// <summary>
+    /// The level of a lock, in rising strength: a higher level satisfies a request for a lower
+    /// one. Read locks of several owners may stand together; any level above
+    /// <see cref="Read"/> excludes every lock of other owners on the same instance.
+    /// </summary>
+    public enum LockLevel
+    {
+        None,
+        Read,
+        Write,
+        ReadWrite,
+
+        /// <summary>
+        /// Name of <see cref="Read"/> used by some callers (shared read lock, e.g. on patients read together).
+        /// </summary>
+        Medium = Read,
+
+        /// <summary>
+        /// Name of <see cref="Write"/> used by some callers (write lock held while saving).
+        /// </summary>
+        Synchronized = Write
+    }
+}

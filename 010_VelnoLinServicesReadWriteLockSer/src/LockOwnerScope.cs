@@ -1,0 +1,20 @@
+namespace VelnoLin.Services.ReadWriteLockService.Contracts
+{
+    /// <summary>
+    /// Whose held locks a query returns, seen from the requesting participant.
+    /// </summary>
+    public enum LockOwnerScope
+    {
+        /// <summary>Locks of every owner.</summary>
+        All,
+
+        /// <summary>Locks of the requester only.</summary>
+        Own,
+
+        /// <summary>Locks of every owner but the requester.</summary>
+        Others,
+
+        /// <summary>Locks of the other owners on the given patient (the requester's own are known to it).</summary>
+        Patient
+    }
+}

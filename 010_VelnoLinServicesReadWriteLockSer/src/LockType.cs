@@ -1,0 +1,15 @@
+namespace VelnoLin.Services.ReadWriteLockService.Contracts
+{
+    /// <summary>
+    /// The kind of object or use a lock stands for; carried with the lock, it does not change
+    /// which locks exclude each other.
+    /// </summary>
+    public enum LockType
+    {
+        None,
+        Read,
+        Write,
+        Shared,
+        Otl
+    }
+}
