@@ -71,6 +71,29 @@ namespace Services.Tests
         }
 
         [Fact]
+        public void DemandWithoutPrincipalIsRefusedUnlessTheViolationIsHandled()
+        {
+            foreach (var mode in new[] { OwsPermissionGrantMode.All, OwsPermissionGrantMode.Any })
+            {
+                var permission = new OwsPermissionAttribute { Permission = "media.read", GrantMode = mode }.CreatePermission();
+
+                var exception = Assert.ThrowsAny<Exception>(() => permission.Demand());
+                Assert.Equal("Not authenticated", exception.Message);
+
+                EventHandler<SecurityViolationArgs> handler = (sender, args) => args.Handled = true;
+                OwsSecurityContext.SecurityViolation += handler;
+                try
+                {
+                    permission.Demand();
+                }
+                finally
+                {
+                    OwsSecurityContext.SecurityViolation -= handler;
+                }
+            }
+        }
+
+        [Fact]
         public void PermissionSetNeedsEveryGrantModeToPass()
         {
             var principal = CreatePrincipal("Bearer", "media.read");

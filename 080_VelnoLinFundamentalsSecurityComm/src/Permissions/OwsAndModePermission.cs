@@ -42,7 +42,7 @@ namespace VelnoLin.Fundamentals.Security.Common.Permissions
                 violationReason = "Not authenticated";
                 // A handled violation lets the caller continue without an exception; only an
                 // unhandled one reaches the throw below.
-                if (!OwsSecurityContext.RaiseSecurityViolation(this, callingFrame, violationReason))
+                if (OwsSecurityContext.RaiseSecurityViolation(this, callingFrame, violationReason))
                     return;
             }
 

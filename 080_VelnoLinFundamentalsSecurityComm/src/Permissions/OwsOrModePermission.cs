@@ -38,7 +38,7 @@ namespace VelnoLin.Fundamentals.Security.Common.Permissions
             {
                 violationReason = "Not authenticated";
                 // Returning here means the violation was handled, so no exception is thrown.
-                if (!OwsSecurityContext.RaiseSecurityViolation(this, callingFrame, violationReason))
+                if (OwsSecurityContext.RaiseSecurityViolation(this, callingFrame, violationReason))
                     return;
             }
 
