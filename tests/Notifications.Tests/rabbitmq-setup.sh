@@ -9,7 +9,7 @@ set -euo pipefail
 HERE="$(cd "$(dirname "$0")" && pwd)"
 TLS_DIR="${NOTIFICATIONS_TLS_DIR:-/tmp/velnolin-notifications-tls}"
 CLIENT_CN="notifications-test-client"
-VHOST="sidexis"
+VHOST="notifications"
 
 if ! command -v rabbitmq-server >/dev/null 2>&1; then
   apt-get update

@@ -19,6 +19,8 @@ namespace VelnoLin.Fundamentals.Cryptography.CertificateStore
             key.Dispose();
         }
 
+        private const string EcPublicKeyOid = "1.2.840.10045.2.1";
+
         /// <summary>
         /// Gets the certificate's private key (ECDSA or RSA); throws a
         /// <see cref="CryptographicException"/> if it is missing or cannot be opened.
@@ -37,11 +39,11 @@ namespace VelnoLin.Fundamentals.Cryptography.CertificateStore
 
             try
             {
-                AsymmetricAlgorithm key = certificate.GetECDsaPrivateKey();
-                if (key == null)
-                {
-                    key = certificate.GetRSAPrivateKey();
-                }
+                // The key kind is read from the public key's algorithm, so only the matching
+                // accessor is asked for the private key.
+                AsymmetricAlgorithm key = certificate.PublicKey.Oid.Value == EcPublicKeyOid
+                    ? (AsymmetricAlgorithm)certificate.GetECDsaPrivateKey()
+                    : certificate.GetRSAPrivateKey();
 
                 if (key == null)
                 {

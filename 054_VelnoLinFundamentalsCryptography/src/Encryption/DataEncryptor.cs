@@ -9,7 +9,7 @@ namespace VelnoLin.Fundamentals.Cryptography.Encryption
 {
     /// <summary>
     /// Encrypts data with the data encryption certificate: each message gets a fresh AES key and
-    /// IV, which travel RSA-encrypted (OAEP SHA-256) with the certificate's public key ahead of
+    /// IV, which travel RSA-encrypted (OAEP) with the certificate's public key ahead of
     /// the AES cipher text: [key block length (Int32)][key block][cipher text].
     /// </summary>
     public sealed class DataEncryptor : IDataEncryptor
@@ -66,7 +66,7 @@ namespace VelnoLin.Fundamentals.Cryptography.Encryption
                     var keyAndIv = new byte[aes.Key.Length + aes.IV.Length];
                     Buffer.BlockCopy(aes.Key, 0, keyAndIv, 0, aes.Key.Length);
                     Buffer.BlockCopy(aes.IV, 0, keyAndIv, aes.Key.Length, aes.IV.Length);
-                    keyBlock = rsa.Encrypt(keyAndIv, RSAEncryptionPadding.OaepSHA256);
+                    keyBlock = rsa.Encrypt(keyAndIv, RSAEncryptionPadding.OaepSHA1);
                 }
 
                 var cipherText = AesEncryptor.Encrypt(data, aes.Key, aes.IV);
@@ -101,7 +101,7 @@ namespace VelnoLin.Fundamentals.Cryptography.Encryption
                 byte[] keyAndIv;
                 using (var rsa = _certificate.GetRSAPrivateKey())
                 {
-                    keyAndIv = rsa.Decrypt(keyBlock, RSAEncryptionPadding.OaepSHA256);
+                    keyAndIv = rsa.Decrypt(keyBlock, RSAEncryptionPadding.OaepSHA1);
                 }
 
                 // AES-256 key (32 bytes) followed by the 16-byte IV.
