@@ -35,7 +35,7 @@ namespace VelnoLin.Data.Management.Mapping.SQLite
             // type; value-type properties below need the boxing Convert.
             Map(Expression.Lambda<Func<FindingDto, object>>(Expression.Property(param, typeof(FindingDto).GetProperty("AnatomicRegions")), param));
             param = Expression.Parameter(typeof(FindingDto), "x");
-            Map(Expression.Lambda<Func<FindingDto, object>>(Expression.Convert(Expression.Property(param, typeof(DtoStandardBase).GetProperty("CreationTimeStamp")), typeof(object)), param));
+            Map(Expression.Lambda<Func<FindingDto, object>>(Expression.Convert(Expression.Property(param, typeof(FindingDto).GetProperty("CreationTimeStamp")), typeof(object)), param));
             param = Expression.Parameter(typeof(FindingDto), "x");
             // Length(int.MaxValue) lets the description exceed the default string column length.
             Map(Expression.Lambda<Func<FindingDto, object>>(Expression.Property(param, typeof(FindingDto).GetProperty("Description")), param)).Length(int.MaxValue);

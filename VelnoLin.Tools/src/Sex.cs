@@ -24,6 +24,9 @@ namespace VelnoLin.Tools
         /// <summary>Same value as <see cref="Unisex"/>.</summary>
         Other = Unisex,
 
+        /// <summary>Same value as <see cref="Unisex"/>; the patient writer sends it as 3, which the readers take as Other.</summary>
+        Pre = Unisex,
+
         /// <summary>Given but not male or female (e.g. DICOM "O"); same value as <see cref="Unisex"/>.</summary>
         Undiscretionary = Unisex
     }

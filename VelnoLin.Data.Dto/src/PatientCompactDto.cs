@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using VelnoLin.Data.Dto.Base;
+using VelnoLin.Tools;
+
+namespace VelnoLin.Data.Dto
+{
+    /// <summary>
+    /// A patient with the fields lists and searches need.
+    /// </summary>
+    public class PatientCompactDto : DtoStandardBase
+    {
+        public virtual string FirstName { get; set; }
+
+        public virtual string LastName { get; set; }
+
+        public virtual string CardId { get; set; }
+
+        public virtual bool IsCardIdExternal { get; set; }
+
+        public virtual string BirthPlace { get; set; }
+
+        public virtual string InsuranceNumber { get; set; }
+
+        public virtual DateTime EntryDate { get; set; }
+
+        public virtual Sex Gender { get; set; }
+
+        public virtual DateTime? BirthDate { get; set; }
+
+        public virtual DateTime? LatestMediaDate { get; set; }
+
+        public virtual int? AttendingDoctorId { get; set; }
+
+        public virtual DateTime? EntityModified { get; set; }
+
+        public virtual DateTime? PatientModified { get; set; }
+    }
+}
