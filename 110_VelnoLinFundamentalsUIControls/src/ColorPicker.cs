@@ -103,7 +103,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
             EventManager.RegisterClassHandler(typeof(ColorPicker), PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(HandleMouseLeftButtonDownEvent));
             // Touch moves are not gated by PickerIsClicked, so every touch move over the control
             // picks a color.
-            EventManager.RegisterClassHandler(typeof(ColorPicker), TouchMoveEvent, new TouchEventHandler(HandleTouchMoveEvent));
+            EventManager.RegisterClassHandler(typeof(ColorPicker), TouchMoveEvent, new EventHandler<TouchEventArgs>(HandleTouchMoveEvent));
         }
 
         #endregion

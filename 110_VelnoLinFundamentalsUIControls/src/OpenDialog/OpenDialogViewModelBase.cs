@@ -15,7 +15,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog
     /// <summary>
     /// Open Dialog View model.
     /// </summary>
-    public class OpenDialogViewModelBase : ViewModelBase
+    public partial class OpenDialogViewModelBase : ViewModelBase
     {
         /// <summary>
         /// 24-hour day.month.year pattern with minutes.

@@ -146,7 +146,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
                 {
                     return _cache[key];
                 }
-                if ((File.GetAttributes((string)filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut(filename))
+                if ((File.GetAttributes((string)filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut((string)filename))
                 {
                     if (_cache.ContainsKey("!!!"))
                     {
@@ -168,7 +168,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
                 // Programs, icon files, names without an extension and shortcuts are keyed by full
                 // path, since their icons can differ per file. All other files share one entry per
                 // extension.
-                if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut(filename))
+                if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut((string)filename))
                 {
                     _cache.Add((string)filename, imageSource);
                 }
@@ -196,7 +196,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
                 {
                     return _cache[key];
                 }
-                if ((File.GetAttributes((string)filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut(filename))
+                if ((File.GetAttributes((string)filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut((string)filename))
                 {
                     if (_cache.ContainsKey("!!!"))
                     {
@@ -215,7 +215,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             Win32.DestroyIcon(hImgLarge);
             if (useCache)
             {
-                if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut(filename))
+                if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut((string)filename))
                 {
                     _cache.Add((string)filename, imageSource);
                 }
@@ -261,7 +261,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
                 {
                     return _cache[key];
                 }
-                if ((File.GetAttributes((string)filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut(filename))
+                if ((File.GetAttributes((string)filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut((string)filename))
                 {
                     if (_cache.ContainsKey("!!!"))
                     {
@@ -282,7 +282,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             Win32.DestroyIcon(imageList);
             if (useCache)
             {
-                if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut(filename))
+                if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut((string)filename))
                 {
                     _cache.Add((string)filename, imageSource);
                 }

@@ -1,0 +1,37 @@
+using VelnoLin.Fundamentals.UI.Controls.Odontogram;
+using VelnoLin.Fundamentals.UI.Controls.Odontogram.Model;
+using Xunit;
+
+namespace UnitTests.UIControls
+{
+    public class OdontogramExtensionTests
+    {
+        [Theory]
+        [InlineData(OdontogramAnatomicRegionName.Tooth11, 1, 1)]
+        [InlineData(OdontogramAnatomicRegionName.Tooth26, 2, 6)]
+        [InlineData(OdontogramAnatomicRegionName.Tooth48, 4, 8)]
+        public void PermanentToothGivesItsQuadrantAndNumber(OdontogramAnatomicRegionName region, int quadrant, int number)
+        {
+            Assert.Equal(quadrant, region.GetToothQuadrantNumber());
+            Assert.Equal(number, region.GetToothNumber());
+        }
+
+        [Theory]
+        [InlineData(OdontogramAnatomicRegionName.Tooth51, 1, 1)]
+        [InlineData(OdontogramAnatomicRegionName.Tooth63, 2, 3)]
+        [InlineData(OdontogramAnatomicRegionName.Tooth75, 3, 5)]
+        [InlineData(OdontogramAnatomicRegionName.Tooth84, 4, 4)]
+        public void DeciduousToothFoldsOntoPermanentQuadrant(OdontogramAnatomicRegionName region, int quadrant, int number)
+        {
+            Assert.Equal(quadrant, region.GetToothQuadrantNumber());
+            Assert.Equal(number, region.GetToothNumber());
+        }
+
+        [Fact]
+        public void RegionWithoutToothNumberGivesMinusOne()
+        {
+            Assert.Equal(-1, OdontogramAnatomicRegionName.Canine_Maxillary_Left.GetToothQuadrantNumber());
+            Assert.Equal(-1, OdontogramAnatomicRegionName.Canine_Maxillary_Left.GetToothNumber());
+        }
+    }
+}
