@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VelnoLin.Business.MediaManagement.Contracts.Filters;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
@@ -67,6 +68,29 @@ namespace Business.Tests
             Assert.Throws<ArgumentNullException>(() => ((ISessionPersistenceAware)null).AsEnumerable().ToList());
         }
 
+        [Fact]
+        public void FilterBase_Copy_KeepsTheActiveStateButNotTheData()
+        {
+            var filter = new CountingFilter { IsActive = false };
+            filter.SetInput("input");
+            filter.SetOutput("output");
+
+            var copy = (CountingFilter)filter.Copy();
+
+            Assert.NotSame(filter, copy);
+            Assert.False(copy.IsActive);
+            Assert.Null(copy.Input);
+            Assert.Equal("input", filter.Input);
+            Assert.Throws<ArgumentException>(() => filter.SetInput(42));
+        }
+
+        private sealed class CountingFilter : FilterBase<string>
+        {
+            public string Input => InputModel;
+            public override void Apply() { }
+            public override bool IsEqualTo(IOwsViewFilter other) => other is CountingFilter;
+        }
+
         private sealed class FakeSummary : IMediaSummary
         {
             public Guid Guid { get; set; }
@@ -85,6 +109,8 @@ namespace Business.Tests
             public bool IsHidden { get; set; }
             public bool IsDeleted { get; set; }
             public bool IsXRay { get; set; }
+            public bool IsInitial { get; set; }
+            public DateTime InsertionTimeStamp { get; set; }
         }
 
         private sealed class FakeContainer : IMediaSummaryContainer

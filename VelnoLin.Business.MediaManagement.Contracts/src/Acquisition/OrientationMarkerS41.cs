@@ -1,0 +1,7 @@
+
+namespace VelnoLin.Business.MediaManagement.Contracts.Acquisition
+{
+    public class OrientationMarkerS41
+    {
+    }
+}

@@ -1,0 +1,10 @@
+
+namespace VelnoLin.Business.MediaManagement.Contracts.Annotations
+{
+    /// <summary>
+    /// An angle measurement annotation.
+    /// </summary>
+    public interface IAngleMeasurementModel : IAnnotationModel
+    {
+    }
+}

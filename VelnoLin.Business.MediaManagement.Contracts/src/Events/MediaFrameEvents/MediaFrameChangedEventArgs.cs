@@ -1,0 +1,7 @@
+
+namespace VelnoLin.Business.MediaManagement.Contracts.Events.MediaFrameEvents
+{
+    public class MediaFrameChangedEventArgs
+    {
+    }
+}

@@ -1,0 +1,7 @@
+
+namespace VelnoLin.Business.MediaManagement.Contracts.Export
+{
+    public class CustomExportConfiguration
+    {
+    }
+}

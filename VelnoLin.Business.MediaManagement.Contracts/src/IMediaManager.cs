@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Business.OrderManagement.Contracts;
+using VelnoLin.Business.PatientManagement.Contracts;
+
+namespace VelnoLin.Business.MediaManagement.Contracts
+{
+    /// <summary>
+    /// Gives access to the media models of the media tree, loads and moves them.
+    /// </summary>
+    public interface IMediaManager
+    {
+        T GetMediaModel<T>(Guid guid) where T : class, IMediaBaseModel;
+
+        bool DoesMediumExist(Guid guid);
+
+        IMediaBaseModel LoadTree(IMediaBaseModel mediaBaseModel);
+
+        void InvalidateCache(IEnumerable<Guid> mediaGuids);
+
+        IList<IMediaBaseModelRoot> GetAllRelevantViewsetRoots(IMediaBaseModelRoot mediaRoot);
+
+        bool MoveMedia(IMediaBaseModelRoot mediaRoot, IPatientModel targetPatient, IList<IMediaBaseModelRoot> relatedRoots = null);
+
+        bool PatientHasMedia(IPatientModel patient, string importHash);
+
+        IMediaBaseModel GetMediaModelFromOrder(IOrderModel orderModel);
+
+        IScanModel TryGetMediaByOrderId(int orderId);
+
+        IEnumerable<Guid> GetGuidsByKeys(IEnumerable<int> mediaKeys);
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using System.Windows.Media.Media3D;
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
+{
+    /// <summary>
+    /// A CAD/CAM case: meshes (surfaces) with their common transformation.
+    /// </summary>
+    public interface ICadCamCaseModel : IMediaBaseModelRoot
+    {
+        bool MeshNormalsFlipped { get; set; }
+
+        Matrix3D Transformation { get; }
+
+        double UniformMeshScalingFactor { get; }
+
+        IEnumerable<IMediaBaseModel> GetAllChildrenModels();
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Media.Media3D;
+using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
+using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
+using VelnoLin.Tools.Types;
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
+{
+    /// <summary>
+    /// A 3D volume (voxel data split into chunks).
+    /// </summary>
+    public interface IVolumeModel : IMediaBaseModel
+    {
+        int BitsPerVoxel { get; }
+
+        int BytesPerVoxel { get; }
+
+        int DataBitsPerVoxel { get; }
+
+        int ChunkCount { get; }
+
+        Rect3D Extent { get; }
+
+        PanoramaRegion PanoramaCurve { get; set; }
+
+        Pose3D? PatientPoseRelativeToDevice { get; set; }
+
+        int VoxelCountX { get; }
+
+        int VoxelCountY { get; }
+
+        int VoxelCountZ { get; }
+
+        double VoxelSizeX { get; }
+
+        double VoxelSizeY { get; }
+
+        double VoxelSizeZ { get; }
+
+        bool IsAxeosVolume { get; }
+
+        IList<IMaterialInformation> MaterialInformation { get; }
+
+        byte[] GetChunkBuffer(int chunkIndex);
+
+        byte[][] GetChunkBuffers();
+
+        IntPtr GetChunkPointer(int chunkIndex);
+
+        IntPtr[] GetVolumeSlices();
+
+        void Load(IAcquisitionInfoSource acquisitionInfoSource, Stream data);
+    }
+}

@@ -1,0 +1,13 @@
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.Hierarchical
+{
+    /// <summary>
+    /// The root node of a tree of media summaries.
+    /// </summary>
+    public interface IRootTreeNode<T>
+    {
+        T MediaSummary { get; }
+
+        IRootTreeNode<T> Root { get; }
+    }
+}

@@ -1,0 +1,7 @@
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types
+{
+    public interface IOwsFeatureInfo
+    {
+    }
+}

@@ -1,0 +1,7 @@
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryTypes.Types
+{
+    public interface IMediaSummaryTreeBuilder
+    {
+    }
+}

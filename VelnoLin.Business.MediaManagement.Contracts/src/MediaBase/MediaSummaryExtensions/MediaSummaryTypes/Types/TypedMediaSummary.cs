@@ -1,0 +1,22 @@
+using System;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryTypes.Types
+{
+    /// <summary>
+    /// A media summary in a media summary tree, typed by the kind of medium.
+    /// </summary>
+    public class TypedMediaSummary
+    {
+        public TypedMediaSummary(IMediaSummary summary)
+        {
+            Summary = summary ?? throw new ArgumentNullException(nameof(summary));
+        }
+
+        public IMediaSummary Summary { get; }
+
+        public Guid Guid => Summary.Guid;
+
+        public Guid? PatientGuid => Summary.PatientGuid;
+    }
+}

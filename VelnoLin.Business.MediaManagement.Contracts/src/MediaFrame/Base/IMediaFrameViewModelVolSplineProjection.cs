@@ -1,0 +1,7 @@
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
+{
+    public interface IMediaFrameViewModelVolSplineProjection
+    {
+    }
+}

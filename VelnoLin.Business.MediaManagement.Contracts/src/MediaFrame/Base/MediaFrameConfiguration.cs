@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using System.Linq;
+using VelnoLin.Business.MediaManagement.Contracts.Filters;
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
+{
+    /// <summary>
+    /// The display settings an acquisition gives a frame of its media (view filters, lookup table, brightness, contrast).
+    /// </summary>
+    public sealed class MediaFrameConfiguration
+    {
+        public MediaFrameConfiguration()
+            : this(null, null, null, null, false, false, false)
+        {
+        }
+
+        /// <param name="viewFilterParameter">The view filters to apply; null for none.</param>
+        public MediaFrameConfiguration(IEnumerable<IFilterHandle> viewFilterParameter, ushort[] lut, double? brightness, double? contrast, bool applyInversion, bool applyPseudoColors, bool hasManualPostprocessing)
+        {
+            ViewFilterParameter = (viewFilterParameter ?? Enumerable.Empty<IFilterHandle>()).ToList();
+            Lut = lut;
+            Brightness = brightness;
+            Contrast = contrast;
+            ApplyInversion = applyInversion;
+            ApplyPseudoColors = applyPseudoColors;
+            HasManualPostprocessing = hasManualPostprocessing;
+        }
+
+        public IReadOnlyList<IFilterHandle> ViewFilterParameter { get; }
+
+        public ushort[] Lut { get; }
+
+        public double? Brightness { get; }
+
+        public double? Contrast { get; }
+
+        public bool ApplyInversion { get; }
+
+        public bool ApplyPseudoColors { get; }
+
+        public bool HasManualPostprocessing { get; }
+    }
+}

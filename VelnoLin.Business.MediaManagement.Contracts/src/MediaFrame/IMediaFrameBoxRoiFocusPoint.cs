@@ -1,0 +1,7 @@
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame
+{
+    public interface IMediaFrameBoxRoiFocusPoint
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame
+{
+    /// <summary>
+    /// A frame showing a 2D raster image.
+    /// </summary>
+    public interface IMediaFrameRasterImageModel : IMediaFrameModel
+    {
+        IRasterImageModel RasterImage { get; }
+
+        double Rotation { get; set; }
+
+        double FrameRotation { get; }
+
+        double AccomodatedRotation { get; }
+
+        bool CanRotateByAngle(double angle);
+
+        void RotateByAngle(double angle);
+
+        void RotateMediaFrameByAngle(double angle);
+    }
+}

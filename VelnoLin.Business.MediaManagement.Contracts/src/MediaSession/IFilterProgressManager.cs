@@ -1,0 +1,7 @@
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaSession
+{
+    public interface IFilterProgressManager
+    {
+    }
+}

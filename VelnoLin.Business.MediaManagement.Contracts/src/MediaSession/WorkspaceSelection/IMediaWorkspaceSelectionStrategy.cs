@@ -1,0 +1,10 @@
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaSession.WorkspaceSelection
+{
+    /// <summary>
+    /// Chooses the workspace media are opened in.
+    /// </summary>
+    public interface IMediaWorkspaceSelectionStrategy
+    {
+    }
+}
