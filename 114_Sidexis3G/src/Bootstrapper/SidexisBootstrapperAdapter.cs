@@ -7,8 +7,8 @@ namespace Sidexis3G.Bootstrapper
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
-    using Microsoft.Practices.Prism.Modularity;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Lifetime;
     using VelnoLin;
     using VelnoLin.Business.Model.Contracts.Events;
     using VelnoLin.Business.Model.Events;

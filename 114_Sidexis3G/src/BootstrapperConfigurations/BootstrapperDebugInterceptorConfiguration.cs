@@ -2,6 +2,7 @@ using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Container.Contracts.Extensions;
 using VelnoLin.Tools.Extensions.Debugging.Contracts;
+using VelnoLin.Tools.Extensions;
 using System.Linq;
 
 namespace Sidexis3G.BootstrapperConfigurations

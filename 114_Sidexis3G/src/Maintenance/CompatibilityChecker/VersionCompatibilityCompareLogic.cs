@@ -6,6 +6,13 @@ namespace Sidexis3G.Maintenance.CompatibilityChecker
 {
     public class VersionCompareResult
     {
+        public VersionCompareResult(VersionCompare versionCompare, string clientVersion, string serverVerion)
+        {
+            VersionCompare = versionCompare;
+            ClientVersion = clientVersion;
+            ServerVerion = serverVerion;
+        }
+
         public VersionCompare VersionCompare { get; }
 
         public string ClientVersion { get; }

@@ -45,16 +45,16 @@ namespace Sidexis3G.Maintenance.CompatibilityChecker
             switch (versionCompare)
             {
                 case VersionCompare.VersionsAreEqual:
-                    return new VersionCompatibilityVerificationResult(clientAndServerVersionsAreValid: false, clientVersion, serverVersion, versionsAreIncompatible: false, verificationResultInformation: "Client is up to date.");
+                    return new VersionCompatibilityVerificationResult(compatibilityMismatch: false, clientVersion, serverVersion, verificationError: false, unlocalizedDescription: "Client is up to date.");
                 case VersionCompare.ClientIsNewer:
-                    return new VersionCompatibilityVerificationResult(clientAndServerVersionsAreValid:true, clientVersion, serverVersion, versionsAreIncompatible: true, verificationResultInformation: "Client is newer than server. Server update is required.");
+                    return new VersionCompatibilityVerificationResult(compatibilityMismatch:true, clientVersion, serverVersion, verificationError: true, unlocalizedDescription: "Client is newer than server. Server update is required.");
                 case VersionCompare.ServerIsNewer:
-                    return new VersionCompatibilityVerificationResult(clientAndServerVersionsAreValid: true, clientVersion, serverVersion, versionsAreIncompatible: false, verificationResultInformation: "Server is newer than client. Client update is required.");
+                    return new VersionCompatibilityVerificationResult(compatibilityMismatch: true, clientVersion, serverVersion, verificationError: false, unlocalizedDescription: "Server is newer than client. Client update is required.");
                 case VersionCompare.AnyVersionIsInvalid:
-                    return new VersionCompatibilityVerificationResult(clientAndServerVersionsAreValid: true, clientVersion, serverVersion, versionsAreIncompatible: true, verificationResultInformation: "Some determined version info is invalid.");
+                    return new VersionCompatibilityVerificationResult(compatibilityMismatch: true, clientVersion, serverVersion, verificationError: true, unlocalizedDescription: "Some determined version info is invalid.");
                 // Catches enum values not listed above, including undefined numeric values.
                 default:
-                    return new VersionCompatibilityVerificationResult(clientAndServerVersionsAreValid: true, clientVersion, serverVersion, versionsAreIncompatible: true, verificationResultInformation: "Invalid verification result.");
+                    return new VersionCompatibilityVerificationResult(compatibilityMismatch: true, clientVersion, serverVersion, verificationError: true, unlocalizedDescription: "Invalid verification result.");
             }
         }
 
