@@ -169,7 +169,7 @@ namespace VelnoLin.Data.Services.WebApi
             // missing from the query, model binding supplies 0, so limits and zero or negative
             // values are left to the service. This is the only virtual action, so derived
             // controllers can override just the listing behaviour.
-            return await DataServiceBase.GetAsync(pageIndex, pageSize, cancellationToken).ConfigureAwait(false);
+            return await DataServiceBase.GetAllAsync(pageIndex, pageSize, cancellationToken).ConfigureAwait(false);
         }
     }
 }

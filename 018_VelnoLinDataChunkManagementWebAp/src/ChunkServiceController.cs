@@ -19,7 +19,7 @@ namespace VelnoLin.Data.ChunkManagement.WebApi
 	/// /// </summary>
 	[Route("[controller]")]
 	[ApiController]
-	public class ChunkServiceController : ControllerBase
+	public partial class ChunkServiceController : ControllerBase
 	{
 		/// <summary>
 		/// Both the repository and the location provider come from the DI container.

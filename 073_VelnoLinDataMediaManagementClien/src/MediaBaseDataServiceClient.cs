@@ -23,7 +23,7 @@ namespace VelnoLin.Data.MediaManagement.Client
 	/// request, and a blocking form that runs the async form through
 	/// AsyncExtensions.CallSynchronous.
 	/// </summary>
-	public class MediaBaseDataServiceClient : DataServiceClientBase<MediaBaseDto>, IMediaBaseDataService, IDataServiceBase<MediaBaseDto>
+	public partial class MediaBaseDataServiceClient : DataServiceClientBase<MediaBaseDto>, IMediaBaseDataService, IDataServiceBase<MediaBaseDto>
 	{
 		private readonly string _serviceName;
 

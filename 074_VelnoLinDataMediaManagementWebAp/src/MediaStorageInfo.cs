@@ -10,7 +10,7 @@ namespace VelnoLin.Data.MediaManagement.WebApi
     /// <summary>
     ///     A MediaStorageInfo that's read from a serialized multipart request.
     /// </summary>
-    internal sealed class MediaStorageInfo : IMediaStorageInfo
+    internal sealed partial class MediaStorageInfo : IMediaStorageInfo
     {
         private MediaBaseDto _mediaBaseDto;
         private IMediaData _originalMediaData;

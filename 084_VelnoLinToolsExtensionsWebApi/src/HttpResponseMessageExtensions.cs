@@ -106,7 +106,7 @@ namespace VelnoLin.Tools.Extensions.WebApi
             }
             catch (Exception) // will throw if failed to deserialize as json, but doesn't seem to be a way to detect json
             {
-                return await StreamExtensions.ReadAsStringAsync(stream).ConfigureAwait(false);
+                return await IO.StreamExtensions.ReadAsStringAsync(stream).ConfigureAwait(false);
             }
 		}
 	    

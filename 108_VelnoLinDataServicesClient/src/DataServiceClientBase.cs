@@ -16,7 +16,7 @@ namespace VelnoLin.Data.Services.Client
     /// <summary>
     /// A base class for async / synchronous consumption of RESTful JSON endpoints.
     /// </summary>
-    public abstract class DataServiceClientBase<TDto> : ClientBase, IDataServiceBase<TDto>
+    public abstract partial class DataServiceClientBase<TDto> : ClientBase, IDataServiceBase<TDto>
         where TDto : DtoBase
     {
         /// <inheritdoc />

@@ -22,7 +22,7 @@ namespace VelnoLin.Tools.Extensions.WebApi.Diagnostics
             // The controller registered here serves the "/error" route that the middleware
             // re-executes failed requests against. Without it, that re-executed request finds no
             // endpoint.
-            return builder.AddControllers(typeof(ExceptionController));
+            return builder.AddControllers(new[] { typeof(ExceptionController) });
         }
 
         /// <summary>

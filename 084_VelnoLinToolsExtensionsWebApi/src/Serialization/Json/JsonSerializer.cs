@@ -38,9 +38,9 @@ namespace VelnoLin.Tools.Extensions.WebApi.Serialization.Json
         /// <inheritdoc />
         public void Serialize<T>(Stream stream, T instance)
         {
-            // Disposing the writer flushes the buffered JSON into the stream and then disposes the
-            // stream as well.
-            using var streamWriter = new StreamWriter(stream);
+            // Disposing the writer flushes the buffered JSON into the stream; the stream is left
+            // open, as SerializeToStreamContent rewinds and sends it afterwards.
+            using var streamWriter = new StreamWriter(stream, new System.Text.UTF8Encoding(false), 1024, leaveOpen: true);
             using var jsonWriter = new Newtonsoft.Json.JsonTextWriter(streamWriter);
 
             _serializer.Serialize(jsonWriter, instance);
