@@ -1,3 +1,4 @@
+using System.IO;
 
 namespace VelnoLin.Business.MediaManagement.Contracts
 {
@@ -6,6 +7,10 @@ namespace VelnoLin.Business.MediaManagement.Contracts
     /// </summary>
     public interface IVolumeService
     {
+        Stream LoadVolume(string virtualPath, int volumeID, CompressionMode compressionMode);
+
+        Stream LoadXGVolume(string volumePath, int volumeID, CompressionMode compressionMode);
+
         string TryGetVolumeMainPath(string virtualPath, string fileType);
 
         string GetXGFbpParamsXml(string volumePath);

@@ -7,5 +7,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Annotations
     public interface ILengthMeasurementModelBase : IAnnotationModel
     {
         double Length { get; }
+
+        LengthUnit LengthUnit { get; }
     }
 }

@@ -8,6 +8,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Annotations
     {
         double Length { get; }
 
+        /// <summary>
+        /// The unit Length is given in (before calibration).
+        /// </summary>
+        LogicalUnit OriginalUnit { get; }
+
         double? AutoCal { get; }
 
         void Adjust(double factor);

@@ -1,5 +1,8 @@
 using System;
+using System.Windows;
+using System.Windows.Media.Imaging;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Tools.Extensions.Rendering;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.Export
 {
@@ -35,5 +38,16 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Export
         public string ViewTitle { get; }
 
         public IImageViewExportProvider WorkspaceInstance { get; }
+
+        /// <summary>
+        /// Renders this view through the workspace that offers it.
+        /// </summary>
+        public BitmapSource RenderBitmap(Size desiredSize, VisualScaling overlayScalingFactor, out double? resolution)
+        {
+            if (WorkspaceInstance == null)
+                throw new InvalidOperationException($"The view {ViewId} has no workspace to render it.");
+
+            return WorkspaceInstance.RenderExportableImageView(this, desiredSize, overlayScalingFactor, out resolution);
+        }
     }
 }

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Media.Imaging;
+using VelnoLin.Tools.Extensions.Rendering;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.Export
 {
@@ -8,5 +11,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Export
     public interface IImageViewExportProvider
     {
         IEnumerable<ExportableImageViewInfo> ExportableImageViewInfo { get; }
+
+        /// <summary>
+        /// Renders the view viewInfo names at about desiredSize, overlays scaled by
+        /// overlayScalingFactor; resolution is the rendered content units per pixel, when known.
+        /// </summary>
+        BitmapSource RenderExportableImageView(ExportableImageViewInfo viewInfo, Size desiredSize, VisualScaling overlayScalingFactor, out double? resolution);
     }
 }

@@ -7,13 +7,16 @@ using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Business.OrderManagement.Contracts;
 using VelnoLin.Data.Dto.Media;
 using VelnoLin.Tools;
+using VelnoLin.Tools.Extensions.Memory;
+using VelnoLin.Tools.Extensions.Mixins;
+using VelnoLin.Tools.Types;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
 {
     /// <summary>
     /// A media node (scan, image, volume, ...) in a patient's media tree.
     /// </summary>
-    public interface IMediaBaseModel : IIdentifyable, INotifyPropertyChanged, IDisposable
+    public interface IMediaBaseModel : IIdentifyable, INotifyPropertyChanged, IDisposable, IMixinHost
     {
         int Id { get; }
 
@@ -32,6 +35,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
         IOrderModel Order { get; }
 
         string CustomRegion { get; }
+
+        ClassicRegionCollection ClassicRegions { get; set; }
 
         string EffectiveRegion { get; }
 
@@ -80,6 +85,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
         string Vendor { get; set; }
 
         void Update();
+
+        /// <summary>
+        /// The memory loading this medium (with its data) costs.
+        /// </summary>
+        IEnumerable<MemCostToken> CalcLoadMemCost();
 
         void Load();
 

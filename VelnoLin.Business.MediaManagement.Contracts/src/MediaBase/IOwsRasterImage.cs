@@ -1,3 +1,4 @@
+using VelnoLin.Tools.Extensions.Media.Contracts;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
 {
@@ -6,6 +7,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
     /// </summary>
     public interface IOwsRasterImage
     {
+        RasterImageHeader Header { get; }
+
         byte[] PixelData { get; }
 
         IOwsRasterImage Rotate(double angle);

@@ -1,3 +1,5 @@
+using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
+using VelnoLin.Tools.Extensions.Media.Contracts;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
 {
@@ -7,6 +9,10 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
     public interface IRasterImageModel : IMediaBaseModel
     {
         double Rotation { get; set; }
+
+        AxisAligned2DMirroring Mirroring { get; set; }
+
+        void Import(byte[] pixelData, RasterImageHeader header, IAcquisitionInfoSource acquisitionInfoSource);
 
         IOwsRasterImage MirrorAndRotate();
     }

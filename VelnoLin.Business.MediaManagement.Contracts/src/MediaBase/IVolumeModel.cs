@@ -4,6 +4,7 @@ using System.IO;
 using System.Windows.Media.Media3D;
 using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
 using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
+using VelnoLin.Tools.Extensions.Media.Contracts;
 using VelnoLin.Tools.Types;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
@@ -13,6 +14,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
     /// </summary>
     public interface IVolumeModel : IMediaBaseModel
     {
+        VolumeHeader? Header { get; }
+
         int BitsPerVoxel { get; }
 
         int BytesPerVoxel { get; }
@@ -26,6 +29,10 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
         PanoramaRegion PanoramaCurve { get; set; }
 
         Pose3D? PatientPoseRelativeToDevice { get; set; }
+
+        ValueWithFallback<Pose3D> VolumePoseRelativeToDevice { get; }
+
+        GrayscaleAdjustment EffectiveGrayscaleAdjustment { get; set; }
 
         int VoxelCountX { get; }
 
@@ -52,5 +59,15 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
         IntPtr[] GetVolumeSlices();
 
         void Load(IAcquisitionInfoSource acquisitionInfoSource, Stream data);
+
+        /// <summary>
+        /// Takes over imported voxel data laid out as volumeHeader describes.
+        /// </summary>
+        void Import(VolumeHeader volumeHeader, IAcquisitionInfoSource acquisitionInfoSource, byte[] data, bool? isImport = null, string precomputedHash = null);
+
+        /// <summary>
+        /// Takes over voxel data of a volume stored in an older form.
+        /// </summary>
+        void Migrate(VolumeHeader volumeHeader, IAcquisitionInfoSource acquisitionInfoSource, Stream volumeStream);
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using VelnoLin.Tools.Extensions.Memory;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
@@ -16,6 +18,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame
         bool CanCreateNewAndSetMedia(IMediaBaseModel media, VolumeProjectionType projectionType);
 
         IMediaFrameModel CreateNewAndSetMedia(IMediaBaseModel media, VolumeProjectionType projectionType);
+
+        IEnumerable<MemCostToken> CalcCreateNewAndSetMediaMemCost(IMediaBaseModel media, VolumeProjectionType projectionType);
 
         void AddDefaultAnnotations(IMediaFrameModel frame);
     }

@@ -3,6 +3,7 @@ using VelnoLin.Business.MediaManagement.Contracts.CadCam;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.TransferFunction;
+using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Types;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame
@@ -13,6 +14,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame
     public interface IMediaFrameVol3DModel : IMediaFrameVolProjection
     {
         ITransferFunctionModel TransferFunction { get; set; }
+
+        OrientedRectangle ClippingPlane { get; set; }
 
         ICadCamCaseModel CadCamCaseModel { get; }
 

@@ -10,15 +10,18 @@ using VelnoLin.Business.MediaManagement.Contracts.Interaction;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Tools;
+using VelnoLin.Tools.Extensions.Memory;
+using VelnoLin.Tools.Extensions.Mixins;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using VelnoLin.Tools.Types;
+using VelnoLin.Tools.Visualization;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
 {
     /// <summary>
     /// A frame showing one media (its MediaRoot) with filters, camera, zoom and panning.
     /// </summary>
-    public interface IMediaFrameModel : IIdentifyable, INotifyPropertyChanged, IClosable, IInteractionHost, IAnnotationHost
+    public interface IMediaFrameModel : IIdentifyable, INotifyPropertyChanged, IClosable, IInteractionHost, IAnnotationHost, IMixinHost
     {
         IMediaBaseModel MediaRoot { get; set; }
 
@@ -45,6 +48,13 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
         bool ApplyPseudoColors { get; set; }
 
         IOwsFocusPoint FocusPoint { get; }
+
+        /// <summary>
+        /// The point the frame is focused on and the direction it looks along there.
+        /// </summary>
+        SimpleRay3D DisplayFocus { get; }
+
+        void SetDisplayFocus(SimpleRay3D displayFocus);
 
         bool FilterChainDiffersFromDefault { get; }
 
@@ -74,6 +84,20 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
 
         bool Accepts(IMediaSummaryContainer mediaSummaryContainer);
 
+        /// <summary>
+        /// The memory setting media as this frame's MediaRoot costs.
+        /// </summary>
+        IEnumerable<MemCostToken> CalcSetMediaRootMemCost(IMediaBaseModel media);
+
+        /// <summary>
+        /// Null when the frame cannot tell.
+        /// </summary>
+        VisualizationInfoResult TryGetVisualizationInfo();
+
+        FrameState GetFrameState();
+
+        CompiledCamera ComputeCamera(double zoom, Vector panning, double resolution, Size viewportSize);
+
         void SetBoundedZoom(double zoom);
 
         void BoundedZoomAt(double zoomFactor, Point zoomCenter);
@@ -93,6 +117,15 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
         event EventHandler ModelClosing;
 
         int Padding { get; set; }
+
+        LengthUnit LengthUnit { get; set; }
+
+        /// <summary>
+        /// The unit lengths of the media are given in before any calibration.
+        /// </summary>
+        LogicalUnit OriginalLengthUnit { get; }
+
+        CompiledCamera Camera { get; set; }
 
         RangeWithDefault<double> ContrastRange { get; }
 

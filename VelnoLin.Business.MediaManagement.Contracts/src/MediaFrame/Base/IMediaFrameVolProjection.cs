@@ -1,5 +1,6 @@
 using System.Windows.Media.Media3D;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Tools.Extensions;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
 {
@@ -13,5 +14,10 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
         VolumeProjectionType ProjectionType { get; }
 
         Matrix3D? CustomVolumeViewTransformation { get; set; }
+
+        /// <summary>
+        /// The rotation of the view about its U, V and Z axes, in degrees.
+        /// </summary>
+        Rotation Rotation { get; set; }
     }
 }

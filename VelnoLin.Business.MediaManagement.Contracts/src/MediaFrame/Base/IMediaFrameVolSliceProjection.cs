@@ -1,3 +1,4 @@
+using VelnoLin.Tools.Extensions.Media;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
 {
@@ -6,5 +7,14 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
     /// </summary>
     public interface IMediaFrameVolSliceProjection : IMediaFrameVolProjection
     {
+        /// <summary>
+        /// The slice orientation the frame was set to.
+        /// </summary>
+        OrientedRectangle Slice { get; set; }
+
+        /// <summary>
+        /// The slice actually shown (Slice after rotations and moves by the user).
+        /// </summary>
+        OrientedRectangle EffectiveSlice { get; set; }
     }
 }

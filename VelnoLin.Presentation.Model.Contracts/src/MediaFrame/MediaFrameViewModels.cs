@@ -1,0 +1,43 @@
+using System.Windows;
+using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
+using VelnoLin.Business.MediaManagement.Contracts.CadCam;
+using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
+
+namespace VelnoLin.Presentation.Model.Contracts.MediaFrame
+{
+    /// <summary>A frame that shows a raster image.</summary>
+    public interface IMediaFrameRasterImageViewModel : IMediaFrameViewModel
+    {
+    }
+
+    /// <summary>A frame that shows a projection of a volume.</summary>
+    public interface IMediaFrameViewModelVolProjection : IMediaFrameViewModel
+    {
+    }
+
+    /// <summary>A frame that shows a slice of a volume, with a focus point.</summary>
+    public interface IMediaFrameViewModelVolSliceProjection : IMediaFrameViewModelVolProjection
+    {
+        IOwsFocusPoint FocusPoint { get; }
+
+        /// <summary>Where the focus point stands in the frame's canvas.</summary>
+        Point FocusPointInCanvas { get; set; }
+    }
+
+    /// <summary>A frame that shows a panoramic curve projection of a volume.</summary>
+    public interface IMediaFrameVolPanoramaViewModel : IMediaFrameViewModelVolSplineProjection, IMediaFrameViewModelVolProjection
+    {
+        IOwsFocusPoint FocusPoint { get; }
+    }
+
+    /// <summary>A frame that shows a thick slice of a volume.</summary>
+    public interface IMediaFrameVolThickSliceViewModel : IMediaFrameViewModelVolProjection
+    {
+    }
+
+    /// <summary>A frame that shows a volume in 3D.</summary>
+    public interface IMediaFrameVol3DViewModel : IMediaFrameViewModelVolProjection
+    {
+        IMeshesCaseAnnotationModel CadCamMeshesCase { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace VelnoLin.Shell.Indication
+{
+    /// <summary>
+    /// How an indicator presents its opened view.
+    /// </summary>
+    public enum IndicationMode
+    {
+        NotificationMessage
+    }
+}
