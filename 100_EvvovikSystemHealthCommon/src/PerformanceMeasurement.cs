@@ -10,7 +10,7 @@ namespace Evvovik.SystemHealth.Common
     /// Times one check; callers loop on CanProceed so cancellation and timeout are noticed between
     /// steps, and ToPerformanceInfo rates the elapsed time afterwards.
     /// </summary>
-    public class PerformanceMeasurement
+    public partial class PerformanceMeasurement
     {
         private readonly long _maxTimeMilliseconds;
         private readonly CancellationToken _cancellationToken;
@@ -61,7 +61,7 @@ namespace Evvovik.SystemHealth.Common
             // time.
             if (!string.IsNullOrEmpty(_errorMsg))
             {
-                systemState = EnumSystemHealthState.RedAlarm;
+                systemState = EnumSystemHealthState.Red;
             }
             else if (_isTestExecuted)
             {
@@ -72,15 +72,15 @@ namespace Evvovik.SystemHealth.Common
                 // 500: 99 green, 100 yellow, 500 red.
                 if (milliseconds < (_config?.GreenThreshold ?? 0))
                 {
-                    systemState = EnumSystemHealthState.GreenOk;
+                    systemState = EnumSystemHealthState.Green;
                 }
                 else if (milliseconds < (_config?.YellowThreshold?? 0))
                 {
-                    systemState = EnumSystemHealthState.YellowWarning;
+                    systemState = EnumSystemHealthState.Yellow;
                 }
                 else
                 {
-                    systemState = EnumSystemHealthState.RedAlarm;
+                    systemState = EnumSystemHealthState.Red;
                 }
 
                 timeSpan = _stopWatch.Elapsed;

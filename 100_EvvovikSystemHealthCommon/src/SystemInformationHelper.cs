@@ -23,7 +23,7 @@ namespace Evvovik.SystemHealth.Common
     /// <summary>
     ///     Helper class to retrieve system information
     /// </summary>
-    public abstract class SystemInformationHelper
+    public static partial class SystemInformationHelper
     {
         #region Private Static Fields
 
@@ -278,7 +278,7 @@ namespace Evvovik.SystemHealth.Common
         /// <param name="key"></param>
         /// <returns></returns>
         /// <exception cref="ArgumentException"></exception>
-        public static string GetDescription(string key)
+        public static string GetDescription(this string key)
         {
             if (!_systemInformationDescriptionDictionary.ContainsKey(key))
                 throw new ArgumentException("The argument key has an invalid value " + key + ".");
@@ -655,7 +655,7 @@ namespace Evvovik.SystemHealth.Common
         /// </summary>
         /// <param name="bytes"></param>
         /// <returns>String in readable format</returns>
-        public static string FormatFileSize(ulong? bytes)
+        public static string FormatFileSize(this ulong? bytes)
         {
             if (!bytes.HasValue)
                 return "n.a.";

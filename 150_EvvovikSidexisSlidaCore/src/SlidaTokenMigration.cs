@@ -1,4 +1,3 @@
-using VelnoLin.Business.PatientManagement.Contracts.Exceptions;
 using Evvovik.Sidexis.SlidaCore.Contracts.Tokens;
 using Evvovik.Sidexis.SlidaCore.Contracts.TokenProducers;
 using System.Diagnostics;

@@ -11,6 +11,11 @@ namespace VelnoLin.Business.UserManagement.Contracts
     {
         Guid Guid { get; }
 
+        /// <summary>
+        /// The user's numeric key, as the data layer numbers users.
+        /// </summary>
+        int Key { get; }
+
         string Degree { get; set; }
 
         string FirstName { get; set; }

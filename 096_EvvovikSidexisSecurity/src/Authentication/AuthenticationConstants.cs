@@ -5,7 +5,6 @@ using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using VelnoLin.Fundamentals.Cryptography.CertificateStore;
 using VelnoLin.Fundamentals.Security.Common.Claims;
-using VelnoLin.Infrastructure.Core.Client;
 
 namespace Evvovik.Sidexis.Security.Authentication
 {

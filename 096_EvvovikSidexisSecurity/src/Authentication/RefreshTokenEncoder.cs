@@ -67,7 +67,7 @@ namespace Evvovik.Sidexis.Security.Authentication
 
             // The three bookkeeping claims are stripped so callers get back only the user's
             // claims. Identity and authentication type are read from the unstripped array next.
-            claims = refreshTokenClaims.Strip(AuthenticationConstants.CLAIM_ISSUER_NAME, CLIENT_CERTIFICATE_THUMBPRINT_CLAIM, CLIENT_IDENTITY_TYPE_CLAIM, AUTHENTICATION_TYPE_CLAIM).ToArray();
+            claims = refreshTokenClaims.Strip(AuthenticationConstants.CLAIM_ISSUER_NAME, new[] { CLIENT_CERTIFICATE_THUMBPRINT_CLAIM, CLIENT_IDENTITY_TYPE_CLAIM, AUTHENTICATION_TYPE_CLAIM }).ToArray();
             identityType = refreshTokenClaims.TryGetClaimValue(AuthenticationConstants.CLAIM_ISSUER_NAME, CLIENT_IDENTITY_TYPE_CLAIM) ?? throw new SecurityTokenValidationException("Identity type missed.");
             authenticationType = refreshTokenClaims.TryGetClaimValue(AuthenticationConstants.CLAIM_ISSUER_NAME, AUTHENTICATION_TYPE_CLAIM) ?? throw new SecurityTokenValidationException("Authentication type missed.");
         }

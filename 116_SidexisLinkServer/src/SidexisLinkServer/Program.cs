@@ -19,7 +19,7 @@ using SidexisLinkServer.Files;
 using SidexisLinkSidexisClient.Api;
 using SidexisLink;
 using SidexisLinkServer.License;
-using Helper = SidexisLink.Helper;
+using Helper = SidexisLinkServer.Helper;
 using ConfigurationManager = SidexisLinkServer.Configuration.ConfigurationManager;
 using MediaInfo = SidexisLinkServer.API_Types.MediaInfo;
 

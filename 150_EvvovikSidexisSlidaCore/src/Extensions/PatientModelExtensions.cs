@@ -48,7 +48,7 @@ namespace Evvovik.Sidexis.SlidaCore.Extensions
         {
             string gender;
 
-            var sex = patient.Gender;
+            var sex = patient.Sex;
             if (sex == VelnoLin.Tools.Sex.Male)
             {
                 gender = SlidaGenderConverter.ConvertToString(SlidaGender.Male);
@@ -95,7 +95,7 @@ namespace Evvovik.Sidexis.SlidaCore.Extensions
         {
             if (oldPatient.AttendingDoctorId != newPatient.AttendingDoctorId ||
                 oldPatient.CardId != newPatient.CardId ||
-                oldPatient.Gender != newPatient.Gender ||
+                oldPatient.Sex != newPatient.Sex ||
                 oldPatient.FirstName != newPatient.FirstName ||
                 oldPatient.LastName != newPatient.LastName ||
                 !object.Equals(oldPatient.BirthDate, newPatient.BirthDate) ||

@@ -8,7 +8,7 @@ namespace Evvovik.Sidexis.SlidaCore.Extensions
     /// </summary>
     public static class SlidaExpression
     {
-        public static string GetName(Expression<Func<string>> expression)
+        public static string GetName(this Expression<Func<string>> expression)
         {
             if (expression == null)
                 return string.Empty;
@@ -32,7 +32,7 @@ namespace Evvovik.Sidexis.SlidaCore.Extensions
         /// Func&lt;object&gt; bodies over value-type members arrive boxed inside a Convert node,
         /// which the unary check below unwraps.
         /// </summary>
-        public static string GetName(Expression<Func<object>> expression)
+        public static string GetName(this Expression<Func<object>> expression)
         {
             if (expression == null)
                 return string.Empty;

@@ -12,7 +12,7 @@ using Evvovik.Sidexis.SlidaCore.TokenCommon;
 // ReSharper disable once CheckNamespace
 namespace Evvovik.Sidexis.SlidaCore.Extensions
 {
-    public static class StringExtensions
+    public static partial class StringExtensions
     {
         public static string Limit(this string content, int length)
         {

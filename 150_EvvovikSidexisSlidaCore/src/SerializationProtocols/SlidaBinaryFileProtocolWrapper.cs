@@ -11,7 +11,7 @@ namespace Evvovik.Sidexis.SlidaCore.SerializationProtocols
     /// <summary>
     /// This class wraps a <see cref="ISlidaToken"/> into a byte[] by using the old slida file binary protocol.
     /// </summary>
-    public class SlidaBinaryFileProtocolWrapper : ISlidaProtocolWrapper<byte[]>
+    public partial class SlidaBinaryFileProtocolWrapper : ISlidaProtocolWrapper<byte[]>
     {
         private readonly Encoding _encoding;
         private static readonly byte[] _delimiterBytes;

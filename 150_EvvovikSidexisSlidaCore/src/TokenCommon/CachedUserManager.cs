@@ -9,7 +9,7 @@ namespace Evvovik.Sidexis.SlidaCore.TokenCommon
     /// <summary>
     /// Loads the user list once and keeps it until the next save.
     /// </summary>
-    public class CachedUserManager
+    public partial class CachedUserManager
     {
         private readonly IUserManager _userManager;
         private IList<IUserModel> _userCache;

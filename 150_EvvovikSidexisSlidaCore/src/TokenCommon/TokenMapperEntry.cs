@@ -6,7 +6,7 @@ namespace Evvovik.Sidexis.SlidaCore.TokenCommon
     /// <summary>
     ///     Contains all information for an entry in the Mapper table
     /// </summary>
-    public class TokenMapperEntry
+    public partial class TokenMapperEntry
     {
         /// <summary>
         ///     Delegate for getting a property which name can be defined at runtime

@@ -43,17 +43,17 @@ namespace Evvovik.Sidexis.SlidaCore.TokenValidation
                 .FluentlyAddRule(
                     // U token part
                     token => token is UToken,
-                    token => TokenValidations.CheckStringLength(nameof(((UToken)token).FirstName), ((UToken)token).FirstName, MaxPatientNameLength)
+                    token => TokenValidations.CheckStringLength(nameof(UToken.FirstName), ((UToken)token).FirstName, MaxPatientNameLength)
                 )
                 .FluentlyAddRule(
                     // U token part
                     token => token is UToken,
-                    token => TokenValidations.CheckStringLength(nameof(((UToken)token).LastName), ((UToken)token).LastName, MaxLastPatientNameLength)
+                    token => TokenValidations.CheckStringLength(nameof(UToken.LastName), ((UToken)token).LastName, MaxLastPatientNameLength)
                 )
                 .FluentlyAddRule(
                     // X token part
                     token => token is XToken,
-                    token => TokenValidations.IsValidOrderNumber(nameof(((XToken)token).OrderNumber), ((XToken)token).OrderNumber)
+                    token => TokenValidations.IsValidOrderNumber(nameof(XToken.OrderNumber), ((XToken)token).OrderNumber)
                 )
                 .FluentlyAddRule(
                     // X Token Part

@@ -1,9 +1,7 @@
-using VelnoLin.Business.PatientManagement.Contracts.Data;
 using VelnoLin.Tools.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using Evvovik.Sidexis.SlidaCore.Contracts.PatientIdentification;
 using Evvovik.Sidexis.SlidaCore.Contracts.TokenCommon;
 using Evvovik.Sidexis.SlidaCore.Extensions;
 using Evvovik.Sidexis.SlidaCore.TokenCommon;
@@ -15,7 +13,7 @@ namespace Evvovik.Sidexis.SlidaCore.Tokens
     /// Token for commands by the server due to some external request or planned steering of the usecase
     /// CommandType = A
     /// </summary>
-    public class AToken : StationRelevantExpiringToken, Contracts.Tokens.IAToken
+    public partial class AToken : StationRelevantExpiringToken, Contracts.Tokens.IAToken
     {
         /// <summary>
         /// Each entry pairs a field name with a setter and a getter. The name comes from the member

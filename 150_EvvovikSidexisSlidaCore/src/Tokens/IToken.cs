@@ -12,7 +12,7 @@ namespace Evvovik.Sidexis.SlidaCore.Tokens
     /// <remarks>
     /// Protocol: I_Token
     /// </remarks>
-    public class IToken : SlidaTokenBase, IIToken
+    public partial class IToken : SlidaTokenBase, IIToken
     {
         #region Data Members
 

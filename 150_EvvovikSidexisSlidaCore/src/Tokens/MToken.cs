@@ -11,7 +11,7 @@ namespace Evvovik.Sidexis.SlidaCore.Tokens
     /// Record for one image. Every field is kept as a raw string, so dates, times and the image
     /// number are never parsed or validated here.
     /// </summary>
-    public class MToken : SlidaTokenBase, IMToken
+    public partial class MToken : SlidaTokenBase, IMToken
     {
         /// <summary>
         /// Stored exactly as given. Null and empty values are accepted as they are.
@@ -100,8 +100,9 @@ namespace Evvovik.Sidexis.SlidaCore.Tokens
         /// </summary>
         public static Contracts.TokenCommon.TokenType MTokenType => new Contracts.TokenCommon.TokenType("M");
 
-        public MToken()
+        public MToken() : base(MTokenType, new List<int>())
         {
+            InitializeBaseClass(_mTokenPropertyMap);
         }
 
         /// <summary>

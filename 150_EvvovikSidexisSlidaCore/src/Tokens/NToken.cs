@@ -7,7 +7,7 @@ using Evvovik.Sidexis.SlidaCore.TokenCommon;
 
 namespace Evvovik.Sidexis.SlidaCore.Tokens;
 
-public class NToken : SlidaTokenBase, INToken
+public partial class NToken : SlidaTokenBase, INToken
 {
     /// <summary>
     /// Each entry pairs a field name, taken from the property expression rather than a literal,

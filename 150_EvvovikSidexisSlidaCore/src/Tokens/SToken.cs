@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Evvovik.Sidexis.SlidaCore.Contracts;
 using Evvovik.Sidexis.SlidaCore.Contracts.Tokens;
 using Evvovik.Sidexis.SlidaCore.Contracts.TokenCommon;
 using Evvovik.Sidexis.SlidaCore.Extensions;
@@ -12,7 +11,7 @@ namespace Evvovik.Sidexis.SlidaCore.Tokens
     /// Token type "S" for a patient call, carrying the patient identity, calling station, call date
     /// and time, and sender and receiver addresses.
     /// </summary>
-    public class SToken : StationRelevantExpiringToken, ISToken
+    public partial class SToken : StationRelevantExpiringToken, ISToken
     {
         /// <summary>
         /// Builds a new TokenType instance on every read rather than caching one.

@@ -6,7 +6,7 @@ using Evvovik.Sidexis.SlidaCore.TokenCommon;
 
 namespace Evvovik.Sidexis.SlidaCore.Tokens
 {
-    public class TToken : SlidaTokenBase, ITToken
+    public partial class TToken : SlidaTokenBase, ITToken
     {
         /// <summary>
         /// Generic read/write table: each entry pairs a field name, a setter and a getter, all

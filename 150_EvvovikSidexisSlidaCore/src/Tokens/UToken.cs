@@ -10,7 +10,7 @@ namespace Evvovik.Sidexis.SlidaCore.Tokens
     /// Token of type "U": carries the old identity in IdData and the replacement name, birth date,
     /// card id, sex and dentist in its own properties.
     /// </summary>
-    public class UToken : SlidaTokenBase, IUToken
+    public partial class UToken : SlidaTokenBase, IUToken
     {
         private string _externalCardId;
         private string _lastName;

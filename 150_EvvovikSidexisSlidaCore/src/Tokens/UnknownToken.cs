@@ -3,7 +3,7 @@ using Evvovik.Sidexis.SlidaCore.Contracts.Tokens;
 
 namespace Evvovik.Sidexis.SlidaCore.Tokens
 {
-	public class UnknownToken : SlidaTokenBase, IUnknownToken, ISlidaToken
+	public partial class UnknownToken : SlidaTokenBase, IUnknownToken, ISlidaToken
 	{
 		private byte[] content;
 

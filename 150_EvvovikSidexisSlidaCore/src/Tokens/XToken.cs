@@ -6,7 +6,7 @@ using Evvovik.Sidexis.SlidaCore.TokenCommon;
 
 namespace Evvovik.Sidexis.SlidaCore.Tokens
 {
-    public class XToken : StationRelevantExpiringToken, IXToken
+    public partial class XToken : StationRelevantExpiringToken, IXToken
     {
         /// <summary>
         /// One entry per mapped field: a name taken from the property expression, a setter and a
@@ -73,7 +73,7 @@ namespace Evvovik.Sidexis.SlidaCore.Tokens
                 t => ((XToken) t).AddressOfReceiver)
         };
 
-        public XToken()
+        public XToken() : base(XTokenType)
         {
             // Hands the field map to the base class. Map-based access on this token depends on
             // this call.

@@ -11,7 +11,7 @@ namespace Evvovik.Sidexis.SlidaCore.Tokens
     /// Field set of an X-ray logbook entry. All fields except DoseAreaProduct live on IToken; only
     /// DoseAreaProduct is declared here, through IXrayBookToken.
     /// </summary>
-    public class XrayBookIToken : IToken, IXrayBookToken, ISlidaToken
+    public partial class XrayBookIToken : IToken, IXrayBookToken, ISlidaToken
     {
         /// <summary>
         /// Built only in the static constructor and never replaced, so all tokens of this type see

@@ -9,7 +9,7 @@ namespace Evvovik.Sidexis.SlidaCore.Tokens
     /// A logbook entry: base token fields plus the dose-area product, exposed to generic fill and
     /// read code through the static mapping table.
     /// </summary>
-    public class XrayBookTToken : TToken, IXrayBookToken
+    public partial class XrayBookTToken : TToken, IXrayBookToken
     {
         /// <summary>
         /// Shared, read-only reference to the per-field mapping table; the reference can never be

@@ -7,5 +7,11 @@ namespace VelnoLin.Tools.Extensions
         {
             return string.IsNullOrEmpty(value);
         }
+
+        /// <summary>Negation of <see cref="IsNullOrEmpty(string)"/>.</summary>
+        public static bool IsNotNullOrEmpty(this string value)
+        {
+            return !string.IsNullOrEmpty(value);
+        }
     }
 }

@@ -9,9 +9,9 @@ namespace SidexisLinkServer.API
         /// <summary>
         /// Code holds the numeric HTTP value, for example HttpStatusCode.NotFound gives 404.
         /// </summary>
-        public static SidexisLinkServer.API_Types.Status CreateStatus(System.Net.HttpStatusCode status, string message)
+        public static global::SidexisLinkServer.API_Types.Status CreateStatus(System.Net.HttpStatusCode status, string message)
         {
-            return new SidexisLinkServer.API_Types.Status()
+            return new global::SidexisLinkServer.API_Types.Status()
             {
                 Code = (int)status,
                 Message = message
@@ -25,11 +25,11 @@ namespace SidexisLinkServer.API
         /// <returns>A serialized JSON string containing the result data</returns>
         public static string CreateStatusResult(System.Net.HttpStatusCode status, string message)
         {
-            var result = new SidexisLinkServer.API_Types.StatusResponse()
+            var result = new global::SidexisLinkServer.API_Types.StatusResponse()
             {
                 Status = CreateStatus(status, message)
             };
-            return CreateResultString<SidexisLinkServer.API_Types.StatusResponse>(result);
+            return CreateResultString<global::SidexisLinkServer.API_Types.StatusResponse>(result);
         }
         /// <summary>
         /// Creates a serialized status result
@@ -39,15 +39,15 @@ namespace SidexisLinkServer.API
         /// <returns>A serialized JSON string containing the result data</returns>
         public static string CreateStatusResult(int status, string message)
         {
-            var result = new SidexisLinkServer.API_Types.StatusResponse()
+            var result = new global::SidexisLinkServer.API_Types.StatusResponse()
             {
-                Status = new SidexisLinkServer.API_Types.Status()
+                Status = new global::SidexisLinkServer.API_Types.Status()
                 {
                     Code = status,
                     Message = message
                 }
             };
-            return CreateResultString<SidexisLinkServer.API_Types.StatusResponse>(result);
+            return CreateResultString<global::SidexisLinkServer.API_Types.StatusResponse>(result);
         }
         /// <summary>
         /// Creates the result from an object

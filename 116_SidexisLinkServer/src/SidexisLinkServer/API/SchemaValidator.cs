@@ -8,7 +8,7 @@ namespace SidexisLinkServer.API {
     using Newtonsoft.Json.Linq;
     using Newtonsoft.Json.Schema;
     using Newtonsoft.Json.Schema.Generation;
-    using SidexisLinkServer.API_Types;
+    using global::SidexisLinkServer.API_Types;
 
     #endregion
 

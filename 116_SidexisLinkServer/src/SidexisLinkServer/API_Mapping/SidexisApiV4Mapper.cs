@@ -1,7 +1,7 @@
 namespace SidexisLinkServer.API_Mapping {
     #region
 
-    using SidexisLinkServer.API_Types;
+    using global::SidexisLinkServer.API_Types;
 
     using System;
     using System.Collections.Generic;

@@ -12,11 +12,11 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessingContracts.Results
         /// <summary>
         /// Gets or sets the list for the inserted patient results
         /// </summary>
-        public IList<PatientSaveResult> InsertedPatientResults { get; set; }
+        public List<PatientSaveResult> InsertedPatientResults { get; set; }
 
         /// <summary>
         /// Gets or sets the list for the not inserted patient results
         /// </summary>
-        public IList<PatientSaveResult> NotInsertedPatientResults { get; set; }
+        public List<PatientSaveResult> NotInsertedPatientResults { get; set; }
     }
 }

@@ -12,11 +12,11 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessingContracts.Results
         /// <summary>
         /// Gets or sets the updated patient list
         /// </summary>
-        public IList<PatientUpdateInfo> UpdatedPatients { get; set; }
+        public List<PatientUpdateInfo> UpdatedPatients { get; set; }
 
         /// <summary>
         /// Gets or sets the patient results for the non updated patient
         /// </summary>
-        public IList<PatientSaveResult> NotUpdatedPatientResults { get; set; }
+        public List<PatientSaveResult> NotUpdatedPatientResults { get; set; }
     }
 }

@@ -1,4 +1,3 @@
-using VelnoLin.Business.PatientManagement.Contracts.Exceptions;
 using Evvovik.Sidexis.SlidaCore.Extensions;
 
 namespace Evvovik.Slida.SidexisSlidaExtensions

@@ -1,4 +1,4 @@
-namespace Evvovik.Galdedor.SlidaCore.TokenCommon
+namespace Evvovik.Sidexis.SlidaCore.TokenCommon
 {
     public enum SlidaGender
     {

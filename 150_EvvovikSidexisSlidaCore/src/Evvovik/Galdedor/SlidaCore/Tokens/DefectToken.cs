@@ -1,13 +1,13 @@
-using Evvovik.Galdedor.SlidaCore.Contracts.Tokens;
-using Evvovik.Galdedor.SlidaCore.Contracts.TokenCommon;
+using Evvovik.Sidexis.SlidaCore.Contracts.Tokens;
+using Evvovik.Sidexis.SlidaCore.Contracts.TokenCommon;
 
 
-namespace Evvovik.Galdedor.SlidaCore.Tokens
+namespace Evvovik.Sidexis.SlidaCore.Tokens
 {
     /// <summary>
     /// defect token data object
     /// </summary>
-    public class DefectToken : SlidaTokenBase, IDefectToken
+    public partial class DefectToken : SlidaTokenBase, IDefectToken
     {
         private ISlidaToken token = null;
         private string errorMessage = null;

@@ -1,17 +1,17 @@
-using Evvovik.Galdedor.SlidaCore.Contracts.Tokens;
-using Evvovik.Galdedor.SlidaCore.TokenCommon;
-using Evvovik.Galdedor.SlidaCore.Contracts.TokenCommon;
-using Evvovik.Galdedor.SlidaCore.Extensions;
+using Evvovik.Sidexis.SlidaCore.Contracts.Tokens;
+using Evvovik.Sidexis.SlidaCore.TokenCommon;
+using Evvovik.Sidexis.SlidaCore.Contracts.TokenCommon;
+using Evvovik.Sidexis.SlidaCore.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Evvovik.Galdedor.SlidaCore.Tokens
+namespace Evvovik.Sidexis.SlidaCore.Tokens
 {
     /// <summary>
     /// Baseclass for all slida tokens.
     /// </summary>
-    public abstract class SlidaTokenBase : ISlidaToken
+    public abstract partial class SlidaTokenBase : ISlidaToken
     {
         /// <summary>
         /// Filled by derived classes. The list position is the field index used by Populate and the

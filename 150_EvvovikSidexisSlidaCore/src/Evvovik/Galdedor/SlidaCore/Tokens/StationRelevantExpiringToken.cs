@@ -1,10 +1,10 @@
-using Evvovik.Galdedor.SlidaCore.Contracts.Tokens;
-using Evvovik.Galdedor.SlidaCore.Contracts.TokenCommon;
-using Evvovik.Galdedor.SlidaCore.TokenCommon;
+using Evvovik.Sidexis.SlidaCore.Contracts.Tokens;
+using Evvovik.Sidexis.SlidaCore.Contracts.TokenCommon;
+using Evvovik.Sidexis.SlidaCore.TokenCommon;
 using System;
 using System.Collections.Generic;
 
-namespace Evvovik.Galdedor.SlidaCore.Tokens
+namespace Evvovik.Sidexis.SlidaCore.Tokens
 {
     public class StationRelevantExpiringToken : SlidaTokenBase, IExpiringToken, IStationRelevantToken
     {

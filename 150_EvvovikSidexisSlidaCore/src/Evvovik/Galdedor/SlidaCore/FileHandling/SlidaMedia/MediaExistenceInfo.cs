@@ -1,4 +1,4 @@
-namespace Evvovik.Galdedor.SlidaCore.FileHandling.SlidaMedia
+namespace Evvovik.Sidexis.SlidaCore.FileHandling.SlidaMedia
 {
     public enum MediaExistenceInfo
     {
