@@ -1,7 +1,9 @@
 namespace VelnoLin.Business.MediaManagement.Contracts
 {
     /// <summary>
-    /// How volume data is compressed for transfer from the media service.
+    /// How volume data is compressed for transfer from the media service. The loader still uses
+    /// the older names (DontAggregateData, DeflateStream, WmpStreamStreamMemoryCollection); they
+    /// stand for the same values.
     /// </summary>
     public enum CompressionMode
     {
@@ -12,5 +14,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts
 
         /// <summary>Strong: each slice as a JPEG XR image.</summary>
         MsJpegXr = 2,
+
+        DontAggregateData = None,
+
+        DeflateStream = ShiftEraseZeroes,
+
+        WmpStreamStreamMemoryCollection = MsJpegXr,
     }
 }

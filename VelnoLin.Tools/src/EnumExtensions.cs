@@ -38,6 +38,15 @@ namespace VelnoLin.Tools
             return Enum.TryParse(value.Trim(), true, out TEnum result) && IsDefinedOrFlags(result) ? result : defaultValue;
         }
 
+        /// <summary>
+        /// Same rules as <see cref="ToEnum{TEnum}(string, TEnum)"/>: a member name (any case) or number
+        /// of <typeparamref name="TEnum"/>, else <paramref name="defaultValue"/> for null, empty or unknown text.
+        /// </summary>
+        public static TEnum ToEnumWithDefault<TEnum>(this string value, TEnum defaultValue) where TEnum : struct
+        {
+            return value.ToEnum(defaultValue);
+        }
+
         private static bool IsDefinedOrFlags<TEnum>(TEnum value) where TEnum : struct
         {
             var type = typeof(TEnum);

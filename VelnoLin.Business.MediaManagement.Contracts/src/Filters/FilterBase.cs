@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Tools.ParameterTypeSystem;
 using VelnoLin.Tools.TypeMapping;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.Filters
@@ -21,6 +22,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Filters
         protected TData OutputModel { get; private set; }
 
         public bool IsActive { get; set; } = true;
+
+        /// <summary>
+        /// Set by each filter's constructor (at least its display name).
+        /// </summary>
+        public MetaType FilterParameters { get; protected set; }
 
         public void SetInput(object input)
         {

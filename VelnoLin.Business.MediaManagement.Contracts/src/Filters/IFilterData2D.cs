@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Tools.Extensions.Media;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.Filters
 {
@@ -14,6 +15,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Filters
         uint Height { get; set; }
 
         uint Stride { get; set; }
+
+        PixelColorFormat Format { get; set; }
 
         uint MaxGrayValue { get; }
     }

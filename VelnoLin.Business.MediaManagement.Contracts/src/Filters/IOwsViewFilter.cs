@@ -1,4 +1,6 @@
 
+using VelnoLin.Tools.ParameterTypeSystem;
+
 namespace VelnoLin.Business.MediaManagement.Contracts.Filters
 {
     /// <summary>
@@ -7,6 +9,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Filters
     public interface IOwsViewFilter
     {
         bool IsActive { get; set; }
+
+        /// <summary>
+        /// The filter's display name and the parameters a generic editor can adjust.
+        /// </summary>
+        MetaType FilterParameters { get; }
 
         void SetInput(object input);
 

@@ -72,6 +72,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
 
         bool IsInitial { get; set; }
 
+        /// <summary>
+        /// True when the medium was imported again (a file already imported before); null when unknown.
+        /// </summary>
+        bool? IsReimport { get; set; }
+
         bool IsLoaded { get; set; }
 
         bool IsOutsourced { get; }

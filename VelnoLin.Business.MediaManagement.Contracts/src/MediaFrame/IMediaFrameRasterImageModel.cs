@@ -1,5 +1,6 @@
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
+using VelnoLin.Tools.Extensions.Media.Contracts;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame
 {
@@ -21,5 +22,9 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame
         void RotateByAngle(double angle);
 
         void RotateMediaFrameByAngle(double angle);
+
+        bool CanMirror(AxisAligned2DMirroring mirroring);
+
+        void Mirror(AxisAligned2DMirroring mirroring);
     }
 }
