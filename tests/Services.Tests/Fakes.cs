@@ -8,11 +8,11 @@ using VelnoLin.Services.Notifications.Contract;
 namespace Services.Tests
 {
     /// <summary>Test double: a logger that drops everything.</summary>
-    internal sealed class NullLogger : ILogger
+    internal class NullLogger : ILogger
     {
         public bool IsDebugEnabled => false;
         public bool IsErrorEnabled => false;
-        public bool IsInfoEnabled => false;
+        public virtual bool IsInfoEnabled => false;
         public bool IsWarnEnabled => false;
         public void Debug(object message, Exception exception) { }
         public void Debug(object message) { }
@@ -28,8 +28,8 @@ namespace Services.Tests
         public void ErrorFormat(string format, object arg0, object arg1) { }
         public void ErrorFormat(string format, object arg0) { }
         public void ErrorFormat(string format, params object[] args) { }
-        public void Info(object message, Exception exception) { }
-        public void Info(object message) { }
+        public virtual void Info(object message, Exception exception) { }
+        public virtual void Info(object message) { }
         public void InfoFormat(IFormatProvider provider, string format, params object[] args) { }
         public void InfoFormat(string format, object arg0, object arg1, object arg2) { }
         public void InfoFormat(string format, object arg0, object arg1) { }

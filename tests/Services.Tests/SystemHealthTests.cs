@@ -213,41 +213,12 @@ namespace Services.Tests
     }
 
     /// <summary>Test double: a logger that keeps the info lines.</summary>
-    internal sealed class RecordingLogger : ILogger
+    internal sealed class RecordingLogger : NullLogger
     {
         public readonly List<string> Lines = new List<string>();
 
-        public bool IsDebugEnabled => true;
-        public bool IsErrorEnabled => true;
-        public bool IsInfoEnabled => true;
-        public bool IsWarnEnabled => true;
-        public void Debug(object message, Exception exception) { }
-        public void Debug(object message) { }
-        public void DebugFormat(IFormatProvider provider, string format, params object[] args) { }
-        public void DebugFormat(string format, object arg0, object arg1, object arg2) { }
-        public void DebugFormat(string format, object arg0, object arg1) { }
-        public void DebugFormat(string format, object arg0) { }
-        public void DebugFormat(string format, params object[] args) { }
-        public void Error(object message, Exception exception) { }
-        public void Error(object message) { }
-        public void ErrorFormat(IFormatProvider provider, string format, params object[] args) { }
-        public void ErrorFormat(string format, object arg0, object arg1, object arg2) { }
-        public void ErrorFormat(string format, object arg0, object arg1) { }
-        public void ErrorFormat(string format, object arg0) { }
-        public void ErrorFormat(string format, params object[] args) { }
-        public void Info(object message, Exception exception) => Lines.Add(message?.ToString());
-        public void Info(object message) => Lines.Add(message?.ToString());
-        public void InfoFormat(IFormatProvider provider, string format, params object[] args) { }
-        public void InfoFormat(string format, object arg0, object arg1, object arg2) { }
-        public void InfoFormat(string format, object arg0, object arg1) { }
-        public void InfoFormat(string format, object arg0) { }
-        public void InfoFormat(string format, params object[] args) { }
-        public void Warn(object message, Exception exception) { }
-        public void Warn(object message) { }
-        public void WarnFormat(IFormatProvider provider, string format, params object[] args) { }
-        public void WarnFormat(string format, object arg0, object arg1, object arg2) { }
-        public void WarnFormat(string format, object arg0, object arg1) { }
-        public void WarnFormat(string format, object arg0) { }
-        public void WarnFormat(string format, params object[] args) { }
+        public override bool IsInfoEnabled => true;
+        public override void Info(object message, Exception exception) => Lines.Add(message?.ToString());
+        public override void Info(object message) => Lines.Add(message?.ToString());
     }
 }
