@@ -4,7 +4,6 @@ namespace Evvovik.Quatato.Domain
 
     using VelnoLin.Infrastructure.Core.Weak;
 
-    using Evvovik.Quatato.TiedItems;
 
 	/// <summary>
 	/// Notifies to add a control point in a target.

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using System.Windows.Media.Media3D;
-using VelnoLin.Tools.Diagnostics;
 using Evvovik.Quatato.Domain.Measurement;
 using Evvovik.Quatato.Domain.Properties;
 

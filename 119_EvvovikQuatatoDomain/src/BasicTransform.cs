@@ -12,6 +12,11 @@ namespace Evvovik.Quatato.Domain
     {
         private Transformation m_CurrentTransform;
 
+        public BasicTransform(Transformation transformation)
+        {
+            m_CurrentTransform = transformation;
+        }
+
         #region Public accessors
 
         /// <summary>

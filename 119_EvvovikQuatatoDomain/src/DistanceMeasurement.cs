@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Media.Media3D;
-using VelnoLin.Tools.Diagnostics;
 using Evvovik.Quatato.Domain.Measurement;
 
 namespace Evvovik.Quatato.Domain

@@ -73,6 +73,11 @@ namespace Evvovik.Quatato.Domain
 
         #region Contructors
 
+        protected ReadOnlyControlPointCollection()
+            : this(new List<Point3D>())
+        {
+        }
+
         public ReadOnlyControlPointCollection(IEnumerable<Point3D> positions)
         {
             ControlPoints = new List<ControlPoint>();

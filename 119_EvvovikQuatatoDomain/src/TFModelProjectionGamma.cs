@@ -12,6 +12,14 @@ namespace Evvovik.Quatato.Domain
         private readonly IList<TransferFuncElementGray> tfElements;
         private readonly double _gamma;
 
+        public TFModelProjectionGamma(double lowerValue, double upperValue, double gamma)
+        {
+            tfElements = new List<TransferFuncElementGray>();
+            LowerValue = lowerValue;
+            UpperValue = upperValue;
+            _gamma = gamma;
+        }
+
         public double LowerValue { get; set; }
         public double UpperValue { get; set; }
 

@@ -14,6 +14,13 @@ namespace Evvovik.Quatato.Domain
         private double gamma;
         private double endValue;
 
+        public TransferFuncElementGrayGamma(double left, double right, double gamma, double endValue)
+            : base(left, right)
+        {
+            Gamma = gamma;
+            EndValue = endValue;
+        }
+
         /// <summary>
         /// Gets or sets the gamma.
         /// </summary>

@@ -62,11 +62,11 @@ namespace Evvovik.Quatato.Domain
             {
                 // CombineUnique adds a handler at most once, so subscribing twice raises the event
                 // only once per call.
-                _userInputRequestFinished = OwsWeakMulticastDelegate<OwsWeakMulticastDelegate>.CombineUnique(_userInputRequestFinished, value);
+                _userInputRequestFinished = OwsWeakMulticastDelegate.CombineUnique(_userInputRequestFinished, value);
             }
             remove
             {
-                _userInputRequestFinished = OwsWeakMulticastDelegate<OwsWeakMulticastDelegate>.Remove(_userInputRequestFinished, value);
+                _userInputRequestFinished = OwsWeakMulticastDelegate.Remove(_userInputRequestFinished, value);
             }
         }
 

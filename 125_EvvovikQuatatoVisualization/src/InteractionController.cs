@@ -54,6 +54,23 @@ namespace Evvovik.Quatato.Visualization
 
         #endregion
 
+        /// <summary>
+        /// The root interactor group of <paramref name="scene"/>. It re-sorts its interactors when
+        /// the interactor priorities change and works off the queued input events whenever the
+        /// render engine changes its rendering state.
+        /// </summary>
+        public InteractionController(Scene scene)
+            : base(new PriorityInfo(0.0), scene)
+        {
+            _inputEventsList = new List<InputEvent>();
+            _touchEventDict = new Dictionary<int, List<TouchEvent>>();
+            _prioritiesUpdatedHandler = new WeakEventHandler(Interactors_PrioritiesUpdatedEvent);
+            _sharedInteractionContextChangedHandler = new WeakEventHandler(InteractionContext_InteractionContextChanged);
+            _renderingStateChangingHandler = new WeakEventHandler<RenderingStateChangingEventArgs>(RenderEngine_RenderingStateChanging);
+            Priorities.Interactors.PrioritiesUpdatedEvent += _prioritiesUpdatedHandler;
+            RenderEngine.RenderingStateChanging += _renderingStateChangingHandler;
+        }
+
         #region Properties
 
         /// <summary>
@@ -253,6 +270,51 @@ namespace Evvovik.Quatato.Visualization
             }
 
             ProcessEventList();
+        }
+
+        /// <summary>
+        /// Takes all queued mouse, key and touch events out of the queues and dispatches them in
+        /// the order they arrived (by time stamp), flagging the scene's rendering as busy with
+        /// events meanwhile.
+        /// </summary>
+        private void ProcessEventList()
+        {
+            var events = new List<InputEvent>();
+            lock (_inputEventsList)
+            {
+                events.AddRange(_inputEventsList);
+                _inputEventsList.Clear();
+            }
+
+            lock (_touchEventDict)
+            {
+                foreach (var touchEvents in _touchEventDict.Values)
+                {
+                    events.AddRange(touchEvents);
+                    touchEvents.Clear();
+                }
+            }
+
+            if (events.Count == 0)
+            {
+                return;
+            }
+
+            events.Sort((a, b) => a.TimeStamp.CompareTo(b.TimeStamp));
+
+            var rendering = MyScene.Rendering;
+            rendering.IsProcessingEvents = true;
+            try
+            {
+                foreach (var e in events)
+                {
+                    ProcessEvent(e, out _);
+                }
+            }
+            finally
+            {
+                rendering.IsProcessingEvents = false;
+            }
         }
 
         private void ProcessEvent(InputEvent e, out bool responsibleInteractorFound)

@@ -38,7 +38,7 @@ namespace Evvovik.Quatato.Visualization
             : base()
         {
             // The cursor starts as the arrow, so a state made without a cursor still yields one.
-            _mCursor = () => Cursors.Arrow;
+            _mCursor = () => System.Windows.Input.Cursors.Arrow;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Evvovik.Quatato.Visualization
             {
                 // With no current state, the arrow is shown. Otherwise the state's cursor factory
                 // is returned, not a cursor.
-                return StateMachine.CurrentState == null ? () => Cursors.Arrow : StateMachine.CurrentState.Cursor;
+                return StateMachine.CurrentState == null ? () => System.Windows.Input.Cursors.Arrow : StateMachine.CurrentState.Cursor;
             }
         }
 

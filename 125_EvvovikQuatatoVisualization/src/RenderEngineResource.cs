@@ -1,6 +1,5 @@
 using System;
 
-using Evvovik.Quatato.Domain.Properties;
 
 namespace Evvovik.Quatato.Visualization {
   /// <summary>

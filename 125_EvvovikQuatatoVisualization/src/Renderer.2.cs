@@ -1,4 +1,3 @@
-using Evvovik.Quatato.Visualization.Events;
 
 namespace Evvovik.Quatato.Visualization
 {

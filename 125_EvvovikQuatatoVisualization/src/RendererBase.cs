@@ -1,4 +1,3 @@
-using Evvovik.Quatato.Domain.Properties;
 using System;
 
 namespace Evvovik.Quatato.Visualization {

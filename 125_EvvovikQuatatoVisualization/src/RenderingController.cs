@@ -16,6 +16,18 @@ namespace Evvovik.Quatato.Visualization
 
         private readonly WeakEventHandler _prioritiesUpdatedHandler;
 
+        /// <summary>
+        /// The root renderer group of <paramref name="scene"/>; enabled, and re-sorted whenever
+        /// the renderer priorities change.
+        /// </summary>
+        public RenderingController(Scene scene)
+            : base(new PriorityInfo(0.0), scene)
+        {
+            Enabled = true;
+            _prioritiesUpdatedHandler = new WeakEventHandler(Renderers_PrioritiesUpdatedEvent);
+            Priorities.Renderers.PrioritiesUpdatedEvent += _prioritiesUpdatedHandler;
+        }
+
         public override void Finish()
         {
             if (m_Device == null)

@@ -10,6 +10,13 @@ namespace Evvovik.Quatato.Visualization
         /// <summary>
         /// The scene drawn.
         /// </summary>
+        public RenderingStateChangingEventArgs(RenderingState state, Scene scene, TimeSpan logicalTime)
+        {
+            State = state;
+            Scene = scene;
+            LogicalTime = logicalTime;
+        }
+
         public Scene Scene { get; private set; }
         /// <summary>
         /// The logical time at which the Rendering event occurred.

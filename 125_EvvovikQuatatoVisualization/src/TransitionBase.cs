@@ -8,6 +8,11 @@ namespace Evvovik.Quatato.Visualization
     {
         private State m_NextState;
 
+        protected TransitionBase(State nextState)
+        {
+            m_NextState = nextState;
+        }
+
         internal abstract bool CanExecute(InputEvent e);
 
         internal abstract void ExecuteHandler(InputEvent e);

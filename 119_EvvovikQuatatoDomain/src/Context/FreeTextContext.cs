@@ -1,7 +1,6 @@
 using System;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Weak;
-using Evvovik.Quatato.Domain.Core.Context.User;
 using Evvovik.Quatato.Utilities;
 
 namespace Evvovik.Quatato.Domain.Context

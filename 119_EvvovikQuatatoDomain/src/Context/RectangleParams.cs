@@ -29,7 +29,7 @@ namespace Evvovik.Quatato.Domain.Context
         /// Starts as null, so readers must allow for no original plane until a caller assigns one.
         /// Nothing here sets it from GetProjectionPlane.
         /// </summary>
-        private OrientedPlane _originalProjectionPlane = null;
+        private OrientedPlane _originalProjectionPlane;
         #endregion
         #region Properties
         /// <summary>

@@ -14,6 +14,16 @@ namespace Evvovik.Quatato.Domain.Measurement
 
         public abstract string MeasurementText { get; }
 
+        protected PointBasedMeasurement(int maxControlPoints)
+            : this(maxControlPoints, new List<Point3D>())
+        {
+        }
+
+        protected PointBasedMeasurement(int maxControlPoints, Point3D initialPosition)
+            : this(maxControlPoints, new[] { initialPosition })
+        {
+        }
+
         protected PointBasedMeasurement(int maxControlPoints, IEnumerable<Point3D> positions)
             : base(positions)
         {

@@ -64,11 +64,11 @@ namespace Evvovik.Quatato.Visualization.Cursors
         /// <summary>
         /// Gets the freetext annotation strongCursor.
         /// </summary>
-        public static Cursor ActiveFreeTextAnnotation => Cursors.IBeam;
+        public static Cursor ActiveFreeTextAnnotation => System.Windows.Input.Cursors.IBeam;
         /// <summary>
         /// Gets the inactive freetext annotation strongCursor.
         /// </summary>
-        public static Cursor InactiveFreeTextAnnotation => Cursors.No;
+        public static Cursor InactiveFreeTextAnnotation => System.Windows.Input.Cursors.No;
         /// <summary>
         /// Gets the open hand strongCursor.
         /// </summary>
@@ -139,7 +139,7 @@ namespace Evvovik.Quatato.Visualization.Cursors
             ActiveReferenceMeasurement = LoadCursor("resources/cursors/cursor_reference_2_active.cur");
             // This uses a stock system cursor and needs no resource, so it cannot hit the
             // fallback.
-            NotAllowedInteraction = Cursors.No;
+            NotAllowedInteraction = System.Windows.Input.Cursors.No;
         }
     }
 }

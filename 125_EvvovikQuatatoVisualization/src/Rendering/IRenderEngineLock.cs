@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Threading;
-using Evvovik.Quatato.Core;
 
 namespace Evvovik.Quatato.Visualization.Rendering
 {

@@ -27,6 +27,14 @@ namespace VelnoLin.Infrastructure.Core.Weak
         /// </summary>
         public bool IsAlive => _targetReference == null || _targetReference.IsAlive;
 
+        /// <summary>
+        /// The handler to attach to an event; the event then holds this wrapper, not the target.
+        /// </summary>
+        public static implicit operator EventHandler<TEventArgs>(WeakEventHandler<TEventArgs> weakHandler)
+        {
+            return weakHandler == null ? null : new EventHandler<TEventArgs>(weakHandler.Handler);
+        }
+
         public void Handler(object sender, TEventArgs e)
         {
             if (_targetReference == null)

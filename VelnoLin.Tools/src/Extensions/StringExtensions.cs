@@ -2,13 +2,13 @@ namespace VelnoLin.Tools.Extensions
 {
     public static class StringExtensions
     {
-        /// <summary>Extension form of <see cref="string.IsNullOrEmpty(string)"/>.</summary>
-        public static bool IsNullOrEmpty(this string value)
+        /// <summary>Same as <see cref="string.IsNullOrEmpty(string)"/> (the extension form is VelnoLin.Tools.StringExtensions).</summary>
+        public static bool IsNullOrEmpty(string value)
         {
             return string.IsNullOrEmpty(value);
         }
 
-        /// <summary>Negation of <see cref="IsNullOrEmpty(string)"/>.</summary>
+        /// <summary>True if <paramref name="value"/> is neither null nor empty.</summary>
         public static bool IsNotNullOrEmpty(this string value)
         {
             return !string.IsNullOrEmpty(value);
