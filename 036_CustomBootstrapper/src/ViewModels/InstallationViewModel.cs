@@ -60,7 +60,7 @@ namespace CustomBootstrapper.ViewModels
             ViewerBootstrapperApplication.Model.Bootstrapper.DetectBegin += this.DetectBegin;
             // This handler only logs the related bundle; it does not change detect or install
             // state.
-            ViewerBootstrapperApplication.Model.Bootstrapper.DetectRelatedBundle += this.DetectedRelatedBundle;
+            ViewerBootstrapperApplication.Model.Bootstrapper.DetectRelatedBundle += DetectedRelatedBundle;
             ViewerBootstrapperApplication.Model.Bootstrapper.DetectComplete += this.DetectComplete;
 
             ViewerBootstrapperApplication.Model.Bootstrapper.PlanPackageBegin += this.PlanPackageBegin;

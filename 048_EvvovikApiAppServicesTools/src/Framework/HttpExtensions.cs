@@ -103,12 +103,30 @@ namespace Evvovik.Api.AppServicesTools.Framework
         /// <summary>
         /// The stream is owned by the response content and must stay open until the reply is sent.
         /// </summary>
-        public static HttpResponseMessage CreateResponse(System.IO.Stream stream, string mimeType = "application/octet-stream")
+        public static HttpResponseMessage CreateResponse(this System.IO.Stream stream, string mimeType = "application/octet-stream")
         {
             var response = new HttpResponseMessage();
             response.Content = new StreamContent(stream);
             response.Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(mimeType);
             response.StatusCode = HttpStatusCode.OK;
+            return response;
+        }
+
+        /// <summary>
+        /// As <see cref="CreateResponse(System.IO.Stream, string)"/>; with a <paramref name="fileName"/> the
+        /// reply is marked as an attachment of that name, so clients save it under the name.
+        /// </summary>
+        public static HttpResponseMessage CreateResponse(this ApiController apiController, System.IO.Stream stream, string mimeType = "application/octet-stream", string fileName = null)
+        {
+            var response = CreateResponse(stream, mimeType);
+            if (!string.IsNullOrEmpty(fileName))
+            {
+                response.Content.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue("attachment")
+                {
+                    FileName = fileName
+                };
+            }
+
             return response;
         }
     }

@@ -8,12 +8,12 @@ namespace VelnoLin.Tools.Extensions
         public const double DefaultEpsilon = 1e-9;
 
         /// <summary>True if the two values differ by at most <see cref="DefaultEpsilon"/> (absolute) or relatively.</summary>
-        public static bool AlmostEqual(double value, double other)
+        public static bool AlmostEqual(this double value, double other)
         {
             return AlmostEqual(value, other, DefaultEpsilon);
         }
 
-        public static bool AlmostEqual(double value, double other, double epsilon)
+        public static bool AlmostEqual(this double value, double other, double epsilon)
         {
             if (value.Equals(other))
                 return true;

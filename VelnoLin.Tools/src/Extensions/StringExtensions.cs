@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+
 namespace VelnoLin.Tools.Extensions
 {
     public static class StringExtensions
@@ -12,6 +15,15 @@ namespace VelnoLin.Tools.Extensions
         public static bool IsNotNullOrEmpty(this string value)
         {
             return !string.IsNullOrEmpty(value);
+        }
+    }
+
+    public static class EnumerableEmptinessExtensions
+    {
+        /// <summary>True if <paramref name="source"/> has at least one element.</summary>
+        public static bool IsNotNullOrEmpty<T>(this IEnumerable<T> source)
+        {
+            return source != null && source.Any();
         }
     }
 }
