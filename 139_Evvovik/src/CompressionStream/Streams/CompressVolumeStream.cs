@@ -11,7 +11,7 @@ namespace CompressionStream.Streams;
 /// It will start NumberOfCompressionThreads (default: 4) threads for compressing the slices and one reading thread.
 /// This means a total of sliceSize * (NumberOfOutputBuffers + NumberOfPreloadedSlice + NumberOfCompressionThreads) is needed in the worst case, but normaly alot less.
 /// </summary>
-public class CompressVolumeStream : ReadOnlyStreamBase
+public partial class CompressVolumeStream : ReadOnlyStreamBase
 {
     /// <summary>
     /// Finished compressed slices keyed by frame index, so slices that complete out of order are

@@ -6,7 +6,6 @@ using VelnoLin.Business.MediaManagement.Contracts.Filters;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.Model.Contracts.ExternalMetadata;
 using VelnoLin.Infrastructure.Core.Assertions;
-using VelnoLin.Infrastructure.Core.Extensions;
 using Evvovik.MediaStorage.RawInfo;
 
 namespace Evvovik.MediaStorage

@@ -19,7 +19,7 @@ namespace Evvovik.MediaStorage
     /// Wraps one raw acquisition record and exposes it as a uniform IAcquisitionInfo.
     /// RawAcquisitionInfo keeps the object it came from.
     /// </summary>
-    public class AcquisitionInfoSource : IAcquisitionInfoSource
+    public partial class AcquisitionInfoSource : IAcquisitionInfoSource
     {
         private readonly object _rawAcquisitionInfo;
         private readonly AcquisitionInfo _acquisitionInfo;

@@ -7,6 +7,7 @@ using VelnoLin.Tools.MediaFileIO;
 using VelnoLin.Tools.MediaFileIO.Tiff;
 using Evvovik.MediaStorage.RawInfo;
 using Evvovik.MediaStorage.Tools;
+using Evvovik.MediaStorage.Save;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -75,7 +76,7 @@ namespace Evvovik.MediaStorage
             return !message.Equals("Warning: non-standard JFXX segment", StringComparison.InvariantCultureIgnoreCase);
         }
 
-		public static TiffData GetFixedBitmap(MemoryStream memoryStream, bool forceEvvovikTiff)
+		public static TiffData GetFixedBitmap(this MemoryStream memoryStream, bool forceEvvovikTiff)
 		{
 			var error = false;
 			var isOjpeg = false;
@@ -233,7 +234,7 @@ namespace Evvovik.MediaStorage
 			return retVal;
 		}
 
-		public static bool HasEvvovikManufacturer(DicomReader dicomReader)
+		public static bool HasEvvovikManufacturer(this DicomReader dicomReader)
 		{
 			var manufacturer = dicomReader.DicomMediaInfo.Manufacturer;
 			// Case-insensitive prefix match; a null manufacturer yields false.

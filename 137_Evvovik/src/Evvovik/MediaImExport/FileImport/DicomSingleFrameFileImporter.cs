@@ -32,6 +32,7 @@ using Evvovik.MediaStorage;
 using Evvovik.MediaStorage.ExternalLegacyMetadata;
 using Evvovik.MediaStorage.RawInfo;
 using Evvovik.MediaStorage.Tools;
+using Evvovik.MediaStorage.Save;
 
 namespace Evvovik.MediaImExport.FileImport
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using VelnoLin.Tools.Xml;
+using VelnoLin.Tools.Extensions;
 using Evvovik.MediaStorage.ExternalLegacyMetadata;
 using System.Xml.XPath;
 using FreeImageAPI;

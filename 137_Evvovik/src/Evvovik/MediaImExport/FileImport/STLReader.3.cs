@@ -4,6 +4,7 @@ using System.IO;
 using System.Windows.Media.Media3D;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Types;
+using VelnoLin.Tools.Extensions;
 
 namespace Evvovik.MediaImExport.FileImport
 {

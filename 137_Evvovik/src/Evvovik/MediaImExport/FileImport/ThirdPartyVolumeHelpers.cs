@@ -15,9 +15,9 @@ using VelnoLin.Resources.Enums;
 
 namespace Evvovik.MediaImExport.FileImport
 {
-    public class ThirdPartyVolumeHelpers
+    public static class ThirdPartyVolumeHelpers
     {
-        public static MediaInfo ToMediaInfo(ThirdPartyReader thirdPartyReader, MediaDescription description)
+        public static MediaInfo ToMediaInfo(this ThirdPartyReader thirdPartyReader, MediaDescription description)
         {
             // Voxel size is computed three times with identical arguments and only one axis taken
             // each time, so the three calls must be kept in step.

@@ -10,7 +10,6 @@ using VelnoLin.Business.UserManagement.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.MediaFileIO;
 using VelnoLin.Tools.MediaFileIO.Tiff;
-using VelnoLin.Tools.MediaFileIO.ExifTags;
 using Evvovik.MediaStorage;
 
 namespace Evvovik.MediaImExport.FileImport

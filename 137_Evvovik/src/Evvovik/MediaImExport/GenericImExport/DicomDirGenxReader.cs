@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.Contracts;
 using VelnoLin.Tools.MediaFileIO;
+using Evvovik.MediaImExport.FileImport.Directory;
 using Evvovik.MediaImExport.FileImport.DicomDir;
 using Evvovik.MediaImExport.GenericImExport.Import;
 

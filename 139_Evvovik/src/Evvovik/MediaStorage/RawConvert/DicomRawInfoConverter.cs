@@ -6,6 +6,7 @@ using VelnoLin.Tools.Types;
 using VelnoLin.Tools.Xml;
 using Evvovik.MediaStorage.RawInfo;
 using Evvovik.MediaStorage.Tools;
+using Evvovik.MediaStorage.Save;
 using System;
 using System.Globalization;
 using System.IO;

@@ -12,7 +12,6 @@ using VelnoLin.Tools.MediaFileIO;
 using VelnoLin.Tools.MediaFileIO.Tiff;
 using VelnoLin.Tools.Types;
 using Evvovik.MediaStorage.RawInfo;
-using Evvovik.MediaStorage.RawManager;
 using Evvovik.MediaStorage.Tools;
 
 namespace Evvovik.MediaStorage.RawConvert;

@@ -25,7 +25,7 @@ namespace Evvovik.MediaStorage.RawConvert
         /// <summary>
         /// Parses auto corr values from previous frame processing
         /// </summary>
-        public static AutoCorrModel ParseAutoCorr(string encoded)
+        public static AutoCorrModel ParseAutoCorr(this string encoded)
         {
             if (string.IsNullOrEmpty(encoded))
             {
@@ -112,7 +112,7 @@ namespace Evvovik.MediaStorage.RawConvert
             return new AutoCorrModel(1, filterIndices, linLogString, externSharpness, frameAreaString, maxGry, brightnessString);
         }
 
-        internal static SpatialInformation BuildSpatialInformationFromLibParams(XContainer libParams)
+        internal static SpatialInformation BuildSpatialInformationFromLibParams(this XContainer libParams)
         {
             var rotationCenter = TryGetVector3D(libParams, "RotationCenterX", "RotationCenterY", "RotationCenterZ");
             var origin = TryGetVector3D(libParams, "CenterX", "CenterY", "CenterZ");
@@ -127,7 +127,7 @@ namespace Evvovik.MediaStorage.RawConvert
         }
 
         [SuppressMessage("Microsoft.Reliability", "CA2000:Dispose objects before losing scope", Justification = "The PngInfoEntry will be returned from this method and will be disposed of along with the Mediaframe")]
-        internal static IFilterHandle ProcessEvvovikPrivateTag(GeneralAcquisitionInfo generalAcquisitionInfo, string ngDevicePluginData, string ngDoseValues)
+        internal static IFilterHandle ProcessEvvovikPrivateTag(this GeneralAcquisitionInfo generalAcquisitionInfo, string ngDevicePluginData, string ngDoseValues)
         {
             var deviceData = ngDevicePluginData.ToNgDevicePluginDataObject();
             var filterHandle = deviceData.GetDataFilter();

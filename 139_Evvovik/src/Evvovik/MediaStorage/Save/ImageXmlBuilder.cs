@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using VelnoLin.Business.FindingManagement.Contracts;
-using VelnoLin.Tools.Encoding;
 using VelnoLin.Tools.Extensions.Media.Contracts;
 using VelnoLin.Tools.Xml;
 using Evvovik.MediaStorage.RawConvert;

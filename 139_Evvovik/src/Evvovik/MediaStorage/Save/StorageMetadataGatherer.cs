@@ -3,7 +3,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using NDC.Types;
 using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.MediaFileIO;

@@ -4,6 +4,7 @@ using VelnoLin.Tools.Extensions.Media.Contracts;
 using VelnoLin.Tools.Types;
 using VelnoLin.Tools.MediaFileIO;
 using VelnoLin.Tools.MediaFileIO.DicomTagGroups;
+using DicomTagGroups = VelnoLin.Tools.MediaFileIO.DicomTagGroups;
 
 namespace Evvovik.MediaStorage.Tools
 {

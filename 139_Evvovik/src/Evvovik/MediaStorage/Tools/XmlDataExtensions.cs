@@ -1,11 +1,9 @@
-using VelnoLin.Business.MediaManagement.Metadata;
 using VelnoLin.Tools.Xml;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
-using Evvovik.MediaStorage.Properties;
 
 namespace Evvovik.MediaStorage.Tools
 {

@@ -1,6 +1,8 @@
 using Evvovik.MediaStorage;
+using Evvovik.MediaStorage.Save;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.MediaFileIO;
+using Evvovik.MediaImExport.FileImport.Directory;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,7 +8,7 @@ namespace Evvovik.MediaImExport.FileImport.DicomDir
     /// <summary>
     /// Generator for streams of files.
     /// </summary>
-    public class DirectoryStreamProvider : IDirectoryStreamProvider, IStreamProvider
+    public partial class DirectoryStreamProvider : IDirectoryStreamProvider, IStreamProvider
     {
         private readonly string _filepath;
 

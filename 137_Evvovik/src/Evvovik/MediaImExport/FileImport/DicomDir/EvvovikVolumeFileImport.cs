@@ -5,9 +5,11 @@ namespace Evvovik.MediaImExport.FileImport.DicomDir
     using VelnoLin.Resources.StringTools;
     using VelnoLin.Tools.Cryptography;
     using VelnoLin.Tools.MediaFileIO;
+    using Evvovik.MediaImExport.FileImport.Directory;
     using Evvovik.MediaStorage;
     using Evvovik.MediaStorage.ExternalLegacyMetadata;
     using Evvovik.MediaStorage.RawInfo;
+    using Evvovik.MediaStorage.Save;
     using Evvovik.MediaImExport.GenericImExport;
     using System.Xml.Linq;
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase;

@@ -1,6 +1,7 @@
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Media.Contracts;
 using VelnoLin.Tools.MediaFileIO;
+using Evvovik.MediaImExport.FileImport.Directory;
 using VelnoLin.Tools.Exceptions;
 
 using System;

@@ -6,6 +6,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.Media.Contracts;
 using VelnoLin.Tools.MediaFileIO;
+using Evvovik.MediaImExport.FileImport.Directory;
 using Evvovik.MediaImExport.GenericImExport;
 using System;
 using System.Collections.Generic;
