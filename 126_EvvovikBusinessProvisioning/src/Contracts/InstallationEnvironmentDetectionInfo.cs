@@ -6,6 +6,8 @@ using System.Collections.Generic;
 
 namespace Evvovik.Business.Provisioning.Contracts
 {
+	using MediaShare = VelnoLin.Business.Provisioning.Model.MediaShare;
+
 	public class InstallationEnvironmentDetectionInfo
 	{
 		public int AppServiceUriSslPort { get; set; }

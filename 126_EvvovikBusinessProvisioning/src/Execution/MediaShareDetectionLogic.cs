@@ -6,6 +6,8 @@ using System;
 
 namespace Evvovik.Business.Provisioning.Execution
 {
+    using MediaShare = VelnoLin.Business.Provisioning.Model.MediaShare;
+
     /// <summary>
     /// Defines the logic to detect for an <see cref="MediaShare"/> the securely <see cref="MediaShare"/> pair .
     /// </summary>

@@ -3,6 +3,8 @@ using VelnoLin.Business.Provisioning.Model;
 
 namespace Evvovik.Business.Provisioning.Model
 {
+    using MediaShare = VelnoLin.Business.Provisioning.Model.MediaShare;
+
     /// <summary>
     /// Mutable setup data for a client workstation. Nothing is validated, and unset references stay
     /// null.

@@ -40,6 +40,8 @@ using Evvovik.Installation.MigrationXG;
 
 namespace Evvovik.Business.Provisioning.Model
 {
+    using MediaShare = VelnoLin.Business.Provisioning.Model.MediaShare;
+
     /// <summary>
     /// Wizard model for server provisioning. UpdateFrom detects the mode from the prerequisites.
     /// The wizard steps read and write their settings through the StateData methods. The

@@ -3,6 +3,8 @@ using VelnoLin.Business.Provisioning.Model;
 
 namespace Evvovik.Business.Provisioning.Model
 {
+    using MediaShare = VelnoLin.Business.Provisioning.Model.MediaShare;
+
     /// <summary>
     /// Mutable data for setting up media shares. Arrays and shares stay null until set.
     /// </summary>

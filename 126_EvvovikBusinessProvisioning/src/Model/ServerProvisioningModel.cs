@@ -9,6 +9,8 @@ using Evvovik.Business.Provisioning.Contracts;
 
 namespace Evvovik.Business.Provisioning.Model
 {
+    using MediaShare = VelnoLin.Business.Provisioning.Model.MediaShare;
+
     /// <summary>
     /// Mutable settings collected for server setup. Nothing here validates ports, timeouts or
     /// paths; callers must fill them before use.

@@ -4,6 +4,8 @@ using Evvovik.Business.Provisioning.Model;
 
 namespace Evvovik.Business.Provisioning.StateData
 {
+    using MediaShare = VelnoLin.Business.Provisioning.Model.MediaShare;
+
     /// <summary>
     /// Holds the provisioning mode plus both the normal and the secure media share.
     /// </summary>

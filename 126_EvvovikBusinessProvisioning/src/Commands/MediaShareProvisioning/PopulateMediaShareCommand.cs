@@ -7,6 +7,8 @@ using Evvovik.Provisioning.Common.Resources.Properties;
 
 namespace Evvovik.Business.Provisioning.Commands.MediaShareProvisioning
 {
+    using MediaShare = VelnoLin.Business.Provisioning.Model.MediaShare;
+
     /// <summary>
     /// A data-only command with no behaviour of its own. It brings its own impersonation
     /// credentials and source directory. PublicMediaShareWasLocatedOnRootOfDrive mirrors the

@@ -7,6 +7,8 @@ using Evvovik.Provisioning.Common.Resources.Properties;
 
 namespace Evvovik.Business.Provisioning.Commands.ServerProvisioning
 {
+    using MediaShare = VelnoLin.Business.Provisioning.Model.MediaShare;
+
     /// <summary>
     /// Gathers every port, host name, connection string and media share this configuration step
     /// needs. Int32 ports default to 0 and DateTime to DateTime.MinValue when left unset.

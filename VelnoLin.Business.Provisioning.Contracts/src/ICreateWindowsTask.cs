@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using VelnoLin.Business.Provisioning.Model;
+using VelnoLin.Infrastructure.Advanced.FirewallManagement;
+using VelnoLin.Infrastructure.Advanced.WindowsServiceManagement;
+using VelnoLin.Infrastructure.Core.Credentials;
+using VelnoLin.Infrastructure.Core.IO;
+using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
+using VelnoLin.Services.ProvisioningService.Contracts;
+
+namespace VelnoLin.Business.Provisioning.Contracts
+{
+    /// <summary>
+    /// Describes a scheduled Windows task to create.
+    /// </summary>
+    public interface ICreateWindowsTask
+    {
+        string Name { get; }
+
+        string ExecutingProgram { get; }
+
+        string CommandLineArguments { get; }
+
+        string Account { get; }
+
+        string Password { get; }
+
+        DateTime TimeOfDay { get; }
+
+        short DaysInterval { get; }
+
+        string TaskAuthor { get; }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using VelnoLin.Business.Provisioning.Model;
+using VelnoLin.Infrastructure.Advanced.FirewallManagement;
+using VelnoLin.Infrastructure.Advanced.WindowsServiceManagement;
+using VelnoLin.Infrastructure.Core.Credentials;
+using VelnoLin.Infrastructure.Core.IO;
+using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
+using VelnoLin.Services.ProvisioningService.Contracts;
+
+namespace VelnoLin.Business.Provisioning.Contracts
+{
+    /// <summary>
+    /// Describes the NHibernate configuration file and the database it is to point to.
+    /// </summary>
+    public interface IHibernateConfiguration
+    {
+        string ConfigFile { get; }
+
+        DatabaseDescriptor DatabaseDescriptor { get; }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using VelnoLin.Business.Provisioning.Model;
+using VelnoLin.Infrastructure.Advanced.FirewallManagement;
+using VelnoLin.Infrastructure.Advanced.WindowsServiceManagement;
+using VelnoLin.Infrastructure.Core.Credentials;
+using VelnoLin.Infrastructure.Core.IO;
+using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
+using VelnoLin.Services.ProvisioningService.Contracts;
+
+namespace VelnoLin.Business.Provisioning.Contracts
+{
+    /// <summary>
+    /// Describes an ODBC data source to create or delete.
+    /// </summary>
+    public interface IOdbcDatasource
+    {
+        string Description { get; }
+
+        string ServerUri { get; }
+
+        string Database { get; }
+
+        string Name { get; }
+    }
+}

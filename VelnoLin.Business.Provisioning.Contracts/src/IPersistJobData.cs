@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using VelnoLin.Business.Provisioning.Model;
+using VelnoLin.Infrastructure.Advanced.FirewallManagement;
+using VelnoLin.Infrastructure.Advanced.WindowsServiceManagement;
+using VelnoLin.Infrastructure.Core.Credentials;
+using VelnoLin.Infrastructure.Core.IO;
+using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
+using VelnoLin.Services.ProvisioningService.Contracts;
+
+namespace VelnoLin.Business.Provisioning.Contracts
+{
+    /// <summary>
+    /// Describes the provisioning job record to store.
+    /// </summary>
+    public interface IPersistJobData
+    {
+        string DataServicesRootUrl { get; }
+
+        Guid PackageId { get; }
+
+        ProvisioningJobDescriptor ProvisioningJobDescriptor { get; }
+
+        Guid VersionId { get; }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using VelnoLin.Business.Provisioning.Model;
+using VelnoLin.Infrastructure.Advanced.FirewallManagement;
+using VelnoLin.Infrastructure.Advanced.WindowsServiceManagement;
+using VelnoLin.Infrastructure.Core.Credentials;
+using VelnoLin.Infrastructure.Core.IO;
+using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
+using VelnoLin.Services.ProvisioningService.Contracts;
+
+namespace VelnoLin.Business.Provisioning.Contracts
+{
+    /// <summary>
+    /// Describes the script that creates or updates the database.
+    /// </summary>
+    public interface IPopulateDatabase
+    {
+        string Database { get; }
+
+        string FullyQualifiedInstanceName { get; }
+
+        DatabaseDescriptor MasterDatabaseDescriptor { get; }
+
+        string ScriptFilePath { get; }
+
+        List<VersionDescriptor> SupportedVersions { get; }
+
+        DatabaseDescriptor TargetDatabaseDescriptor { get; }
+
+        VersionDescriptor TargetVersion { get; }
+    }
+}

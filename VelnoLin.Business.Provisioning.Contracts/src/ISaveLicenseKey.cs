@@ -1,0 +1,24 @@
+using System;
+using System.Collections.Generic;
+using VelnoLin.Business.Provisioning.Model;
+using VelnoLin.Infrastructure.Advanced.FirewallManagement;
+using VelnoLin.Infrastructure.Advanced.WindowsServiceManagement;
+using VelnoLin.Infrastructure.Core.Credentials;
+using VelnoLin.Infrastructure.Core.IO;
+using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
+using VelnoLin.Services.ProvisioningService.Contracts;
+
+namespace VelnoLin.Business.Provisioning.Contracts
+{
+    /// <summary>
+    /// Describes a licence key to store.
+    /// </summary>
+    public interface ISaveLicenseKey
+    {
+        UserCredentials ImpersonationUserCredentials { get; }
+
+        string LicenseKey { get; }
+
+        string ConfigurationRoot { get; }
+    }
+}

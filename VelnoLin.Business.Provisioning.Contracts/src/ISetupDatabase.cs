@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using VelnoLin.Business.Provisioning.Model;
+using VelnoLin.Infrastructure.Advanced.FirewallManagement;
+using VelnoLin.Infrastructure.Advanced.WindowsServiceManagement;
+using VelnoLin.Infrastructure.Core.Credentials;
+using VelnoLin.Infrastructure.Core.IO;
+using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
+using VelnoLin.Services.ProvisioningService.Contracts;
+
+namespace VelnoLin.Business.Provisioning.Contracts
+{
+    /// <summary>
+    /// Describes a database to create with its owner and users.
+    /// </summary>
+    public interface ISetupDatabase
+    {
+        DatabaseDescriptor MasterDatabaseDescriptor { get; }
+
+        string DatabaseName { get; }
+
+        string DatabaseOwnerLoginName { get; }
+
+        IReadOnlyCollection<SetupDatabaseUserDescriptor> DatabaseUserAdjustmentDescriptors { get; }
+
+        IReadOnlyCollection<string> UserDropDescriptors { get; }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using VelnoLin.Business.Provisioning.Model;
+using VelnoLin.Infrastructure.Advanced.FirewallManagement;
+using VelnoLin.Infrastructure.Advanced.WindowsServiceManagement;
+using VelnoLin.Infrastructure.Core.Credentials;
+using VelnoLin.Infrastructure.Core.IO;
+using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
+using VelnoLin.Services.ProvisioningService.Contracts;
+
+namespace VelnoLin.Business.Provisioning.Contracts
+{
+    /// <summary>
+    /// Describes the SQL Server logins to recreate or drop.
+    /// </summary>
+    public interface ISqlServerLoginAdjustment
+    {
+        string DefaultDatabaseOwner { get; }
+
+        DatabaseDescriptor MasterDatabaseDescriptor { get; }
+
+        ICollection<SqlServerAccount> ReCreateSqlServerAccounts { get; }
+
+        ICollection<string> DropSqlServerAccounts { get; }
+    }
+}

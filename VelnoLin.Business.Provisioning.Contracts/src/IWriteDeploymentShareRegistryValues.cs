@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using VelnoLin.Business.Provisioning.Model;
+using VelnoLin.Infrastructure.Advanced.FirewallManagement;
+using VelnoLin.Infrastructure.Advanced.WindowsServiceManagement;
+using VelnoLin.Infrastructure.Core.Credentials;
+using VelnoLin.Infrastructure.Core.IO;
+using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
+using VelnoLin.Services.ProvisioningService.Contracts;
+
+namespace VelnoLin.Business.Provisioning.Contracts
+{
+    /// <summary>
+    /// Describes the deployment share registry values to write.
+    /// </summary>
+    public interface IWriteDeploymentShareRegistryValues
+    {
+        string DeploymentShareRegistryValue { get; }
+
+        string DeploymentShare { get; }
+
+        string DeploymentSecureShareRegistryValue { get; }
+
+        string DeploymentSecureShare { get; }
+    }
+}
