@@ -16,5 +16,20 @@ namespace VelnoLin.Business.FindingManagement.Contracts
                 return string.Empty;
             return string.Join(",", regions.Where(r => !string.IsNullOrWhiteSpace(r)).Select(r => r.Trim()).Distinct());
         }
+
+        /// <summary>
+        /// Sets the classic regions of the finding from comma-separated values ("11,12,36"), the form
+        /// <see cref="ToFdiCsv"/> writes: blank entries are dropped, entries trimmed, duplicates removed;
+        /// null or "" leaves the finding without regions.
+        /// </summary>
+        public static void SetAnatomicRegion(this IFindingModel findingModel, string regionsCsv)
+        {
+            findingModel.ClassicRegions = (regionsCsv ?? string.Empty)
+                .Split(',')
+                .Where(r => !string.IsNullOrWhiteSpace(r))
+                .Select(r => r.Trim())
+                .Distinct()
+                .ToList();
+        }
     }
 }

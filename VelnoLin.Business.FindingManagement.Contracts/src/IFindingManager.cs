@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using VelnoLin.Tools;
 
 namespace VelnoLin.Business.FindingManagement.Contracts
 {
@@ -20,5 +21,10 @@ namespace VelnoLin.Business.FindingManagement.Contracts
         Task<int> CountFindingsAsync(int mediaId, CancellationToken cancellationToken = default);
 
         void SaveFindings(IEnumerable<IFindingModel> findingModels);
+
+        /// <summary>
+        /// The findings written for the medium (a media model).
+        /// </summary>
+        IEnumerable<IFindingModel> GetFindingsOfMedia(IIdentifyable media);
     }
 }

@@ -14,7 +14,7 @@ namespace VelnoLin.Business.FindingManagement.Contracts
 
         string Description { get; set; }
 
-        DateTime CreationTimeStamp { get; }
+        DateTime CreationTimeStamp { get; set; }
 
         /// <summary>
         /// The doctor responsible for the finding.
@@ -25,5 +25,10 @@ namespace VelnoLin.Business.FindingManagement.Contracts
         /// The anatomic regions the finding concerns (logical names).
         /// </summary>
         IEnumerable<string> ClassicRegions { get; set; }
+
+        /// <summary>
+        /// The medium (a media model) the finding is written for.
+        /// </summary>
+        IIdentifyable AssociatedMediaBaseModel { get; set; }
     }
 }

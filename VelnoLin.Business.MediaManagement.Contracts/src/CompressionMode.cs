@@ -20,5 +20,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts
         DeflateStream = ShiftEraseZeroes,
 
         WmpStreamStreamMemoryCollection = MsJpegXr,
+
+        NoCompression = None,
+
+        _3D_Volume_Compression_ShiftEraseZeroes = ShiftEraseZeroes,
+
+        _3D_Volume_Compression_WMP = MsJpegXr,
     }
 }

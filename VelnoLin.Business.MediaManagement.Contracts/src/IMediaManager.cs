@@ -13,6 +13,9 @@ namespace VelnoLin.Business.MediaManagement.Contracts
     {
         T GetMediaModel<T>(Guid guid) where T : class, IMediaBaseModel;
 
+        /// <summary>The media model with the given database key.</summary>
+        T GetMediaModel<T>(int key) where T : class, IMediaBaseModel;
+
         bool DoesMediumExist(Guid guid);
 
         IMediaBaseModel LoadTree(IMediaBaseModel mediaBaseModel);

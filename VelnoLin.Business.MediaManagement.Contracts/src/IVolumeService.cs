@@ -14,5 +14,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts
         string TryGetVolumeMainPath(string virtualPath, string fileType);
 
         string GetXGFbpParamsXml(string volumePath);
+
+        /// <summary>Writes the uploaded voxel data as the volume file of its volume model.</summary>
+        void SaveVolume(VolumeUploadMessage volumeUploadMessage);
     }
 }

@@ -32,6 +32,23 @@ namespace VelnoLin.Business.OrderManagement.Contracts
 
         void SaveOrder(IOrderModel orderModel);
 
+        /// <summary>
+        /// A new order (not yet saved) for media imported for the patient.
+        /// </summary>
+        IOrderModel CreateOrderForImport(IPatientModel patientModel, IMediaBaseDescriptorModel orderMediaType, bool isPatientPregnant);
+
+        /// <summary>
+        /// A new order (not yet saved) restored from an export: created at <paramref name="creationTimeStamp"/>,
+        /// with the patient data as they were when it was made.
+        /// </summary>
+        IOrderModel CreateOrderForImportExtended(DateTime creationTimeStamp, IMediaBaseDescriptorModel orderMediaType, IPatientModel patientModel,
+            string patientLastName, bool isPatientPregnant, int weekOfPregnancy);
+
+        /// <summary>
+        /// Stores an order created for an import.
+        /// </summary>
+        void ImportOrder(IOrderModel orderModel);
+
         void SetOrderState(IOrderModel orderModel, OrderState orderState);
 
         /// <summary>

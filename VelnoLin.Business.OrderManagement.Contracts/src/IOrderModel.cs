@@ -15,7 +15,7 @@ namespace VelnoLin.Business.OrderManagement.Contracts
         /// <summary>
         /// The order this one continues, or null.
         /// </summary>
-        Guid? Parent { get; }
+        Guid? Parent { get; set; }
 
         DateTime CreationTimeStamp { get; }
 

@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Business.UserManagement.Contracts;
 
 namespace VelnoLin.Business.PatientManagement.Contracts
 {
@@ -17,6 +18,8 @@ namespace VelnoLin.Business.PatientManagement.Contracts
         IEditableValue<string> CardId { get; }
 
         IEditableValue<bool> IsCardIdExternal { get; }
+
+        IEditableValue<IUserEditModel> AttendingDoctor { get; }
 
         /// <summary>
         /// One value of the patient being edited.

@@ -91,6 +91,16 @@ namespace VelnoLin.Business.PatientManagement.Contracts
         void SavePatientModel(IPatientModel patientModel);
 
         /// <summary>
+        /// An edit model of the patient matching the import info, or of a new patient built from it.
+        /// </summary>
+        IPatientEditModel GetOrCreateFromImportInfo(PatientImportInfo patientImportInfo);
+
+        /// <summary>
+        /// Saves the edited patient, creating it if it is new; returns the saved patient.
+        /// </summary>
+        IPatientModel CreateOrUpdate(IPatientEditModel patientEditModel);
+
+        /// <summary>
         /// Marks the patient deleted.
         /// </summary>
         void DeletePatientModel(IPatientModel patientModel);

@@ -33,6 +33,11 @@ namespace VelnoLin.Business.PatientManagement.Contracts
 
         Sex Sex { get; set; }
 
+        /// <summary>
+        /// The patient's sex as written to exchange formats (the same value as <see cref="Sex"/>).
+        /// </summary>
+        Sex Gender { get; }
+
         DateTime? BirthDate { get; set; }
 
         string Birthplace { get; set; }
@@ -56,6 +61,11 @@ namespace VelnoLin.Business.PatientManagement.Contracts
         int? AttendingDoctorId { get; set; }
 
         IUserModel AttendingDoctorModel { get; set; }
+
+        /// <summary>
+        /// The attending doctor (<see cref="AttendingDoctorModel"/>); null if the patient has none.
+        /// </summary>
+        IUserModel TryGetAttendingDoctor();
 
         /// <summary>
         /// The date of the patient's latest media; null if it has none.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Media.Media3D;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.Acquisition
@@ -22,7 +23,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Acquisition
 
         public string DiaphragmSerial { get; set; }
 
-        public double? ExposureTime { get; set; }
+        public int? ExposureTime { get; set; }
 
         public double? ForheadBrace { get; set; }
 
@@ -32,11 +33,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Acquisition
 
         public string ImageProcessingSoftwareVersion { get; set; }
 
-        public Point3D? IncisalPoint { get; set; }
+        public Vector3D? IncisalPoint { get; set; }
 
-        public Point3D? Origin { get; set; }
+        public Vector3D? Origin { get; set; }
 
-        public Point3D? RotationCenter { get; set; }
+        public Vector3D? RotationCenter { get; set; }
 
         public string Region { get; set; }
 
@@ -48,10 +49,29 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Acquisition
 
         public string Vendor { get; set; }
 
-        public double? XRayTubeCurrent { get; set; }
+        public int? XRayTubeCurrent { get; set; }
 
         public double? XRayTubeVoltage { get; set; }
 
         public OrientationMarkerS41 OrientationMarker { get; set; }
+
+        public PanCurveInfo PanCurveInfo { get; set; }
+
+        public ImageProcessingHints ImageProcessingHints { get; set; } = new ImageProcessingHints();
+
+        public double? TripodPosition { get; set; }
+
+        public double? TempleWidth { get; set; }
+
+        public string JawForm { get; set; }
+
+        public string SequenceID { get; set; }
+
+        /// <summary>The gray value offset of the structures of a volume; null if not recorded.</summary>
+        public double? StructureOffset { get; set; }
+
+        public List<MaterialParameter> MaterialParameter { get; set; } = new List<MaterialParameter>();
+
+        public ExposureQuality ExposureQuality { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using VelnoLin.Business.MediaManagement.Acquisition;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.Acquisition
@@ -8,5 +10,12 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Acquisition
     public interface IAcquisitionInfo
     {
         MediaFrameConfiguration MediaFrameConfiguration { get; }
+
+        GeneralAcquisitionInfo General { get; }
+
+        /// <summary>The data only volumes have; null for other media.</summary>
+        VolumeSpecificAcquisitionInfo VolumeSpecific { get; }
+
+        IReadOnlyList<OrientationMarker> OrientationMarkers { get; }
     }
 }

@@ -14,8 +14,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Acquisition
 
         public int Stride { get; set; }
 
-        public double PhysicalPixelSizeX { get; set; }
+        public double? PhysicalPixelSizeX { get; set; }
 
-        public double PhysicalPixelSizeY { get; set; }
+        public double? PhysicalPixelSizeY { get; set; }
     }
 }

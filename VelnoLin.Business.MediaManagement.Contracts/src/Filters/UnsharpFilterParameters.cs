@@ -18,6 +18,13 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Filters
             Threshold = threshold;
         }
 
+        /// <summary>The five values of a classic filter setting (WWE): both radii, amount, threshold and the mode.</summary>
+        public UnsharpFilterParameters(int radius1, int radius2, int amount, int threshold, int mode)
+            : this(radius1, radius2, amount, threshold)
+        {
+            Mode = mode;
+        }
+
         public string Name => "UnsharpFilter";
 
         public int Radius1 { get; }
@@ -27,5 +34,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Filters
         public int Amount { get; }
 
         public int Threshold { get; }
+
+        public int Mode { get; }
     }
 }

@@ -1,3 +1,5 @@
+using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
+using VelnoLin.Tools.Extensions.Media.Contracts;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
 {
@@ -7,5 +9,10 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
     public interface IAcquisitionInfoSource
     {
         object RawAcquisitionInfo { get; }
+
+        IAcquisitionInfo AcquisitionInfo { get; }
+
+        /// <summary>The image as acquired, before the device's view filters; null if it was not kept.</summary>
+        OwsRasterImage UnfilteredImage { get; }
     }
 }

@@ -15,5 +15,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
         double UniformMeshScalingFactor { get; }
 
         IEnumerable<IMediaBaseModel> GetAllChildrenModels();
+
+        /// <summary>
+        /// Takes over the surfaces read for the case as its children; <paramref name="segmentationThreshold"/>
+        /// is the threshold the surfaces were segmented with.
+        /// </summary>
+        void LoadSurfaces(List<ISurfaceModel> surfaces, double segmentationThreshold);
     }
 }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using System.Windows.Media.Media3D;
 using VelnoLin.Business.MediaManagement.Contracts.CadCam;
+using VelnoLin.Tools.Types;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
 {
@@ -11,8 +11,13 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
     {
         CadCamMeshDescriptor MeshDescriptor { get; set; }
 
-        IList<Point3D> Vertices { get; }
+        /// <summary>The vertices (position and texture coordinate) of the mesh.</summary>
+        IList<Vertex> Vertices { get; }
 
-        IList<int> TriangleIndices { get; }
+        /// <summary>The triangles, each as three indices into <see cref="Vertices"/>.</summary>
+        IList<Triangle> TriangleIndices { get; }
+
+        /// <summary>Takes over imported mesh data, replacing the current triangles and vertices.</summary>
+        void Import(List<Triangle> triangles, List<Vertex> vertices);
     }
 }

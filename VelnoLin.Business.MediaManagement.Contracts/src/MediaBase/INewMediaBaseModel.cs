@@ -1,3 +1,4 @@
+using VelnoLin.Business.OrderManagement.Contracts;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
 {
@@ -6,5 +7,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
     /// </summary>
     public interface INewMediaBaseModel : IMediaBaseModel
     {
+        /// <summary>Assigns the order the medium was acquired for (before it is stored).</summary>
+        void SetOrder(IOrderModel order);
     }
 }

@@ -54,6 +54,12 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
 
         byte[][] GetChunkBuffers();
 
+        /// <summary>All chunks copied end to end into one buffer; check <see cref="VolumeFitsInContinuousBuffer"/> first.</summary>
+        byte[] GetContinuousVolumeBuffer();
+
+        /// <summary>True if all chunks together fit into one array.</summary>
+        bool VolumeFitsInContinuousBuffer();
+
         IntPtr GetChunkPointer(int chunkIndex);
 
         IntPtr[] GetVolumeSlices();
@@ -64,6 +70,12 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
         /// Takes over imported voxel data laid out as volumeHeader describes.
         /// </summary>
         void Import(VolumeHeader volumeHeader, IAcquisitionInfoSource acquisitionInfoSource, byte[] data, bool? isImport = null, string precomputedHash = null);
+
+        /// <summary>
+        /// Takes over imported voxel data; with <paramref name="anonymize"/> the patient data held in
+        /// the acquisition info are not taken over.
+        /// </summary>
+        void Import(VolumeHeader volumeHeader, IAcquisitionInfoSource acquisitionInfoSource, byte[] data, bool anonymize);
 
         /// <summary>
         /// Takes over voxel data of a volume stored in an older form.

@@ -152,7 +152,7 @@ namespace Evvovik.MediaImExport
         internal static void TryFillGenxData(this ImportDataSource importDataSource, 
             MediaLoadResult mediaLoadResult,
             IMediaBaseModel mainModel,
-            IMediaBaseModel[] allRelevantModels)
+            params IMediaBaseModel[] allRelevantModels)
         {
             // A null data source leaves the result and the main model unchanged, while a null
             // model array still throws.
@@ -270,7 +270,7 @@ namespace Evvovik.MediaImExport
             {
                 var imageNode = dicomReader.ImageXml();
 
-                var exportProperties = imageNode.GetNgProperties();
+                var exportProperties = ConvertTools.GetNgProperties(imageNode);
                 var pluginData = exportProperties.NgDevicePluginData;
 
                 var doc = pluginData.SaveParse();

@@ -1,5 +1,5 @@
 using System;
-using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
+using VelnoLin.Tools.Extensions.Media.Contracts;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos
 {
@@ -12,7 +12,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos
 
         public bool OrientationMarkersBurnedIn { get; set; }
 
-        public SerializableRasterImageHeader Header { get; set; }
+        /// <summary>The header of <see cref="Pixels"/>.</summary>
+        public RasterImageHeader Header { get; set; }
 
         public byte[] Pixels { get; set; }
     }

@@ -19,7 +19,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos
 
         public delegate void UpdateCadCamCaseDelegate(ICadCamEditorResult cadCamEditorResult);
 
-        public MediaInfo(CreateImportedMediaModel importFactory, string filepath, string descriptorLogicalName, DateTime? creationDate, long calculatedMemorySize, string importHash, PreviewImageImportInfo mediaPreviewImage, PatientImportInfo? patientInfo, bool isContainer)
+        public MediaInfo(CreateImportedMediaModel importFactory, string filepath, string descriptorLogicalName, DateTime? creationDate, long calculatedMemorySize, string importHash, PreviewImageImportInfo mediaPreviewImage, PatientImportInfo? patientInfo, bool isContainer = false)
         {
             ImportFactory = importFactory;
             Filepath = filepath;
@@ -59,7 +59,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos
 
         public PreviewImageImportInfo MediaPreviewImage { get; }
 
-        public PatientImportInfo? PatientInfo { get; }
+        public PatientImportInfo? PatientInfo { get; set; }
 
         /// <summary>
         /// True for an entry that only groups its children; a container itself is not imported.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 
@@ -69,6 +70,34 @@ namespace VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos
                     if (!_relevantChunks.ContainsKey(chunk.Key))
                         _relevantChunks.Add(chunk.Key, chunk.Value);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Same as the other overload for chunks given as streams: each stream is read from its current
+        /// position to its end and kept as the chunk's content; a null stream is kept as null.
+        /// </summary>
+        public void AddGenxData(IEnumerable<OrderImportInfoExtended> generatedOrders, IEnumerable<FindingImportInfo> generatedFindings, IEnumerable<ExtensionMediaImportInfo> generatedExtensionMedia, IEnumerable<AcquisitionInfoPatchImportInfo> generatedAcquisitionInfos, IEnumerable<ViewsetImportInfo> viewsetInfos, IDictionary<string, Stream> generatedChunks)
+        {
+            Dictionary<string, byte[]> chunks = null;
+            if (generatedChunks != null)
+            {
+                chunks = new Dictionary<string, byte[]>();
+                foreach (var chunk in generatedChunks)
+                    chunks[chunk.Key] = ReadToEnd(chunk.Value);
+            }
+
+            AddGenxData(generatedOrders, generatedFindings, generatedExtensionMedia, generatedAcquisitionInfos, viewsetInfos, chunks);
+        }
+
+        private static byte[] ReadToEnd(Stream stream)
+        {
+            if (stream == null)
+                return null;
+            using (var buffer = new MemoryStream())
+            {
+                stream.CopyTo(buffer);
+                return buffer.ToArray();
             }
         }
 

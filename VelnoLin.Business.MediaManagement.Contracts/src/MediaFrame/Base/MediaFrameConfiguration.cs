@@ -26,7 +26,25 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
             HasManualPostprocessing = hasManualPostprocessing;
         }
 
+        /// <summary>
+        /// The settings an acquisition's processing hints give: the filters, the lookup table, brightness and contrast,
+        /// and which device corrections (exposure control, gamma, object scatter) are enabled.
+        /// </summary>
+        public MediaFrameConfiguration(IEnumerable<IFilterHandle> filterHandles, ushort[] lutValues, double brightness, double contrast, bool aecCorrectionEnabled, bool gammaCorrectionEnabled, bool obsCorrectionEnabled)
+            : this(filterHandles, lutValues, (double?)brightness, (double?)contrast, false, false, false)
+        {
+            AecCorrectionEnabled = aecCorrectionEnabled;
+            GammaCorrectionEnabled = gammaCorrectionEnabled;
+            ObsCorrectionEnabled = obsCorrectionEnabled;
+        }
+
         public IReadOnlyList<IFilterHandle> ViewFilterParameter { get; }
+
+        public bool AecCorrectionEnabled { get; }
+
+        public bool GammaCorrectionEnabled { get; }
+
+        public bool ObsCorrectionEnabled { get; }
 
         public ushort[] Lut { get; }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Evvovik.Business.Media.Contracts.Import;
 using VelnoLin.Business.FindingManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;

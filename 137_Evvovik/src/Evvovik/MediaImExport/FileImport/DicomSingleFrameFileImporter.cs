@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using VelnoLin.Business.FindingManagement.Contracts.ImportExport.ImportInfos;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.Contracts;
@@ -11,7 +10,6 @@ using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.Viewset;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
-using VelnoLin.Business.OrderManagement.Contracts.ImportExport.ImportInfos;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Core;
@@ -95,7 +93,7 @@ namespace Evvovik.MediaImExport.FileImport
             // Why is a View without real medical data here handled as a fail?
             // Actually we should import all so that all descriptor logical names are known in a server scenario before the call of ImportFromDirectory,
             // but we can't import a medical data related metadata xml here!
-            var rasterImageData = dicomReader.GetRasterImageDataAndHeader(alwaysUnpack: true, alwaysCreateBitmapSource: true);
+            var rasterImageData = dicomReader.GetRasterImageDataAndHeader(loadRaw: true, applyWindowing: false);
             // Files without pixel data are reported as failed but still carry the patient info for
             // the caller.
             if (rasterImageData == null)
@@ -187,7 +185,7 @@ namespace Evvovik.MediaImExport.FileImport
                 datetime, imageSize, hash, new PreviewImageImportInfo(".png", imagePreview), dicomInfo);
 
             mediaInfo.TopLevelGuid = guid;
-            mediaInfo.ContainedGuids = CommonImportExportTools.BoilDownToExistingValues(guid);
+            mediaInfo.ContainedGuids = CommonImportExportTools.BoilDownToExistingValues(new[] { guid });
             var combiFaceScanBlobs = new CombiFaceScanBlobs(dicomReader.CompositeXml());
             // Identifier order: parent "FF.Scan" GUID, then volume ID, then face scan mesh UID.
             mediaInfo.Identifier = identifier
@@ -316,7 +314,7 @@ namespace Evvovik.MediaImExport.FileImport
             if (classicRegionEnumerable != null)
                 rasterImage.ClassicRegions = ClassicRegionCollection.SafeBuild(classicRegionEnumerable);
 
-            var orders = CommonImportExportTools.TryGetOrders(rasterImage, ConvertTools.GetNgProperties(imageXml), fallbackOrderingPhysician: dicomReader.DicomMediaInfo.ReferringPhysiciansName);
+            var orders = CommonImportExportTools.TryGetOrders(rasterImage, ConvertTools.GetNgProperties(imageXml), dicomReferringPhysicianTag: dicomReader.DicomMediaInfo.ReferringPhysiciansName);
             var findings = DicomFindingTools.GetFindings(dicomReader, rasterImage.Guid);
 
             var result = new MediaLoadResult(target, orders, findings);
@@ -404,7 +402,7 @@ namespace Evvovik.MediaImExport.FileImport
         {
             // Reads the pixels again without a bitmap source, since only raw pixel data and header
             // are needed for storage.
-            var rasterImageDataOrg = dicomReader.GetRasterImageDataAndHeader(alwaysUnpack: true, alwaysCreateBitmapSource: false);
+            var rasterImageDataOrg = dicomReader.GetRasterImageDataAndHeader(loadRaw: true, applyWindowing: false);
             var rasterImage = GetZeroRotatedImage(dicomReader.ImageXml(), rasterImageDataOrg, out var rotation);
             rasterImageModel.Rotation = rotation;
             rasterImageModel.Mirroring = AxisAligned2DMirroring.None;

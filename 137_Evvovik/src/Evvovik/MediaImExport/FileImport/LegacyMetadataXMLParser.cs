@@ -344,7 +344,7 @@ namespace Evvovik.MediaImExport.FileImport
                         {
                             var bl = new LegacyMetadataBLOB
                             {
-                                RawBlob = new DicomPrivateTagStream(s),
+                                RawBlob = (VelnoLin.Business.Model.Contracts.ExternalMetadata.SerializableStream)new DicomPrivateTagStream(s),
                                 Name = BlobName
                             };
 

@@ -45,12 +45,12 @@ namespace Evvovik.MediaImExport.FileImport
 
                 // The model is only created when the import callback runs; it reuses the pixel
                 // data, header and info source captured here.
-                return new MediaInfo(importableImageProvider: (manager, progressSequenceFactory, parent) =>
+                return new MediaInfo((manager, progressSequenceFactory, parent) =>
                 {
-                    var img = manager.CreateMediaModel<IRasterImageModel>(mediaType: tiffData.Descriptor);
+                    var img = manager.CreateMediaModel<IRasterImageModel>(tiffData.Descriptor);
                     img.IsInitial = true;
                     img.IsReimport = true;
-                    img.Import(pixelData, header: header, acquisitionInfoSource: infoSource, isExternalData: false);
+                    img.Import(pixelData, header, infoSource);
 
                     var orders = CommonImportExportTools.TryGetOrders(img, ConvertTools.GetNgProperties(tiffData.Tags), null);
 
@@ -58,10 +58,10 @@ namespace Evvovik.MediaImExport.FileImport
 
                     return importResults;
                 },
-                    originalPath: streamProvider.Filepath,
-                    descriptor: tiffData.Descriptor,
-                    acquisitionDateTime: acquisitionDateTime ?? tiffData.Tags.GetCreationDateFromTag() ?? tiffData.Tags.GetCreationDateFromPluginData(),
-                    size: size, hash: hash, previewImageImportInfo: null, patientInfo: null, false);
+                    streamProvider.Filepath,
+                    tiffData.Descriptor,
+                    acquisitionDateTime ?? TiffDataHelpers.GetCreationDateFromTag(tiffData.Tags) ?? TiffDataHelpers.GetCreationDateFromPluginData(tiffData.Tags),
+                    size, hash, null, null, false);
             }
         }
 

@@ -11,7 +11,6 @@ using VelnoLin.Tools.Extensions.Media.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using VelnoLin.Tools.MediaFileIO;
 using VelnoLin.Tools.MediaFileIO.DicomTagGroups;
-using VelnoLin.Resources.Enums;
 
 namespace Evvovik.MediaImExport.FileImport
 {

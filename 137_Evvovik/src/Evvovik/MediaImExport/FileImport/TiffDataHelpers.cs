@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Windows;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
-using VelnoLin.Business.MediaManagement.Contracts.ImportExport.Preprocessing;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Business.UserManagement.Contracts;
 using VelnoLin.Tools;

@@ -155,7 +155,7 @@ namespace Evvovik.MediaImExport.GenericImExport
                 RadiologyTech = ((IAccessRadiologyTech)orderModel).RadiologyTech?.Guid,
                 PatientLastName = orderModel.Patient.LastName,
                 IsPatientPregnant = orderModel.Patient.IsPatientPregnant,
-                WeekOfPregnancy = orderModel.Patient.WeekOfPregnancy,
+                WeekOfPregnancy = orderModel.Patient.WeekOfPregnancy ?? 0,
                 AssociatedMedia = orderGuid,
             };
 

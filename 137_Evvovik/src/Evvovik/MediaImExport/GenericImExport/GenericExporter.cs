@@ -336,7 +336,7 @@ namespace Evvovik.MediaImExport.GenericImExport
             // order, so siblings sharing a parent yield repeated scans.
             return directOrders.Select(order => order.Parent).Where(guid => guid.HasValue)
                 .Select(guid => _orderManager.GetOrderModel(guid.Value)).Select(orderModel => _mediaManager
-                    .GetMediaModelFromOrder(orderModel)).Where(mediaBase => mediaBase is not null);
+                    .GetMediaModelFromOrder(orderModel)).OfType<IScanModel>();
         }
 
         private IReadOnlyCollection<IUserModel> CollectRelevantUsers(IEnumerable<IFindingModel> findingModels,

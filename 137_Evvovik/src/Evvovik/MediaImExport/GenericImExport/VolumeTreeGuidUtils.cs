@@ -109,7 +109,7 @@ namespace Evvovik.MediaImExport.GenericImExport
             var ffpScan = mediaFactory.CreateMediaModel<IScanModel>("FF.Scan");
             ((IMediaBaseModelInternal)ffpScan).Guid = guid;
             // Marks the scan as imported rather than created on this site.
-            ffpScan.WasCreatedOnSite = false;
+            ((IMediaBaseModelInternal)ffpScan).WasCreatedOnSite = false;
             var model = new MediaLoadResult(ffpScan, null, null);
             // The scan is the only model in the list that receives the imported extra data.
             CommonImportExportTools.TryFillGenxData(importDataSource, model, ffpScan, new IMediaBaseModel[] {ffpScan});
@@ -123,7 +123,7 @@ namespace Evvovik.MediaImExport.GenericImExport
         {
             var scan = mediaFactory.CreateMediaModel<IScanModel>(descriptorLogicalName);
             ((IMediaBaseModelInternal)scan).Guid = guid;
-            scan.WasCreatedOnSite = false;
+            ((IMediaBaseModelInternal)scan).WasCreatedOnSite = false;
             var model = new MediaLoadResult(scan, null, null);
             CommonImportExportTools.TryFillGenxData(importDataSource, model, scan, new IMediaBaseModel[] { scan });
             return model;

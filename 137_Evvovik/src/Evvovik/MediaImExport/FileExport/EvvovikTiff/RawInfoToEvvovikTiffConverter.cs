@@ -11,7 +11,6 @@ using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.OrderManagement.Contracts;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Business.SiteManagement.Contracts;
-using VelnoLin.Resources.GlobalConfig;
 using VelnoLin.Tools;
 using VelnoLin.Tools.MediaFileIO;
 using VelnoLin.Tools.MediaFileIO.Tiff;
@@ -52,9 +51,9 @@ namespace Evvovik.MediaImExport.FileExport.EvvovikTiff
                 hasLrMarker: lrMarkerPresent);
 
             return new EvvovikTiffRawInfo(
-                tiffTags: BuildTags(mediaBaseModel, anonymize, gathered),
-                evvovikSupplemental: BuildSupplementalData(mediaBaseModel, anonymize, gathered),
-                lastImage: new byte[0]);
+                BuildTags(mediaBaseModel, anonymize, gathered),
+                BuildSupplementalData(mediaBaseModel, anonymize, gathered),
+                new byte[0]);
         }
 
         /// <summary>

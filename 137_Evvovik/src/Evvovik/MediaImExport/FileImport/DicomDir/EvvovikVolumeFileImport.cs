@@ -2,7 +2,6 @@ namespace Evvovik.MediaImExport.FileImport.DicomDir
 {
     using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
     using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
-    using VelnoLin.Resources.StringTools;
     using VelnoLin.Tools.Cryptography;
     using VelnoLin.Tools.MediaFileIO;
     using Evvovik.MediaImExport.FileImport.Directory;

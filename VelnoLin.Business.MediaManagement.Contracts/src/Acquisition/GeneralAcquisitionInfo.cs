@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
 using VelnoLin.Tools.Types;
 
 namespace VelnoLin.Business.MediaManagement.Acquisition
 {
     /// <summary>The general acquisition data of a medium: device, exposure values and classic take type.</summary>
-    public class GeneralAcquisitionInfo
+    public class GeneralAcquisitionInfo : IGeneralAcquisitionInfo
     {
         private readonly Dictionary<string, string> _additionalValues = new Dictionary<string, string>();
 

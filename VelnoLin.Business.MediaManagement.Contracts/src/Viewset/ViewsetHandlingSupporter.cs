@@ -1,0 +1,21 @@
+using System;
+
+namespace VelnoLin.Business.MediaManagement.Contracts.Viewset
+{
+    /// <summary>
+    /// Tells viewsets (scans that arrange several images in a layout) apart from other media by their
+    /// descriptor: the logical names of viewset descriptors start with "Viewset." (e.g.
+    /// "Viewset.XRay2D.Intraoral").
+    /// </summary>
+    public static class ViewsetHandlingSupporter
+    {
+        public const string ViewsetLogicalNamePrefix = "Viewset.";
+
+        /// <summary>True if the descriptor logical name is that of a viewset; false for null or blank names.</summary>
+        public static bool IsViewsetLogicalName(string logicalName)
+        {
+            return !string.IsNullOrWhiteSpace(logicalName) &&
+                   logicalName.Trim().StartsWith(ViewsetLogicalNamePrefix, StringComparison.OrdinalIgnoreCase);
+        }
+    }
+}

@@ -1,0 +1,112 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using CompressionStream.Strategies;
+using CompressionStream.Streams;
+using Evvovik.MediaStorage;
+using Evvovik.MediaStorage.RawConvert;
+using VelnoLin.Tools.Exceptions;
+using VelnoLin.Tools.Extensions.Media.Contracts;
+using VelnoLin.Tools.MediaFileIO;
+using VelnoLin.Tools.MediaFileIO.Tiff;
+using Xunit;
+
+namespace Data.Tests
+{
+    public class MediaStorageTests
+    {
+        [Fact]
+        public void Volume_header_is_built_from_a_multiframe_dicom_file_in_a_temp_folder()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".dcm");
+            try
+            {
+                using (var writer = new DicomWriter())
+                {
+                    writer.DicomImaging.Columns = 4;
+                    writer.DicomImaging.Rows = 3;
+                    writer.DicomImaging.NumberOfFrames = 2;
+                    writer.DicomImaging.BitsAllocated = 16;
+                    writer.DicomImaging.BitsStored = 12;
+                    writer.DicomImaging.PixelSpacing = new[] { 0.2, 0.3 };
+                    writer.SetStringValue(0x0018, 0x0050, "0.4");
+                    writer.UInt16RawData = new byte[4 * 3 * 2 * 2];
+                    writer.SaveToFile(file);
+                }
+
+                using (var reader = new DicomReader(file))
+                {
+                    var header = reader.BuildVolumeHeaderFromSlice(1);
+
+                    Assert.Equal(4, header.VoxelCountX);
+                    Assert.Equal(3, header.VoxelCountY);
+                    Assert.Equal(2, header.VoxelCountZ);
+                    Assert.Equal(0.3, header.VoxelSizeX);
+                    Assert.Equal(12, header.DataBitsPerVoxel);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void Volume_header_of_a_dicom_without_bits_stored_is_a_read_error()
+        {
+            var writer = new DicomWriter();
+            writer.DicomImaging.Columns = 4;
+            writer.DicomImaging.Rows = 3;
+            writer.DicomImaging.BitsAllocated = 16;
+            var reader = new DicomReader(writer.SaveToStream());
+
+            Assert.Throws<OwsReadException>(() => reader.BuildVolumeHeaderFromSlice(5));
+            Assert.Null(reader.TryBuildVolumeHeaderFromMultiframe());
+        }
+
+        [Fact]
+        public void Volume_compressed_with_shift_erase_zeroes_decompresses_to_the_same_voxels()
+        {
+            var header = new VolumeHeader(16, 16, 2, 1, 1, 1, 16, 12);
+            var voxels = new byte[header.VolumeSizeInBytes];
+            for (int i = 0; i < voxels.Length; i += 2)
+            {
+                voxels[i] = (byte)(i * 7);
+                voxels[i + 1] = (byte)(i % 16); // 12-bit data: the high byte keeps 4 bits
+            }
+
+            var compressed = new MemoryStream();
+            using (var compress = new CompressVolumeStream(header, new MemoryStream(voxels), new ShiftEraseZeroesCompressionStrategy(), new CompressVolumeStreamParameters()))
+                compress.CopyTo(compressed);
+            compressed.Position = 0;
+            var restored = new MemoryStream();
+            new DecompressVolumeStream(new ShiftEraseZeroesDecompressionStrategy(compressed)).CopyTo(restored);
+
+            Assert.True(compressed.Length < voxels.Length);
+            Assert.Equal(voxels, restored.ToArray());
+        }
+
+        [Fact]
+        public void Auto_correction_text_is_parsed_and_version_one_means_none()
+        {
+            var model = "C,1500 X,lin N,1,2 L,frame".ParseAutoCorr();
+
+            Assert.Equal(1.5, model.MaxGray);
+            Assert.Equal(new[] { 1, 2 }, model.FilterIndices);
+            Assert.Equal("lin", model.LinLog);
+            Assert.Null("V,1 C,1500".ParseAutoCorr().MaxGray);
+        }
+
+        [Fact]
+        public void Xray_parameters_are_read_up_to_the_first_zero_byte()
+        {
+            var supplemental = new SupplementalData { SzXRayParam = Encoding.ASCII.GetBytes("kV,60 mA,7\0garbage") };
+
+            Assert.Equal("kV,60 mA,7", supplemental.ReadXRayParams());
+            Assert.Equal(string.Empty, new SupplementalData().ReadXRayParams());
+            Assert.True(CommonLoadSaveTools.IsVolumeCategory("xray3d.volume.main"));
+            Assert.False(CommonLoadSaveTools.IsVolumeCategory("XRay3D.Projection"));
+        }
+    }
+}
