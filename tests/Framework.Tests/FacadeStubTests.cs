@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Threading.Tasks;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Tools.Extensions.Container;
@@ -8,17 +7,12 @@ using Xunit;
 
 namespace Framework.Tests
 {
-    public class FacadeLog
-    {
-        public List<string> Entries { get; } = new List<string>();
-    }
-
     [OwsFacadeContext(ModuleExecutionContext.Server, ModuleExecutionContext.MigrationLocal)]
     public class ServerFacadeStub : OwsFacadeStub
     {
-        private readonly FacadeLog _log;
+        private readonly PhaseLog _log;
 
-        public ServerFacadeStub(FacadeLog log)
+        public ServerFacadeStub(PhaseLog log)
         {
             _log = log;
         }
@@ -47,9 +41,9 @@ namespace Framework.Tests
     [OwsFacadeContext(ModuleExecutionContext.ClientApplication)]
     public class ClientFacadeStub : OwsFacadeStub
     {
-        private readonly FacadeLog _log;
+        private readonly PhaseLog _log;
 
-        public ClientFacadeStub(FacadeLog log)
+        public ClientFacadeStub(PhaseLog log)
         {
             _log = log;
         }
@@ -65,7 +59,7 @@ namespace Framework.Tests
         public async Task ApiConfiguration_DrivesOnlyTheStubsOfItsExecutionContext_InStepOrder()
         {
             var container = new OwsContainer();
-            var log = new FacadeLog();
+            var log = new PhaseLog();
             container.RegisterSingletonInstance(log);
             var configuration = new BootstrapperApiConfiguration(ModuleExecutionContext.Server, new[] { typeof(ServerFacadeStub).Assembly });
 

@@ -12,7 +12,7 @@ namespace Framework.Tests
         public void LoadModule_LoadsOnDemandModuleWithItsOnDemandDependency_ShutdownRunsOnceInReverseOrder()
         {
             var container = new OwsContainer();
-            var log = new ShutdownLog();
+            var log = new PhaseLog();
             container.RegisterSingletonInstance(log);
             var modules = OwsModuleCatalog.FromAssemblies(new[] { typeof(DemandBaseModule).Assembly })
                 .Where(m => m.ModuleName.StartsWith("Demand.")).ToList();

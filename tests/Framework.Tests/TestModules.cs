@@ -95,17 +95,12 @@ namespace Framework.Tests.OnDemand
     using VelnoLin.Tools.Extensions.Container.Contracts;
     using VelnoLin.Tools.Extensions.Modularity;
 
-    public class ShutdownLog
-    {
-        public System.Collections.Generic.List<string> Entries { get; } = new System.Collections.Generic.List<string>();
-    }
-
     [OwsModule(ModuleName = "Demand.Base")]
     public class DemandBaseModule : OwsModuleBase
     {
-        private readonly ShutdownLog _log;
+        private readonly PhaseLog _log;
 
-        public DemandBaseModule(ShutdownLog log)
+        public DemandBaseModule(PhaseLog log)
         {
             _log = log;
         }
@@ -118,9 +113,9 @@ namespace Framework.Tests.OnDemand
     [OwsModule(ModuleName = "Demand.Extension", DependsOn = new[] { "Demand.Base" }, LoadOrder = 101)]
     public class DemandExtensionModule : OwsModuleBase
     {
-        private readonly ShutdownLog _log;
+        private readonly PhaseLog _log;
 
-        public DemandExtensionModule(ShutdownLog log)
+        public DemandExtensionModule(PhaseLog log)
         {
             _log = log;
         }

@@ -53,14 +53,19 @@ namespace Logging.Tests
         [Fact]
         public void ExpiredValueIsNotReturned()
         {
+            // A duration is a number of seconds from the time of the store, e.g. OneMinute is 60.
+            var before = DateTimeOffset.Now;
+            var policy = CachingHelper.GetCacheItemPolicy(CachingDurations.OneMinute);
+            Assert.InRange(policy.AbsoluteExpiration, before.AddSeconds(60), DateTimeOffset.Now.AddSeconds(60));
+
+            // The same rule with a one-second duration, so the expiry is seen without waiting a minute.
             var key = NewKey();
 #pragma warning disable 618
-            CachingHelper.SetCacheItem(key, "short lived", CachingDurations.OneMinute);
+            CachingHelper.SetCacheItem(key, "short lived", (CachingDurations)1);
 #pragma warning restore 618
             Assert.True(CachingHelper.GetCacheItem<string>(key).ContainsData);
 
-            // OneMinute is the shortest duration the helper offers.
-            Thread.Sleep(TimeSpan.FromSeconds(62));
+            Thread.Sleep(TimeSpan.FromSeconds(2));
 
             var result = CachingHelper.GetCacheItem<string>(key);
             Assert.False(result.ContainsData);

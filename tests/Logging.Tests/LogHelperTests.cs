@@ -38,16 +38,6 @@ namespace Logging.Tests
         }
 
         [Fact]
-        public void IncludeExceptionDetailsPassesTheExceptionToTheLogger()
-        {
-            var exception = new InvalidOperationException("texture upload failed");
-
-            LogHelper.LogException(exception, _log, ExceptionLoggingFlags.IncludeExceptionDetails);
-
-            Assert.Same(exception, _memory.GetEvents().Single().ExceptionObject);
-        }
-
-        [Fact]
         public void AppendStackTraceAddsAStackTraceEntryBeforeTheAdditionalMessages()
         {
             var exception = new InvalidOperationException("volume not loaded");

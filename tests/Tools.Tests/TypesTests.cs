@@ -76,11 +76,7 @@ namespace Tools.Tests
             Assert.Equal(0, inverse.X, 6);
             Assert.Equal(1, inverse.Y, 6);
             Assert.Equal(0, inverse.Z, 6);
-        }
 
-        [Fact]
-        public void Pose3D_InverseOfInverse_IsTheOriginalPose()
-        {
             var pose = new Pose3D(10, -20, 30, 4, 5, -6);
             var back = pose.Inverse().Inverse();
 

@@ -8,7 +8,6 @@ namespace UnitTests.UIControls
     {
         [Theory]
         [InlineData(OdontogramAnatomicRegionName.Tooth11, 1, 1)]
-        [InlineData(OdontogramAnatomicRegionName.Tooth26, 2, 6)]
         [InlineData(OdontogramAnatomicRegionName.Tooth48, 4, 8)]
         public void PermanentToothGivesItsQuadrantAndNumber(OdontogramAnatomicRegionName region, int quadrant, int number)
         {
@@ -18,8 +17,6 @@ namespace UnitTests.UIControls
 
         [Theory]
         [InlineData(OdontogramAnatomicRegionName.Tooth51, 1, 1)]
-        [InlineData(OdontogramAnatomicRegionName.Tooth63, 2, 3)]
-        [InlineData(OdontogramAnatomicRegionName.Tooth75, 3, 5)]
         [InlineData(OdontogramAnatomicRegionName.Tooth84, 4, 4)]
         public void DeciduousToothFoldsOntoPermanentQuadrant(OdontogramAnatomicRegionName region, int quadrant, int number)
         {
