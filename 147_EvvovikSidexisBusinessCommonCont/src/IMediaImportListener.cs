@@ -1,6 +1,7 @@
 namespace Evvovik.Sidexis.Business.Common.Contracts
 {
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions;
+    using MediaSummaryContainer = VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
     using System;
     using System.Collections.Generic;
 

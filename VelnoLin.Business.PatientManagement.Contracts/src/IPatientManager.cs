@@ -111,9 +111,9 @@ namespace VelnoLin.Business.PatientManagement.Contracts
         void UndeletePatientModel(IPatientModel patientModel);
 
         /// <summary>
-        /// Takes back the deletion mark of the patient.
+        /// Takes back the deletion mark of the patient and returns the patient as it now stands.
         /// </summary>
-        void UndeletePatient(IPatientModel patientModel);
+        IPatientModel UndeletePatient(IPatientModel patientModel);
 
         /// <summary>
         /// Takes a read lock on the patient (for editing it).

@@ -118,6 +118,7 @@ namespace Business.Tests
             public FakeContainer(IMediaSummary info) => Info = info;
             public IMediaSummary Info { get; }
             public IEnumerable<IMediaSummary> GetContainingSummaries() => new[] { Info };
+            public IMediaSummaryContainerContext ContainerContext => null;
         }
 
         private sealed class FakePersistenceAware : ISessionPersistenceAware

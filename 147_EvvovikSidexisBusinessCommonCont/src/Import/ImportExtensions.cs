@@ -30,8 +30,8 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Import
             {
                 FirstName = patientModel.FirstName,
                 LastName = patientModel.LastName,
-                Sex = patientModel.Gender,
-                Birthplace = patientModel.BirthPlace,
+                Sex = patientModel.Sex,
+                Birthplace = patientModel.Birthplace,
                 BirthDate = patientModel.BirthDate
             };
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VelnoLin.Business.DeviceManagement.Contracts.Acquisition.Classes;
 
 namespace Evvovik.Sidexis.Business.Common.Contracts.Import
 {

@@ -2,7 +2,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Persistable;
+using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Tools.Extensions.Memory;
 using System.Collections.Generic;
 

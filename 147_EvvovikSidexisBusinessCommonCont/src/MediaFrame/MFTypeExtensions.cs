@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
+using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions.Media;

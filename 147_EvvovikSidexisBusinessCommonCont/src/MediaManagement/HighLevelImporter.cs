@@ -4,6 +4,7 @@ using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
 using VelnoLin.Business.Model.Contracts.Locking;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Data.ChunkManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
@@ -86,7 +87,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.MediaManagement
 
                 // Orders are imported before the tree is saved. Chunks, acquisition info patches,
                 // viewsets, findings and extension media are imported after it.
-                affectedMediaBaseModels = _mediaSaver.SaveTreeOnly(importItemRoot, forceInsertion: true);
+                affectedMediaBaseModels = _mediaSaver.SaveTreeOnly(importItemRoot, keepMediaStateIncomplete: true);
 
                 _safeModelImporters.ImportChunksSafe(loadResults.RelevantChunks, mbmsByOldGuid, loadResults.ExtensionMedia);
                 _safeModelImporters.ImportAcquisitionInfoPatchesSafe(loadResults.AcqisitionInfoPatches, mbmsByOldGuid);

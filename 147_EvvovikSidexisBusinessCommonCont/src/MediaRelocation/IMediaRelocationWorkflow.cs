@@ -13,5 +13,5 @@ public interface IMediaRelocationWorkflow
 {
     IReadOnlyCollection<IMediaSummaryContainer> TryMakeMediaAccessible(
         IReadOnlyCollection<IMediaSummaryContainer> media,
-        List<IRootTreeNode<TypedMediaSummary>> allOutsourcedRoots);
+        IReadOnlyCollection<IRootTreeNode<TypedMediaSummary>> allOutsourcedRoots);
 }

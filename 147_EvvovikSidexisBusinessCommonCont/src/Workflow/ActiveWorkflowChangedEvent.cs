@@ -1,8 +1,8 @@
 namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
 {
-    public class ActiveWorkflowChangedEvent
+    public class ActiveWorkflowChangedEventArgs
     {
-        public ActiveWorkflowChangedEvent(
+        public ActiveWorkflowChangedEventArgs(
             IWorkflowStep previousActiveWorkflowStep,
             IWorkflowStep activeWorkflowStep)
         {
@@ -14,7 +14,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
         /// Private parameterless constructor, so outside code must pass both steps. Neither is
         /// null-checked, so either may be null.
         /// </summary>
-        private ActiveWorkflowChangedEvent()
+        private ActiveWorkflowChangedEventArgs()
         {
         }
 

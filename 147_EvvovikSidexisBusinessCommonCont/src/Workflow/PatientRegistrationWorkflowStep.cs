@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using System.Windows;
 using System.Windows.Input;
+using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
@@ -341,7 +342,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
             }
             
             var result = _saveSessionInteractionHandler.AskForSave(
-                cancelRestoreAvailable ? SaveSessionDialogMode.SaveAndRestore : SaveSessionDialogMode.SaveOnly,
+                cancelRestoreAvailable ? SaveSessionDialogMode.Restore : SaveSessionDialogMode.SaveDiscard,
                 currentPatient.Guid, currentSession.Title,false);
 
             // A null result from the handler counts as neither cancel nor save, so the session is

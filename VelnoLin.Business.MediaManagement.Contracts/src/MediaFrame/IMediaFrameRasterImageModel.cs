@@ -11,6 +11,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame
     {
         IRasterImageModel RasterImage { get; }
 
+        /// <summary>
+        /// The data filter the frame's pixels pass through before display.
+        /// </summary>
+        IRasterImageSource DataFilter { get; }
+
         double Rotation { get; set; }
 
         double FrameRotation { get; }

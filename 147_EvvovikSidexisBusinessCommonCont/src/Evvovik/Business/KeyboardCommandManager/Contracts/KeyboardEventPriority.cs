@@ -8,6 +8,13 @@ namespace Evvovik.Business.KeyboardCommandManager.Contracts
         Unknown,
         ExecuteInOrder,
         ExcecuteLast,
-        ExecuteFirst
+        ExecuteFirst,
+
+        // Names under which the dispatcher and the registering hosts use the tiers: bindings of
+        // the first tier are handled "with priority", the second "in order", the last "delayed".
+        Priority = ExecuteFirst,
+        High = ExecuteFirst,
+        InTransition = ExecuteInOrder,
+        Handled = ExcecuteLast
     }
 }

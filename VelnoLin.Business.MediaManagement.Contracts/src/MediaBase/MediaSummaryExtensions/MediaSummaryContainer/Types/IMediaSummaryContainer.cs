@@ -11,5 +11,10 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExte
         IMediaSummary Info { get; }
 
         IEnumerable<IMediaSummary> GetContainingSummaries();
+
+        /// <summary>
+        /// The context the container was built in: the media summary tree it belongs to.
+        /// </summary>
+        IMediaSummaryContainerContext ContainerContext { get; }
     }
 }

@@ -1,4 +1,4 @@
-namespace Evvovik.Galdedor.Business.Common.Contracts.Workflow
+namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
 {
     using System;
     using System.Threading;
