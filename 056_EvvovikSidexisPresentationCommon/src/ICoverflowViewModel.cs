@@ -27,6 +27,11 @@ namespace Evvovik.Sidexis.Presentation.Common.Contracts
         /// Position of this coverflow within the timeline, used to order coverflows.
         /// </summary>
         int TimelinePosition { get; }
+        /// <summary>
+        /// Index of this coverflow in the timeline's coverflows (0 = newest); the timeline scene
+        /// places the camera by it.
+        /// </summary>
+        int Position { get; }
         string DateDeltaLocalizedText { get; set; }
         double Opacity { get; set; }
     }

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
-using VelnoLin.Tools.Extensions.BasicTypes;
 using VelnoLin.Tools.Extensions.Mixins;
-using VelnoLin.Tools.Extensions.Services.Events;
 using System.Windows.Media;
 using VelnoLin.Tools.EventArguments;
 using Evvovik.Sidexis.Presentation.Common.Contracts.MediaTimeline;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions;
+using MediaSummaryContainer = VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
 
 namespace Evvovik.Sidexis.Presentation.Common.Contracts
 {

@@ -18,6 +18,9 @@ namespace VelnoLin.Business.MediaManagement.Contracts
 
         bool DoesMediumExist(Guid guid);
 
+        /// <summary>Whether a medium with the given database key exists.</summary>
+        bool DoesMediumExist(int key);
+
         IMediaBaseModel LoadTree(IMediaBaseModel mediaBaseModel);
 
         void InvalidateCache(IEnumerable<Guid> mediaGuids);

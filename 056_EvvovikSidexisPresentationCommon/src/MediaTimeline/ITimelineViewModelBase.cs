@@ -5,9 +5,7 @@ using System.ComponentModel;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Presentation.Controls.OpenMedia;
-using VelnoLin.Tools.Extensions.BasicTypes;
 using VelnoLin.Tools.Extensions.Mixins;
-using VelnoLin.Tools.Extensions.Services.Events;
 
 namespace Evvovik.Sidexis.Presentation.Common.Contracts.MediaTimeline
 {

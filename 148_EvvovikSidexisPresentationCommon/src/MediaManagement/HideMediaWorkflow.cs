@@ -10,6 +10,7 @@ using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Fundamentals.UI.Controls.Dialog;
 using VelnoLin.Resources.Properties;
 using VelnoLin.Shell.Contracts.Dialog;
+using Option = VelnoLin.Fundamentals.UI.Controls.Dialog.Option;
 using VelnoLin.Shell.Resources.Properties;
 using VelnoLin.Tools.ActionQuery;
 using VelnoLin.Tools.Extensions.Events.Contracts;

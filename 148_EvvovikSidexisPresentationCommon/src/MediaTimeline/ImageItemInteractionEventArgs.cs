@@ -38,9 +38,11 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
         /// <summary>
         /// This property will return a image viewmodel. If the image is in a series this will return the series image.
         /// </summary>
+#if IMAGE_MODEL_ARGS // member of another version of IImageItemClickedEventArgs (ImageModel, ImageViewModelBase) that this version lacks
         ImageViewModelBase IImageItemClickedEventArgs.ImageModel =>
             TimelineItemViewModel is TimelineGroupItemViewModel
                 ? (TimelineItemViewModel as TimelineGroupItemViewModel)?.SelectedImageViewModel
                 : TimelineItemViewModel as TimelineImageItemViewModel;
+#endif
     }
 }

@@ -91,7 +91,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 // change notification; later sets notify as usual.
                 if (_isEnabled.HasValue)
                 {
-                    CompareSetRaiseProperty(ref _isEnabled, value, () => base.IsEnabled);
+                    CompareSetRaiseProperty(ref _isEnabled, value, () => IsEnabled);
                 }
                 else
                 {
@@ -109,7 +109,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 // the descriptor on each read.
                 return _icon ?? _imageRepository.TryGetDescriptorIcon(MediaSummaryContainer.Info.MediaDescriptor);
             }
-            set=> CompareSetRaiseProperty(ref _icon, value, () => base.Icon);
+            set=> CompareSetRaiseProperty(ref _icon, value, () => Icon);
         }
 
         /// <inheritdoc />
@@ -119,7 +119,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             {
                 return _bigIcon ?? _imageRepository.TryGetBigDescriptorIcon(MediaSummaryContainer.Info.MediaDescriptor);
             }
-            set => CompareSetRaiseProperty(ref _bigIcon, value, () => base.BigIcon);
+            set => CompareSetRaiseProperty(ref _bigIcon, value, () => BigIcon);
         }
 
         public override int Key => MediaSummaryContainer.Info.Id;

@@ -232,11 +232,11 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 // A swipe upward steps to the previous group (-1) and a swipe downward to the next
                 // one (+1). A result that is not a group, such as at either end, leaves everything
                 // unchanged and keeps the stored touch points.
-                obj = _viewModel.Current[_currentCoverflowsContainer.CurrentCoverflow, -1];
+                obj = _viewModel.Current.TryGetCoverflowRelativeTo(_currentCoverflowsContainer.CurrentCoverflow, -1);
             }
             else
             {
-                obj = _viewModel.Current[_currentCoverflowsContainer.CurrentCoverflow, 1];
+                obj = _viewModel.Current.TryGetCoverflowRelativeTo(_currentCoverflowsContainer.CurrentCoverflow, 1);
             }
 
             if (!(obj is ICoverflowViewModel coverflowViewModel))

@@ -11,6 +11,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaManagement;
 using Evvovik.Sidexis.Common.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
+using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using Evvovik.Sidexis.Presentation.Common.Contracts;
 using Evvovik.Sidexis.Presentation.Common.Contracts.MediaWorkspace;
 

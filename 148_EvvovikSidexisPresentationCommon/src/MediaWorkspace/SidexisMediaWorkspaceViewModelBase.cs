@@ -15,6 +15,7 @@ using VelnoLin.Business.MediaManagement.Interaction.Extensions;
 using VelnoLin.Business.Model.Contracts;
 using VelnoLin.Business.Model.Contracts.Events;
 using VelnoLin.Business.Model.Contracts.Locking;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Business.OrderManagement.Contracts;
 using VelnoLin.Data.Dto.Viewsets;
 using VelnoLin.Fundamentals.Logging.Contracts;

@@ -1,3 +1,4 @@
+using System;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaSession
 {
@@ -6,6 +7,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaSession
     /// </summary>
     public interface IMediaWorkspaceNavigationModel
     {
+        /// <summary>
+        /// Raised after the current session was saved.
+        /// </summary>
+        event Action CurrentSessionSaved;
+
         void TrySaveCurrentSession(bool askOnlyIfNotExists);
     }
 }

@@ -6,7 +6,7 @@ namespace VelnoLin.Tools.Extensions
     /// The rotation of a volume view, as angles in degrees about its U, V and Z axes. Immutable:
     /// SetU, SetV and SetZ return a changed copy.
     /// </summary>
-    public struct Rotation : IEquatable<Rotation>
+    public partial struct Rotation : IEquatable<Rotation>
     {
         public static readonly Rotation None = new Rotation(0, 0, 0);
 

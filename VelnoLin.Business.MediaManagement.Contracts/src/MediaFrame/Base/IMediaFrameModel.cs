@@ -21,7 +21,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
     /// <summary>
     /// A frame showing one media (its MediaRoot) with filters, camera, zoom and panning.
     /// </summary>
-    public interface IMediaFrameModel : IIdentifyable, INotifyPropertyChanged, IClosable, IInteractionHost, IAnnotationHost, IMixinHost
+    public interface IMediaFrameModel : IIdentifyable, INotifyPropertyChanged, IClosable, IInteractionHost, IAnnotationHost, IMixinHost, IFilterHost
     {
         IMediaBaseModel MediaRoot { get; set; }
 

@@ -42,6 +42,11 @@ namespace VelnoLin.Shell.Resources.Properties
             get { return ResourceManager.GetString("MediaDeleteDialog_NotAuthenticated", resourceCulture); }
         }
 
+        public static string MediaEraser_MediaNotDeletable
+        {
+            get { return ResourceManager.GetString("MediaEraser_MediaNotDeletable", resourceCulture); }
+        }
+
         public static string MediaEraser_MediaNotHidden
         {
             get { return ResourceManager.GetString("MediaEraser_MediaNotHidden", resourceCulture); }

@@ -18,12 +18,12 @@ using VelnoLin.Tools.EventArguments;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
-using Evvovik.Galdedor.Business.Common.MediaSession;
-using Evvovik.Galdedor.Common.Resources.Properties;
-using Evvovik.Galdedor.Presentation.Common.Contracts;
+using Evvovik.Sidexis.Business.Common.MediaSession;
+using Evvovik.Sidexis.Common.Resources.Properties;
+using Evvovik.Sidexis.Presentation.Common.Contracts;
 using VelnoLin.Tools.Extensions;
 
-namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
+namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 {
     public sealed class TimelineSessionViewModel : TimelineViewModelBase
     {
@@ -67,7 +67,7 @@ namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
 
         public event Action ReleaseSessionSummaryEvent;
 
-        /// <summary>Deletes the <see cref="P:Evvovik.Galdedor.Presentation.Common.MediaTimeline.TimelineViewModelBase.SelectedItems" />.</summary>
+        /// <summary>Deletes the <see cref="P:Evvovik.Sidexis.Presentation.Common.MediaTimeline.TimelineViewModelBase.SelectedItems" />.</summary>
         public void DeleteSelectedSession()
         {
             try
@@ -88,7 +88,7 @@ namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
             }
         }
 
-        /// <summary>Restores the <see cref="P:Evvovik.Galdedor.Presentation.Common.MediaTimeline.TimelineViewModelBase.SelectedItems" />.</summary>
+        /// <summary>Restores the <see cref="P:Evvovik.Sidexis.Presentation.Common.MediaTimeline.TimelineViewModelBase.SelectedItems" />.</summary>
         public void RestoreSelectedSession()
         {
             try
@@ -350,10 +350,10 @@ namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
                 bool flag = item.MediaSessionSummary.Guid == _mediaSessionManager.CurrentMediaSession.Guid;
                 ContextMenu contextMenu = new ContextMenu();
                 MenuItem menuItem = new MenuItem();
-                menuItem.Header = Evvovik.Galdedor.Common.Resources.Properties.Resources.MenuItem_DeleteSession;
+                menuItem.Header = Evvovik.Sidexis.Common.Resources.Properties.Resources.MenuItem_DeleteSession;
                 menuItem.Click += (object sendingObject, RoutedEventArgs routedEventArgs) => DeleteSession(item.MediaSessionSummary);
                 menuItem.IsEnabled = !flag;
-                menuItem.ToolTip = (flag ? Evvovik.Galdedor.Common.Resources.Properties.Resources.ToolTip_DeleteCurrentSession : null);
+                menuItem.ToolTip = (flag ? Evvovik.Sidexis.Common.Resources.Properties.Resources.ToolTip_DeleteCurrentSession : null);
                 menuItem.SetValue(ToolTipService.ShowOnDisabledProperty, true);
                 contextMenu.Items.Add(menuItem);
                 contextMenu.Placement = System.Windows.Controls.Primitives.PlacementMode.Mouse;

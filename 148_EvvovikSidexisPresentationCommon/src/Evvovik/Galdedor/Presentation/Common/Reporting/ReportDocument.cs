@@ -7,11 +7,11 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Markup;
 
-using Evvovik.Galdedor.Business.Common.Contracts.Annotations;
-using Evvovik.Galdedor.Business.Common.Contracts.Reporting;
-using Evvovik.Galdedor.Presentation.Common.Reporting.FlowDocumentElements;
+using Evvovik.Sidexis.Business.Common.Contracts.Annotations;
+using Evvovik.Sidexis.Business.Common.Contracts.Reporting;
+using Evvovik.Sidexis.Presentation.Common.Reporting.FlowDocumentElements;
 
-namespace Evvovik.Galdedor.Presentation.Common.Reporting
+namespace Evvovik.Sidexis.Presentation.Common.Reporting
 {
     /// <summary>
     /// Wrapper for document used to print and reporting. The <see cref="Content"/> receives a <see cref="ReportContentData"/>

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 
-namespace Evvovik.Galdedor.Presentation.Common.Reporting
+namespace Evvovik.Sidexis.Presentation.Common.Reporting
 {
     /// <summary>
     /// A wrapper to reuse <see cref="FrameworkContentElement"/> such as <see cref="Table"/>, <see cref="Paragraph"/>, <see cref="Floater"/>

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 
-namespace Evvovik.Galdedor.Presentation.Common.Reporting
+namespace Evvovik.Sidexis.Presentation.Common.Reporting
 {
     /// <summary>
     /// Derives from DependencyObject so each detail can be a binding target. Instances are tied to
