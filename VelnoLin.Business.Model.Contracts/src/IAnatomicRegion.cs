@@ -1,3 +1,5 @@
+using VelnoLin.Tools.Types;
+
 namespace VelnoLin.Business.Model.Contracts
 {
     /// <summary>
@@ -8,7 +10,7 @@ namespace VelnoLin.Business.Model.Contracts
         /// <summary>
         /// The language- and chart-independent name of the region.
         /// </summary>
-        string LogicalName { get; }
+        AnatomicRegionName LogicalName { get; }
 
         /// <summary>
         /// The tooth number in the dental chart notation in use (FDI or ADA).

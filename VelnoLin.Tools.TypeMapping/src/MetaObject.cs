@@ -11,6 +11,7 @@ namespace VelnoLin.Tools.TypeMapping
     public class MetaObject
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+        private readonly Dictionary<string, KeyValuePair<string, int>> _valueMaps = new Dictionary<string, KeyValuePair<string, int>>();
 
         public MetaObject()
         {
@@ -36,6 +37,16 @@ namespace VelnoLin.Tools.TypeMapping
                 throw new ArgumentNullException(nameof(key));
 
             _values[key] = value;
+        }
+
+        /// <summary>
+        /// Stores value under key together with the identifier and version of the map (or type) that
+        /// describes it, so the stored form says what wrote the value.
+        /// </summary>
+        public void SetValue<T>(string key, string mapIdentifier, int version, T value)
+        {
+            SetValue(key, value);
+            _valueMaps[key] = new KeyValuePair<string, int>(mapIdentifier, version);
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 using VelnoLin.Shell.Contracts.Layout;
-using VelnoLin.Shell.Contracts.Layout.LayoutEvents;
+using static VelnoLin.Shell.Contracts.Layout.LayoutEvents;
 using VelnoLin.Shell.Layout;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Shell.Widgets.Contracts.Events.CollectWidgetEvents;

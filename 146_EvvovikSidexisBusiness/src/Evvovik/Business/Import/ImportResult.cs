@@ -7,7 +7,7 @@ namespace Evvovik.Business.Import
     /// <summary>
     /// Implements the <see cref="IImportResult"/> interface.
     /// </summary>
-    public class ImportResult : IImportResult
+    public partial class ImportResult : IImportResult
     {
         /// <summary>
         /// The four lists are created once in the constructor and never replaced, so callers fill

@@ -12,8 +12,10 @@ using VelnoLin.Shell.Widgets.Widget;
 using VelnoLin.Tools.EventArguments;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
+using IWidgetCatalog = VelnoLin.Shell.Widgets.Contracts.IWidgetCatalog;
+using IRegistrationCategory = VelnoLin.Shell.Widgets.Contracts.IRegistrationCategory;
 
-namespace Evvovik.Galdedor.Business.Common
+namespace Evvovik.Sidexis.Business.Common
 {
 	public abstract partial class MediaWorkspaceWidgetCollectPolicy<TResponsibleWorkspace> : IWidgetCollectPolicy
 		where TResponsibleWorkspace : class, IMediaWorkspaceModel

@@ -5,7 +5,6 @@ using System.ServiceModel;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
-using VelnoLin.Business.MediaManagement.Contracts.Property;
 using VelnoLin.Business.PatientManagement;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Data.Dto;
@@ -13,11 +12,11 @@ using VelnoLin.Data.MediaManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using Evvovik.Business.Import;
-using Evvovik.Galdedor.Business.Common.Contracts.Import;
-using Evvovik.Galdedor.Business.Common.Contracts.MediaManagement;
-using Evvovik.Galdedor.Common.Resources.Properties;
+using Evvovik.Sidexis.Business.Common.Contracts.Import;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaManagement;
+using Evvovik.Sidexis.Common.Resources.Properties;
 
-namespace Evvovik.Galdedor.Business.Common.Import
+namespace Evvovik.Sidexis.Business.Common.Import
 {
     /// <summary>
     /// Imports media import items into the archive: resolves patients first, then loads and imports

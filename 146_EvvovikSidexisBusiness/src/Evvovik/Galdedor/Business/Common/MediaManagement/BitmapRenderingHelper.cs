@@ -9,9 +9,9 @@ using VelnoLin.Business.MediaManagement.Rendering;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.Media.Contracts;
-using Evvovik.Galdedor.Business.Common.Contracts.MediaManagement;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaManagement;
 
-namespace Evvovik.Galdedor.Business.Common.MediaManagement
+namespace Evvovik.Sidexis.Business.Common.MediaManagement
 {
     internal sealed class BitmapRenderingHelper
     {
