@@ -10,8 +10,6 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
 using Evvovik.MediaManagement.Resources.Properties;
 
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.WorkspaceSelection;
-using VelnoLin.Business.MediaManagement.Contracts.FilterAndSorting.Filtering;
-using VelnoLin.Business.MediaManagement.Contracts.FilterAndSorting.Sorting;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Business.SiteManagement.Contracts;
 using VelnoLin.Presentation.Controls.Contracts;

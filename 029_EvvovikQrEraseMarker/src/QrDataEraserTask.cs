@@ -6,6 +6,7 @@ using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Tools;
+using VelnoLin.Tools.Extensions;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Emigration;
 using System.Globalization;

@@ -8,6 +8,7 @@ namespace Evvovik.Business.Filters
     public class CLAHEFilterFactory : IOwsFilterFactory<IOwsViewFilter>
     {
         public string Name => "CLAHEFilter";
+        public string Key => Name;
         public IOwsViewFilter CreateFilter(IFilterHandle filterParameters)
         {
             return new CLAHEFilter();

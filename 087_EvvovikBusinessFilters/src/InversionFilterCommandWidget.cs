@@ -11,6 +11,12 @@ namespace Evvovik.Business.Filters
 	public class InversionFilterCommandWidget : FilterCommandWidget
 	{
 		/// <inheritdoc />
+		public InversionFilterCommandWidget(WidgetCategoryModel category, IOwsEventAggregator eventAggregator)
+			: base(Sidexis.Business.Common.Contracts.Widgets.SidexisWidgetIds.ViewFilter_AddInversion, category, eventAggregator)
+		{
+		}
+
+		/// <inheritdoc />
 		protected override IOwsViewFilter CreateFilter() => new InversionFilter();
 	}
 }

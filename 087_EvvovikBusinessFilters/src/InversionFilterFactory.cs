@@ -8,6 +8,7 @@ namespace Evvovik.Business.Filters
     public class InversionFilterFactory : IOwsFilterFactory<IOwsViewFilter>
     {
         public string Name => "InversionFilter";
+        public string Key => Name;
         public IOwsViewFilter CreateFilter(IFilterHandle filterParameters)
         {
             return new InversionFilter();

@@ -8,6 +8,7 @@ namespace Evvovik.Business.Filters
     public class LowPassFilterFactory : IOwsFilterFactory<IOwsViewFilter>
     {
         public string Name => "LowPassFilter";
+        public string Key => Name;
         public IOwsViewFilter CreateFilter(IFilterHandle filterParameters)
         {
             return new LowPassFilter();

@@ -11,6 +11,12 @@ namespace Evvovik.Business.Filters
 	public class LowpassFilterCommandWidget : FilterCommandWidget
 	{
 		/// <inheritdoc />
+		public LowpassFilterCommandWidget(WidgetCategoryModel category, IOwsEventAggregator eventAggregator)
+			: base(Sidexis.Business.Common.Contracts.Widgets.SidexisWidgetIds.ViewFilter_AddLowpass, category, eventAggregator)
+		{
+		}
+
+		/// <inheritdoc />
 		protected override IOwsViewFilter CreateFilter() => new LowPassFilter();
 	}
 }

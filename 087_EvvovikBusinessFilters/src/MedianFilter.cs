@@ -71,10 +71,10 @@ namespace Evvovik.Business.Filters
             {
                 // The native routine works directly on the shared buffer and uses the output's
                 // width, height and stride.
-                case PixelColorFormat.Gray8Bit:
+                case PixelColorFormat.Gray8:
                     ManagedFilter.ApplyMedianToGray8(OutputModel.Data, OutputModel.Width, OutputModel.Height, OutputModel.Stride);
                     break;
-                case PixelColorFormat.Gray16Bit:
+                case PixelColorFormat.Gray16:
                     ManagedFilter.ApplyMedianToGray16(OutputModel.Data, OutputModel.Width, OutputModel.Height, OutputModel.Stride);
                     break;
                 // Any format other than 8-bit or 16-bit grayscale leaves the buffer untouched,

@@ -8,6 +8,7 @@ namespace Evvovik.Business.Filters
     public class MedianFilterFactory : IOwsFilterFactory<IOwsViewFilter>
     {
         public string Name => "MedianFilter";
+        public string Key => Name;
         public IOwsViewFilter CreateFilter(IFilterHandle filterParameters)
         {
             return new MedianFilter();

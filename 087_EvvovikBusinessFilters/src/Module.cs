@@ -50,7 +50,7 @@ namespace Evvovik.Business.Filters
 
                 FilterData2D filterIn = new FilterData2D();
                 filterIn.Data = firstPinnedArray.AddrOfPinnedObject();
-                filterIn.Format = PixelColorFormat.MONO8;
+                filterIn.Format = PixelColorFormat.Gray8;
                 filterIn.Height = 1;
                 filterIn.MaxGrayValue = 0xFF;
                 // MONO8 uses one byte per pixel, so the stride is 4 pixels * 1 byte = 4 bytes with
@@ -119,6 +119,8 @@ namespace Evvovik.Business.Filters
         /// This must equal the key under which UnsharpFilter is registered.
         /// </summary>
         public string Name => nameof(UnsharpFilter);
+
+        public string Key => Name;
 
         public IOwsViewFilter CreateFilter(IFilterHandle filterParameters)
         {

@@ -11,6 +11,12 @@ namespace Evvovik.Business.Filters
 	public class NoiseReductionCommandWidget : FilterCommandWidget
 	{
 		/// <inheritdoc />
+		public NoiseReductionCommandWidget(WidgetCategoryModel category, IOwsEventAggregator eventAggregator)
+			: base(Sidexis.Business.Common.Contracts.Widgets.SidexisWidgetIds.ViewFilter_AddNoiseReduction, category, eventAggregator)
+		{
+		}
+
+		/// <inheritdoc />
 		protected override IOwsViewFilter CreateFilter() => new MedianFilter();
 	}
 }

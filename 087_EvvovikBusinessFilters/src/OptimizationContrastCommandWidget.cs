@@ -11,6 +11,12 @@ namespace Evvovik.Business.Filters
 	public class OptimizationContrastCommandWidget : FilterCommandWidget
 	{
 		/// <inheritdoc />
+		public OptimizationContrastCommandWidget(WidgetCategoryModel category, IOwsEventAggregator eventAggregator)
+			: base(Sidexis.Business.Common.Contracts.Widgets.SidexisWidgetIds.ViewFilter_AddOptimizeContrast, category, eventAggregator)
+		{
+		}
+
+		/// <inheritdoc />
 		protected override IOwsViewFilter CreateFilter() => new CLAHEFilter();
 	}
 }

@@ -16,6 +16,10 @@ namespace Evvovik.Business.Filters
 		private readonly IOwsEventAggregator _eventAggregator;
 
 		/// <inheritdoc />
+		public PseudoColorsFilterCommandWidget(WidgetCategoryModel category, IOwsEventAggregator eventAggregator)
+			: base(Sidexis.Business.Common.Contracts.Widgets.SidexisWidgetIds.ViewFilter_AddPseudoColor, category) => _eventAggregator = eventAggregator;
+
+		/// <inheritdoc />
 		public override bool IsChecked => Context?.ApplyPseudoColors ?? false;
 
 		/// <inheritdoc />

@@ -11,6 +11,12 @@ namespace Evvovik.Business.Filters
 	public class ReliefCommandWidget : FilterCommandWidget
 	{
 		/// <inheritdoc />
+		public ReliefCommandWidget(WidgetCategoryModel category, IOwsEventAggregator eventAggregator)
+			: base(Sidexis.Business.Common.Contracts.Widgets.SidexisWidgetIds.ViewFilter_AddRelief, category, eventAggregator)
+		{
+		}
+
+		/// <inheritdoc />
 		protected override IOwsViewFilter CreateFilter() => new ReliefFilter();
 	}
 }

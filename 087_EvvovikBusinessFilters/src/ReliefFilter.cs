@@ -68,12 +68,12 @@ namespace Evvovik.Business.Filters
             PixelColorFormat pixelColorFormat = InputModel.Format;
             switch (pixelColorFormat)
             {
-				case PixelColorFormat.Gray8Bit:
+				case PixelColorFormat.Gray8:
 					// The input's MaxGrayValue is passed as the upper gray level for the relief
 					// result.
 					ManagedFilter.ApplyReliefToGray8(OutputModel.Data, OutputModel.Width, OutputModel.Height, OutputModel.Stride, InputModel.MaxGrayValue);
                     break;
-                case PixelColorFormat.Gray16Bit:
+                case PixelColorFormat.Gray16:
 					ManagedFilter.ApplyReliefToGray16(OutputModel.Data, OutputModel.Width, OutputModel.Height, OutputModel.Stride, InputModel.MaxGrayValue);
                     break;
                 // Any format other than 8-bit or 16-bit grayscale leaves the buffer untouched,

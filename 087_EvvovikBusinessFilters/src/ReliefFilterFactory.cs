@@ -8,6 +8,7 @@ namespace Evvovik.Business.Filters
     public class ReliefFilterFactory : IOwsFilterFactory<IOwsViewFilter>
     {
         public string Name => "ReliefFilter";
+        public string Key => Name;
         public IOwsViewFilter CreateFilter(IFilterHandle filterParameters)
         {
             return new ReliefFilter();

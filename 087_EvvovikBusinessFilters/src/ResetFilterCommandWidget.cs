@@ -11,6 +11,12 @@ namespace Evvovik.Business.Filters
     /// <inheritdoc cref="CommandWidgetModelBase" />
     public class ResetFilterCommandWidget : CommandWidgetModelBase<IMediaFrameModel>
     {
+        /// <inheritdoc />
+        public ResetFilterCommandWidget(VelnoLin.Shell.Widgets.Contracts.WidgetCategoryModel category)
+            : base(Sidexis.Business.Common.Contracts.Widgets.SidexisWidgetIds.ViewFilter_Reset, category)
+        {
+        }
+
         #region Methods
 
         /// <inheritdoc />

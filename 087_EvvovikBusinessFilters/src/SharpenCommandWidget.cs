@@ -11,6 +11,12 @@ namespace Evvovik.Business.Filters
 	public class SharpenCommandWidget : FilterCommandWidget
 	{
 		/// <inheritdoc />
+		public SharpenCommandWidget(WidgetCategoryModel category, IOwsEventAggregator eventAggregator)
+			: base(Sidexis.Business.Common.Contracts.Widgets.SidexisWidgetIds.ViewFilter_AddSharpen, category, eventAggregator)
+		{
+		}
+
+		/// <inheritdoc />
 		protected override IOwsViewFilter CreateFilter() => new UnsharpFilter(new UnsharpFilterParameters());
 	}
 }
