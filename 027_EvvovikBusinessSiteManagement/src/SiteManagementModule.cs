@@ -8,6 +8,7 @@ using System;
 using Evvovik.Business.SiteManagement.Contracts;
 using VelnoLin.Resources.Properties;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
+using VelnoLin.Business.SiteManagement.Contracts;
 
 namespace Evvovik.Business.SiteManagement
 {

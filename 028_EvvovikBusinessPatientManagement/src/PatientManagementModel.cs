@@ -31,7 +31,7 @@ using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.CommonEvents;
 using Evvovik.Sidexis.Business.Common.Contracts.ConfirmMessage;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.PatientManagement;
-using Evvovik.Sidexis.Business.Common.Contracts.Events.ConfigurationSaveEvents;
+using static Evvovik.Sidexis.Business.Common.Contracts.Events.ConfigurationSaveEvents;
 using Evvovik.Sidexis.Business.Common.Contracts.Help;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using System;
@@ -377,7 +377,7 @@ namespace Evvovik.Business.PatientManagement
                 // Any failure while querying locks counts as held by others. Delete and undelete
                 // then stay disabled when the lock state cannot be determined.
                 return identifiableObject != null &&
-                    locker.GetHeldLocks(new List<Guid>() { identifiableObject.Guid }, LockOwnerScope.OTHER).Any();
+                    locker.GetHeldLocks(new List<Guid>() { identifiableObject.Guid }, LockOwnerScope.Others).Any();
             }
             catch
             {
@@ -785,7 +785,7 @@ namespace Evvovik.Business.PatientManagement
                     !IsInEditState &&
                     patient != null &&
                     !patient.IsDeleted &&
-                    _userManager.GetActiveUserModelsByRoleName(RoleNames.ADMIN).FirstOrDefault() != null;
+                    _userManager.GetActiveUserModelsByRoleName(RoleNames.Admin).FirstOrDefault() != null;
             }
             catch (Exception exception)
             {
@@ -870,7 +870,7 @@ namespace Evvovik.Business.PatientManagement
 
         private bool ValidateAdminPrivileges(IPatientModel patient)
         {
-            IUserModel administrator = _userManager.GetActiveUserModelsByRoleName(RoleNames.ADMIN).FirstOrDefault();
+            IUserModel administrator = _userManager.GetActiveUserModelsByRoleName(RoleNames.Admin).FirstOrDefault();
 
             if (administrator == null)
             {
@@ -912,7 +912,7 @@ namespace Evvovik.Business.PatientManagement
         private bool LogoutPatient(IPatientModel patient, bool areAdminPrivilegesNeeded)
         {
             // Without an active administrator the patient is never logged out by this path.
-            if (_userManager.GetActiveUserModelsByRoleName(RoleNames.ADMIN).FirstOrDefault() == null)
+            if (_userManager.GetActiveUserModelsByRoleName(RoleNames.Admin).FirstOrDefault() == null)
             {
                 return false;
             }

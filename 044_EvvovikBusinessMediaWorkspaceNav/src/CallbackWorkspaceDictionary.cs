@@ -42,7 +42,7 @@ namespace Evvovik.Business.MediaWorkspaceNavigation
       _callbacks[value] = new Tuple<IMediaWorkspaceModel, MediaCollectionChangedEventHandler>(value, callback);
       // The handler is attached through a weak wrapper; the lambda detaches it from the workspace
       // once the wrapper runs it.
-      value.PropertyChanged += OwsWeakEventHandler<CallbackWorkspaceDictionary<TKey>, PropertyChangedEventArgs>.Create(MediaCollectionChangedCallback, wh => value.PropertyChanged -= wh.Handler).Handler;
+      value.PropertyChanged += new PropertyChangedEventHandler(OwsWeakEventHandler<CallbackWorkspaceDictionary<TKey>, PropertyChangedEventArgs>.Create(MediaCollectionChangedCallback, wh => value.PropertyChanged -= new PropertyChangedEventHandler(wh.Handler)).Handler);
     }
 
     public void Remove(TKey key)
@@ -50,7 +50,7 @@ namespace Evvovik.Business.MediaWorkspaceNavigation
       if (this._workspaces.ContainsKey(key))
       {
         // A fresh weak wrapper is created to detach the handler.
-        this._workspaces[key].PropertyChanged -= OwsWeakEventHandler<CallbackWorkspaceDictionary<TKey>, PropertyChangedEventArgs>.Create(MediaCollectionChangedCallback).Handler;
+        this._workspaces[key].PropertyChanged -= new PropertyChangedEventHandler(OwsWeakEventHandler<CallbackWorkspaceDictionary<TKey>, PropertyChangedEventArgs>.Create(MediaCollectionChangedCallback).Handler);
         this._callbacks.Remove(_workspaces[key]);
       }
 

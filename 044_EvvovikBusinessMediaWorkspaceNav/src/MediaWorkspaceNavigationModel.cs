@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Evvovik.Business.MediaWorkspaceNavigation.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.ConfirmMessage;
 using Evvovik.MediaWorkspaceNavigation.Resources.Properties;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;

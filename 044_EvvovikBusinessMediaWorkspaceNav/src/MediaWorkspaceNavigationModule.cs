@@ -1,4 +1,3 @@
-using Evvovik.Business.MediaWorkspaceNavigation.Contracts;
 using Evvovik.Presentation.MediaWorkspaceNavigation.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Evvovik.Business.MediaWorkspaceNavigation.Contracts;
 using Evvovik.Presentation.MediaWorkspaceNavigation.Contracts;
 using Evvovik.MediaWorkspaceNavigation.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
@@ -114,7 +113,7 @@ namespace Evvovik.Business.MediaWorkspaceNavigation
     /// </summary>
     protected override bool IsVisible(LayoutableView layoutableView)
     {
-      var isActive = _mainWorkflowPhaseModel.ActiveMainWorkflowPhase == MainWorkflowPhases.NoPhase;
+      var isActive = _mainWorkflowPhaseModel.ActiveMainWorkflowPhase == null;
 
       if (isActive)
         RegisterCommonCommands(LayoutableView);

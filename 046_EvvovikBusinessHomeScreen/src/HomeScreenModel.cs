@@ -12,7 +12,7 @@ namespace Evvovik.Business.HomeScreen
     /// Shows the home screen by running the patient registration step with no patient, and restores
     /// the previous step if that is cancelled.
     /// </summary>
-    public class HomeScreenModel : IHomeScreen, IHomeWorkflowStepContext
+    public partial class HomeScreenModel : IHomeScreen, IHomeWorkflowStepContext
     {
         private readonly ILayoutManager _layoutManager;
         private readonly IWorkflowManager _workflowManager;

@@ -11,6 +11,7 @@ using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using ReminderEntity = Evvovik.Sidexis.Business.Common.Contracts.Configuration.Reminder.Reminder;
+using Option = VelnoLin.Fundamentals.UI.Controls.Dialog.Option;
 
 namespace Evvovik.Business.HomeScreen
 {

@@ -7,6 +7,11 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.ConfirmMessage
         /// </summary>
         SaveCancel = 0,
         SaveDiscard,
-        Restore
+        Restore,
+
+        /// <summary>
+        /// Asks for a title to save the session under (save as).
+        /// </summary>
+        SaveAs
     }
 }

@@ -1,0 +1,9 @@
+namespace Evvovik.Presentation.HomeScreen.Contracts
+{
+    /// <summary>
+    /// The view of the reminder settings page; the layout manager resolves it by this interface.
+    /// </summary>
+    public interface IReminderConfigurationView
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Evvovik.Presentation.MediaWorkspaceNavigation.Contracts
+{
+    /// <summary>
+    /// The view of the media workspace navigation panel; the layout manager resolves it by this interface.
+    /// </summary>
+    public interface IMediaWorkspaceNavigationView
+    {
+    }
+}

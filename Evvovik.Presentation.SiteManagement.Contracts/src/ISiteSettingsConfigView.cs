@@ -1,0 +1,9 @@
+namespace Evvovik.Presentation.SiteManagement.Contracts
+{
+    /// <summary>
+    /// The view of the SiteSettings  page; the layout manager resolves it by this interface.
+    /// </summary>
+    public interface ISiteSettingsConfigView
+    {
+    }
+}
