@@ -62,10 +62,10 @@ namespace Evvovik.Business.MediaManagement
 
             if (_mainWorkflowPhaseModel != null)
             {
-                isValidWorkflowStep = _mainWorkflowPhaseModel.ActiveMainWorkflowPhase == MainWorkflowPhases.Session ||
-                                      _mainWorkflowPhaseModel.ActiveMainWorkflowPhase == MainWorkflowPhases.ReportingAndDistribution ||
-                                      _mainWorkflowPhaseModel.ActiveMainWorkflowPhase == MainWorkflowPhases.PostProcessing ||
-                                      _mainWorkflowPhaseModel.ActiveMainWorkflowPhase == MainWorkflowPhases.Diagnosis;
+                isValidWorkflowStep = _mainWorkflowPhaseModel.ActiveMainWorkflowPhase == MainWorkflowPhases.EXAMINATION_PHASE ||
+                                      _mainWorkflowPhaseModel.ActiveMainWorkflowPhase == MainWorkflowPhases.OUTPUT_PHASE ||
+                                      _mainWorkflowPhaseModel.ActiveMainWorkflowPhase == MainWorkflowPhases.PLAN_AND_TREAT_PHASE ||
+                                      _mainWorkflowPhaseModel.ActiveMainWorkflowPhase == MainWorkflowPhases.PATIENTS_PHASE;
             }
             return _patientManager.CurrentPatientModel != null && isValidWorkflowStep;
         }

@@ -20,6 +20,16 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         /// <summary>
         /// Name of <see cref="Write"/> used by some callers (write lock held while saving).
         /// </summary>
-        Synchronized = Write
+        Synchronized = Write,
+
+        /// <summary>
+        /// Name of <see cref="ReadWrite"/> used by some callers (the instance is in use by a writer).
+        /// </summary>
+        InUseByWriter = ReadWrite,
+
+        /// <summary>
+        /// A lock that keeps one entity (e.g. a medium being changed) to its owner alone.
+        /// </summary>
+        Entity = Write
     }
 }

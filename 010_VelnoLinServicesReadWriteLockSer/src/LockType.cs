@@ -10,6 +10,9 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         Read,
         Write,
         Shared,
-        Otl
+        Otl,
+
+        /// <summary>The owner changes the object and no one else may use it meanwhile.</summary>
+        Exclusive
     }
 }

@@ -14,7 +14,7 @@ namespace Evvovik.Business.PatientManagement
     /// <summary>
     /// This is a plain in-memory patient record. None of its setters raise PropertyChanged.
     /// </summary>
-    public class PatientData : IPatientModel, IIdentifyable
+    public partial class PatientData : IPatientModel, IIdentifyable
     {
         private List<MediaBaseDto> _media;
 

@@ -361,7 +361,7 @@ namespace Evvovik.Business.PatientManagement
             {
                 // The retry hint is added only when a patient-data or media lock is among the
                 // blockers.
-                if (blockingLockInfos.Select(blockingLockInfo => blockingLockInfo.Level).Any(lockLevel => lockLevel == LockLevel.PATIENT_DATA || lockLevel == LockLevel.MEDIA))
+                if (blockingLockInfos.Select(blockingLockInfo => blockingLockInfo.Level).Any(lockLevel => lockLevel == LockLevel.Read || lockLevel == LockLevel.Write))
                 {
                     result += string.Format(Resources.LockFailedInfoMessageInformOnRetry, Environment.NewLine);
                 }

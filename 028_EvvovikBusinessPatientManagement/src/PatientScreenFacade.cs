@@ -3,7 +3,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 
 namespace Evvovik.Business.PatientManagement
 {
-    public sealed class PatientScreenFacade : IPatientSelectionWorkflowStepContext
+    public sealed partial class PatientScreenFacade : IPatientSelectionWorkflowStepContext
     {
         private PatientManagementModel _patientManagementModel;
 

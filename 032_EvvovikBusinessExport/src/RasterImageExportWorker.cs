@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
 using VelnoLin.Fundamentals.UI.Controls.Dialog;
 using VelnoLin.Shell.Contracts.Dialog;
+using Option = VelnoLin.Fundamentals.UI.Controls.Dialog.Option;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions;

@@ -1,6 +1,7 @@
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
 using VelnoLin.Business.MediaManagement.Contracts.Events;
+using MediaDisplayEvents = VelnoLin.Business.MediaManagement.Contracts.Events.MediaDisplayEvents;
 using VelnoLin.Business.MediaManagement.Contracts.Notifications;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Presentation.Common.Commands;
@@ -136,10 +137,11 @@ namespace Evvovik.Presentation.MediaWorkspaceNavigation
                 // onAfterChange opens the chosen workspace unless the change came from a workspace
                 // event; onEqual runs when the same value is set again.
                 CompareSetRaiseProperty(ref _selectedItem, value,
-                    onAfterChange: () => { if (!_doNotShowWorkspaceOnChangeHack) ViewCurrentItem(value); },
-                    expression: () => SelectedItem,
-                    onEqual: TryUpdateSelectedItem,
-                    lockObject: this
+                    beforeChange: null,
+                    afterChange: () => { if (!_doNotShowWorkspaceOnChangeHack) ViewCurrentItem(value); },
+                    propertyExpression: () => SelectedItem,
+                    afterNotify: TryUpdateSelectedItem,
+                    syncRoot: this
                 );
             }
         }

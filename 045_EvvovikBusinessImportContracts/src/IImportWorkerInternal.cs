@@ -11,7 +11,7 @@ namespace Evvovik.Business.Import.Contracts
     /// to start the actual import of files that have already 
     /// been evaluated by the provided stream providers</para>
     /// </summary>
-    public interface IImportWorkerInternal : IImportWorker
+    public interface IImportWorkerInternal : Evvovik.Sidexis.Business.Common.Contracts.Import.IImportWorker
     {
         /// <summary>
         /// Internal method to queue a file import by user input or front-driven dialogs

@@ -27,6 +27,7 @@ using Evvovik.Import.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Import;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
+using Option = VelnoLin.Fundamentals.UI.Controls.Dialog.Option;
 
 namespace Evvovik.Business.Import.Contracts
 {
@@ -72,7 +73,7 @@ namespace Evvovik.Business.Import.Contracts
             _lock = new object();
             // Registered with the Last order so that this listener runs after the other
             // import-finished handlers.
-            importFinishedRegistrar.RegisterForImportFinished(HandleNewMedia, RegistrationOrder.Last);
+            importFinishedRegistrar.RegisterForImportFinished(HandleNewMedia, RegistrationOrder.Background);
             var handleHelper = GCHandle.Alloc(this);
         }
 
@@ -161,7 +162,7 @@ namespace Evvovik.Business.Import.Contracts
                 ThreadPool.QueueUserWorkItem(_ =>
                 {
                     displayMediaParameter.WaitFor();
-                    _eventAggregator.GetEvent<PatientDisplayFlashEvent>().Publish(0);
+                    _eventAggregator.GetEvent<PatientDisplayFlashEvent>().Publish(new PatientDisplayFlashEventArgs());
                 });
             }
 

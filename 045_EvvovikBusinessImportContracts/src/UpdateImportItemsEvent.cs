@@ -1,5 +1,6 @@
 using VelnoLin.Tools.Extensions.Events;
 using System.Collections.Generic;
+using Evvovik.Sidexis.Business.Common.Contracts.Import;
 
 namespace Evvovik.Business.Import.Contracts
 {

@@ -8,6 +8,7 @@ namespace Evvovik.Business.Import
     using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
     using VelnoLin.Business.PatientManagement.Contracts;
     using Evvovik.Business.Import.Utils;
+    using Evvovik.Sidexis.Business.Common.Contracts.Import;
 
     public partial class DuplicateChecker : IDuplicateChecker
     {
@@ -78,7 +79,7 @@ namespace Evvovik.Business.Import
                 return MediaDuplicationType.NoDuplication;
             }
 
-            return MediaDuplicationType.FileExists;
+            return MediaDuplicationType.IsDuplicationOfExistingMediaHash;
         }
 
         /// <summary>
@@ -116,7 +117,7 @@ namespace Evvovik.Business.Import
                         // The first occurrence stays NoDuplication and later ones become
                         // InternalDuplication; with items A, B, A, only the second A is flagged.
                         item.MediaDuplicationType = distinctGuids.Contains(item.MediaInfo.TopLevelGuid.Value)
-                                                        ? MediaDuplicationType.InternalDuplication
+                                                        ? MediaDuplicationType.IsDuplicationOfAnotherImportMedia
                                                         : MediaDuplicationType.NoDuplication;
 
                         distinctGuids.Add(item.MediaInfo.TopLevelGuid.Value);
@@ -124,7 +125,7 @@ namespace Evvovik.Business.Import
                     else if (!string.IsNullOrEmpty(item.MediaInfo.ImportHash))
                     {
                         item.MediaDuplicationType = distinctHashesPerPatient.Contains(item.MediaInfo.ImportHash)
-                                                        ? MediaDuplicationType.InternalDuplication
+                                                        ? MediaDuplicationType.IsDuplicationOfAnotherImportMedia
                                                         : MediaDuplicationType.NoDuplication;
 
                         distinctHashesPerPatient.Add(item.MediaInfo.ImportHash);

@@ -14,6 +14,6 @@ namespace Evvovik.Business.Import
     /// </summary>
     public interface IMediaImportItemProcessor
     {
-        IImportResult StoreMediaImportItems(IList<IMediaImportItem> givenItems, bool importDuplicates, bool isBackgroundImport);
+        IImportResult StoreMediaImportItems(IList<IMediaImportItem> givenItems, bool importDuplicates, bool storeDuplicationHash);
     }
 }

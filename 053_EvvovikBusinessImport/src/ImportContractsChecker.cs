@@ -9,6 +9,7 @@ namespace Evvovik.Business.Import
     using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
     using VelnoLin.Business.PatientManagement.Contracts;
     using Evvovik.Business.Import.Contracts;
+    using Evvovik.Sidexis.Business.Common.Contracts.Import;
 
     /// <summary>
     /// Guards applied to one import item root before its media are loaded; each failed check throws

@@ -6,6 +6,7 @@ namespace Evvovik.Business.Import
     using VelnoLin.Tools.Extensions.Container.Contracts;
     using VelnoLin.Tools.Extensions.Modularity;
     using VelnoLin.Tools.Extensions.Modularity.Contracts;
+    using IImportWorker = Evvovik.Sidexis.Business.Common.Contracts.Import.IImportWorker;
 
     /// <summary>
     /// DependsOn makes this module wait for GrayScaleEditorModule.

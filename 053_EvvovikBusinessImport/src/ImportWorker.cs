@@ -7,7 +7,6 @@ using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
 using VelnoLin.Business.PatientManagement.Contracts;
-using VelnoLin.Data.Dto.Extensions;
 using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
@@ -16,6 +15,7 @@ using Evvovik.Business.Import.Utils;
 using Evvovik.Import.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts.Import;
 using Evvovik.Sidexis.Presentation.Common.Contracts;
+using IImportWorker = Evvovik.Sidexis.Business.Common.Contracts.Import.IImportWorker;
 
 namespace Evvovik.Business.Import
 {
@@ -34,7 +34,7 @@ namespace Evvovik.Business.Import
                             IDuplicateChecker duplicateChecker,
                             IPatientManager patientManager,
                             IImporterExporterLocator importerExporterLocator,
-                            IFenterixEventAggregator eventAggregator,
+                            IOwsEventAggregator eventAggregator,
                             INotificationSender notificationSender)
         {
             _notificationSender = notificationSender;
@@ -226,7 +226,7 @@ namespace Evvovik.Business.Import
 
             // A duplicate returns early, before storage; otherwise any import error gives
             // DataError, even if other media were stored and announced.
-            return storeMediaImportItems.NotImportedFilesDueToImportError.Any() ? StoreMTokenMediaResult.DataError : StoreMTokenMediaResult.Ok;
+            return storeMediaImportItems.NotImportedFilesDueToImportError.Any() ? StoreMTokenMediaResult.Error : StoreMTokenMediaResult.Success;
         }
 
         private void DeleteItems(IEnumerable<IMediaImportItem> mediaImportItems, IImportResult result)
@@ -325,7 +325,7 @@ namespace Evvovik.Business.Import
 
                 token.ThrowIfCancellationRequested();
 
-                IReadOnlyCollection<MediaInfo> mediaInfos = mediaInfoSource.GetMediaInfos();
+                IReadOnlyCollection<MediaInfo> mediaInfos = mediaInfoSource.GetMediaInfos(token);
                 var mediaInfoCount = mediaInfos.Count;
                 if (mediaInfoCount <= 0)
                 {

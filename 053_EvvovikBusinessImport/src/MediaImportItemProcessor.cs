@@ -151,7 +151,7 @@ namespace Evvovik.Business.Import
 
         private void ImportSingleImportItem(ImportResult importResult, IMediaImportItem mediaImportItem)
         {
-            var makeCopy = mediaImportItem.MediaDuplicationType != MediaDuplicationType.Original;
+            var makeCopy = mediaImportItem.MediaDuplicationType != MediaDuplicationType.NoDuplication;
             IPatientModel patient = mediaImportItem.AssignedPatient;
             // A container item has no content of its own; each child is imported separately, so
             // one failing child does not stop its siblings.

@@ -20,7 +20,7 @@ using Evvovik.Business.PatientManagement.Contracts;
 using Evvovik.PatientManagement.Resources.Properties;
 using Evvovik.Presentation.PatientManagement.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.PatientManagement;
-using Evvovik.Sidexis.Business.Common.Contracts.Events.ConfigurationSaveEvents;
+using static Evvovik.Sidexis.Business.Common.Contracts.Events.ConfigurationSaveEvents;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -28,5 +28,15 @@ public enum AuthenticationFailureReason
     /// <summary>
     /// There was an unknown failure
     /// </summary>
-    Other
+    Other,
+
+    /// <summary>
+    /// The provided credentials (e.g. an identity key) are invalid or not valid at this time.
+    /// </summary>
+    InvalidCredentials,
+
+    /// <summary>
+    /// The server could not complete the authentication (e.g. a revocation check failed or a certificate is revoked).
+    /// </summary>
+    ServerError
 }

@@ -24,6 +24,11 @@ namespace Evvovik.Api.Planning.Progress
         private readonly ILogger _logger;
         private LoadNorvalinProgressView _loadNorvalinProgressView;
 
+        public LoadNorvalinProgressController(ILogger logger)
+        {
+            _logger = logger;
+        }
+
         /// <summary>
         /// Shows the load norvalin progress.
         /// </summary>

@@ -11,6 +11,18 @@ namespace VelnoLin.Fundamentals.UI.Controls
     /// </summary>
     public class AccordionItemConfiguration
     {
+        public AccordionItemConfiguration()
+        {
+        }
+
+        /// <param name="id">The id of the item.</param>
+        /// <param name="state">Whether the item is expanded.</param>
+        public AccordionItemConfiguration(string id, bool state)
+        {
+            Id = id;
+            State = state;
+        }
+
         /// <summary>
         /// An id used to differentiate this item from other AccordionItemConfiguration's in the owning Accordion
         /// </summary>

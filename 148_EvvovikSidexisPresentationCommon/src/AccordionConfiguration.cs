@@ -4,7 +4,7 @@ namespace Evvovik.Sidexis.Presentation.Common
     using VelnoLin.Business.Model.Contracts.Configuration;
     using VelnoLin.Fundamentals.UI.Controls;
 
-    public class AccordionConfiguration : IVersionableConfiguration
+    public partial class AccordionConfiguration : IVersionableConfiguration
     {
         /// <summary>
         /// Backing list for Configuration; the constructor starts it empty, but the setter accepts

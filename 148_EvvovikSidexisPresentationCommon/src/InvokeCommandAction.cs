@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interactivity;
+using VelnoLin.Tools.Extensions;
 
 namespace Evvovik.Sidexis.Presentation.Common
 {

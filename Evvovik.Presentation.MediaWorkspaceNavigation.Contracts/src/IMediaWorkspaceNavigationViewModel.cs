@@ -5,5 +5,9 @@ namespace Evvovik.Presentation.MediaWorkspaceNavigation.Contracts
     /// </summary>
     public interface IMediaWorkspaceNavigationViewModel
     {
+        /// <summary>
+        /// The panel title, with the number of open workspaces.
+        /// </summary>
+        string Title { get; }
     }
 }

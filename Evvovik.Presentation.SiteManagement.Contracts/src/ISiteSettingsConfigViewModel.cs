@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+
 namespace Evvovik.Presentation.SiteManagement.Contracts
 {
     /// <summary>
@@ -5,5 +7,15 @@ namespace Evvovik.Presentation.SiteManagement.Contracts
     /// </summary>
     public interface ISiteSettingsConfigViewModel
     {
+        /// <summary>
+        /// The components of the four header lines, first line first.
+        /// </summary>
+        ObservableCollection<HeaderInfoComponent> Row0 { get; }
+
+        ObservableCollection<HeaderInfoComponent> Row1 { get; }
+
+        ObservableCollection<HeaderInfoComponent> Row2 { get; }
+
+        ObservableCollection<HeaderInfoComponent> Row3 { get; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using VelnoLin.Tools.Extensions.Patient;
 
 namespace VelnoLin.Business.PatientManagement.Contracts
 {
@@ -89,6 +90,12 @@ namespace VelnoLin.Business.PatientManagement.Contracts
         int GetPatientMediaCount(IPatientModel patientModel, bool includeDeleted);
 
         void SavePatientModel(IPatientModel patientModel);
+
+        /// <summary>
+        /// A new patient (not yet saved) with the names, birth date and card id of
+        /// <paramref name="patientInfo"/>.
+        /// </summary>
+        IPatientModel CreatePatientModel(PatientInfo patientInfo);
 
         /// <summary>
         /// An edit model of the patient matching the import info, or of a new patient built from it.

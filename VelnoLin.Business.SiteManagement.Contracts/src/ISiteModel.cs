@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Windows.Media.Imaging;
 
 namespace VelnoLin.Business.SiteManagement.Contracts
 {
@@ -38,8 +40,39 @@ namespace VelnoLin.Business.SiteManagement.Contracts
         string LogoFilename { get; set; }
 
         /// <summary>
+        /// True if teeth are numbered after FDI; the opposite of <see cref="IsAda"/>.
+        /// </summary>
+        bool IsFdi { get; set; }
+
+        /// <summary>
+        /// True if teeth are numbered after ADA; the opposite of <see cref="IsFdi"/>.
+        /// </summary>
+        bool IsAda { get; set; }
+
+        /// <summary>
         /// The user chosen by default (for example as attending doctor); null or empty for none.
         /// </summary>
         Guid? DefaultUserGuid { get; set; }
+
+        /// <summary>
+        /// The site's logo, loaded from <see cref="LogoFilename"/>; null when there is none. Setting
+        /// null drops the loaded logo.
+        /// </summary>
+        BitmapSource Logo { get; set; }
+
+        /// <summary>
+        /// The lines of the report header as <see cref="Format"/> lays them out: the site name first,
+        /// then three address columns of three lines each.
+        /// </summary>
+        IEnumerable<string> FormattedSiteInfo { get; }
+
+        /// <summary>The font sizes of the four rows of the report header.</summary>
+        double FontSizeHeaderRow0 { get; set; }
+
+        double FontSizeHeaderRow1 { get; set; }
+
+        double FontSizeHeaderRow2 { get; set; }
+
+        double FontSizeHeaderRow3 { get; set; }
     }
 }

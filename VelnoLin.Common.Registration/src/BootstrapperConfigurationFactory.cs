@@ -16,11 +16,23 @@ namespace VelnoLin.Common.Registration
         private readonly Func<IEnumerable<Assembly>> _assemblies;
 
         /// <summary>
-        /// Uses the mappings of the assemblies in the application folder.
+        /// Uses the mappings of the assemblies in the application folder: its libraries (*.dll) and the program's own
+        /// assembly (the entry assembly, e.g. the .exe).
         /// </summary>
         public BootstrapperConfigurationFactory()
-            : this(AppDomain.CurrentDomain.BaseDirectory)
         {
+            var directory = AppDomain.CurrentDomain.BaseDirectory;
+            _assemblies = () =>
+            {
+                var assemblies = OwsModuleCatalog.LoadAssemblies(directory, null).ToList();
+                var entryAssembly = Assembly.GetEntryAssembly();
+                if (entryAssembly != null)
+                {
+                    assemblies.Add(entryAssembly);
+                }
+
+                return assemblies;
+            };
         }
 
         /// <summary>

@@ -7,11 +7,11 @@ namespace VelnoLin.Services.Notifications.Contract
     /// <summary>
     /// Publishes notifications. Requests made before <see cref="Initialize"/> are queued.
     /// </summary>
-    public interface INotificationSendingManager
+    public interface INotificationSendingManager : IDisposable
     {
         void Initialize();
 
-        Task PublishNotificationAsync(PublishNotificationRequest request, CancellationToken cancellationToken);
+        Task PublishNotificationAsync(PublishNotificationRequest request, CancellationToken cancellationToken = default);
 
         void PublishNotification(PublishNotificationRequest request);
 

@@ -42,11 +42,14 @@ namespace VelnoLin.Tools.Extensions.Media
         public Vector3D V { get; set; }
 
         /// <summary>The unit normal U x V; NaN components when U and V are parallel.</summary>
-        public Vector3D Normal()
+        public Vector3D Normal
         {
-            Vector3D normal = Vector3D.CrossProduct(U, V);
-            normal.Normalize();
-            return normal;
+            get
+            {
+                Vector3D normal = Vector3D.CrossProduct(U, V);
+                normal.Normalize();
+                return normal;
+            }
         }
 
         /// <summary>The point at the rectangle's relative coordinates (0..1 along U and V).</summary>

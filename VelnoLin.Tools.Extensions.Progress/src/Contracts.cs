@@ -26,6 +26,11 @@ namespace VelnoLin.Tools.Extensions.Progress.Contracts
     public interface IProgressSequence : IDisposable
     {
         /// <summary>
+        /// The detail text of the running progress; setting it while the progress runs publishes it at once.
+        /// </summary>
+        string LongDescription { get; set; }
+
+        /// <summary>
         /// Starts the progress. The value range is <paramref name="determine"/> (minimum) to <paramref name="work"/>
         /// (maximum), starting at <paramref name="measure"/>; without a maximum above the minimum the values are percent.
         /// </summary>

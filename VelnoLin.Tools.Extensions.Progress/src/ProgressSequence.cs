@@ -32,6 +32,34 @@ namespace VelnoLin.Tools.Extensions.Progress
             }
         }
 
+        public string LongDescription
+        {
+            get
+            {
+                lock (_sync)
+                {
+                    return _token?.LongDescription;
+                }
+            }
+            set
+            {
+                ProgressToken copy;
+                lock (_sync)
+                {
+                    // Without a running progress there is nothing to describe.
+                    if (_token == null)
+                    {
+                        return;
+                    }
+
+                    _token.LongDescription = value;
+                    copy = _token.Copy();
+                }
+
+                _eventAggregator.GetEvent<ProgressEvent>().Publish(copy);
+            }
+        }
+
         public void PublishStart(string description, float determine = 0, float measure = 0, float work = 0)
         {
             PublishStart(description, null, determine, measure, work);

@@ -123,6 +123,16 @@ namespace VelnoLin.Tools.TypeMapping
             return this;
         }
 
+        /// <summary>
+        /// As <see cref="Prop{TProperty}"/>, naming the type the value is stored as (the property's
+        /// type or one it derives from).
+        /// </summary>
+        public MetaDataMap<T> Prop<TProperty, TStored>(Expression<Func<T, TProperty>> property)
+            where TProperty : TStored
+        {
+            return Prop(property);
+        }
+
         MetaObject IMetaDataMap.Write(object source)
         {
             var metaObject = new MetaObject(MapIdentifier, Version);

@@ -209,6 +209,8 @@ namespace Services.Tests
                 Published.Add(request);
                 return Task.CompletedTask;
             }
+
+            public void Dispose() { }
         }
     }
 

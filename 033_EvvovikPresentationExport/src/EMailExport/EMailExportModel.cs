@@ -12,7 +12,6 @@ using VelnoLin.Tools.Types;
 using Evvovik.Presentation.Export.Configuration;
 using Evvovik.Presentation.Export.Contracts;
 using Evvovik.Presentation.Export.EMailExport.Contracts;
-using Evvovik.Sidexis.Business.Common.Contracts.Context;
 using Evvovik.Sidexis.Business.Common.Contracts.Export;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 

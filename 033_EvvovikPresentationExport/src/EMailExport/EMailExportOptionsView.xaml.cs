@@ -37,7 +37,7 @@ namespace Evvovik.Presentation.Export.EMailExport
 
         public override string ViewTitle
         {
-            get { return Resources.EMailExportOptionsViewTitle; }
+            get { return Evvovik.Export.Resources.Properties.Resources.EMailExportOptionsViewTitle; }
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.Export;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Shell.Contracts.Export;
+using IExportPlugin = VelnoLin.Shell.Contracts.Export.IExportPlugin;
 using VelnoLin.Tools.Types;
 using Properties = Evvovik.Export.Resources.Properties.Resources;
 using Evvovik.Presentation.Export.EMailExport.Contracts;

@@ -25,7 +25,7 @@ namespace Evvovik.Presentation.Export.RasterImageExport
 
         public override string ViewTitle
         {
-            get { return Resources.RasterImageExportOptionsViewTitle; }
+            get { return Evvovik.Export.Resources.Properties.Resources.RasterImageExportOptionsViewTitle; }
         }
 
         protected override IOwsCategorizedConfiguration CategorizedConfiguration

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.Export;
 using VelnoLin.Shell.Contracts.Export;
+using IExportPlugin = VelnoLin.Shell.Contracts.Export.IExportPlugin;
 using VelnoLin.Tools.Types;
 using Evvovik.Export.Resources.Properties;
 using Evvovik.Presentation.Export.RasterImageExport.Contracts;

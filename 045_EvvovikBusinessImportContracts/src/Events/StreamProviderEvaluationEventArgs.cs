@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
+using Evvovik.Sidexis.Business.Common.Contracts.Import;
 
 namespace Evvovik.Business.Import.Contracts.Events
 {

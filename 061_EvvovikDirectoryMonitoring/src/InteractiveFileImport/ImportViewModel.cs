@@ -25,6 +25,7 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
     using VelnoLin.Tools.Extensions.Progress.Contracts;
 
     using Evvovik.Business.Import.Contracts;
+    using Evvovik.Sidexis.Business.Common.Contracts.Import;
     using Evvovik.DirectoryMonitoring.InteractiveFileImport.Contracts;
     using Evvovik.Import.Resources.Properties;
 

@@ -6,6 +6,7 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
     using System.Windows.Data;
 
     using Evvovik.Business.Import.Contracts;
+    using Evvovik.Sidexis.Business.Common.Contracts.Import;
 
     /// <summary>
     /// Defines the <see cref="MediaDuplicationToVisibilityConverter" />.

@@ -16,6 +16,7 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
     using VelnoLin.Tools.Extensions;
 
     using Evvovik.Business.Import.Contracts;
+    using Evvovik.Sidexis.Business.Common.Contracts.Import;
     using Evvovik.DirectoryMonitoring.InteractiveFileImport.Contracts;
     using Evvovik.Import.Resources.Properties;
 

@@ -17,7 +17,7 @@ using VelnoLin.Tools.Extensions.Events.Contracts;
 using Evvovik.PatientManagement.Events;
 using Evvovik.PatientManagement.Model;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Exposure;
-using Evvovik.Sidexis.Business.Common.Contracts.Events.ConfigurationSaveEvents;
+using static Evvovik.Sidexis.Business.Common.Contracts.Events.ConfigurationSaveEvents;
 using Evvovik.PatientManagement.Internal;
 using System.Linq;
 using System;

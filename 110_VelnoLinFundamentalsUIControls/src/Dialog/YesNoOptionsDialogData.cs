@@ -12,5 +12,13 @@ namespace VelnoLin.Fundamentals.UI.Controls.Dialog
             : base(caption, question, options, icon)
         {
         }
+
+        /// <summary>
+        /// The yes option comes first, the no option second.
+        /// </summary>
+        public YesNoOptionsDialogData(string caption, string question, Option yesOption, Option noOption, OptionsIcon icon = OptionsIcon.None)
+            : base(caption, question, new[] { yesOption, noOption }, icon)
+        {
+        }
     }
 }

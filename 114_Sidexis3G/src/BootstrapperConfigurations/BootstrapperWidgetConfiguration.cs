@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Shell.Widgets.CommandWidgets;
 using VelnoLin.Shell.Widgets.Contracts;
@@ -15,6 +16,7 @@ namespace Sidexis3G.BootstrapperConfigurations
     /// Registers the viewer toolbar tools in the container, one call per tool, each naming its
     /// toolbar categories, toolbar slot, icon, enabled and disabled tooltips, and group.
     /// </summary>
+    [BootstrapperMapping(ApplicationLayer.Shell)]
     public class BootstrapperWidgetConfiguration : OwsBootstrapperConfigurationBase
     {
         #region Methods

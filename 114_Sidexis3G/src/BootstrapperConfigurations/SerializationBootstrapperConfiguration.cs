@@ -1,4 +1,5 @@
 using Microsoft.Practices.Prism;
+using VelnoLin.Data.Serialization.Protobuf;
 using VelnoLin.ModelInterface.Contract;
 using VelnoLin.Services.Notifications;
 using VelnoLin.Tools.Extensions.Reactive;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Evvovik.Business.Import.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.Import;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Shell.Contracts.Layout;

@@ -36,6 +36,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using MediaImportInfo = VelnoLin.Business.MediaManagement.Contracts.Events.MediaEvents.MediaImportInfo;
 using MediaAcquisitionInfo = VelnoLin.Business.MediaManagement.Contracts.Events.MediaEvents.MediaAcquisitionInfo;
+using Option = VelnoLin.Fundamentals.UI.Controls.Dialog.Option;
 
 public class MediaImportListener : IMediaImportListener
 {

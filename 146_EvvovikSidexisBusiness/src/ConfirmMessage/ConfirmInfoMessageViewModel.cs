@@ -8,7 +8,7 @@ namespace Evvovik.Sidexis.Business.ConfirmMessage
     /// Title and ConfirmCommand feed the view's bindings; Message is never bound but read by the
     /// view on load.
     /// </summary>
-    public class ConfirmInfoMessageViewModel
+    public partial class ConfirmInfoMessageViewModel
     {
         private readonly string _title;
         private readonly string _message;

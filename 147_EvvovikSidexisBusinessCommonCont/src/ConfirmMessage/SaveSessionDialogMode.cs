@@ -12,6 +12,31 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.ConfirmMessage
         /// <summary>
         /// Asks for a title to save the session under (save as).
         /// </summary>
-        SaveAs
+        SaveAs,
+
+        /// <summary>
+        /// Asked while the application closes: the session is saved or discarded.
+        /// </summary>
+        OnAppCloseDialog,
+
+        /// <summary>
+        /// Asked before the session is reverted: saved, discarded, or the restore is cancelled.
+        /// </summary>
+        OnRevertDialog,
+
+        /// <summary>
+        /// Renames the session: saved under the title given, or cancelled.
+        /// </summary>
+        NormalRenameDialog,
+
+        /// <summary>
+        /// Name of <see cref="OnRevertDialog"/> used by some callers (a session is being restored).
+        /// </summary>
+        Restoring = OnRevertDialog,
+
+        /// <summary>
+        /// Name of <see cref="OnAppCloseDialog"/> used by some callers (the session is being closed).
+        /// </summary>
+        Closing = OnAppCloseDialog
     }
 }

@@ -5,7 +5,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Events
     /// <summary>
     /// Container for the events raised after configuration models are saved.
     /// </summary>
-    public class ConfigurationSaveEvents
+    public partial class ConfigurationSaveEvents
     {
         public class OrderConfigModelSaveEvent : OwsCompositePresentationEvent<object>
         {

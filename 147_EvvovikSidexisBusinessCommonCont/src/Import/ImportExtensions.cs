@@ -24,7 +24,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Import
             }
         }
 
-        public static PatientImportInfo GetPatientImportInfo(IPatientModel patientModel)
+        public static PatientImportInfo GetPatientImportInfo(this IPatientModel patientModel)
         {
             return new PatientImportInfo
             {

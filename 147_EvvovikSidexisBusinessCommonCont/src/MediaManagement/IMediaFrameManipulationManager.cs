@@ -48,7 +48,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.MediaManagement
             Action<double> execute,
             Func<double, bool> canExecute,
             double degrees,
-            bool suppressConfirmationDialog);
+            bool suppressConfirmationDialog = false);
 
         /// <summary>
         /// canExecute receives the mirroring axis being requested.
@@ -63,6 +63,6 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.MediaManagement
             Action<AxisAligned2DMirroring> execute,
             Func<AxisAligned2DMirroring, bool> canExecute,
             AxisAligned2DMirroring mirroring,
-            bool suppressConfirmationDialog);
+            bool suppressConfirmationDialog = false);
     }
 }

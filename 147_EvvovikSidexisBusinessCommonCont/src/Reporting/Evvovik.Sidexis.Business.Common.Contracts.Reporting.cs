@@ -11,5 +11,10 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Reporting
         /// </summary>
         SingleImageReport,
         MultiImageReport,
+
+        /// <summary>
+        /// Name of <see cref="MultiImageReport"/> used by some callers (the images of a workspace on one report).
+        /// </summary>
+        WorkspaceReport = MultiImageReport,
     }
 }

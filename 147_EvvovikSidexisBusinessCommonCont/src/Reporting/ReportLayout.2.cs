@@ -7,7 +7,12 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Reporting
         /// Portrait and Landscape set rotation only, while Auto picks by aspect ratio.
         /// </summary>
         Portrait,  //this ones is in disharmony with the above. It doesn't align the layout on aspectratio but on rotation here.
-        Landscape
+        Landscape,
+
+        /// <summary>
+        /// The layout a variable page orientation gets: the one Auto picks by aspect ratio.
+        /// </summary>
+        Default = Auto
     }
 
     public enum ScalingMode

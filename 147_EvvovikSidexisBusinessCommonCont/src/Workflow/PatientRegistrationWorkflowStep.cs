@@ -29,7 +29,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
     /// <summary>
     /// Represents the logon and logout of a patient.
     /// </summary>
-    public sealed class PatientRegistrationWorkflowStep : IWorkflowStep<RegisterPatientPayload>
+    public sealed partial class PatientRegistrationWorkflowStep : IWorkflowStep<RegisterPatientPayload>
     {
         #region Fields
         private readonly IPatientManager _patientManager;

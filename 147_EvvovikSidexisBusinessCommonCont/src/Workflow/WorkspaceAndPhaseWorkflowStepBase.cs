@@ -8,7 +8,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
     /// session: performing the step makes that workspace the current one and shows it.
     /// Derived steps decide which workspace belongs to them.
     /// </summary>
-    public abstract class WorkspaceAndPhaseWorkflowStepBase : IWorkflowStep
+    public abstract class WorkspaceAndPhaseWorkflowStepBase : IWorkflowStep<Void>
     {
         private readonly IMediaSessionManager _mediaSessionManager;
 
@@ -56,6 +56,19 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
 
         public virtual void OnTerminated()
         {
+        }
+
+        /// <summary>
+        /// The step takes no payload; performing it with <see cref="Void"/> is performing it.
+        /// </summary>
+        bool IWorkflowStep<Void>.CanPerform(Void input)
+        {
+            return CanPerform();
+        }
+
+        void IWorkflowStep<Void>.Perform(Void input)
+        {
+            Perform();
         }
 
         /// <summary>

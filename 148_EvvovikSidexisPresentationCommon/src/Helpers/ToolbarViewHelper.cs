@@ -35,8 +35,8 @@ namespace Evvovik.Sidexis.Presentation.Common.Helpers
                 // user manager and categorized configuration.
                 AccordionStateKeeper<ToolbarAccordionConfiguration> accordionStateKeeper = new(
                     userManager: toolbarView.UserManager,
-                    owsCategorizedConfiguration: toolbarView.OwsCategorizedConfiguration);
-                AccordionHelper.SetAccordionStateKeeper(accordionControl: toolbarView, value: accordionStateKeeper);
+                    owsConfiguration: toolbarView.OwsCategorizedConfiguration);
+                AccordionHelper.SetAccordionStateKeeper(obj: toolbarView, value: accordionStateKeeper);
             }
         }
 

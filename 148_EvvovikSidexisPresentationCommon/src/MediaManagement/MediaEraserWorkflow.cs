@@ -254,7 +254,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaManagement
         return;
       }
 
-      VelnoLin.Fundamentals.UI.Controls.Dialog.Option okOption = new VelnoLin.Fundamentals.UI.Controls.Dialog.Option(BasicResources.Yes, new Uri("pack://application:,,,/VelnoLin.Resources;component/Icons/IconApply.png"), isNaturalDefaultActionOption: true);
+      VelnoLin.Fundamentals.UI.Controls.Dialog.Option okOption = new VelnoLin.Fundamentals.UI.Controls.Dialog.Option(BasicResources.Yes, new Uri("pack://application:,,,/VelnoLin.Resources;component/Icons/IconApply.png"), isDefault: true);
       VelnoLin.Fundamentals.UI.Controls.Dialog.Option cancelOption = new VelnoLin.Fundamentals.UI.Controls.Dialog.Option(BasicResources.No, new Uri("pack://application:,,,/VelnoLin.Resources;component/Icons/IconCancel.png"));
       // Only an explicit No cancels; any other dialog result goes on with the restore.
       if (_dialogService.ShowOptionsDialog(new OptionsDialogData(WidgetResources.MediaRestoreDialog_RestoreMedia, WidgetResources.MediaRestoreDialog_QuestionRestoreMedia, new[]

@@ -6,7 +6,7 @@ using VelnoLin.Tools.Types;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaManagement;
 
 namespace Evvovik.Sidexis.Presentation.Common.MediaManagement;
-public sealed class MirroringConfirmationDialogViewModel : NotifyPropertyChangedBase
+public sealed partial class MirroringConfirmationDialogViewModel : NotifyPropertyChangedBase
 {
     private static readonly BitmapSource DEFAULT_FAULT_IMAGE;
 

@@ -29,10 +29,10 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
     public override double PositionZ
     {
-      get { return TranslateTransform.OffsetZ; }
+      get { return TranslateTransformation.OffsetZ; }
       set
       {
-        TranslateTransform.OffsetZ = value;
+        TranslateTransformation.OffsetZ = value;
         // The reflection must share the label's depth or it drifts apart from it.
         _mirrorLabel.TranslateTransformation.OffsetZ = value;
       }

@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Markup;
 using System.Windows.Media.Media3D;
 using Evvovik.Sidexis.Presentation.Common.MediaTimeline.TimelineView;
 
@@ -7,6 +8,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline;
 /// <summary>
 /// Provides the basic implementation of an image presenter control.
 /// </summary>
+[ContentProperty(nameof(Model))]
 public class ImagePresenterControlBase : TranslatableUIElement3D
 {
     #region Model

@@ -10,6 +10,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using VelnoLin.Business.MediaManagement.Contracts;
+using VelnoLin.Fundamentals.UI.Controls.Extensions;
 using VelnoLin.Tools;
 using VelnoLin.Tools.EventArguments;
 using Evvovik.Sidexis.Presentation.Common.Contracts;

@@ -17,7 +17,6 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
     using VelnoLin.Infrastructure.Core.Assertions;
     using VelnoLin.Tools.Types;
 
-    using Evvovik.Sidexis.Business.Common.Contracts.Media.Timeline;
 
     using ILogger = VelnoLin.Fundamentals.Logging.Contracts.ILogger;
 

@@ -203,7 +203,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
         private void OnFindingEventReceived(FindingEventArgument eventArgs)
         {
-            var eventDto = eventArgs.Dto;
+            var eventDto = eventArgs.FindingDto;
             try
             {
                 // Ignores findings with no associated media and findings for any patient other

@@ -1,6 +1,7 @@
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Infrastructure.Core.Exceptions;
 using VelnoLin.Presentation.Common.Contracts;
+using VelnoLin.Presentation.Common.Cursors;
 using VelnoLin.Tools.Extensions;
 using System;
 using System.Diagnostics;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Infrastructure.Core.DependencyInjection;
 using VelnoLin.Shell.Contracts;
 using VelnoLin.Presentation.Common.Contracts.ContextMenu;
 using VelnoLin.Resources.Properties;

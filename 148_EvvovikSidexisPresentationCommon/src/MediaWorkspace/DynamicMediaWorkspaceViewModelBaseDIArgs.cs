@@ -6,7 +6,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaWorkspace
     /// Bundles the constructor dependencies of DynamicMediaWorkspaceViewModelBase together with the
     /// arguments of its base view model.
     /// </summary>
-    public class DynamicMediaWorkspaceViewModelBaseDIArgs
+    public partial class DynamicMediaWorkspaceViewModelBaseDIArgs
     {
         /// <summary>
         /// Passed on to the SidexisMediaWorkspaceViewModelBase constructor.

@@ -76,7 +76,7 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
       if (progress == null)
         return;
       lock ((object) this._progressMessages)
-        this._progressMessages.Add(new ProgressMessageData(progress, ProgressMessageType.Started));
+        this._progressMessages.Add(new ProgressMessageData(progress, ProgressMessageType.ProgressStart));
     }
 
     private void OnProgressEnd(IProgressToken progress)
@@ -84,13 +84,13 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
       if (progress == null)
         return;
       lock ((object) this._progressMessages)
-        this._progressMessages.Add(new ProgressMessageData(progress, ProgressMessageType.Finished));
+        this._progressMessages.Add(new ProgressMessageData(progress, ProgressMessageType.ProgressEnd));
     }
 
     private void OnProgress(IProgressToken progress)
     {
       lock ((object) this._progressMessages)
-        this._progressMessages.Add(new ProgressMessageData(progress, ProgressMessageType.Status));
+        this._progressMessages.Add(new ProgressMessageData(progress, ProgressMessageType.ProgressChanged));
     }
 
     private IProgressModel GetExistingProgress(Guid id)
@@ -117,7 +117,7 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
     {
       switch (progressMessage.MessageType)
       {
-        case ProgressMessageType.Started:
+        case ProgressMessageType.ProgressStart:
           lock ((object) this._progresses)
           {
             // A repeated start for an id already in the list is ignored, so each id appears at
@@ -126,7 +126,7 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
               this._progresses.Add((IProgressModel) new ProgressModel((IProgressToken) progressMessage.Progress));
             return;
           }
-        case ProgressMessageType.Finished:
+        case ProgressMessageType.ProgressEnd:
           lock ((object) this._progresses)
           {
             IProgressModel existingProgress = this.GetExistingProgress(progressMessage.Progress.Id);
@@ -136,7 +136,7 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
             this._progresses.Remove(existingProgress);
             return;
           }
-        case ProgressMessageType.Status:
+        case ProgressMessageType.ProgressChanged:
           lock ((object) this._progresses)
           {
             // GetExistingProgress takes the same lock again; Monitor locks are re-entrant on one

@@ -9,7 +9,7 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
     using Evvovik.Sidexis.Business.Common.Reporting;
     using Evvovik.Sidexis.Presentation.Common.Reporting.FlowDocumentElements;
 
-    internal abstract class ReportPaginator : DocumentPaginator
+    internal abstract partial class ReportPaginator : DocumentPaginator
     {
         private readonly ReportDocument _reportDocument;
 

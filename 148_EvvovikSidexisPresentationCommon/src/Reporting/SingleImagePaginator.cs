@@ -21,7 +21,7 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
   ///   This implementation can use a variable page count for performance reasons
   /// </remarks>
   [UsedImplicitly]
-  internal sealed class SingleImagePaginator : ReportPaginator
+  internal sealed partial class SingleImagePaginator : ReportPaginator
   {
     private readonly List<ImageReportInfoItem> _pages;
     private Size _pageSize;

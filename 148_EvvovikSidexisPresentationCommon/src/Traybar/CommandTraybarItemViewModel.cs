@@ -1,4 +1,3 @@
-using VelnoLin.Infrastructure.Core.Extensions;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Tools.Extensions;
 using Evvovik.Sidexis.Business.Common.Contracts.Traybar;

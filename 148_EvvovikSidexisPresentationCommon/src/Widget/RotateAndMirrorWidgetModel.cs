@@ -8,7 +8,7 @@ namespace Evvovik.Sidexis.Presentation.Common.Widget
     /// <summary>
     /// Command widget offered only for media-frame contexts.
     /// </summary>
-    public class RotateAndMirrorWidgetModel : CommandWidgetModelBase<IMediaFrameModel>
+    public partial class RotateAndMirrorWidgetModel : CommandWidgetModelBase<IMediaFrameModel>
     {
         private readonly IEnumerable<Type> acceptableContextTypes = new[] { typeof(IMediaFrameModel) };
      

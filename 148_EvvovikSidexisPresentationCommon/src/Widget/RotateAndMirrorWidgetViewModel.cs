@@ -1,7 +1,6 @@
 using rm = VelnoLin.Resources.Properties.BasicResources;
 using System;
 using System.Collections.ObjectModel;
-using OwsLanguage = VelnoLin.Tools.Properties.Resources;
 using VelnoLin.Presentation.Common.Contracts.ContextMenu;
 using VelnoLin.Shell.Widgets.ButtonWidget;
 using VelnoLin.Shell.Widgets.Contracts.ButtonWidget;

@@ -54,5 +54,8 @@ namespace Evvovik.Sidexis.Common.Resources.Properties
         public static string Label_Perspective3D => "3D";
 
         public static string Label_RasterImage => "Image";
+
+        /// <summary>Tooltip of a change-view menu item; {0} is the label of the frame type.</summary>
+        public static string ContextMenu_Tooltip_ChangeProjection => "Change the view to {0}";
     }
 }

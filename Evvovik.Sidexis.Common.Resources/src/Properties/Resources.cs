@@ -107,6 +107,16 @@ namespace Evvovik.Sidexis.Common.Resources.Properties
             get { return ResourceManager.GetString("Help_SidexisManualOnlineUrl", resourceCulture); }
         }
 
+        public static string ImportProgressShortText
+        {
+            get { return ResourceManager.GetString("ImportProgressShortText", resourceCulture); }
+        }
+
+        public static string ImportProgressText
+        {
+            get { return ResourceManager.GetString("ImportProgressText", resourceCulture); }
+        }
+
         public static string ImportObservedException
         {
             get { return ResourceManager.GetString("ImportObservedException", resourceCulture); }
@@ -415,6 +425,16 @@ namespace Evvovik.Sidexis.Common.Resources.Properties
         public static string Warning_OpenMediaFailed
         {
             get { return ResourceManager.GetString("Warning_OpenMediaFailed", resourceCulture); }
+        }
+
+        public static string MenuItem_DeleteSession
+        {
+            get { return ResourceManager.GetString("MenuItem_DeleteSession", resourceCulture); }
+        }
+
+        public static string ToolTip_DeleteCurrentSession
+        {
+            get { return ResourceManager.GetString("ToolTip_DeleteCurrentSession", resourceCulture); }
         }
     }
 }

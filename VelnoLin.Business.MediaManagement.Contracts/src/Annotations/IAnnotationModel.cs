@@ -9,5 +9,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Annotations
     public interface IAnnotationModel : IIdentifyable, INotifyPropertyChanged
     {
         bool IsHidden { get; set; }
+
+        /// <summary>
+        /// A new annotation of the same kind and state with an identity of its own, e.g. to carry
+        /// the annotation over to another frame.
+        /// </summary>
+        IAnnotationModel Copy();
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Tools.Callbacks;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
 {
@@ -14,5 +15,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
         bool IsUsedAsTool { get; set; }
 
         bool CanExecute(TIn input);
+
+        /// <summary>
+        /// Starts the tool on <paramref name="input"/>; it reports its outcome through exactly one
+        /// of the callbacks of <paramref name="token"/>.
+        /// </summary>
+        void Execute(TIn input, ProcessingToken<TOut> token);
     }
 }

@@ -14,6 +14,6 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
 
         void ConfirmMediaHasNoPatient(string storagePath);
 
-        IEnumerable<IMediaBaseModel> SaveTree(bool keepMediaStateIncomplete = false);
+        List<IMediaBaseModel> SaveTree(bool keepMediaStateIncomplete = false);
     }
 }

@@ -14,6 +14,13 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaSession
     /// </summary>
     public interface IMediaWorkspaceModel : IMediaWorkspaceBase, IIdentifyable, IClosable
     {
+        string Title { get; }
+
+        /// <summary>
+        /// The database key of the stored workspace; 0 while it is not stored.
+        /// </summary>
+        int Key { get; }
+
         IMediaFrameModel CurrentMediaFrame { get; set; }
 
         IOwsReadOnlyList<IMediaFrameModel> MediaFrames { get; }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Data.Dto.Viewsets;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.Viewset
@@ -18,7 +19,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Viewset
 
         void SaveMetadata(IScanModel scanModel, ViewsetDto viewset);
 
-        IEnumerable<IMediaSummary> GetContainedMediaSummaries(ViewsetDto viewset);
+        IEnumerable<IMediaSummaryContainer> GetContainedMediaSummaries(ViewsetDto viewset);
 
         ViewsetDto GetViewset(IScanModel scanModel);
 

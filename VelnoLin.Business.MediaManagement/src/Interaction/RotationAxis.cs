@@ -8,6 +8,12 @@ namespace VelnoLin.Business.MediaManagement.Interaction
     {
         Horizontal,
         Vertical,
-        Normal
+        Normal,
+
+        /// <summary>The slice's horizontal in-plane axis (its U axis).</summary>
+        XAxis = Horizontal,
+
+        /// <summary>The slice's vertical in-plane axis (its V axis).</summary>
+        YAxis = Vertical
     }
 }

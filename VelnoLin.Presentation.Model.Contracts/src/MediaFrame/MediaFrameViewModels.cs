@@ -13,6 +13,8 @@ namespace VelnoLin.Presentation.Model.Contracts.MediaFrame
     /// <summary>A frame that shows a projection of a volume.</summary>
     public interface IMediaFrameViewModelVolProjection : IMediaFrameViewModel
     {
+        /// <summary>The volume projection frame shown.</summary>
+        new IMediaFrameVolProjection Model { get; }
     }
 
     /// <summary>A frame that shows a slice of a volume, with a focus point.</summary>

@@ -231,7 +231,7 @@ namespace VelnoLin.Shell.Layout
 
         /// <summary>
         /// The model is registered in the container as the instance of <typeparamref name="TModel"/>,
-        /// so the view model built next gets it in its constructor. The view gets the view model
+        /// so the view model built next gets it in its constructor (or its Model property). The view gets the view model
         /// through its ViewModel property, or its DataContext when it has none.
         /// </summary>
         public LayoutableView CreateLayoutableView<TView, TViewModel, TModel>(ContextCategory category, TModel model, string description = null)
@@ -242,9 +242,37 @@ namespace VelnoLin.Shell.Layout
             }
 
             var viewModel = _container.Resolve<TViewModel>();
+            AttachModel(viewModel, model);
             var view = _container.Resolve<TView>();
             AttachViewModel(view, viewModel);
             return new LayoutableView(view, category, _helpManager, description);
+        }
+
+        /// <summary>
+        /// Sets the view model's public Model property when it is writable, takes the model and does
+        /// not hold it yet (view models that take the model as a property rather than in their
+        /// constructor). False when nothing was set.
+        /// </summary>
+        internal static bool AttachModel(object viewModel, object model)
+        {
+            if (viewModel == null || model == null)
+            {
+                return false;
+            }
+
+            var property = viewModel.GetType().GetProperty("Model", BindingFlags.Public | BindingFlags.Instance);
+            if (property == null || !property.CanWrite || property.GetSetMethod() == null || !property.PropertyType.IsInstanceOfType(model))
+            {
+                return false;
+            }
+
+            if (property.CanRead && property.GetGetMethod() != null && ReferenceEquals(property.GetValue(viewModel), model))
+            {
+                return false;
+            }
+
+            property.SetValue(viewModel, model);
+            return true;
         }
 
         /// <summary>

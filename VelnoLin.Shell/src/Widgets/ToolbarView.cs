@@ -1,6 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using VelnoLin.Business.Model.Contracts.Configuration;
+using VelnoLin.Business.UserManagement.Contracts;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Shell.Widgets.Contracts.Toolbar;
 
@@ -27,5 +29,16 @@ namespace VelnoLin.Shell.Widgets
             get => DataContext as IToolbarViewModel;
             set => DataContext = value;
         }
+
+        /// <summary>
+        /// The user manager of the toolbar's user, for state the toolbar keeps per user (e.g. which
+        /// of its accordion panels are open); set by whoever builds the view.
+        /// </summary>
+        public IUserManager UserManager { get; set; }
+
+        /// <summary>
+        /// The configuration store the toolbar keeps such state in; set by whoever builds the view.
+        /// </summary>
+        public IOwsCategorizedConfiguration OwsCategorizedConfiguration { get; set; }
     }
 }

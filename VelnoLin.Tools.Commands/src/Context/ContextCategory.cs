@@ -34,9 +34,13 @@ namespace VelnoLin.Tools.Context
         public static readonly ContextCategory BottomLeft = Define(nameof(BottomLeft));
         public static readonly ContextCategory Center = Define(nameof(Center));
         public static readonly ContextCategory Configuration = Define(nameof(Configuration));
+        public static readonly ContextCategory ControlPanelActions = Define(nameof(ControlPanelActions));
+        public static readonly ContextCategory ControlPanelContent = Define(nameof(ControlPanelContent));
+        public static readonly ContextCategory DataAndPreview = Define(nameof(DataAndPreview));
         public static readonly ContextCategory DefaultHome = Define(nameof(DefaultHome));
         public static readonly ContextCategory Diagnostic1200 = Define(nameof(Diagnostic1200));
         public static readonly ContextCategory Dialog = Define(nameof(Dialog));
+        public static readonly ContextCategory DisplayContent = Define(nameof(DisplayContent));
         public static readonly ContextCategory DocumentWorkspacesBottomDock = Define(nameof(DocumentWorkspacesBottomDock));
         public static readonly ContextCategory Editor = Define(nameof(Editor));
         public static readonly ContextCategory Editors = Define(nameof(Editors));

@@ -39,5 +39,11 @@ namespace VelnoLin.Tools.Extensions
         {
             return instance is T typed && func != null ? func(typed) : default;
         }
+
+        /// <summary>The result of <paramref name="selector"/> on <paramref name="instance"/>, or <paramref name="defaultValue"/> when the instance is null.</summary>
+        public static TResult GetValueOrDefault<T, TResult>(this T instance, Func<T, TResult> selector, TResult defaultValue = default) where T : class
+        {
+            return instance != null ? selector(instance) : defaultValue;
+        }
     }
 }

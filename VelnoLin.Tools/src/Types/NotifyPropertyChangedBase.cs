@@ -40,6 +40,15 @@ namespace VelnoLin.Tools.Types
             }
         }
 
+        /// <summary>
+        /// Drops every subscriber, e.g. in a copy made by MemberwiseClone, which would otherwise
+        /// notify the original's subscribers.
+        /// </summary>
+        protected void ClearPropertyChangedSubscribers()
+        {
+            _propertyChanged = null;
+        }
+
         /// <summary>Raises PropertyChanged for <paramref name="propertyName"/> (the calling member by default; empty means all properties).</summary>
         protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
         {

@@ -1,6 +1,7 @@
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using Evvovik.Business.Import.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.Import;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;

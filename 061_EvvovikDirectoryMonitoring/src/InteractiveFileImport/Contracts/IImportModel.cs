@@ -1,4 +1,5 @@
 using Evvovik.Business.Import.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.Import;
 using System.Collections.Generic;
 
 namespace Evvovik.DirectoryMonitoring.InteractiveFileImport.Contracts

@@ -7,6 +7,7 @@ using VelnoLin.Tools.Commands.Contracts;
 using VelnoLin.Tools.Extensions.Commands.Contracts;
 using Evvovik.MediaWorkspaceNavigation.Resources.Properties;
 using Evvovik.Presentation.MediaWorkspaceNavigation;
+using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using System;
 using System.Linq;
 
@@ -24,7 +25,7 @@ public partial class MediaWorkspaceNavigationVisibilityController : DockableView
 	protected override bool IsVisible(LayoutableView layoutableView)
 	{
 		MainWorkflowPhases? mainWorkflowPhases = _mainWorkflowPhaseModel.ActiveMainWorkflowPhase;
-		MainWorkflowPhases? mainWorkflowPhases2 = MainWorkflowPhases.Examination;
+		MainWorkflowPhases? mainWorkflowPhases2 = MainWorkflowPhases.EXAMINATION_PHASE;
 		// Snapshot the commands registered under the empty scope, so registering below cannot
 		// register a command twice.
 		IOwsCommand[] array = (from c in _owsCommandManager.GetRegisteredCommands(Guid.Empty)

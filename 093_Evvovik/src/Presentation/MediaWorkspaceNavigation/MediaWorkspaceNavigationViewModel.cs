@@ -171,7 +171,7 @@ namespace Evvovik.Presentation.MediaWorkspaceNavigation
                     }
 
                     var saveSessionDialogResult = this._saveSessionInteractionHandler.AskForSave(
-                     SaveSessionDialogMode.Save,
+                     SaveSessionDialogMode.SaveAs,
                      patient.Guid,
                      sessionTitle,
                      false);

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
+using VelnoLin.Tools.Extensions;
 
 namespace Sidexis3G.Maintenance.Behaviors {
     /// <summary>

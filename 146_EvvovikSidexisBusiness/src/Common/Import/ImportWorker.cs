@@ -20,6 +20,9 @@ using VelnoLin.Tools.Extensions.Events;
 
 namespace Evvovik.Sidexis.Business.Common.Import
 {
+  // The notification sent through the notification service, not the contracts' event payload of the same name.
+  using MediaImportedNotification = VelnoLin.Data.Notifications.Dto.V1.Import.MediaImportedNotification;
+
 
   public class ImportWorker : IImportWorker
   {

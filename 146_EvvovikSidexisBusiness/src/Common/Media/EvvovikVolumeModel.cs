@@ -22,7 +22,7 @@ namespace Evvovik.Sidexis.Business.Common.Media
     /// Wraps an existing volume and forwards nearly every member to it, while this object stands in
     /// as its own root node. Subclasses supply Update.
     /// </summary>
-    public abstract class EvvovikVolumeModel : IVolumeModel, IMediaBaseModelRoot
+    public abstract partial class EvvovikVolumeModel : IVolumeModel, IMediaBaseModelRoot
     {
         #region backing fields
 

@@ -19,6 +19,9 @@ using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 
 namespace Evvovik.Sidexis.Business.Common.MediaSession
 {
+  // The type, not the sibling namespace Evvovik.Sidexis.Business.Common.ConfirmMessage.
+  using ConfirmMessage = VelnoLin.Business.Model.Contracts.Events.ConfirmMessage;
+
   public sealed class RestoreSessionClientWorkflow
   {
     /// <summary>

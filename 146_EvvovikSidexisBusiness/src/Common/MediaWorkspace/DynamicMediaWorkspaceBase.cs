@@ -18,7 +18,6 @@ using VelnoLin.Resources;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
-using Evvovik.Sidexis.Business.Common.Contracts.MediaStorage;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 using Evvovik.Sidexis.Business.Common.Services;
 using Evvovik.Sidexis.Business.Common.Tools;

@@ -7,6 +7,9 @@ using Evvovik.Sidexis.Common.Resources.Properties;
 
 namespace Evvovik.Sidexis.Business.Common.MediaWorkspace
 {
+    // The type, not the sibling namespace Evvovik.Sidexis.Business.Common.ConfirmMessage.
+    using ConfirmMessage = VelnoLin.Business.Model.Contracts.Events.ConfirmMessage;
+
     public class MediaWorkspaceMediaCheck
     {
         private readonly IConfirmMessageController _confirmMessageController;

@@ -16,12 +16,12 @@ using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Tools.Commands.Contracts;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Shell.Contracts.Layout;
-using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Data;
 using VelnoLin.Business.MediaManagement.Contracts.Annotations;
 using System.Collections.Generic;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.Rendering;
+using Rotation = VelnoLin.Tools.Extensions.Rotation;
 using VelnoLin.Tools.TypeMapping;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Business.MediaManagement;
@@ -32,10 +32,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Business.Common.Tools;
 using Evvovik.Sidexis.Common.Resources.Properties;
-using VelnoLin.Tools.Extensions.Rendering.Contracts;
-using VelnoLin.Business.MediaManagement.Export;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
-using VelnoLin.Tools.Domain.Core.Log;
 using Evvovik.Sidexis.Business.Common.MediaFrame;
 using VelnoLin.Business.MediaManagement.Interaction;
 
@@ -44,7 +41,7 @@ namespace Evvovik.Sidexis.Business.Common.MediaWorkspace
   /// <summary>
   /// Provides a base abstraction for an workspacemodel within the Sidexis MVC framework that provides meta data features.
   /// </summary>
-  public abstract class SidexisMediaWorkspaceBase : MediaWorkspaceBase, ISidexisMediaWorkspaceModel
+  public abstract partial class SidexisMediaWorkspaceBase : MediaWorkspaceBase, ISidexisMediaWorkspaceModel
   {
     #region Fields
     private readonly IOwsCommand _cancelInteractionCommand;
@@ -356,8 +353,10 @@ namespace Evvovik.Sidexis.Business.Common.MediaWorkspace
 
     #region Common Commands
 
-    private void RegisterCommonCommand(IOwsCommand command, Guid id)
+    private void RegisterCommonCommand(IOwsCommand command, string viewId)
     {
+      // Commands of a view are registered under its id, which the layout keeps as a guid string.
+      var id = Guid.Parse(viewId);
       // Avoid registration of a command twice
       if (OwsCommandManager.GetRegisteredCommands(id).All(registeredCommand => registeredCommand.Key != command.Key))
       {
@@ -365,8 +364,10 @@ namespace Evvovik.Sidexis.Business.Common.MediaWorkspace
       }
     }
 
-    private void UnRegisterCommonCommand(IOwsCommand command, Guid id)
+    private void UnRegisterCommonCommand(IOwsCommand command, string viewId)
     {
+      // Commands of a view are registered under its id, which the layout keeps as a guid string.
+      var id = Guid.Parse(viewId);
       // Avoid unregistering not existing commands
       if (OwsCommandManager.GetRegisteredCommands(id).Any(registeredCommand => registeredCommand.Key == command.Key))
       {

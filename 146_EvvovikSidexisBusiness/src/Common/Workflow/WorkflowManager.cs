@@ -125,6 +125,22 @@ namespace Evvovik.Sidexis.Business.Common.Workflow
             DoPerformWorkflowStep(step, () => step.CanPerform(input), () => step.Perform(input));
         }
 
+        public bool CanPerformWorkflowStep<TStep>()
+            where TStep : IWorkflowStep
+        {
+            TStep step = RetrieveWorkflowStep<TStep>();
+
+            return DoCanPerformWorkflowStep(step, step.CanPerform);
+        }
+
+        public void PerformWorkflowStep<TStep>()
+            where TStep : IWorkflowStep
+        {
+            TStep step = RetrieveWorkflowStep<TStep>();
+
+            DoPerformWorkflowStep(step, step.CanPerform, step.Perform);
+        }
+
         /// <summary>
         /// Enables the workflow.
         /// </summary>

@@ -1,26 +1,22 @@
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
+using VelnoLin.Tools.EventArguments;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.Events.MediaDisplayEvents
 {
     /// <summary>
     /// The current media session before and after a change.
     /// </summary>
-    public sealed class CurrentMediaSessionChangedEventArgs
+    public sealed class CurrentMediaSessionChangedEventArgs : OwsValueChangedEventArgs<IMediaSessionModel>
     {
         public CurrentMediaSessionChangedEventArgs(object source, IMediaSessionModel oldValue, IMediaSessionModel newValue)
+            : base(oldValue, newValue)
         {
             Source = source;
-            OldValue = oldValue;
-            NewValue = newValue;
         }
 
         /// <summary>
         /// The object that raised the change.
         /// </summary>
         public object Source { get; }
-
-        public IMediaSessionModel OldValue { get; }
-
-        public IMediaSessionModel NewValue { get; }
     }
 }

@@ -13,7 +13,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Events.MediaEvents
         {
             WasBackgroundImport = wasBackgroundImport;
             OrderWasSentFromOtherStation = orderWasSentFromOtherStation;
-            MediaInfos = (mediaInfos ?? Enumerable.Empty<Guid>()).ToList();
+            MediaInfos = (mediaInfos ?? Enumerable.Empty<Guid>()).ToList().AsReadOnly();
             NotificationWasSentFromOtherStation = notificationWasSentFromOtherStation;
             PatientGuid = patientGuid;
         }
@@ -22,7 +22,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Events.MediaEvents
 
         public bool OrderWasSentFromOtherStation { get; }
 
-        public IReadOnlyList<Guid> MediaInfos { get; }
+        /// <summary>The imported media; read-only.</summary>
+        public IList<Guid> MediaInfos { get; }
 
         public bool NotificationWasSentFromOtherStation { get; }
 

@@ -18,14 +18,14 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Events.SessionEvents
         /// <summary>
         /// Published when a media session got a new title.
         /// </summary>
-        public class MediaSessionTitleChangedEvent : OwsCompositePresentationEvent<SessionTitleChangedArgs>
+        public class MediaSessionTitleChangedEvent : OwsSelectiveCompositePresentationEvent<SessionTitleChangedArgs>
         {
         }
 
         /// <summary>
         /// Published when a stored media session changed.
         /// </summary>
-        public class MediaSessionPersistanceChangedEvent : OwsCompositePresentationEvent<SessionPersistanceChangedArgs>
+        public class MediaSessionPersistanceChangedEvent : OwsSelectiveCompositePresentationEvent<SessionPersistanceChangedArgs>
         {
         }
     }

@@ -16,5 +16,11 @@ namespace VelnoLin.Tools.Extensions.Rendering
         /// no renderer serves the frame.
         /// </summary>
         BitmapSource Render(IMediaFrameModel mediaFrame, Size size);
+
+        /// <summary>
+        /// The renderer of type <typeparamref name="TRenderer"/> for <paramref name="renderTarget"/>
+        /// (a frame or a medium); null when none serves it.
+        /// </summary>
+        TRenderer TryGetRenderer<TRenderer>(object renderTarget) where TRenderer : class;
     }
 }

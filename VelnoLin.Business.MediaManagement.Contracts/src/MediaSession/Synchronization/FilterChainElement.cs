@@ -6,7 +6,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaSession.Synchronizati
     /// <summary>
     /// One filter of a frame's filter chain; the active state is the filter's own.
     /// </summary>
-    public sealed class FilterChainElement : IFilterChainElement
+    internal sealed class FilterChainElement : IFilterChainElement
     {
         public FilterChainElement(IOwsViewFilter filter, bool isActive)
         {

@@ -1,7 +1,7 @@
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaSession.WorkspaceSelection
 {
-    public interface ICategoryAwareMediaWorkspaceSorter
+    public interface ICategoryAwareMediaWorkspaceSorter : IMediaWorkspaceSorter
     {
     }
 }

@@ -28,6 +28,8 @@ namespace VelnoLin.Shell.Widgets.ButtonWidget
 
         public ICommandWidgetModel<TContext> Model { get; }
 
+        public string Id => Model?.Id;
+
         public CommandWidgetVisualizationInfo VisualizationInfo { get; }
 
         public ICommand Command => _command;

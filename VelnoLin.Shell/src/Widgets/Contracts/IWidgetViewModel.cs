@@ -5,6 +5,9 @@ namespace VelnoLin.Shell.Widgets.Contracts
     /// </summary>
     public interface IWidgetViewModel
     {
+        /// <summary>The id of the widget shown.</summary>
+        string Id { get; }
+
         WidgetCategoryViewModel Category { get; }
 
         WidgetPresentationSize PresentationSize { get; }

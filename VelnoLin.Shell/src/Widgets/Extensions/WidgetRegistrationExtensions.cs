@@ -112,6 +112,22 @@ namespace VelnoLin.Shell.Widgets.Extensions
         }
 
         /// <summary>
+        /// Registers a widget with its own view factory in a predefined widget category (toolbar slot).
+        /// </summary>
+        public static WidgetRegistration RegisterWidget<TWidget, TViewFactory>(this IOwsContainer container, IEnumerable<IRegistrationCategory> registrationCategories,
+            WidgetCategories widgetCategory, WidgetPresentationSize presentationSize)
+            where TViewFactory : IWidgetViewFactory
+        {
+            var visualizationInfo = new WidgetVisualizationInfo
+            {
+                PresentationSize = presentationSize,
+                Name = typeof(TWidget).Name
+            };
+            return container.Register(typeof(TWidget), typeof(TViewFactory), registrationCategories,
+                new WidgetCategoryModel { Type = widgetCategory }, visualizationInfo);
+        }
+
+        /// <summary>
         /// The widget catalog of the container; created and registered (with the toolbar view model)
         /// on first use.
         /// </summary>

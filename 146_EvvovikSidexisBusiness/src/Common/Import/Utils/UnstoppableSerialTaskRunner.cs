@@ -12,6 +12,9 @@ using Evvovik.Sidexis.Common.Resources.Properties;
 
 namespace Evvovik.Sidexis.Business.Common.Import.Utils
 {
+    // The type, not the sibling namespace Evvovik.Sidexis.Business.Common.ConfirmMessage.
+    using ConfirmMessage = VelnoLin.Business.Model.Contracts.Events.ConfirmMessage;
+
     /// <summary>
     /// Runs import jobs one at a time in the order they were enqueued. A job whose result can't be
     /// read shows a message, is logged and shuts the application down.

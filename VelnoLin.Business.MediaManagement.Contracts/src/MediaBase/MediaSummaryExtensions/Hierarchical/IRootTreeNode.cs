@@ -4,10 +4,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExte
     /// <summary>
     /// The root node of a tree of media summaries.
     /// </summary>
-    public interface IRootTreeNode<T>
+    public interface IRootTreeNode<T> : ITreeNode<T>
     {
-        T MediaSummary { get; }
-
         IRootTreeNode<T> Root { get; }
     }
 }

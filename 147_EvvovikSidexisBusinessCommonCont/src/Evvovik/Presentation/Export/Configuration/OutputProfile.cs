@@ -56,6 +56,8 @@ namespace Evvovik.Presentation.Export.Configuration
     public enum ProfileType
     {
         [StringValue("TwoD")] TwoD,
-        [StringValue("Email")] Email
+        [StringValue("Email")] Email,
+        [StringValue("Volume")] Volume,
+        [StringValue("DataTransfer")] DataTransfer
     }
 }

@@ -209,7 +209,7 @@ namespace Evvovik.Sidexis.Business.Common.Import
             var assignedPatient = mediaImportItem.AssignedPatient;
             // A container is not imported itself; each child is imported as a separate unit and
             // can succeed or fail on its own.
-            var mediaInfoList = mediaInfo.IsContainer ? mediaInfo.Children : new[] { mediaImportItem.MediaInfo };
+            var mediaInfoList = mediaInfo.IsContainer ? (IEnumerable<MediaInfo>)mediaInfo.Children : new[] { mediaImportItem.MediaInfo };
             foreach (var info in mediaInfoList)
             {
                 ImportSingleMediaInfo(importResult, info, assignedPatient, makeCopy, createPreview);

@@ -1,0 +1,9 @@
+namespace VelnoLin.Business.MediaManagement.Annotations
+{
+    /// <summary>
+    /// The indicator showing the patient orientation of a 3D view.
+    /// </summary>
+    public class OrientationIndicator3DAnnotationModel : AnnotationModelBase
+    {
+    }
+}

@@ -1,0 +1,84 @@
+using System.Windows;
+using VelnoLin.Business.MediaManagement.Contracts.Annotations;
+using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
+using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
+using VelnoLin.Business.MediaManagement.MediaFrame.Base;
+
+namespace VelnoLin.Business.MediaManagement.MediaFrame
+{
+    /// <summary>
+    /// A frame showing the panorama of a volume: the slab along the volume's panorama curve,
+    /// unrolled. The volume's curve is the frame's default region; when the volume gets a new
+    /// curve (or the frame a new volume) <see cref="OnDefaultPanoramaRegionChanged"/> takes it over
+    /// and moves the focus point onto the new slab.
+    /// </summary>
+    public class MediaFrameVolPanoramaModel : MediaFrameVolProjectionBase<SplineRoiFocusPoint>, IMediaFrameVolPanoramaModel, IMediaFrameSplineRoiFocusPoint
+    {
+        private PanoramaRegion _defaultPanoramaRegion;
+        private PanoramaRegion _panoramaRegion;
+
+        public MediaFrameVolPanoramaModel(MediaFrameBaseDIArgs diArgs)
+            : base(diArgs, new SplineRoiFocusPoint())
+        {
+        }
+
+        public override VolumeProjectionType ProjectionType => VolumeProjectionType.Panorama;
+
+        /// <summary>The region the frame shows; null before a volume with a panorama curve is shown.</summary>
+        public PanoramaRegion PanoramaRegion
+        {
+            get { return _panoramaRegion; }
+            protected set
+            {
+                if (CompareSetRaiseProperty(ref _panoramaRegion, value))
+                    RaiseViewChanged();
+            }
+        }
+
+        /// <summary>The unrolled slab: the curve's length by the region's height.</summary>
+        public override Size ContentSize
+        {
+            get
+            {
+                var roi = FocusPoint.Roi;
+                if (roi == null)
+                    return new Size(0, 0);
+
+                return new Size(roi.Spline.Length, roi.Height);
+            }
+        }
+
+        protected override void OnVolumeChanged(IVolumeModel oldVolume, IVolumeModel newVolume)
+        {
+            ApplyDefaultPanoramaRegion(newVolume.PanoramaCurve);
+        }
+
+        protected override void OnVolumePropertyChanged(string propertyName)
+        {
+            if (propertyName == nameof(IVolumeModel.PanoramaCurve))
+                ApplyDefaultPanoramaRegion(Volume.PanoramaCurve);
+        }
+
+        /// <summary>
+        /// Takes over the volume's new panorama curve: the frame shows it, and the focus point moves
+        /// onto its slab, placed by the inverse of the volume's patient pose.
+        /// </summary>
+        protected virtual void OnDefaultPanoramaRegionChanged(PanoramaRegion oldValue, PanoramaRegion newValue)
+        {
+            PanoramaRegion = newValue;
+            FocusPoint = FocusPoint.ChangeRegionOfInterest(newValue, Volume?.PatientPoseRelativeToDevice.Inverse());
+        }
+
+        private void ApplyDefaultPanoramaRegion(PanoramaRegion region)
+        {
+            if (region == null || ReferenceEquals(region, _defaultPanoramaRegion))
+                return;
+
+            var oldRegion = _defaultPanoramaRegion;
+            _defaultPanoramaRegion = region;
+            OnDefaultPanoramaRegionChanged(oldRegion, region);
+        }
+    }
+}
