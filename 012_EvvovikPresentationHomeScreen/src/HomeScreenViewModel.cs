@@ -215,7 +215,7 @@ namespace Evvovik.Presentation.HomeScreen
             var phase = _workflowPhaseIndicator.GetActiveWorkflowPhase();
             // The Model setter and SelectOrder go through this check too, so in other phases they
             // leave the queue as it is.
-            if (phase != MainWorkflowPhases.PreSurgery)
+            if (phase != MainWorkflowPhases.HOME_PHASE)
             {
                 return;
             }

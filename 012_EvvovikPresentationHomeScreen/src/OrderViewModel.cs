@@ -51,7 +51,7 @@ namespace Evvovik.Presentation.HomeScreen
             eventAggregator.GetEvent<DeviceRegisteredEvent>().Subscribe(deviceModel =>
             {
                 RaisePropertyChanged(nameof(CanBeProcessedByADevice));
-            }, OwsThreadOption.UiThread);
+            }, OwsThreadOption.UIThread);
         }
 
         private bool CanDelete()

@@ -18,6 +18,8 @@ using VelnoLin.Tools.Extensions.Media.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using Evvovik.MediaStorage;
 using Evvovik.Sidexis.Business.Common.Contracts.Import;
+using RasterImageAcquiredInfo = Evvovik.Api.AppServices.V2.Types.Media.RasterImageAcquiredInfo;
+using RasterImageAttachInfo = Evvovik.Api.AppServices.V2.Types.Media.RasterImageAttachInfo;
 
 namespace Evvovik.Api.AppServices.V2.Internal.Client.AttachHelper
 {

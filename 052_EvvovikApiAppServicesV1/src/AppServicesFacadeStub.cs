@@ -4,8 +4,6 @@ using VelnoLin.Services.Facade.Contracts;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Communication;
-using VelnoLin.Tools.Extensions.Container.Contracts.Autofac;
-using VelnoLin.Tools.Extensions.Container.Contracts.Autofac.Lifetime;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.ServiceDiscovery;
 using Evvovik.Api.AppServices.V1.Discovery;

@@ -41,7 +41,7 @@ namespace Evvovik.SiteManagement
             // it.
             Content = new Content(Creator, OnSave, OnUndo, null);
             generalSection.AddCategory(
-                "SiteCategory", Resources.Site, 10,
+                "SiteCategory", Resources.Properties.Resources.Site, 10,
                 null, Content, null, false);
         }
 

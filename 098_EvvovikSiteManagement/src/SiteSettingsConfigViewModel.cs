@@ -12,6 +12,8 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
+using VelnoLin.Tools.Extensions;
+using Evvovik.Presentation.SiteManagement.Contracts;
 
 namespace Evvovik.SiteManagement
 {

@@ -14,6 +14,7 @@ using System.Windows;
 using device = Evvovik.SiteManagement.Resources.Properties.Resources;
 using basic = VelnoLin.Resources.Properties.BasicResources;
 using VelnoLin.Data.Notifications.Dto.V1.User;
+using Evvovik.Business.SiteManagement.Contracts;
 
 
 namespace Evvovik.SiteManagement
@@ -36,6 +37,27 @@ namespace Evvovik.SiteManagement
         private UserConfiguration _userConfigurationOptions;
         private UserConfigurationItem _selectedUser;
         private IContent _content;
+        #endregion
+
+        #region Constructor
+
+        public UserSettingsConfigModel(ISection generalSection, ISiteManager siteManager, IUserManager userManager,
+            IOwsEventAggregator eventAggregator, INotificationSendingManager notificationSendingManager)
+        {
+            _siteManager = siteManager;
+            _userManager = userManager;
+            _eventAggregator = eventAggregator;
+            _notificationSendingManager = notificationSendingManager;
+            _deletedUsers = new List<UserConfigurationItem>();
+
+            // Save writes the users; undo reloads them from storage.
+            Content = new VelnoLin.Shell.Settings.Content(Creator, settings => SaveConfiguration(), settings => LoadConfiguration(), null);
+            generalSection.AddCategory("UserCategory", device.User, 30, null, Content, null, false);
+
+            // The users are loaded now, so the list is filled before the page is first shown.
+            LoadConfiguration();
+        }
+
         #endregion
 
         #region Properties
@@ -128,6 +150,12 @@ namespace Evvovik.SiteManagement
             }
 
             _eventAggregator.GetEvent<UserListChangedEvent>().Publish(new UserListChangedEventArgs());
+        }
+
+        private object Creator()
+        {
+            // A new view and view model are built on every call, all bound to this one model.
+            return new UserSettingsConfigView(new UserSettingsConfigViewModel(_userManager) { Model = this });
         }
 
         private void LoadConfiguration()

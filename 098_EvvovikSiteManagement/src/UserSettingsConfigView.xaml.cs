@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using VelnoLin.Fundamentals.UI.Controls;
 using Evvovik.SiteManagement.Resources;
+using Evvovik.Business.SiteManagement.Contracts;
 
 namespace Evvovik.SiteManagement
 {

@@ -15,6 +15,7 @@ using System.Windows.Input;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Tools.Extensions;
+using Evvovik.Business.SiteManagement.Contracts;
 
 namespace Evvovik.SiteManagement
 {

@@ -42,3 +42,17 @@ namespace VelnoLin.Tools.Extensions.Reactive
     {
     }
 }
+
+namespace Evvovik.Sidexis.Business.Common.DataContracts.Notification
+{
+    internal static class NamespaceDoc
+    {
+    }
+}
+
+namespace Evvovik.Sidexis.Presentation.Common.Registration
+{
+    internal static class NamespaceDoc
+    {
+    }
+}

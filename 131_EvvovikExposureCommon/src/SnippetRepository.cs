@@ -64,13 +64,13 @@ namespace Evvovik.Exposure.Common
         private static IReadOnlyCollection<IndicationText> GetTextTemplates(CultureInfo culture,
             string buttonResourcePrefix, string textResourcePrefix)
         {
-            var templateDict = FillTemplateDictionary(Resources.ResourceManager.GetResourceSet(culture, true, true),
+            var templateDict = FillTemplateDictionary(Evvovik.Exposure.Resources.Properties.Resources.ResourceManager.GetResourceSet(culture, true, true),
                 buttonResourcePrefix, textResourcePrefix);
 
             if (!templateDict.Any())
             {
                 templateDict = FillTemplateDictionary(
-                    Resources.ResourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, true),
+                    Evvovik.Exposure.Resources.Properties.Resources.ResourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, true),
                     buttonResourcePrefix, textResourcePrefix);
             }
 

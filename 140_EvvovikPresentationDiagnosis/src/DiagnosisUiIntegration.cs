@@ -8,7 +8,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Shell.Contracts.Layout;
-using VelnoLin.Shell.Contracts.Layout.LayoutEvents;
+using static VelnoLin.Shell.Contracts.Layout.LayoutEvents;
 using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using Evvovik.Presentation.Diagnosis.Contracts;

@@ -3,7 +3,6 @@ namespace Evvovik.Presentation.Diagnosis
   using Contracts;
   using VelnoLin.Shell.Contracts.Layout;
   using VelnoLin.Business.Model.Contracts.Configuration;
-  using VelnoLin.Presentation.Common._UI.ExceptionHandling;
   using VelnoLin.Presentation.Common.Contracts;
   using VelnoLin.Shell.Layout;
   using VelnoLin.Tools;

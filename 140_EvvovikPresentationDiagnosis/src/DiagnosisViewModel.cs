@@ -253,7 +253,11 @@ namespace Evvovik.Presentation.Diagnosis
 
 		public ObservableCollection<IUserModel> DoctorModelList => doctorModels;
 
-		public IUserModel SelectedDoctor => _selectedDoctor as IUserModel;
+		public IUserModel SelectedDoctor
+		{
+			get => _selectedDoctor as IUserModel;
+			set => CompareSetRaiseProperty(ref _selectedDoctor, value);
+		}
 		#endregion
     }
 }

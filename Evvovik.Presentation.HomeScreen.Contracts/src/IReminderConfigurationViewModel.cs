@@ -5,5 +5,9 @@ namespace Evvovik.Presentation.HomeScreen.Contracts
     /// </summary>
     public interface IReminderConfigurationViewModel
     {
+        /// <summary>
+        /// The validation error the view reports; empty when the view has none.
+        /// </summary>
+        string Error { get; set; }
     }
 }

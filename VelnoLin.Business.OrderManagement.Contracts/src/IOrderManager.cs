@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Tools.Order;
@@ -14,6 +15,11 @@ namespace VelnoLin.Business.OrderManagement.Contracts
         /// The order of the Guid; throws if there is none.
         /// </summary>
         IOrderModel GetOrderModel(Guid orderGuid);
+
+        /// <summary>
+        /// The open orders that the front end shows in its waiting queue.
+        /// </summary>
+        IEnumerable<IOrderModel> GetOrdersForFrontend();
 
         /// <summary>
         /// The order the medium was acquired for, or null.

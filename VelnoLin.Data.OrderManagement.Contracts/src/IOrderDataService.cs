@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using VelnoLin.Data.Dto;
 using VelnoLin.Tools.Extensions.Query;
@@ -10,6 +11,9 @@ namespace VelnoLin.Data.OrderManagement.Contracts
     public interface IOrderDataService
     {
         OrderDto GetByKey(int key);
+
+        /// <summary>The order of the guid, or null when there is none.</summary>
+        OrderDto GetByGuid(Guid guid);
 
         /// <summary>One page of the orders that match <paramref name="query"/> (page size 0: all).</summary>
         /// <param name="includeDeleted">Whether orders marked deleted are found too.</param>

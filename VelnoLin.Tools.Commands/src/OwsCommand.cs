@@ -49,7 +49,7 @@ namespace VelnoLin.Tools.Commands
             }
         }
 
-        public string Key { get; }
+        public string Key { get; set; }
 
         public ContextCategory Category { get; }
 

@@ -132,10 +132,13 @@ namespace VelnoLin.Tools.Extensions.Runtime
             }
         }
 
+        /// <summary>
+        /// An assembly of that name already loaded from a file; dynamic (emitted) assemblies don't count.
+        /// </summary>
         private static Assembly FindLoaded(string simpleName)
         {
             return AppDomain.CurrentDomain.GetAssemblies()
-                .FirstOrDefault(a => string.Equals(a.GetName().Name, simpleName, StringComparison.OrdinalIgnoreCase));
+                .FirstOrDefault(a => !a.IsDynamic && string.Equals(a.GetName().Name, simpleName, StringComparison.OrdinalIgnoreCase));
         }
 
         private Assembly LoadFromRegisteredFiles(string simpleName)

@@ -7,6 +7,7 @@ using System.Web.Http.Description;
 using System.Web.Http.Results;
 using VelnoLin.Tools.Extensions.Communication;
 using Evvovik.Api.AppServices.V2.Types.PrivateStorage;
+using Evvovik.Api.AppServicesTools.Framework;
 
 namespace Evvovik.Api.AppServices.V2.PrivateStorage
 {

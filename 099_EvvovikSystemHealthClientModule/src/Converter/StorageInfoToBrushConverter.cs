@@ -10,24 +10,25 @@ namespace Evvovik.SystemHealth.ClientModule.Converter
     {
         public static Brush ToBrush(this EnumDiskState diskState)
         {
-            // Every BitLocker sub-state collapses to its base colour; a newly added enum member
+            // The disk status (as the server reads it) collapses to a colour: OK green, passing or
+            // warning states yellow, failed or unknown states red; a newly added enum member
             // throws here until it is listed in one of the groups.
             return diskState switch
             {
-                EnumDiskState.Green => Brushes.Green,
+                EnumDiskState.OK => Brushes.Green,
 
-                EnumDiskState.Yellow or
-                EnumDiskState.YellowBitLockerEncrypting or
-                EnumDiskState.YellowBitLockerDecrypting or
-                EnumDiskState.YellowBitLockerQueued or
-                EnumDiskState.YellowBitLockerOnHold or
-                EnumDiskState.YellowBitLockerRecoveryNeeded or
-                EnumDiskState.YellowBitLockerResumePending => Brushes.Yellow,
+                EnumDiskState.Starting or
+                EnumDiskState.Stopping or
+                EnumDiskState.Service or
+                EnumDiskState.Degraded or
+                EnumDiskState.Stressed or
+                EnumDiskState.PredFail => Brushes.Yellow,
 
-                EnumDiskState.Red or
-                EnumDiskState.RedBitLockerEncrypted or
-                EnumDiskState.RedBitLockerPartiallyEncrypted or
-                EnumDiskState.RedBitLockerUnknownLockStatus => Brushes.Red,
+                EnumDiskState.Error or
+                EnumDiskState.NonRecover or
+                EnumDiskState.NoContact or
+                EnumDiskState.LostComm or
+                EnumDiskState.Unknown => Brushes.Red,
 
                 _ => throw new InvalidEnumArgumentException(nameof(diskState), (int) diskState, typeof(EnumDiskState))
             };

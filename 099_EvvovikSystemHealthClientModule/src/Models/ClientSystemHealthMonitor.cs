@@ -119,7 +119,7 @@ namespace Evvovik.SystemHealth.ClientModule.Models
                 // that arrive in between see _isAllInOne as false and _serverMachineName as null,
                 // so they use the two-machine wording.
                 _subscriptionResponse = await _notificationReceivingManager.SubscribeToNotificationTypeAsync(
-                    new CategoryNotificationSubscriptionRequest<SystemHealthNotification>(NotificationContext.Production, (s, e) => OnSystemHealthNotificationReceived(s, e))).ConfigureAwait(false);
+                    new CategoryNotificationSubscriptionRequest<SystemHealthNotification>(NotificationContext.Production, (s, e) => OnSystemHealthNotificationReceived(s, e)), CancellationToken.None).ConfigureAwait(false);
 
                 // Check information about Server
                 var systemHealthClient = new SystemHealthClient(SystemHealthClient.GetConfiguration(), _loggerService);
@@ -134,23 +134,23 @@ namespace Evvovik.SystemHealth.ClientModule.Models
                 // all-clear as well as warnings.
                 var partitionMessages = new List<string>();
                 // Monitor Client and Server load
-                var healthState = EnumSystemHealthState.Healthy;
+                var healthState = EnumSystemHealthState.Green;
 
                 // The source state Critical only raises the overall state to Warning, and only
                 // while it is still Healthy. A Critical already set is never lowered.
-                if (serverSystemInformation.RamUtilizationHealthState == Evvovik.SystemHealth.Contracts.EnumSystemHealthState.Critical)
+                if (serverSystemInformation.RamUtilizationHealthState == Evvovik.SystemHealth.Contracts.EnumSystemHealthState.Yellow)
                 {
-                    if (healthState == EnumSystemHealthState.Healthy)
+                    if (healthState == EnumSystemHealthState.Green)
                     {
-                        healthState = EnumSystemHealthState.Warning;
+                        healthState = EnumSystemHealthState.Yellow;
                     }
                     partitionMessages.Add(Resources.RamUtilizationHigh);
                 }
                 // Dangerous is the top source level and maps to Critical. It is set without a
                 // check because nothing ranks higher.
-                if (serverSystemInformation.RamUtilizationHealthState == Evvovik.SystemHealth.Contracts.EnumSystemHealthState.Dangerous)
+                if (serverSystemInformation.RamUtilizationHealthState == Evvovik.SystemHealth.Contracts.EnumSystemHealthState.Red)
                 {
-                    healthState = EnumSystemHealthState.Critical;
+                    healthState = EnumSystemHealthState.Red;
                     partitionMessages.Add(Resources.RamUtilizationDangerous);
                 }
 
@@ -182,7 +182,7 @@ namespace Evvovik.SystemHealth.ClientModule.Models
         /// <param name="payload">The payload of the event</param>
         private void OnSystemHealthNotificationReceived(object sender, NotificationEventArgs<SystemHealthNotification, string> payload)
         {
-            var healthState = EnumSystemHealthState.Healthy;
+            var healthState = EnumSystemHealthState.Green;
             var partitionMessages = new List<string>();
 
             // Each notification builds its state and messages from scratch. Nothing is carried
@@ -194,18 +194,18 @@ namespace Evvovik.SystemHealth.ClientModule.Models
 
             // RAM is checked after the partitions here but before them in Start. The order does
             // not matter because the state only moves up: Healthy to Warning to Critical.
-            if (payload.NotificationDto.RamState == VelnoLin.Data.Notifications.Dto.V1.SystemHealth.SystemHealthState.Critical)
+            if (payload.NotificationDto.RamState == VelnoLin.Data.Notifications.Dto.V1.SystemHealth.SystemHealthState.Yellow)
             {
-                if (healthState == EnumSystemHealthState.Healthy)
+                if (healthState == EnumSystemHealthState.Green)
                 {
-                    healthState = EnumSystemHealthState.Warning;
+                    healthState = EnumSystemHealthState.Yellow;
                 }
                 partitionMessages.Add(Resources.RamUtilizationHigh);
             }
 
-            if (payload.NotificationDto.RamState == VelnoLin.Data.Notifications.Dto.V1.SystemHealth.SystemHealthState.Dangerous)
+            if (payload.NotificationDto.RamState == VelnoLin.Data.Notifications.Dto.V1.SystemHealth.SystemHealthState.Red)
             {
-                healthState = EnumSystemHealthState.Critical;
+                healthState = EnumSystemHealthState.Red;
                 partitionMessages.Add(Resources.RamUtilizationDangerous);
             }
 
@@ -232,20 +232,20 @@ namespace Evvovik.SystemHealth.ClientModule.Models
                 // A source Critical maps to Warning, and anything else that is not Healthy maps to
                 // Critical. For example, a drive reporting Critical and another reporting
                 // Dangerous give a final state of Critical with two messages.
-                if (partition.FreeDiskSpaceHealthState != Evvovik.SystemHealth.Contracts.EnumSystemHealthState.Healthy)
+                if (partition.FreeDiskSpaceHealthState != Evvovik.SystemHealth.Contracts.EnumSystemHealthState.Green)
                 {
-                    if (partition.FreeDiskSpaceHealthState == Evvovik.SystemHealth.Contracts.EnumSystemHealthState.Critical)
+                    if (partition.FreeDiskSpaceHealthState == Evvovik.SystemHealth.Contracts.EnumSystemHealthState.Yellow)
                     {
                         messages.Add(FormatMessage(isClient, RestToNotificationConverter.ConvertToNotification(partition.FreeDiskSpaceHealthState), partition.Drive, machineName));
-                        if (healthState == EnumSystemHealthState.Healthy)
+                        if (healthState == EnumSystemHealthState.Green)
                         {
-                            healthState = EnumSystemHealthState.Warning;
+                            healthState = EnumSystemHealthState.Yellow;
                         }
                     }
                     else
                     {
                         messages.Add(FormatMessage(isClient, RestToNotificationConverter.ConvertToNotification(partition.FreeDiskSpaceHealthState), partition.Drive, machineName));
-                        healthState = EnumSystemHealthState.Critical;
+                        healthState = EnumSystemHealthState.Red;
                     }
                 }
             }
@@ -261,20 +261,20 @@ namespace Evvovik.SystemHealth.ClientModule.Models
         /// <param name="healthState">The system health state</param>
         private static void SetWarningAndFillMessageBuffer(VelnoLin.Data.Notifications.Dto.V1.SystemHealth.PartitionInfo partition, List<string> messages, bool isAllInOne, string machineName, ref EnumSystemHealthState healthState)
         {
-            if (partition.State != SystemHealthState.Healthy)
+            if (partition.State != SystemHealthState.Green)
             {
-                if (partition.State == SystemHealthState.Critical)
+                if (partition.State == SystemHealthState.Yellow)
                 {
                     messages.Add(FormatMessage(isAllInOne, partition.State, partition.Drive, machineName));
-                    if (healthState == EnumSystemHealthState.Healthy)
+                    if (healthState == EnumSystemHealthState.Green)
                     {
-                        healthState = EnumSystemHealthState.Warning;
+                        healthState = EnumSystemHealthState.Yellow;
                     }
                 }
                 else
                 {
                     messages.Add(FormatMessage(isAllInOne, partition.State, partition.Drive, machineName));
-                    healthState = EnumSystemHealthState.Critical;
+                    healthState = EnumSystemHealthState.Red;
                 }
             }
         }
@@ -292,8 +292,8 @@ namespace Evvovik.SystemHealth.ClientModule.Models
             // full" text. In two-machine setups the server name is added as a second format
             // argument, so the two-machine resources must take two placeholders.
             return isAllInOne
-                ? state == SystemHealthState.Dangerous ? string.Format(Resources.Drive_Full, drive) : string.Format(Resources.Drive_NearlyFull, drive)
-                : state == SystemHealthState.Dangerous ? string.Format(Resources.ServerDrive_Full, drive, machineName) : string.Format(Resources.ServerDrive_NearlyFull, drive, machineName);
+                ? state == SystemHealthState.Red ? string.Format(Resources.Drive_Full, drive) : string.Format(Resources.Drive_NearlyFull, drive)
+                : state == SystemHealthState.Red ? string.Format(Resources.ServerDrive_Full, drive, machineName) : string.Format(Resources.ServerDrive_NearlyFull, drive, machineName);
         }
     }
 }

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace Evvovik.SystemHealth.ClientModule.Notifications
 {
-    public class NotificationMonitor
+    public partial class NotificationMonitor
     {
         private VelnoLin.Fundamentals.Logging.Contracts.ILogger _logger;
         private INotificationSendingManager _notificationSendingManager;
@@ -50,7 +50,7 @@ namespace Evvovik.SystemHealth.ClientModule.Notifications
                     var perfInfo = new PerformanceInfo();
                     perfInfo.Description = NotificationMeasurement.GetDescription(config);
                     perfInfo.Error = "Canceled";
-                    perfInfo.ResultState = EnumSystemHealthState.Critical;
+                    perfInfo.ResultState = EnumSystemHealthState.Red;
                     // config is never null here, because a missing configuration has already
                     // thrown above.
                     perfInfo.MeasurementType = config.MeasurementType;
@@ -62,7 +62,7 @@ namespace Evvovik.SystemHealth.ClientModule.Notifications
                     PerformanceInfo res = new Contracts.PerformanceInfo();
                     res.Description = NotificationMeasurement.GetDescription(config);
                     res.Error = ex.Message;
-                    res.ResultState = EnumSystemHealthState.Critical;
+                    res.ResultState = EnumSystemHealthState.Red;
                     res.MeasurementType = config.MeasurementType;
                     return res;
                 }

@@ -354,18 +354,18 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
             // ms.
             if (timeNeeded.TotalMilliseconds < config.GreenThreshold)
             {
-                return EnumSystemHealthState.greenAvailable;
+                return EnumSystemHealthState.Green;
             }
 
             // Only reached when the time is at or above the green threshold; if YellowThreshold is
             // not above GreenThreshold, yellow can never be returned.
             if (timeNeeded.TotalMilliseconds < config.YellowThreshold)
             {
-                return EnumSystemHealthState.yellowAvailable;
+                return EnumSystemHealthState.Yellow;
             }
 
             // Any time at or above the yellow threshold is rated red.
-            return EnumSystemHealthState.redAvailable;
+            return EnumSystemHealthState.Red;
         }
 
         /// <summary>
@@ -426,7 +426,7 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
         private static async Task CopyToMemoryStreamAsync(Stream inputStream, CancellationToken cancellationToken)
         {
             using var ms = new MemoryStream();
-            await inputStream.CopyToAsync(ms, cancellationToken).ConfigureAwait(false);
+            await inputStream.CopyToAsync(ms, 81920, cancellationToken).ConfigureAwait(false);
             inputStream.Close();
         }
     }

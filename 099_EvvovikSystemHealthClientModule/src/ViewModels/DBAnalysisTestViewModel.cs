@@ -3,7 +3,9 @@ using VelnoLin.Shell.Contracts.Dialog;
 using Evvovik.SystemHealth.ClientModule.RestClients;
 using Evvovik.SystemHealth.Common;
 using Evvovik.SystemHealth.Contracts;
+using System.Collections.Generic;
 using System.Threading.Tasks;
+using Evvovik.SystemHealth.Configuration;
 
 namespace Evvovik.SystemHealth.ClientModule.ViewModels
 {
@@ -38,13 +40,21 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels
 
         private async Task GetDBMeasurement()
         {
-            // The client call is passed together with its name, so results and log entries can
-            // show which measurement produced them.
-            await RunTest(
-                async (client, measurement) => await GetMeasuredPerformance(
-                    client.GetDBMeasurement, nameof(client.GetDBMeasurement),
-                    measurement.GetParameters(), client, Results)
-                );
+            // The server runs the database measurements (large and small commits, exact search
+            // read) and answers one result per measurement.
+            var client = new SystemHealthClient(SystemHealthClient.GetConfiguration(), _loggerService);
+            var measurementTypes = new List<EnumMeasurementType> { EnumMeasurementType.LARGE_COMMITS, EnumMeasurementType.SMALL_COMMITS, EnumMeasurementType.EXACT_SEARCH_READ };
+            var results = await client.MeasureDBPerformanceAsync(measurementTypes, true, _analysisCts.Token).ConfigureAwait(true);
+
+            // Removes the "Initalizing" placeholder before the real entries are added.
+            PerformanceItems.Clear();
+            foreach (var performanceInfo in results)
+            {
+                _logger.LogPerformanceInfo(performanceInfo);
+                var testResultViewModel = new TestResultViewModel(performanceInfo.Description);
+                testResultViewModel.Finished(performanceInfo);
+                PerformanceItems.Add(testResultViewModel);
+            }
         }
         #endregion
     }

@@ -1,6 +1,8 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Shell.Contracts.Dialog;
 using Evvovik.SystemHealth.ClientModule.RestClients;
 using Evvovik.SystemHealth.Common;
 using Evvovik.SystemHealth.Contracts;
@@ -12,6 +14,11 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels
     /// </summary>
     public class DiskReadSpeedTestViewModel : TestViewModelBase
     {
+        public DiskReadSpeedTestViewModel(ITestCoordinator testCoordinator, ILoggerService loggerService, IDialogService dialogService)
+            : base(loggerService, testCoordinator, dialogService)
+        {
+        }
+
         protected override void RunTestImplementation()
         {
             StartCancelableTests(DiskReadSpeedTest);

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Shell.Contracts.Dialog;
-using Evvovik.SystemHealth.ClientModule.Common;
 using Evvovik.SystemHealth.ClientModule.RestClients;
 using Evvovik.SystemHealth.Common;
 using Evvovik.SystemHealth.Contracts;

@@ -32,11 +32,16 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels
 
     private async Task GetNotificationMeasurement()
     {
-      // ConfigureAwait(false) lets the rest of this method run off the UI thread; only the logger
-      // is used after the await.
-      var performanceInfo = await NotificationMeasurement.GetDescription(_notificationMonitor.TestItem).ConfigureAwait(false);
+      // The monitor measures its configured test item; the result replaces the "Initalizing" entry.
+      var testItem = _notificationMonitor.TestItem;
+      var testResultViewModel = new TestResultViewModel(NotificationMeasurement.GetDescription(testItem));
+      PerformanceItems.Clear();
+      PerformanceItems.Add(testResultViewModel);
 
-      LoggerHelper.LogPerformanceInfo(Logger, performanceInfo);
+      var performanceInfo = await _notificationMonitor.MeasureFlowOfNotificationsAsync(testItem.MeasurementType, _analysisCts.Token).ConfigureAwait(true);
+
+      LoggerHelper.LogPerformanceInfo(_logger, performanceInfo);
+      testResultViewModel.Finished(performanceInfo);
     }
   }
 }

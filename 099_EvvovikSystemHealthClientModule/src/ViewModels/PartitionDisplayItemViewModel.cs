@@ -13,6 +13,13 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels;
 
 public class PartitionDisplayItemViewModel : INotifyPropertyChanged
 {
+	public PartitionDisplayItemViewModel(PartitionInfo partitionInfo)
+	{
+		Name = partitionInfo.Drive;
+		PartitionInfoDisplayItems = new ObservableCollection<SystemHealthDisplayItemViewModel>();
+		Update(partitionInfo);
+	}
+
 	public void Update(PartitionInfo partitionInfo)
 	{
 		// Each row is keyed by its category, so repeated calls refresh the same rows. The order of

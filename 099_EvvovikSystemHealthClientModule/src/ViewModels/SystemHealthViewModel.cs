@@ -9,6 +9,7 @@ using VelnoLin.Fundamentals.UI.Controls.OptionsControl;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Shell.Contracts.Dialog;
 using VelnoLin.Tools.Commands;
+using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
 using VelnoLin.Tools.Extensions.WebApi;
 using Evvovik.SystemHealth.ClientModule.Models;

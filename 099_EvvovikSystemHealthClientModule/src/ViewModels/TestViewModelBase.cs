@@ -48,7 +48,7 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels
         /// <summary>
         /// Show a manngemebt interface to control the test and view the results.
         /// </summary>
-        public TestViewModelBase(ITestCoordinator testCoordinator, IDialogService dialogService, ILoggerService loggerService)
+        public TestViewModelBase(ILoggerService loggerService, ITestCoordinator testCoordinator, IDialogService dialogService)
         {
             _testCoordinator = testCoordinator;
             _dialogService = dialogService;
@@ -192,7 +192,7 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels
             {
                 MarkLastItemFinished("Error");
                 _logger.Error(ex);
-                _dialogService.ShowUserMessage("Error", ex.Message, OptionsControl.OptionsIcon.Error);
+                _dialogService.ShowUserMessage("Error", ex.Message, VelnoLin.Fundamentals.UI.Controls.OptionsControl.OptionsIcon.Error);
             }
             finally
             {

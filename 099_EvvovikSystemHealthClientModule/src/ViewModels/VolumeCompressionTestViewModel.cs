@@ -14,6 +14,8 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels
     using VelnoLin.Shell.Contracts.Dialog;
     using VelnoLin.Tools.Extensions.Media;
     using VelnoLin.Tools.Extensions.Query;
+    using VelnoLin.Tools.Extensions.Query.Contracts;
+    using VelnoLin.Services.ReadWriteLockService.Contracts;
     using Evvovik.SystemHealth.ClientModule.RestClients;
     using Evvovik.SystemHealth.Common;
     using System.Threading.Tasks;
@@ -166,7 +168,7 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels
             // oldest first. Locking is lazy, so it stops at the first medium whose lock succeeds
             // and later candidates are never locked.
             return _mediaBaseDataService
-                .SearchMediaBase(query, 20, 0)
+                .SearchMediaBaseDtos(query, 20, 0)
                 .GroupBy(it => it.Descriptor.LogicalName)
                 .OrderByDescending(it => it.Count())
                 .FirstOrDefault()
@@ -184,8 +186,8 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels
                     _locker.Acquire(
                     new LockRequest(
                         media.Guid, 
-                        LockLevel.Shared, 
-                        LockType.Lock)
+                        LockLevel.Read, 
+                        LockType.Read)
                     )
                 );
             }

@@ -6,6 +6,7 @@ namespace Evvovik.Api.AppServices.V4.Internal.ClientModule.Settings
     using System.Windows.Controls;
     using System.Windows.Threading;
     using VelnoLin.Business.DeviceManagement.Contracts;
+    using VelnoLin.Tools.Extensions;
     using VelnoLin.Tools.Extensions.Events.Contracts;
     using VelnoLin.Fundamentals.Logging.Contracts;
     using Evvovik.Api.AppServices.V4.Internal.ClientModule.WebView;

@@ -3,6 +3,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Evvovik.Business.Provisioning.Commands.Progress;
+using Evvovik.Business.Provisioning.Models;
 
 namespace Evvovik.Business.Provisioning.Engines
 {

@@ -8,6 +8,7 @@ using VelnoLin.Business.Provisioning.TransitionSteps;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
 using VelnoLin.Services.Core;
+using VelnoLin.Services.ProvisioningService.Contracts;
 
 namespace Evvovik.Business.Provisioning.Model
 {

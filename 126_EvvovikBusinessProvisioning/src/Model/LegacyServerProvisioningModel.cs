@@ -33,7 +33,7 @@ using VelnoLin.Services.Core;
 using VelnoLin.Services.ProvisioningService.Contracts;
 using Evvovik.Business.Provisioning.Configuration;
 using Evvovik.Business.Provisioning.Configuration.Settings;
-using Evvovik.Business.Provisioning.Configuration.Settings.VersionInfoSettings;
+using VelnoLin.Business.Provisioning.Configuration.Settings;
 using Evvovik.Business.Provisioning.StateData;
 using Evvovik.Installation.Common;
 using Evvovik.Installation.MigrationXG;

@@ -61,7 +61,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 	{
 		_viewsetItems = new ObservableCollection<Interfaces.IRenderingItemViewModel>();
 		// The name must be non-blank here and in the setter.
-		Assertion.NotNullOrWhiteSpace(associatedMediaDescriptorName, (Expression<Func<object>>)(() => associatedMediaDescriptorName));
+		Assertion.NotNullOrWhiteSpace(associatedMediaDescriptorName, () => associatedMediaDescriptorName);
 		_associatedMediaDescriptorName = associatedMediaDescriptorName;
 		_totalSize = totalSize;
 		if (viewsetItems != null)
@@ -112,8 +112,8 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 		}
 		protected set
 		{
-			Assertion.NotNullOrWhiteSpace(value, (Expression<Func<object>>)(() => value));
-			((ViewModelBase)this).CompareSetRaiseProperty<string>(ref _associatedMediaDescriptorName, value, (Action)null, (Action)null, (Expression<Func<string>>)(() => AssociatedMediaDescriptorName), (Action)delegate
+			Assertion.NotNullOrWhiteSpace(value, () => value);
+			base.CompareSetRaiseProperty<string>(ref _associatedMediaDescriptorName, value, (Action)null, (Action)null, (Expression<Func<string>>)(() => AssociatedMediaDescriptorName), (Action)delegate
 			{
 				IsModified = true;
 			}, null);
@@ -128,7 +128,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 		}
 		set
 		{
-			((ViewModelBase)this).CompareSetRaiseProperty<bool>(ref _isFitToRoiEnabled, value, (Action)null, (Action)null, (Expression<Func<bool>>)(() => IsFitToRoiEnabled), (Action)OnIsFitToRoiEnabled, null);
+			base.CompareSetRaiseProperty<bool>(ref _isFitToRoiEnabled, value, (Action)null, (Action)null, (Expression<Func<bool>>)(() => IsFitToRoiEnabled), (Action)OnIsFitToRoiEnabled, null);
 		}
 	}
 
@@ -140,7 +140,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 		}
 		protected set
 		{
-			((ViewModelBase)this).CompareSetRaiseProperty<Size>(ref _totalSize, value, (Action)null, (Action)null, (Expression<Func<Size>>)(() => TotalSize), (Action)OnTotalSize, null);
+			base.CompareSetRaiseProperty<Size>(ref _totalSize, value, (Action)null, (Action)null, (Expression<Func<Size>>)(() => TotalSize), (Action)OnTotalSize, null);
 		}
 	}
 
@@ -152,7 +152,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 		}
 		protected set
 		{
-			((ViewModelBase)this).CompareSetRaiseProperty<Size>(ref _adjustedSize, value, (Action)null, (Action)null, (Expression<Func<Size>>)(() => AdjustedSize), (Action)OnAdjustedSize, null);
+			base.CompareSetRaiseProperty<Size>(ref _adjustedSize, value, (Action)null, (Action)null, (Expression<Func<Size>>)(() => AdjustedSize), (Action)OnAdjustedSize, null);
 		}
 	}
 
@@ -182,7 +182,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 		}
 		set
 		{
-			((ViewModelBase)this).CompareSetRaiseProperty<bool>(ref _isModified, value, (Expression<Func<bool>>)(() => IsModified));
+			base.CompareSetRaiseProperty<bool>(ref _isModified, value, (Expression<Func<bool>>)(() => IsModified));
 		}
 	}
 
@@ -209,7 +209,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 		}
 		set
 		{
-			((ViewModelBase)this).CompareSetRaiseProperty<bool>(ref _isIconRendering, value, (Expression<Func<bool>>)(() => IsIconRendering));
+			base.CompareSetRaiseProperty<bool>(ref _isIconRendering, value, (Expression<Func<bool>>)(() => IsIconRendering));
 		}
 	}
 
@@ -221,7 +221,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 		}
 		set
 		{
-			((ViewModelBase)this).CompareSetRaiseProperty<bool>(ref _isPreviewRendering, value, (Expression<Func<bool>>)(() => IsPreviewRendering));
+			base.CompareSetRaiseProperty<bool>(ref _isPreviewRendering, value, (Expression<Func<bool>>)(() => IsPreviewRendering));
 		}
 	}
 
@@ -233,7 +233,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 		}
 		set
 		{
-			((ViewModelBase)this).CompareSetRaiseProperty<bool>(ref _isDeleted, value, "IsDeleted");
+			base.CompareSetRaiseProperty<bool>(ref _isDeleted, value, "IsDeleted");
 		}
 	}
 
@@ -245,7 +245,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 		}
 		set
 		{
-			((ViewModelBase)this).CompareSetRaiseProperty<bool>(ref _isHidden, value, "IsHidden");
+			base.CompareSetRaiseProperty<bool>(ref _isHidden, value, "IsHidden");
 		}
 	}
 
@@ -305,7 +305,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 		// When both sizes are equal the visible size cannot change, so no notification is raised.
 		if (TotalSize != AdjustedSize)
 		{
-			((ViewModelBase)this).RaisePropertyChanged<Size>((Expression<Func<Size>>)(() => VisualSize));
+			base.RaisePropertyChanged<Size>((Expression<Func<Size>>)(() => VisualSize));
 		}
 	}
 
@@ -315,7 +315,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 		IsModified = true;
 		if (!IsFitToRoiEnabled)
 		{
-			((ViewModelBase)this).RaisePropertyChanged<Size>((Expression<Func<Size>>)(() => VisualSize));
+			base.RaisePropertyChanged<Size>((Expression<Func<Size>>)(() => VisualSize));
 		}
 	}
 
@@ -323,7 +323,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 	{
 		if (IsFitToRoiEnabled)
 		{
-			((ViewModelBase)this).RaisePropertyChanged<Size>((Expression<Func<Size>>)(() => VisualSize));
+			base.RaisePropertyChanged<Size>((Expression<Func<Size>>)(() => VisualSize));
 		}
 	}
 }

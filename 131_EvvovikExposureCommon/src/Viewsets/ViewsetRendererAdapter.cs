@@ -1,3 +1,4 @@
+using VelnoLin.Business.MediaManagement.Contracts.Viewset;
 using VelnoLin.Data.Dto.Viewsets;
 using VelnoLin.Tools.Extensions.Rendering.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts;

@@ -16,5 +16,19 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Viewsets
         VerticalTop,
 
         HorizontalRight,
+
+        /// <summary>
+        /// Names of the members by the sensor's rotation used by the viewset code: no orientation,
+        /// then 0, 90, 180 and 270 degrees (the members above in their order).
+        /// </summary>
+        None = Undefined,
+
+        Orientation0Degree = VerticalBottom,
+
+        Orientation90Degree = HorizontalLeft,
+
+        Orientation180Degree = VerticalTop,
+
+        Orientation270Degree = HorizontalRight,
     }
 }

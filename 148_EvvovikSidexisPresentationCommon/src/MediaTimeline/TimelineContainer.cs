@@ -21,7 +21,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
     /// <summary>
     ///     Container for coverflow control.
     /// </summary>
-    public class TimelineContainer
+    public partial class TimelineContainer
         : UiElement3DCollection<CoverflowControl>, System.ComponentModel.INotifyPropertyChanged
     {
         #region Private Fields

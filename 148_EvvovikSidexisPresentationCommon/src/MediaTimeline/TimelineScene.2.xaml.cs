@@ -26,7 +26,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             // Yields null rather than an empty sequence when no view model is attached, so callers
             // must check for null. The Select is lazy and is evaluated against the selection at
             // enumeration time.
-            get {if(_viewModel != null)return _viewModel.Current.SelectedItems.Select(x => x.MediaSummary);
+            get {if(_viewModel != null)return _viewModel.Current.SelectedItems.Select(x => (x as TimelineMediaItemViewModel)?.MediaSummaryContainer);
                         return null;}
         }
 
@@ -124,8 +124,8 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
         private Point MousePositionWhenClickedOnImage
         {
-            set { xk = value; }
-            get { return xk; }
+            set { _mousePositionWhenClickedOnImage = value; }
+            get { return _mousePositionWhenClickedOnImage; }
         }
 
         public static double GetCoverflowCoordinateForPosition(int position)
@@ -162,7 +162,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
             // The sign is inverted because the switcher counts direction opposite to the scroll
             // delta.
-            var viewModel = _viewModel.TimelineViewModelSwitcher.CoverflowFor(_currentCoverflowsContainer, -delta);
+            var viewModel = _viewModel.Current.TryGetCoverflowRelativeTo(_currentCoverflowsContainer.CurrentCoverflow, -delta);
 
             // False at either end of the timeline, where no neighbouring coverflow exists.
             if (viewModel == null)
@@ -214,7 +214,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
             if (scene == null) return;
 
-            scene.ViewportTouchUp(((TouchEventArgs) e).GetTouchPoint(scene));
+            scene.ProcessTouchUpEvent(((TouchEventArgs) e).GetTouchPoint(scene));
         }
 
         private static void Viewport3DTouchDown(object sender, object e)
@@ -223,21 +223,21 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
             if (scene == null) return;
 
-            scene.ViewportTouchDown(((TouchEventArgs) e).GetTouchPoint(scene));
+            scene.UpdateTouchPosition(((TouchEventArgs) e).GetTouchPoint(scene));
         }
 
         private static void TimelineSceneMouseLeftButtonUp(object sender, object e)
         {
             var scene = sender as TimelineScene;
 
-            scene?.HandleMouseLeftButtonUp();
+            scene?.TimelineSceneFinishDragInteraction();
         }
 
         private static void MouseMoveHandler(object sender, object e)
         {
             var scene = sender as TimelineScene;
 
-            scene?.TimelineSceneMouseMoveHandler(e);
+            scene?.ViewportMouseMoveAfterImageMouseDown((MouseEventArgs) e);
         }
 
         /// <summary>
@@ -246,7 +246,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
         /// </summary>
         private static void OpenMediaViewModelChanged(object timelineScene, object oldValue, object newValue)
         {
-            ((TimelineScene)timelineScene)._viewModel.Patient.OpenMediaViewModel = (OpenMediaViewModel)newValue;
+            ((TimelineScene)timelineScene)._viewModel.TimelineMediaViewModel.OpenMediaViewModel = (OpenMediaViewModel)newValue;
             ((TimelineScene)timelineScene)._viewModel.TimelineSessionViewModel.OpenMediaViewModel = (OpenMediaViewModel)newValue;
         }
 
@@ -261,7 +261,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             // Only session containers support removal; in the other view, Delete does nothing.
             if (container == null) return;
 
-            container.RemoveSelectedItems();
+            container.DeleteSelectedSession();
         }
 
         private void SelectActivatedItem(TimelineView.KeyModifiers keyKeyModifier = TimelineView.KeyModifiers.None)
@@ -315,7 +315,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             // At the first or last row the switcher returns null, so the current coverflow is used
             // and the cursor stays in place.
             var coverflowTimeline =
-                _viewModel.TimelineViewModelSwitcher.CoverflowFor(_currentCoverflowsContainer.CurrentCoverflow, direction)
+                _viewModel.Current.TryGetCoverflowRelativeTo(_currentCoverflowsContainer.CurrentCoverflow, direction)
                 ?? _currentCoverflowsContainer.CurrentCoverflow;
             
             // Checked after the lookup; with no current coverflow, no key navigation happens.

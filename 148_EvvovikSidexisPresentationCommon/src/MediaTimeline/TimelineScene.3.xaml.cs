@@ -6,7 +6,6 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
 using Evvovik.Sidexis.Common.Resources;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration;
-using Evvovik.Sidexis.Presentation.Common.Constants;
 using Evvovik.Sidexis.Presentation.Common.Contracts;
 using Evvovik.Sidexis.Presentation.Common.Extensions;
 using System;
@@ -245,12 +244,12 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             // Per-view-model handlers go first, while _currentCoverflowsContainer still refers to
             // the container they were attached to.
             UnregisterVmEventhandlers(true);
-            _viewModel.SwitchPatientSessionsViewEvent -= OnSwitchPatientSessionsViewAction;
+            _viewModel.SwitchPatientSessionViewAction -= OnSwitchPatientSessionsViewAction;
 
             _viewModel.TimelineMediaViewModel.CoverflowStructureChanged -=
                 CoverflowsMediaContainer.RequestVisualItemsRefresh;
 
-            _viewModel.TimelineSessionViewModel.SwitchPatientSessionsViewEvent -=
+            _viewModel.TimelineSessionViewModel.SwitchBackToMediaViewEvent -=
                 OnSwitchPatientSessionsViewAction;
 
             _viewModel.TimelineSessionViewModel.ReleaseSessionSummaryEvent -= OnReleaseSessionSummaryEvent;
@@ -270,9 +269,9 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             _viewModel.TimelineMediaViewModel.CoverflowStructureChanged +=
                 CoverflowsMediaContainer.RequestVisualItemsRefresh;
 
-            _viewModel.SwitchPatientSessionsViewEvent += OnSwitchPatientSessionsViewAction;
+            _viewModel.SwitchPatientSessionViewAction += OnSwitchPatientSessionsViewAction;
 
-            _viewModel.TimelineSessionViewModel.SwitchPatientSessionsViewEvent +=
+            _viewModel.TimelineSessionViewModel.SwitchBackToMediaViewEvent +=
                 OnSwitchPatientSessionsViewAction;
 
             _viewModel.TimelineSessionViewModel.ReleaseSessionSummaryEvent += OnReleaseSessionSummaryEvent;
@@ -355,13 +354,13 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             // view model's current view as it is.
             if (ViewMode.Equals(TimelineViewMode.MEDIA_VIEW))
             {
-                _viewModel.SetMediaView();
+                _viewModel.SetMediaViewAsCurrent();
                 return;
             }
 
             if (ViewMode.Equals(TimelineViewMode.SESSION_VIEW))
             {
-                _viewModel.SetSessionView();
+                _viewModel.SetSessionViewAsCurrent();
             }
         }
         #endregion
@@ -369,7 +368,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
         {
             // A brush change alters only appearance, so the container is redrawn without a
             // structure refresh.
-            _currentCoverflowsContainer.InvalidateVisual();
+            _currentCoverflowsContainer.InvalidateModel();
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             }
 
             // Without a selection the workstation closes, unless a drag is in progress.
-            if (_viewModel.SelectedItems.Count <= 0 && !isDragAndDrop)
+            if (_viewModel.Current.SelectedItems.Count <= 0 && !isDragAndDrop)
             {
                 IsWorkstationOpen = false;
                 return;
@@ -104,7 +104,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 return;
             }
 
-            _cursorWithDragImage = CustomCursorPreparer.GetCustomCursor((Brush)_imageDataToDrag.First().Thumbnail, new Size(150, 150), _imageDataToDrag.Count, 150);
+            _cursorWithDragImage = CustomCursorPreparer.GetCustomCursor(_imageDataToDrag.First().BrushWithoutBorder, new Size(150, 150), _imageDataToDrag.Count, 150);
             // Passing true keeps the workstation open during the drag even when nothing is
             // selected.
             UpdateWorkstationState(true);
@@ -112,7 +112,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
             // Only selected items go into the payload, so dragging an unselected item sends an
             // empty list.
-            DataObject dataObject = new DataObject("ImageData", _imageDataToDrag.Where(it => it.IsSelected).Select(it => it.Data as IMediaSummaryContainer).ToList());
+            DataObject dataObject = new DataObject("ImageData", _imageDataToDrag.Where(it => it.IsSelected).Select(it => (it as TimelineMediaItemViewModel)?.MediaSummaryContainer).ToList());
             // Reset before every drag. When it is true after the drop, the selection and
             // workstation updates below are skipped.
             _isLocalDrop = false;
@@ -150,7 +150,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                     _imageDataToDrag[0].IsSelected = true;
                 }
 
-                IsWorkstationOpen = _viewModel.SelectedItems.Count != 0;
+                IsWorkstationOpen = _viewModel.Current.SelectedItems.Count != 0;
             }
 
             // Reset so the first GiveFeedback of the next drag sees a change and sets the preview
@@ -236,7 +236,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             // A selected image drags the whole selection. An unselected image drags only itself.
             if (presenter.IsSelected)
             {
-                foreach (ITimelineItemViewModelBase timelineItemViewModelBase in _viewModel.SelectedItems)
+                foreach (ITimelineItemViewModelBase timelineItemViewModelBase in _viewModel.Current.SelectedItems)
                 {
                     _imageDataToDrag.Add(timelineItemViewModelBase);
                 }

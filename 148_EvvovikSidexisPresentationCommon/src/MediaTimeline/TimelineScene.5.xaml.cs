@@ -36,9 +36,9 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             {
                 // A reset request is consumed once and selects the first group. A current group no
                 // longer in the data is dropped, so the camera is not moved to a stale position.
-                if (_viewModel.Current.ResetCurrentCoverflow)
+                if (_viewModel.Current.NeedsResetFocus)
                 {
-                    _viewModel.Current.ResetCurrentCoverflow = false;
+                    _viewModel.Current.NeedsResetFocus = false;
                     _currentCoverflowsContainer.CurrentCoverflow = _viewModel.Current.Coverflows.First();
                 }
                 else if (!_viewModel.Current.Coverflows.Contains(_currentCoverflowsContainer.CurrentCoverflow))
@@ -280,7 +280,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             }
 
             // Only a double-click on an image that is already selected opens the zoom.
-            if (control.ViewModel.IsSelected && e.ClickCount == 2)
+            if (control.Data.IsSelected && e.ClickCount == 2)
             {
                 CallActionWithTimeThrottling(delegate
                 {

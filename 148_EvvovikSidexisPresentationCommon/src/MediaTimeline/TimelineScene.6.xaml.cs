@@ -40,12 +40,12 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 return;
             }
 
-            if (mediaItem.TimelineImageItemViewModel.Count <= 0)
+            if (mediaItem.MediaSummaryContainer == null)
             {
                 return;
             }
 
-            wz.Invoke(this, new OwsValueEventArgs<IMediaSummaryContainer>(mediaItem.MediaSummaryContainer));
+            ItemActivated?.Invoke(this, new OwsValueEventArgs<IMediaSummaryContainer>(mediaItem.MediaSummaryContainer));
         }
 
         private void OnUpdateFixedSessionSummaryEvent(object sender, OwsValueEventArgs<MediaSessionSummary> e)
@@ -60,11 +60,11 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
         }
         private void ShowMediaSummary(object sender, ImageItemHoverEventArgs e)
         {
-            var ownerItem = e.Owner as TimelineSessionItemViewModel;
+            var ownerItem = e.TimelineItemViewModel as TimelineSessionItemViewModel;
 
             if (ownerItem == null)
             {
-                RaiseEvent(new ShowMediaSummaryRoutedEventArgs(SummaryChangedEvent, ShowMediaSummaryRoutedEventArgs.MediaSummaryAction.Show, ((TimelineMediaItemViewModel)e.Owner).MediaSummaryContainer));
+                RaiseEvent(new ShowMediaSummaryRoutedEventArgs(SummaryChangedEvent, ShowMediaSummaryRoutedEventArgs.MediaSummaryAction.Show, ((TimelineMediaItemViewModel)e.TimelineItemViewModel).MediaSummaryContainer));
                 return;
             }
 

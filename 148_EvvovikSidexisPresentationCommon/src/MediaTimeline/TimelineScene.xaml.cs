@@ -13,10 +13,9 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
     using VelnoLin.Presentation.Common;
     using VelnoLin.Presentation.Common.Contracts;
-    using VelnoLin.Resources.Exceptions;
     using VelnoLin.Tools.DispatchExtensions;
     using VelnoLin.Tools.EventArguments;
-    using Service.Presentation.MediaViewer;
+    using VelnoLin.Presentation.Controls.OpenMedia;
     using Evvovik.Sidexis.Presentation.Common.Contracts;
 
     /// <summary>
@@ -60,7 +59,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
            DependencyProperty.Register("CarpetLightPosition", typeof(Point3D), typeof(TimelineScene), new PropertyMetadata(new Point3D(0, CAMERA_BORDER_CARPET_START_UP - DISTANCE_BETWEEN_ITEMS / 2, -50)));
 
         public static readonly DependencyProperty OpenMediaViewModelProperty =
-            DependencyProperty.Register(nameof(OpenMediaViewModel), typeof(IOpenMediaViewModel), typeof(TimelineScene));
+            DependencyProperty.Register(nameof(OpenMediaViewModel), typeof(OpenMediaViewModel), typeof(TimelineScene));
 
         /// <summary>
         /// Registered as an attached property whose registered name ends in "Property", unlike the
@@ -109,7 +108,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
         /// Starts as UNKNOWN so the first assignment of either real mode always passes the equality
         /// check in ViewMode and sets up a container.
         /// </summary>
-        private TimelineViewMode _viewMode = TimelineViewMode.UNKNOWN;
+        private TimelineViewMode _viewMode = TimelineViewMode.INITIAL;
 
         private TimelineContainer _currentCoverflowsContainer;
 
@@ -201,7 +200,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
         /// <summary>
         /// Null until ViewMode has first been set to MEDIA_VIEW or SESSION_VIEW.
         /// </summary>
-        public ICoverflowViewModel CurrentCoverflow => _currentCoverflowsContainer;
+        public ICoverflowViewModel CurrentCoverflow => _currentCoverflowsContainer?.CurrentCoverflow;
 
         public TimelineViewMode ViewMode
         {

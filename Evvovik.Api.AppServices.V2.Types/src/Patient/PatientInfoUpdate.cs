@@ -7,8 +7,6 @@ namespace Evvovik.Api.AppServices.V2.Types.Patient
     /// </summary>
     public class PatientInfoUpdate
     {
-        public Guid Id { get; set; }
-
         public string CardId { get; set; }
 
         public string FirstName { get; set; }

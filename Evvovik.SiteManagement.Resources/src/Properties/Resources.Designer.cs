@@ -77,6 +77,18 @@ namespace Evvovik.SiteManagement.Resources.Properties {
             }
         }
 
+        public static string FullnameTooLong {
+            get {
+                return ResourceManager.GetString("FullnameTooLong", resourceCulture);
+            }
+        }
+
+        public static string NoAssignedRoles {
+            get {
+                return ResourceManager.GetString("NoAssignedRoles", resourceCulture);
+            }
+        }
+
         public static string ErrorSavingLanguageSetting {
             get {
                 return ResourceManager.GetString("ErrorSavingLanguageSetting", resourceCulture);

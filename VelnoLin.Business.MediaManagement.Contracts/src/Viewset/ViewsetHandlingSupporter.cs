@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.Viewset
 {
@@ -16,6 +17,12 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Viewset
         {
             return !string.IsNullOrWhiteSpace(logicalName) &&
                    logicalName.Trim().StartsWith(ViewsetLogicalNamePrefix, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>True if the scan is a viewset scan (its descriptor is that of a viewset); false for null.</summary>
+        public static bool IsViewsetScan(IScanModel scan)
+        {
+            return scan?.MediaDescriptor != null && IsViewsetLogicalName(scan.MediaDescriptor.LogicalName);
         }
     }
 }

@@ -38,6 +38,20 @@ namespace VelnoLin.Business.Model.Contracts.Events
             ConnectionState = connectionState;
         }
 
+        /// <summary>
+        /// With a text saying more about the change (empty when there is nothing to say).
+        /// </summary>
+        public ConnectionStateChangedEventArgument(ConnectionType connectionType, ConnectionState connectionState, string message)
+            : this(connectionType, connectionState)
+        {
+            Message = message;
+        }
+
+        /// <summary>
+        /// More about the change; null when the argument was built without it.
+        /// </summary>
+        public string Message { get; }
+
         public ConnectionType ConnectionType { get; }
 
         public ConnectionState ConnectionState { get; }

@@ -33,7 +33,7 @@ namespace VelnoLin.Presentation.Common.Commands
         }
 
         public OwsUICommand(Action<object> execute)
-            : this(execute, null)
+            : this(execute, (Func<object, bool>)null)
         {
         }
 
@@ -41,6 +41,14 @@ namespace VelnoLin.Presentation.Common.Commands
         {
             _execute = execute ?? throw new ArgumentNullException(nameof(execute));
             _canExecute = canExecute;
+        }
+
+        /// <summary>
+        /// Runs with the command parameter; whether it can run does not depend on the parameter.
+        /// </summary>
+        public OwsUICommand(Action<object> execute, Func<bool> canExecute)
+            : this(execute, canExecute == null ? (Func<object, bool>)null : parameter => canExecute())
+        {
         }
 
         public event EventHandler CanExecuteChanged

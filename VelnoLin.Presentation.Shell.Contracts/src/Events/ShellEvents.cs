@@ -13,5 +13,12 @@ namespace VelnoLin.Presentation.Shell.Contracts.Events
         public class AppCloseRequest : OwsCompositePresentationEvent<AppCloseEventPayload>
         {
         }
+
+        /// <summary>
+        /// Asks the shell to show itself as a normal window (true) or full screen (false).
+        /// </summary>
+        public class WindowModeChangeEvent : OwsCompositePresentationEvent<bool>
+        {
+        }
     }
 }

@@ -51,6 +51,22 @@ namespace VelnoLin.Shell.Help
         }
 
         /// <summary>
+        /// As the two-argument registration; the entry keeps the online help address.
+        /// </summary>
+        public void RegisterGlobalHelpItem(string helpFileName, string title, string onlineHelpUrl)
+        {
+            lock (_sync)
+            {
+                if (_globalHelpItems.Any(item => item.HelpFileName == helpFileName && item.Title == title))
+                {
+                    return;
+                }
+
+                _globalHelpItems.Add(new HelpItem(helpFileName, title, null, onlineHelpUrl));
+            }
+        }
+
+        /// <summary>
         /// A later registration for the same description replaces the earlier one.
         /// </summary>
         public void RegisterContextHelpItem(string description, HelpItem helpItem)

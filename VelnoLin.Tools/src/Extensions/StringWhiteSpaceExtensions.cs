@@ -7,5 +7,11 @@ namespace VelnoLin.Tools.Extensions
         {
             return string.IsNullOrWhiteSpace(value);
         }
+
+        /// <summary>True if the string has a character that is not white space.</summary>
+        public static bool IsNotNullOrWhiteSpace(this string value)
+        {
+            return !string.IsNullOrWhiteSpace(value);
+        }
     }
 }

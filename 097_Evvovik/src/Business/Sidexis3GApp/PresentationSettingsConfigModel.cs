@@ -1,6 +1,6 @@
 using System;
 using VelnoLin.Business.MediaManagement.Contracts.Configuration.PresentationConfiguration;
-using VelnoLin.Business.MediaManagement.Contracts.Configuration.SidexisPresentationConfiguration;
+using static VelnoLin.Business.MediaManagement.Contracts.Configuration.PresentationConfiguration.SidexisPresentationConfiguration;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Shell.Contracts.Settings;
 using VelnoLin.Shell.Settings;
@@ -81,13 +81,13 @@ namespace Evvovik.Business.Sidexis3GApp
          {
             switch(_sidexisPresentationConfig.PerformanceMode)
             {
-               case VisualizationPerformanceMode.High:
-                  return GraphicPerformanceMode.High;
-               case VisualizationPerformanceMode.Normal:
-                  return GraphicPerformanceMode.Normal;
+               case VisualizationPerformanceMode.UseOpenGl:
+                  return GraphicPerformanceMode.HIGH;
+               case VisualizationPerformanceMode.UseD2D:
+                  return GraphicPerformanceMode.MID;
                default:
                   // Any mode other than High or Normal reads as Low.
-                  return GraphicPerformanceMode.Low;
+                  return GraphicPerformanceMode.LOW;
             }
          }
          set
@@ -96,15 +96,15 @@ namespace Evvovik.Business.Sidexis3GApp
 
             switch(value)
             {
-               case GraphicPerformanceMode.High:
-                  mode = VisualizationPerformanceMode.High;
+               case GraphicPerformanceMode.HIGH:
+                  mode = VisualizationPerformanceMode.UseOpenGl;
                   break;
-               case GraphicPerformanceMode.Normal:
-                  mode = VisualizationPerformanceMode.Normal;
+               case GraphicPerformanceMode.MID:
+                  mode = VisualizationPerformanceMode.UseD2D;
                   break;
                default:
                   // Any value other than High or Normal is stored as Low.
-                  mode = VisualizationPerformanceMode.Low;
+                  mode = VisualizationPerformanceMode.Disabled;
                   break;
             }
 

@@ -14,7 +14,7 @@ using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Business.Model.Events;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Presentation.Shell.Contracts.Events;
-using VelnoLin.Presentation.Shell.Contracts.Events.ShellEvents;
+using static VelnoLin.Presentation.Shell.Contracts.Events.ShellEvents;
 using VelnoLin.Resources.Properties;
 using VelnoLin.Shell.Contracts.Dialog;
 using VelnoLin.Shell.Contracts.Help;
@@ -61,7 +61,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using Evvovik.Sidexis.Business.Common.Traybar;
 using Evvovik.Sidexis.Business.KeyboardCommandManager.Contracts;
 using Evvovik.Sidexis.Common.Resources.Properties;
-using Evvovik.Sidexis.Presentation.Common.Traybar;
+//TMPH146B using Evvovik.Sidexis.Presentation.Common.Traybar;
 using Evvovik.Sidexis3GApp.Connections;
 using Application = System.Windows.Application;
 
@@ -150,7 +150,7 @@ namespace Evvovik.Business.Sidexis3GApp
             // Subscribed in pre-initialization so a capability result published early in startup
             // still reaches this module. The handler runs on the UI thread because it raises a
             // property change that bound views read.
-            _eventAggregator.GetEvent<VideoCardCapabilityCheckedEvent>().Subscribe(OnVideoCardCapabilityChecked, OwsThreadOption.UserInterface);
+            _eventAggregator.GetEvent<VideoCardCapabilityCheckedEvent>().Subscribe(OnVideoCardCapabilityChecked, OwsThreadOption.UIThread);
             
             ConfigureContainer(container);
 
@@ -184,7 +184,7 @@ namespace Evvovik.Business.Sidexis3GApp
 
             RegisterAppStandardCommands(container);
 
-            container.Resolve< VelnoLin.Shell.Contracts.Dialog.IAboutDialogRegistrar>().RegisterDialogFactory(ApplicationInfo.Product, ()=>
+            container.Resolve< VelnoLin.Shell.Contracts.Help.IAboutDialogRegistrar>().RegisterDialogFactory(ApplicationInfo.Product, ()=>
             {
                 var view = new SidexisAboutView();
                 view.ViewModel = new SidexisAboutViewModel(container.Resolve<IRegNoLicenseModel>(), container.Resolve<ILoggerService>());
@@ -288,9 +288,9 @@ namespace Evvovik.Business.Sidexis3GApp
             // the end of this method, or the initial state would be lost. The handlers use
             // _connectionStateViewModel and the popups, which are only assigned further down, so
             // an event delivered on the UI thread before then would find them null.
-            await _eventAggregator.GetEvent<ConnectionStateChangedEvent>().SubscribeAsync(OnConnectionStateChanged,OwsThreadOption.UserInterface);
+            await _eventAggregator.GetEvent<ConnectionStateChangedEvent>().SubscribeAsync(OnConnectionStateChanged,OwsThreadOption.UIThread);
 
-            await _eventAggregator.GetEvent<SystemHealthEvent>().SubscribeAsync(OnSystemHealthEvent,OwsThreadOption.UserInterface);
+            await _eventAggregator.GetEvent<SystemHealthEvent>().SubscribeAsync(OnSystemHealthEvent,OwsThreadOption.UIThread);
 
             var connectionStateView = CreateConnectionStateView(layoutManager);
             _connectionStateViewModel = connectionStateView.ViewModel;
@@ -616,7 +616,7 @@ namespace Evvovik.Business.Sidexis3GApp
 
             // The warning popup is shown for any state other than Healthy. The timeout is passed
             // to the view model, not to the popup.
-            _warningPopup.UpdateState(systemHealthEventArgument.State != EnumSystemHealthState.Healthy);
+            _warningPopup.UpdateState(systemHealthEventArgument.State != EnumSystemHealthState.Green);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Evvovik.Presentation.Sidexis3GApp
 {
     public partial class CompanyLogoView : UserControl
     {
-        public CompanyLogoView(Sidexis3GApp app)
+        public CompanyLogoView(Evvovik.Business.Sidexis3GApp.Sidexis3GApp app)
         {
             DataContext = app;
             InitializeComponent();

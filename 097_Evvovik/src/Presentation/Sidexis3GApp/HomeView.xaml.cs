@@ -13,7 +13,7 @@ namespace Evvovik.Presentation.Sidexis3GApp
     {
         private readonly Uri _imageUri;
 
-        public HomeView(Sidexis3GApp viewModel)
+        public HomeView(Evvovik.Business.Sidexis3GApp.Sidexis3GApp viewModel)
         {
             DataContext = viewModel;
             // The URI is captured once here; a later change on the view model does not update the

@@ -8,7 +8,7 @@ namespace Evvovik.Presentation.Sidexis3GApp
 {
     public partial class ProductLogoView : UserControl
     {
-        public ProductLogoView(Sidexis3GApp app)
+        public ProductLogoView(Evvovik.Business.Sidexis3GApp.Sidexis3GApp app)
         {
             DataContext = app;
             InitializeComponent();

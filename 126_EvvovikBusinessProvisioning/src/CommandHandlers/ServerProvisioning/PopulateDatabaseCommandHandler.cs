@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using VelnoLin.Business.Provisioning.Operations;
 using VelnoLin.Fundamentals.Contracts.CommandProcessing;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLinTools.Extensions.CollectionExtensions;
+using VelnoLin.Tools.Extensions;
 using Evvovik.Business.Provisioning.Commands.ServerProvisioning;
 using Evvovik.Installation.Common;
 using Evvovik.Installation.Common.Attributes;

@@ -15,6 +15,11 @@ namespace VelnoLin.Shell.Contracts.Help
         void RegisterGlobalHelpItem(string helpFileName, string title);
 
         /// <summary>
+        /// Registers a global help entry that also has an online version at <paramref name="onlineHelpUrl"/>.
+        /// </summary>
+        void RegisterGlobalHelpItem(string helpFileName, string title, string onlineHelpUrl);
+
+        /// <summary>
         /// Registers the help shown for a view with the given description.
         /// </summary>
         void RegisterContextHelpItem(string description, HelpItem helpItem);

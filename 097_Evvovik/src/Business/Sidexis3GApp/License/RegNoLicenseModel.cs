@@ -4,7 +4,7 @@ using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Services.Notifications.Contract;
 using VelnoLin.Tools.Configuration;
-using VelnoLin.Tools.Configuration.Contracts.OwsRestRole;
+using static VelnoLin.Tools.Configuration.Contracts.OwsRestRole;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.License;
 using Evvovik.Business.Sidexis3GApp.Contracts.License;

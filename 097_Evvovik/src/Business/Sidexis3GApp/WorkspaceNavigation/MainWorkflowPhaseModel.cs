@@ -8,7 +8,7 @@ namespace Evvovik.Business.Sidexis3GApp.WorkspaceNavigation
     /// signals <see cref="IWorkflowPhaseIndicator"/>, which main phase should be highlighted
     /// based on the active workflow info passed by <see cref="IWorkflowManager"/>.
     /// </summary>
-    public class MainWorkflowPhaseModel : IMainWorkflowPhaseModel
+    public class MainWorkflowPhaseModel : IMainWorkflowPhaseModel, IMainWorkflowPhaseControl, IWorkflowPhaseSetter
     {
         #region constructors and destructors
 
@@ -37,40 +37,40 @@ namespace Evvovik.Business.Sidexis3GApp.WorkspaceNavigation
 
             if (activeWorkflowStep is HomeWorkflowStep)
             {
-                ActivateMainWorkflowPhase(MainWorkflowPhases.HOME);
+                ActivateMainWorkflowPhase(MainWorkflowPhases.HOME_PHASE);
             }
             else if (activeWorkflowStep is PatientSelectionWorkflowStep)
             {
-                ActivateMainWorkflowPhase(MainWorkflowPhases.PATIENT_SELECTION);
+                ActivateMainWorkflowPhase(MainWorkflowPhases.PATIENTS_PHASE);
             }
             else if (activeWorkflowStep is MediaSelectionWorkflowStep)
             {
-                ActivateMainWorkflowPhase(MainWorkflowPhases.PATIENT_SELECTION);
+                ActivateMainWorkflowPhase(MainWorkflowPhases.PATIENTS_PHASE);
             }
             else if (activeWorkflowStep is DeviceSelectionWorkflowStep)
             {
-                ActivateMainWorkflowPhase(MainWorkflowPhases.DEVICE_SELECTION);
+                ActivateMainWorkflowPhase(MainWorkflowPhases.EXPOSURE_PHASE);
             }
             else if (activeWorkflowStep is IndicationWorkflowStep)
             {
-                ActivateMainWorkflowPhase(MainWorkflowPhases.DEVICE_SELECTION);
+                ActivateMainWorkflowPhase(MainWorkflowPhases.EXPOSURE_PHASE);
             }
 		    // this is to handle the devices selection
 		    else if (activeWorkflowStep is FmxContinueOrRetakeDeviceSelectionWorkflowStep || activeWorkflowStep is FmxContinueOrRetakeAcquisitionWorkflowStep)
 		    {
-		        ActivateMainWorkflowPhase(MainWorkflowPhases.DEVICE_SELECTION);
+		        ActivateMainWorkflowPhase(MainWorkflowPhases.EXPOSURE_PHASE);
 		    }
             else if (activeWorkflowStep is ExaminationWorkflowStep)
             {
-                ActivateMainWorkflowPhase(MainWorkflowPhases.ACQUISITION);
+                ActivateMainWorkflowPhase(MainWorkflowPhases.EXAMINATION_PHASE);
             }
             else if (activeWorkflowChangedEvent.ActiveWorkflowStep is IPlanAndTreatWorkflowStep)
             {
-                ActivateMainWorkflowPhase(MainWorkflowPhases.PLAN_AND_TREAT);
+                ActivateMainWorkflowPhase(MainWorkflowPhases.PLAN_AND_TREAT_PHASE);
             }
             else if (activeWorkflowStep is OutputOverviewWorkflowStep)
             {
-                ActivateMainWorkflowPhase(MainWorkflowPhases.OUTPUT_OVERVIEW);
+                ActivateMainWorkflowPhase(MainWorkflowPhases.OUTPUT_PHASE);
             }
         }
 

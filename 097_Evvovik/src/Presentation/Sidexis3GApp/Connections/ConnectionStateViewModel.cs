@@ -46,7 +46,7 @@ namespace Evvovik.Presentation.Sidexis3GApp.Connections
             _toggleWarningVisibilityCommand = new OwsCommand(HandleToggleWarningVisibility);
             _onButtonClickCommand = new OwsCommand(OnButtonClicked);
             _systemHealthMessages = new List<string>();
-            _systemHealthState = EnumSystemHealthState.NotAvailable;
+            _systemHealthState = default(EnumSystemHealthState);
             _warningPopupTimer = new Timer();
             _warningPopupTimer.Elapsed += WarningPopupTimer_Elapsed;
         }
@@ -215,12 +215,12 @@ namespace Evvovik.Presentation.Sidexis3GApp.Connections
         {
             // Warning and NotAvailable clear the user's close flag so the warning pop-up may
             // appear again. Error keeps the flag, and ShouldUpdateWarningPopupState reads it.
-            if (healthState == EnumSystemHealthState.Warning || healthState == EnumSystemHealthState.NotAvailable)
+            if (healthState == EnumSystemHealthState.Yellow || healthState == default(EnumSystemHealthState))
                 _isWarningClosed = false;
 
             // Stop the re-show timer only when leaving Warning. Staying in Warning leaves a
             // running timer alone so repeated updates do not restart the delay.
-            if (_systemHealthState == EnumSystemHealthState.Warning && _systemHealthState != healthState && _warningPopupTimer.Enabled)
+            if (_systemHealthState == EnumSystemHealthState.Yellow && _systemHealthState != healthState && _warningPopupTimer.Enabled)
                 _warningPopupTimer.Stop();
 
             _systemHealthState = healthState;
@@ -237,7 +237,7 @@ namespace Evvovik.Presentation.Sidexis3GApp.Connections
             // Start only when not already running, for the same reason. The interval is in
             // minutes, e.g. 5 becomes 5 * 1000 * 60 = 300000 ms. The timer keeps its default
             // AutoReset, so it keeps re-raising the warning at that interval until stopped.
-            if (_systemHealthState == EnumSystemHealthState.Warning && !_warningPopupTimer.Enabled)
+            if (_systemHealthState == EnumSystemHealthState.Yellow && !_warningPopupTimer.Enabled)
             {
                 _warningPopupTimer.Interval = warningPopupTimeout * 1000 * 60; // convert from minutes to milliseconds
                 _warningPopupTimer.Start();
@@ -273,8 +273,8 @@ namespace Evvovik.Presentation.Sidexis3GApp.Connections
             {
                 // Health problems only change the icon when both connections are up; otherwise the
                 // connection state decides.
-                if (_systemHealthState == EnumSystemHealthState.Error ||
-                    _systemHealthState == EnumSystemHealthState.Warning)
+                if (_systemHealthState == EnumSystemHealthState.Red ||
+                    _systemHealthState == EnumSystemHealthState.Yellow)
                     return "UIControls_IconNetworkConnectionError";
                 return "UIControls_IconNetworkConnectionOk";
             }
@@ -342,7 +342,7 @@ namespace Evvovik.Presentation.Sidexis3GApp.Connections
         public bool ShouldUpdateWarningPopupState()
         {
             // once the warning popup has been closed, do not update popup state
-            if (_systemHealthState == EnumSystemHealthState.Error && _isWarningClosed)
+            if (_systemHealthState == EnumSystemHealthState.Red && _isWarningClosed)
                 return false;
 
             return true;

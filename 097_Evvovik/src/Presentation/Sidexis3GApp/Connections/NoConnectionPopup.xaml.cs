@@ -5,7 +5,6 @@ using System.Windows.Media;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using Evvovik.Sidexis.Business.Common.Contracts.Server.SidexisMessageServices;
 
 namespace Evvovik.Presentation.Sidexis3GApp.Connections
 {
@@ -23,6 +22,18 @@ namespace Evvovik.Presentation.Sidexis3GApp.Connections
         private FrameworkElement _view;
         private readonly ConnectionStateViewModel _viewModel;
         #endregion Fields
+
+        #region Ctor
+        public NoConnectionPopup(IOwsEventAggregator eventAggregator, ILayoutManager layoutManager, FrameworkElement view, ConnectionStateViewModel viewModel)
+        {
+            _eventAggregator = eventAggregator;
+            _layoutManager = layoutManager;
+            _view = view;
+            _viewModel = viewModel;
+            DataContext = viewModel;
+            InitializeComponent();
+        }
+        #endregion Ctor
 
         #region Methods
         internal void UpdateState(bool serverIsConnected)

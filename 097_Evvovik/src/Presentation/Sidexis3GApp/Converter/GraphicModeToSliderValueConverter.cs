@@ -23,12 +23,12 @@ namespace Evvovik.Presentation.Sidexis3GApp.Converter
 
             switch (performanceMode)
             {
-                case GraphicPerformanceMode.BestAppearance:
+                case GraphicPerformanceMode.HIGH:
                     return 2d;
-                case GraphicPerformanceMode.BestUsability:
+                case GraphicPerformanceMode.MID:
                     sliderValue = 1d;
                     break;
-                case GraphicPerformanceMode.BestPerformance:
+                case GraphicPerformanceMode.LOW:
                     sliderValue = 0d;
                     break;
                 // Unknown modes land on position 0, the same as BestPerformance.
@@ -48,15 +48,15 @@ namespace Evvovik.Presentation.Sidexis3GApp.Converter
             // BestUsability, and 1.5 or more gives BestAppearance.
             if (newValue < 0.5)
             {
-                return GraphicPerformanceMode.BestPerformance;
+                return GraphicPerformanceMode.LOW;
             }
 
             if (newValue < 1.5)
             {
-                return GraphicPerformanceMode.BestUsability;
+                return GraphicPerformanceMode.MID;
             }
 
-            return GraphicPerformanceMode.BestAppearance;
+            return GraphicPerformanceMode.HIGH;
         }
     }
 }

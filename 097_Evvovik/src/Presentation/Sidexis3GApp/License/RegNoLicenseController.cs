@@ -3,7 +3,7 @@ using Evvovik.Business.Sidexis3GApp.Contracts.License;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Presentation.Shell.Contracts.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.License.Contracts.LicenseEvents;
+using static VelnoLin.Tools.Extensions.License.Contracts.LicenseEvents;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Shell.Contracts.UserInput;
 using Evvovik.Presentation.Sidexis3GApp.Contracts.License;

@@ -1,7 +1,9 @@
 namespace Evvovik.Presentation.Sidexis3GApp.MenuBar
 {
+    using System;
     using System.Windows.Input;
     using VelnoLin.Presentation.Common;
+    using VelnoLin.Presentation.Common.Commands;
 
     /// <summary>
     /// Nothing in this class assigns MenuText or ShowDialogCommand, so both stay null unless a
@@ -12,6 +14,12 @@ namespace Evvovik.Presentation.Sidexis3GApp.MenuBar
         private string _description;
 
         private ICommand _command;
+
+        public AboutDialogMenuItemViewModel(string menuText, Action showDialogAction)
+        {
+            MenuText = menuText;
+            ShowDialogCommand = new OwsUICommand(showDialogAction);
+        }
 
         /// <summary>
         /// Bound as the menu entry text and backed by the _description field.

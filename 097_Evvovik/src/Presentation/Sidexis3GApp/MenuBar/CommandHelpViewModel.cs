@@ -15,7 +15,7 @@ using VelnoLin.Tools.Configuration;
 using VelnoLin.Tools.Configuration.Contracts;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Events.Contracts.HelpEvents;
+using static VelnoLin.Tools.Extensions.Events.Contracts.HelpEvents;
 
 namespace Evvovik.Presentation.Sidexis3GApp.MenuBar
 {

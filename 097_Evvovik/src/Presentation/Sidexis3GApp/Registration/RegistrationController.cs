@@ -8,7 +8,7 @@ using VelnoLin.Shell.Contracts.UserInput;
 
 using VelnoLin.Tools.Extensions.Events.Contracts;
 
-using VelnoLin.Tools.Extensions.Registration.Contracts.RegistrationEvents;
+using static VelnoLin.Tools.Extensions.Registration.Contracts.RegistrationEvents;
 
 using Evvovik.Business.Sidexis3GApp.Contracts.Registration;
 

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using VelnoLin.Business.Model.Contracts.Workflow;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Commands.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 
 namespace Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation
 {

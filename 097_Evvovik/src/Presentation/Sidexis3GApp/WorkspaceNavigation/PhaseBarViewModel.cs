@@ -4,7 +4,6 @@ using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Tools.Commands;
 using VelnoLin.Tools.Extensions;
 using Evvovik.Presentation.Sidexis3GApp.Contracts.WorkspaceNavigation;
-using Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation.PhaseControls;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using Evvovik.Sidexis3GApp.Resources.Properties;
 using System;
@@ -124,7 +123,7 @@ namespace Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation
 
                 // Display order 101 places this phase after examination (100) and before output
                 // (200) once sorted.
-                var planPhase = new MainWorkflowPhase(_loggerService, uiCommand, MainWorkflowPhases.PlanAndTreat, 101);
+                var planPhase = new MainWorkflowPhase(_loggerService, uiCommand, MainWorkflowPhases.PLAN_AND_TREAT_PHASE, 101);
                 _mainPhases.Add(planPhase);
             }
         }
@@ -157,7 +156,7 @@ namespace Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation
             homeUiCommand.ImageBrush = (Application.Current as Application)?.TryFindResource("UIControls_IconHome") as Brush;
             homeUiCommand.Title = Resources.HomePhaseName;
             homeUiCommand.Key = "Home";
-            var homePhase = new MainWorkflowPhase(_loggerService, homeUiCommand, MainWorkflowPhases.Home, 1);
+            var homePhase = new MainWorkflowPhase(_loggerService, homeUiCommand, MainWorkflowPhases.HOME_PHASE, 1);
 
 
             var patientSelectionUiCommand = new OwsCommand(PerformWorkflowStep<PatientSelectionWorkflowStep>, this.CanPerformWorkflowStep<PatientSelectionWorkflowStep>);
@@ -165,7 +164,7 @@ namespace Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation
             patientSelectionUiCommand.ImageBrush = Application.Current?.TryFindResource("UIControls_IconMale") as Brush;
             patientSelectionUiCommand.Title = Resources.PatientPhaseName;
             patientSelectionUiCommand.Key = "Patient";
-            var patientPhase = new MainWorkflowPhase(_loggerService, patientSelectionUiCommand, MainWorkflowPhases.Patient, 2);
+            var patientPhase = new MainWorkflowPhase(_loggerService, patientSelectionUiCommand, MainWorkflowPhases.PATIENTS_PHASE, 2);
 
 
             var deviceSelectionUiCommand = new OwsCommand(PerformWorkflowStep<DeviceSelectionWorkflowStep>, this.CanPerformWorkflowStep<DeviceSelectionWorkflowStep>);
@@ -173,7 +172,7 @@ namespace Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation
             deviceSelectionUiCommand.ImageBrush = Application.Current?.TryFindResource("UIControls_IconAcquisition") as Brush;
             deviceSelectionUiCommand.Title = Resources.ExposurePhaseName;
             deviceSelectionUiCommand.Key = "Exposure";
-            var exposurePhase = new MainWorkflowPhase(_loggerService, deviceSelectionUiCommand, MainWorkflowPhases.Exposure, 3);
+            var exposurePhase = new MainWorkflowPhase(_loggerService, deviceSelectionUiCommand, MainWorkflowPhases.EXPOSURE_PHASE, 3);
 
 
             var examinationUiCommand = new OwsCommand(PerformWorkflowStep<ExaminationWorkflowStep>, this.CanPerformWorkflowStep<ExaminationWorkflowStep>);
@@ -181,7 +180,7 @@ namespace Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation
             examinationUiCommand.ImageBrush = Application.Current?.TryFindResource("UIControls_IconLightdesk") as Brush;
             examinationUiCommand.Title = Resources.ExaminationPhaseName;
             examinationUiCommand.Key = "Examination";
-            var examinationPhase = new MainWorkflowPhase(_loggerService, examinationUiCommand, MainWorkflowPhases.Examination, 100);
+            var examinationPhase = new MainWorkflowPhase(_loggerService, examinationUiCommand, MainWorkflowPhases.EXAMINATION_PHASE, 100);
 
 
             var outputUiCommand = new OwsCommand(PerformWorkflowStep<OutputOverviewWorkflowStep>, this.CanPerformWorkflowStep<OutputOverviewWorkflowStep>);
@@ -189,7 +188,7 @@ namespace Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation
             outputUiCommand.ImageBrush = Application.Current?.TryFindResource("UIControls_IconOutput") as Brush;
             outputUiCommand.Title = Resources.OutputPhaseName;
             outputUiCommand.Key= "Output";
-            var outputPhase = new MainWorkflowPhase(_loggerService, outputUiCommand, MainWorkflowPhases.OutputOverview, 200);
+            var outputPhase = new MainWorkflowPhase(_loggerService, outputUiCommand, MainWorkflowPhases.OUTPUT_PHASE, 200);
 
 
             // The collection and view source are replaced on each Model assignment, so MainPhases
@@ -219,12 +218,12 @@ namespace Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation
             {
                 // First throws if the patient phase is missing; it is always added in
                 // CreateMainPhaseCommands.
-                var patientPhase = _mainPhases.First(m => m.PhaseId == MainWorkflowPhases.Patient);
+                var patientPhase = _mainPhases.First(m => m.PhaseId == MainWorkflowPhases.PATIENTS_PHASE);
                 patientPhase.Command.RaiseCanExecuteChangedEvent();
             }
             else if (arg.WorkflowStep is DeviceSelectionWorkflowStep)
             {
-                var exposurePhase = _mainPhases.First(m => m.PhaseId == MainWorkflowPhases.Exposure);
+                var exposurePhase = _mainPhases.First(m => m.PhaseId == MainWorkflowPhases.EXPOSURE_PHASE);
                 exposurePhase.Command.RaiseCanExecuteChangedEvent();
             }
         }

@@ -4,31 +4,23 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaItemExtensions;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSeriesExtensions;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSessionExtensions;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
-using VelnoLin.Presentation.Controls.ImageViewer;
-using VelnoLin.Presentation.Model.Contracts.MediaBase.Tools;
 using VelnoLin.Tools;
 using VelnoLin.Tools.EventArguments;
 using VelnoLin.Tools.Extensions;
-using Evvovik.Galdedor.Presentation.Common.Contracts;
-using Evvovik.Galdedor.Presentation.Common.MediaTimeline.TimelineView;
+using Evvovik.Sidexis.Presentation.Common.Contracts;
+using Evvovik.Sidexis.Presentation.Common.MediaTimeline.TimelineView;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Media3D;
-using VelnoLin.Resources;
 using VelnoLin.Tools.Extensions.Progress;
-using Evvovik.Galdedor.Common.Resources;
-using Evvovik.Galdedor.Business.Common.Contracts;
+using Evvovik.Sidexis.Common.Resources;
+using Evvovik.Sidexis.Business.Common.Contracts;
 using VelnoLin.Fundamentals.UI.Controls;
-using VelnoLin.UserInterfaceActionSupport;
-using VelnoLin.Tools.ClickBehavior;
 using System.Windows.Threading;
 
-namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
+namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 {
 	/// <summary>
 	/// Interaction logic for TimelineScene.xaml
@@ -42,9 +34,9 @@ namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
 			// With no coverflows the carpet ends at the camera border; otherwise it reaches the
 			// coordinate of the last coverflow.
 			var zOfCarpetEnd = CAMERA_BORDER_CARPET_START_UP;
-			if (ViewModel.CoverflowsCount > 0)
+			if (ViewModel.Current.CoverflowsCount > 0)
 			{
-				zOfCarpetEnd = GetCoverflowCoordinateForPosition(ViewModel.CoverflowsCount - 1);
+				zOfCarpetEnd = GetCoverflowCoordinateForPosition(ViewModel.Current.CoverflowsCount - 1);
 			}
 			var mesh = CarpetGeometry;
 			var points = new Point3DCollection();
@@ -80,7 +72,7 @@ namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
 				HideMediaSummary();
 				return;
 			}
-			_sync.Synchronize(_viewModel.SelectedItems);
+			_sync.Synchronize(_viewModel.Current.SelectedItems);
 			SelectedItemsChanged?.Invoke(this, new OwsValueEventArgs<IEnumerable<IMediaSummaryContainer>>(SelectedItems));
 		}
 
@@ -100,12 +92,13 @@ namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
 		private void ScrollTo()
 		{
 			OverwriteCurrentCoverflow(_scrollingTargetCoverflow);
-			MoveCameraAndSpotlightsToSpecificDate(_scrollingTargetCoverflow.GetIndexInContainer(), true);
+			MoveCameraAndSpotlightsToSpecificDate(_scrollingTargetCoverflow.Position, true);
 			// Clearing the target re-arms MarkForScrolling; if this line is skipped, no further
 			// scroll is ever queued.
 			_scrollingTargetCoverflow = null;
 		}
 
+#if CLICKED_ELEMENT_ARGS // handlers of another version's click and navigation model (ImageItemInteractionEventArgs.ClickedElement, CoverflowControl.ViewModel) that nothing in this version subscribes
 		/// <summary>
 		/// When a navigationitem (top left) is clicked
 		/// </summary>
@@ -115,7 +108,7 @@ namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
 			if (newFocus != null)
 			{
 				OverwriteCurrentCoverflow(newFocus.ViewModel);
-				MoveCameraAndSpotlightsToSpecificDate(_currentCoverflowsContainer.CurrentCoverflow.GetIndexInContainer(), true);
+				MoveCameraAndSpotlightsToSpecificDate(_currentCoverflowsContainer.CurrentCoverflow.Position, true);
 			}
 		}
 
@@ -217,6 +210,8 @@ namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
 			}
 		}
 
+#endif
+
 		private void SelectFromInitialItemTo(ITimelineItemViewModelBase to)
 		{
 			// Without an anchor, the range starts at the last item of the first coverflow.
@@ -245,9 +240,9 @@ namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
 			// Active items outside the range are deactivated first, and only inactive items in the
 			// range are activated, so items that are already in the right state get no redundant
 			// IsActive change.
-			allItems.Where(i=> i.IsActive)
-				.Except(itemsInBetween).ForEach(i => i.IsActive = false);
-			itemsInBetween.Where(i=>!i.IsActive).ForEach(i => i.IsActive = true);
+			allItems.Where(i=> i.IsSelected)
+				.Except(itemsInBetween).ForEach(i => i.IsSelected = false);
+			itemsInBetween.Where(i=>!i.IsSelected).ForEach(i => i.IsSelected = true);
 		}
 
 		#endregion
@@ -281,17 +276,17 @@ namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
 			{
 				return;
 			}
-			ViewModeSwitching?.Invoke();
+			StartChangingViewModeAction?.Invoke();
 			var viewMode = ViewMode;
 			if (viewMode.Equals(TimelineViewMode.MEDIA_VIEW))
 			{
 				// The animation plays reversed when leaving media view and forward when leaving
 				// session view.
-				_timelineSwitchAnimation.IsReversed = true;
+				_timelineSwitchAnimation.IsClockwise = false;
 			}
 			else
 			{
-				_timelineSwitchAnimation.IsReversed = false;
+				_timelineSwitchAnimation.IsClockwise = true;
 			}
 			_timelineSwitchAnimationPlaying = true;
 			_timelineSwitchAnimation.Play();
@@ -334,9 +329,9 @@ namespace Evvovik.Galdedor.Presentation.Common.MediaTimeline
 		{
 			// The mode is switched only once the animation ends; clearing the playing flag last
 			// keeps new switch requests blocked until the refresh is done.
-			_viewModel.SwitchViewMode();
+			SetCurrentViewModelView();
 			SynchronizeWorkstationItems();
-			_currentCoverflowsContainer.Refresh();
+			_currentCoverflowsContainer.RequestVisualItemsRefresh();
 			_timelineSwitchAnimationPlaying = false;
 		}
 

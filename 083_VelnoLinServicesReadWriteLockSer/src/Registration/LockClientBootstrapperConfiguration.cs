@@ -1,0 +1,53 @@
+using VelnoLin.Common.Registration;
+using VelnoLin.Common.Registration.BootstrapperConfigurations;
+using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Services.Notifications.Contract;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
+using VelnoLin.Tools.Extensions.Container.Contracts;
+using VelnoLin.Tools.Extensions.Container.Contracts.Extensions;
+
+namespace VelnoLin.Services.ReadWriteLockService.Client.Registration
+{
+    /// <summary>
+    /// Registers the application's lock manager: one client of the registered <see cref="ILockService"/> that
+    /// follows the lock notifications of the registered notification managers.
+    /// </summary>
+    [BootstrapperMapping(ApplicationLayer.Data, RestRole.Client, RestRole.Host)]
+    public class LockClientBootstrapperConfiguration : OwsBootstrapperConfigurationBase
+    {
+        public override void ConfigureContainer(IOwsContainer container)
+        {
+            // Built on first resolve, when the lock service and the notification managers the application
+            // configurations register are there.
+            container.Fluent(config =>
+            {
+                config
+                    .Register<ILockManager>(() => LockClientParticipantsFactory.CreateLockManager(
+                        container.Resolve<ILockService>(),
+                        ResolveOptional<ILoggerService>(container),
+                        ResolveOptional<INotificationManager>(container),
+                        ResolveOptional<INotificationReceivingManager>(container)))
+                    .Singleton();
+            });
+        }
+
+        private static T ResolveOptional<T>(IOwsContainer container)
+            where T : class
+        {
+            return container.IsTypeRegistered<T>() ? container.Resolve<T>() : null;
+        }
+    }
+
+    /// <summary>
+    /// On a station that reaches the services of its server, the lock service is the server's, reached through a
+    /// proxy of the service named <see cref="LockClientParticipantsFactory.DefaultRelativeServiceAddress"/>.
+    /// </summary>
+    [BootstrapperMapping(ApplicationLayer.Data, RestRole.Host)]
+    public class LockServiceProxyBootstrapperConfiguration : OwsBootstrapperConfigurationBase
+    {
+        public override void ConfigureContainer(IOwsContainer container)
+        {
+            container.RegisterClientProxy<ILockService>(LockClientParticipantsFactory.DefaultRelativeServiceAddress);
+        }
+    }
+}

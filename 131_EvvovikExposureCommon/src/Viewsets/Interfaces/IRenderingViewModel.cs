@@ -1,0 +1,20 @@
+using System.ComponentModel;
+using System.Windows.Controls;
+
+namespace Evvovik.Exposure.Common.Viewsets.Interfaces
+{
+    /// <summary>
+    /// A rendered viewset: its image slots inside the total size.
+    /// </summary>
+    public interface IRenderingViewModel : INotifyPropertyChanged
+    {
+        /// <summary>A slot starts being moved with the mouse.</summary>
+        void StartMove(ListBoxItem listBoxItem, IRenderingItemViewModel viewsetItem, object data);
+
+        /// <summary>A slot is being moved with the mouse.</summary>
+        void Move(ListBoxItem listBoxItem, IRenderingItemViewModel viewsetItem, object data);
+
+        /// <summary>The move of a slot ends.</summary>
+        void StopMove(ListBoxItem listBoxItem, IRenderingItemViewModel viewsetItem, object data);
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Configuration;
+using VelnoLin.Tools.Configuration;
+
+namespace VelnoLin.Common.Registration.Extensions
+{
+    /// <summary>
+    /// Where the clients of the data services reach the server.
+    /// </summary>
+    public static class DataServicesContainerExtensions
+    {
+        /// <summary>
+        /// The base URL of the data services: plain HTTP to the server and data services port of the
+        /// "serviceConsumer" section, with a trailing slash so relative service paths append to it
+        /// (e.g. "http://server01:8080/").
+        /// </summary>
+        /// <exception cref="ConfigurationErrorsException">The application has no "serviceConsumer" section.</exception>
+        public static string GetBaseUrl()
+        {
+            var configuration = ServiceConsumerConfiguration.GetInstance()
+                ?? throw new ConfigurationErrorsException($"The configuration section '{ServiceConsumerConfiguration.SectionName}' is missing.");
+
+            return new UriBuilder(Uri.UriSchemeHttp, configuration.Server, configuration.DataServicesPort).Uri.ToString();
+        }
+    }
+}

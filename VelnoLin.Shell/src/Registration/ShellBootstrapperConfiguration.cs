@@ -1,0 +1,39 @@
+using VelnoLin.Common.Registration;
+using VelnoLin.Common.Registration.BootstrapperConfigurations;
+using VelnoLin.Shell.Contracts.Dialog;
+using VelnoLin.Shell.Contracts.Help;
+using VelnoLin.Shell.Contracts.Layout;
+using VelnoLin.Shell.Contracts.Settings;
+using VelnoLin.Shell.Contracts.UserInput;
+using VelnoLin.Shell.Dialog;
+using VelnoLin.Shell.Help;
+using VelnoLin.Shell.Layout;
+using VelnoLin.Shell.Settings;
+using VelnoLin.Shell.UserInput;
+using VelnoLin.Tools.Extensions.Container.Contracts;
+
+namespace VelnoLin.Shell.Registration
+{
+    /// <summary>
+    /// Registers the shell's services for the applications with the shell: one settings manager, layout manager,
+    /// help manager, dialog service and user input controller each, shared by all their users.
+    /// </summary>
+    [BootstrapperMapping(ApplicationLayer.Shell)]
+    public class ShellBootstrapperConfiguration : OwsBootstrapperConfigurationBase
+    {
+        public override void ConfigureContainer(IOwsContainer container)
+        {
+            container.RegisterSingletonInstance<ISettingsManager, SettingsManager>();
+            container.RegisterSingletonInstance<ILayoutManager, LayoutManager>();
+            container.RegisterSingletonInstance<IUserInputController, UserInputController>();
+
+            // Built by factory so that their optional constructor arguments keep their defaults (the system's
+            // handler for help items, the default OK text) instead of being asked of the container.
+            container.Fluent(config =>
+            {
+                config.Register<IHelpManager>(() => new HelpManager()).Singleton();
+                config.Register<IDialogService>(() => new DialogService()).Singleton();
+            });
+        }
+    }
+}
