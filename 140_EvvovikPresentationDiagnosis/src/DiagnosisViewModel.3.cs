@@ -6,7 +6,8 @@ namespace Evvovik.Presentation.Diagnosis
     using VelnoLin.Business.Model.Contracts;
     using VelnoLin.Business.Model.Contracts.Events;
     using VelnoLin.Business.Model.Contracts.Locking;
-    using VelnoLin.Business.Model.Contracts.ManagedObjects;
+    using VelnoLin.Services.ReadWriteLockService.Contracts;
+    using VelnoLin.Tools;
     using VelnoLin.Business.FindingManagement.Contracts;
     using VelnoLin.Business.FindingManagement.Contracts.FindingEvents;
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
@@ -38,7 +39,7 @@ namespace Evvovik.Presentation.Diagnosis
                 return null;
             }
 
-            return ((ILocker)locker).GetHeldLocks([((IIdentifiableObject)identifiableObject).Guid], LockOwnerScope.UserSession).FirstOrDefault(lockInfo => lockInfo.LockingMode == LockingMode.Write);
+            return ((ILocker)locker).GetHeldLocks([((IIdentifyable)identifiableObject).Guid], LockOwnerScope.UserSession).FirstOrDefault(lockInfo => lockInfo.Level >= LockLevel.Write);
         }
 
         /// <summary>
@@ -66,7 +67,7 @@ namespace Evvovik.Presentation.Diagnosis
 
             // SingleOrDefault throws if two local findings share a Guid, so the list must never
             // hold duplicates.
-            IFindingViewModel localFinding = Findings.SingleOrDefault(finding => ((IIdentifiableObject)finding.Model).Guid == findingEventArgument.FindingGuid);
+            IFindingViewModel localFinding = Findings.SingleOrDefault(finding => ((IIdentifyable)finding.Model).Guid == findingEventArgument.FindingGuid);
 
             if (localFinding == null)
             {
@@ -83,7 +84,7 @@ namespace Evvovik.Presentation.Diagnosis
                 return;
             }
 
-            IFindingViewModel localFinding = Findings.SingleOrDefault(finding => ((IIdentifiableObject)finding.Model).Guid == findingEventArgument.FindingGuid);
+            IFindingViewModel localFinding = Findings.SingleOrDefault(finding => ((IIdentifyable)finding.Model).Guid == findingEventArgument.FindingGuid);
 
             if (localFinding == null)
             {
@@ -232,7 +233,7 @@ namespace Evvovik.Presentation.Diagnosis
         {
             // The finding is read back from the manager rather than taken from the event. If it
             // cannot be found for this medium, the event is ignored.
-            IFindingModel createdFinding = ((IFindingManager)_findingManager).GetFindingsOfMedia(medium).SingleOrDefault(finding => ((IIdentifiableObject)finding).Guid == findingEventArgument.FindingGuid);
+            IFindingModel createdFinding = ((IFindingManager)_findingManager).GetFindingsOfMedia(medium).SingleOrDefault(finding => ((IIdentifyable)finding).Guid == findingEventArgument.FindingGuid);
 
             if (createdFinding == null)
             {
@@ -241,7 +242,7 @@ namespace Evvovik.Presentation.Diagnosis
 
             // This guards against adding the same finding twice when the event arrives after the
             // finding has already been loaded locally.
-            IFindingViewModel localFinding = Findings.FirstOrDefault(finding => ((IIdentifiableObject)finding.Model).Guid == findingEventArgument.FindingGuid);
+            IFindingViewModel localFinding = Findings.FirstOrDefault(finding => ((IIdentifyable)finding.Model).Guid == findingEventArgument.FindingGuid);
 
             if (localFinding != null)
             {
@@ -277,7 +278,7 @@ namespace Evvovik.Presentation.Diagnosis
 
         private void HandleFindingModifiedOnOtherStation(IFindingViewModel localFinding)
         {
-            IFindingModel modifiedFinding = ((IFindingManager)_findingManager).GetFindingsOfMedia(Model?.CurrentMediaBaseModel).FirstOrDefault(finding => finding.Guid == ((IIdentifiableObject)localFinding.Model).Guid);
+            IFindingModel modifiedFinding = ((IFindingManager)_findingManager).GetFindingsOfMedia(Model?.CurrentMediaBaseModel).FirstOrDefault(finding => finding.Guid == ((IIdentifyable)localFinding.Model).Guid);
 
             // A missing finding or a null description is logged as an error and the update is
             // skipped. This leaves the local copy unchanged.

@@ -181,7 +181,7 @@ namespace Evvovik.Presentation.Diagnosis
 			// below. A write lock on a finding's Guid marks it read-only; read locks do not.
 			var lockInfos = _locker.GetHeldLocks(Findings.Select(x => x.Finding.Guid), LockOwnerScope.Machine).Where(x => x.LockType == LockType.Write);
 
-			foreach (var finding in Findings.Where(f => lockInfos.Any(l => l.LockedResourceId == f.Finding.Guid)))
+			foreach (var finding in Findings.Where(f => lockInfos.Any(l => l.InstanceId == f.Finding.Guid)))
 			{
 				// if a lock is held the entity is in ReadOnly mode
 				finding.IsReadOnlyActive = true;

@@ -10,7 +10,8 @@ namespace VelnoLin.Services.ReadWriteLockService.Client.Registration
 {
     /// <summary>
     /// Registers the application's lock manager: one client of the registered <see cref="ILockService"/> that
-    /// follows the lock notifications of the registered notification managers.
+    /// logs through the registered logger service and follows the lock notifications of the registered
+    /// notification managers (which the application's own configurations register).
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Data, RestRole.Client, RestRole.Host)]
     public class LockClientBootstrapperConfiguration : OwsBootstrapperConfigurationBase
@@ -24,17 +25,11 @@ namespace VelnoLin.Services.ReadWriteLockService.Client.Registration
                 config
                     .Register<ILockManager>(() => LockClientParticipantsFactory.CreateLockManager(
                         container.Resolve<ILockService>(),
-                        ResolveOptional<ILoggerService>(container),
-                        ResolveOptional<INotificationManager>(container),
-                        ResolveOptional<INotificationReceivingManager>(container)))
+                        container.Resolve<ILoggerService>(),
+                        container.Resolve<INotificationManager>(),
+                        container.Resolve<INotificationReceivingManager>()))
                     .Singleton();
             });
-        }
-
-        private static T ResolveOptional<T>(IOwsContainer container)
-            where T : class
-        {
-            return container.IsTypeRegistered<T>() ? container.Resolve<T>() : null;
         }
     }
 

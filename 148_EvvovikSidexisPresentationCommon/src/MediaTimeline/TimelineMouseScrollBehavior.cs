@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interactivity;
 using VelnoLin.Tools;
-using VelnoLin.Fundamentals.UI.Controls.Common;
 
 #endregion
 

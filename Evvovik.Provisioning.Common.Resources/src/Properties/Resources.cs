@@ -297,6 +297,8 @@ namespace Evvovik.Provisioning.Common.Resources.Properties
 
         public static string TransitionStepRetrieveClientPrerequisitesDescription => ResourceManager.GetString("TransitionStepRetrieveClientPrerequisitesDescription", Culture);
 
+        public static string TransitionStepRetrieveClientUnprovisioningPrerequisitesDescription => ResourceManager.GetString("TransitionStepRetrieveClientUnprovisioningPrerequisitesDescription", Culture);
+
         public static string TransitionStepRetrieveServerPrerequisitesDescription => ResourceManager.GetString("TransitionStepRetrieveServerPrerequisitesDescription", Culture);
 
         public static string TransitionStepRetrieveServerUnprovisioningPrerequisitesDescription => ResourceManager.GetString("TransitionStepRetrieveServerUnprovisioningPrerequisitesDescription", Culture);

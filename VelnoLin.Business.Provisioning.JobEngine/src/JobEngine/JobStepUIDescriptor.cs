@@ -14,7 +14,5 @@ namespace VelnoLin.Business.Provisioning.JobEngine
         public JobStepDescriptor Descriptor { get; }
 
         public JobStepMessages Messages { get; }
-
-        public string Key => Descriptor.Key;
     }
 }

@@ -11,6 +11,7 @@ using VelnoLin.Shell.Layout;
 using VelnoLin.Shell.Settings;
 using VelnoLin.Shell.UserInput;
 using VelnoLin.Tools.Extensions.Container.Contracts;
+using VelnoLin.Tools.Extensions.Events.Contracts;
 
 namespace VelnoLin.Shell.Registration
 {
@@ -24,15 +25,17 @@ namespace VelnoLin.Shell.Registration
         public override void ConfigureContainer(IOwsContainer container)
         {
             container.RegisterSingletonInstance<ISettingsManager, SettingsManager>();
-            container.RegisterSingletonInstance<ILayoutManager, LayoutManager>();
             container.RegisterSingletonInstance<IUserInputController, UserInputController>();
 
             // Built by factory so that their optional constructor arguments keep their defaults (the system's
-            // handler for help items, the default OK text) instead of being asked of the container.
+            // handler for help items, the default OK text, the default workspace regions) instead of being asked
+            // of the container.
             container.Fluent(config =>
             {
                 config.Register<IHelpManager>(() => new HelpManager()).Singleton();
                 config.Register<IDialogService>(() => new DialogService()).Singleton();
+                config.Register<ILayoutManager>(() => new LayoutManager(container, container.Resolve<IOwsEventAggregator>(), container.Resolve<IHelpManager>()))
+                    .Singleton();
             });
         }
     }

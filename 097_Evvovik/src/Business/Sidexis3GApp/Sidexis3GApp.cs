@@ -61,7 +61,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using Evvovik.Sidexis.Business.Common.Traybar;
 using Evvovik.Sidexis.Business.KeyboardCommandManager.Contracts;
 using Evvovik.Sidexis.Common.Resources.Properties;
-//TMPH146B using Evvovik.Sidexis.Presentation.Common.Traybar;
+using Evvovik.Sidexis.Presentation.Common.Traybar;
 using Evvovik.Sidexis3GApp.Connections;
 using Application = System.Windows.Application;
 

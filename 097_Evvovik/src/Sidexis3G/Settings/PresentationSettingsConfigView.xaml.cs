@@ -10,6 +10,11 @@ namespace Sidexis3G.Settings
     {
         private IPresentationSettingsConfigViewModel _viewModel;
 
+        public PresentationSettingsConfigView()
+        {
+            InitializeComponent();
+        }
+
         public IPresentationSettingsConfigViewModel ViewModel
         {
             get => _viewModel;

@@ -32,11 +32,6 @@ namespace VelnoLin.Business.Provisioning.JobEngine.ActionSteps
             return this;
         }
 
-        public bool IsRegistered(string key)
-        {
-            return key != null && _prototypes.ContainsKey(key);
-        }
-
         public ActionStepPrototype<TActionStepExecutionContext> Get(string key)
         {
             if (key == null || !_prototypes.TryGetValue(key, out var prototype))

@@ -21,11 +21,6 @@ namespace VelnoLin.Business.Provisioning.JobEngine.TransitionSteps
             return this;
         }
 
-        public bool IsRegistered(string key)
-        {
-            return key != null && _prototypes.ContainsKey(key);
-        }
-
         public TransitionStepPrototype Get(string key)
         {
             if (key == null || !_prototypes.TryGetValue(key, out var prototype))

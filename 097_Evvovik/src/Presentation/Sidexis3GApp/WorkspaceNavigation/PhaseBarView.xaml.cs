@@ -9,6 +9,11 @@ namespace Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation
 {
     public partial class PhaseBarView : UserControl, IPhaseBarView, IView<IPhaseBarViewModel>
     {
+        public PhaseBarView()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Reads null when the DataContext is not an IPhaseBarViewModel; setting null fails the
         /// assertion.
