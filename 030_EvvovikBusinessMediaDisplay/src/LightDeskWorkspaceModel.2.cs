@@ -10,7 +10,6 @@ using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Exceptions;
-using VelnoLin.Tools.Extensions.Contracts.ExtendedCollections;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
@@ -18,13 +17,11 @@ using VelnoLin.Tools.Types;
 using Evvovik.Business.MediaDisplay.Contracts;
 using Evvovik.Sidexis.Business.Common;
 using Evvovik.Sidexis.Business.Common.Contracts;
-using Evvovik.Sidexis.Business.Common.Contracts.Dto.LightDeskInformation.Data;
 using Evvovik.Sidexis.Business.Common.Contracts.LightDesk;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;
 using Evvovik.Sidexis.Business.Common.Tools;
-using Evvovik.Sidexis.Contracts.Dto.ImageExportParameters;
 using Evvovik.MediaDisplay.Resources.Properties;
 using System;
 using System.Collections.Concurrent;
@@ -34,8 +31,6 @@ using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using VelnoLin.Infrastructure.Core.TemplatePartTargetModel;
-using VelnoLin.Tools.Extensions.Types;
 
 namespace Evvovik.Business.MediaDisplay
 {

@@ -21,14 +21,11 @@ namespace Evvovik.Business.MediaDisplay
     using VelnoLin.Tools.Extensions.Progress.Contracts;
     using Evvovik.MediaDisplay.Resources.Properties;
     using Evvovik.Sidexis.Business.Common.Contracts;
-    using Evvovik.Sidexis.Business.Common.Contracts.ImageProcessing;
-    using Evvovik.Sidexis.Business.Common.Contracts.ImageProcessing.Workflow;
     using Evvovik.Sidexis.Business.Common.Contracts.LightDesk;
     using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
     using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
     using Evvovik.Sidexis.Business.Common.MediaWorkspace;
     using Evvovik.Sidexis.Common.Resources.Properties;
-    using Evvovik.Sidexis.Common.Types;
 
     using VelnoLin.Tools.Extensions.Events;
 

@@ -6,23 +6,16 @@ namespace Evvovik.Business.MediaDisplay
     using System.Threading;
     using System.Windows;
     using Contracts;
-    using Contracts.LightDesk;
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
     using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
     using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
-    using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Base;
-    using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Levels;
     using VelnoLin.Business.MediaManagement.Contracts.Viewset;
-    using VelnoLin.Business.MediaManagement.MediaBase.Memory;
     using VelnoLin.Business.MediaManagement.MediaSession;
-    using VelnoLin.Business.MediaManagement.MediaSession.Base;
-    using VelnoLin.Business.MediaManagement.MediaSession.Levels.BoundedSinglePage;
     using VelnoLin.Data.Dto.Viewsets;
     using VelnoLin.Tools;
     using VelnoLin.Tools.Exceptions;
     using Sidexis.Business.Common.Contracts.MediaWorkspace;
     using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
-    using Evvovik.Sidexis.Business.Common.Contracts.Viewsets.LoadViewset;
     using Evvovik.Sidexis.Business.Common.Viewsets;
 
     public partial class LightDeskWorkspaceModel

@@ -17,23 +17,16 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.Events.MediaFrameEvents;
-using VelnoLin.Business.MediaManagement.Contracts.PublicModel.MediaFrame;
 using VelnoLin.Business.MediaManagement.Interaction;
 using VelnoLin.Business.MediaManagement.MediaSession;
-using VelnoLin.Business.MediaManagement.Resources;
-using VelnoLin.Business.MediaManagement.Resources.Contracts.Resources.Strings;
 using VelnoLin.Infrastructure.Core.Assertions;
-using VelnoLin.Infrastructure.Core.Expands;
-using VelnoLin.Infrastructure.Core.Extensions;
 using VelnoLin.Resources;
-using VelnoLin.Resources.Contracts.Resources.Images16x16;
 using VelnoLin.Shell;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Messages;
 using VelnoLin.Tools.Types;
 
 namespace Evvovik.Business.MediaDisplay

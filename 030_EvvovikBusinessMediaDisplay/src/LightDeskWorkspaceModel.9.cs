@@ -11,21 +11,15 @@ using VelnoLin.Data.Dto.Viewsets;
 using VelnoLin.Infrastructure.Core.Assertions;
 using Evvovik.Business.MediaDisplay.Contracts;
 using VelnoLin.Tools.Extensions.Progress;
-using Evvovik.Sidexis.Common.Resources.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;
-using Evvovik.Sidexis.Business.Common.Base;
 using VelnoLin.Tools.Exceptions;
-using Evvovik.Business.MediaDisplay.Strategies;
 using VelnoLin.Tools.Types;
-using VelnoLin.Tools.Extensions.Dispose;
 using VelnoLin.Tools.TypeMapping;
 using System.Linq.Expressions;
-using VelnoLin.Tools.Types.Feedback;
-using Evvovik.Sidexis.Business.Common.Creation;
 
 namespace Evvovik.Business.MediaDisplay
 {

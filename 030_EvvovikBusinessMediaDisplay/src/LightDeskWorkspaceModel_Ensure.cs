@@ -5,7 +5,6 @@ using System.Windows;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-using VelnoLin.Business.MediaManagement.MediaBase.Memory;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions;
 using Evvovik.Business.MediaDisplay.Contracts;

@@ -1,7 +1,6 @@
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Exceptions;
-using VelnoLin.Tools.Extensions.PropertyAssignment;
 using VelnoLin.Tools.Extensions.Progress;
 using VelnoLin.Tools.Types;
 using VelnoLin.Tools.TypeMapping;
@@ -9,7 +8,6 @@ using Evvovik.Business.MediaDisplay.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using VelnoLin.Tools.Extensions.ArraysAndEnumerables;
 
 namespace Evvovik.Business.MediaDisplay
 {

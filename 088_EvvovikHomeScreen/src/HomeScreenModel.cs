@@ -4,7 +4,6 @@ using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Shell.Contracts.Help;
 using System;
-using VelnoLin.Business.Model.Contracts.Patient;
 
 namespace Evvovik.HomeScreen
 {

@@ -13,6 +13,7 @@ using VelnoLin.Business.Model.Contracts;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.Model.Contracts.Events;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
+using VelnoLin.Business.Model.Contracts.UserIdleStateDetector;
 using VelnoLin.Business.Model.Contracts.Workflow;
 using VelnoLin.Business.OrderManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
@@ -226,7 +227,7 @@ namespace Evvovik.HomeScreen
             // Order and idle events are only listened to during the correction phase, and any
             // other workspace change drops them. Both the subscribe and unsubscribe helpers are
             // async void, so they return before the subscription tokens are set or cleared.
-            if (_workflowPhaseIndicator.GetActiveWorkflowPhase() == MainWorkflowPhases.Correction)
+            if (_workflowPhaseIndicator.GetActiveWorkflowPhase() == MainWorkflowPhases.HOME_PHASE)
             {
                 RegisterForNotificationsAndEventsAsync();
                 RefreshOpenOrders();
@@ -246,7 +247,7 @@ namespace Evvovik.HomeScreen
             // Because of ConfigureAwait(false), the lines after each await may run off the
             // dispatcher thread; the tokens are stored there.
             _orderEventSubscription = await _eventAggregator
-                .GetEvent<OrderEvent>()
+                .GetEvent<OrderStateChangedEvent>()
                 .SubscribeAsync(OnOrderEventReceived).ConfigureAwait(false);
             
             _idleEventSubscription = await _eventAggregator
@@ -260,7 +261,7 @@ namespace Evvovik.HomeScreen
             // skipped, so calling this twice or before any registration does nothing.
             if (_orderEventSubscription is not null)
             {
-                await _eventAggregator.GetEvent<OrderEvent>().UnsubscribeAsync(_orderEventSubscription).ConfigureAwait(false);
+                await _eventAggregator.GetEvent<OrderStateChangedEvent>().UnsubscribeAsync(_orderEventSubscription).ConfigureAwait(false);
                 _orderEventSubscription = null;
             }
 
@@ -280,7 +281,7 @@ namespace Evvovik.HomeScreen
         {
             // Only a switch back to the active state triggers a full reload, so orders changed
             // during idle show up when the user returns.
-            if (args.NewDetectionState == UserIdleStateDetector.UserIdleDetectionState.Active)
+            if (args.NewDetectionState == UserIdleDetectionState.Active)
             {
                 RefreshOpenOrders();
             }
@@ -310,7 +311,7 @@ namespace Evvovik.HomeScreen
         {
             // Outside the correction phase the list is left as it is, including stale entries; it
             // is rebuilt by OnViewActivated once the correction phase is active again.
-            if (_workflowPhaseIndicator.GetActiveWorkflowPhase() != MainWorkflowPhases.Correction)
+            if (_workflowPhaseIndicator.GetActiveWorkflowPhase() != MainWorkflowPhases.HOME_PHASE)
             {
                 return;
             }
@@ -318,7 +319,7 @@ namespace Evvovik.HomeScreen
             // A removal event drops just the matching entry without querying the order manager; an
             // unknown guid is ignored. Every other event, and a call with no event, clears and
             // rebuilds the whole list.
-            if (order != null && order.OrderNotificationAction == OrderEventAction.Removed)
+            if (order != null && order.OrderNotificationAction == OrderEventAction.Delete)
             {
                 OrderViewModel toBeRemovedOrderViewModel = OpenOrders.FirstOrDefault(o => o.OrderModel.Guid == order.OrderGuid);
                 if (toBeRemovedOrderViewModel != null)
@@ -331,7 +332,7 @@ namespace Evvovik.HomeScreen
 
             OpenOrders.Clear();
             IEnumerable<OrderViewModel> orders = _orderManager
-                .GetOrdersForFrontend(false, false)
+                .GetOrdersForFrontend()
                 .Select(BuildOrderViewModel);
             OpenOrders.AddRange(orders);
         }

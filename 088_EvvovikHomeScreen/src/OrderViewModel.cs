@@ -8,6 +8,7 @@ using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Types;
+using VelnoLin.Utils;
 using Evvovik.HomeScreen.Resources;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.ConfirmMessage;

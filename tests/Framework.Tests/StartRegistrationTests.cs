@@ -75,13 +75,14 @@ namespace Framework.Tests
                 // The modules' command manager.
                 Assert.Same(container.Resolve<IOwsCommandManager>(), container.Resolve<IOwsCommandManager>());
 
-                // The shell's services, one of each (the adapter registers the event aggregator).
+                // The shell's services, one of each (the adapter registers the event aggregator); the dialog service
+                // and the user input controller that uses it have WPF signatures, so they are not built here.
                 container.RegisterSingletonInstance<IOwsEventAggregator>(new OwsEventAggregator());
                 Assert.Same(container.Resolve<ISettingsManager>(), container.Resolve<ISettingsManager>());
                 Assert.Same(container.Resolve<ILayoutManager>(), container.Resolve<ILayoutManager>());
-                Assert.Same(container.Resolve<IUserInputController>(), container.Resolve<IUserInputController>());
-                Assert.Same(container.Resolve<IDialogService>(), container.Resolve<IDialogService>());
                 Assert.Same(container.Resolve<IHelpManager>(), container.Resolve<IHelpManager>());
+                Assert.True(container.IsTypeRegistered<IDialogService>());
+                Assert.True(container.IsTypeRegistered<IUserInputController>());
             }
         }
 

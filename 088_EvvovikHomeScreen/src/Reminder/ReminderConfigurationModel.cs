@@ -81,7 +81,7 @@ namespace Evvovik.HomeScreen.Reminder
             // Saving also notifies other instances through the global instance scope so they can
             // reload the shared list; the auto-repair store in AddNeededRemindersIfNecessary sends
             // no such notification.
-            var notification = new VelnoLin.Data.Notifications.Dto.V1.Reminder.ReminderUpdatedNotification(VelnoLin.Services.Notifications.Contract.NotificationScope.GlobalInstanceGuid);
+            var notification = new VelnoLin.Data.Notifications.Dto.V1.Reminder.ReminderUpdatedNotification { ClientGuid = VelnoLin.Services.Notifications.Contract.NotificationScope.GlobalInstanceGuid };
             // The publish task is not awaited, so SaveConfiguration returns before delivery and a
             // publish failure does not surface here.
             _notificationSendingManager.PublishNotificationAsync(new VelnoLin.Services.Notifications.Contract.PublishUseCaseNotificationRequest(notification), default(CancellationToken));

@@ -14,6 +14,7 @@ using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Resources.Properties;
 using VelnoLin.Shell.Contracts.Settings;
 using VelnoLin.Tools;
+using VelnoLin.Tools.Extensions;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Reminder;
 using HomeScreenResources = Evvovik.HomeScreen.Resources.Properties.Resources;
 

@@ -9,6 +9,7 @@ using VelnoLin.Tools.Extensions.Events.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Reminder;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using SidexisResources = Evvovik.Sidexis.Common.Resources.Properties.Resources;
+using Option = VelnoLin.Fundamentals.UI.Controls.Dialog.Option;
 
 namespace Evvovik.HomeScreen.Reminder;
 
@@ -23,6 +24,15 @@ public class ReminderModel
     private readonly IDialogService _dialogService;
     private readonly CloseApplicationWorkflow _closeApplicationWorkflow;
     private readonly IOwsEventAggregator _eventAggregator;
+
+    public ReminderModel(Sidexis.Business.Common.Contracts.Configuration.Reminder.Reminder reminder, ReminderConfigurationModel reminderConfigurationModel, IDialogService dialogService, CloseApplicationWorkflow closeApplicationWorkflow, IOwsEventAggregator eventAggregator)
+    {
+        _reminder = reminder;
+        _reminderConfigurationModel = reminderConfigurationModel;
+        _dialogService = dialogService;
+        _closeApplicationWorkflow = closeApplicationWorkflow;
+        _eventAggregator = eventAggregator;
+    }
 
     public bool IsSidexisRestartRequired => _reminder.IsSidexisRestartRequired;
 

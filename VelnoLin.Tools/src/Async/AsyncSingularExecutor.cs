@@ -49,6 +49,41 @@ namespace VelnoLin.Tools.Async
         }
 
         /// <summary>
+        /// Runs <paramref name="operation"/> as above, without delay; it is canceled too when
+        /// <paramref name="cancellationToken"/> is.
+        /// </summary>
+        public Task ExecuteAsync(Func<CancellationToken, Task> operation, CancellationToken cancellationToken)
+        {
+            if (operation == null)
+                throw new ArgumentNullException(nameof(operation));
+
+            return ExecuteAsync<bool>(async token =>
+            {
+                await operation(token).ConfigureAwait(false);
+                return true;
+            }, cancellationToken);
+        }
+
+        /// <summary>
+        /// Runs <paramref name="operation"/> as above, without delay; it is canceled too when
+        /// <paramref name="cancellationToken"/> is.
+        /// </summary>
+        public Task<T> ExecuteAsync<T>(Func<CancellationToken, Task<T>> operation, CancellationToken cancellationToken)
+        {
+            if (operation == null)
+                throw new ArgumentNullException(nameof(operation));
+
+            return ExecuteAsync<T>(async token =>
+            {
+                using (var linked = CancellationTokenSource.CreateLinkedTokenSource(token, cancellationToken))
+                {
+                    linked.Token.ThrowIfCancellationRequested();
+                    return await operation(linked.Token).ConfigureAwait(false);
+                }
+            });
+        }
+
+        /// <summary>
         /// Cancels the running operation and waits until it has ended (its outcome is not passed on).
         /// </summary>
         public async Task CancelAndWaitAsync()

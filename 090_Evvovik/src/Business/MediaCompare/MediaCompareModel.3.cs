@@ -18,7 +18,6 @@ using VelnoLin.Tools.TypeMapping;
 using Evvovik.MediaCompare.Resources;
 using VelnoLin.Resources;
 using VelnoLin.Business.MediaManagement.MediaFrame.Base;
-using VelnoLin.Tools.Extensions.Attributes;
 
 namespace Evvovik.Business.MediaCompare
 {

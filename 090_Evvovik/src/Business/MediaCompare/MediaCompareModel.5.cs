@@ -15,7 +15,6 @@ namespace Evvovik.Business.MediaCompare
    using VelnoLin.Business.MediaManagement.MediaFrame.Base;
    using VelnoLin.Business.MediaManagement.MediaSession;
    using VelnoLin.Fundamentals.Logging.Contracts;
-   using VelnoLin.Presentation.Model.Contracts.MediaFrameModel;
    using VelnoLin.Shell.Contracts.Layout;
    using VelnoLin.Tools.Extensions;
    using VelnoLin.Tools.TypeMapping;

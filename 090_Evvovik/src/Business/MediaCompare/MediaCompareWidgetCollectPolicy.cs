@@ -1,7 +1,6 @@
 using Evvovik.Sidexis.Business.Common;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.MediaManagement.BusinessModel.Contracts;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Shell.Managers.WidgetPacks;
 using VelnoLin.Shell.Managers.WidgetPacks.Filters;
@@ -11,8 +10,6 @@ using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using Evvovik.Sidexis.Data.Dto;
-using Evvovik.Sidexis.Common.Resources.WidgetProperties;
 
 namespace Evvovik.Business.MediaCompare
 {

@@ -12,6 +12,12 @@ namespace Evvovik.Sidexis.Business.Common.Device
     {
         private IDeviceManager _deviceManager;
 
+        public DeviceManagerContext(IDeviceManager deviceManager)
+        {
+            _deviceManager = deviceManager;
+            _deviceManager.InitializeNetworkDeviceManagers();
+        }
+
         /// <summary>
         /// Dispose can be called more than once. After the first call _deviceManager is null, so
         /// CloseNetworkDeviceManagers is not called again.
