@@ -72,7 +72,7 @@ namespace Evvovik.Presentation.Imaging3D
         /// <summary>
         /// NOT REQUIRED
         /// </summary>
-        public void OnUnregistered() { } 
+        public void OnUnregistered(bool saveConfiguration) { } 
 
         /// <summary>
         /// Sets logical focus in this Imaging3D workspace.

@@ -5,7 +5,6 @@ using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Presentation.Model;
 using VelnoLin.Presentation.Model.Contracts.IDataTypes;
-using VelnoLin.Presentation.Model.Contracts.MediaFrame.Base;
 using VelnoLin.Presentation.Model.MediaFrame;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;

@@ -6,6 +6,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Rendering;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Tools;
+using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Rendering;
 using VelnoLin.Tools.Exceptions;
 using System.Windows.Media.Imaging;

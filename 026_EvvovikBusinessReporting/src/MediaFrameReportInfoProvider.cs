@@ -7,7 +7,6 @@ using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
 using VelnoLin.Business.MediaManagement.Contracts.Annotations;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Rendering;
-using VelnoLin.Business.MediaManagement.CriticalOperation;
 using VelnoLin.Business.MediaManagement.MediaBase;
 using VelnoLin.Business.Model.AnatomicRegion;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
@@ -15,9 +14,8 @@ using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Business.SiteManagement.Contracts;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Infrastructure.Core.Exceptions;
-using VelnoLin.Infrastructure.Core.Threading;
 using VelnoLin.Tools;
-using VelnoLin.Tools.Extensions.ValueTypes;
+using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Types;
 using Evvovik.Reporting.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.PatientManagement;
@@ -84,7 +82,7 @@ namespace Evvovik.Business.Reporting
             {
                 yield return new FindingItem
                 {
-                    RegionList = string.Join(" ", GetLocalizedRegions(finding.ClassicRegions)),
+                    RegionList = string.Join(" ", GetLocalizedRegions(ClassicRegionCollection.SafeBuild(finding.ClassicRegions))),
                     FindingText = finding.Description
                 };
             }

@@ -1,7 +1,7 @@
 using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.Annotations;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-using VelnoLin.Tools.Extensions.Collection.IEnumerable;
+using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 
 namespace Evvovik.Business.Reporting

@@ -108,7 +108,7 @@ namespace Evvovik.Business.Reporting
         }
 
         var imageProvider = new MediaFrameImageProvider(mediaFrame, _renderService.TryGetRenderer(mediaFrame),
-            settings.TargetDPI, settings.ScalingMode == ScalingMode.Auto, (mf, bs) => new Point(), () => mediaFrame.TryGetVisualizationInfo().Resolution);
+            settings.TargetDPI, settings.ScalingMode == ScalingMode.Physical, (mf, bs) => new Point(), () => mediaFrame.Resolution);
         
         var imageItem = _mediaFrameInfoProvider.CreateReportItem(mediaFrame, imageProvider, settings.ReportTitleFormat, settings.ShowFindings);
 
@@ -132,7 +132,7 @@ namespace Evvovik.Business.Reporting
             imageItem.ImageProvider.Dispose();
           }
         };
-        _reportService.CreateReport(imageItem, headerFooterInfo, ReportTypes.SImageReport, styleID, layout, reportBuildToken);
+        _reportService.CreateReport(imageItem, headerFooterInfo, ReportTypes.SingleImageReport, styleID, layout, reportBuildToken);
       }
       catch (Exception ex)
       {

@@ -1,12 +1,13 @@
 using VelnoLin.Business.MediaManagement.Contracts.Annotations;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Modules.FilterParameter;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Rendering;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools.Callbacks;
+using VelnoLin.Tools.Extensions;
+using VelnoLin.Tools.Extensions.Rendering;
 using Evvovik.Sidexis.Business.Common.Contracts.LightDesk;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
@@ -117,8 +118,8 @@ namespace Evvovik.Business.Reporting
                     // A taller region gets the portrait layout, and a square or wider one gets
                     // landscape. This writes the choice back into the caller's settings.
                     settings.LayoutFormat = sor.Width < sor.Height
-                        ? ReportLayoutFormats.L2C1 // portrait 2x1
-                        : ReportLayoutFormats.L1C2; // landscape 1x2
+                        ? ReportLayoutFormats.Portrait // portrait 2x1
+                        : ReportLayoutFormats.Landscape; // landscape 1x2
                 }
 
                 var patientInfo = _mediaFrameInfoProvider.GetPatient(frameClones, settings.AnonymizePatient);
@@ -147,8 +148,9 @@ namespace Evvovik.Business.Reporting
                                 frame,
                                 _renderService.TryGetRenderer(frame),
                                 settings.TargetDPI,
-                                clone: false,
-                                getPositionCallback: (mediaFrame, actualSize) =>
+                                physicalSize: false,
+                                sourceResolution: null,
+                                positioningFunc: (mediaFrame, actualSize) =>
                                 {
                                     var scaleFactor = actualSize.Width / mediaFrame.Width;
                                     return new Point((mediaFrame.X - sor.X) * scaleFactor,
@@ -162,8 +164,8 @@ namespace Evvovik.Business.Reporting
                     Practice = _infoProvider.GetPracticeInfo()
                 };
 
-                _reportService.CreateReport(imageItems, headerFooterInfo, ReportTypes.MediaFrame, styleID,
-                    args: new ReportLayout(settings.LayoutFormat, settings.TargetSize, settings.DisableHeaderFooter),
+                _reportService.CreateReport(imageItems, headerFooterInfo, ReportTypes.WorkspaceReport, styleID,
+                    layout: new ReportLayout(settings.LayoutFormat, settings.TargetSize, settings.DisableHeaderFooter),
                     token: new ProcessingToken<ReportResult>
                     {
                         OnSuccess = reportResult =>

@@ -121,7 +121,7 @@ namespace Evvovik.Business.Reporting
 
       // Subscribed only after the step change, so the workspace switch made by this method does
       // not immediately end the preview.
-      _eventAggregator.GetEvent<LayoutEvents.WorkspaceChangedEvent>().Subscribe(OnUiWorkspaceChanged, OwsThreadOption.UI);
+      _eventAggregator.GetEvent<LayoutEvents.WorkspaceChangedEvent>().Subscribe(OnUiWorkspaceChanged, OwsThreadOption.UIThread);
     }
 
     private void TryUnregisterPrintMediaView()

@@ -54,7 +54,7 @@ namespace Evvovik.Business.Reporting
         public PageOrientation SelectedPageOrientation
         {
             // Falls back to Straight while no context is set.
-            get { return Context.GetValueOrDefault(printMediaModel => printMediaModel.SelectedPageOrientation, PageOrientation.Straight); }
+            get { return Context.GetValueOrDefault(printMediaModel => printMediaModel.SelectedPageOrientation, PageOrientation.Portrait); }
             set { Context.InvokeOnInstanceIfNotNull(printMediaModel =>
             {
                 printMediaModel.SelectedPageOrientation = value;

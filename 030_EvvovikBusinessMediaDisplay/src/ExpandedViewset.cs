@@ -11,6 +11,7 @@ namespace Evvovik.Business.MediaDisplay
 	using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 	using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 	using VelnoLin.Data.Dto.Viewsets;
+	using Rect = System.Windows.Rect;
 	using VelnoLin.Infrastructure.Core.Assertions;
 	#endregion
 

@@ -6,6 +6,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.Viewset;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Data.Dto.Viewsets;
+using Size = System.Windows.Size;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Tools;
@@ -40,21 +41,6 @@ namespace Evvovik.Business.MediaDisplay
   /// </summary>
   public partial class LightDeskWorkspaceModel : DynamicMediaWorkspaceBase, ILightDeskWorkspaceModel
   {
-    #region ViewsetWorkspaceHelperDto
-
-    protected class ViewsetWorkspaceHelperDto
-    {
-      #region Properties
-
-      internal Guid ViewsetGuid { get; set; }
-
-      internal List<Guid> FrameGuids { get; set; } = new List<Guid>();
-
-      #endregion
-    }
-
-    #endregion
-
     #region Initialization/Discard
 
     [ImportingConstructor]
@@ -73,7 +59,7 @@ namespace Evvovik.Business.MediaDisplay
         IMediaFrameVolProjectionMapper mediaFrameVolProjectionMapper,
         IMediaManager mediaManager,
         IPatientManager patientManager) :
-        base(mediaBaseDiArgs, mediaFrameVolProjectionMapper, mediaManager, viewsetQueryService,
+        base(mediaBaseDiArgs, mediaFrameVolProjectionMapper, mediaManager, viewsetQueryService, eventAggregator,
             "Lightdesk", "Evvovik",
             Resources.LightDeskFriendlyTypeName)
     {

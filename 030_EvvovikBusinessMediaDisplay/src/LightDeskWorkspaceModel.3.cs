@@ -31,6 +31,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.Printing;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;
 using Evvovik.Sidexis.Business.Common.Tools;
 using Size = System.Windows.Size;
+using Rect = System.Windows.Rect;
 
 namespace Evvovik.Business.MediaDisplay
 {

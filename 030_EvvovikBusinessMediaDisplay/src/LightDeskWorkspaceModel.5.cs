@@ -10,6 +10,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.Model.Contracts.Events;
 using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Data.Dto.Viewsets;
+using Rect = System.Windows.Rect;
 using VelnoLin.Resources.Properties;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Events;

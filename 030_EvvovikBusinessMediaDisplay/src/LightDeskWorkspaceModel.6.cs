@@ -7,10 +7,12 @@ namespace Evvovik.Business.MediaDisplay
     using System.Windows;
     using Contracts;
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+    using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
     using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
     using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
     using VelnoLin.Business.MediaManagement.Contracts.Viewset;
     using VelnoLin.Business.MediaManagement.MediaSession;
+    using VelnoLin.Business.MediaManagement.Interaction;
     using VelnoLin.Data.Dto.Viewsets;
     using VelnoLin.Tools;
     using VelnoLin.Tools.Exceptions;
@@ -22,18 +24,6 @@ namespace Evvovik.Business.MediaDisplay
     {
         #region Properties
 
-        protected TreeNode<LightDeskMediaData> RepresentationTree { get; }
-
-        public bool AutoRequestLayout { get; set; }
-
-        protected IViewsetRepository ViewsetRepository { get; }
-
-        protected VelnoLin.Shell.Contracts.UserInput.IUserInputController UserInputController { get; }
-
-        protected bool ProtectedAutoRequestLayout { get; set; }
-
-        protected IMediaFrameModel ProtectedMaximizedFrame { get; set; }
-
         #endregion
 
         #region Protected methods
@@ -44,7 +34,7 @@ namespace Evvovik.Business.MediaDisplay
         /// most DefaultProcessLockAcquisitionTimeoutInMilliseconds and then gets
         /// OwsNotAllowedException instead of blocking forever.
         /// </summary>
-        protected object ExecuteWithProcessLock(Func<object, object> functionToLock, object data)
+        protected object ExecuteWithProcessLock(Func<object, object> functionToLock, object data = null)
         {
             if (Monitor.IsEntered(this.ProcessLock))
             {
@@ -308,7 +298,7 @@ namespace Evvovik.Business.MediaDisplay
         /// Switching resets the old one first. Re-passing the maximized frame returns before the
         /// interaction context change is raised.
         /// </summary>
-        protected void PerformMaximizeFrame(IMediaFrameModel frame)
+        protected void PerformMaximizeFrame(IMediaFrameModel frame = null)
         {
             if (this.ProtectedMaximizedFrame != null && frame == null)
             {
@@ -352,7 +342,7 @@ namespace Evvovik.Business.MediaDisplay
             {
                 this.UpdateLayoutState(state => state == LayoutState.InProgress
                     ? LayoutState.InProgressAndRequestedAgain
-                    : state == LayoutState.Ok
+                    : state == LayoutState.Completed
                         ? LayoutState.Requested
                         : state);
             }

@@ -111,7 +111,7 @@ namespace Evvovik.Business.MediaDisplay
 
                 // Layout needs the visible size to exceed the buffer in both directions. With an X
                 // buffer of 20, a width of 20 or less leaves the request pending.
-                if (this.DefaultAutoLayoutBufferXDirection >= this.ProtectedVisibleSize.Width || this.DefaultAutoLayoutBufferYDirection >= this.ProtectedVisibleSize.Height)
+                if (DefaultAutoLayoutBufferXDirection >= this.ProtectedVisibleSize.Width || DefaultAutoLayoutBufferYDirection >= this.ProtectedVisibleSize.Height)
                 {
                     this.Logger.Debug($"Cannot execute layout. The visible size of the light desk workspace is too small.");
 
@@ -135,7 +135,7 @@ namespace Evvovik.Business.MediaDisplay
             this.Logger.Debug($"Perform pending layout request");
 
             // buffer only yields reduction if the last layout has not yet reached it's full visible width
-            this.ApplyLayout(new Size((this.ProtectedVisibleSize.Width - this.DefaultAutoLayoutBufferXDirection), (this.ProtectedVisibleSize.Height - this.DefaultAutoLayoutBufferYDirection)));
+            this.ApplyLayout(new Size((this.ProtectedVisibleSize.Width - DefaultAutoLayoutBufferXDirection), (this.ProtectedVisibleSize.Height - DefaultAutoLayoutBufferYDirection)));
         }
 
         protected override void ChangeMediaFrameOverride(IMediaFrameModel frameToChange, MFType mediaFrameChangeType)
@@ -316,7 +316,7 @@ namespace Evvovik.Business.MediaDisplay
             var currentFrame = this.CurrentMediaFrame;
             // The new media is placed offset from the current frame. A frame at (100,50) with
             // offsets of 30 and 30 gives (130,80). With no current frame the anchor is (0,0).
-            this.Add(media, currentFrame == null ? default : new Point(currentFrame.X + this.DefaultPositioningOffsetXDirection, currentFrame.Y + this.DefaultPositioningOffsetYDirection), false, out frames);
+            this.Add(media, currentFrame == null ? default : new Point(currentFrame.X + DefaultPositioningOffsetXDirection, currentFrame.Y + DefaultPositioningOffsetYDirection), false, out frames);
         }
 
         /// <inheritdoc />

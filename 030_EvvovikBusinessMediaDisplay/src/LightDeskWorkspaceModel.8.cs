@@ -28,6 +28,7 @@ using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Types;
+using VelnoLin.Tools.TypeMapping;
 
 namespace Evvovik.Business.MediaDisplay
 {

@@ -8,6 +8,7 @@ using VelnoLin.Business.MediaManagement.Contracts.Annotations;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Data.Dto.Viewsets;
+using Size = System.Windows.Size;
 using VelnoLin.Infrastructure.Core.Assertions;
 using Evvovik.Business.MediaDisplay.Contracts;
 using VelnoLin.Tools.Extensions.Progress;

@@ -376,7 +376,7 @@ namespace Evvovik.Business.MediaDisplay
             }
         }
 
-        private void ResetMaximizeFrame(bool performUpdate)
+        private void ResetMaximizeFrame(bool performUpdate = true)
         {
             // Listeners are detached before the frame is restored, so the restore and adapt below
             // are not reported to them.

@@ -19,7 +19,6 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.Viewset;
 using VelnoLin.Business.MediaManagement.Interaction;
-using VelnoLin.Business.MediaManagement.MediaBase.Memory;
 using VelnoLin.Business.MediaManagement.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.MediaSession;
 using VelnoLin.Business.Model.Contracts.Configuration;
@@ -41,6 +40,7 @@ using VelnoLin.Tools.Extensions.Threading;
 using VelnoLin.Tools.TypeMapping;
 using VelnoLin.Tools.Types;
 using Evvovik.Business.MediaCompare.Contracts;
+using IMediaCompareModel = Evvovik.Business.MediaCompare.Contracts.IMediaCompareModel;
 using Evvovik.Presentation.MediaCompare.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Help;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
@@ -97,6 +97,7 @@ namespace Evvovik.Business.MediaCompare
                 mediaFrameVolProjectionMapper,
                 mediaManager,
                 viewsetQueryService,
+                eventAggregator,
                 "CompareDesk",
                 "Evvovik",
                 MediaCompareResources.FriendlyTypeName)
@@ -115,9 +116,9 @@ namespace Evvovik.Business.MediaCompare
             _isFocusSynchronized = true;
             // Three synchronizers are used so that zoom/panning and 3D rotation can be registered
             // and removed separately from the general display properties.
-            _frameSynchronizer = new ThreadedPropertySynchronizer<IMediaFrameModel>(new PropertySynchronizer<IMediaFrameModel>(LoggerService));
-            _frameZoomPanningSynchronizer = new ThreadedPropertySynchronizer<IMediaFrameModel>(new PropertySynchronizer<IMediaFrameModel>(LoggerService));
-            _frame3DSynchronizer = new ThreadedPropertySynchronizer<IMediaFrameVol3DModel>(new PropertySynchronizer<IMediaFrameVol3DModel>(LoggerService));
+            _frameSynchronizer = new ThreadedPropertySynchronizer<IMediaFrameModel>(new PropertySynchronizer<IMediaFrameModel>(loggerService));
+            _frameZoomPanningSynchronizer = new ThreadedPropertySynchronizer<IMediaFrameModel>(new PropertySynchronizer<IMediaFrameModel>(loggerService));
+            _frame3DSynchronizer = new ThreadedPropertySynchronizer<IMediaFrameVol3DModel>(new PropertySynchronizer<IMediaFrameVol3DModel>(loggerService));
 
             _frameSynchronizer.AddSyncProperty(mediaFrameModel => mediaFrameModel.Brightness, DeltaMappingScalar);
             _frameSynchronizer.AddSyncProperty(mediaFrameModel => mediaFrameModel.Contrast, DeltaMappingScalar);
@@ -449,7 +450,7 @@ namespace Evvovik.Business.MediaCompare
                             var srcFrame = framePose.Item1;
                             foreach (var dstFrame in mediaCompareFrames.Where(mediaFrameModel => mediaFrameModel == srcFrame).OfType<VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base.IMediaFrameVolProjection>())
                             {
-                                dstFrame.CustomVolumeViewTransformation = framePose.Item2;
+                                dstFrame.CustomVolumeViewTransformation = framePose.Item2.ToMatrix();
                             }
                         }
                     }
@@ -684,7 +685,7 @@ namespace Evvovik.Business.MediaCompare
             {
                 if (value || MediaFrames.Count > 1)
                 {
-                    CompareSetRaiseProperty(ref _isFocusSynchronized, value, () => { }, UpdateUserSelectableSynchronization);
+                    CompareSetRaiseProperty(ref _isFocusSynchronized, value, () => { }, UpdateUserSelectableSynchronization, () => IsFocusSynchronized);
                 }
             }
         }
@@ -805,7 +806,7 @@ namespace Evvovik.Business.MediaCompare
 
                 foreach (var mediaModel in mediaModelList)
                 {
-                    progressSequence.LongDescription = string.Format("{0} {1} / {2} : {3}", progressSequence.Description, currentProgress, mediaModelList.Count, mediaModel.Name ?? mediaModel.Guid.ToString());
+                    progressSequence.LongDescription = string.Format("{0} {1} / {2} : {3}", MediaCompareResources.ProgressLoadingMedia, currentProgress, mediaModelList.Count, mediaModel.Name ?? mediaModel.Guid.ToString());
                     progressSequence.PublishProgress(currentProgress++);
                     // A frame that fails is reported and skipped, so fewer frames than media may
                     // be returned.
@@ -944,9 +945,9 @@ namespace Evvovik.Business.MediaCompare
         {
             foreach (var currentMediaFrame in frames)
             {
-                currentMediaFrame.Zoom = AdaptationHelper.CalculateZoomFactor(currentMediaFrame.TryGetVisualizationInfo().Radius,
-                    referenceFrame.TryGetVisualizationInfo().Resolution,
-                    currentMediaFrame.ContentSize.Width, currentMediaFrame.ContentSize.Height);
+                // A frame's resolution is inversely proportional to its zoom, so this zoom gives it
+                // the reference frame's resolution.
+                currentMediaFrame.Zoom = currentMediaFrame.Zoom * currentMediaFrame.Resolution / referenceFrame.Resolution;
             }
         }
 

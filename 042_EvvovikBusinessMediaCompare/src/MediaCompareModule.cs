@@ -1,6 +1,7 @@
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
+using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.WorkspaceSelection;
 using VelnoLin.Presentation.Controls.Contracts.OpenMedia;
@@ -8,6 +9,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 using Evvovik.MediaCompare.Resources.Properties;
 using Evvovik.Sidexis.Presentation.Common.Contracts.MediaWorkspaceNavigation;
 using Evvovik.Business.MediaCompare.Contracts;
+using IMediaCompareModel = Evvovik.Business.MediaCompare.Contracts.IMediaCompareModel;
 using System.Linq;
 
 namespace Evvovik.Business.MediaCompare

@@ -162,6 +162,30 @@ namespace Evvovik.Business.Imaging3D
                 .Concat(FrameFactory.CalcMemCostCreateFrame(volume, MFTypes.PlanarSlice));
         }
 
+        /// <summary>
+        /// Takes over the four frames restored from a session: the ceph projection of this
+        /// layout's orientation and the slice of the orthogonal one. Their focus point lines get
+        /// the configured thickness when the configuration changed since they were stored.
+        /// </summary>
+        public void Restore(IEnumerable<IMediaFrameModel> mediaFrameModels)
+        {
+            var frames = mediaFrameModels?.ToList() ?? new List<IMediaFrameModel>();
+            var isApPa = IsApPa(CephOrientation);
+            var isCoronalSlice = SliceOrientation.Equals(OrientedRectangle.Coronal);
+
+            Perspective3DVolume = RestoredFrames.Find<IMediaFrameVol3DModel>(frames);
+            AxialSliceVolume = RestoredFrames.Find<IMediaFrameVolSliceProjection>(frames, type => type is MFTypePlanarSliceAxial);
+            CephVolume = RestoredFrames.Find<IMediaFrameVolSliceProjection>(frames,
+                type => isApPa ? type is MFTypePlanarCephFrontal : type is MFTypePlanarCephLateral);
+            SliceVolume = RestoredFrames.Find<IMediaFrameVolSliceProjection>(frames,
+                type => isCoronalSlice ? type is MFTypePlanarSliceCoronal : type is MFTypePlanarSliceSagittal);
+
+            if (AxialSliceVolume != null && SliceVolume != null && FocusPointLineThicknessUpdateNecessary(AxialSliceVolume))
+            {
+                UpdateAnnotationsOnLineThicknessChanged();
+            }
+        }
+
         #endregion
 
         #region Helper methods

@@ -123,7 +123,7 @@ namespace Evvovik.Business.Imaging3D
         /// True only if the factory can build every one of the four frames, so Create is not
         /// attempted for a partial layout.
         /// </summary>
-        public bool CanCreate(MediaSummaryExtensions.MediaSummaryContainer.Types.IVolumeContainer volumeContainer)
+        public bool CanCreate(VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types.IVolumeContainer volumeContainer)
         {
             return FrameFactory.CanCreatePerspective3DFrame(volumeContainer)
                 && FrameFactory.CanCreateSidexisMediaFrameSlice(volumeContainer, MFTypes.PlanarSliceAxial)
@@ -141,6 +141,26 @@ namespace Evvovik.Business.Imaging3D
                 .Concat(FrameFactory.CalcMemCostCreateSidexisMediaFrameSlice(volume, MFTypes.PlanarSliceAxial))
                 .Concat(FrameFactory.CalcMemCostCreateSidexisMediaFrameSlice(volume, MFTypes.PlanarSliceCoronal))
                 .Concat(FrameFactory.CalcMemCostCreateSidexisMediaFrameSlice(volume, MFTypes.PlanarSliceSagittal));
+        }
+
+        /// <summary>
+        /// Takes over the four frames restored from a session. Their focus point lines get the
+        /// configured thickness when the configuration changed since they were stored.
+        /// </summary>
+        public void Restore(IEnumerable<IMediaFrameModel> mediaFrameModels)
+        {
+            var frames = mediaFrameModels?.ToList() ?? new List<IMediaFrameModel>();
+            Perspective3DVolume = RestoredFrames.Find<IMediaFrameVol3DModel>(frames);
+            SidexisAxialSliceVolume = RestoredFrames.Find<ISidexisMediaFrameSlice>(frames, type => type is MFTypePlanarSliceAxial);
+            AxialSliceVolume = SidexisAxialSliceVolume;
+            CoronalSliceVolume = RestoredFrames.Find<ISidexisMediaFrameSlice>(frames, type => type is MFTypePlanarSliceCoronal);
+            SagittalSliceVolume = RestoredFrames.Find<ISidexisMediaFrameSlice>(frames, type => type is MFTypePlanarSliceSagittal);
+
+            if (AxialSliceVolume != null && CoronalSliceVolume != null && SagittalSliceVolume != null
+                && FocusPointLineThicknessUpdateNecessary(AxialSliceVolume))
+            {
+                UpdateAnnotationsOnLineThicknessChanged();
+            }
         }
 
         #endregion
@@ -213,7 +233,7 @@ namespace Evvovik.Business.Imaging3D
             TryAddAnnotation(Perspective3DVolume, CreateRectangleAndAxisAnnotationModel(SagittalSliceVolume, RectangleAnnotationAppearance.Outline, frameBorderColorCoronal, rectangleColor, rectangleHighlightedColor));
 
             // Applies to all four frames, including the 3D view.
-            IEnumerableExtensions.ForEach(CollectMediaFrames(), (IMediaFrameModel mf) => mf.Padding = 5);
+            VelnoLin.Tools.Extensions.EnumerableExtensions.ForEach(CollectMediaFrames(), (IMediaFrameModel mf) => mf.Padding = 5);
         }
 
         /// <summary>

@@ -169,6 +169,42 @@ namespace Evvovik.Business.Imaging3D
         }
 
         /// <summary>
+        /// Takes over the six frames restored from a session and rebuilds the spline computation
+        /// from the volume's panorama curve (the restored frames already carry their
+        /// annotations). The focus point lines get the configured thickness when the configuration
+        /// changed since they were stored.
+        /// </summary>
+        public void Restore(IEnumerable<IMediaFrameModel> mediaFrameModels)
+        {
+            var frames = mediaFrameModels?.ToList() ?? new List<IMediaFrameModel>();
+            Perspective3DVolume = RestoredFrames.Find<IMediaFrameVol3DModel>(frames);
+            PanoramaInspector = RestoredFrames.Find<IMediaFramePanoramaInspectorModel>(frames);
+            PanoramaVolume = RestoredFrames.Find<IMediaFrameVolPanoramaModel>(frames);
+            TsaVolume = RestoredFrames.Find<IMediaFrameVolSliceCurvedModel>(frames, type => type is MFTypePlanarSliceTsa);
+            LsaVolume = RestoredFrames.Find<IMediaFrameVolSliceCurvedModel>(frames, type => type is MFTypePlanarSliceLsa);
+            AxialSliceVolume = RestoredFrames.Find<IMediaFrameVolSliceProjection>(frames,
+                type => type is MFTypePlanarSliceAxial);
+
+            if (AxialSliceVolume != null)
+            {
+                InitializeSplineComputation();
+
+                if (FocusPointLineThicknessUpdateNecessary(AxialSliceVolume))
+                {
+                    UpdateFocuspointLineThicknessForAnnotations(AxialSliceVolume.Annotations);
+                    if (TsaVolume != null)
+                    {
+                        UpdateFocuspointLineThicknessForAnnotations(TsaVolume.Annotations);
+                    }
+                    if (LsaVolume != null)
+                    {
+                        UpdateFocuspointLineThicknessForAnnotations(LsaVolume.Annotations);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// ToList takes a snapshot first, because removing annotations while enumerating the live
         /// collection would break the enumeration.
         /// </summary>

@@ -1,6 +1,5 @@
 #region
 
-using VelnoLin.Business.ProcessingObject.Contracts;
 
 #endregion
 

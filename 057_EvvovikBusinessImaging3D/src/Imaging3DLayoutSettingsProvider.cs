@@ -7,6 +7,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using Evvovik.Business.Imaging3D.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Business.Common.Tools;
+using VelnoLin.Tools.Extensions;
 
 namespace Evvovik.Business.Imaging3D
 {
@@ -39,12 +40,12 @@ namespace Evvovik.Business.Imaging3D
                 _focusPoint = oldMediaFrameModels.First().FocusPoint.Position;
                 _focusPointSaved = true;
             }
-            var volumeMediaFrame = oldMediaFrameModels.FirstOrDefault(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Volume);
+            var volumeMediaFrame = oldMediaFrameModels.FirstOrDefault(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Thin);
             if (volumeMediaFrame != null)
             {
                 _bcgFilterSynchronizer.StoreSettingsOfMediaFrame(volumeMediaFrame);
             }
-            var allSliceFrames = oldMediaFrameModels.Where(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Slice).ToList();
+            var allSliceFrames = oldMediaFrameModels.Where(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Thick).ToList();
             var panoMediaFrame = allSliceFrames.FirstOrDefault(mediaFrame => mediaFrame.GetMFType() == MFTypes.Panorama);
             if (panoMediaFrame != null)
             {
@@ -67,8 +68,8 @@ namespace Evvovik.Business.Imaging3D
             Imaging3DLayoutModus newLayoutModus,
             IList<IMediaFrameModel> newMediaFrameModels)
         {
-            var newVolumeMediaFrames = newMediaFrameModels.Where(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Volume).ToList();
-            var newSliceMediaFrames = newMediaFrameModels.Where(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Slice).ToList();
+            var newVolumeMediaFrames = newMediaFrameModels.Where(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Thin).ToList();
+            var newSliceMediaFrames = newMediaFrameModels.Where(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Thick).ToList();
             var panoMediaFrame = newSliceMediaFrames.FirstOrDefault(mediaFrame => mediaFrame.GetMFType() == MFTypes.Panorama);
             var sliceMediaFrame = newSliceMediaFrames.OfType<IMediaFrameVolThickSliceModel>().FirstOrDefault();
 

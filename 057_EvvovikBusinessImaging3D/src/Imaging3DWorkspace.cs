@@ -24,7 +24,6 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Synchronization;
 using VelnoLin.Business.MediaManagement.Filters;
 using VelnoLin.Business.MediaManagement.Interaction;
-using VelnoLin.Business.MediaManagement.MediaBase.Memory;
 using VelnoLin.Business.MediaManagement.MediaSession;
 using VelnoLin.Tools.ActionQuery;
 using VelnoLin.Tools.Base;
@@ -49,7 +48,6 @@ using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 using Evvovik.Sidexis.Business.Common.MediaSummaryContainer;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;
-using Evvovik.Sidexis.Business.Common.Tasks;
 using Evvovik.Sidexis.Business.Common.Tools;
 using Imaging3DResources = Evvovik.Imaging3D.Resources.Properties.Resources;
 using CommonResources = Evvovik.Sidexis.Common.Resources.Properties.Resources;
@@ -443,7 +441,7 @@ namespace Evvovik.Business.Imaging3D
         {
             // A workspace holds at most one volume, so once any media is present nothing more can
             // be added.
-            if (Media.Any || !_featureInfo.SupportsVolumeData)
+            if (Media.Any() || !_featureInfo.SupportsVolumeData)
             {
                 return false;
             }
@@ -769,7 +767,7 @@ namespace Evvovik.Business.Imaging3D
             // Checked in this order: a frame that is a thin projection goes to
             // ThinProjectionMapping even if it also matches a later test. Frames that match none
             // of the tests are left untouched.
-            if (mediaFrame.ToProjectionType() == ProjectionType.ThinProjection)
+            if (mediaFrame.ToProjectionType() == ProjectionType.Thin)
             {
                 ThinProjectionMapping.StoreSettings(mediaFrame);
             }
@@ -792,7 +790,7 @@ namespace Evvovik.Business.Imaging3D
         {
             // Must use the same order as StoreSettingsOfMediaFrame, so that settings load from the
             // mapping they were stored in.
-            if (mediaFrame.ToProjectionType() == ProjectionType.ThinProjection)
+            if (mediaFrame.ToProjectionType() == ProjectionType.Thin)
             {
                 ThinProjectionMapping.LoadSettings(mediaFrame);
             }

@@ -110,7 +110,7 @@ namespace Evvovik.Business.Imaging3D
             return Create(volume);
         }
 
-        public bool CanCreate(MediaSummaryExtensions.MediaSummaryContainer.Types.IVolumeContainer volumeContainer)
+        public bool CanCreate(VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types.IVolumeContainer volumeContainer)
         {
             // All four frames must be creatable, matching what Create builds.
             return FrameFactory.CanCreatePerspective3DFrame(volumeContainer) &&
@@ -126,6 +126,25 @@ namespace Evvovik.Business.Imaging3D
                 .Concat(FrameFactory.CalcMemCostCreatePlanarFrame(volume, MFTypes.PlanarSliceAxial))
                 .Concat(FrameFactory.CalcMemCostCreatePlanarFrame(volume, MFTypes.PlanarSliceCoronal))
                 .Concat(FrameFactory.CalcMemCostCreatePlanarFrame(volume, MFTypes.PlanarSliceSagittal));
+        }
+
+        /// <summary>
+        /// Takes over the four frames restored from a session. Their focus point lines get the
+        /// configured thickness when the configuration changed since they were stored.
+        /// </summary>
+        public void Restore(IEnumerable<IMediaFrameModel> mediaFrameModels)
+        {
+            var frames = mediaFrameModels?.ToList() ?? new List<IMediaFrameModel>();
+            _mediaFramePerspective3DModel = RestoredFrames.Find<IMediaFrameVol3DModel>(frames);
+            _mediaFrameSliceAxial = RestoredFrames.Find<IMediaFrameVolSliceProjection>(frames, type => type is MFTypePlanarSliceAxial);
+            _mediaFrameSliceCoronal = RestoredFrames.Find<IMediaFrameVolSliceProjection>(frames, type => type is MFTypePlanarSliceCoronal);
+            _mediaFrameSliceSagittal = RestoredFrames.Find<IMediaFrameVolSliceProjection>(frames, type => type is MFTypePlanarSliceSagittal);
+
+            if (_mediaFrameSliceAxial != null && _mediaFrameSliceCoronal != null && _mediaFrameSliceSagittal != null
+                && FocusPointLineThicknessUpdateNecessary(_mediaFrameSliceAxial))
+            {
+                UpdateAnnotationsOnLineThicknessChanged();
+            }
         }
 
         private void UpdateAnnotationsOnLineThicknessChanged()

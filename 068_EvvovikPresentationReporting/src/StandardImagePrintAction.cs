@@ -24,6 +24,11 @@ namespace Evvovik.Presentation.Reporting
 
         public string Icon { get; private set; }
 
+        /// <summary>
+        /// The action shows its <see cref="Icon"/> image; it has no brush resource.
+        /// </summary>
+        public string IconBrushResourceKey => null;
+
         public Type SupportedType
         {
             get { return typeof(IMediaFrameModel); }

@@ -3,7 +3,6 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.Model.Contracts.Events;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Functions;
 using Evvovik.Reporting.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Reporting;
@@ -31,6 +30,11 @@ namespace Evvovik.Presentation.Reporting
         public string Tooltip { get; private set; }
 
         public string Icon { get; }
+
+        /// <summary>
+        /// The action shows its <see cref="Icon"/> image; it has no brush resource.
+        /// </summary>
+        public string IconBrushResourceKey => null;
 
         public Type SupportedType
         {

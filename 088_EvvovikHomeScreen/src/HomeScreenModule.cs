@@ -27,6 +27,7 @@ namespace Evvovik.HomeScreen
         public override void OnPreInitialization(IOwsContainer container)
         {
             container.RegisterSingletonInstance<ReminderConfigurationModel>();
+            container.RegisterSingletonInstance<ReminderEventBridge>();
             // Registered both as IHomeWorkflowStepContext and as its concrete type; both
             // registrations are singletons.
             container.RegisterSingletonInstance<IHomeWorkflowStepContext, HomeScreenModel>();
@@ -49,6 +50,9 @@ namespace Evvovik.HomeScreen
             // reminders are added before the home screen is shown.
             var reminderService = container.Resolve<ReminderConfigurationModel>();
             reminderService.AddNeededRemindersIfNecessary();
+
+            // Other workstations' reminder saves reach the home screen as ReminderUpdatedEvent.
+            container.Resolve<ReminderEventBridge>().Start();
         }
     }
 }

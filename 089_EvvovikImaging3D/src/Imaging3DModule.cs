@@ -1,11 +1,9 @@
 namespace Evvovik.Imaging3D
 {
 	using Contracts;
-	using Internal.Extensions;
 	using Layouts;
 	using LayoutProviders;
 	using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
-	using VelnoLin.Business.MediaManagement.Contracts.MediaSession.MediaWorkspaceExtensions;
 	using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
 	using VelnoLin.Business.MediaManagement.Contracts.MediaSession.WorkspaceSelection;
 	using VelnoLin.Business.Model.Contracts.Configuration;
@@ -15,6 +13,7 @@ namespace Evvovik.Imaging3D
 	using VelnoLin.Shell.Widgets.Extensions;
 	using VelnoLin.Tools.Extensions;
 	using VelnoLin.Tools.Extensions.Container.Contracts;
+	using VelnoLin.Tools.Extensions.Modularity;
 	using VelnoLin.Tools.Extensions.Modularity.Contracts;
 	using Properties = Evvovik.Imaging3D.Resources.Properties.Resources;
 	using Evvovik.Sidexis.Business.Common.Configuration;

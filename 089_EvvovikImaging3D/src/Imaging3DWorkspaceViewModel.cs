@@ -39,7 +39,6 @@ namespace Evvovik.Imaging3D
     using Evvovik.Sidexis.Business.Common.Contracts.Reporting;
     using VelnoLin.Presentation.Common.Commands;
     using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
-    using VelnoLin.Business.MediaManagement.MediaBase.Memory;
     using VelnoLin.Infrastructure.Core.Exceptions;
 
     /// <summary>

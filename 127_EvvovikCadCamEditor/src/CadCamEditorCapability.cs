@@ -5,7 +5,7 @@ using VelnoLin.Business.MediaManagement.Contracts.CadCam;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Business.Model.Contracts.Events;
 using VelnoLin.Business.Model.Contracts.Locking;
-using VelnoLin.Business.Model.Contracts.Objects;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaAspects;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
@@ -338,7 +338,7 @@ namespace Evvovik.CadCamEditor
             {
                 return locker.GetHeldLocks( new List< Guid > { identifiableObject.Guid }, LockOwnerScope.Others ).FirstOrDefault( lockInfo =>
                                                                                                                                    {
-                                                                                                                                       return lockInfo.Level == LockLevel.Write || lockInfo.Level == LockLevel.Exclusive;
+                                                                                                                                       return lockInfo.Level == LockLevel.Write || lockInfo.Level == LockLevel.ReadWrite;
                                                                                                                                    } );
             }
 
@@ -431,7 +431,7 @@ namespace Evvovik.CadCamEditor
                                    where guid != Guid.Empty
                                    select new LockRequest( guid,
                                                            LockLevel.Write,
-                                                           LockType.Transaction,
+                                                           LockType.Exclusive,
                                                            mediaFrame.MediaRoot.RootNode.Patient.Guid );
                 // All writes below happen while the transaction locks are held. They are released
                 // when the container is disposed, including when an exception is thrown.

@@ -7,10 +7,10 @@ namespace Evvovik.Exposure.Client
 {
     using VelnoLin.Data.ChunkManagement.Contracts;
     using VelnoLin.Fundamentals.Logging.Contracts;
+    using VelnoLin.Tools.Extensions.Memory.Contracts;
     using VelnoLin.Fundamentals.UI.Controls.Dialog;
     using VelnoLin.Shell.Contracts.Dialog;
     using VelnoLin.Tools;
-    using VelnoLin.Tools.Extensions.Memory.Contracts;
     using VelnoLin.Resources.Properties;
     using Evvovik.Exposure.Resources.Properties;
     using Evvovik.Sidexis.Business.Common.Configuration;

@@ -31,9 +31,7 @@ using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Order;
 using VelnoLin.Tools.Assertions;
 using VelnoLin.Tools.Exceptions;
-using Evvovik.Sidexis.Business.Common.Contracts.Resume;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
-using Evvovik.Sidexis.Business.Common.Contracts.Device;
 
 
 namespace Evvovik.Exposure.Client

@@ -14,7 +14,6 @@ using VelnoLin.Shell.Settings;
 
 using VelnoLin.Tools;
 
-using Evvovik.Exposure.Client.Viewsets.Configuration;
 using Evvovik.Exposure.Resources.Properties;
 
 using IContent = VelnoLin.Shell.Contracts.Settings.IContent;

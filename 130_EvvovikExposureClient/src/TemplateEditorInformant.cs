@@ -1,10 +1,8 @@
-using Evvovik.Business.Exposure.Template.Events;
 
 namespace Evvovik.Exposure.Client
 {
     using VelnoLin.Tools.Weak;
     using System;
-    using Evvovik.Exposure.Controller;
 
     /// <summary>
     /// Informer notifying receivers when current template is changed.

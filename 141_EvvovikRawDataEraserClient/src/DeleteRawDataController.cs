@@ -11,6 +11,8 @@ using VelnoLin.Tools.Context;
 
 namespace Evvovik.RawDataEraser.Client
 {
+    using Resources = Evvovik.RawDataEraser.Resources.Properties.Resources;
+
     /// <summary>
     ///     Provides a controller to the <see cref="IDeleteRawDataView"/> view.
     /// </summary>

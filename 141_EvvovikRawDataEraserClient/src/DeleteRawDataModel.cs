@@ -1,13 +1,11 @@
 using VelnoLin.Tools;
 using VelnoLin.Tools.Types;
-using VelnoLin.Tools.Types.Extensions;
 using VelnoLin.Shell.Contracts;
 using VelnoLin.Shell.Contracts.Intents;
 using VelnoLin.Shell.Intents.Operations;
 using VelnoLin.Shell.Contracts.Exceptions;
 using VelnoLin.Shell.Exceptions;
 using Evvovik.RawDataEraser.Client.ViewInterfaces;
-using VelnoLin.Resources.I18n;
 using System.Windows;
 
 namespace Evvovik.RawDataEraser.Client

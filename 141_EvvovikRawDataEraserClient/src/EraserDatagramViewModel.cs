@@ -13,7 +13,7 @@ namespace Evvovik.RawDataEraser.Client
     /// <summary>
     /// This ViewModel is a wrapper for the datagram it is constructed with which allows databinding inside controls.
     /// </summary>
-    public class EraserDatagramViewModel : ViewModelBase
+    public partial class EraserDatagramViewModel : ViewModelBase
     {
         #region Methods
 

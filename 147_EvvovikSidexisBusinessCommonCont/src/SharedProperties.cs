@@ -16,5 +16,15 @@ namespace Evvovik.Sidexis.Business.Common.Contracts
         /// the place of a zero or missing height.
         /// </summary>
         public const double MinMediaFrameHeight = 100;
+
+        /// <summary>
+        /// The largest width (device-independent pixels) a media frame may be scaled up to.
+        /// </summary>
+        public const double MaxMediaFrameWidth = 10000;
+
+        /// <summary>
+        /// The largest height (device-independent pixels) a media frame may be scaled up to.
+        /// </summary>
+        public const double MaxMediaFrameHeight = 10000;
     }
 }

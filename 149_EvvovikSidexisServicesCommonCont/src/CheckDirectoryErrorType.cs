@@ -7,6 +7,9 @@ namespace Evvovik.Sidexis.Services.Common.Contracts
         AccessRightsNotSufficient = 2,
         PathInvalid = 3,
         PathInvalidButInitiallyValid = 4,
+        Unknown = 5,
+        EmptyOrWhitespaces = 6,
+        Redundant = 7,
         /// <summary>
         /// Kept at the top of the range so further specific types can be added below it.
         /// </summary>

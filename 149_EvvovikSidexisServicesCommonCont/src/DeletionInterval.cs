@@ -8,6 +8,13 @@ namespace Evvovik.Sidexis.Services.Common.Contracts
 		Never,
 		EveryDay,
 		EveryWeek,
-		EveryMonth
+		EveryMonth,
+
+		/// <summary>
+		/// Client-side names of the same intervals; they are written under the names above.
+		/// </summary>
+		Daily = EveryDay,
+		Weekly = EveryWeek,
+		Monthly = EveryMonth
 	}
 }

@@ -44,6 +44,16 @@ namespace VelnoLin.Business.PatientManagement.Contracts
         /// The patient as edited and saved.
         /// </summary>
         public IPatientModel EditedPatient { get; }
+
+        /// <summary>
+        /// The patient before the update (<see cref="StoredPatient"/>).
+        /// </summary>
+        public IPatientModel OldModel => StoredPatient;
+
+        /// <summary>
+        /// The patient after the update (<see cref="EditedPatient"/>).
+        /// </summary>
+        public IPatientModel NewModel => EditedPatient;
     }
 
     /// <summary>

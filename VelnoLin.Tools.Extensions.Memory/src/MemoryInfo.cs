@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Tools.Extensions.Memory.Contracts;
 
 namespace VelnoLin.Tools.Extensions.Memory
 {
@@ -11,7 +12,7 @@ namespace VelnoLin.Tools.Extensions.Memory
     /// "MemAvailable" line of /proc/meminfo. When neither can be read, the failure is logged and
     /// <see cref="long.MaxValue"/> is given, so callers do not hold back for lack of a figure.
     /// </summary>
-    public sealed class MemoryInfo
+    public sealed class MemoryInfo : IMemoryInfo
     {
         private readonly ILogger _logger;
 
@@ -54,6 +55,12 @@ namespace VelnoLin.Tools.Extensions.Memory
 
                 return long.MaxValue;
             }
+        }
+
+        public bool IsMemoryAvailable(ulong requiredBytes)
+        {
+            var free = FreeMemoryInBytes;
+            return free >= 0 && (ulong)free >= requiredBytes;
         }
 
         [StructLayout(LayoutKind.Sequential)]

@@ -67,7 +67,9 @@ namespace VelnoLin.Tools.Extensions.Modularity
             {
                 foreach (var type in GetLoadableTypes(assembly))
                 {
-                    if (type.IsClass && !type.IsAbstract && typeof(OwsModuleBase).IsAssignableFrom(type))
+                    // The attribute is looked at first: it is read from metadata, while the base type test loads the
+                    // type, which for types of other UI classes needs their assemblies.
+                    if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(OwsModuleAttribute), false) && typeof(OwsModuleBase).IsAssignableFrom(type))
                     {
                         var attribute = type.GetCustomAttribute<OwsModuleAttribute>(false);
                         if (attribute != null)

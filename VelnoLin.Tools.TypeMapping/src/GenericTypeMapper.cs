@@ -12,7 +12,7 @@ namespace VelnoLin.Tools.TypeMapping
     /// the map whose identifier and version the MetaObject carries, so data written by an older
     /// version stays readable.
     /// </summary>
-    public class GenericTypeMapper
+    public partial class GenericTypeMapper
     {
         private readonly List<IMetaDataMap> _maps = new List<IMetaDataMap>();
 
@@ -24,7 +24,7 @@ namespace VelnoLin.Tools.TypeMapping
             if (_maps.Any(map => map.Version == version && map.MapIdentifier == mapIdentifier))
                 throw new InvalidOperationException($"A map '{mapIdentifier}' version {version} is already defined.");
 
-            var created = new MetaDataMap<T>(version, mapIdentifier, isWriteMap);
+            var created = new MetaDataMap<T>(version, mapIdentifier, isWriteMap) { Owner = this };
             _maps.Add(created);
             return created;
         }
@@ -87,7 +87,7 @@ namespace VelnoLin.Tools.TypeMapping
     /// One version of the stored form of T: the properties stored, and how a T is made when read
     /// back (Ctor, else its parameterless constructor).
     /// </summary>
-    public class MetaDataMap<T> : IMetaDataMap
+    public partial class MetaDataMap<T> : IMetaDataMap
     {
         private readonly List<KeyValuePair<string, Func<T, object>>> _properties = new List<KeyValuePair<string, Func<T, object>>>();
         private Func<IMetaValueSource<T>, T> _constructor;
@@ -138,9 +138,10 @@ namespace VelnoLin.Tools.TypeMapping
             var metaObject = new MetaObject(MapIdentifier, Version);
             foreach (KeyValuePair<string, Func<T, object>> property in _properties)
             {
-                metaObject.SetValue(property.Key, property.Value((T)source));
+                metaObject.SetValue(property.Key, ToStored(property.Value((T)source)));
             }
 
+            WriteSteps((T)source, metaObject);
             return metaObject;
         }
 
@@ -157,9 +158,10 @@ namespace VelnoLin.Tools.TypeMapping
             foreach (KeyValuePair<string, Func<T, object>> property in _properties)
             {
                 if (metaObject.ContainsKey(property.Key))
-                    PropertyAccess.SetIfWritable(target, property.Key, metaObject.GetValue<object>(property.Key, null));
+                    PropertyAccess.SetIfWritable(target, property.Key, FromStored(metaObject.GetValue<object>(property.Key, null)));
             }
 
+            ReadSteps(metaObject, (T)target);
             return target;
         }
 

@@ -16,6 +16,7 @@ using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Services.Notifications.Contract;
 using VelnoLin.Tools.Extensions.Events;
 using Xunit;
+using RegistrationInfo = Evvovik.Business.Sidexis3GApp.License.RegistrationInfo;
 
 namespace Business.Tests
 {

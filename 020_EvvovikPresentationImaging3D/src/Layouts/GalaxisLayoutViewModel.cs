@@ -10,7 +10,6 @@ using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Business.MediaManagement.Contracts.Events.PresentationSettingsEvents;
 using VelnoLin.Business.MediaManagement.Contracts.Extensions;
 using VelnoLin.Business.MediaManagement.Contracts.Filters;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.MediaFrame;
 using VelnoLin.Presentation.Common.Commands;

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Shell.Widgets.Contracts.Events.CollectWidgetEvents;
+using VelnoLin.Tools.Extensions;
 
 namespace Evvovik.Business.Reporting.Toolbar
 {

@@ -14,7 +14,6 @@ using VelnoLin.Infrastructure.Core.Exceptions;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.Memory;
-using Evvovik.Imaging3D.LayoutProviders.Base;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 

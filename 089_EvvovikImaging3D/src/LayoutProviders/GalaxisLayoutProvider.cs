@@ -8,7 +8,6 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Core.Exceptions;
 using VelnoLin.Tools.Extensions.Memory;
-using Evvovik.Imaging3D.LayoutProviders.Base;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 using System;
@@ -161,7 +160,7 @@ namespace Evvovik.Imaging3D.LayoutProviders
             }
         }
 
-        public bool CanCreate(MediaSummaryExtensions.MediaSummaryContainer.Types.IVolumeContainer volumeContainer)
+        public bool CanCreate(VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types.IVolumeContainer volumeContainer)
         {
             return FrameFactory.CanCreatePanoramaFrame(volumeContainer)
             && FrameFactory.CanCreatePerspective3DFrame(volumeContainer)

@@ -26,7 +26,7 @@ namespace Evvovik.Imaging3D.LayoutProviders
         /// <summary>
         /// Lets a caller check a volume's summary before loading it.
         /// </summary>
-        bool CanCreate(MediaSummaryExtensions.MediaSummaryContainer.Types.IVolumeContainer volumeContainer);
+        bool CanCreate(VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types.IVolumeContainer volumeContainer);
 
         /// <summary>
         /// Returns the memory cost of Create for the same volume, so a caller can check it first.

@@ -41,14 +41,14 @@ namespace Evvovik.Imaging3D.LayoutProviders
             }
 
             IMediaFrameVolProjection coronarMediaFrameModel =
-                oldMediaFrameModels.FirstOrDefault(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Coron);
+                oldMediaFrameModels.FirstOrDefault(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Thin);
             if (coronarMediaFrameModel != null)
             {
                 _bcgFilterSynchronizer.StoreSettingsOfMediaFrame(coronarMediaFrameModel);
             }
 
             List<IMediaFrameVolProjection> otherProjections = oldMediaFrameModels
-                .Where(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Sagittal).ToList();
+                .Where(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Thick).ToList();
             IMediaFrameVolProjection panoramaMediaFrame = otherProjections.FirstOrDefault(mediaFrame => mediaFrame.GetMFType() == MFTypes.Panorama);
             if (panoramaMediaFrame != null)
             {
@@ -76,9 +76,9 @@ namespace Evvovik.Imaging3D.LayoutProviders
         public void TakeOverStoredSettings(IList<IMediaFrameVolProjection> newMediaFrameModels)
         {
             List<IMediaFrameVolProjection> anyOtherProjections = newMediaFrameModels
-                .Where(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Coron).ToList();
+                .Where(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Thin).ToList();
             List<IMediaFrameVolProjection> otherProjections = newMediaFrameModels
-                .Where(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Sagittal).ToList();
+                .Where(mediaFrame => mediaFrame.ToProjectionType() == ProjectionType.Thick).ToList();
             IMediaFrameVolProjection panoramaMediaFrame = otherProjections.FirstOrDefault(mediaFrame => mediaFrame.GetMFType() == MFTypes.Panorama);
             IMediaFrameVolThickSliceModel volThickSliceModel = otherProjections
                 .OfType<IMediaFrameVolThickSliceModel>()

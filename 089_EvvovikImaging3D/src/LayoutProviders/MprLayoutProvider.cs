@@ -9,7 +9,6 @@ using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Core.Exceptions;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Memory;
-using Evvovik.Imaging3D.LayoutProviders.LayoutModels;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 using System.Collections.Generic;

@@ -31,7 +31,6 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Synchronization;
 using VelnoLin.Business.MediaManagement.Filters;
 using VelnoLin.Business.MediaManagement.Interaction;
-using VelnoLin.Business.MediaManagement.MediaBase.Memory;
 using VelnoLin.Business.MediaManagement.MediaSession;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Shell.Contracts.Help;
@@ -376,7 +375,7 @@ namespace Evvovik.Imaging3D.Workspace
         public override bool CanAdd(IEnumerable<IMediaSummaryContainer> mediaContainers)
         {
             // The workspace holds at most one volume, so any add after the first is rejected.
-            if (Media.Any)
+            if (Media.Any())
             {
                 return false;
             }
@@ -760,7 +759,7 @@ namespace Evvovik.Imaging3D.Workspace
             // The branch order matters: a thin projection is tested first, so it uses the thin
             // projection settings even if it is also a panorama or thick slice. Frames matching
             // none of the three are ignored.
-            if (mediaFrame.ToProjectionType() == ProjectionType.ThinProjection)
+            if (mediaFrame.ToProjectionType() == ProjectionType.Thin)
             {
                 ThinProjectionMapping.StoreSettings(mediaFrame);
             }
@@ -776,7 +775,7 @@ namespace Evvovik.Imaging3D.Workspace
 
         public void LoadSettingsForMediaFrame(IMediaFrameModel mediaFrame)
         {
-            if (mediaFrame.ToProjectionType() == ProjectionType.ThinProjection)
+            if (mediaFrame.ToProjectionType() == ProjectionType.Thin)
             {
                 ThinProjectionMapping.LoadSettings(mediaFrame);
             }

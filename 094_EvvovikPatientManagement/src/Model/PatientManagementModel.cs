@@ -12,6 +12,7 @@ using VelnoLin.Business.MediaManagement.Contracts.Viewset;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.Model.Contracts.Events;
 using VelnoLin.Business.Model.Contracts.Locking;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Business.OrderManagement.Contracts;
 using VelnoLin.Business.PatientManagement.Contracts;

@@ -3,6 +3,7 @@ using System.ComponentModel.Composition;
 using System.Runtime.CompilerServices;
 using VelnoLin.Tools.EventArguments;
 using VelnoLin.Tools.Weak;
+using VelnoLin.Tools.Composition;
 using Evvovik.PatientManagement.Contracts;
 
 namespace Evvovik.PatientManagement.Model

@@ -7,8 +7,6 @@ namespace Evvovik.PatientManagement.View {
     using VelnoLin.Tools;
     using VelnoLin.Tools.Extensions;
     using Evvovik.PatientManagement.Resources;
-    using Evvovik.PatientManagement.View.SwitchView.Tabs;
-    using Evvovik.PatientManagement.ViewModel.MoveMedia;
     using Evvovik.Sidexis.Business.Common.Contracts;
     using Evvovik.Sidexis.Common.Resources;
     using System.Windows.Controls;

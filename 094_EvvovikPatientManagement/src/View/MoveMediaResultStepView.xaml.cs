@@ -2,8 +2,6 @@ namespace Evvovik.PatientManagement.View {
     using VelnoLin.Tools;
     using VelnoLin.Tools.Extensions;
     using Evvovik.PatientManagement.Resources;
-    using Evvovik.PatientManagement.View.SwitchView.Tabs;
-    using Evvovik.PatientManagement.ViewModel.MoveMedia;
     using System.Windows.Controls;
     
     public partial class MoveMediaResultStepView : UserControl {

@@ -2,9 +2,7 @@ namespace Evvovik.PatientManagement.View {
     using VelnoLin.Tools;
     using VelnoLin.Tools.Extensions;
     using Evvovik.PatientManagement.Resources;
-    using Evvovik.PatientManagement.View.SwitchView.Tabs;
     using Evvovik.PatientManagement.ViewModel;
-    using Evvovik.PatientManagement.ViewModel.MoveMedia;
     using System.Windows.Controls;
     
     public sealed partial class MoveMediaView : UserControl {

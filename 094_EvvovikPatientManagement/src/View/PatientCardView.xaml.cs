@@ -6,7 +6,6 @@ namespace Evvovik.PatientManagement.View
     using VelnoLin.Tools.Extensions;
     using VelnoLin.Tools;
     using Evvovik.PatientManagement.Resources;
-    using Evvovik.PatientManagement.View.SwitchView.Tabs;
     using Evvovik.PatientManagement.ViewModel;
     using Evvovik.Sidexis.Common.Resources;
     using System.Windows;

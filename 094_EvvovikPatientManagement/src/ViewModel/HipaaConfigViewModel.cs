@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using VelnoLin.Business.PatientManagement.Contracts.Configuration;
+using IHipaaConfigurationWriter = Evvovik.Sidexis.Business.Common.Contracts.Configuration.PatientManagement.IHipaaConfigurationWriter;
 using VelnoLin.Presentation.Common;
 
 namespace Evvovik.PatientManagement.ViewModel

@@ -36,7 +36,6 @@ using Evvovik.PatientManagement.Data;
 using Evvovik.PatientManagement.Model;
 using Evvovik.PatientManagement.Resources;
 using Evvovik.Sidexis.Presentation.Common.Extensions;
-using Evvovik.Sidexis.Presentation.Common.Services;
 
 namespace Evvovik.PatientManagement.ViewModel
 {

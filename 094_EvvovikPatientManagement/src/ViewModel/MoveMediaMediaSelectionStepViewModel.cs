@@ -5,9 +5,8 @@ using System.Runtime.CompilerServices;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using VelnoLin.Business.PatientManagement.Contracts;
-using VelnoLin.Presentation.Tools;
-using VelnoLin.Presentation.Tools.Contracts;
 using VelnoLin.Tools;
+using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Commands;
 using VelnoLin.Tools.Commands.Contracts;
 

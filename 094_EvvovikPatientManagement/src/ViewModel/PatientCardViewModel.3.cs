@@ -3,6 +3,8 @@
 using System;
 using System.ComponentModel;
 using VelnoLin.Business.MediaManagement.Contracts.Events;
+using MediaEvents = VelnoLin.Business.MediaManagement.Contracts.Events.MediaEvents;
+using SessionEvents = VelnoLin.Business.MediaManagement.Contracts.Events.SessionEvents;
 using VelnoLin.Business.PatientManagement.Contracts;
 
 namespace Evvovik.PatientManagement.ViewModel

@@ -14,8 +14,6 @@ using VelnoLin.Tools.Extensions.Events;
 using Evvovik.PatientManagement.Internal;
 using Evvovik.PatientManagement.Model;
 using Evvovik.PatientManagement.Properties;
-using Evvovik.Sidexis.Presentation.Common.Contracts.Imaging;
-using Evvovik.Sidexis.Presentation.Common.Contracts.Services;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -30,7 +28,6 @@ namespace Evvovik.PatientManagement.ViewModel
     /// </summary>
     public partial class PatientEditorViewModel : INotifyDataErrorInfo, INotifyPropertyChanged, IDisposable
     {
-        public ImageSource DummyImage { get; }
         public IOwsCommand ChangeImageCommand { get; }
         public IOwsCommand DeleteImageCommand { get; }
         public IOwsCommand SaveCommand { get; }

@@ -1,8 +1,8 @@
-using VelnoLin.Business.MediaManagement.Events;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.Model.Contracts.Events;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Business.PatientManagement.Contracts.Events;
+using PatientUpdatedEventArgs = VelnoLin.Business.PatientManagement.Contracts.UpdatedPatient;
 using VelnoLin.Business.PatientManagement.Contracts.PatientList;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Presentation.Common.Contracts.ContextMenu;

@@ -13,6 +13,7 @@ using VelnoLin.Presentation.Model.Interaction;
 using VelnoLin.Tools.Commands;
 using VelnoLin.Tools.Commands.Contracts;
 using VelnoLin.Tools.Exceptions;
+using VelnoLin.Tools.Extensions;
 using Evvovik.CadCamEditor.Models;
 using System;
 using System.Collections.Generic;
@@ -27,7 +28,7 @@ namespace Evvovik.CadCamEditor.ViewModels
     /// CadCam editor view model.
     /// Based on <see cref="VelnoLin.Presentation.Common.ViewModelBase{TModel}"/>.
     /// </summary>
-    public class CadCamEditorViewModel : ViewModelBase<CadCamEditorModel>
+    public partial class CadCamEditorViewModel : ViewModelBase<CadCamEditorModel>
     {
         /// <summary>
         /// Raised only by the Reset command; the view model does no resetting of its own, so

@@ -8,7 +8,7 @@ namespace Evvovik.CadCamEditor.Widgets
     /// Widget controller implementation for the CAD/CAM editor.
     /// </summary>
     /// <seealso cref="CommandWidgetModelBase{T}" />
-    public sealed class CadCamEditorWidget : CommandWidgetModelBase<IMediaFrameModel>
+    public sealed partial class CadCamEditorWidget : CommandWidgetModelBase<IMediaFrameModel>
     {
         private readonly ICadCamEditorCapability _cadCamEditorCapability;
 

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
 using VelnoLin.Presentation.Common;
-using Evvovik.Galdedor.Business.Common.Contracts.Configuration.GaldedorAssetConfiguration;
 
 namespace Evvovik.Exposure.Client.Converters
 {

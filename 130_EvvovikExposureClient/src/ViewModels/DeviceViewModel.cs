@@ -1,5 +1,5 @@
-using VelnoLin.Presentation.DeviceManagement;
 using VelnoLin.Business.DeviceManagement.Contracts;
+using VelnoLin.Presentation.DeviceManagement;
 using VelnoLin.Fundamentals.Logging.Contracts;
 
 namespace Evvovik.Exposure.Client.ViewModels

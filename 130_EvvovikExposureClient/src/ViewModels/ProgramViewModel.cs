@@ -15,18 +15,12 @@ using VelnoLin.Tools;
 using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Types;
 using VelnoLin.Business.DeviceManagement.Contracts;
-using VelnoLin.Tools.Converters;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Order;
-using Evvovik.Business.DirectDentalHost.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Exposure;
 using VelnoLin.Business.OrderManagement.Contracts;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
-using VelnoLin.Business.Model.Contracts.Media;
-using VelnoLin.Business.DeviceManagement.Contracts.Exposure;
 using VelnoLin.Shell.Contracts.Help;
-using Evvovik.Sidexis.Business.Common.Contracts.Navigation;
-using Evvovik.Sidexis.Business.Common.Navigation;
 using Evvovik.Sidexis.Business.Common.Contracts.Help;
 #endregion
 

@@ -4,11 +4,8 @@ using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-using VelnoLin.Presentation.Common.Contracts.Rendering;
-using VelnoLin.Presentation.Scenes3D.Rendering;
 using VelnoLin.Tools.Extensions.Media.Contracts;
 using VelnoLin.Tools.Extensions.Rendering;
-using VelnoLin.Tools.Extensions.Rendering.Extensions;
 
 using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
 

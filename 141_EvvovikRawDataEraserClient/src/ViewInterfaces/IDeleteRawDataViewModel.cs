@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using VelnoLin.Presentation.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Settings;
@@ -10,7 +11,7 @@ namespace Evvovik.RawDataEraser.Client.ViewInterfaces
     /// View model contract for the raw-data deletion settings; exposes the interval, messages and a
     /// modified flag, plus operations to load, validate, save, reset and delete immediately.
     /// </summary>
-    public interface IDeleteRawDataViewModel : IViewModel<IDeleteRawDataModel>, ISettingsCacheHolder
+    public interface IDeleteRawDataViewModel : IViewModel<IDeleteRawDataModel>, ISettingsCacheHolder, INotifyPropertyChanged
     {
         DeletionInterval Frequency { get; set; }
 

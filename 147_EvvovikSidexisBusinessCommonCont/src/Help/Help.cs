@@ -18,5 +18,10 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Help
         }
 
         public static string OnlineHelpUrl => Resources.Help_SidexisManualOnlineUrl;
+
+        /// <summary>
+        /// Help keyword of the print preview; empty like the other views' keywords, so the manual opens at its start.
+        /// </summary>
+        public static string PrintMediaPreviewHelpTopic => string.Empty;
     }
 }

@@ -6,6 +6,12 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Reporting
         /// Default is 0, so an uninitialized value gives the Default style.
         /// </summary>
         Default,
-        DICOM
+        DICOM,
+
+        /// <summary>
+        /// The report is built without being shown; the printed copy of the frame takes over the data filter
+        /// parameters and frame references of the frame on screen.
+        /// </summary>
+        Invisible
     }
 }

@@ -17,6 +17,15 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Viewsets
             PreviewUpdateNecessary = previewUpdateNecessary;
         }
 
+        /// <summary>
+        /// A change of the viewset itself (not only of its preview) that asks for no preview
+        /// update.
+        /// </summary>
+        public ViewsetChangedPayload(Guid viewsetScanGuid, int selectedOrderPosition = 0, bool enforceLayout = false)
+            : this(false, viewsetScanGuid, selectedOrderPosition, enforceLayout, false)
+        {
+        }
+
         public Guid ViewsetScanGuid { get; }
 
         public int SelectedOrderPosition { get; }

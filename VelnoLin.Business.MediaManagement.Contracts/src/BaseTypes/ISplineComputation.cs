@@ -11,5 +11,10 @@ namespace VelnoLin.Business.MediaManagement.Contracts.BaseTypes
         IEnumerable<Point3D> CreateFreehandAnnotationPoints(Point3D roiPosition);
 
         IList<Point3D> CreatePointsForSplineHull(double halfThickness, double depth);
+
+        /// <summary>
+        /// Length of the sampled spline (panorama curve) in volume units.
+        /// </summary>
+        double Length { get; }
     }
 }

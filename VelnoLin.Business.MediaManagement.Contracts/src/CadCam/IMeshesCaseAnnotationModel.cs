@@ -9,5 +9,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.CadCam
     public interface IMeshesCaseAnnotationModel : IAnnotationModel
     {
         Matrix3D MeshesTransformation { get; set; }
+
+        /// <summary>Set by the editor to turn all meshes about one axis of the case; the renderer carries it out.</summary>
+        MeshRotationRequest MeshesRotationRequest { get; set; }
+
+        /// <summary>Set (and reset) by the editor to turn the meshes back to the case's original placement.</summary>
+        bool ResetRotationRequest { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.TransferFunction
 {
@@ -10,5 +11,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts.TransferFunction
         Guid Id { get; }
 
         string Title { get; }
+
+        /// <summary>The control points of the function.</summary>
+        IReadOnlyList<IControlPointModel> ControlPoints { get; }
     }
 }

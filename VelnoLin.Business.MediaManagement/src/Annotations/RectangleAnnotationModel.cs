@@ -1,3 +1,7 @@
+using System;
+using System.Windows.Media;
+using VelnoLin.Tools.Extensions.Media;
+
 namespace VelnoLin.Business.MediaManagement.Annotations
 {
     /// <summary>
@@ -5,5 +9,50 @@ namespace VelnoLin.Business.MediaManagement.Annotations
     /// </summary>
     public class RectangleAnnotationModel : AnnotationModelBase
     {
+        private OrientedRectangle _slice;
+        private DashStyle _style = DashStyles.Solid;
+        private double _thickness = 1.0;
+
+        public RectangleAnnotationModel()
+        {
+        }
+
+        /// <summary>
+        /// Outlines the slice of the frame with the guid <paramref name="mediaFrameSliceGuid"/>.
+        /// </summary>
+        public RectangleAnnotationModel(Guid mediaFrameSliceGuid, OrientedRectangle slice, RectangleAnnotationAppearance appearance)
+        {
+            MediaFrameSliceGuid = mediaFrameSliceGuid;
+            _slice = slice;
+            Appearance = appearance;
+        }
+
+        /// <summary>
+        /// The guid of the frame whose slice is outlined.
+        /// </summary>
+        public Guid MediaFrameSliceGuid { get; }
+
+        /// <summary>
+        /// The outlined slice; follows the slice frame when it moves.
+        /// </summary>
+        public OrientedRectangle Slice
+        {
+            get { return _slice; }
+            set { CompareSetRaiseProperty(ref _slice, value); }
+        }
+
+        public RectangleAnnotationAppearance Appearance { get; }
+
+        public DashStyle Style
+        {
+            get { return _style; }
+            set { CompareSetRaiseProperty(ref _style, value); }
+        }
+
+        public double Thickness
+        {
+            get { return _thickness; }
+            set { CompareSetRaiseProperty(ref _thickness, value); }
+        }
     }
 }

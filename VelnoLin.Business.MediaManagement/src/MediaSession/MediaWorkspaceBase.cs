@@ -250,6 +250,14 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
             }
 
             mediaSession.CurrentMediaWorkspace = this;
+            OnPostActivated();
+        }
+
+        /// <summary>
+        /// Called after <see cref="Show"/> made this workspace the current one of the session.
+        /// </summary>
+        protected virtual void OnPostActivated()
+        {
         }
 
         /// <summary>
@@ -421,6 +429,15 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// The workspace type name the stored session keeps for this workspace; by default its
+        /// logical type name.
+        /// </summary>
+        protected virtual string GetLogicalTypeNameForPersistence()
+        {
+            return LogicalTypeName;
         }
 
         protected virtual void OnBeforeToDto()

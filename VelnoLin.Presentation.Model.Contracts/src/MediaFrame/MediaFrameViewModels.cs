@@ -2,6 +2,7 @@ using System.Windows;
 using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Business.MediaManagement.Contracts.CadCam;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
+using VelnoLin.Tools.Extensions.Media;
 
 namespace VelnoLin.Presentation.Model.Contracts.MediaFrame
 {
@@ -20,6 +21,15 @@ namespace VelnoLin.Presentation.Model.Contracts.MediaFrame
     /// <summary>A frame that shows a slice of a volume, with a focus point.</summary>
     public interface IMediaFrameViewModelVolSliceProjection : IMediaFrameViewModelVolProjection
     {
+        /// <summary>The slice frame shown.</summary>
+        new IMediaFrameVolSliceProjection Model { get; }
+
+        /// <summary>The slice orientation the frame was set to (the model's).</summary>
+        OrientedRectangle Slice { get; set; }
+
+        /// <summary>The slice actually shown, after the user's rotations and moves (the model's).</summary>
+        OrientedRectangle EffectiveSlice { get; set; }
+
         IOwsFocusPoint FocusPoint { get; }
 
         /// <summary>Where the focus point stands in the frame's canvas.</summary>

@@ -89,6 +89,12 @@ namespace VelnoLin.Tools.Types
             return CompareSetRaiseProperty(ref field, value, null, afterChange, PropertyName(propertyExpression));
         }
 
+        /// <summary>As the named overload; <paramref name="afterChange"/> runs after the value is stored, before the notification.</summary>
+        protected bool CompareSetRaiseProperty<T>(ref T field, T value, Action afterChange, string propertyName)
+        {
+            return CompareSetRaiseProperty(ref field, value, null, afterChange, propertyName);
+        }
+
         /// <summary>As the named overload with a lambda naming the property.</summary>
         protected bool CompareSetRaiseProperty<T>(ref T field, T value, Action beforeChange, Action afterChange,
             Expression<Func<T>> propertyExpression, Action afterNotify = null, object syncRoot = null)

@@ -9,6 +9,13 @@ namespace VelnoLin.Presentation.PatientManagement.Contracts.PatientList.ViewMode
         SearchField,
         ListView,
         Parent,
-        Clear
+        Clear,
+        GrabFocus,
+        KeepCurrentFocus,
+        NoFocusChange,
+        None,
+        SearchTextBox,
+        TakeFocusIfPartOfLogicalFocusScopeAndHasVisibleMarking,
+        TakeFocusOptional
     }
 }

@@ -11,6 +11,17 @@ namespace VelnoLin.Presentation.PatientManagement.Contracts.PatientList.ViewMode
         SortChanged,
         SortColumnChanged,
         SortDirectionChanged,
-        DataChanged
+        DataChanged,
+        Automatic,
+        Backward,
+        DataReloadCompleted,
+        Forward,
+        Full,
+        NavigationToViewCompleted,
+        PatientConfirmed,
+        PatientCreated,
+        PatientUpdated,
+        SearchCompleted,
+        SelectedItemChanged
     }
 }

@@ -8,6 +8,9 @@ namespace VelnoLin.Presentation.PatientManagement.Contracts.PatientList.ViewMode
         Remain,
         ScrollToSelection,
         ScrollToTop,
-        Mirror
+        Mirror,
+        DeselectSelected,
+        Item,
+        ScrollIntoView
     }
 }

@@ -12,14 +12,12 @@ using VelnoLin.Business.Model.AnatomicRegion;
 using VelnoLin.Business.Model.Contracts;
 using VelnoLin.Fundamentals.UI.Controls.Odontogram.Model;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.ExpressionTree;
 
 using Evvovik.Exposure.Client.Viewsets.Enums;
 using DragEventArgs = System.Windows.DragEventArgs;
 using Evvovik.Exposure.Common.Viewsets;
 using Evvovik.Exposure.Common.Viewsets.Interfaces;
 using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
-using Evvovik.Sidexis.Common.Contracts;
 using ViewsetItemView = Evvovik.Exposure.Common.Viewsets.ViewsetItemView;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using System.Windows.Media;

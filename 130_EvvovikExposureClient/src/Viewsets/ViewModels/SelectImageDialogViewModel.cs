@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Media;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
-using VelnoLin.Fundamentals.UI.Contracts;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Presentation.Common.Commands;

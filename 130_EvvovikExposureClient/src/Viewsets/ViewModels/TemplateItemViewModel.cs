@@ -16,7 +16,6 @@ namespace Evvovik.Exposure.Client.Viewsets.ViewModels
     using VelnoLin.Tools.Types;
     using Evvovik.Exposure.Common.Viewsets;
     using Evvovik.Exposure.Common.Viewsets.Interfaces;
-    using Evvovik.Exposure.Common.Viewsets.Properties;
     using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
 
     /// <summary>

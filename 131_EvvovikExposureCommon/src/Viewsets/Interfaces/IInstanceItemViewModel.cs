@@ -5,6 +5,9 @@ namespace Evvovik.Exposure.Common.Viewsets.Interfaces
     /// </summary>
     public interface IInstanceItemViewModel : IRenderingItemViewModel
     {
+        /// <summary>The viewset instance the slot belongs to.</summary>
+        new IInstanceViewModel Parent { get; set; }
+
         /// <summary>
         /// Builds the slot's context menu; <paramref name="recreate"/> builds it anew when one exists.
         /// </summary>

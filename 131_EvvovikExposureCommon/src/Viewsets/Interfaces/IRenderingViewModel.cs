@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Controls;
 
@@ -8,6 +9,9 @@ namespace Evvovik.Exposure.Common.Viewsets.Interfaces
     /// </summary>
     public interface IRenderingViewModel : INotifyPropertyChanged
     {
+        /// <summary>The image slots of the viewset.</summary>
+        IReadOnlyList<IRenderingItemViewModel> ViewsetItems { get; }
+
         /// <summary>A slot starts being moved with the mouse.</summary>
         void StartMove(ListBoxItem listBoxItem, IRenderingItemViewModel viewsetItem, object data);
 

@@ -79,5 +79,19 @@ namespace Evvovik.Sidexis.Business.Common.Reporting
             // constructor throw.
             _findings = new ObservableCollection<FindingItem>(findings);
         }
+
+        /// <summary>
+        /// An item whose image lies at <paramref name="zIndex"/> in the stacking order of its workspace.
+        /// </summary>
+        public ImageReportInfoItem(IEnumerable<FindingItem> findings, int zIndex)
+            : this(findings)
+        {
+            ZIndex = zIndex;
+        }
+
+        /// <summary>
+        /// The image's place in the stacking order of its workspace (0 for a single image).
+        /// </summary>
+        public int ZIndex { get; }
     }
 }

@@ -71,6 +71,18 @@ namespace Evvovik.Sidexis.Business.Common.Tools
 
         #endregion
 
+        #region Constructor
+
+        /// <summary>
+        /// Takes the logger service the callers hand in; the class logs under its own type.
+        /// </summary>
+        public PropertySynchronizer(ILoggerService loggerService)
+        {
+            _logger = loggerService?.GetLogger(GetType());
+        }
+
+        #endregion
+
         #region Public methods
 
         /// <summary>

@@ -50,6 +50,16 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaSession.Synchronizati
         }
 
         /// <summary>
+        /// Readies a mapping read back from a stored session before frames load from it: stored
+        /// filter elements the session could not restore (missing, or without their filter) are
+        /// dropped, so loading the mapping never puts an empty element into a frame's chain.
+        /// </summary>
+        public void PrepareForSessionRestore()
+        {
+            _storedFilters.RemoveAll(element => element == null || element.Filter == null);
+        }
+
+        /// <summary>
         /// Stores brightness, contrast, gamma and the filter chain of the given frame; the stored chain is replaced by the frame's.
         /// </summary>
         public void StoreSettings(IMediaFrameModel mediaFrame)

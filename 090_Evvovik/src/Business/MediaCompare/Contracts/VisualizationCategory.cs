@@ -16,6 +16,11 @@ namespace Evvovik.Business.MediaCompare.Contracts
         Undefined = 0,
 
         /// <summary>
+        /// Name the business model reads for the invalid category; same value as <see cref="Undefined"/>.
+        /// </summary>
+        Invalid = Undefined,
+
+        /// <summary>
         /// Volume visualizations category.
         /// </summary>
         Volume,
@@ -24,5 +29,10 @@ namespace Evvovik.Business.MediaCompare.Contracts
         /// Raster images visualizations category.
         /// </summary>
         Raster,
+
+        /// <summary>
+        /// Name the business model reads for raster images; same value as <see cref="Raster"/>.
+        /// </summary>
+        Image = Raster,
     }
 }

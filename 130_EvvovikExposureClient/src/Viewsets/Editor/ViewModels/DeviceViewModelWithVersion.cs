@@ -1,8 +1,8 @@
 namespace Evvovik.Exposure.Client.Viewsets.Editor.ViewModels
 {
     using VelnoLin.Business.DeviceManagement.Contracts;
-    using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Presentation.DeviceManagement;
+    using VelnoLin.Fundamentals.Logging.Contracts;
 
     /// <summary>
     ///     View model for a device model that provides a version.

@@ -5,10 +5,7 @@ using VelnoLin.Presentation.Common;
 using Evvovik.Exposure.Client.Viewsets.Enums;
 using Evvovik.Exposure.Client.Viewsets.EventArgs;
 
-using VelnoLin.Infrastructure.Helpers;
 using VelnoLin.Shell.Enums;
-using VelnoLin.Presentation.DeviceManagement.EventArgs;
-using VelnoLin.Resources.Helpers;
 
 namespace Evvovik.Exposure.Client.Viewsets.Editor.ViewModels
 {

@@ -11,7 +11,6 @@ using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Linq;
 using VelnoLin.Tools.Order;
 using Evvovik.Exposure.Common.Viewsets.Interfaces;
 using Evvovik.Sidexis.Business.Common.Contracts;

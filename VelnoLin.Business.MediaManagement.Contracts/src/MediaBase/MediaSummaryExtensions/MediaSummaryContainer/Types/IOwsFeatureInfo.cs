@@ -3,5 +3,9 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExte
 {
     public interface IOwsFeatureInfo
     {
+        /// <summary>
+        /// Whether the licensed features include showing volume (3D) data.
+        /// </summary>
+        bool SupportsVolumeData { get; }
     }
 }

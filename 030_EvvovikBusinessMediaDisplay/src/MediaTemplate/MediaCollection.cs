@@ -1,0 +1,61 @@
+// Copy of part 091's MediaCollection (Evvovik.MediaDisplay.MediaTemplate), which this assembly's layout templates use;
+// 091 builds on this assembly and cannot be referenced from it.
+namespace Evvovik.Business.MediaDisplay.MediaTemplate;
+
+using System.Collections.Generic;
+using VelnoLin.Business.MediaManagement.Contracts;
+using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
+using VelnoLin.Tools.Extensions;
+using VelnoLin.Tools.Types;
+using Evvovik.Business.MediaDisplay.Contracts;
+
+/// <summary>
+/// Holds the media of one layout, sorted by kind; every list is exposed directly, so callers fill
+/// and read the same instances.
+/// </summary>
+internal class MediaCollection
+{
+    private readonly List<IPlaceholderModel> _placeholdersWithLayoutConstraints;
+    private readonly List<IMediaFrameModel> _framesWithLayoutConstraints;
+    private readonly List<IMediaFrameModel> _opgs;
+    private readonly List<IMediaFrameModel> _ceph;
+    /// <summary>
+    /// X-rays, photos and bitewings are grouped by creation day rather than kept as flat lists.
+    /// </summary>
+    private readonly MediaBaseTimeCollection<OralCavityGroup> _xrays;
+    private readonly List<IMediaFrameModel> _tsa;
+    private readonly MediaBaseTimeCollection<OralCavityGroup> _photos;
+    private readonly MediaBaseTimeCollection<OralCavityGroup> _biteWings;
+    private readonly List<IMediaFrameModel> _volumes;
+    /// <summary>
+    /// Sequences are grouped by anatomic region instead of by day.
+    /// </summary>
+    private readonly MediaBaseAnatomicCollection _sequences;
+    private readonly List<IMediaFrameModel> _exposures;
+
+    /// <summary>
+    /// The getters return the backing lists themselves, not copies, so changes made through them
+    /// stay in the collection.
+    /// </summary>
+    public List<IPlaceholderModel> PlaceholdersWithLayoutConstraints => _placeholdersWithLayoutConstraints;
+
+    public List<IMediaFrameModel> FramesWithLayoutConstraints => _framesWithLayoutConstraints;
+
+    public List<IMediaFrameModel> Opgs => _opgs;
+
+    public List<IMediaFrameModel> Ceph => _ceph;
+
+    public MediaBaseTimeCollection<OralCavityGroup> Xrays => _xrays;
+
+    public List<IMediaFrameModel> Tsa => _tsa;
+
+    public MediaBaseTimeCollection<OralCavityGroup> Photos => _photos;
+
+    public MediaBaseTimeCollection<OralCavityGroup> BiteWings => _biteWings;
+
+    public List<IMediaFrameModel> Volumes => _volumes;
+
+    public MediaBaseAnatomicCollection Sequences => _sequences;
+
+    public List<IMediaFrameModel> Exposures => _exposures;
+}

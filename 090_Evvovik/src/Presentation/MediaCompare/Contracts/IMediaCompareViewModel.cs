@@ -1,0 +1,23 @@
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using Evvovik.Business.MediaCompare.Contracts;
+using VelnoLin.Presentation.Model.Contracts.MediaFrame;
+
+namespace Evvovik.Presentation.MediaCompare.Contracts
+{
+    /// <summary>
+    /// View model of the compare desk view: the frame view models of its model's frames.
+    /// </summary>
+    public interface IMediaCompareViewModel : INotifyPropertyChanged
+    {
+        /// <summary>
+        /// Raised after <see cref="MediaFrames"/> was synchronized with the model's frames.
+        /// </summary>
+        event EventHandler MediaFramesChanged;
+
+        IMediaCompareModel Model { get; }
+
+        ReadOnlyObservableCollection<IMediaFrameViewModel> MediaFrames { get; }
+    }
+}

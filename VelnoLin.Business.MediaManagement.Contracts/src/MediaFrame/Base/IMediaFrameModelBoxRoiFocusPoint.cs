@@ -1,0 +1,16 @@
+using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+
+namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
+{
+    /// <summary>
+    /// A volume frame whose focus point lies in a box region of interest of the volume;
+    /// synchronizers and mappers replace its focus point.
+    /// </summary>
+    public interface IMediaFrameModelBoxRoiFocusPoint : IMediaFrameModel
+    {
+        new IOwsFocusPoint FocusPoint { get; set; }
+
+        IVolumeModel Volume { get; }
+    }
+}

@@ -1,7 +1,0 @@
-
-namespace VelnoLin.Business.MediaManagement.Contracts.MediaSession
-{
-    public interface IStackLayoutTemplate
-    {
-    }
-}

@@ -1,0 +1,23 @@
+using System;
+using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Presentation.Model.Contracts.IDataTypes;
+using VelnoLin.Presentation.Model.Contracts.MediaFrame;
+using VelnoLin.Presentation.Model.MediaFrame.Base;
+using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
+
+namespace VelnoLin.Presentation.Model.MediaFrame
+{
+    /// <summary>
+    /// The view model of a frame that shows the panorama of a volume along its panorama curve; its
+    /// focus point lies in the curve's region.
+    /// </summary>
+    public class MediaFrameVolPanoramaViewModel : MediaFrameVolProjectionViewModelBase, IMediaFrameVolPanoramaViewModel
+    {
+        public MediaFrameVolPanoramaViewModel(Func<IVolumeModelAdapter> volumeModelAdapterFactory, ILoggerService loggerService,
+            INotifyPropertyChangedTalkThroughListener notifyPropertyChangedTalkThroughListener,
+            INotifyPropertyChangedListener mediaRootPropertyChangedListener)
+            : base(volumeModelAdapterFactory, loggerService, notifyPropertyChangedTalkThroughListener, mediaRootPropertyChangedListener)
+        {
+        }
+    }
+}

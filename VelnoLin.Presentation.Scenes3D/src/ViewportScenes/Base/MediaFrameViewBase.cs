@@ -1,0 +1,57 @@
+// Stand-in for the viewport scene base of the 3D scene views: the real views render the frame's
+// content in a WPF Viewport3D with the platform's renderer. This one shows a plain (empty)
+// Viewport3D and keeps the frame's view model in step with the view: its size, and the mouse
+// input it hands to the frame's interactors.
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media.Media3D;
+using VelnoLin.Presentation.Model.Contracts.MediaFrame;
+using VelnoLin.Presentation.Model.MediaFrame.Base;
+
+namespace VelnoLin.Presentation.Scenes3D.ViewportScenes.Base
+{
+    /// <summary>
+    /// The base of the views of one media frame. The frame's view model is the DataContext.
+    /// </summary>
+    public class MediaFrameViewBase : UserControl
+    {
+        public MediaFrameViewBase()
+        {
+            Viewport = new Viewport3D { ClipToBounds = true };
+            Content = Viewport;
+            Focusable = true;
+            SizeChanged += OnSizeChanged;
+        }
+
+        /// <summary>The viewport the scene is shown in.</summary>
+        public Viewport3D Viewport { get; }
+
+        /// <summary>The view model of the frame shown (the DataContext).</summary>
+        public IMediaFrameViewModel ViewModel => DataContext as IMediaFrameViewModel;
+
+        protected override void OnMouseWheel(MouseWheelEventArgs e)
+        {
+            base.OnMouseWheel(e);
+            if (!e.Handled && ViewModel is MediaFrameViewModelBase viewModel)
+                e.Handled = viewModel.HandleMouseWheel(e.GetPosition(this), e.Delta);
+        }
+
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonDown(e);
+            if (!e.Handled && ViewModel is MediaFrameViewModelBase viewModel)
+                e.Handled = viewModel.HandleMouseLeftButtonDown(e.GetPosition(this), e.ClickCount);
+        }
+
+        private void OnSizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            var viewModel = ViewModel;
+            if (viewModel == null || e.NewSize.Width <= 0 || e.NewSize.Height <= 0)
+                return;
+
+            viewModel.Width = e.NewSize.Width;
+            viewModel.Height = e.NewSize.Height;
+        }
+    }
+}
