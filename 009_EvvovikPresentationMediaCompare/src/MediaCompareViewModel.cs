@@ -20,12 +20,15 @@ using VelnoLin.Presentation.Model.Contracts.MediaFrame;
 using VelnoLin.Presentation.Model.Contracts.PrioritizedItems;
 using VelnoLin.Presentation.Model.Interaction;
 using VelnoLin.Resources.Properties;
+using VelnoLin.Tools.Exceptions;
+using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using VelnoLin.Tools.Types;
 using Evvovik.Business.MediaCompare.Contracts;
+using IMediaCompareModel = Evvovik.Business.MediaCompare.Contracts.IMediaCompareModel;
 using Evvovik.MediaCompare.Resources.Properties;
 using Evvovik.Presentation.MediaCompare.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
@@ -125,12 +128,12 @@ namespace Evvovik.Presentation.MediaCompare
 
         public ICommand RemoveSelectedMeasurementCommand { get; }
 
-        public new bool CanAdd(IEnumerable<MediaSummaryExtensions.MediaSummaryContainer.Types.IMediaSummaryContainer> items)
+        public new bool CanAdd(IEnumerable<VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types.IMediaSummaryContainer> items)
         {
             return base.Model.CanAdd(items);
         }
 
-        public new void Add(IEnumerable<MediaSummaryExtensions.MediaSummaryContainer.Types.IMediaSummaryContainer> items)
+        public new void Add(IEnumerable<VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types.IMediaSummaryContainer> items)
         {
             try
             {

@@ -2,6 +2,7 @@ namespace Evvovik.Presentation.Imaging3D;
 
 using System;
 using System.Windows;
+using VelnoLin.Tools.Extensions;
 using Business.Imaging3D;
 using Business.Imaging3D.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
@@ -113,7 +114,7 @@ public class Imaging3DModule : OwsModuleBase
 
         // The AP/PA disabled tooltip is fixed once, at initialization, from the ceph projection
         // type. A later configuration change does not update it.
-        var disabledChangeViewToApPaTooltip = string.Format(Resources.Tooltip_DisabledChangeViewToApPaWidget, this._configuration.CephProjectionType == CephProjectionType.AnteroPosteriorProjection ? MFTypeResources.Label_Ceph_Frontal_AP : MFTypeResources.Label_Ceph_Frontal_PA);
+        var disabledChangeViewToApPaTooltip = string.Format(Resources.Tooltip_DisabledChangeViewToApPaWidget, this._configuration.CephProjectionType == CephProjectionType.AP ? MFTypeResources.Label_Ceph_Frontal_AP : MFTypeResources.Label_Ceph_Frontal_PA);
 
         // All five view-switching widgets share "DefaultGroup" on the toolbar.
         container.RegisterCommandWidget<ChangeViewToGalaxisWidget>(ToolbarRegistrationCategory.All, WidgetCategories.Categorized, UIResources.Icon_3DView, null, Resources.Tooltip_EnabledChangeViewToGalaxisWidget, Resources.Tooltip_DisabledChangeViewToGalaxisWidget, true, "DefaultGroup");

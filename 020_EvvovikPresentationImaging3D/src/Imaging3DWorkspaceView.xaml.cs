@@ -6,6 +6,7 @@ using System.Windows.Threading;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Presentation.Common.Rendering;
 using VelnoLin.Shell.Contracts.Layout;
+using VelnoLin.Tools.Extensions.Mixins;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged;
 using Evvovik.Business.Imaging3D.Contracts;
 using Evvovik.Presentation.Imaging3D.Contracts;

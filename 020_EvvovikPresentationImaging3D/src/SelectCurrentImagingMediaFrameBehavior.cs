@@ -1,6 +1,7 @@
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
 using VelnoLin.Tools;
+using VelnoLin.Tools.Extensions;
 using Evvovik.Presentation.Imaging3D.Contracts;
 using System.Windows;
 using System.Windows.Input;

@@ -21,6 +21,7 @@ using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
 using VelnoLin.Tools.Extensions.RuleEvaluation;
+using VelnoLin.Tools.Extensions;
 using WidgetResources = VelnoLin.Shell.Resources.Properties.WidgetResources;
 
 namespace Evvovik.Presentation.Reporting

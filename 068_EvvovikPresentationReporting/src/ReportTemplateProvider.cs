@@ -32,14 +32,14 @@ namespace Evvovik.Presentation.Reporting
 
         private static readonly Dictionary<ReportTypes, string> _supportedTypes = new Dictionary<ReportTypes, string>
         {
-            { ReportTypes.SingleImage, SINGLE_IMAGE_REPORT_URI },
-            { ReportTypes.MultiImage, MULTI_IMAGE_REPORT_URI }
+            { ReportTypes.SingleImageReport, SINGLE_IMAGE_REPORT_URI },
+            { ReportTypes.MultiImageReport, MULTI_IMAGE_REPORT_URI }
         };
 
         private static readonly Dictionary<ReportStyles, Tuple<string, string, string>> _supportedStyles = new Dictionary<ReportStyles, Tuple<string, string, string>>
         {
             { ReportStyles.Default, new Tuple<string, string, string>(DEFAULT_STYLE_URI, DEFAULT_HEADER_URI, DEFAULT_FOOTER_URI) },
-            { ReportStyles.Dicom, new Tuple<string, string, string>(DICOM_STYLE_URI, DICOM_HEADER_URI, DICOM_FOOTER_URI) }
+            { ReportStyles.DICOM, new Tuple<string, string, string>(DICOM_STYLE_URI, DICOM_HEADER_URI, DICOM_FOOTER_URI) }
         };
 
         private static readonly Dictionary<ReportStyles, ReportFormatStyleData> _styles = new Dictionary<ReportStyles, ReportFormatStyleData>();
@@ -47,7 +47,7 @@ namespace Evvovik.Presentation.Reporting
         private static IReportDocument GetTemplate(ReportTypes reportType, ReportStyles reportStyle)
         {
             // The document is read by the enum member name, for example key "SingleImage" for
-            // ReportTypes.SingleImage. A missing or different-typed entry throws
+            // ReportTypes.SingleImageReport. A missing or different-typed entry throws
             // OwsReportException.
             if (!(Load<ResourceDictionary>(_supportedTypes[reportType])[reportType.ToString()] is ReportDocument document))
             {

@@ -1,11 +1,9 @@
 namespace Evvovik.Imaging3D
 {
     using VelnoLin.Business.Model.Contracts.Events;
-    using VelnoLin.Business.Model.Contracts.ViewModels;
     using VelnoLin.Presentation.Common.Contracts;
     using VelnoLin.Presentation.Common.Contracts.Commands;
     using System.Collections.Generic;
-    using VelnoLin.Presentation.Common.ContextMenu.Commands;
     using VelnoLin.Presentation.Common.Contracts.ContextMenu;
     using System.Windows;
     using VelnoLin.Presentation.Model.Contracts.MediaFrame;
@@ -30,7 +28,6 @@ namespace Evvovik.Imaging3D
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
     using VelnoLin.Tools.Extensions;
     using VelnoLin.Presentation.Model.Contracts.PrioritizedItems;
-    using VelnoLin.Presentation.Model.Contracts.Queue;
     using VelnoLin.Resources.Properties;
     using System;
     using System.Linq;

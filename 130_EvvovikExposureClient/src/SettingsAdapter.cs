@@ -13,6 +13,7 @@ using VelnoLin.Shell.Contracts.Settings;
 using VelnoLin.Shell.Settings;
 
 using VelnoLin.Tools;
+using Evvovik.Exposure.Client.Viewsets.Configuration;
 
 using Evvovik.Exposure.Resources.Properties;
 

@@ -23,6 +23,11 @@ namespace Evvovik.Business.Reporting.Contracts
         PageOrientation SelectedPageOrientation { get; set; }
 
         /// <summary>
+        /// Whether the printout hides the patient's identity.
+        /// </summary>
+        bool IsPatientInfoAnonymized { get; set; }
+
+        /// <summary>
         /// The rendered preview document.
         /// </summary>
         FixedDocumentSequence PrintDocument { get; }

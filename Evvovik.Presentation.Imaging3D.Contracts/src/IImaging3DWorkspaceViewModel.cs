@@ -1,4 +1,5 @@
 using System;
+using Evvovik.Business.Imaging3D.Contracts;
 
 namespace Evvovik.Presentation.Imaging3D.Contracts
 {
@@ -7,5 +8,7 @@ namespace Evvovik.Presentation.Imaging3D.Contracts
     /// </summary>
     public interface IImaging3DWorkspaceViewModel : IDisposable
     {
+        /// <summary>The 3D workspace shown; the view tells it which view shows it.</summary>
+        IImaging3DWorkspace Model { get; }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using VelnoLin.Business.UserManagement.Contracts;
+using VelnoLin.Tools;
 
 namespace VelnoLin.Business.PatientManagement.Contracts
 {
@@ -20,6 +22,22 @@ namespace VelnoLin.Business.PatientManagement.Contracts
         IEditableValue<bool> IsCardIdExternal { get; }
 
         IEditableValue<IUserEditModel> AttendingDoctor { get; }
+
+        IEditableValue<Sex> Gender { get; }
+
+        IEditableValue<string> BirthPlace { get; }
+
+        IEditableValue<string> InsuranceNumber { get; }
+
+        /// <summary>
+        /// The patient's photo as encoded image data (null: none).
+        /// </summary>
+        IEditableValue<MemoryStream> PatientImage { get; }
+
+        /// <summary>
+        /// Takes all values from <paramref name="patient"/>, which then count as unchanged.
+        /// </summary>
+        void InitializeFrom(IPatientModel patient);
 
         /// <summary>
         /// One value of the patient being edited.

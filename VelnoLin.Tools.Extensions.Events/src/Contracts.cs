@@ -23,7 +23,10 @@ namespace VelnoLin.Tools.Extensions.Events.Contracts
         UIThread,
 
         /// <summary>On a thread-pool thread.</summary>
-        BackgroundThread
+        BackgroundThread,
+
+        /// <summary>On the UI thread, before Publish returns (the publisher waits for it).</summary>
+        DispatchedWait
     }
 
     /// <summary>

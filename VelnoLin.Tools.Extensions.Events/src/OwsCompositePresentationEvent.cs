@@ -149,7 +149,7 @@ namespace VelnoLin.Tools.Extensions.Events
                 throw new ArgumentNullException(nameof(action));
             }
 
-            if (threadOption == OwsThreadOption.UIThread && SynchronizationContext == null)
+            if ((threadOption == OwsThreadOption.UIThread || threadOption == OwsThreadOption.DispatchedWait) && SynchronizationContext == null)
             {
                 // Without a UI context (tests, services) the subscriber runs on the publisher's thread.
                 threadOption = OwsThreadOption.PublisherThread;
@@ -252,6 +252,16 @@ namespace VelnoLin.Tools.Extensions.Events
             {
                 case OwsThreadOption.BackgroundThread:
                     return Task.Run(() => action(payload));
+                case OwsThreadOption.DispatchedWait:
+                    try
+                    {
+                        _synchronizationContext.Send(_ => action(payload), null);
+                        return Task.CompletedTask;
+                    }
+                    catch (Exception exception) when (catchForTask)
+                    {
+                        return Task.FromException(exception);
+                    }
                 case OwsThreadOption.UIThread:
                     var completion = new TaskCompletionSource<object>();
                     _synchronizationContext.Post(_ =>

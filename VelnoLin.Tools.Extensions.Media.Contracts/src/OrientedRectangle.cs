@@ -57,6 +57,9 @@ namespace VelnoLin.Tools.Extensions.Media
 
         public Point3D Center => PointAt(0.5, 0.5);
 
+        /// <summary>A rectangle of the same place and axes.</summary>
+        public OrientedRectangle Copy() => new OrientedRectangle { P = P, U = U, V = V };
+
         public bool Equals(OrientedRectangle other) => P.Equals(other.P) && U.Equals(other.U) && V.Equals(other.V);
 
         public override bool Equals(object obj) => obj is OrientedRectangle other && Equals(other);

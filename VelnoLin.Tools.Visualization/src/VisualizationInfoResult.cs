@@ -1,3 +1,5 @@
+using System.Windows;
+
 namespace VelnoLin.Tools.Visualization
 {
     /// <summary>
@@ -7,10 +9,22 @@ namespace VelnoLin.Tools.Visualization
     public sealed class VisualizationInfoResult
     {
         public VisualizationInfoResult(CompiledCamera camera)
+            : this(camera, Rect.Empty)
+        {
+        }
+
+        public VisualizationInfoResult(CompiledCamera camera, Rect roi)
         {
             Camera = camera;
+            Roi = roi;
         }
 
         public CompiledCamera Camera { get; }
+
+        /// <summary>
+        /// The region of interest of the shown content, in content coordinates; empty when the frame
+        /// does not tell.
+        /// </summary>
+        public Rect Roi { get; }
     }
 }

@@ -33,7 +33,7 @@ using MediaColor = System.Windows.Media.Color;
 
 namespace Evvovik.Presentation.Imaging3D.Layouts
 {
-    internal class EndoLayoutViewModel : Imaging3DLayoutViewModel<IEndoLayout>, IEndoLayoutViewModel
+    internal partial class EndoLayoutViewModel : Imaging3DLayoutViewModel<IEndoLayout>, IEndoLayoutViewModel
     {
         private readonly ILoggerService _loggerService;
         private readonly INotifyPropertyChangedListener _notifyPropertyChangedListener;
@@ -89,7 +89,7 @@ namespace Evvovik.Presentation.Imaging3D.Layouts
             // Requires _originalTransferFunctionModel and _volumeTransparencyMultiplier to be set
             // first. The multiplier 0.15 keeps 15 % of each control point's opacity.
             AdjustEndoTransferfunctionTransparency();
-            _eventAggregator.GetEvent<FocusPointLineThicknessChangedEvent>().Subscribe(OnFocusPointLineThicknessChanged, OwsThreadOption.UiThread);
+            _eventAggregator.GetEvent<FocusPointLineThicknessChangedEvent>().Subscribe(OnFocusPointLineThicknessChanged, OwsThreadOption.UIThread);
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace Evvovik.Business.Reporting.Toolbar
     /// <summary>
     /// Collects the print preview toolbar widgets for the model of the current print media view.
     /// </summary>
-    internal class PrintMediaWidgetCollectPolicy : IWidgetCollectPolicy
+    public class PrintMediaWidgetCollectPolicy : IWidgetCollectPolicy
     {
         private readonly IWidgetCatalog _widgetCatalog;
         private readonly IOwsEventAggregator _eventAggregator;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Presentation.Common;
+using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Presentation.Printing.Contracts;
 using VelnoLin.Shell.Widgets.Contracts;
@@ -14,6 +15,15 @@ namespace Evvovik.Presentation.Reporting.Widgets
     {
         private readonly WidgetVisualizationInfo _visualizationInfo;
         private readonly IPrinterSelectionWidget _printerSelectionWidget;
+
+        public PrinterSelectionWidgetViewModel(IPrinterSelectionWidget printerSelectionWidget, WidgetVisualizationInfo visualizationInfo)
+        {
+            _printerSelectionWidget = printerSelectionWidget;
+            _visualizationInfo = visualizationInfo;
+            Group = string.Empty;
+            AvailablePrinters = printerSelectionWidget.AvailablePrinters.Select(CreatePrinterViewModel).ToList();
+            OpenPrinterPropertiesCommand = new OwsUICommand(printerSelectionWidget.OpenPrinterPropertyDialog, printerSelectionWidget.CanOpenPrinterPropertyDialog);
+        }
 
         public IWidgetModel Model => _printerSelectionWidget;
         

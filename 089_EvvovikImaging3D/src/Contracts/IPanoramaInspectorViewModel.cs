@@ -3,7 +3,7 @@ namespace Evvovik.Imaging3D.Contracts
     using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
     using VelnoLin.Presentation.Common.Contracts;
     using VelnoLin.Presentation.Model.Contracts.MediaFrame;
-    using VelnoLin.Presentation.Model.Contracts.MediaFrame.Base;
+    using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
     using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
     using System.ComponentModel;
     using System.Windows;

@@ -223,6 +223,30 @@ namespace Evvovik.Imaging3D.LayoutProviders
         }
 
         /// <summary>
+        /// Takes over the four frames restored from a session: the ceph projection of this
+        /// layout's orientation and the slice of the orthogonal one. Their focus point lines get
+        /// the configured thickness when the configuration changed since they were stored.
+        /// </summary>
+        public void Restore(IEnumerable<IMediaFrameModel> mediaFrameModels)
+        {
+            var frames = mediaFrameModels?.ToList() ?? new List<IMediaFrameModel>();
+            var isApPa = IsApPa(this.CephOrientation);
+            var isCoronalSlice = this.SliceOrientation.Equals(OrientedRectangle.Coronal);
+
+            this.Perspective3DVolume = RestoredFrames.Find<IMediaFrameVol3DModel>(frames);
+            this.AxialSliceVolume = RestoredFrames.Find<IMediaFrameVolSliceProjection>(frames, type => type is MFTypePlanarSliceAxial);
+            this.CephVolume = RestoredFrames.Find<IMediaFrameVolSliceProjection>(frames,
+                type => isApPa ? type is MFTypePlanarCephFrontal : type is MFTypePlanarCephLateral);
+            this.SliceVolume = RestoredFrames.Find<IMediaFrameVolSliceProjection>(frames,
+                type => isCoronalSlice ? type is MFTypePlanarSliceCoronal : type is MFTypePlanarSliceSagittal);
+
+            if (this.AxialSliceVolume != null && this.SliceVolume != null && this.FocusPointLineThicknessUpdateNecessary(this.AxialSliceVolume))
+            {
+                this.UpdateAnnotationsOnLineThicknessChanged();
+            }
+        }
+
+        /// <summary>
         /// Both frames must have been created, since their Annotations are read without a null
         /// check; only these two carry focus-point markers.
         /// </summary>

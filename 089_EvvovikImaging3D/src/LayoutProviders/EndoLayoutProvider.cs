@@ -144,6 +144,26 @@ namespace Evvovik.Imaging3D.LayoutProviders
         #region Private Methods 
 
         /// <summary>
+        /// Takes over the four frames restored from a session. Their focus point lines get the
+        /// configured thickness when the configuration changed since they were stored.
+        /// </summary>
+        public void Restore(IEnumerable<IMediaFrameModel> mediaFrameModels)
+        {
+            var frames = mediaFrameModels?.ToList() ?? new List<IMediaFrameModel>();
+            Perspective3DVolume = RestoredFrames.Find<IMediaFrameVol3DModel>(frames);
+            SidexisAxialSliceVolume = RestoredFrames.Find<ISidexisMediaFrameSlice>(frames, type => type is MFTypePlanarSliceAxial);
+            AxialSliceVolume = SidexisAxialSliceVolume;
+            CoronalSliceVolume = RestoredFrames.Find<ISidexisMediaFrameSlice>(frames, type => type is MFTypePlanarSliceCoronal);
+            SagittalSliceVolume = RestoredFrames.Find<ISidexisMediaFrameSlice>(frames, type => type is MFTypePlanarSliceSagittal);
+
+            if (AxialSliceVolume != null && CoronalSliceVolume != null && SagittalSliceVolume != null
+                && FocusPointLineThicknessUpdateNecessary(AxialSliceVolume))
+            {
+                UpdateAnnotationsOnLineThicknessChanged();
+            }
+        }
+
+        /// <summary>
         /// Update FocusLine Thickness for annotations
         /// </summary>
         private void UpdateAnnotationsOnLineThicknessChanged()

@@ -183,6 +183,41 @@ namespace Evvovik.Imaging3D.LayoutProviders
         }
 
         /// <summary>
+        /// Takes over the six frames restored from a session and rebuilds the spline computation
+        /// from the volume's panorama curve (the restored frames already carry their
+        /// annotations). The focus point lines get the configured thickness when the configuration
+        /// changed since they were stored.
+        /// </summary>
+        public void Restore(IEnumerable<IMediaFrameModel> mediaFrameModels)
+        {
+            var frames = mediaFrameModels?.ToList() ?? new List<IMediaFrameModel>();
+            this.Perspective3DVolume = RestoredFrames.Find<IMediaFrameVol3DModel>(frames);
+            this.PanoramaInspector = RestoredFrames.Find<IMediaFramePanoramaInspectorModel>(frames);
+            this.PanoramaVolume = RestoredFrames.Find<IMediaFrameVolPanoramaModel>(frames);
+            this.TsaVolume = RestoredFrames.Find<IMediaFrameVolSliceCurvedModel>(frames, type => type is MFTypePlanarSliceTsa);
+            this.LsaVolume = RestoredFrames.Find<IMediaFrameVolSliceCurvedModel>(frames, type => type is MFTypePlanarSliceLsa);
+            this.AxialSliceVolume = RestoredFrames.Find<IMediaFrameVolSliceProjection>(frames, type => type is MFTypePlanarSliceAxial);
+
+            if (this.AxialSliceVolume != null)
+            {
+                this.InitializeSplineComputation();
+
+                if (this.FocusPointLineThicknessUpdateNecessary(this.AxialSliceVolume))
+                {
+                    this.UpdateFocuspointLineThicknessForAnnotations(this.AxialSliceVolume.Annotations);
+                    if (this.TsaVolume != null)
+                    {
+                        this.UpdateFocuspointLineThicknessForAnnotations(this.TsaVolume.Annotations);
+                    }
+                    if (this.LsaVolume != null)
+                    {
+                        this.UpdateFocuspointLineThicknessForAnnotations(this.LsaVolume.Annotations);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// Widget annotations are left in place; every other annotation of type T is removed. The
         /// list is copied with ToList first, so the annotation collection is not changed while it
         /// is being enumerated.

@@ -163,6 +163,25 @@ internal sealed class MprLayoutProvider : LayoutProviderBase,
 
 
     /// <summary>
+    /// Takes over the four frames restored from a session. Their focus point lines get the
+    /// configured thickness when the configuration changed since they were stored.
+    /// </summary>
+    public void Restore( IEnumerable<IMediaFrameModel> mediaFrameModels )
+    {
+        var frames = mediaFrameModels?.ToList() ?? new List<IMediaFrameModel>();
+        Perspective3DVolume = RestoredFrames.Find<IMediaFrameVol3DModel>( frames );
+        AxialSliceVolume = RestoredFrames.Find<IMediaFrameVolSliceProjection>( frames, type => type is MFTypePlanarSliceAxial );
+        CoronalSliceVolume = RestoredFrames.Find<IMediaFrameVolSliceProjection>( frames, type => type is MFTypePlanarSliceCoronal );
+        SagittalSliceVolume = RestoredFrames.Find<IMediaFrameVolSliceProjection>( frames, type => type is MFTypePlanarSliceSagittal );
+
+        if ( AxialSliceVolume != null && CoronalSliceVolume != null && SagittalSliceVolume != null
+             && FocusPointLineThicknessUpdateNecessary( AxialSliceVolume ) )
+        {
+            UpdateAnnotationsOnLineThicknessChanged();
+        }
+    }
+
+    /// <summary>
     /// Each slice frame must already exist, since its annotations are read without a null check.
     /// </summary>
     private void UpdateAnnotationsOnLineThicknessChanged()

@@ -1,6 +1,6 @@
 using VelnoLin.Fundamentals.Contracts;
 
-namespace Evvovik.PatientManagement.Contracts
+namespace Evvovik.PatientManagement
 {
     /// <summary>
     /// The reasons that keep a patient from being shown, edited or saved, shared by every patient

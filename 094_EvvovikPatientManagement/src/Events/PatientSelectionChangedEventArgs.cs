@@ -34,6 +34,11 @@ namespace Evvovik.PatientManagement.Events
 		}
 
 		/// <summary>
+		/// The new patient (<see cref="NewPatient"/>).
+		/// </summary>
+		public IPatientModel NewUserModel => _newPatient;
+
+		/// <summary>
 		/// Initializes a new instance of the <see cref="PatientSelectionChangedEventArgs" /> class.
 		/// </summary>
 		/// <param name="newPatient">The new patient.</param>

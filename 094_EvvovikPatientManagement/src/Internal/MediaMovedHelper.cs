@@ -10,6 +10,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Tools;
+using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.ActionQuery;
 
 namespace Evvovik.PatientManagement.Internal

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using VelnoLin.Business.PatientManagement.Contracts.Configuration;
 using IHipaaConfigurationWriter = Evvovik.Sidexis.Business.Common.Contracts.Configuration.PatientManagement.IHipaaConfigurationWriter;
+using HipaaConfigData = Evvovik.Sidexis.Business.Common.Contracts.Configuration.PatientManagement.HipaaConfigData;
 using VelnoLin.Presentation.Common;
 
 namespace Evvovik.PatientManagement.ViewModel

@@ -20,6 +20,12 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Widgets
 
         public const string OpenTransferFunctionEditor = nameof(OpenTransferFunctionEditor);
 
+        public const string PrintPreview_AnonymizedPatientInfo = nameof(PrintPreview_AnonymizedPatientInfo);
+
+        public const string PrintPreview_FitToWholePage = nameof(PrintPreview_FitToWholePage);
+
+        public const string PrintPreview_FitToWidth = nameof(PrintPreview_FitToWidth);
+
         public const string PrintPreview_PrinterSelection = nameof(PrintPreview_PrinterSelection);
 
         public const string PrintPreview_PrinterSettings = nameof(PrintPreview_PrinterSettings);

@@ -131,5 +131,20 @@ namespace Evvovik.Reporting.Resources.Properties
         {
             get { return ResourceManager.GetString("ToolTip_DisabledAnonymizedPatientInfoWidget", resourceCulture); }
         }
+
+        public static string ErrorRenderSize
+        {
+            get { return ResourceManager.GetString("ErrorRenderSize", resourceCulture); }
+        }
+
+        public static string PrintError_PrintSystemException
+        {
+            get { return ResourceManager.GetString("PrintError_PrintSystemException", resourceCulture); }
+        }
+
+        public static string PrintErrorGeneral
+        {
+            get { return ResourceManager.GetString("PrintErrorGeneral", resourceCulture); }
+        }
     }
 }

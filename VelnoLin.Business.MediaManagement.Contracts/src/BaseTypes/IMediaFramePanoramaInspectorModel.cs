@@ -7,5 +7,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.BaseTypes
     /// </summary>
     public interface IMediaFramePanoramaInspectorModel : IMediaFrameVolProjection
     {
+        /// <summary>The region of the volume's panorama curve, the one the frame shows unless another is set; null before there is one.</summary>
+        PanoramaRegion DefaultPanoramaRegion { get; }
     }
 }

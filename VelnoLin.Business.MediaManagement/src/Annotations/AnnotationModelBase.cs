@@ -11,6 +11,7 @@ namespace VelnoLin.Business.MediaManagement.Annotations
     public abstract class AnnotationModelBase : NotifyPropertyChangedBase, IAnnotationModel
     {
         private bool _isHidden;
+        private bool _isSelected;
 
         protected AnnotationModelBase()
         {
@@ -24,6 +25,12 @@ namespace VelnoLin.Business.MediaManagement.Annotations
         {
             get { return _isHidden; }
             set { CompareSetRaiseProperty(ref _isHidden, value); }
+        }
+
+        public bool IsSelected
+        {
+            get { return _isSelected; }
+            set { CompareSetRaiseProperty(ref _isSelected, value); }
         }
 
         /// <summary>

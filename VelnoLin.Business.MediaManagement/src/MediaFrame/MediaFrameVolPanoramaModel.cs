@@ -26,6 +26,9 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
 
         public override VolumeProjectionType ProjectionType => VolumeProjectionType.Panorama;
 
+        /// <summary>The region of the volume's panorama curve; null before a volume with a panorama curve is shown.</summary>
+        public PanoramaRegion DefaultPanoramaRegion => _defaultPanoramaRegion;
+
         /// <summary>The region the frame shows; null before a volume with a panorama curve is shown.</summary>
         public PanoramaRegion PanoramaRegion
         {
@@ -79,6 +82,7 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
             var oldRegion = _defaultPanoramaRegion;
             _defaultPanoramaRegion = region;
             OnDefaultPanoramaRegionChanged(oldRegion, region);
+            RaisePropertyChanged(nameof(DefaultPanoramaRegion));
         }
     }
 }

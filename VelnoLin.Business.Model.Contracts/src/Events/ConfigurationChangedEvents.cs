@@ -29,5 +29,10 @@ namespace VelnoLin.Business.Model.Contracts.Events
         }
 
         public HipaaConfiguration NewConfiguration { get; }
+
+        /// <summary>
+        /// The configuration in force (<see cref="NewConfiguration"/>).
+        /// </summary>
+        public HipaaConfiguration HipaaConfiguration => NewConfiguration;
     }
 }

@@ -72,6 +72,11 @@ namespace VelnoLin.Resources.Properties
             get { return ResourceManager.GetString("ConfirmPartialRestoreDueToInsufficientMemory", resourceCulture); }
         }
 
+        public static string NotEnoughMemoryToOpenMedia
+        {
+            get { return ResourceManager.GetString("NotEnoughMemoryToOpenMedia", resourceCulture); }
+        }
+
         public static string ConfirmPartialRestoreDueToMovedMedia
         {
             get { return ResourceManager.GetString("ConfirmPartialRestoreDueToMovedMedia", resourceCulture); }

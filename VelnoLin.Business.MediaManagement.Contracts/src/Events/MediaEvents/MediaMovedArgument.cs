@@ -15,5 +15,16 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Events.MediaEvents
         public Guid NewPatient { get; set; }
 
         public Guid PreviousPatient { get; set; }
+
+        /// <summary>
+        /// The patient the media were moved from (<see cref="OldPatient"/>, else
+        /// <see cref="PreviousPatient"/>).
+        /// </summary>
+        public Guid SourcePatientGuid => OldPatient != Guid.Empty ? OldPatient : PreviousPatient;
+
+        /// <summary>
+        /// The patient the media were moved to (<see cref="NewPatient"/>).
+        /// </summary>
+        public Guid DestinationPatientGuid => NewPatient;
     }
 }

@@ -10,5 +10,10 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Events.MediaEvents
         public Guid Guid { get; set; }
 
         public Guid? PatientGuid { get; set; }
+
+        /// <summary>
+        /// The medium (<see cref="Guid"/>).
+        /// </summary>
+        public Guid MediumGuid => Guid;
     }
 }

@@ -461,7 +461,7 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
 
         public VisualizationInfoResult TryGetVisualizationInfo()
         {
-            return MediaRoot == null ? null : new VisualizationInfoResult(Camera);
+            return MediaRoot == null ? null : new VisualizationInfoResult(Camera, new Rect(ContentSize));
         }
 
         /// <summary>True once a stored view state was applied to this frame.</summary>

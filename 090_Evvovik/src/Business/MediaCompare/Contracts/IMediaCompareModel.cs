@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 
 namespace Evvovik.Business.MediaCompare.Contracts
@@ -22,5 +24,10 @@ namespace Evvovik.Business.MediaCompare.Contracts
         /// Called by the view once the frames it shows are laid out.
         /// </summary>
         Action VisibleElementsChanged { get; }
+
+        /// <summary>
+        /// Adds the media as new frames; throws when the workspace cannot take them (see CanAdd).
+        /// </summary>
+        void Add(IEnumerable<IMediaSummaryContainer> media);
     }
 }

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Evvovik.Business.MediaCompare.Contracts;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
 
 namespace Evvovik.Presentation.MediaCompare.Contracts
@@ -19,5 +21,15 @@ namespace Evvovik.Presentation.MediaCompare.Contracts
         IMediaCompareModel Model { get; }
 
         ReadOnlyObservableCollection<IMediaFrameViewModel> MediaFrames { get; }
+
+        /// <summary>
+        /// Whether the model takes the media (dropped or opened into the compare desk).
+        /// </summary>
+        bool CanAdd(IEnumerable<IMediaSummaryContainer> items);
+
+        /// <summary>
+        /// Adds the media to the model; failures are reported to the user, not thrown.
+        /// </summary>
+        void Add(IEnumerable<IMediaSummaryContainer> items);
     }
 }

@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Threading.Tasks;
+using Evvovik.HomeScreen.Reminder;
+using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Reminder;
+using VelnoLin.Business.Model.Contracts.Configuration;
+using VelnoLin.Data.Notifications.Dto.V1.Reminder;
+using VelnoLin.Services.Notifications.Contract;
+using Xunit;
+using HomeScreenTexts = Evvovik.HomeScreen.Resources.Properties.Resources;
+
+namespace Business.Tests
+{
+    /// <summary>
+    /// The home screen module's shared reminder list (part 088): the standard reminders it keeps in the global
+    /// configuration, saving with notification of the other workstations, and marking a reminder done.
+    /// </summary>
+    public class HomeScreenModuleReminderTests
+    {
+        [Fact]
+        public void AddNeededReminders_AddsTheThreeStandardRemindersOnceAndStoresOnlyWhenSomethingChanged()
+        {
+            var configuration = new ReminderStore();
+            var model = CreateModel(configuration, new RecordingSendingManager(), new List<Reminder>());
+
+            model.AddNeededRemindersIfNecessary();
+
+            Assert.Equal(new[] { "DataBackup", "ConstancyTest", "MonitorConstancy" }, model.ReminderList.Select(reminder => reminder.Key));
+            var constancyTest = model.ReminderList.Single(reminder => reminder.Key == "ConstancyTest");
+            Assert.Equal(28, constancyTest.IntervalInDays);
+            Assert.True(constancyTest.IsSidexisRestartRequired);
+            Assert.Equal(1, configuration.StoreCount);
+
+            model.AddNeededRemindersIfNecessary();
+
+            Assert.Equal(3, model.ReminderList.Count);
+            Assert.Equal(1, configuration.StoreCount);
+        }
+
+        [Fact]
+        public void AddNeededReminders_RenamesStandardRemindersAndForcesRestartForTheConstancyTest()
+        {
+            var configuration = new ReminderStore();
+            var reminders = new List<Reminder>
+            {
+                new Reminder { Key = "DataBackup", Name = "old name" },
+                new Reminder { Key = "ConstancyTest", Name = HomeScreenTexts.ConstancyTest, IsSidexisRestartRequired = false },
+                new Reminder { Key = "MonitorConstancy", Name = HomeScreenTexts.MonitorConstancy },
+                new Reminder { Name = "user reminder" }
+            };
+            var model = CreateModel(configuration, new RecordingSendingManager(), reminders);
+
+            model.AddNeededRemindersIfNecessary();
+
+            Assert.Equal(4, model.ReminderList.Count);
+            Assert.Equal(HomeScreenTexts.DataBackup, reminders[0].Name);
+            Assert.True(reminders[1].IsSidexisRestartRequired);
+            Assert.Equal("user reminder", reminders[3].Name);
+            Assert.Equal(1, configuration.StoreCount);
+        }
+
+        [Fact]
+        public void SaveConfiguration_StoresTheListAndTellsAllInstances()
+        {
+            var configuration = new ReminderStore();
+            var sender = new RecordingSendingManager();
+            var reminders = new List<Reminder> { new Reminder { Name = "Backup tapes" } };
+            var model = CreateModel(configuration, sender, reminders);
+
+            model.SaveConfiguration();
+
+            Assert.Same(reminders, configuration.Stored.ReminderCollection);
+            var notification = Assert.IsType<ReminderUpdatedNotification>(Assert.Single(sender.Requests).Notification);
+            Assert.Equal(NotificationScope.GlobalInstanceGuid, notification.ClientGuid);
+        }
+
+        [Fact]
+        public void SetToDone_MovesTheDateByTheIntervalFromNowAndCopiesItOntoTheStoredEntriesOfThatName()
+        {
+            var configuration = new ReminderStore();
+            var stored = new Reminder { Name = "Check sensor", IntervalInDays = 7, ReminderDate = new DateTime(2020, 1, 1) };
+            var other = new Reminder { Name = "Other", IntervalInDays = 3, ReminderDate = new DateTime(2020, 1, 1) };
+            var model = CreateModel(configuration, new RecordingSendingManager(), new List<Reminder> { stored, other });
+            var shown = new Reminder { Name = "Check sensor", IntervalInDays = 7, ReminderDate = new DateTime(2020, 1, 1) };
+            var reminderModel = new ReminderModel(shown, model, null, null, null);
+
+            var before = DateTime.Now;
+            reminderModel.SetToDone();
+
+            Assert.InRange(stored.ReminderDate.Value, before.AddDays(7), DateTime.Now.AddDays(7));
+            Assert.Equal(new DateTime(2020, 1, 1), other.ReminderDate);
+            Assert.Equal(1, configuration.StoreCount);
+        }
+
+        /// <summary>
+        /// The model's constructor also registers its settings page (a view of the shell); the model is made
+        /// without it and given the collaborators and list the constructor would have set.
+        /// </summary>
+        private static ReminderConfigurationModel CreateModel(ReminderStore configuration, RecordingSendingManager sender, List<Reminder> reminders)
+        {
+            var model = (ReminderConfigurationModel)FormatterServices.GetUninitializedObject(typeof(ReminderConfigurationModel));
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            typeof(ReminderConfigurationModel).GetField("_owsConfiguration", flags).SetValue(model, configuration);
+            typeof(ReminderConfigurationModel).GetField("_notificationSendingManager", flags).SetValue(model, sender);
+            typeof(ReminderConfigurationModel).GetField("reminderList", flags).SetValue(model, reminders);
+            return model;
+        }
+
+        private sealed class ReminderStore : IOwsCategorizedConfiguration
+        {
+            public ReminderConfiguration Stored { get; private set; }
+
+            public int StoreCount { get; private set; }
+
+            public T LoadGlobalConfigurationFor<T>() where T : class, IVersionableConfiguration => Stored as T;
+
+            public void StoreGlobalConfigurationFor<T>(T configuration) where T : class, IVersionableConfiguration
+            {
+                StoreCount++;
+                Stored = configuration as ReminderConfiguration;
+            }
+
+            public T LoadStationSpecificConfigurationFor<T>() where T : class, IVersionableConfiguration => throw new NotSupportedException();
+            public void StoreStationSpecificConfigurationFor<T>(T configuration) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+            public void StoreGlobalConfigurationFor(Stream data, string key) => throw new NotSupportedException();
+            public void StoreStationSpecificConfigurationFor(Stream data, string key) => throw new NotSupportedException();
+            public Stream TryLoadGlobalConfigurationFor(string key) => throw new NotSupportedException();
+            public Stream TryLoadStationSpecificConfigurationFor(string key) => throw new NotSupportedException();
+            public Task<T> LoadGlobalConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+            public Task<T> LoadStationSpecificConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+            public Task<bool> ExistsGlobalConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+            public Task StoreGlobalConfigurationForAsync<T>(T configuration, CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+            public Task StoreStationSpecificConfigurationAsync<T>(T configuration, CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+        }
+
+        private sealed class RecordingSendingManager : INotificationSendingManager
+        {
+            public List<PublishNotificationRequest> Requests { get; } = new List<PublishNotificationRequest>();
+
+            public Guid ClientGuid => Guid.Empty;
+
+            public string ServerAddressId => string.Empty;
+
+            public void Initialize()
+            {
+            }
+
+            public Task PublishNotificationAsync(PublishNotificationRequest request, CancellationToken cancellationToken = default)
+            {
+                Requests.Add(request);
+                return Task.CompletedTask;
+            }
+
+            public void PublishNotification(PublishNotificationRequest request) => Requests.Add(request);
+
+            public void Dispose()
+            {
+            }
+        }
+    }
+}
