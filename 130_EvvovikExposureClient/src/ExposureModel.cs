@@ -195,7 +195,7 @@ namespace Evvovik.Exposure.Client
 
         private void ShowViewsetInExaminationWorkspace(IScanModel viewsetScanModel, IMediaWorkspaceSelectionStrategy workspaceSelectionStrategy, IOwsEventAggregator eventAggregator)
         {
-            var payload = new DisplayMediaPayload(_baseToSummaryHelper.GetMediaContainerForRepresentative(viewsetScanModel).AsEnumerable(), workspaceSelectionStrategy);
+            var payload = new DisplayMediaPayload(new[] { _baseToSummaryHelper.GetMediaContainerForRepresentative(viewsetScanModel) }, workspaceSelectionStrategy);
 
             // If the display workflow step is not currently allowed, the viewset is silently not
             // shown.
@@ -242,9 +242,9 @@ namespace Evvovik.Exposure.Client
         {
             // Only an order that actually went into progress is set back to SCHEDULED. Any other
             // state is left as is.
-            if (orderModel.State == OrderState.INPROGRESS)
+            if (orderModel.State == OrderState.InProgress)
             {
-                _orderManager.SetOrderState(orderModel, OrderState.SCHEDULED);
+                _orderManager.SetOrderState(orderModel, OrderState.Scheduled);
             }
 
             TryRestoreInitialOrderValues(orderModel);
@@ -269,8 +269,8 @@ namespace Evvovik.Exposure.Client
             orderModel.Reason = restoreData.Reason;
             // The regions are replaced rather than merged, so the order ends with exactly the
             // saved regions.
-            orderModel.ClassicRegions.Clear();
-            orderModel.ClassicRegions.AddRange(restoreData.ClassicRegions);
+            ((ClassicRegionCollection)orderModel.ClassicRegions).Clear();
+            ((ClassicRegionCollection)orderModel.ClassicRegions).AddRange(restoreData.ClassicRegions);
             orderModel.Patient = restoreData.Patient;
             ((IAccessRadiologyTech)orderModel).RadiologyTech = restoreData.RadiologyTech;
 
@@ -506,7 +506,7 @@ namespace Evvovik.Exposure.Client
 
             if (_fmxOrder != null)
             {
-                _orderManager.SetOrderState(_fmxOrder.OrderModel, OrderState.CANCELLED);
+                _orderManager.SetOrderState(_fmxOrder.OrderModel, OrderState.Cancelled);
                 _fmxOrder = null;
             }
         }

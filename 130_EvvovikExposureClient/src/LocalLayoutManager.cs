@@ -10,6 +10,11 @@ namespace Evvovik.Exposure.Client
     {
         private readonly IOwsContainer _container;
 
+        public LocalLayoutManager(IOwsContainer container)
+        {
+            _container = container;
+        }
+
         public TViewModel BuildViewModel<TViewModel>()
         {
             return _container.Resolve<TViewModel>();

@@ -282,7 +282,7 @@ devicePreSelector = null)
                 throw;
             }
         }
-        private void OnRetakeOrderStateChange(OrderStateChangedEventData orderStateChangedEvent, ILockContainer exclusiveRetakeLock)
+        private void OnRetakeOrderStateChange(OrderEventData orderStateChangedEvent, ILockContainer exclusiveRetakeLock)
         {
             _logger.Info("[OnRetakeOrderStateChange] enter");
             // The lock is released in two cases: the order falls back from Scheduling to Scheduled

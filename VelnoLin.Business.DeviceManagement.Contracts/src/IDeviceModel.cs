@@ -43,9 +43,19 @@ namespace VelnoLin.Business.DeviceManagement.Contracts
         IMediaBaseDescriptorModel GetDefaultMedia();
 
         /// <summary>
-        /// The disk space (bytes) an acquisition of the kind of media (logical name) needs.
+        /// The disk space (kilobytes) an acquisition of the kind of media (logical name) needs.
         /// </summary>
-        long GetRequiredSpace(string mediaDescriptorLogicalName);
+        int GetRequiredSpace(string mediaDescriptorLogicalName);
+
+        /// <summary>
+        /// What the device currently reports about itself.
+        /// </summary>
+        DeviceStatus CurrentState { get; }
+
+        /// <summary>
+        /// The number of items (e.g. sensors or plates) the device holds ready, or null if it does not count any.
+        /// </summary>
+        int? ItemCount { get; }
     }
 
     /// <summary>

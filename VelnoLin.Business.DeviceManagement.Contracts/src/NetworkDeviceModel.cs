@@ -78,9 +78,17 @@ namespace VelnoLin.Business.DeviceManagement.Contracts
         /// The device keeps its acquisitions itself until it sends them, so the station needs no
         /// space ahead.
         /// </summary>
-        public long GetRequiredSpace(string mediaDescriptorLogicalName)
+        public int GetRequiredSpace(string mediaDescriptorLogicalName)
         {
             return 0;
         }
+
+        /// <summary>
+        /// The device is given no state when it is registered, so it reports none.
+        /// </summary>
+        public DeviceStatus CurrentState { get; } = new DeviceStatus(DeviceState.Unknown);
+
+        /// <summary>Network devices count no items.</summary>
+        public int? ItemCount => null;
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using VelnoLin.Tools.Extensions.Events;
+using VelnoLin.Tools.Order;
 
 namespace VelnoLin.Business.OrderManagement.Contracts
 {
@@ -26,9 +27,20 @@ namespace VelnoLin.Business.OrderManagement.Contracts
             OrderNotificationAction = orderNotificationAction;
         }
 
+        public OrderEventData(Guid orderGuid, OrderEventAction orderNotificationAction, OrderState newState)
+            : this(orderGuid, orderNotificationAction)
+        {
+            NewState = newState;
+        }
+
         public Guid OrderGuid { get; }
 
         public OrderEventAction OrderNotificationAction { get; }
+
+        /// <summary>
+        /// The state the order changed to; not set (0) when the publisher did not give one.
+        /// </summary>
+        public OrderState NewState { get; }
     }
 
     /// <summary>

@@ -29,7 +29,8 @@ namespace Framework.Tests
 
             Assert.Equal(names.Count, names.Distinct().Count());
             Assert.Subset(names.ToHashSet(), new[] { "Business.MediaManagement", "Business.HomeScreen", "Business.SiteManagement",
-                "Business.Export", "Business.ExportPluginSettings", "Evvovik.Filters", "Presentation.MediaWorkspaceNavigation" }.ToHashSet());
+                "Business.Export", "Business.ExportPluginSettings", "Evvovik.Filters", "Presentation.MediaWorkspaceNavigation",
+                "Presentation.HomeScreen", "Business.MediaCompare", "Presentation.Reporting", "CadCamEditorModule" }.ToHashSet());
             Assert.DoesNotContain("Evvovik.QrEraseMarker", names);
             Assert.DoesNotContain("Business.MediaWorkspaceNavigation", names);
             Assert.All(modules, m => Assert.All(m.DependsOn, d => Assert.Contains(d, names)));

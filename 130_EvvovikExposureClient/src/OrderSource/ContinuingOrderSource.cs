@@ -21,6 +21,20 @@ internal class ContinuingOrderSource : OrderSourceBase, IScheduledOrderSource
     private IOrderModel _continuingSourceOrder;
     private readonly object _lockobject;
 
+    /// <summary>
+    /// Keeps what the accepted order was started with, so a fresh follow-up order can be built from it;
+    /// the source has no order of its own until <see cref="BuildFreshOrder"/>.
+    /// </summary>
+    public ContinuingOrderSource(IOrderManager orderManager, IAcceptedOrderSource acceptedOrder)
+        : base(orderManager)
+    {
+        _lockobject = new object();
+        _continuingSourceOrder = acceptedOrder.OrderModel;
+        _originalDescriptor = _continuingSourceOrder.OrderMediaType;
+        _originalReason = _continuingSourceOrder.Reason;
+        _originalRegions = new List<string>(_continuingSourceOrder.ClassicRegions ?? new List<string>());
+    }
+
     public override bool IsCompatibleToFmx => false;
 
     /// <summary>

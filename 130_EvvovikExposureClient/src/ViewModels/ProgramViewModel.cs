@@ -22,6 +22,7 @@ using VelnoLin.Business.OrderManagement.Contracts;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using VelnoLin.Shell.Contracts.Help;
 using Evvovik.Sidexis.Business.Common.Contracts.Help;
+using Evvovik.SidexisXGStub.RenbeDex;
 #endregion
 
 namespace Evvovik.Exposure.Client.ViewModels
@@ -266,7 +267,7 @@ namespace Evvovik.Exposure.Client.ViewModels
             // thread.
             _orderStateChangedEventSubscription = await _eventAggregator
                                                  .GetEvent<OrderStateChangedEvent>()
-                                                 .SubscribeAsync(x => OrderStateHandler(x), OwsThreadOption.Unchanged, true, patient.Guid, default).ConfigureAwait(false);
+                                                 .SubscribeAsync(x => OrderStateHandler(x), OwsThreadOption.PublisherThread, true, patient.Guid, default).ConfigureAwait(false);
         }
 
         private Action DeregisterFromEvents(IDeviceModel device)

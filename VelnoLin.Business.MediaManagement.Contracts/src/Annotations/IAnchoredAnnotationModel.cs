@@ -1,3 +1,5 @@
+using VelnoLin.Business.MediaManagement.Contracts.Extensions;
+using VelnoLin.Tools.Types;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.Annotations
 {
@@ -6,5 +8,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Annotations
     /// </summary>
     public interface IAnchoredAnnotationModel : IAnnotationModel
     {
+        /// <summary>The points (with orientation) the annotation is anchored to, in volume coordinates.</summary>
+        ChangeActionList<MediaAnchor> MediaAnchors { get; }
     }
 }

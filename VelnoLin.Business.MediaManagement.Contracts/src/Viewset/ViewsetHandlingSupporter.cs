@@ -1,5 +1,6 @@
 using System;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Business.OrderManagement.Contracts;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.Viewset
 {
@@ -23,6 +24,12 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Viewset
         public static bool IsViewsetScan(IScanModel scan)
         {
             return scan?.MediaDescriptor != null && IsViewsetLogicalName(scan.MediaDescriptor.LogicalName);
+        }
+
+        /// <summary>True if the order acquires a viewset (its kind of media is that of a viewset); false for null.</summary>
+        public static bool IsViewsetScanOrder(this IOrderModel order)
+        {
+            return order?.OrderMediaType != null && IsViewsetLogicalName(order.OrderMediaType.LogicalName);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Media;
+using VelnoLin.Business.MediaManagement.Contracts.Annotations;
 using VelnoLin.Tools.Extensions.Media;
 
 namespace VelnoLin.Business.MediaManagement.Annotations
@@ -7,7 +8,7 @@ namespace VelnoLin.Business.MediaManagement.Annotations
     /// <summary>
     /// The position guide outlining where another frame's slice plane cuts this frame.
     /// </summary>
-    public class RectangleAnnotationModel : AnnotationModelBase
+    public class RectangleAnnotationModel : AnnotationModelBase, IRectangleAnnotationModel
     {
         private OrientedRectangle _slice;
         private DashStyle _style = DashStyles.Solid;
@@ -38,7 +39,25 @@ namespace VelnoLin.Business.MediaManagement.Annotations
         public OrientedRectangle Slice
         {
             get { return _slice; }
-            set { CompareSetRaiseProperty(ref _slice, value); }
+            set
+            {
+                if (CompareSetRaiseProperty(ref _slice, value))
+                    RaisePropertyChanged(nameof(Rectangle));
+            }
+        }
+
+        /// <summary>
+        /// The rectangle drawn: the outlined slice (<see cref="Slice"/>), set to the slice frame's
+        /// effective slice when that frame moves.
+        /// </summary>
+        public OrientedRectangle Rectangle
+        {
+            get { return _slice; }
+            set
+            {
+                if (CompareSetRaiseProperty(ref _slice, value))
+                    RaisePropertyChanged(nameof(Slice));
+            }
         }
 
         public RectangleAnnotationAppearance Appearance { get; }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Business.MediaManagement.Contracts.CadCam;
 using VelnoLin.Business.MediaManagement.Contracts.Interaction;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
@@ -18,7 +19,7 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
     /// A frame rendering a volume in 3D through a transfer function, optionally with the meshes of
     /// a CAD/CAM case (shown as mesh annotations) and cut by a clipping plane.
     /// </summary>
-    public class MediaFrameVol3DModel : MediaFrameVolProjectionBase<BoxRoiFocusPoint>, IMediaFrameVol3DModel, IMediaFrameBoxRoiFocusPoint
+    public class MediaFrameVol3DModel : MediaFrameVolProjectionBase<BoxRoiFocusPoint>, IMediaFrameVol3DModel, IMediaFrameBoxRoiFocusPoint, IMediaFrameModelBoxRoiFocusPoint
     {
         private static readonly RangeWithDefault<double> DefaultBoneValueShiftRange = RangeWithDefault.Of(-1000.0, 1000.0, 0.0);
         private static readonly RangeWithDefault<double> DefaultMeshOpacityRange = RangeWithDefault.Of(0.0, 1.0, 1.0);
@@ -98,6 +99,12 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
                 var diagonal = Math.Sqrt(extent.SizeX * extent.SizeX + extent.SizeY * extent.SizeY + extent.SizeZ * extent.SizeZ);
                 return new Size(diagonal, diagonal);
             }
+        }
+
+        IBoxRoiFocusPoint IMediaFrameModelBoxRoiFocusPoint.FocusPoint
+        {
+            get { return FocusPoint; }
+            set { FocusPoint = value as BoxRoiFocusPoint ?? throw new ArgumentException("A 3D frame takes a " + nameof(BoxRoiFocusPoint) + ".", nameof(value)); }
         }
 
         /// <summary>A 3D frame takes every interaction (transfer function editing, rotating, ...).</summary>

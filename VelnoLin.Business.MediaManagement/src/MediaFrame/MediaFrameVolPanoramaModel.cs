@@ -1,10 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
+using System.Windows.Media.Media3D;
 using VelnoLin.Business.MediaManagement.Contracts.Annotations;
 using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
+using VelnoLin.Business.MediaManagement.Contracts.Filters;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.MediaFrame.Base;
+using VelnoLin.Tools.Types;
 
 namespace VelnoLin.Business.MediaManagement.MediaFrame
 {
@@ -14,7 +20,7 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
     /// curve (or the frame a new volume) <see cref="OnDefaultPanoramaRegionChanged"/> takes it over
     /// and moves the focus point onto the new slab.
     /// </summary>
-    public class MediaFrameVolPanoramaModel : MediaFrameVolProjectionBase<SplineRoiFocusPoint>, IMediaFrameVolPanoramaModel, IMediaFrameSplineRoiFocusPoint
+    public class MediaFrameVolPanoramaModel : MediaFrameVolProjectionBase<SplineRoiFocusPoint>, IMediaFrameVolPanoramaModel, IMediaFrameSplineRoiFocusPoint, IMediaFrameModelSplineRoiFocusPoint
     {
         private PanoramaRegion _defaultPanoramaRegion;
         private PanoramaRegion _panoramaRegion;
@@ -25,6 +31,28 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
         }
 
         public override VolumeProjectionType ProjectionType => VolumeProjectionType.Panorama;
+
+        /// <summary>
+        /// Raised after filters were added to or removed from the frame's chain, with the filters
+        /// the chain holds now.
+        /// </summary>
+        public event EventHandler<List<IOwsViewFilter>> FilterAddedOrRemoved;
+
+        ISplineRoiFocusPoint IMediaFrameModelSplineRoiFocusPoint.FocusPoint
+        {
+            get { return FocusPoint; }
+            set { FocusPoint = value as SplineRoiFocusPoint ?? throw new ArgumentException("A panorama frame takes a " + nameof(SplineRoiFocusPoint) + ".", nameof(value)); }
+        }
+
+        /// <summary>
+        /// Moves the focus point to <paramref name="roiPosition"/> (slab coordinates; kept in the
+        /// slab) and focuses the frame there.
+        /// </summary>
+        public void SetSplineRoiPosition(Point3D roiPosition)
+        {
+            FocusPoint = (SplineRoiFocusPoint)FocusPoint.ChangeRoiPosition(roiPosition);
+            SetDisplayFocus(new SimpleRay3D(FocusPoint.Position, DisplayFocus.Direction));
+        }
 
         /// <summary>The region of the volume's panorama curve; null before a volume with a panorama curve is shown.</summary>
         public PanoramaRegion DefaultPanoramaRegion => _defaultPanoramaRegion;
@@ -51,6 +79,12 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
 
                 return new Size(roi.Spline.Length, roi.Height);
             }
+        }
+
+        protected override void OnFiltersChanged()
+        {
+            base.OnFiltersChanged();
+            FilterAddedOrRemoved?.Invoke(this, Filters.Select(element => element.Filter).ToList());
         }
 
         protected override void OnVolumeChanged(IVolumeModel oldVolume, IVolumeModel newVolume)

@@ -19,9 +19,6 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
 
         public override VolumeProjectionType ProjectionType => VolumeProjectionType.SliceCurved;
 
-        /// <summary>The custom view transformation when one is set, else none (identity).</summary>
-        public Matrix3D EffectiveVolumeViewTransformation => CustomVolumeViewTransformation ?? Matrix3D.Identity;
-
         /// <summary>The panorama curve of the shown volume; null without a volume or curve.</summary>
         public PanoramaRegion EffectivePanoramaRegion => Volume?.PanoramaCurve;
 
@@ -29,11 +26,6 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
         {
             if (propertyName == nameof(IVolumeModel.PanoramaCurve))
                 RaisePropertyChanged(nameof(EffectivePanoramaRegion));
-        }
-
-        protected override void OnViewTransformationChanged()
-        {
-            RaisePropertyChanged(nameof(EffectiveVolumeViewTransformation));
         }
     }
 }

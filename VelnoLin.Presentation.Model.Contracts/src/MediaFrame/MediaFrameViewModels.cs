@@ -39,7 +39,8 @@ namespace VelnoLin.Presentation.Model.Contracts.MediaFrame
     /// <summary>A frame that shows a panoramic curve projection of a volume.</summary>
     public interface IMediaFrameVolPanoramaViewModel : IMediaFrameViewModelVolSplineProjection, IMediaFrameViewModelVolProjection
     {
-        IOwsFocusPoint FocusPoint { get; }
+        /// <summary>The panorama model's focus point, in the slab along the panorama curve.</summary>
+        ISplineRoiFocusPoint FocusPoint { get; }
     }
 
     /// <summary>A frame that shows a thick slice of a volume.</summary>

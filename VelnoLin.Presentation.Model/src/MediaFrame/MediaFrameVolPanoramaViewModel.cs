@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Presentation.Model.Contracts.IDataTypes;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
@@ -19,5 +20,8 @@ namespace VelnoLin.Presentation.Model.MediaFrame
             : base(volumeModelAdapterFactory, loggerService, notifyPropertyChangedTalkThroughListener, mediaRootPropertyChangedListener)
         {
         }
+
+        /// <summary>The model's focus point; null without a model or when it is no spline ROI focus point.</summary>
+        ISplineRoiFocusPoint IMediaFrameVolPanoramaViewModel.FocusPoint => FocusPoint as ISplineRoiFocusPoint;
     }
 }

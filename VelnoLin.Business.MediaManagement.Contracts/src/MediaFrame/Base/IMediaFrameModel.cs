@@ -50,6 +50,12 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
         IOwsFocusPoint FocusPoint { get; }
 
         /// <summary>
+        /// The transformation from volume to view coordinates the frame shows its content with
+        /// (identity for frames that show no volume).
+        /// </summary>
+        Matrix3D EffectiveVolumeViewTransformation { get; }
+
+        /// <summary>
         /// The point the frame is focused on and the direction it looks along there.
         /// </summary>
         SimpleRay3D DisplayFocus { get; }

@@ -9,7 +9,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
     /// </summary>
     public interface IMediaFrameModelBoxRoiFocusPoint : IMediaFrameModel
     {
-        new IOwsFocusPoint FocusPoint { get; set; }
+        new IBoxRoiFocusPoint FocusPoint { get; set; }
 
         IVolumeModel Volume { get; }
     }

@@ -10,7 +10,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
     /// </summary>
     public interface IMediaFrameModelSplineRoiFocusPoint : IMediaFrameModel
     {
-        new IOwsFocusPoint FocusPoint { get; set; }
+        new ISplineRoiFocusPoint FocusPoint { get; set; }
 
         IVolumeModel Volume { get; }
 

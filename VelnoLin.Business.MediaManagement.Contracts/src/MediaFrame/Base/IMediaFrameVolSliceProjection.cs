@@ -1,3 +1,4 @@
+using System.Windows.Media.Media3D;
 using VelnoLin.Tools.Extensions.Media;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
@@ -16,5 +17,12 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base
         /// The slice actually shown (Slice after rotations and moves by the user).
         /// </summary>
         OrientedRectangle EffectiveSlice { get; set; }
+
+        /// <summary>
+        /// The point where <paramref name="patientPosition"/> appears on the slice shown: its
+        /// projection onto the plane of <see cref="EffectiveSlice"/>, in the frame's projection
+        /// space (the space <see cref="IMediaFrameModel.ProjectionToContent"/> takes).
+        /// </summary>
+        Point3D PatientToProjection(Point3D patientPosition);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Media.Media3D;
+using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Tools.Domain.Core;
 
 namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
@@ -9,7 +10,7 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
     /// coordinates (the unit cube, the standard slice rectangles live there), placed on the
     /// volume's extent by the region's transformation; the position always stays inside the box.
     /// </summary>
-    public class BoxRoiFocusPoint : OwsFocusPoint
+    public class BoxRoiFocusPoint : OwsFocusPoint, IBoxRoiFocusPoint
     {
         /// <summary>The unit cube, the normalized volume box.</summary>
         public static readonly Rect3D UnitBox = new Rect3D(0, 0, 0, 1, 1, 1);
@@ -42,6 +43,10 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
 
             return new BoxRoiFocusPoint(new BoxRoi(UnitBox, new Transformation(matrix)), new Point3D(0.5, 0.5, 0.5));
         }
+
+        IBoxRoiFocusPoint IBoxRoiFocusPoint.ChangePosition(Point3D position) => (BoxRoiFocusPoint)ChangePosition(position);
+
+        IBoxRoiFocusPoint IBoxRoiFocusPoint.ChangeRoiPosition(Point3D roiPosition) => (BoxRoiFocusPoint)ChangeRoiPosition(roiPosition);
 
         protected override Point3D ClampToRoi(Point3D roiPosition) => ClampToBox(Roi.Box, roiPosition);
 

@@ -490,6 +490,9 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
         /// <summary>The focus point of the frame; none for frames without one.</summary>
         protected virtual IOwsFocusPoint FocusPointCore => null;
 
+        /// <summary>None (identity) unless the frame shows a volume through a view transformation.</summary>
+        public virtual Matrix3D EffectiveVolumeViewTransformation => Matrix3D.Identity;
+
         public SimpleRay3D DisplayFocus => _displayFocus;
 
         public virtual void SetDisplayFocus(SimpleRay3D displayFocus)
@@ -590,6 +593,12 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
         {
             RaisePropertyChanged(nameof(Filters));
             RaisePropertyChanged(nameof(FilterChainDiffersFromDefault));
+            OnFiltersChanged();
+        }
+
+        /// <summary>Called after filters were added to or removed from the chain.</summary>
+        protected virtual void OnFiltersChanged()
+        {
         }
 
         #endregion

@@ -47,9 +47,15 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
             set
             {
                 if (CompareSetRaiseProperty(ref _customVolumeViewTransformation, value))
+                {
+                    RaisePropertyChanged(nameof(EffectiveVolumeViewTransformation));
                     OnViewTransformationChanged();
+                }
             }
         }
+
+        /// <summary>The custom view transformation when one is set, else none (identity).</summary>
+        public override Matrix3D EffectiveVolumeViewTransformation => CustomVolumeViewTransformation ?? Matrix3D.Identity;
 
         /// <summary>The rotation of the view about its U, V and Z axes (degrees).</summary>
         public Rotation Rotation

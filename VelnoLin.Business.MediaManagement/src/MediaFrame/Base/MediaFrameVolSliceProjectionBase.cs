@@ -1,5 +1,7 @@
+using System;
 using System.Windows;
 using System.Windows.Media.Media3D;
+using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Tools.Types;
@@ -14,7 +16,7 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
     /// through the focus point. Setting the slice, moving the focus point or a new volume
     /// recompute the effective slice (<see cref="UpdateEffectiveSlice"/>).
     /// </summary>
-    public abstract class MediaFrameVolSliceProjectionBase : MediaFrameVolProjectionBase<BoxRoiFocusPoint>, IMediaFrameVolSliceProjection
+    public abstract class MediaFrameVolSliceProjectionBase : MediaFrameVolProjectionBase<BoxRoiFocusPoint>, IMediaFrameVolSliceProjection, IMediaFrameModelBoxRoiFocusPoint
     {
         private OrientedRectangle _slice = OrientedRectangle.Axial;
         private OrientedRectangle _effectiveSlice = OrientedRectangle.Axial;
@@ -78,6 +80,24 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
         {
             var offset = p - EffectiveSlice.P;
             return new Point(Vector3D.DotProduct(offset, Unit(EffectiveSlice.U)), Vector3D.DotProduct(offset, Unit(EffectiveSlice.V)));
+        }
+
+        /// <summary>
+        /// The point where <paramref name="patientPosition"/> (volume coordinates) appears on the
+        /// shown plane: moved along the plane's normal onto it. Content coordinates follow from it
+        /// through <see cref="ProjectionToContent"/>.
+        /// </summary>
+        public Point3D PatientToProjection(Point3D patientPosition)
+        {
+            var slice = EffectiveSlice;
+            var normal = UnitNormal(slice);
+            return patientPosition - Vector3D.DotProduct(patientPosition - slice.P, normal) * normal;
+        }
+
+        IBoxRoiFocusPoint IMediaFrameModelBoxRoiFocusPoint.FocusPoint
+        {
+            get { return FocusPoint; }
+            set { FocusPoint = value as BoxRoiFocusPoint ?? throw new ArgumentException("A slice frame takes a " + nameof(BoxRoiFocusPoint) + ".", nameof(value)); }
         }
 
         /// <summary>The volume point at content (X, Y), Z along the shown plane's normal.</summary>

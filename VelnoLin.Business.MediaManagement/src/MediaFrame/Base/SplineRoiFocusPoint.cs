@@ -13,7 +13,7 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
     /// curve: ROI x is the arc length along the curve, y the offset across the slab, z the height.
     /// The position always stays inside the slab.
     /// </summary>
-    public class SplineRoiFocusPoint : OwsFocusPoint
+    public class SplineRoiFocusPoint : OwsFocusPoint, ISplineRoiFocusPoint
     {
         /// <summary>Samples taken along a panorama curve.</summary>
         public const int SplineSampleCount = 200;
@@ -80,6 +80,10 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
             roi.CurrentTransform = new Transformation(UpRotation(panoramaRegion.Up));
             return roi;
         }
+
+        ISplineRoiFocusPoint ISplineRoiFocusPoint.ChangePosition(Point3D position) => (SplineRoiFocusPoint)ChangePosition(position);
+
+        ISplineRoiFocusPoint ISplineRoiFocusPoint.ChangeRoiPosition(Point3D roiPosition) => (SplineRoiFocusPoint)ChangeRoiPosition(roiPosition);
 
         protected override Point3D ClampToRoi(Point3D roiPosition) => ClampToSlab(Roi, roiPosition);
 
