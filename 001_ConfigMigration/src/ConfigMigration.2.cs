@@ -25,11 +25,12 @@ namespace ConfigMigration
 
             try
             {
-                if (SiteManager.CurrentSite != null)
+                var currentSite = SiteManager.LoadConfiguration();
+                if (currentSite != null)
                 {
                     // The model is taken only when a current site exists; otherwise _siteModel
                     // keeps its previous value.
-                    _siteModel = (ISiteModel)SiteManager.CurrentSite;
+                    _siteModel = currentSite;
                 }
             }
             catch (Exception exc)
@@ -51,7 +52,7 @@ namespace ConfigMigration
             {
                 // The model and the logo stream are saved in a single call, so
                 // MigrateSiteInformation must run before this.
-                SiteManager.Save(_siteModel, _memoryStream);
+                SiteManager.SaveConfiguration(_siteModel, _memoryStream);
 
                 Logger.Debug($"[{nameof(SaveSiteInformation)}] Exit end");
             }
@@ -153,15 +154,15 @@ namespace ConfigMigration
                 // Fields are written onto the model loaded by LoadSiteInformation, so that method
                 // has to run first.
                 _siteModel.Name        = nameValue;
-                _siteModel.Address     = addNameValue;
+                _siteModel.AdditionalInfo = addNameValue;
                 _siteModel.Street      = streetValue;
-                _siteModel.ZipCode     = zipValue;
+                _siteModel.Zip         = zipValue;
                 _siteModel.City        = cityValue;
-                _siteModel.CountryName = countryValue;
+                _siteModel.Country     = countryValue;
                 _siteModel.EMail       = emailValue;
                 _siteModel.Phone       = telephoneValue;
                 _siteModel.Fax         = faxValue;
-                _siteModel.Website     = webValue;
+                _siteModel.WebAddress  = webValue;
                 _siteModel.Format      = formatValue;
 
                 // When LOGO is empty or missing, the combined path is the Settings folder itself,
@@ -170,7 +171,7 @@ namespace ConfigMigration
 
                 if (File.Exists(filePathLogo))
                 {
-                    _siteModel.Logo = logoValue;
+                    _siteModel.LogoFilename = logoValue;
                     // The logo bytes are kept in memory so SaveSiteInformation can pass them to
                     // SiteManager.Save together with the model. If no logo file exists, the stream
                     // keeps whatever value it already had.

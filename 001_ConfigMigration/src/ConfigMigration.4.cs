@@ -21,7 +21,7 @@ namespace ConfigMigration
             try
             {
                 // get path to plugins.xml
-                var pluginsXmlPath = Path.Combine(GaldedorXgProgramPathGaldedor4Subsystem,
+                var pluginsXmlPath = Path.Combine(SidexisXgProgramPathSidexis4Subsystem,
                     "plugins.xml");
 
                 // A missing file is treated as a migration failure rather than skipped; the outer
@@ -192,7 +192,7 @@ namespace ConfigMigration
             try
             {
                 // get path to ngmgm.xml
-                var ngmgmXmlPath = Path.Combine(GaldedorXgProgramPathGaldedor4Subsystem,
+                var ngmgmXmlPath = Path.Combine(SidexisXgProgramPathSidexis4Subsystem,
                     "Media\\1031\\",
                     "ngmgm.xml");
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Tools.Documents;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Slida;
-using StringExtensions = VelnoLin.Tools.ExtensionMethods.StringExtensions;
+using StringExtensions = VelnoLin.Tools.Extensions.StringExtensions;
 
 namespace ConfigMigration
 {
@@ -171,7 +171,7 @@ namespace ConfigMigration
                 }
 
                 // find "SiRoeCtl"
-                var item = configList.Find((i) => { return i.ExpectedPartnerName.Equals("SiRoeCtl"); });
+                var item = configList.Find((i) => { return i.PartnerName.Equals("SiRoeCtl"); });
                 // When no partner matches, nothing is stored, so repeated runs change nothing.
                 if (item == null)
                 {
@@ -242,7 +242,7 @@ namespace ConfigMigration
                 slidaOutputPartnerSettings = FillPartnerSettingsFromKeyValuePairs(keyValuePairsList, slidaOutputPartnerSettings);
 
                 // create s4 object from this.
-                var slidaProductionPartnerItem = (OrderProductionConfigurationItem) slidaOutputPartnerSettings;
+                var slidaProductionPartnerItem = GetOrderProductionConfigurationItemFromPartnerSettings(slidaOutputPartnerSettings);
                 LogActionResult(slidaOutputPartnerSettings, slidaProductionPartnerItem);
 
                 Logger.Debug("[CreateOrderProductConfigurationItem] Exit end");

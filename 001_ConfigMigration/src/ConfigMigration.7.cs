@@ -2,7 +2,7 @@ namespace ConfigMigration
 {
     using System;
     using System.Collections.Generic;
-    using ConfigMigration.Contracts;
+    using global::ConfigMigration.Contracts;
     using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Tools.Documents;
     using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Slida;
@@ -146,7 +146,7 @@ namespace ConfigMigration
         {
             if (Equals(slida3DExportFileFormatOption, "1"))
             {
-                return Slida3DExportFileFormatOption.DicomDir;
+                return Slida3DExportFileFormatOption.Dicomdir;
             }
 
             return Slida3DExportFileFormatOption.Scandisk;

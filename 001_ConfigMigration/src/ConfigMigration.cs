@@ -8,6 +8,7 @@ using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.SiteManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions;
+using Evvovik.Sidexis.Business.Common.Contracts.Configuration.PatientManagement;
 
 namespace ConfigMigration
 {
@@ -23,7 +24,7 @@ namespace ConfigMigration
         {
             BlacklistProvider = blacklistProvider;
             FileFacade = fileFacade;
-            Logger = loggerService.ForType(GetType());
+            Logger = loggerService.GetLogger(GetType());
             Configuration = configuration;
             SiteManager = siteManager;
             _hipaaConfigurationWriter = hipaaConfigurationWriter;
@@ -76,7 +77,7 @@ namespace ConfigMigration
                 Logger.Info($"[Run] PDataPath                             = '{PDataPath}'");
 
                 Logger.Info($"[Run] migrationType                         = '{migrationType}'");
-                BlacklistProvider.Load();
+                BlacklistProvider.LoadLists();
                 RunMigration(migrationType);
                 // Step failures do not throw out of RunMigration; they only set the flag, which is
                 // turned into the process exit code here.

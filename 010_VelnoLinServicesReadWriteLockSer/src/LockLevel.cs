@@ -30,6 +30,11 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         /// <summary>
         /// A lock that keeps one entity (e.g. a medium being changed) to its owner alone.
         /// </summary>
-        Entity = Write
+        Entity = Write,
+
+        /// <summary>
+        /// Name of <see cref="ReadWrite"/> used by some callers (the strongest lock, exclusive to its owner).
+        /// </summary>
+        Exclusive = ReadWrite
     }
 }

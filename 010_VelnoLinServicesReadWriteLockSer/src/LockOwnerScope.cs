@@ -15,6 +15,9 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         Others,
 
         /// <summary>Locks of the other owners on the given patient (the requester's own are known to it).</summary>
-        Patient
+        Patient,
+
+        /// <summary>Name of <see cref="Others"/> used by some callers (locks held by other application instances).</summary>
+        Instance = Others
     }
 }

@@ -62,6 +62,7 @@ namespace Evvovik.Api.Common.V2.Internal
     using Evvovik.Api.Common.V2.Internal.ToolsArea;
     using Evvovik.Api.Common.V2.ToolsArea;
     using MediaFrameHelper = Evvovik.Api.Common.V2.Internal.MediaFrame.MediaFrameHelper;
+    using ILogger = VelnoLin.Fundamentals.Logging.Contracts.ILogger;
 
     [OwsFacadeContext(
         ModuleExecutionContext.WpfApplication,

@@ -41,7 +41,6 @@ using System.Runtime.CompilerServices;
 using VelnoLin.Services.NotificationService.Contracts;
 
 using Evvovik.MediaStorage;
-using VelnoLin.Tools.Extensions.Collections;
 
 #endregion
 
@@ -607,7 +606,7 @@ namespace Evvovik.MediaEraser.ServerModule
       /// already been used and the map was cleared. The new factory has no effect once the matching
       /// service field is set, because CreateServiceInstance returns early for a non-null service.
       /// </summary>
-      protected void AddOrOverwriteServiceFactory<T>(Func<object> factory)
+      protected void AddOrOverwriteServiceFactory<T>(Func<T> factory) where T : class
       {
          lock (_factoryLock)
          {
@@ -735,7 +734,7 @@ namespace Evvovik.MediaEraser.ServerModule
             // Runs in finally so the exclusive locks taken in DeleteRelatedDocuments are released
             // even when a metadata, file or database delete throws. The Guids are already
             // distinct, so ToDictionary cannot hit a duplicate key.
-            LockManager.ReleaseLocks(LockManager.CreateLockInfos(findingsToRelease.ToDictionary(guid => guid, guid => LockLevel.Concurrent)));
+            LockManager.ReleaseLocks(LockManager.CreateLockInfos(findingsToRelease.ToDictionary(guid => guid, guid => LockLevel.None)));
          }
       }
 
@@ -757,7 +756,7 @@ namespace Evvovik.MediaEraser.ServerModule
          }
          finally
          {
-            LockManager.ReleaseLocks(LockManager.CreateLockInfos(ordersToRelease.ToDictionary(guid => guid, guid => LockLevel.Concurrent)));
+            LockManager.ReleaseLocks(LockManager.CreateLockInfos(ordersToRelease.ToDictionary(guid => guid, guid => LockLevel.None)));
          }
       }
 
@@ -785,7 +784,7 @@ namespace Evvovik.MediaEraser.ServerModule
             // else is reported as not deletable.
             if (heldResultingLockInfo != null && LockManager.IsAcquisitionSuccessful(lockToCleanUp, heldResultingLockInfo))
             {
-               releasableLockInfos.Add(LockManager.CreateLockInfo(lockToCleanUp.InstanceId, LockLevel.Concurrent));
+               releasableLockInfos.Add(LockManager.CreateLockInfo(lockToCleanUp.InstanceId, LockLevel.None));
             }
             else
             {
@@ -813,7 +812,7 @@ namespace Evvovik.MediaEraser.ServerModule
          bool deleteFindings) where T : DtoStandardBase
       {
          var lockRequests = relatedDtos.Select(relatedDto => relatedDto.Guid).Where(guid => guid != Guid.Empty)
-            .Distinct().ToDictionary(guid => guid, guid => LockLevel.Exclusive);
+            .Distinct().ToDictionary(guid => guid, guid => LockLevel.ReadWrite);
 
          var lockInfos = LockManager.CreateLockInfos(lockRequests);
 

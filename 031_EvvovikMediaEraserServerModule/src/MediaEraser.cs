@@ -298,7 +298,7 @@ internal sealed class MediaEraser : Eraser, IMediaEraser
         var guidsOfMediaOfRootGuidToDeleteFromDb = mediaOfRootGuid.Select(medium => medium.Guid).Distinct().ToList();
         // Every medium of the tree is locked exclusively before anything is touched; if any lock
         // cannot be taken the whole tree is skipped for this run.
-        if (LockManager.ConditionallyAcquireOrEscalateLocks(guidsOfMediaOfRootGuidToDeleteFromDb.ToDictionary(guid => guid, guid => LockLevel.WriteExclusive), out var successfulLocks, out var queuedLocks))
+        if (LockManager.ConditionallyAcquireOrEscalateLocks(guidsOfMediaOfRootGuidToDeleteFromDb.ToDictionary(guid => guid, guid => LockLevel.ReadWrite), out var successfulLocks, out var queuedLocks))
         {
             try
             {
@@ -462,7 +462,7 @@ internal sealed class MediaEraser : Eraser, IMediaEraser
             var linkedOrders = OrderManager.SearchOrders(query, DEFAULT_PAGE_SIZE, 0, true);
             // All linked orders are locked exclusively up front; if one fails, no order is changed
             // and the scan model is not deleted in this run.
-            var acquireLockSuccess = LockManager.ConditionallyAcquireOrEscalateLocks(linkedOrders.Select(linkedOrder => linkedOrder.Guid).Distinct().ToDictionary(guid => guid, guid => LockLevel.WriteExclusive), out var successfulLocks, out var queuedLocks);
+            var acquireLockSuccess = LockManager.ConditionallyAcquireOrEscalateLocks(linkedOrders.Select(linkedOrder => linkedOrder.Guid).Distinct().ToDictionary(guid => guid, guid => LockLevel.ReadWrite), out var successfulLocks, out var queuedLocks);
             if (acquireLockSuccess)
             {
                 try
@@ -554,7 +554,7 @@ internal sealed class MediaEraser : Eraser, IMediaEraser
     {
         // The scan model already holds a write lock from the caller; this escalates it to
         // exclusive for the save.
-        var result = LockManager.ConditionallyAcquireOrEscalateLocks(new Dictionary<Guid, LockLevel> { { scanModel.Guid, LockLevel.WriteExclusive } }, out var scanModelLocks, out var scanModelQueueLocks);
+        var result = LockManager.ConditionallyAcquireOrEscalateLocks(new Dictionary<Guid, LockLevel> { { scanModel.Guid, LockLevel.ReadWrite } }, out var scanModelLocks, out var scanModelQueueLocks);
         if (result)
         {
             try

@@ -344,7 +344,7 @@ namespace Evvovik.MediaEraser.ServerModule
                     if (this.LockManager.AcquireLocks(
                             new List<ILockInfo>()
                                 {
-                                    this.LockManager.CreateLockInfo(patient.Guid, LockLevel.Exclusive)
+                                    this.LockManager.CreateLockInfo(patient.Guid, LockLevel.ReadWrite)
                                 }))
                     {
                         try
@@ -402,7 +402,7 @@ namespace Evvovik.MediaEraser.ServerModule
                             this.LockManager.ReleaseLocks(
                                 new List<ILockInfo>()
                                     {
-                                        this.LockManager.CreateLockInfo(patient.Guid, LockLevel.NoLock)
+                                        this.LockManager.CreateLockInfo(patient.Guid, LockLevel.None)
                                     });
                         }
                     }
@@ -484,7 +484,7 @@ namespace Evvovik.MediaEraser.ServerModule
             bool areLocksAvailable = this.LockManager.ConditionallyAcquireOrEscalateLocks(
                 sessions.Select(session => session.Guid).Distinct().ToDictionary(
                     guid => guid,
-                    guid => LockLevel.Exclusive),
+                    guid => LockLevel.ReadWrite),
                 out lockedGuids,
                 out resultLocks);
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using VelnoLin;
 using VelnoLin.Common.Registration;
 using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Fundamentals.Logging.Contracts;

@@ -15,6 +15,7 @@ namespace Evvovik.Exposure.Client
     using Evvovik.Exposure.Resources.Properties;
     using Evvovik.Sidexis.Business.Common.Configuration;
     using SidexisCommon = Evvovik.Sidexis.Common.Resources.Properties.Resources;
+    using Option = VelnoLin.Fundamentals.UI.Controls.Dialog.Option;
 
     /// <summary>
     /// Manages the sequence of dialogs required for the exposure.

@@ -30,12 +30,16 @@ using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Order;
 using VelnoLin.Tools.Assertions;
+using VelnoLin.Tools.IntegrationTesting;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 
 
 namespace Evvovik.Exposure.Client
 {
+    using Resources = Evvovik.Exposure.Resources.Properties.Resources;
+
     public class OrderProcessor : IOrderProcessor
     {
         private readonly IWorkflowManager _workflowManager;

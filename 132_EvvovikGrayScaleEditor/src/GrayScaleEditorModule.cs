@@ -2,6 +2,7 @@ using System;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Shell.Widgets.Extensions;
 using VelnoLin.Tools.Extensions.Container.Contracts;
+using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
 using Evvovik.GrayScaleEditor;
 using Evvovik.Sidexis.Business.Common.Contracts;

@@ -12,6 +12,12 @@ namespace Evvovik.GrayScaleEditor
         private readonly IMediaFrameModel _oldMediaFrameModel;
         private readonly IMediaFrameModel _newMediaFrameModel;
 
+        internal SelectedFrameChangedArgs(IMediaFrameModel newMediaFrameModel, IMediaFrameModel oldMediaFrameModel)
+        {
+            _newMediaFrameModel = newMediaFrameModel;
+            _oldMediaFrameModel = oldMediaFrameModel;
+        }
+
         internal IMediaFrameModel OldMediaFrameModel
         {
             get { return _oldMediaFrameModel; }

@@ -18,6 +18,12 @@ namespace Evvovik.ToolsArea.Client
         private readonly UIElement _currentView;
         private readonly ToolInfo _tool;
 
+        public ToolInfoUIElementPair(ToolInfo tool, UIElement currentView)
+        {
+            _tool = tool;
+            _currentView = currentView;
+        }
+
         /// <summary>
         ///     Gets the ToolUIElementPair.UIElement
         /// </summary>

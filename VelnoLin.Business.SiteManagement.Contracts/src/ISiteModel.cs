@@ -55,6 +55,11 @@ namespace VelnoLin.Business.SiteManagement.Contracts
         Guid? DefaultUserGuid { get; set; }
 
         /// <summary>
+        /// The serial number of the installation (SERIALNUMBER= of the setup call).
+        /// </summary>
+        string SerialNumber { get; set; }
+
+        /// <summary>
         /// The site's logo, loaded from <see cref="LogoFilename"/>; null when there is none. Setting
         /// null drops the loaded logo.
         /// </summary>

@@ -14,5 +14,12 @@ namespace VelnoLin.Tools.IntegrationTesting
             if (value == null)
                 throw new AssertionException(message ?? "Value must not be null.");
         }
+
+        /// <summary>Throws when <paramref name="condition"/> is false, with <paramref name="message"/> when given.</summary>
+        public static void AssertIsTrue(bool condition, string message = null)
+        {
+            if (!condition)
+                throw new AssertionException(message ?? "Condition must be true.");
+        }
     }
 }

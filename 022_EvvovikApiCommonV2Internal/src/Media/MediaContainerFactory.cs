@@ -1,6 +1,7 @@
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using Evvovik.Api.Common.V2.Media;
+using IMediaContainer = Evvovik.Api.Common.V2.Media.IMediaContainer;
 
 namespace Evvovik.Api.Common.V2.Internal.Media
 {

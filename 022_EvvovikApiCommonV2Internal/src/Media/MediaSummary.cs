@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using Evvovik.Api.Common.V2.Media;
 using VelnoLin.Business.MediaManagement.Contracts;
+using IMediaSummary = Evvovik.Api.Common.V2.Media.IMediaSummary;
 
 namespace Evvovik.Api.Common.V2.Internal.Media
 {

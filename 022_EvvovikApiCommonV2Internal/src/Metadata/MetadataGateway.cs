@@ -1,5 +1,6 @@
 using System;
 using VelnoLin.Data.Services.Contracts.Base;
+using VelnoLin.Data.ChunkManagement.Contracts;
 using Evvovik.Api.Common.V2.Metadata;
 using MetadataObject = VelnoLin.Data.Dto.MetaData.MetaData;
 

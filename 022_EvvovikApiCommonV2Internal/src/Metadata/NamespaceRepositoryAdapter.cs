@@ -1,4 +1,5 @@
 using VelnoLin.Data.Services.Contracts.Base;
+using VelnoLin.Data.ChunkManagement.Contracts;
 using Evvovik.Api.Common.V2.Metadata;
 
 namespace Evvovik.Api.Common.V2.Internal.Metadata

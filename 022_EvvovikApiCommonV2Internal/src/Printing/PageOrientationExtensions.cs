@@ -5,6 +5,7 @@ namespace Evvovik.Api.Common.V2.Internal.Printing
     using Evvovik.Api.Common.V2.Printing;
 
     using VelnoLin.Presentation.Printing.Contracts;
+    using PageOrientation = Evvovik.Api.Common.V2.Printing.PageOrientation;
 
     /// <summary>
     /// Contains extension methods for converting api <see cref="PageOrientation"/> to ows <see cref="VelnoLin.Presentation.Printing.Contracts.PageOrientation"/> and vice versa.

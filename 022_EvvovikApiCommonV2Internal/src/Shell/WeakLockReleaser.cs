@@ -1,4 +1,5 @@
 using VelnoLin.Business.Model.Contracts.Locking;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Linq;

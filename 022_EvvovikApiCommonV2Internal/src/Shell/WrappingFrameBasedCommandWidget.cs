@@ -5,6 +5,7 @@ using System.Threading;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.Model.Contracts.Locking;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Resources.Properties;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Fundamentals.Logging;

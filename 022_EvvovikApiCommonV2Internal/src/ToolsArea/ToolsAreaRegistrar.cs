@@ -2,6 +2,8 @@ using VelnoLin.Shell.Contracts.ToolsArea;
 using Evvovik.Api.Common.V2.ToolsArea;
 using System.Windows;
 using ICommand = System.Windows.Input.ICommand;
+using IToolsAreaRegistrar = Evvovik.Api.Common.V2.ToolsArea.IToolsAreaRegistrar;
+using ToolSectionInfo = Evvovik.Api.Common.V2.ToolsArea.ToolSectionInfo;
 
 namespace Evvovik.Api.Common.V2.Internal.ToolsArea
 {
@@ -20,7 +22,7 @@ namespace Evvovik.Api.Common.V2.Internal.ToolsArea
 			_owsToolsAreaRegistrar.RegisterSection(new VelnoLin.Shell.Contracts.ToolsArea.ToolSectionInfo(toolSectionInfo.Key, toolSectionInfo.DisplayName, toolSectionInfo.OrderHint));
 		}
 
-		public void RegisterTool<T>(ToolInfo<T> toolInfo) 
+		public void RegisterTool<T>(Evvovik.Api.Common.V2.ToolsArea.ToolInfo<T> toolInfo) 
 			where T: UIElement
 		{
 			// The view factory's result is cast to T. A factory that returns a different UIElement

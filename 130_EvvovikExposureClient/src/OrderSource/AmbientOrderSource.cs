@@ -1,5 +1,6 @@
 namespace Evvovik.Exposure.Client.OrderSource;
 
+using VelnoLin.Utils;
 using global::Evvovik.Sidexis.Business.Common.Contracts;
 using global::Evvovik.Sidexis.Business.Common.Contracts.Exposure;
 using VelnoLin.Business.DeviceManagement.Contracts;

@@ -90,51 +90,52 @@ namespace Evvovik.Exposure.Client.ViewModels
             _patient = patient;
             _isFmxDeviceSelection = isFmxDeviceSelection;
 
-            return Task.Run(() =>
+            // Runs on the caller's thread: the caller may wait for the returned task on the UI thread, so nothing
+            // here may wait for that thread (the dispatcher call runs inline there).
+            if (isDeviceStatusQueryingAllowed)
             {
-                if (isDeviceStatusQueryingAllowed)
+                _deviceStatusContext = new DeviceManagerContext(_deviceManager);
+            }
+
+            var devices = _deviceManager.ExistingDeviceModels.ToList();
+
+            _dispatcherContext.Invoke(() =>
+            {
+                if (_isDisposed)
                 {
-                    _deviceStatusContext = new DeviceManagerContext(_deviceManager);
+                    return;
                 }
 
-                var devices = _deviceManager.ExistingDeviceModels.ToList();
-
-                _dispatcherContext.Invoke(() =>
+                Devices.Clear();
+                foreach (var device in devices)
                 {
-                    if (_isDisposed)
-                    {
-                        return;
-                    }
+                    Devices.Add(new DeviceViewModel(_loggerService, device));
+                }
 
-                    Devices.Clear();
-                    foreach (var device in devices)
-                    {
-                        Devices.Add(new DeviceViewModel(_loggerService, device));
-                    }
+                Orders.Clear();
+                if (scheduledOrderSource != null)
+                {
+                    Orders.Add(scheduledOrderSource);
+                }
 
-                    Orders.Clear();
-                    if (scheduledOrderSource != null)
-                    {
-                        Orders.Add(scheduledOrderSource);
-                    }
+                // The continuing order is offered only for a normal selection; an FMX selection continues its own order.
+                if (!isFmxDeviceSelection && continuingOrderSource != null && !ReferenceEquals(continuingOrderSource, scheduledOrderSource))
+                {
+                    Orders.Add(continuingOrderSource);
+                }
 
-                    // The continuing order is offered only for a normal selection; an FMX selection continues its own order.
-                    if (!isFmxDeviceSelection && continuingOrderSource != null && !ReferenceEquals(continuingOrderSource, scheduledOrderSource))
-                    {
-                        Orders.Add(continuingOrderSource);
-                    }
+                SelectedOrder = Orders.FirstOrDefault();
+                RaisePropertyChanged(nameof(IsPatientMissing));
 
-                    SelectedOrder = Orders.FirstOrDefault();
-                    RaisePropertyChanged(nameof(IsPatientMissing));
-
-                    var view = new ExposureView();
-                    view.InitializeComponent();
-                    view.DataContext = this;
-                    _view = new LayoutableView(view, ContextCategory.Imaging, _helpManager, typeof(ExposureView).FullName);
-                    _layoutManager.RegisterView(_view);
-                    _logger.Info($"Device selection shows {Devices.Count} devices, {Orders.Count} orders.");
-                });
+                var view = new ExposureView();
+                view.InitializeComponent();
+                view.DataContext = this;
+                _view = new LayoutableView(view, ContextCategory.Imaging, _helpManager, typeof(ExposureView).FullName);
+                _layoutManager.RegisterView(_view);
+                _logger.Info($"Device selection shows {Devices.Count} devices, {Orders.Count} orders.");
             });
+
+            return Task.CompletedTask;
         }
 
         /// <summary>

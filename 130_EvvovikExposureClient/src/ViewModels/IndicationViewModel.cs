@@ -14,6 +14,7 @@ using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Mixins;
+using VelnoLin.Tools.Extensions.Threading.Contracts;
 using VelnoLin.Tools.Types;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Exposure;
@@ -52,6 +53,7 @@ namespace Evvovik.Exposure.Client.ViewModels
     public sealed class IndicationViewModel : NotifyPropertyChangedBase, IDisposable
     {
         private readonly IOrderManager _orderManager;
+        private readonly IUIDispatcherContext _dispatcherContext;
         private readonly ILogger _logger;
         private IndicationViewModelInitializationData _data;
         private ItemDescriptor<IMediaBaseDescriptorModel> _selectedIndication;
@@ -59,10 +61,11 @@ namespace Evvovik.Exposure.Client.ViewModels
         private bool _isAcquisitionStarted;
         private bool _isDisposed;
 
-        public IndicationViewModel(RealIndicationViewModel realIndicationViewModel, IOrderManager orderManager, ILoggerService loggerService)
+        public IndicationViewModel(RealIndicationViewModel realIndicationViewModel, IOrderManager orderManager, IUIDispatcherContext dispatcherContext, ILoggerService loggerService)
         {
             RealIndicationViewModel = realIndicationViewModel ?? throw new ArgumentNullException(nameof(realIndicationViewModel));
             _orderManager = orderManager ?? throw new ArgumentNullException(nameof(orderManager));
+            _dispatcherContext = dispatcherContext ?? throw new ArgumentNullException(nameof(dispatcherContext));
             _logger = loggerService.GetLogger(GetType());
             Indications = new ObservableCollection<ItemDescriptor<IMediaBaseDescriptorModel>>();
             AcquisitionReadinessCommand = new OwsUICommand(PerformAcquisitionReadiness, CanPerformAcquisitionReadiness);
@@ -105,12 +108,25 @@ namespace Evvovik.Exposure.Client.ViewModels
 
         /// <summary>
         /// Loads the device's programs (the order's kind of media preselected, else the device's default)
-        /// and the order's indication. With <paramref name="autoAccept"/> the acquisition starts right away.
+        /// and the order's indication. The loading is queued on the UI thread, so it runs after the caller has
+        /// set up the view; <see cref="IsDataLoaded"/> turns true when it is done. With
+        /// <paramref name="autoAccept"/> the acquisition starts as soon as the data is loaded.
         /// </summary>
         public void Init(IndicationViewModelInitializationData data, bool autoAccept)
         {
             _data = data ?? throw new ArgumentNullException(nameof(data));
             _isAcquisitionStarted = false;
+            IsDataLoaded = false;
+
+            _dispatcherContext.BeginInvoke(() => LoadData(data, autoAccept));
+        }
+
+        private void LoadData(IndicationViewModelInitializationData data, bool autoAccept)
+        {
+            if (_isDisposed || !ReferenceEquals(data, _data))
+            {
+                return;
+            }
 
             var order = data.AcceptedOrderSource.OrderModel;
             Indications.Clear();

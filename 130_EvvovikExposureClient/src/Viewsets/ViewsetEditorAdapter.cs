@@ -28,6 +28,8 @@ using Evvovik.Sidexis.Business.Common.Viewsets;
 
 namespace Evvovik.Exposure.Client.Viewsets
 {
+    using Resources = Evvovik.Exposure.Resources.Properties.Resources;
+
     /// <summary>
     ///     Service to connect accesses from the viewset template editor to the viewset services
     /// </summary>

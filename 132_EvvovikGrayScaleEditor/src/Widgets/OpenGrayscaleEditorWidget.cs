@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using VelnoLin.Business.Model.Contracts.Locking;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Resources.Properties;
@@ -11,6 +12,7 @@ using VelnoLin.Shell.Widgets.CommandWidgets;
 using VelnoLin.Tools.Callbacks;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Fundamentals.UI.Controls;
+using OptionsControl = VelnoLin.Fundamentals.UI.Controls.OptionsControl;
 using Evvovik.Sidexis.Business.Common.Contracts.Capabilities;
 using VelnoLin.Tools;
 
@@ -20,7 +22,7 @@ namespace Evvovik.GrayScaleEditor.Widgets
     /// Command that opens the grayscale editor for an imported 3D volume and saves the edited
     /// volume afterwards.
     /// </summary>
-    public sealed class OpenGrayscaleEditorWidget : CommandWidgetModelBase<IMediaFrameModel>
+    public sealed partial class OpenGrayscaleEditorWidget : CommandWidgetModelBase<IMediaFrameModel>
     {
         private readonly IGrayScaleAdjusterCapability _grayScaleAdjusterCapability;
         private readonly ILogger _logger;

@@ -30,5 +30,21 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Viewsets
         Orientation180Degree = VerticalTop,
 
         Orientation270Degree = HorizontalRight,
+
+        /// <summary>
+        /// Names of the members by the sensor's position used by the template editor: upright, rotated by
+        /// 90, 180 and 270 degrees, and the two landscape positions (90 and 270 degrees).
+        /// </summary>
+        Vertical = VerticalBottom,
+
+        Rotated90 = HorizontalLeft,
+
+        Rotated180 = VerticalTop,
+
+        Rotated270 = HorizontalRight,
+
+        Landscape = HorizontalLeft,
+
+        Landscape180 = HorizontalRight,
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using JetBrains.Annotations;
 using System.Collections.Generic;
+using VelnoLin.Business.MediaManagement.Contracts.TransferFunction;
 
 namespace Evvovik.TransferFunctionEditor.Models
 {

@@ -15,6 +15,9 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame
     {
         ITransferFunctionModel TransferFunction { get; set; }
 
+        /// <summary>The mesh shown together with the volume (e.g. a face scan); null shows none.</summary>
+        IMeshModel Mesh { get; set; }
+
         OrientedRectangle ClippingPlane { get; set; }
 
         ICadCamCaseModel CadCamCaseModel { get; }

@@ -1,6 +1,7 @@
 using System;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.OrderManagement.Contracts;
+using VelnoLin.Tools.Extensions.Media;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.Viewset
 {
@@ -24,6 +25,12 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Viewset
         public static bool IsViewsetScan(IScanModel scan)
         {
             return scan?.MediaDescriptor != null && IsViewsetLogicalName(scan.MediaDescriptor.LogicalName);
+        }
+
+        /// <summary>True if a medium with this descriptor logical name and category is a viewset scan (a scan with a viewset descriptor).</summary>
+        public static bool IsViewsetScan(string logicalName, MediaCategory category)
+        {
+            return category == MediaCategory.Scan && IsViewsetLogicalName(logicalName);
         }
 
         /// <summary>True if the order acquires a viewset (its kind of media is that of a viewset); false for null.</summary>

@@ -25,6 +25,7 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
         private static readonly RangeWithDefault<double> DefaultMeshOpacityRange = RangeWithDefault.Of(0.0, 1.0, 1.0);
 
         private ITransferFunctionModel _transferFunction;
+        private IMeshModel _mesh;
         private OrientedRectangle _clippingPlane;
         private double _boneValueShift;
         private double _meshOpacity;
@@ -51,6 +52,12 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
         {
             get { return _transferFunction; }
             set { CompareSetRaiseProperty(ref _transferFunction, value); }
+        }
+
+        public IMeshModel Mesh
+        {
+            get { return _mesh; }
+            set { CompareSetRaiseProperty(ref _mesh, value); }
         }
 
         public OrientedRectangle ClippingPlane

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace VelnoLin.Business.Model.Contracts.ExternalMetadata
 {
@@ -26,15 +27,24 @@ namespace VelnoLin.Business.Model.Contracts.ExternalMetadata
 
         bool HasMetadataFor<TTarget, TMetadata>(Guid targetGuid);
 
-        void DeleteMetadataFor(Guid targetGuid, Type targetType, Type metadataType);
+        /// <summary>
+        /// Removes the stored metadata; returns the paths of the files removed (none if there was none).
+        /// </summary>
+        IEnumerable<string> DeleteMetadataFor(Guid targetGuid, Type targetType, Type metadataType);
     }
 
     /// <summary>
     /// Hands out the namespaces of the external metadata store by name.
     /// </summary>
-    public interface INamespaceRepository
+    public interface INamespaceRepository : INamespaceLocator
     {
-        INamespace GetNamespaceFor(string name);
+        new INamespace GetNamespaceFor(string name);
+
+        /// <summary>
+        /// Removes all metadata stored for the target object in every namespace below the given
+        /// media share root; returns the paths of the files removed.
+        /// </summary>
+        IEnumerable<string> DeleteMetadata(Guid targetGuid, string pdataPath);
     }
 
     /// <summary>

@@ -12,7 +12,7 @@ namespace VelnoLin.Tools.Documents
     /// trimmed; lines before the first section and lines without '=' are skipped. Section and key
     /// names are compared without regard to case; a section given twice is merged into the first.
     /// </summary>
-    public class IniDocument
+    public partial class IniDocument
     {
         private readonly List<IniSection> _sections = new List<IniSection>();
 

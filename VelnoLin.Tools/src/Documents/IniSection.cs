@@ -7,7 +7,7 @@ namespace VelnoLin.Tools.Documents
     /// One [section] of an <see cref="IniDocument"/>: its keys and values in file order. Key names
     /// are compared without regard to case, as Windows' profile functions do.
     /// </summary>
-    public class IniSection
+    public partial class IniSection
     {
         private readonly List<KeyValuePair<string, string>> _entries = new List<KeyValuePair<string, string>>();
 

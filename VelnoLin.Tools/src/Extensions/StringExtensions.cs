@@ -16,6 +16,12 @@ namespace VelnoLin.Tools.Extensions
         {
             return !string.IsNullOrEmpty(value);
         }
+
+        /// <summary>True if <paramref name="value"/> has a character that is not white space (the extension form is <see cref="StringWhiteSpaceExtensions"/>).</summary>
+        public static bool IsNotNullOrWhiteSpace(string value)
+        {
+            return !string.IsNullOrWhiteSpace(value);
+        }
     }
 
     public static class EnumerableEmptinessExtensions

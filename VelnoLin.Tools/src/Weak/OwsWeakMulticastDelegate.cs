@@ -84,6 +84,14 @@ namespace VelnoLin.Tools.Weak
             }
         }
 
+        /// <summary>
+        /// Calls every handler whose target is still alive, as <see cref="InvokeSafe"/> does.
+        /// </summary>
+        public void Invoke(params object[] args)
+        {
+            InvokeSafe(args);
+        }
+
         private static List<Entry> Alive(OwsWeakMulticastDelegate existing)
         {
             return existing == null ? new List<Entry>() : existing._entries.Where(e => e.IsAlive).ToList();

@@ -100,7 +100,7 @@ namespace Evvovik.Exposure.Client.Viewsets.ViewModels
             }
             set
             {
-                ((RenderingItemViewModel)this).Image = value;
+                base.Image = value;
             }
         }
         public Guid ImageGuid
@@ -111,7 +111,7 @@ namespace Evvovik.Exposure.Client.Viewsets.ViewModels
             }
             set
             {
-                ((RenderingItemViewModel)this).ImageGuid = value;
+                base.ImageGuid = value;
             }
         }
         public bool IsOdontogramEnabled
@@ -231,7 +231,7 @@ namespace Evvovik.Exposure.Client.Viewsets.ViewModels
                 // then run only when the value really changes, and the resize needs the old
                 // orientation to tell whether the kind changed.
                 SensorOrientation sensorOrientation = SensorOrientation;
-                ((RenderingItemViewModel)this).SensorOrientation = (value);
+                base.SensorOrientation = (value);
                 if (sensorOrientation != SensorOrientation)
                 {
                     this.SensorGuidance = this.SensorOrientation.TryGetSensorGuidance(SettingsAdapter.SensorHolderSystem, AnatomicRegions);

@@ -8,6 +8,9 @@ namespace Evvovik.Exposure.Common.Viewsets.Interfaces
         /// <summary>The viewset instance the slot belongs to.</summary>
         new IInstanceViewModel Parent { get; set; }
 
+        /// <summary>Undoes the changes of the slot since it was loaded or saved.</summary>
+        void Restore();
+
         /// <summary>
         /// Builds the slot's context menu; <paramref name="recreate"/> builds it anew when one exists.
         /// </summary>

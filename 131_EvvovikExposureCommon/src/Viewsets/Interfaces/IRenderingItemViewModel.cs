@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+using VelnoLin.Business.Model.Contracts;
 using System.ComponentModel;
 using System.Windows;
 
@@ -13,6 +15,15 @@ namespace Evvovik.Exposure.Common.Viewsets.Interfaces
 
         /// <summary>The slot's place in viewset coordinates.</summary>
         Rect Frame { get; }
+
+        /// <summary>The slot's position in the acquisition order (1 is the first).</summary>
+        int OrderPosition { get; }
+
+        /// <summary>The anatomic regions the slot's image shows.</summary>
+        ObservableCollection<IAnatomicRegion> AnatomicRegions { get; }
+
+        /// <summary>Whether the slot can be selected.</summary>
+        bool IsSelectable { get; set; }
 
         /// <summary>The shift of the slot on screen (e.g. when the viewset is fitted to its region of interest).</summary>
         Vector VisualOffset { get; set; }

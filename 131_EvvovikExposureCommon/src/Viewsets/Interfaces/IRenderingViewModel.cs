@@ -12,6 +12,12 @@ namespace Evvovik.Exposure.Common.Viewsets.Interfaces
         /// <summary>The image slots of the viewset.</summary>
         IReadOnlyList<IRenderingItemViewModel> ViewsetItems { get; }
 
+        /// <summary>True if the layout itself or any single item is modified.</summary>
+        bool IsViewsetModified { get; }
+
+        /// <summary>Clears the modified flags of the items and of the layout.</summary>
+        void ResetModifiedFlags();
+
         /// <summary>A slot starts being moved with the mouse.</summary>
         void StartMove(ListBoxItem listBoxItem, IRenderingItemViewModel viewsetItem, object data);
 

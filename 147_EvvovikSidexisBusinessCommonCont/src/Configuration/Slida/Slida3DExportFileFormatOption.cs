@@ -9,6 +9,11 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Configuration.Slida
         /// Member order matters: the default value is Dcm.
         /// </summary>
         Dcm,
-        Dicomdir
+        Dicomdir,
+
+        /// <summary>
+        /// Plain files written to a disk folder (the classic setting DicomDir other than 1).
+        /// </summary>
+        Scandisk
     }
 }

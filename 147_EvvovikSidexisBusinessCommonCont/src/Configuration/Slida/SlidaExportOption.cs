@@ -12,6 +12,21 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Configuration.Slida
 
         Sidexis,
 
-        Thumbnail2D
+        Thumbnail2D,
+
+        /// <summary>
+        /// The classic partner setting ReceiveVolume=1: volumes go to the partner's database.
+        /// </summary>
+        DataBase,
+
+        /// <summary>
+        /// The classic partner setting ReceiveVolume=2: volumes go out by DICOM C-STORE.
+        /// </summary>
+        DicomC,
+
+        /// <summary>
+        /// The partner receives no volumes.
+        /// </summary>
+        None
     }
 }

@@ -12,6 +12,7 @@ using VelnoLin.Presentation.Common;
 using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Order;
+using VelnoLin.Tools.Extensions;
 using Evvovik.Exposure.Common.Viewsets.Interfaces;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Exposure;
@@ -111,13 +112,13 @@ namespace Evvovik.Exposure.Client.Viewsets.Editor.ViewModels
                 return false;
             if (!((IDeviceModel)device).IsXRayDevice)
                 return false;
-            if (!((IDeviceModel)device).SupportsScanMode(ScanMode.dostandard))
+            if (!((IDeviceModel)device).SupportsScanMode(ScanMode.Standard))
                 return false;
             if (device is not IDeviceModelWithVersion)
                 return false;
 
             IList<VelnoLin.Business.Model.Contracts.MediaBaseDescriptor.IMediaBaseDescriptorModel> media =
-                ((IDeviceModel)device).GetSupportedMedia();
+                ((IDeviceModel)device).GetSupportedMedia().ToList();
 
             return media.Select(supportedMedia => supportedMedia.LogicalName).Contains("XRay2D.Intraoral");
         }
@@ -233,7 +234,7 @@ namespace Evvovik.Exposure.Client.Viewsets.Editor.ViewModels
                 return false;
             }
 
-            if (deviceToAdd.SupportsScanMode(ScanMode.dostandard) == false)
+            if (deviceToAdd.SupportsScanMode(ScanMode.Standard) == false)
             {
                 _logger.Info("DeviceSupportsShortcut (deviceToAdd.SupportsScanMode(ScanMode.dostandard) == false)");
                 return false;

@@ -15,9 +15,9 @@ namespace Evvovik.Exposure.Client.Viewsets.Editor.Views
             InitializeComponent();
 
             ViewModel = editorViewModel;
-            editorViewModel.ModeChanged += HandleModeChanged;
             editorViewModel.Load();
             ShowMode(editorViewModel.Mode);
+            editorViewModel.ModeChanged += HandleModeChanged;
         }
 
         public EditorViewModel ViewModel

@@ -12,13 +12,13 @@ using System.Windows.Media.Imaging;
 
 namespace Evvovik.Exposure.Common.Viewsets
 {
-    public abstract class SensorGuidanceExtensions
+    public static class SensorGuidanceExtensions
     {
         private static readonly List<AnatomicRegionName> _anatomicRegionNames;
         private static readonly HashSet<Func<IReadOnlyCollection<IAnatomicRegion>, SensorOrientation, HolderSystemFileNameProvider, string>> _conditionsToEvaluate;
         
         
-        public static BitmapSource TryGetSensorGuidance(SensorOrientation sensorOrientation, SensorHolderSystem sensorHolderSystem, IReadOnlyCollection<IAnatomicRegion> anatomicRegions)
+        public static BitmapSource TryGetSensorGuidance(this SensorOrientation sensorOrientation, SensorHolderSystem sensorHolderSystem, IReadOnlyCollection<IAnatomicRegion> anatomicRegions)
         {
             // Null or empty regions short-circuit before the holder system provider is looked up.
             if (anatomicRegions.IsNullOrEmpty()) return null;
