@@ -11,7 +11,7 @@ namespace Evvovik.Business.Imaging3D
     /// Finds the frames of a layout among frames restored from a session, by frame kind and
     /// frame type, so a layout provider can take them over instead of creating new ones.
     /// </summary>
-    internal static class RestoredFrames
+    public static class RestoredFrames
     {
         /// <summary>
         /// The first frame of kind <typeparamref name="T"/> whose frame type passes

@@ -1,3 +1,5 @@
+using RestoredFrames = Evvovik.Business.Imaging3D.RestoredFrames;
+
 namespace Evvovik.Imaging3D.LayoutProviders
 {
     using System;

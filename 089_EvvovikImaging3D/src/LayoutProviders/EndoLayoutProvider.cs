@@ -17,6 +17,8 @@ using VelnoLin.Tools.Extensions.Memory;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 
+using RestoredFrames = Evvovik.Business.Imaging3D.RestoredFrames;
+
 namespace Evvovik.Imaging3D.LayoutProviders
 {
     internal sealed class EndoLayoutProvider : LayoutProviderBase, IImaging3DLayoutProvider<IEndoLayout>, IEndoLayout, IImaging3DLayout

@@ -16,6 +16,8 @@ using System.Linq;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 
+using RestoredFrames = Evvovik.Business.Imaging3D.RestoredFrames;
+
 namespace Evvovik.Imaging3D.LayoutProviders
 {
     internal sealed class GalaxisLayoutProvider : LayoutProviderBase, IImaging3DLayoutProvider<IGalaxisLayout>, IGalaxisLayout, IImaging3DLayout

@@ -15,6 +15,8 @@ using System.Collections.Generic;
 using System.Linq;
 using MFTypes = Evvovik.Sidexis.Business.Common.Contracts.MediaFrame.MFTypes;
 
+using RestoredFrames = Evvovik.Business.Imaging3D.RestoredFrames;
+
 namespace Evvovik.Imaging3D.LayoutProviders;
 
 /// <summary>
