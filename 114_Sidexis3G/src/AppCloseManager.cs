@@ -6,7 +6,6 @@ using System.Windows.Interop;
 using System.IO.MemoryMappedFiles;
 using System.Security.Permissions;
 using System.Threading;
-using VelnoLin.Business.Provisioning.Messaging;
 using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Shell.Contracts;
 using System.Net.Sockets;

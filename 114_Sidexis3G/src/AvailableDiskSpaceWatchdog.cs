@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using VelnoLin.Business.Model.Contracts.Enumeration;
 using VelnoLin.Business.Model.Contracts.Events;
 using VelnoLin.Data.ChunkManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;

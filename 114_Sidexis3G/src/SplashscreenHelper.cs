@@ -7,7 +7,6 @@ using System.Security.Permissions;
 using System.Security.Principal;
 using System.Threading;
 using System.Windows.Forms;
-using VelnoLin.Business.Provisioning.Messaging;
 using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Shell.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts;

@@ -1,5 +1,4 @@
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
-using VelnoLin.Data.Serialization.Protobuf.Extensions;
 using VelnoLin.Presentation.Provisioning;
 using VelnoLin.Services.Notifications;
 using VelnoLin.Services.Notifications.Connector.RabbitMq;
@@ -8,8 +7,6 @@ using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Container.Contracts.Extensions;
 using Evvovik.Sidexis.Business.Common.Configuration.SidexisStartup;
 using Evvovik.Sidexis.Business.Common.Contracts.Services;
-using Evvovik.Sidexis.Business.Common.DataContracts.Notification;
-using Evvovik.Sidexis.Presentation.Common.Registration;
 
 namespace Sidexis3G.BootstrapperConfigurations
 {

@@ -1,8 +1,6 @@
 using Microsoft.Practices.Prism;
 using VelnoLin.Data.Serialization.Protobuf;
-using VelnoLin.ModelInterface.Contract;
 using VelnoLin.Services.Notifications;
-using VelnoLin.Tools.Extensions.Reactive;
 using ProtoBuf.Meta;
 using System.Reactive.Linq;
 using System.Threading.Tasks;

@@ -1,7 +1,6 @@
 using System;
 using VelnoLin.Business.Provisioning.Configuration.Provider;
 using VelnoLin.Business.Provisioning.Configuration.Settings;
-using VelnoLin.Services.MaintenanceService.ServiceModel.Domain.Version;
 using VelnoLin.Services.MaintenanceService.Client;
 using Sidexis3G.Maintenance.Configuration;
 
