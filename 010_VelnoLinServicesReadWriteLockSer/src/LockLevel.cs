@@ -35,6 +35,15 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         /// <summary>
         /// Name of <see cref="ReadWrite"/> used by some callers (the strongest lock, exclusive to its owner).
         /// </summary>
-        Exclusive = ReadWrite
+        Exclusive = ReadWrite,
+
+        /// <summary>
+        /// Name of <see cref="ReadWrite"/> used by some callers (a lock exclusive to its owner across the application, e.g. while an exposure series is resumed).
+        /// </summary>
+        Application = ReadWrite,
+        /// <summary>
+        /// Name of <see cref="ReadWrite"/> used by some callers (exclusive to its owner, not passed on to other stations).
+        /// </summary>
+        ExclusiveNoDistribute = ReadWrite
     }
 }

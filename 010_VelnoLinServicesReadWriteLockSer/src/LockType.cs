@@ -13,6 +13,9 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         Otl,
 
         /// <summary>The owner changes the object and no one else may use it meanwhile.</summary>
-        Exclusive
+        Exclusive,
+
+        /// <summary>Name of <see cref="Write"/> used by some callers (the lock this client holds while it edits the object).</summary>
+        OwnByCurrentClient = Write
     }
 }

@@ -11,8 +11,6 @@ using VelnoLin.Services.Core;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Tools.Extensions.Media.Contracts.Dicom.Parsing;
-using VelnoLin.Tools.Extensions.Media.ViewFilters;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Runtime;
 using System.IO;
@@ -24,8 +22,6 @@ using VelnoLin.Shell.Widgets.Controls;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Shell.Widgets.Extensions;
 using VelnoLin.Tools.Domain.Core;
-using VelnoLin.Tools.Extensions.DependencyInjection.Contracts;
-using VelnoLin.Tools.Extensions.Initialization;
 using Evvovik.Api.Common.V2.CoreServices;
 using Evvovik.Api.Common.V2.Internal.CoreServices;
 using Evvovik.Api.Common.V2.Internal.Metadata;
@@ -39,14 +35,11 @@ using Evvovik.Api.Common.V2.MediaFrame;
 using Evvovik.Api.Common.V2.ServerMigration;
 using Evvovik.Api.Common.V2.Settings;
 using Evvovik.Api.Common.V2.Shell;
-using Evvovik.Api.Common.V2.Ui;
 using Evvovik.Api.Common.V2.ViewFilter;
 using Evvovik.Api.Common.V2.Widgets;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Server;
 using Evvovik.Sidexis.Presentation.Common.Contracts;
-using Evvovik.Sidexis.Presentation.Common.Contracts.Views;
-using Evvovik.Sidexis.Presentation.Common.Contracts.Views.Attributes;
 
 
 namespace Evvovik.Api.Common.V2.Internal

@@ -47,7 +47,7 @@ namespace Evvovik.Presentation.MediaManagement
 
       // Patient changes are delivered on the UI dispatcher, so clearing the timeline items touches
       // UI-bound state on the right thread.
-      eventAggregator.GetEvent<PatientRegistrationChangedEvent>().Subscribe(OnPatientChanged, VelnoLin.Tools.Extensions.Events.Contracts.OwsThreadOption.UIDispatcher);
+      eventAggregator.GetEvent<PatientRegistrationChangedEvent>().Subscribe(OnPatientChanged, VelnoLin.Tools.Extensions.Events.Contracts.OwsThreadOption.UIThread);
 
       // The callback reads _timelineViewModel, which is assigned only below; it must not fire
       // before that assignment.

@@ -11,8 +11,6 @@ using VelnoLin.Shell.Contracts.Layout;
 using Evvovik.Business.MediaManagement.Contracts;
 using Evvovik.Presentation.MediaManagement.Contracts;
 using VelnoLin.Tools;
-using VelnoLin.Tools.Extensions.Collections;
-using VelnoLin.Tools.Extensions.Collections.Contracts;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Types;
 using VelnoLin.Fundamentals.UI.Controls.Odontogram.Model;
@@ -26,8 +24,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensio
 using VelnoLin.Business.Model.AnatomicRegion;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.EventArguments;
-using VelnoLin.Tools.EventArguments.Collections;
-using Evvovik.Presentation.MediaManagement.Types;
+using Evvovik.Exposure.Client;
 
 namespace Evvovik.Presentation.MediaManagement
 {

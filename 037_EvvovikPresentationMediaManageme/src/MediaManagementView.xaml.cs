@@ -7,8 +7,6 @@ using Evvovik.Business.MediaManagement.Contracts;
 using Evvovik.Presentation.MediaManagement.Contracts;
 using Evvovik.Sidexis.Presentation.Common.Events;
 using Evvovik.Sidexis.Presentation.Common.MediaTimeline;
-using Evvovik.Sidexis.Presentation.Common.MediaTimeline.ViewModel;
-using Evvovik.Sidexis.Resources.Bitmaps;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Presentation.Controls.OpenMedia;
 using VelnoLin.Shell.Contracts.Settings;
@@ -16,11 +14,8 @@ using VelnoLin.Tools;
 using VelnoLin.Tools.Base;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
-using VelnoLin.Business.MediaManagement.Contracts.MediaClasifications;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
-using VelnoLin.Fundamentals.UI.Controls.DialogWindow;
-using VelnoLin.Tools.Monitoring;
 
 namespace Evvovik.Presentation.MediaManagement
 {
@@ -294,13 +289,13 @@ namespace Evvovik.Presentation.MediaManagement
             // This runs before the switch, so ViewMode is still the mode being left. Leaving
             // GlobalView fades out the tooth chart and media filter; leaving BitmapPresentation
             // fades out the session filter.
-            if (this.Timeline.ViewMode.Equals(TimelineScene.TimelineViewMode.GlobalView))
+            if (this.Timeline.ViewMode.Equals(TimelineScene.TimelineViewMode.MEDIA_VIEW))
             {
                 this.OdontogramGroup.BeginAnimation(OpacityProperty, this._odontogramOpacityAnimationOut);
                 this.MediaFilterViewBox.BeginAnimation(OpacityProperty, this._mediaFilterOpacityAnimationOut);
             }
 
-            if (this.Timeline.ViewMode.Equals(TimelineScene.TimelineViewMode.BitmapPresentation))
+            if (this.Timeline.ViewMode.Equals(TimelineScene.TimelineViewMode.SESSION_VIEW))
             {
                 this.TimeLineSessionFilter.BeginAnimation(OpacityProperty, this._sessionFilterOpacityAnimationOut);
             }
@@ -317,7 +312,7 @@ namespace Evvovik.Presentation.MediaManagement
 	        // This runs after the switch, so ViewMode is the new mode. Visibility is set right
 	        // after the fade-in starts, because the earlier fade-out's Completed handler had
 	        // hidden or collapsed the element.
-	        if (this.Timeline.ViewMode.Equals(TimelineScene.TimelineViewMode.GlobalView))
+	        if (this.Timeline.ViewMode.Equals(TimelineScene.TimelineViewMode.MEDIA_VIEW))
 	        {
                 this.OdontogramGroup.BeginAnimation(OpacityProperty, this._odontogramOpacityAnimationIn);
 	            this.MediaFilterViewBox.BeginAnimation(OpacityProperty, this._mediaFilterOpacityAnimationIn);
@@ -333,7 +328,7 @@ namespace Evvovik.Presentation.MediaManagement
                     viewModel.ShowPatientSessions = false;
                 }
 	        }
-            else if (this.Timeline.ViewMode.Equals(TimelineScene.TimelineViewMode.BitmapPresentation))
+            else if (this.Timeline.ViewMode.Equals(TimelineScene.TimelineViewMode.SESSION_VIEW))
 	        {
                 this.TimeLineSessionFilter.BeginAnimation(OpacityProperty, this._sessionFilterOpacityAnimationIn);
 	            this.TimeLineSessionFilter.Visibility = Visibility.Visible;

@@ -1,12 +1,8 @@
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummary.Types;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.MediaContainer;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.Types;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
-using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
 using VelnoLin.Business.Model.AnatomicRegion;
 using VelnoLin.Fundamentals.UI.Controls.Odontogram.Model;
@@ -22,11 +18,9 @@ using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using Evvovik.Business.MediaManagement;
 using Evvovik.Business.MediaManagement.Contracts;
+using Evvovik.Exposure.Client;
 using Evvovik.MediaManagement.Resources.Properties;
-using Evvovik.Presentation.MediaManagement.Common;
 using Evvovik.Presentation.MediaManagement.Contracts;
-using Evvovik.Presentation.MediaManagement.Models;
-using Evvovik.Presentation.MediaManagement.Services;
 using Evvovik.Sidexis.Presentation.Common;
 using Evvovik.Sidexis.Presentation.Common.Contracts;
 using Evvovik.Sidexis.Presentation.Common.MediaTimeline;
@@ -320,7 +314,7 @@ namespace Evvovik.Presentation.MediaManagement {
             // container is ignored.
             if (!_mediaManagementPresentationModule.AreModulesInitialized) return;
 
-            Model.DisplayMedia(args.Value.AsEnumerable());
+            Model.DisplayMedia(new[] { args.Value });
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ namespace Evvovik.Presentation.MediaManagement
     using VelnoLin.Fundamentals.UI.Controls;
     using VelnoLin.Tools;
     using VelnoLin.Tools.Base;
+    using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 
     public partial class MediaSummaryDisplay
     {

@@ -115,17 +115,17 @@ namespace Evvovik.Business.Sidexis3GApp
                 switch (_sidexisPresentationConfig.PerformanceMode)
                 {
                     case Cfg.VisualizationPerformanceMode.UseOpenGl:
-                        return GraphicPerformanceMode.OpenGl;
+                        return GraphicPerformanceMode.HIGH;
 
                     case Cfg.VisualizationPerformanceMode.UseD2D:
-                        return GraphicPerformanceMode.DirectXJpeg;
+                        return GraphicPerformanceMode.MID;
 
                     case Cfg.VisualizationPerformanceMode.Disabled:
-                        return GraphicPerformanceMode.SoftwareXamlProcessing;
+                        return GraphicPerformanceMode.LOW;
 
                     // Any unrecognised stored mode falls back to software XAML processing.
                     default:
-                        return GraphicPerformanceMode.SoftwareXamlProcessing;
+                        return GraphicPerformanceMode.LOW;
                 }
 
             }
@@ -136,13 +136,13 @@ namespace Evvovik.Business.Sidexis3GApp
 
                 switch (value)
                 {
-                    case GraphicPerformanceMode.OpenGl:
+                    case GraphicPerformanceMode.HIGH:
                         visualizationPerformanceMode = Cfg.VisualizationPerformanceMode.UseOpenGl;
                         break;
-                    case GraphicPerformanceMode.DirectXJpeg:
+                    case GraphicPerformanceMode.MID:
                         visualizationPerformanceMode = Cfg.VisualizationPerformanceMode.UseD2D;
                         break;
-                    case GraphicPerformanceMode.SoftwareXamlProcessing:
+                    case GraphicPerformanceMode.LOW:
                         visualizationPerformanceMode = Cfg.VisualizationPerformanceMode.Disabled;
                         break;
                 }
@@ -238,7 +238,7 @@ namespace Evvovik.Business.Sidexis3GApp
 
         private object CreateLayoutableView()
         {
-            var view = _layoutManager.CreateLayoutableView<IPresentationSettingsConfigView, IPresentationSettingsConfigViewModel, IPresentationSettingsConfigModel>(CntxCat.Generic, this);
+            var view = _layoutManager.CreateLayoutableView<IPresentationSettingsConfigView, IPresentationSettingsConfigViewModel, IPresentationSettingsConfigModel>(CntxCat.presentationSettings, this);
             view.RegisterContextHelp(Help.HelpFilename, Resources.HelpTitle, string.Empty);
             return view.View;
         }

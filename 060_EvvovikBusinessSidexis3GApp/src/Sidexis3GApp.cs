@@ -34,6 +34,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using Evvovik.Sidexis.Business.KeyboardCommandManager.Contracts;
 using Evvovik.Sidexis3GApp.Resources.Properties;
 using Evvovik.Sidexis.Common.Resources.Properties;
+using Resources = Evvovik.Sidexis3GApp.Resources.Properties.Resources;
 using VelnoLin.Resources.Properties;
 using VelnoLin.Tools;
 

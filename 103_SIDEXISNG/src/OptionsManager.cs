@@ -24,6 +24,17 @@ namespace SIDEXISNG
         {
         }
 
+        /// <summary>
+        /// The instance the class factory hands to a COM client: options go through the special-name handler, plug-in
+        /// folders through the file system facade.
+        /// </summary>
+        public OptionsManager(FileSystemFacade fileSystemFacade, SpecialNameHandler specialNameHandler, ILoggerService loggerService)
+        {
+            _fileSystemFacade = fileSystemFacade ?? throw new ArgumentNullException(nameof(fileSystemFacade));
+            _specialNameHandler = specialNameHandler ?? throw new ArgumentNullException(nameof(specialNameHandler));
+            Logger = (loggerService ?? throw new ArgumentNullException(nameof(loggerService))).GetLogger(GetType());
+        }
+
         string IOptionsManager.get_CentralPluginDirectory(string varClsid, string varRequestedDir)
         {
             return this[varClsid, varRequestedDir];

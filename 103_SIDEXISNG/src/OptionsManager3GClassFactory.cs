@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using SIDEXISNG.Services.Logging;
+using Evvovik.OptionsManager.Contracts;
 
 namespace SIDEXISNG
 {

@@ -29,6 +29,7 @@ namespace SIDEXISNG
     using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Services.Core;
     using VelnoLin.Tools;
+    using VelnoLin.Tools.Extensions;
     using VelnoLin.Tools.Configuration;
     using VelnoLin.Tools.Exceptions;
 

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Threading;
 using Evvovik.Sidexis.Business.Common.Contracts.CommandLine;
 using Evvovik.Sidexis.Business.Common.Contracts.Events;
+using Evvovik.Sidexis.Security;
 using Sidexis3G.Bootstrapper;
 using Sidexis3G.BootstrapperConfigurations;
 using Sidexis3G.Maintenance.CheckEnvironment;
@@ -18,6 +19,7 @@ using VelnoLin.Tools.Configuration;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
+using VelnoLin.Tools.Extensions.WebApi;
 
 namespace Sidexis3G
 {
@@ -62,6 +64,11 @@ namespace Sidexis3G
         {
             _logger = LoggerService.GetInstance().GetLogger(typeof(App));
             AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
+
+            // Debug mode, log and data encryption and the message broker's certificate first, then the certificate the
+            // data service clients present, before the configurations register those clients.
+            CommonSecuritySettingsConfigurator.Configure(new[] { "OwsDefaultFileAppender" });
+            ClientConfiguration.Initialize(WellKnownCertificates.SidexisClient, WellKnownCertificates.SidexisPinnedCertificates);
 
             SystemInfoLogger.LogStartupInformationAsync(_logger);
             _logger.Info($"Command line: '{string.Join(" ", args ?? new string[0])}', REST role: {RestRoleProvider.Role}.");

@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using Evvovik.PatientManagementModule;
+using Evvovik.PatientManagement;
 
 namespace Evvovik.ImportModule;
 

@@ -4,7 +4,7 @@ using VelnoLin.Presentation.Common.Contracts;
 namespace Evvovik.Presentation.MediaManagement.Contracts
 {
     /// <summary>The view model of the media gallery.</summary>
-    public interface IMediaGalleryViewModel : IViewModel<IMediaGalleryModel>
+    public interface IMediaGalleryViewModel : IMediaCatalogViewModelBase<IMediaGalleryModel>
     {
     }
 
@@ -16,6 +16,8 @@ namespace Evvovik.Presentation.MediaManagement.Contracts
     /// <summary>The view model of the session gallery.</summary>
     public interface ISessionGalleryViewModel : IViewModel<ISessionGalleryModel>
     {
+        /// <summary>Restores the session given as parameter (a session summary) into the workspaces.</summary>
+        IOwsUICommand RestoreSessionCommand { get; }
     }
 
     /// <summary>The session gallery view.</summary>

@@ -1,17 +1,20 @@
 using Evvovik.Business.MediaManagement.Contracts;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Presentation.Controls.OpenMedia;
+using Evvovik.Sidexis.Presentation.Common.Contracts;
 
 namespace Evvovik.Presentation.MediaManagement.Contracts
 {
     /// <summary>The view model of the media selection.</summary>
-    public interface IMediaManagementViewModel : IViewModel<IMediaManagementModel>
+    public interface IMediaManagementViewModel : IMediaCatalogViewModelBase<IMediaManagementModel>
     {
         bool IsVisible { get; set; }
 
         OpenMediaViewModel OpenMediaViewModel { get; }
 
         bool ShowPatientSessions { get; set; }
+
+        ITimelineViewModel TimelineViewModel { get; }
 
         bool IsDentalChartADA { get; }
 

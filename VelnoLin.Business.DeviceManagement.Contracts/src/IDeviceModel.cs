@@ -68,5 +68,10 @@ namespace VelnoLin.Business.DeviceManagement.Contracts
         /// </summary>
         string Uid { get; }
 
+        /// <summary>
+        /// The version the device reports (<see cref="DeviceVersionInfo.Unknown"/> if none).
+        /// </summary>
+        DeviceVersionInfo VersionInfo { get; }
+
     }
 }

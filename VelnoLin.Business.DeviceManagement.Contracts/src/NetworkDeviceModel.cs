@@ -47,6 +47,8 @@ namespace VelnoLin.Business.DeviceManagement.Contracts
         /// <summary>The image that shows the device; null when it has none.</summary>
         public Uri PreviewImage { get; }
 
+        public DeviceVersionInfo VersionInfo => DeviceVersionInfo.Unknown;
+
         /// <summary>
         /// True if the device acquires the kind of media the order asks for (any order without one).
         /// </summary>

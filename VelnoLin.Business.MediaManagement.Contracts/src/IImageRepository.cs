@@ -1,6 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 
 namespace VelnoLin.Business.MediaManagement.Contracts
@@ -16,7 +17,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts
         /// </summary>
         /// <param name="previewImagePath">Path of the preview file; null or empty gives null.</param>
         /// <param name="forceReload"><c>true</c> to read the file again instead of using a cached copy.</param>
-        ImageSource GetPreviewImage(string previewImagePath, bool forceReload = false);
+        BitmapImage GetPreviewImage(string previewImagePath, bool forceReload = false);
 
         /// <summary>
         /// Asynchronous form of <see cref="GetPreviewImage"/>.

@@ -36,6 +36,11 @@ namespace VelnoLin.Business.OrderManagement.Contracts
         /// </summary>
         IOrderModel CreateOrderModel(IPatientModel patientModel, IMediaBaseDescriptorModel orderMediaType, OrderExecutionMode executionMode);
 
+        /// <summary>
+        /// A new order (not yet saved) for the patient an order was made for (e.g. a follow-up order), executed as given.
+        /// </summary>
+        IOrderModel CreateOrderModel(PatientSnapshot patient, IMediaBaseDescriptorModel orderMediaType, OrderExecutionMode executionMode);
+
         void SaveOrder(IOrderModel orderModel);
 
         /// <summary>

@@ -65,6 +65,9 @@ namespace VelnoLin.Business.SiteManagement.Contracts
         /// </summary>
         BitmapSource Logo { get; set; }
 
+        /// <summary>The stored logo's bytes (for copying the logo file), or null.</summary>
+        System.IO.MemoryStream LogoStream { get; }
+
         /// <summary>
         /// The lines of the report header as <see cref="Format"/> lays them out: the site name first,
         /// then three address columns of three lines each.

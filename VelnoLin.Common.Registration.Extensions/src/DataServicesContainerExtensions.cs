@@ -10,9 +10,9 @@ namespace VelnoLin.Common.Registration.Extensions
     public static class DataServicesContainerExtensions
     {
         /// <summary>
-        /// The base URL of the data services: plain HTTP to the server and data services port of the
+        /// The base URL of the data services: HTTPS (the data services port is a TLS port; the clients present a certificate) to the server and data services port of the
         /// "serviceConsumer" section, with a trailing slash so relative service paths append to it
-        /// (e.g. "http://server01:8080/").
+        /// (e.g. "https://server01:42928/").
         /// </summary>
         /// <exception cref="ConfigurationErrorsException">The application has no "serviceConsumer" section.</exception>
         public static string GetBaseUrl()
@@ -20,7 +20,7 @@ namespace VelnoLin.Common.Registration.Extensions
             var configuration = ServiceConsumerConfiguration.GetInstance()
                 ?? throw new ConfigurationErrorsException($"The configuration section '{ServiceConsumerConfiguration.SectionName}' is missing.");
 
-            return new UriBuilder(Uri.UriSchemeHttp, configuration.Server, configuration.DataServicesPort).Uri.ToString();
+            return new UriBuilder(Uri.UriSchemeHttps, configuration.Server, configuration.DataServicesPort).Uri.ToString();
         }
     }
 }

@@ -68,8 +68,9 @@ namespace VelnoLin.Tools.Extensions.Modularity
                 foreach (var type in GetLoadableTypes(assembly))
                 {
                     // The attribute is looked at first: it is read from metadata, while the base type test loads the
-                    // type, which for types of other UI classes needs their assemblies.
-                    if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(OwsModuleAttribute), false) && typeof(OwsModuleBase).IsAssignableFrom(type))
+                    // type, which for types of other UI classes needs their assemblies; the base type is walked rather than
+                    // the type's fields and interfaces loaded.
+                    if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(OwsModuleAttribute), false) && type.IsSubclassOf(typeof(OwsModuleBase)))
                     {
                         var attribute = type.GetCustomAttribute<OwsModuleAttribute>(false);
                         if (attribute != null)

@@ -229,6 +229,8 @@ namespace Business.Tests
             }
 
             public ISessionGalleryModel Model { get; set; }
+
+            public VelnoLin.Presentation.Common.Contracts.IOwsUICommand RestoreSessionCommand => null;
         }
 
         public sealed class SessionGalleryViewStub : ISessionGallery

@@ -132,6 +132,9 @@ namespace Business.Tests
             public Task<MediaSessionSummary> TryGetLastSessionAsync(Guid patientGuid, bool includeDeleted, CancellationToken cancellationToken) => throw new NotSupportedException();
             public void SaveCurrentMediaSession() => throw new NotSupportedException();
             public void SaveCurrentMediaSessionAs(string title, bool overwriteExisting) => throw new NotSupportedException();
+            public void SaveCurrentMediaSessionAsAnonymous() => throw new NotSupportedException();
+            public void SetCurrentMediaSession(IMediaSessionModel mediaSession) => throw new NotSupportedException();
+            public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged { add { } remove { } }
             public void RenameSession(Guid sessionGuid, string title) => throw new NotSupportedException();
             public void DeleteSession(Guid sessionGuid) => throw new NotSupportedException();
             public void CloseCurrentMediaSession() => throw new NotSupportedException();

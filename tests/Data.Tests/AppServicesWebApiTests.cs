@@ -262,6 +262,7 @@ namespace Data.Tests
             public IOrderModel TryGetOrderModelFromMediaGuid(Guid mediaGuid) => throw new NotSupportedException();
             public IOrderModel CreateOrderModel(IPatientModel patientModel, IMediaBaseDescriptorModel orderMediaType) => throw new NotSupportedException();
             public IOrderModel CreateOrderModel(IPatientModel patientModel, IMediaBaseDescriptorModel orderMediaType, OrderExecutionMode executionMode) => throw new NotSupportedException();
+            public IOrderModel CreateOrderModel(PatientSnapshot patient, IMediaBaseDescriptorModel orderMediaType, OrderExecutionMode executionMode) => throw new NotSupportedException();
             public void SaveOrder(IOrderModel orderModel) => throw new NotSupportedException();
             public IOrderModel CreateOrderForImport(IPatientModel patientModel, IMediaBaseDescriptorModel orderMediaType, bool isPatientPregnant) => throw new NotSupportedException();
             public IOrderModel CreateOrderForImportExtended(DateTime creationTimeStamp, IMediaBaseDescriptorModel orderMediaType, IPatientModel patientModel,

@@ -54,7 +54,14 @@ namespace Framework.Tests
                 container.RegisterSingletonInstance<INotificationReceivingManager, StandaloneNotificationReceivingManager>();
                 foreach (var mapping in mappings)
                 {
-                    mapping.ConfigureContainer(container);
+                    try
+                    {
+                        mapping.ConfigureContainer(container);
+                    }
+                    catch (TypeLoadException) when (Type.GetType("Mono.Runtime") != null)
+                    {
+                        // Registrations of types derived from WPF classes (frame models, views) cannot load under Mono.
+                    }
                 }
 
                 // The debug interceptor configuration's registrar is the one debug manager.

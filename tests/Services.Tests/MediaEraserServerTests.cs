@@ -15,6 +15,7 @@ using VelnoLin.Data.FindingManagement.Contracts;
 using VelnoLin.Data.MediaManagement.Contracts;
 using VelnoLin.Data.OrderManagement.Contracts;
 using VelnoLin.Data.PatientManagement.Contracts;
+using VelnoLin.Data.Services.Contracts.Base;
 using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Services.ReadWriteLockService.Contracts.Exceptions;
@@ -259,6 +260,15 @@ namespace Services.Tests
             public MediaBaseDto GetByGuid(Guid guid) => throw new NotSupportedException();
             public MediaBaseDto Save(MediaBaseDto item) => throw new NotSupportedException();
             public MediaBaseDto GetByKey(int key) => throw new NotSupportedException();
+            Task<List<MediaSessionDto>> IDataServiceBase<MediaSessionDto>.GetAllAsync(int pageIndex, int pageSize, CancellationToken cancellationToken) => throw new NotSupportedException();
+            Task<MediaSessionDto> IDataServiceBase<MediaSessionDto>.GetByGuidAsync(Guid guid, CancellationToken cancellationToken) => throw new NotSupportedException();
+            Task<MediaSessionDto> IDataServiceBase<MediaSessionDto>.GetByKeyAsync(int key, CancellationToken cancellationToken) => throw new NotSupportedException();
+            Task<MediaSessionDto> IDataServiceBase<MediaSessionDto>.SaveAsync(MediaSessionDto item, CancellationToken cancellationToken) => throw new NotSupportedException();
+            Task IDataServiceBase<MediaSessionDto>.DeleteAsync(int key, CancellationToken cancellationToken) => throw new NotSupportedException();
+            List<MediaSessionDto> IDataServiceBase<MediaSessionDto>.GetAll(int pageIndex, int pageSize) => throw new NotSupportedException();
+            MediaSessionDto IDataServiceBase<MediaSessionDto>.GetByGuid(Guid guid) => throw new NotSupportedException();
+            MediaSessionDto IDataServiceBase<MediaSessionDto>.Save(MediaSessionDto item) => throw new NotSupportedException();
+            MediaSessionDto IDataServiceBase<MediaSessionDto>.GetByKey(int key) => throw new NotSupportedException();
         }
     }
 }

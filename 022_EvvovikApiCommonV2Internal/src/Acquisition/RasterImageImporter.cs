@@ -13,6 +13,7 @@ using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Tools.Extensions.IO;
 using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.Media.Contracts;
+using VelnoLin.Tools.MediaFileIO;
 using VelnoLin.Tools.MediaFileIO.Tiff;
 using VelnoLin.Tools.Types;
 using Evvovik.Api.Common.V2.Acquisition;

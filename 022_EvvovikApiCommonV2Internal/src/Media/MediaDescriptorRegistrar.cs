@@ -1,7 +1,7 @@
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Infrastructure.Core.Assertions;
 using Evvovik.Api.Common.V2.Media;
-using Evvovik.MediaImExport.Export.Adapter;
+using VelnoLin.Tools.Extensions.Media;
 using System;
 using System.Linq;
 using System.Windows.Media.Imaging;

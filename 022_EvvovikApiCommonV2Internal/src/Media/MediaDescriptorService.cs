@@ -1,6 +1,5 @@
 using VelnoLin.Data.MediaManagement.Contracts;
 using Evvovik.Api.Common.V2.Media;
-using Evvovik.MediaImExport.Export.Adapter;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;

@@ -2,14 +2,13 @@ using System;
 using VelnoLin.Data.Services.Contracts.Base;
 using VelnoLin.Data.ChunkManagement.Contracts;
 using Evvovik.Api.Common.V2.Metadata;
-using MetadataObject = VelnoLin.Data.Dto.MetaData.MetaData;
 
 namespace Evvovik.Api.Common.V2.Internal.Metadata
 {
     /// <summary>
     /// Ties typed metadata to an anchor object, using getId to turn the anchor into the Guid key.
     /// </summary>
-    internal class MetadataGateway<TAnchor, TMetadata> : IMetadataGateway<TAnchor, TMetadata>
+    internal partial class MetadataGateway<TAnchor, TMetadata> : IMetadataGateway<TAnchor, TMetadata>
     {
         private readonly IChunkService _chunkService;
         private readonly VelnoLin.Business.Model.ExternalMetaData.Namespace.Namespace _inner;

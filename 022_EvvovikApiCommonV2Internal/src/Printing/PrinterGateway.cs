@@ -49,7 +49,7 @@ namespace Evvovik.Api.Common.V2.Internal.Printing
         public void Print(IEnumerable<BitmapSource> pages, Printer printer)
         {
             // Every type other than Sidicom is treated as a Windows printer.
-            if (printer.PrinterType == PrinterType.Sidicom)
+            if (printer.PrinterType == PrinterType.DICOM)
             {
                 PrintOnDicomPrintPlugin(pages, printer);
             }
@@ -137,7 +137,7 @@ namespace Evvovik.Api.Common.V2.Internal.Printing
                 owsPrinter.SupportedPaperSizes.Select(
                     paperSize => new Evvovik.Api.Common.V2.Printing.PaperSize(paperSize.Name, new System.Windows.Size(paperSize.Width, paperSize.Height), paperSize.PrintableArea)),
                 owsPrinter.PageOrientation.ToApiPageOrientation(),
-                PrinterType.Windows);
+                PrinterType.Paper);
         }
 
         private IEnumerable<Printer> GetSidicomPrinters()
@@ -154,7 +154,7 @@ namespace Evvovik.Api.Common.V2.Internal.Printing
                 new Evvovik.Api.Common.V2.Printing.PaperSize(sidicomPrinter.CurrentPaperSize.Name, sidicomPrinter.CurrentPaperSize.Size, sidicomPrinter.CurrentPaperSize.PrintableArea),
                 sidicomPrinter.SupportedPaperSizes.Select(s => new Evvovik.Api.Common.V2.Printing.PaperSize(s.Name, s.Size, s.PrintableArea)),
                 sidicomPrinter.PageOrientation.ToApiPageOrientation(), 
-                PrinterType.Sidicom);
+                PrinterType.DICOM);
         }
     }
 }

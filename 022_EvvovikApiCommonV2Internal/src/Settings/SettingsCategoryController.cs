@@ -56,8 +56,8 @@ namespace Evvovik.Api.Common.V2.Internal.Settings
             _category = _section.AddCategory("TODO: key",
                                               _categoryConfig.DisplayName,
                                               _categoryConfig.OrderHint,
-                                              _categoryConfig.Scope == SettingsScope.CurrentStation ? wrappingSettingsContent : null,
-                                              _categoryConfig.Scope == SettingsScope.AllStations ? wrappingSettingsContent : null,
+                                              _categoryConfig.Scope == SettingsScope.Station ? wrappingSettingsContent : null,
+                                              _categoryConfig.Scope == SettingsScope.Global ? wrappingSettingsContent : null,
                                               null, // Roles not supported
                                               true);
         }

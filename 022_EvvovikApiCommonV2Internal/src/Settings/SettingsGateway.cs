@@ -32,10 +32,10 @@ namespace Evvovik.Api.Common.V2.Internal.Settings
         {
             switch (scope)
             {
-                case SettingsScope.CurrentStation:
+                case SettingsScope.Station:
                     return Deserialize<T>(_owsCategorizedConfiguration.TryLoadStationSpecificConfigurationFor(key));
 
-                case SettingsScope.AllStations:
+                case SettingsScope.Global:
                     return Deserialize<T>(_owsCategorizedConfiguration.TryLoadGlobalConfigurationFor(key));
 
                 default: throw new ArgumentOutOfRangeException(nameof(scope));
@@ -50,11 +50,11 @@ namespace Evvovik.Api.Common.V2.Internal.Settings
         {
             switch (scope)
             {
-                case SettingsScope.CurrentStation:
+                case SettingsScope.Station:
                     _owsCategorizedConfiguration.StoreStationSpecificConfigurationFor(Serialize(value), key);
                     break;
 
-                case SettingsScope.AllStations:
+                case SettingsScope.Global:
                     _owsCategorizedConfiguration.StoreGlobalConfigurationFor(Serialize(value), key);
                     break;
 

@@ -1,9 +1,6 @@
 using System;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Examination.Support;
-using VelnoLin.Business.Model.Contracts.Model;
-using VelnoLin.Business.OrderManagement.Contracts.Order;
 using Evvovik.Api.Common.V2.Internal.Widgets;
 using Evvovik.Api.Common.V2.MediaFrame;
 using Evvovik.Api.Common.V2.Shell;

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows;
 using Evvovik.Api.Common.V2.Shell;
 using VelnoLin.Fundamentals.UI.Controls.Dialog;
+using Option = VelnoLin.Fundamentals.UI.Controls.Dialog.Option;
 using System.Threading;
 
 namespace Evvovik.Api.Common.V2.Internal.Shell

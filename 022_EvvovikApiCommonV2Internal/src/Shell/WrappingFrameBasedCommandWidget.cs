@@ -13,12 +13,10 @@ using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Api.Common.V2.Internal.MediaFrame;
 using Evvovik.Api.Common.V2.Internal.Widgets;
 using Evvovik.Api.Common.V2.Shell;
-using Evvovik.Sidexis.Presentation.Common.Contracts.Controls.Dialog;
 using Timer = System.Threading.Timer;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using Evvovik.Api.Common.V2.Widgets;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-using VelnoLin.Business.Model.Contracts.Model;
 using VelnoLin.Shell.Widgets;
 using VelnoLin.Shell.Widgets.CommandWidgets;
 
@@ -156,13 +154,13 @@ namespace Evvovik.Api.Common.V2.Internal.Shell
 
             // Manual means the state is never re-queried by timer. Any value not listed falls back
             // to 10 seconds.
-            var timeSpan = response.RequeryTimeSpan == RequeryTimeSpan.Manual ? Timeout.InfiniteTimeSpan :
-                           response.RequeryTimeSpan == RequeryTimeSpan.EverySecond   ? TimeSpan.FromSeconds(1) :
-                           response.RequeryTimeSpan == RequeryTimeSpan.AfterTwoSeconds   ? TimeSpan.FromSeconds(2) :
-                           response.RequeryTimeSpan == RequeryTimeSpan.After5Seconds  ? TimeSpan.FromSeconds(5) :
-                           response.RequeryTimeSpan == RequeryTimeSpan.After10Seconds ? TimeSpan.FromSeconds(10) :
-                           response.RequeryTimeSpan == RequeryTimeSpan.Every30Seconds  ? TimeSpan.FromSeconds(30) :
-                           response.RequeryTimeSpan == RequeryTimeSpan.Every60Seconds  ? TimeSpan.FromSeconds(60) :
+            var timeSpan = response.RequeryTimeSpan == RequeryTimeSpan.Never ? Timeout.InfiniteTimeSpan :
+                           response.RequeryTimeSpan == RequeryTimeSpan.OneSecond   ? TimeSpan.FromSeconds(1) :
+                           response.RequeryTimeSpan == RequeryTimeSpan.TwoSeconds   ? TimeSpan.FromSeconds(2) :
+                           response.RequeryTimeSpan == RequeryTimeSpan.FiveSeconds  ? TimeSpan.FromSeconds(5) :
+                           response.RequeryTimeSpan == RequeryTimeSpan.TenSeconds ? TimeSpan.FromSeconds(10) :
+                           response.RequeryTimeSpan == RequeryTimeSpan.ThirtySeconds  ? TimeSpan.FromSeconds(30) :
+                           response.RequeryTimeSpan == RequeryTimeSpan.OneMinute  ? TimeSpan.FromSeconds(60) :
                            TimeSpan.FromSeconds(10);
 
             // The period is infinite, so the timer fires once. Each evaluation re-arms it and

@@ -4,7 +4,6 @@ using VelnoLin.Business.MediaManagement.Contracts.Filters;
 using VelnoLin.Business.MediaManagement.Filters;
 using VelnoLin.Shell;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Tools.Extensions.Media.ViewFilters;
 using VelnoLin.Tools.ParameterTypeSystem;
 using VelnoLin.Tools.TypeMapping;
 using Evvovik.Api.Common.V2.Shell;

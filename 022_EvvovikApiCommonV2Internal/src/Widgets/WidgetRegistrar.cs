@@ -95,12 +95,12 @@ namespace Evvovik.Api.Common.V2.Internal.Widgets
             foreach (var orderHint in orderHints)
             {
                 var result = order.Invoke(orderHint.Item1);
-                if (result == WidgetOrderHint.Before)
+                if (result == WidgetOrderHint.InsertBefore)
                 {
                     _sidexisWidgetOrderRule.AddOrderHint(configuration.Id, orderHint.Item2 - 1);
                     break;
                 }
-                if (result == WidgetOrderHint.After)
+                if (result == WidgetOrderHint.InsertAfter)
                 {
                     _sidexisWidgetOrderRule.AddOrderHint(configuration.Id, orderHint.Item2 + 1);
                     break;

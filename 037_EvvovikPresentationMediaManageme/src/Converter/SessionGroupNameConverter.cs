@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
-using Evvovik.MediaManagement.Resources.Localization;
 using Evvovik.Sidexis.Presentation.Common;
 using Evvovik.Sidexis.Presentation.Common.Extensions;
 

@@ -47,7 +47,7 @@ namespace Evvovik.Business.Sidexis3GApp.License
             var isValidRegistration = false;
             switch (DetermineProductTypeForNewRegistration())
             {
-                case ProductType.RuntimeversionWithNoFunctionality:
+                case ProductType.Viewer:
                     isValidRegistration = true;
                     break;
                 case ProductType.Update:
@@ -81,7 +81,7 @@ namespace Evvovik.Business.Sidexis3GApp.License
                 _logger.Debug("RegNoLicenseModel::DetermineProductType: ProductType must be FullVersion");
                 return ProductType.FullVersion;
             }
-            return ProductType.RuntimeversionWithNoFunctionality;
+            return ProductType.Viewer;
         }
 
         public bool RegistrationRequired()
@@ -140,7 +140,7 @@ namespace Evvovik.Business.Sidexis3GApp.License
                 _logger.Debug("RegNoLicenseModel::DetermineProductType: ProductType must be FullVersion");
                 return ProductType.FullVersion;
             }
-            return ProductType.RuntimeversionWithNoFunctionality;
+            return ProductType.Viewer;
         }
 
         private void LoadRegistrationInfo()

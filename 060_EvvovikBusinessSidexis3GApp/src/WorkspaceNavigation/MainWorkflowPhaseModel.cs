@@ -29,7 +29,7 @@ public class MainWorkflowPhaseModel : IMainWorkflowPhaseModel, IMainWorkflowPhas
     {
         if (activeWorkflowChangedEvent.ActiveWorkflowStep is HomeWorkflowStep)
         {
-            ActivateMainWorkflowPhase(MainWorkflowPhases.Home);
+            ActivateMainWorkflowPhase(MainWorkflowPhases.HOME_PHASE);
             return;
         }
 
@@ -37,7 +37,7 @@ public class MainWorkflowPhaseModel : IMainWorkflowPhaseModel, IMainWorkflowPhas
         if (activeWorkflowChangedEvent.ActiveWorkflowStep is PatientSelectionWorkflowStep ||
             activeWorkflowChangedEvent.ActiveWorkflowStep is MediaSelectionWorkflowStep)
         {
-            ActivateMainWorkflowPhase(MainWorkflowPhases.PatientSelection);
+            ActivateMainWorkflowPhase(MainWorkflowPhases.PATIENTS_PHASE);
             return;
         }
 
@@ -46,26 +46,26 @@ public class MainWorkflowPhaseModel : IMainWorkflowPhaseModel, IMainWorkflowPhas
             activeWorkflowChangedEvent.ActiveWorkflowStep is FmxContinueOrRetakeDeviceSelectionWorkflowStep ||
             activeWorkflowChangedEvent.ActiveWorkflowStep is FmxContinueOrRetakeAcquisitionWorkflowStep)
         {
-            ActivateMainWorkflowPhase(MainWorkflowPhases.DeviceSelection);
+            ActivateMainWorkflowPhase(MainWorkflowPhases.EXPOSURE_PHASE);
             return;
         }
 
         if (activeWorkflowChangedEvent.ActiveWorkflowStep is ExaminationWorkflowStep)
         {
-            ActivateMainWorkflowPhase(MainWorkflowPhases.Acquisition);
+            ActivateMainWorkflowPhase(MainWorkflowPhases.EXAMINATION_PHASE);
             return;
         }
 
         // Any step implementing this interface counts, not only one concrete type.
         if (activeWorkflowChangedEvent.ActiveWorkflowStep is IPlanAndTreatWorkflowStep)
         {
-            ActivateMainWorkflowPhase(MainWorkflowPhases.PlanningAndTreatment);
+            ActivateMainWorkflowPhase(MainWorkflowPhases.PLAN_AND_TREAT_PHASE);
             return;
         }
 
         if (activeWorkflowChangedEvent.ActiveWorkflowStep is OutputOverviewWorkflowStep)
         {
-            ActivateMainWorkflowPhase(MainWorkflowPhases.Output);
+            ActivateMainWorkflowPhase(MainWorkflowPhases.OUTPUT_PHASE);
         }
     }
 

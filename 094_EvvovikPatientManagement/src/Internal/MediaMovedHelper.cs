@@ -19,7 +19,7 @@ namespace Evvovik.PatientManagement.Internal
     /// Takes moved media out of the open workspaces of the current session and keeps at least one
     /// workspace open afterwards.
     /// </summary>
-    public class MediaMovedHelper
+    public partial class MediaMovedHelper
     {
         private readonly IMediaSessionManager _sessionManager;
         private readonly IMediaWorkspaceSelectionStrategies _selectionStrategies;
@@ -73,7 +73,7 @@ namespace Evvovik.PatientManagement.Internal
         {
             IMediaWorkspaceModel selectedWorkspace;
             // If any workspace is still open, nothing is reopened.
-            if (((IMediaSessionModel)currentSession).OpenMediaWorkspaces.Any)
+            if (((IMediaSessionModel)currentSession).OpenMediaWorkspaces.Any())
                 return;
 
             // An empty media list is passed, so this only opens a workspace by the OpenThenCatalog

@@ -42,7 +42,7 @@ namespace Evvovik.PatientManagement.Model
   /// impediments; the action calls it first and throws an ImpedimentException carrying those
   /// impediments when it fails.
   /// </summary>
-  public class PatientManagementModel
+  public partial class PatientManagementModel
   {
     readonly IConfirmMessageController _confirmMessageController;
     readonly IDeviceManager _deviceManager;

@@ -89,9 +89,9 @@ namespace Evvovik.PatientManagement.ViewModel
         {
             _editModelFactory = () => attendingDoctor;
             _guid = attendingDoctor.Guid;
-            DisplayName = attendingDoctor.GetFullName();
-            TextSearch = attendingDoctor.LastName.Get();
-            OrderText = attendingDoctor.LastName.Get();
+            DisplayName = attendingDoctor.FullName;
+            TextSearch = attendingDoctor.LastName;
+            OrderText = attendingDoctor.LastName;
         }
 
         public DoctorCollectionItemViewModel(Guid? guid, String displayName, String textSearch, String orderText, Func<IUserEditModel> editModelFactory)

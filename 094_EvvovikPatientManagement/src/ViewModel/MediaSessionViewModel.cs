@@ -75,7 +75,7 @@ namespace Evvovik.PatientManagement.ViewModel
             // The restore runs through ExecuteProtected rather than directly, so the interaction
             // service wraps the call; Patient and MediaSession are read when the lambda runs, not
             // when the command is created.
-            _uiInteractionService.ExecuteProtected(() => _patientManagementModel.RestoreSession(Patient, MediaSession));
+            _uiInteractionService.ExecuteProtected(() => _patientManagementModel.RestoreSession(Patient, MediaSession), Patient);
         }
 
         private void RaisePropertyChanged([CallerMemberName] string? propertyName = null)

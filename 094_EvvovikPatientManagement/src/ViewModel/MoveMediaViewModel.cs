@@ -344,7 +344,6 @@ namespace Evvovik.PatientManagement.ViewModel
 				// user can see which media is open elsewhere.
 				message = LockerDefinitions.CreateLockFailedMessage(
 					ex.LockerValidationState,
-					mediaBaseModelRoots.OfType<IIdentifyable>().ToList(),
 					ex.BlockingLockInfos);
 			}
 
@@ -392,8 +391,8 @@ namespace Evvovik.PatientManagement.ViewModel
 				// Lock current and target patient to detect concurrency cases sooner.
 				_lockContainer = _locker.Acquire(new List<LockRequest>()
 				{
-					new (_patientRegistrationManager.RegisteredPatient.Guid, LockLevel.Patient, LockType.Extended),
-					new (_patientInfo.Guid, LockLevel.Patient, LockType.Extended),
+					new (_patientRegistrationManager.RegisteredPatient.Guid, LockLevel.Write, LockType.Write),
+					new (_patientInfo.Guid, LockLevel.Write, LockType.Write),
 				});
 
 				try
@@ -431,7 +430,6 @@ namespace Evvovik.PatientManagement.ViewModel
 				// Display result page on the same page again.
 				var message = LockerDefinitions.CreateLockFailedMessage(
 					ex.LockerValidationState,
-					mediaBaseModelRoots.OfType<IIdentifyable>().ToList(),
 					ex.BlockingLockInfos);
 
 				_uiInteractionService.ShowUserMessage(Resources.Manager.Instance.GetString("MoveMediaFailureHeader"), message, OptionsIcon.Error);

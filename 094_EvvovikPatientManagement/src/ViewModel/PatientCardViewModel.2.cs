@@ -44,7 +44,7 @@ namespace Evvovik.PatientManagement.ViewModel
                 // Same Id means the same patient with edited data, so the cheaper update path runs
                 // instead of a full reassignment.
                 if (_patient is not null && newPatientModel is not null
-                    && ((ModelBase)_patient).Id == ((ModelBase)newPatientModel).Id)
+                    && _patient.Guid == newPatientModel.Guid)
                     OnPatientUpdated(newPatientModel);
                 else
                     AssignPatient(newPatientModel);
@@ -123,7 +123,7 @@ namespace Evvovik.PatientManagement.ViewModel
 
                 // Photo events for other patients are ignored; the patient is read once under the
                 // lock so the check and reload use the same model.
-                var patientGuid = ((ModelBase)patient).Id;
+                var patientGuid = patient.Guid;
                 if (patientGuid == eventArgs.PatientGuid)
                 {
                     UpdatePatientImage(patient);
@@ -140,7 +140,7 @@ namespace Evvovik.PatientManagement.ViewModel
                     return;
                 }
                 
-                if (eventArgs.PatientGuid == ((ModelBase)_patient).Id)
+                if (eventArgs.PatientGuid == _patient.Guid)
                 {
                     // A single inserted medium is wrapped in a one-element array to reuse the
                     // batch add path.
@@ -158,7 +158,7 @@ namespace Evvovik.PatientManagement.ViewModel
                     return;
                 }
 
-                if (eventArgs.PatientGuid == ((ModelBase)_patient).Id)
+                if (eventArgs.PatientGuid == _patient.Guid)
                 {
                     ApplyRemovedMedia(eventArgs.MediaGuids);
                 }
@@ -174,7 +174,7 @@ namespace Evvovik.PatientManagement.ViewModel
                     return;
                 }
 
-                if (eventArgs.PatientGuid == ((ModelBase)_patient).Id)
+                if (eventArgs.PatientGuid == _patient.Guid)
                 {
                     // A changed medium reloads the whole related media list rather than patching
                     // one entry.

@@ -175,7 +175,7 @@ namespace Evvovik.PatientManagement.ViewModel
 
                 var patientGuid = _patient?.Guid;
 
-                if (patientGuid != null && eventArgs.PatientGuid == patientGuid.Value)
+                if (patientGuid != null)
                 {
                     // Only the title differs here, so the session is updated in place with the
                     // flag set to false.

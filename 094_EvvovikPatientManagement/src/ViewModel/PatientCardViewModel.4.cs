@@ -37,7 +37,7 @@ namespace Evvovik.PatientManagement.ViewModel
                     return;
 
                 var patientGuid = eventArgs.PatientGuid;
-                Guid? currentPatientGuid = _patient?.PatientGuid;
+                Guid? currentPatientGuid = _patient?.Guid;
 
                 // update on added media that is related to this patient
                 if (patientGuid == currentPatientGuid)
@@ -56,13 +56,13 @@ namespace Evvovik.PatientManagement.ViewModel
                 if (_isDisposed || _patient == null)
                     return;
 
-                Guid? currentPatientGuid = _patient?.PatientGuid;
+                Guid? currentPatientGuid = _patient?.Guid;
 
                 // guard in case the patient doesnt match
                 if (eventArgs.PatientGuid == currentPatientGuid)
                 {
                     // update the preview image where required
-                    ApplyPreviewImageChanged(((IPreviewable)eventArgs).PreviewImageGuid, eventArgs.PreviewFilePath);
+                    ApplyPreviewImageChanged(eventArgs.MediaGuid, eventArgs.PreviewFilePath);
                 }
             }
         }
@@ -134,7 +134,7 @@ namespace Evvovik.PatientManagement.ViewModel
                 var session = LastMediaSession.Value.Result;
                 // A session without a model object, or the same session as the event, is
                 // refreshed. An event for any other session leaves the displayed one as it is.
-                if (session.ModelObj == null || session.ModelObj.SessionGuid == sessionGuid)
+                if (session.MediaSession == null || session.MediaSession.Guid == sessionGuid)
                 {
                     // update the last media session
                     UpdateLastMediaSession(_patient, forceSessionImageFetch: forceSessionImageFetch);
@@ -171,7 +171,7 @@ namespace Evvovik.PatientManagement.ViewModel
                         // Build the array under the lock, before the UI dispatch, so that
                         // enumerating the list later on the UI thread does not read it while it
                         // changes.
-                        var removedItems = RelatedMedia.Value.Result.Items.Where(i => mediaGuids.Contains(i.ModelObj.MediaGuid)).ToArray();
+                        var removedItems = RelatedMedia.Value.Result.Items.Where(i => mediaGuids.Contains(i.Media.Info.Guid)).ToArray();
 
                         // The removal runs later on the UI thread, after the lock is released, and
                         // the caller does not wait for it.
@@ -208,14 +208,14 @@ namespace Evvovik.PatientManagement.ViewModel
                     {
                         var items = tmpItems.Result.Items;
                         // If no item has this guid, no preview is updated and no reload happens.
-                        var changedItem = items.FirstOrDefault(item => item.MediaGuid.Equals(mediaGuid));
+                        var changedItem = items.FirstOrDefault(item => item.Media.Info.Guid.Equals(mediaGuid));
 
                         if (changedItem != null)
                         {
                             // The preview update runs through ExecuteProtectedAsync with the
                             // logger and the "UpdatePreviewImage" name, and the method does not
                             // wait for it.
-                            Utilities.ExecuteProtectedAsync(() => changedItem.UpdatePreviewImage(previewImagePath), _logger,
+                            Utilities.ExecuteProtectedAsync(() => changedItem.ReloadPreviewImageAsync(previewImagePath), _logger,
                                 "UpdatePreviewImage");
                         }
                     }

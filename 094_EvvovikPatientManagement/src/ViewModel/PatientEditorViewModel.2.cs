@@ -151,15 +151,15 @@ public partial class PatientEditorViewModel : INotifyDataErrorInfo, INotifyPrope
 
         try
         {
-            if (_patientEditModel == null && importInfo != null)
+            if (_patientEditModel == null && (PatientImportInfo?)importInfo != null)
             {
-                this.Gender = importInfo.Gender;
+                this.Gender = importInfo.Sex;
                 this.FirstName = importInfo.FirstName;
                 this.LastName = importInfo.LastName;
                 this.CardId = importInfo.CardId;
                 // The birth date is handed over as text in day.month.year form, for example 2
                 // March 1985 becomes "02.03.1985".
-                this.BirthDate = importInfo.BirthDate.ToString("dd.MM.yyyy");
+                this.BirthDate = importInfo.BirthDate?.ToString("dd.MM.yyyy");
 
                 // Prepare business model for handling
                 _patientManagementModel = new PatientManagementModel();

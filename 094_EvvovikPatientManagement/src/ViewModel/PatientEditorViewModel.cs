@@ -327,7 +327,7 @@ namespace Evvovik.PatientManagement.ViewModel
                     _patientEditModel.BirthDate.Set(DateTime.MaxValue); //UI should guard against setting this. But just to be sure.
                     // The backing field will be used by the getter. So the user gets his "garbage" he entered.
                     _birthDateEditingBackingField = value;
-                    SetValidationError("BirthDate", Resources.InvalidBirthDate);
+                    SetValidationError("BirthDate", Resources.Properties.Resources.InvalidDate);
                     return;
                 }
 

@@ -7,6 +7,7 @@ using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Async;
+using VelnoLin.Tools.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -610,7 +611,7 @@ namespace Evvovik.PatientManagement.ViewModel
                 await _subscriptions.SubscribeAsync<PatientRegistrationChangedEvent, PatientRegistrationChangedEventArgs>(OnPatientRegistrationChanged, CancellationToken.None, OwsThreadOption.BackgroundThread).ConfigureAwait(false);
                 await _subscriptions.SubscribeAsync<PatientRegistrationUpdatedEvent, PatientRegistrationUpdatedEventArgs>(OnPatientRegistrationUpdated, CancellationToken.None, OwsThreadOption.BackgroundThread).ConfigureAwait(false);
                 await _subscriptions.SubscribeAsync<PatientDisplayFlashEvent, PatientDisplayFlashEventArgs>(OnPatientDisplayFlashEvent, CancellationToken.None, OwsThreadOption.BackgroundThread).ConfigureAwait(false);
-                await _subscriptions.SubscribeAsync<HipaaConfigurationChangedEvent, HipaaConfigurationChangedEventArgs>(OnHipaaConfigurationChanged, CancellationToken.None, OwsThreadOption.BackgroundThread).ConfigureAwait(false);
+                await _subscriptions.SubscribeAsync<Evvovik.Sidexis.Business.Common.Contracts.Events.ConfigurationSaveEvents.HipaaConfigurationChangedEvent, HipaaConfiguration>(configuration => OnHipaaConfigurationChanged(new HipaaConfigurationChangedEventArgs(configuration)), CancellationToken.None, OwsThreadOption.BackgroundThread).ConfigureAwait(false);
                 var hipaaConfiguration = await _hipaaConfigurationGateway.GetHipaaConfigurationAsync().ConfigureAwait(false);
                 ApplyHipaaConfiguration(hipaaConfiguration);
             });

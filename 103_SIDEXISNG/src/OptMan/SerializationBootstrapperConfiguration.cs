@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using ProtoBuf.Meta;
+using VelnoLin.Data.Serialization.Protobuf;
 
 namespace SIDEXISNG.OptMan
 {

@@ -92,6 +92,7 @@ namespace Sidexis3G.BootstrapperConfigurations
         public override void ConfigureContainer(IOwsContainer container)
 		{
 			container.RegisterSingletonInstance<IApplicationContext, SidexisApplicationContext>();
+			container.RegisterSingletonInstance<VelnoLin.Tools.Base.IApplicationFeatureInfoProvider, SidexisFeatureInfoProvider>();
 
 			container.RegisterSingletonInstance<AvailableDiskSpaceWatchdog>();
 			container.RegisterSingletonInstance<ShutdownSoftwareUpdateChecker>();

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
 using VelnoLin.Presentation.Common;
+using GaldedorAssetConfiguration = Evvovik.Sidexis.Business.Common.Contracts.Configuration.SidexisAssetConfiguration.SidexisAssetConfiguration;
 
 namespace Evvovik.Exposure.Client.Converters
 {

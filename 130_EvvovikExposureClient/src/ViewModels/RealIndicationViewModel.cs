@@ -9,6 +9,7 @@ using VelnoLin.Business.OrderManagement.Contracts;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Business.SiteManagement.Contracts;
 using VelnoLin.Business.UserManagement.Contracts;
+using Evvovik.Presentation.MediaManagement;
 using VelnoLin.Fundamentals.UI.Controls.Odontogram.Model;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Threading.Contracts;

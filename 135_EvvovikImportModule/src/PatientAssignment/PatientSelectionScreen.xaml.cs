@@ -27,7 +27,7 @@ namespace Evvovik.ImportModule.PatientAssignment
         }
 
         public void OnRegistered() { }
-        public void OnUnregistered()
+        public void OnUnregistered(bool saveConfiguration)
         {
             // Clearing the view model drops the DataContext when the screen leaves the layout.
             ViewModel = null;

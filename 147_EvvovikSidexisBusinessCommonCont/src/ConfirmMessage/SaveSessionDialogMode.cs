@@ -30,6 +30,12 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.ConfirmMessage
         NormalRenameDialog,
 
         /// <summary>
+        /// Asked before the media of the session are finished with (the session is left): saved under
+        /// the title given, or not.
+        /// </summary>
+        BeforeFinishMedia,
+
+        /// <summary>
         /// Name of <see cref="OnRevertDialog"/> used by some callers (a session is being restored).
         /// </summary>
         Restoring = OnRevertDialog,

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
@@ -9,7 +10,10 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaSession
     /// <summary>
     /// Owns the current media session of the registered patient and the stored sessions.
     /// </summary>
-    public interface IMediaSessionManager
+    /// <remarks>
+    /// Raises PropertyChanged when <see cref="CurrentMediaSession"/> or <see cref="IsCurrentSessionSaved"/> change.
+    /// </remarks>
+    public interface IMediaSessionManager : INotifyPropertyChanged
     {
         IMediaSessionModel CurrentMediaSession { get; }
 
@@ -24,6 +28,12 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaSession
         void SaveCurrentMediaSession();
 
         void SaveCurrentMediaSessionAs(string title, bool overwriteExisting);
+
+        /// <summary>Saves the current session as an anonymous session (one without a title given by the user).</summary>
+        void SaveCurrentMediaSessionAsAnonymous();
+
+        /// <summary>Makes <paramref name="mediaSession"/> the current session again (for example after a save under another title).</summary>
+        void SetCurrentMediaSession(IMediaSessionModel mediaSession);
 
         void RenameSession(Guid sessionGuid, string title);
 

@@ -6,7 +6,7 @@ namespace VelnoLin.Business.Model.Contracts.Configuration
 {
     /// <summary>
     /// Loads and stores configuration objects, either once for all stations (global) or for the
-    /// current station only (station specific). Load methods return null when nothing is stored.
+    /// current station only (station specific). A typed load gives a new T (its defaults) when nothing is stored; the TryLoad methods give null.
     /// </summary>
     public interface IOwsCategorizedConfiguration
     {

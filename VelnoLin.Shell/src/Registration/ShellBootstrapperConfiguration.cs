@@ -26,6 +26,7 @@ namespace VelnoLin.Shell.Registration
         {
             container.RegisterSingletonInstance<ISettingsManager, SettingsManager>();
             container.RegisterSingletonInstance<IUserInputController, UserInputController>();
+            container.RegisterSingletonInstance<IAboutDialogRegistrar, AboutDialogRegistrar>();
 
             // Built by factory so that their optional constructor arguments keep their defaults (the system's
             // handler for help items, the default OK text, the default workspace regions) instead of being asked

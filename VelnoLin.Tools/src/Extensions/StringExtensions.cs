@@ -17,6 +17,12 @@ namespace VelnoLin.Tools.Extensions
             return !string.IsNullOrEmpty(value);
         }
 
+        /// <summary>Same as <see cref="string.IsNullOrWhiteSpace(string)"/> (the extension form is <see cref="StringWhiteSpaceExtensions"/>).</summary>
+        public static bool IsNullOrWhiteSpace(string value)
+        {
+            return string.IsNullOrWhiteSpace(value);
+        }
+
         /// <summary>True if <paramref name="value"/> has a character that is not white space (the extension form is <see cref="StringWhiteSpaceExtensions"/>).</summary>
         public static bool IsNotNullOrWhiteSpace(string value)
         {

@@ -16,7 +16,7 @@ namespace VelnoLin.Tools.Types
         /// The name of the method that <paramref name="methodCall"/> calls, for use with
         /// <see cref="CallGenericMethod{T,TResult}"/> without a string literal.
         /// </summary>
-        public static string GetMethodName<T>(T instance, Expression<Func<T, object>> methodCall)
+        public static string GetMethodName<T>(this T instance, Expression<Func<T, object>> methodCall)
         {
             if (methodCall == null)
             {
@@ -42,7 +42,7 @@ namespace VelnoLin.Tools.Types
         /// not, static or on <paramref name="instance"/>) closed over <paramref name="typeArguments"/>,
         /// and returns its result when that is a <typeparamref name="TResult"/>, else the default.
         /// </summary>
-        public static TResult CallGenericMethod<T, TResult>(T instance, string methodName, object[] arguments, Type[] typeArguments)
+        public static TResult CallGenericMethod<T, TResult>(this T instance, string methodName, object[] arguments, Type[] typeArguments)
         {
             if (methodName == null)
             {

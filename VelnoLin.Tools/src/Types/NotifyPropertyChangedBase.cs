@@ -89,6 +89,12 @@ namespace VelnoLin.Tools.Types
             return CompareSetRaiseProperty(ref field, value, null, afterChange, PropertyName(propertyExpression));
         }
 
+        /// <summary>As the overload taking the action first; the lambda naming the property comes first here.</summary>
+        protected bool CompareSetRaiseProperty<T>(ref T field, T value, Expression<Func<T>> propertyExpression, Action afterChange)
+        {
+            return CompareSetRaiseProperty(ref field, value, null, afterChange, PropertyName(propertyExpression));
+        }
+
         /// <summary>As the named overload; <paramref name="afterChange"/> runs after the value is stored, before the notification.</summary>
         protected bool CompareSetRaiseProperty<T>(ref T field, T value, Action afterChange, string propertyName)
         {

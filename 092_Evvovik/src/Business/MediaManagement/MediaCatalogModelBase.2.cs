@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.Events;
-using VelnoLin.Business.MediaManagement.Contracts.Events.Database;
 using VelnoLin.Business.MediaManagement.Contracts.Events.Images;
 using VelnoLin.Business.MediaManagement.Contracts.Events.MediaEvents;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Types;
-using VelnoLin.Resources.Logging;
 using Evvovik.MediaManagement;
 
 namespace Evvovik.Business.MediaManagement

@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using VelnoLin.Business.MediaManagement;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.Design.Operations;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.WorkspaceSelection;
@@ -153,7 +152,7 @@ public abstract partial class MediaCatalogModelBase : NotifyPropertyChangedBase
     internal IMediaBaseModel LoadMediaModel(Guid guid) =>
         _mediaManager.GetMediaModel<IMediaBaseModel>(guid);
 
-    internal bool CheckMediumExists(int mediaId) => _mediaManager.MediumExists(mediaId);
+    internal bool CheckMediumExists(int mediaId) => _mediaManager.DoesMediumExist(mediaId);
 
     protected void ClearMediaSummarySet()
     {

@@ -126,7 +126,7 @@ namespace Evvovik.Business.MediaManagement
 
         public event Action SelectedMediaModelsChanged;
 
-        public void OpenSelectedMediaInWorkspace(VelnoLin.Presentation.Controls.Contracts.IWorkspaceInfo workspace)
+        public void OpenSelectedMediaInWorkspace(IWorkspaceInfo workspace)
         {
             // The selection is passed lazily, so DoDisplayMedia sees whatever is in the list when
             // it enumerates it.

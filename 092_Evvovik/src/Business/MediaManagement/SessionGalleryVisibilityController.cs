@@ -4,8 +4,7 @@ using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Shell.Layout;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.Utility;
-using VelnoLin.Tools.Utility;
+using GalleryContextCategory = VelnoLin.Tools.Context.ContextCategory;
 using Evvovik.Presentation.MediaManagement;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 
@@ -67,10 +66,10 @@ public class SessionGalleryVisibilityController : DockableViewVisibiltyControlle
             {
                 var mainWorkflowPhase = _mainWorkflowPhaseModel.ActiveMainWorkflowPhase;
                 // Only these four main phases show the session gallery; any other phase hides it.
-                if (mainWorkflowPhase == MainWorkflowPhases.CheckUp ||
-                    mainWorkflowPhase == MainWorkflowPhases.Print ||
-                    mainWorkflowPhase == MainWorkflowPhases.PreTreatment ||
-                    mainWorkflowPhase == MainWorkflowPhases.Summary)
+                if (mainWorkflowPhase == MainWorkflowPhases.EXAMINATION_PHASE ||
+                    mainWorkflowPhase == MainWorkflowPhases.OUTPUT_PHASE ||
+                    mainWorkflowPhase == MainWorkflowPhases.PLAN_AND_TREAT_PHASE ||
+                    mainWorkflowPhase == MainWorkflowPhases.PATIENTS_PHASE)
                 {
                     isVisible = true;
                 }

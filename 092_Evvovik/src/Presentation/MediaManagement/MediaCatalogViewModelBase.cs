@@ -8,6 +8,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Business.PatientManagement.Contracts.Events;
+using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Presentation.Common;
 using Evvovik.Sidexis.Presentation.Common.MediaTimeline;
 using VelnoLin.Tools.EventArguments;

@@ -1,3 +1,4 @@
+using Evvovik.Exposure.Client;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -374,7 +375,7 @@ public class MediaGalleryViewModel
 
         //Doppelclick auf ein Medium soll sie im Viewer öffnen.
         var workspace = OpenMediaViewModel.Workspaces.FirstOrDefault(x=>x.IsEnabled && x.IsDefault);
-        workspace?.SelectCommand.Execute(doubleClickedItem);
+        workspace?.OpenCommand.Execute(doubleClickedItem);
     }
 
     /// <summary>

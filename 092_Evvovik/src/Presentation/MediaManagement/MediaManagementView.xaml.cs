@@ -10,7 +10,6 @@ namespace Evvovik.Presentation.MediaManagement
     using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
     using VelnoLin.Fundamentals.UI.Controls.Odontogram;
     using Evvovik.MediaManagement.Automation;
-    using Evvovik.Presentation.MediaManagement.ViewModels;
     using Evvovik.Sidexis.Presentation.Common.Events;
     using Evvovik.Sidexis.Presentation.Common.MediaTimeline;
 
@@ -215,7 +214,7 @@ namespace Evvovik.Presentation.MediaManagement
         private void OnTimelineStartChangeViewModeAction()
         {
             var timeLineViewMode = this.Timeline.ViewMode;
-            if (timeLineViewMode.Equals( TimelineScene.TimelineViewMode.Odontogram ))
+            if (timeLineViewMode.Equals( TimelineScene.TimelineViewMode.MEDIA_VIEW ))
             {
                 // The odontogram fade-out has a Completed handler, but that handler only hides the
                 // media filter. OdontogramGroup keeps its visibility until
@@ -225,7 +224,7 @@ namespace Evvovik.Presentation.MediaManagement
             }
 
             timeLineViewMode = this.Timeline.ViewMode;
-            if (timeLineViewMode.Equals( TimelineScene.TimelineViewMode.Summary ))
+            if (timeLineViewMode.Equals( TimelineScene.TimelineViewMode.SESSION_VIEW ))
             {
                 this.TimeLineSessionFilter.BeginAnimation( OpacityProperty, this._sessionFilterOpacityAnimationOut );
             }
@@ -246,7 +245,7 @@ namespace Evvovik.Presentation.MediaManagement
             var timeLineViewMode = this.Timeline.ViewMode;
             // In Odontogram mode the session filter is set to Hidden, not Collapsed. It keeps its
             // space in the StackPanel, so the tooth chart and filter beside it do not shift.
-            if (timeLineViewMode.Equals( TimelineScene.TimelineViewMode.Odontogram ))
+            if (timeLineViewMode.Equals( TimelineScene.TimelineViewMode.MEDIA_VIEW ))
             {
                 this.OdontogramGroup.BeginAnimation( OpacityProperty, this._odontogramOpacityAnimationIn );
                 this.vwbxMediaFilter.BeginAnimation( OpacityProperty, this._mediaFilterOpacityAnimationIn );
@@ -267,7 +266,7 @@ namespace Evvovik.Presentation.MediaManagement
                 // Any mode other than Odontogram or Summary only changes the headline. The other
                 // controls keep the visibility and opacity left by the fade-outs.
                 timeLineViewMode = this.Timeline.ViewMode;
-                if (timeLineViewMode.Equals( TimelineScene.TimelineViewMode.Summary ))
+                if (timeLineViewMode.Equals( TimelineScene.TimelineViewMode.SESSION_VIEW ))
                 {
                     this.TimeLineSessionFilter.BeginAnimation( OpacityProperty, this._sessionFilterOpacityAnimationIn );
                     this.TimeLineSessionFilter.Visibility = Visibility.Visible;

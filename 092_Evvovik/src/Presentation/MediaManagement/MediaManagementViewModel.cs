@@ -1,3 +1,4 @@
+using Evvovik.Exposure.Client;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -6,10 +6,12 @@ using Evvovik.Sidexis.Common.Resources.Properties;
 using Resxs = Evvovik.Sidexis.Common.Resources.Properties.Resources;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions;
+using VelnoLin.Business.Model.AnatomicRegion;
+using VelnoLin.Tools.Extensions;
 
 namespace Evvovik.Presentation.MediaManagement
 {
-	public class MediaSummaryDisplayViewModel : NotifyPropertyChangedBase
+	public partial class MediaSummaryDisplayViewModel : NotifyPropertyChangedBase
 	{
 
 		#region Properties

@@ -4,6 +4,7 @@ namespace Evvovik.Presentation.MediaManagement
     using VelnoLin.Business.MediaManagement.Contracts.Events;
     using VelnoLin.Business.MediaManagement.Contracts.Events.MediaDisplayEvents;
     using VelnoLin.Business.MediaManagement.Contracts.Events.MediaFramePropertyChangedEvents;
+    using VelnoLin.Business.MediaManagement.Contracts.Events.MediaFrameEvents;
     using VelnoLin.Business.MediaManagement.Contracts.Events.SessionEvents;
     using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
     using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
@@ -28,7 +29,6 @@ namespace Evvovik.Presentation.MediaManagement
     using Evvovik.Sidexis.Common.Resources.Properties;
     using Evvovik.Presentation.MediaManagement.Converter;
     using Evvovik.MediaManagement.Resources.Properties;
-    using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence.Proxy;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -39,10 +39,8 @@ namespace Evvovik.Presentation.MediaManagement
     using System.Threading.Tasks;
     using System.Windows.Data;
     using System.Windows.Input;
-    using VelnoLin.Presentation.Controls.Threading;
     using VelnoLin.Fundamentals.UI.Controls.OptionsControl;
     using VelnoLin.Shell.Contracts.Dialog;
-    using Evvovik.Sidexis.Business.Common.Contracts.Locking.Shared;
     using Evvovik.Sidexis.Business.Common.MediaWorkspace;
 
     /// <summary>
@@ -909,7 +907,7 @@ namespace Evvovik.Presentation.MediaManagement
 
             // Overwriting an existing session is allowed; the dialog result decides whether it
             // happens.
-            var saveResult = this._saveSessionInteractionHandler.AskForSave(SaveSessionDialogMode.SaveAs, patient.Guid, sessionName, allowOverwrite: true);
+            var saveResult = this._saveSessionInteractionHandler.AskForSave(SaveSessionDialogMode.SaveAs, patient.Guid, sessionName, true);
             // A null result or a declined request leaves everything unchanged and reports false.
             if (saveResult == null)
             {

@@ -34,6 +34,7 @@ using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
 using Sidexis3G.Settings;
 using Evvovik.Business.KeyboardCommandManager.Contracts;
+using Evvovik.Business.Sidexis3GApp.Contracts;
 using Evvovik.Business.Sidexis3GApp.Contracts.License;
 using Evvovik.Business.Sidexis3GApp.Contracts.Registration;
 using Evvovik.Business.Sidexis3GApp.Contracts.Settings;
@@ -75,7 +76,7 @@ namespace Evvovik.Business.Sidexis3GApp
         LoadOrder = 2,
         DependsOn = new []{ "Evvovik.HomeScreen" },
         IsLegacy = false)]
-    public class Sidexis3GApp : OwsModuleBase, INotifyPropertyChanged
+    public class Sidexis3GApp : OwsModuleBase, INotifyPropertyChanged, ISidexis3GAppModel
     {
         private IOwsEventAggregator _eventAggregator;
         private IOwsCommandManager _commandManager;

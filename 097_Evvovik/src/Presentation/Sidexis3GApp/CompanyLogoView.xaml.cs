@@ -5,12 +5,14 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Imaging;
 using Evvovik.Business.Sidexis3GApp;
+using Evvovik.Business.Sidexis3GApp.Contracts;
+using Evvovik.Presentation.Sidexis3GApp.Contracts;
 
 namespace Evvovik.Presentation.Sidexis3GApp
 {
-    public partial class CompanyLogoView : UserControl
+    public partial class CompanyLogoView : UserControl, ICompanyLogoView
     {
-        public CompanyLogoView(Evvovik.Business.Sidexis3GApp.Sidexis3GApp app)
+        public CompanyLogoView(ISidexis3GAppModel app)
         {
             DataContext = app;
             InitializeComponent();

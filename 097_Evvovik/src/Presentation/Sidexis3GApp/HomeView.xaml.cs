@@ -3,17 +3,18 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using Evvovik.Business.Sidexis3GApp;
+using Evvovik.Presentation.Sidexis3GApp.Contracts;
 
 namespace Evvovik.Presentation.Sidexis3GApp
 {
     /// <summary>
     /// Interaction logic for HomeView.xaml
     /// </summary>
-    public partial class HomeView : UserControl
+    public partial class HomeView : UserControl, IHomeView
     {
         private readonly Uri _imageUri;
 
-        public HomeView(Evvovik.Business.Sidexis3GApp.Sidexis3GApp viewModel)
+        public HomeView(IHomeViewModel viewModel)
         {
             DataContext = viewModel;
             // The URI is captured once here; a later change on the view model does not update the

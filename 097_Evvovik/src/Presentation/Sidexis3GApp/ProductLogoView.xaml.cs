@@ -3,12 +3,14 @@ using System.Windows.Controls;
 using VelnoLin.Tools.Configuration;
 using VelnoLin.Tools.Configuration.Contracts;
 using Evvovik.Business.Sidexis3GApp;
+using Evvovik.Business.Sidexis3GApp.Contracts;
+using Evvovik.Presentation.Sidexis3GApp.Contracts;
 
 namespace Evvovik.Presentation.Sidexis3GApp
 {
-    public partial class ProductLogoView : UserControl
+    public partial class ProductLogoView : UserControl, IProductLogoView
     {
-        public ProductLogoView(Evvovik.Business.Sidexis3GApp.Sidexis3GApp app)
+        public ProductLogoView(ISidexis3GAppModel app)
         {
             DataContext = app;
             InitializeComponent();

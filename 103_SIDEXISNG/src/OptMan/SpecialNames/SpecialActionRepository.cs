@@ -6,7 +6,6 @@ using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Documents;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.Strings;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Slida;
 using SIDEXISNG.OptMan.Util;
 

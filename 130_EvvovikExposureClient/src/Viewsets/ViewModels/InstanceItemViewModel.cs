@@ -10,6 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using VelnoLin.Business.Model.AnatomicRegion;
 using VelnoLin.Business.Model.Contracts;
+using Evvovik.Presentation.MediaManagement;
 using VelnoLin.Fundamentals.UI.Controls.Odontogram.Model;
 using VelnoLin.Tools.Extensions;
 

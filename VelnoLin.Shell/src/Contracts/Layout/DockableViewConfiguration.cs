@@ -36,5 +36,11 @@ namespace VelnoLin.Shell.Contracts.Layout
         public double FloatingMinHeight { get; set; }
 
         public double FloatingMinWidth { get; set; }
+
+        /// <summary>The smallest width of the view while docked.</summary>
+        public double DockedMinWidth { get; set; }
+
+        /// <summary>Names the view this configuration is for (the view's full type name).</summary>
+        public string Id { get; set; }
     }
 }

@@ -34,7 +34,7 @@ using Evvovik.MediaStorage.Save;
 
 namespace Evvovik.MediaImExport.FileImport
 {
-    public class DicomSingleFrameFileImporter : IMediaDirectoryFileImporter, IDicomSingleFrameFileImporter
+    public class DicomSingleFrameFileImporter : IMediaFileImporter, IMediaDirectoryFileImporter, IDicomSingleFrameFileImporter
     {
         private readonly IMediaBaseDescriptorManager _mediaBaseDescriptorManager;
         private readonly Func<IProgressSequence> _progressSequenceFactory;

@@ -9,11 +9,23 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExte
     public sealed class LoadCapabilityInfo
     {
         public LoadCapabilityInfo(bool isLoadable)
+            : this(isLoadable, true)
+        {
+        }
+
+        public LoadCapabilityInfo(bool isLoadable, bool mediaRegistrationAvailable)
         {
             IsLoadable = isLoadable;
+            MediaRegistrationAvailable = mediaRegistrationAvailable;
         }
 
         public bool IsLoadable { get; }
+
+        /// <summary>
+        /// Whether the medium's type is registered (its media descriptor is known), so that the
+        /// program has a viewer for it.
+        /// </summary>
+        public bool MediaRegistrationAvailable { get; }
     }
 
     /// <summary>
@@ -23,14 +35,15 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExte
     {
         /// <summary>
         /// A medium is loadable while it is neither deleted nor outsourced (moved out of the media
-        /// storage); a container without summary is not loadable.
+        /// storage); a container without summary is not loadable. The media registration is
+        /// available when the summary names its media descriptor.
         /// </summary>
         public static LoadCapabilityInfo GetLoadCapabilityInfo(this IMediaSummaryContainer mediaSummaryContainer)
         {
             if (mediaSummaryContainer == null) throw new ArgumentNullException(nameof(mediaSummaryContainer));
 
             IMediaSummary info = mediaSummaryContainer.Info;
-            return new LoadCapabilityInfo(info != null && !info.IsDeleted && !info.IsOutsourced);
+            return new LoadCapabilityInfo(info != null && !info.IsDeleted && !info.IsOutsourced, info?.MediaDescriptor != null);
         }
     }
 }

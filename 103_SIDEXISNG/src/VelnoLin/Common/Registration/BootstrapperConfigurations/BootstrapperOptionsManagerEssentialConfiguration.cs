@@ -1,5 +1,4 @@
 using System;
-using VelnoLin.Common.Registration.Attributes;
 using VelnoLin.Fundamentals.CachingBehavior;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Events.Contracts;

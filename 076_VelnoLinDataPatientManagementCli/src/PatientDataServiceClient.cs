@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.WebUtilities;
+using VelnoLin.Data.Dto;
+using VelnoLin.Data.PatientManagement.Contracts;
+using VelnoLin.Data.Services.Client;
+using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Infrastructure.Core.Assertions;
+using VelnoLin.Tools.Extensions;
+using VelnoLin.Tools.Extensions.Query;
+using VelnoLin.Tools.Extensions.WebApi;
+using VelnoLin.Tools.Extensions.WebApi.Serialization;
+
+namespace VelnoLin.Data.PatientManagement.Client
+{
+    /// <summary>
+    /// HTTP client of the patient data service. Reading by key or guid, saving and deleting are the data service
+    /// base's; the searches go to the service's actions ("PatientDataService/[action]") with the query in the body.
+    /// Each operation has an async form that sends the request and a blocking form that runs it synchronously.
+    /// </summary>
+    public class PatientDataServiceClient : DataServiceClientBase<PatientDto>, IPatientDataService
+    {
+        public PatientDataServiceClient(IClientConfiguration configuration, ILoggerService loggerService)
+            : base(configuration, loggerService)
+        {
+        }
+
+        public override string ServiceName => "PatientDataService";
+
+        public IList<PatientDto> SearchPatients(QueryList query, int pageSize, int pageIndex, bool includeDeleted = false)
+            => AsyncExtensions.CallSynchronous(cancellationToken => SearchPatientsAsync(query, pageSize, pageIndex, includeDeleted, cancellationToken));
+
+        /// <summary>
+        /// One page of the patients matching the query; no body (none found) gives an empty list.
+        /// </summary>
+        public async Task<IList<PatientDto>> SearchPatientsAsync(QueryList query, int pageSize, int pageIndex, bool includeDeleted, CancellationToken cancellationToken = default)
+        {
+            Assertion.IsTrue(pageSize >= 0, "The pageSize must not be negative.");
+            Assertion.IsTrue(pageIndex >= 0, "The pageIndex must not be negative.");
+
+            var queryParams = new Dictionary<string, string>
+            {
+                ["pageSize"] = pageSize.ToString(CultureInfo.InvariantCulture),
+                ["pageIndex"] = pageIndex.ToString(CultureInfo.InvariantCulture),
+                ["includeDeleted"] = includeDeleted.ToString(),
+            };
+
+            var requestString = QueryHelpers.AddQueryString($"{ServiceName}/SearchPatients", queryParams);
+            using var request = new HttpRequestMessage(HttpMethod.Post, requestString);
+            request.Content = Serializer.SerializeToStreamContent(query);
+
+            using var response = await HttpClient.SendAsync(request, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+
+            return await response.GetContentResultAsync<List<PatientDto>>(Serializer).ConfigureAwait(false) ?? new List<PatientDto>();
+        }
+
+        public int PostPatientQueryCount(QueryList query)
+            => AsyncExtensions.CallSynchronous<QueryList, int>(PostPatientQueryCountAsync, query, default);
+
+        /// <summary>
+        /// The number of patients matching the query over all pages.
+        /// </summary>
+        public async Task<int> PostPatientQueryCountAsync(QueryList query, CancellationToken cancellationToken = default)
+        {
+            using var request = new HttpRequestMessage(HttpMethod.Post, $"{ServiceName}/PostPatientQueryCount");
+            request.Content = Serializer.SerializeToStreamContent(query);
+
+            using var response = await HttpClient.SendAsync(request, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
+
+            return await response.GetContentResultAsync<int>(Serializer).ConfigureAwait(false);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using VelnoLin.Tools.Extensions.Events;
+
+namespace VelnoLin.Business.MediaManagement.Contracts.Events.MediaEvents
+{
+    /// <summary>
+    /// Published when media were created for a patient.
+    /// </summary>
+    public class MediaAddedEvent : OwsCompositePresentationEvent<MediaEventArgument>
+    {
+    }
+}

@@ -1,0 +1,32 @@
+using VelnoLin.Business.Model.Contracts.Configuration;
+using VelnoLin.Common.Registration;
+using VelnoLin.Common.Registration.BootstrapperConfigurations;
+using VelnoLin.Fundamentals.CachingBehavior;
+using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Tools.Extensions.Container.Contracts;
+
+namespace VelnoLin.Business.Model.Configuration
+{
+    /// <summary>
+    /// Registers the station's categorized configuration (<see cref="OwsCategorizedConfiguration"/>), one for the
+    /// process, for every role: each process reads and writes the configurations of its station.
+    /// </summary>
+    [BootstrapperMapping(ApplicationLayer.Business)]
+    public class CategorizedConfigurationBootstrapperConfiguration : OwsBootstrapperConfigurationBase
+    {
+        public override void ConfigureContainer(IOwsContainer container)
+        {
+            // Built on first resolve, when the logger service of the application configurations is there.
+            container.Fluent(config =>
+            {
+                config
+                    .Register<IOwsCategorizedConfiguration>(() =>
+                    {
+                        var loggerService = container.Resolve<ILoggerService>();
+                        return new OwsCategorizedConfiguration(new CachingHelper<IVersionableConfiguration>(loggerService), loggerService);
+                    })
+                    .Singleton();
+            });
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using VelnoLin.Business.Model.Contracts.Locking;
+using VelnoLin.Business.PatientManagement.Contracts;
+using VelnoLin.Business.UserManagement.Contracts;
+using VelnoLin.Common.Registration;
+using VelnoLin.Common.Registration.BootstrapperConfigurations;
+using VelnoLin.Data.MediaManagement.Contracts;
+using VelnoLin.Data.PatientManagement.Contracts;
+using VelnoLin.Tools.Extensions.Container.Contracts;
+using VelnoLin.Tools.Extensions.Events.Contracts;
+
+namespace VelnoLin.Business.PatientManagement.Registration
+{
+    /// <summary>
+    /// Registers the application's patient manager: one instance that is both the
+    /// <see cref="IPatientManager"/> and the <see cref="IPatientClosable"/>. The data services it
+    /// stores through and the locker are resolved when first used, the user manager and patient
+    /// storage only if they are registered. Also registers the registration manager over that
+    /// patient manager.
+    /// </summary>
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host)]
+    public class PatientManagementBootstrapperConfiguration : OwsBootstrapperConfigurationBase
+    {
+        public override void ConfigureContainer(IOwsContainer container)
+        {
+            container.Fluent(config =>
+            {
+                config
+                    .Register(() => new PatientManager(
+                        () => container.Resolve<IPatientDataService>(),
+                        () => container.Resolve<IMediaBaseDataService>(),
+                        container.Resolve<IOwsEventAggregator>(),
+                        () => TryResolve<IUserManager>(container),
+                        () => container.Resolve<ILocker>(),
+                        () => TryResolve<IPatientStorageService>(container)))
+                    .SetRole<IPatientManager>()
+                    .SetRole<IPatientClosable>()
+                    .Singleton();
+                config
+                    .Register<IPatientRegistrationManager>(() => new PatientRegistrationManager(
+                        container.Resolve<IPatientManager>(),
+                        container.Resolve<IPatientClosable>(),
+                        container.Resolve<IOwsEventAggregator>()))
+                    .Singleton();
+            });
+        }
+
+        private static T TryResolve<T>(IOwsContainer container) where T : class
+        {
+            return container.IsTypeRegistered<T>() ? container.Resolve<T>() : null;
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Business.Tests;
+using Evvovik.Business.MediaManagement;
+using Evvovik.MediaManagement;
+using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
+using VelnoLin.Business.MediaManagement;
+using VelnoLin.Business.MediaManagement.Contracts;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Business.MediaManagement.Contracts.MediaSession.WorkspaceSelection;
+using VelnoLin.Business.PatientManagement.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Shell.Contracts.Layout;
+using VelnoLin.Tools.Extensions.Events;
+using VelnoLin.Tools.Extensions.Modularity.Contracts;
+using VelnoLin.Tools.Extensions.Progress.Contracts;
+using VelnoLin.Tools.Extensions.Threading.Contracts;
+using Xunit;
+
+namespace Presentation.Tests
+{
+    /// <summary>
+    /// The media catalog of part 092 (the gallery model): what it lists for the registered patient.
+    /// </summary>
+    public class MediaManagementModelTests
+    {
+        private static readonly Guid PatientGuid = Guid.NewGuid();
+
+        private readonly List<NotifyListChangedEventArgs<IMediaSummary>> _changes = new List<NotifyListChangedEventArgs<IMediaSummary>>();
+        private readonly ManualResetEventSlim _added = new ManualResetEventSlim();
+        private readonly ManualResetEventSlim _progressEnded = new ManualResetEventSlim();
+
+        [Fact]
+        public void TryUpdateItems_ListsTheCompleteMediaOfThePatient_NewestFirst_WithoutDeletedOnes()
+        {
+            var older = Summary(new DateTime(2020, 1, 1), isDeleted: false);
+            var deleted = Summary(new DateTime(2021, 1, 1), isDeleted: true);
+            var newer = Summary(new DateTime(2022, 1, 1), isDeleted: false);
+            var model = NewGalleryModel(activeStep: MediaSelectionStep(), summaries: new[] { older, deleted, newer });
+
+            MediaFilter.ShowDeletedData = false;
+            model.TryUpdateItems();
+
+            Assert.True(_added.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal(NotifyListChangedAction.Clear, _changes[0].Action);
+            // Compared by guid: the summaries are interface stand-ins.
+            Assert.Equal(new[] { newer.Guid, older.Guid }, _changes[1].AddedItems.Select(summary => summary.Guid).ToArray());
+            Assert.Equal(new[] { newer.Guid, older.Guid }, model.MediaGuidList.Select(summary => summary.Guid).ToArray());
+        }
+
+        [Fact]
+        public void TryUpdateItems_OutsideTheMediaSteps_DropsTheLoadedMedia()
+        {
+            // A workflow step that is neither selection, registration, examination nor display.
+            var otherStep = ProxyFake<IWorkflowStep>.Create();
+            var model = NewGalleryModel(activeStep: otherStep, summaries: new[] { Summary(new DateTime(2022, 1, 1), isDeleted: false) });
+
+            model.TryUpdateItems();
+
+            Assert.True(_progressEnded.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal(new[] { NotifyListChangedAction.Clear }, _changes.Select(change => change.Action).ToArray());
+            Assert.Empty(model.MediaGuidList);
+        }
+
+        private MediaGalleryModel NewGalleryModel(IWorkflowStep activeStep, IMediaSummary[] summaries)
+        {
+            var patient = ProxyFake<IPatientModel>.Create(("get_Guid", _ => PatientGuid));
+            var registration = ProxyFake<IPatientRegistrationManager>.Create(("get_RegisteredPatient", _ => patient));
+            var gateway = ProxyFake<IMediaSummaryGateway>.Create(("GetSummarySetByPatientGuid", args =>
+                (Guid)args[0] == PatientGuid ? ProxyFake<IMediaSummarySet>.Create(("get_Summaries", _ => summaries.ToList())) : null));
+            var workflowManager = ProxyFake<IWorkflowManager>.Create(("get_ActiveWorkflowStep", _ => activeStep));
+            var logger = ProxyFake<ILogger>.Create();
+            var loggerService = ProxyFake<ILoggerService>.Create(("GetLogger", _ => logger));
+            var progress = ProxyFake<IProgressSequence>.Create(("Dispose", _ =>
+            {
+                _progressEnded.Set();
+                return null;
+            }));
+
+            var model = new MediaGalleryModel(
+                registration,
+                ProxyFake<IPatientManager>.Create(),
+                ProxyFake<IMediaManager>.Create(),
+                gateway,
+                new OwsEventAggregator(),
+                ProxyFake<IMediaWorkspaceSelectionStrategies>.Create(),
+                workflowManager,
+                ProxyFake<ILayoutManager>.Create(),
+                new OpenPatientAndShowMediaWorkflow(workflowManager, ProxyFake<IUIDispatcherContext>.Create(), loggerService),
+                loggerService,
+                () => progress);
+            model.MediaGuidListChanged += (sender, change) =>
+            {
+                lock (_changes)
+                {
+                    _changes.Add(change);
+                }
+
+                if (change.Action == NotifyListChangedAction.Add)
+                {
+                    _added.Set();
+                }
+            };
+            return model;
+        }
+
+        private static IWorkflowStep MediaSelectionStep()
+        {
+            return new MediaSelectionWorkflowStep(() => null, ProxyFake<IPatientRegistrationManager>.Create(), ProxyFake<IModuleInitializationService>.Create());
+        }
+
+        private static IMediaSummary Summary(DateTime created, bool isDeleted)
+        {
+            var guid = Guid.NewGuid();
+            return ProxyFake<IMediaSummary>.Create(
+                ("get_Guid", _ => guid),
+                ("get_CreationTimeStamp", _ => created),
+                ("get_IsDeleted", _ => isDeleted));
+        }
+    }
+}
