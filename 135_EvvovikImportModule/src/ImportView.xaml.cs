@@ -1,5 +1,4 @@
 using Evvovik.ImportModule.Resources.Properties;
-using Evvovik.Sidexis.Business.Common.Contracts.Mvvm;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using System.Runtime.CompilerServices;
 using System.Windows;

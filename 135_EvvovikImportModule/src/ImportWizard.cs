@@ -7,7 +7,6 @@ using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.Model.Contracts.Events;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Presentation.Common.Contracts.InputEvents;
 using VelnoLin.Presentation.PatientManagement.Contracts;
 using VelnoLin.Resources;
 using VelnoLin.Shell.Contracts.Help;
@@ -18,7 +17,6 @@ using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Extensions.Progress;
-using VelnoLin.Tools.Progress;
 using Evvovik.ImportModule.Helper;
 using Evvovik.ImportModule.Resources.Properties;
 using Evvovik.MediaImExport.FileImport;
@@ -26,7 +24,6 @@ using Evvovik.Sidexis.Business.Common;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Help;
 using Evvovik.Sidexis.Business.Common.Contracts.Import;
-using Evvovik.Sidexis.Business.Common.Contracts.ViewDataModel;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using Evvovik.Sidexis.Business.Common.Import;
 using System;
@@ -41,6 +38,7 @@ using TempImportPath = VelnoLin.Business.MediaManagement.Contracts.Events.MediaE
 using IMediaSummaryContainer = VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types.IMediaSummaryContainer;
 using IVolumeContainer = VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types.IVolumeContainer;
 using IViewsetContainer = VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types.IViewsetContainer;
+using ImportInfos = VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
 
 namespace Evvovik.ImportModule
 {
@@ -282,7 +280,7 @@ namespace Evvovik.ImportModule
                 var filesBySupported = allFiles.ToLookup(path => Helper.FileImportHelper.HasSupportedFileType(path, originalPaths));
                 var failItems = filesBySupported[false].Where(originalPaths.Contains).Select(CreateFailItem);
                 var streamProviders = filesBySupported[true].BuildStreamProviders();
-                var regularItems = _importWorker.GatherAllImportItems(streamProviders.ToArray(), true);
+                var regularItems = _importWorker.GatherAllImportItems(streamProviders.ToArray(), true, CancellationToken.None);
                 var regularPaths = regularItems.Select(item => item.MediaInfo)
                                                .SelectMany(ImportContractsChecker.GetSelfAndAllChildren)
                                                .Select(info => info.Filepath)
@@ -398,7 +396,7 @@ namespace Evvovik.ImportModule
 
             ThreadPool.QueueUserWorkItem(_ =>
             {
-                var regularItems = _importWorker.GatherAllImportItems(streamProviders.ToArray(), true);
+                var regularItems = _importWorker.GatherAllImportItems(streamProviders.ToArray(), true, CancellationToken.None);
 
                 Application.Current.Dispatcher.Invoke(() =>
                 {

@@ -7,6 +7,9 @@ using Evvovik.HomeScreen;
 using Evvovik.MediaImExport.FileExport;
 using Evvovik.MediaImExport.FileImport;
 using Evvovik.MediaImExport.Registration;
+using Evvovik.MediaStorage;
+using Evvovik.MediaStorage.Load;
+using Evvovik.MediaStorage.Save;
 using Evvovik.Presentation.Export.Configuration;
 using Evvovik.Sidexis.Business.Common.Contracts.ConfirmMessage;
 using Evvovik.Sidexis.Business.Common.Device;
@@ -15,6 +18,7 @@ using VelnoLin.Business.DeviceManagement;
 using VelnoLin.Business.DeviceManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
+using VelnoLin.Business.MediaManagement.Contracts.LoadSave;
 using VelnoLin.Business.MediaManagement.ImportExport;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
@@ -193,6 +197,44 @@ namespace Business.Tests
             {
                 File.Delete(png);
             }
+        }
+
+        [Fact]
+        public void LoaderSaverLocator_FindsTheRegisteredLoadersAndSavers_ByTheModelsFileTypes()
+        {
+            // As the media storage configuration registers them; that configuration itself can't be run under Mono,
+            // since its OBJ loader holds a WPF Matrix3D, so the loaders and savers without WPF types stand in for it.
+            IOwsContainer container = new OwsContainer();
+            container.RegisterSingletonInstance(ProxyFake<VelnoLin.Business.Model.Contracts.ExternalMetadata.INamespaceRepository>.Create());
+            container.RegisterSingletonInstance(ProxyFake<VelnoLin.Business.MediaManagement.Contracts.Filters.IFilterLocator>.Create());
+            container.RegisterSingletonInstance(ProxyFake<VelnoLin.Business.MediaManagement.Contracts.IVolumeService>.Create());
+            container.RegisterSingletonInstance(ProxyFake<IOwsCategorizedConfiguration>.Create());
+            container.RegisterSingletonInstance(ProxyFake<VelnoLin.Business.FindingManagement.Contracts.IFindingManager>.Create());
+            container.RegisterSingletonInstance(ProxyFake<ILoggerService>.Create());
+            container.Fluent(config =>
+            {
+                config.RegisterType<LoaderSaverLocator>().SetRole<ILoaderSaverLocator>().Singleton();
+                config.RegisterType<AcquisitionInfoPatchGateway>().SetRole<VelnoLin.Business.MediaManagement.Contracts.Acquisition.IAcquisitionInfoPatchGateway>().Singleton();
+                config.RegisterType<AcquisitionInfoGateway>().SetRole<AcquisitionInfoGateway>()
+                    .SetRole<VelnoLin.Business.MediaManagement.Contracts.Acquisition.IAcquisitionInfoGateway>().Singleton();
+                config.RegisterType<DicomMultiFrameLoader>().AddToRoles<IVolumeLoader>().Singleton();
+                config.RegisterType<DicomMultiFrameSaver>().AddToRoles<IVolumeSaver>().Singleton();
+                config.RegisterType<DicomSingleFrameLoader>().AddToRoles<IMediaBaseModelLoader>().Singleton();
+                config.RegisterType<EvvovikTiffLoader>().AddToRoles<IMediaBaseModelLoader>().Singleton();
+                config.RegisterType<DicomSingleFrameSaver>().AddToRoles<IMediaBaseModelSaver>().Singleton();
+            });
+
+            var locator = container.Resolve<ILoaderSaverLocator>();
+
+            // The default file types of the raster image and volume models.
+            Assert.IsType<DicomSingleFrameLoader>(locator.GetLoader("DICOM.SingleFrame"));
+            Assert.IsType<DicomSingleFrameSaver>(locator.GetSaver("DICOM.SingleFrame"));
+            Assert.IsType<DicomMultiFrameLoader>(locator.GetVolumeLoader("DICOM.MultiFrame"));
+            Assert.IsType<DicomMultiFrameSaver>(locator.GetVolumeSaver("DICOM.MultiFrame"));
+            // The stored EVVOVIK TIFF is read only; the file type is compared exactly.
+            Assert.IsType<EvvovikTiffLoader>(locator.GetLoader("XG.RasterImage"));
+            Assert.Null(locator.GetSaver("XG.RasterImage"));
+            Assert.Null(locator.GetLoader("dicom.singleframe"));
         }
 
         private sealed class NamedImporter : IMediaFileImporter

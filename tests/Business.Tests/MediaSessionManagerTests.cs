@@ -15,6 +15,7 @@ using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.MediaManagement.Contracts;
 using VelnoLin.Data.Services.Contracts.Base;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.Events.SessionEvents;
 using VelnoLin.Tools.Extensions.Events;
@@ -50,7 +51,7 @@ namespace Business.Tests
                 (IList<ILockInfo>)_locksOfOthers.Where(info => ((IEnumerable<Guid>)args[1]).Contains(info.InstanceId)).ToList()));
 
             _manager = new MediaSessionManager(() => _store, () => registration, () => workspaceManager, () => gateway, () => builder,
-                () => lockManager, _eventAggregator, null);
+                () => lockManager, _eventAggregator, ProxyFake<ILoggerService>.Create(("GetLogger", _ => ProxyFake<ILogger>.Create())));
         }
 
         [Fact]

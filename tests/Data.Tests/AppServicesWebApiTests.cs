@@ -47,6 +47,8 @@ namespace Data.Tests
     /// The app services' Web API controllers (version 1: 052, version 2: 025) hosted in-process by
     /// the Web API HttpServer, with their data services faked; requests go to http://localhost.
     /// </summary>
+    // Not in parallel with the tests that read this process's configuration: its scenario runs in a second AppDomain.
+    [Collection("ProcessConfiguration")]
     public class AppServicesWebApiTests
     {
         // ---------------------------------------------------------------- version 2: private storage

@@ -39,6 +39,7 @@ namespace Data.Tests
     /// The chunk client against the chunk service controller (018) hosted in-process, and the data clients'
     /// bootstrapper configurations as the program's start runs them.
     /// </summary>
+    [Collection("ProcessConfiguration")]
     public class DataClientRegistrationTests
     {
         /// <summary>App.config: OwsCertificateStore:Test[DataClient] = test-data-client.pfx (password "test").</summary>

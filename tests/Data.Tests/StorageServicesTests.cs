@@ -10,10 +10,12 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Serialization;
 using VelnoLin.Business.Model.Contracts.ExternalMetadata;
 using VelnoLin.Common.Registration;
 using VelnoLin.Data.ChunkManagement.Client;
 using VelnoLin.Data.ChunkManagement.WebApi;
+using VelnoLin.Data.Dto;
 using VelnoLin.Data.Dto.Base;
 using VelnoLin.Data.Management.Contracts;
 using VelnoLin.Data.Management.File;
@@ -31,6 +33,7 @@ namespace Data.Tests
     /// The server's storage services: the media shares read from MediaShare.config, the chunk repository on the media
     /// share behind the chunk service controller (018), and the key-value store on the media share.
     /// </summary>
+    [Collection("ProcessConfiguration")]
     public class StorageServicesTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "storage-" + Guid.NewGuid().ToString("N"));
@@ -194,9 +197,15 @@ namespace Data.Tests
                 {
                     services.AddSingleton<ILoggerService>(new NullLoggerService());
                     services.AddSingleton(repository);
-                    services.AddSingleton<IVirtualStorageLocationProvider>(new NoLocationProvider());
+                    services.AddSingleton<IVirtualStorageLocationProvider>(new VirtualStorageLocationProvider());
                     services.AddMvc().SetCompatibilityVersion(CompatibilityVersion.Version_2_2)
                         .AddApplicationPart(typeof(ChunkServiceController).Assembly)
+                        // The VirtualPath request's record keeps its type where the client names it (records only).
+                        .AddJsonOptions(options =>
+                        {
+                            options.SerializerSettings.TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Objects;
+                            options.SerializerSettings.SerializationBinder = new RecordTypesBinder();
+                        })
                         .AddExceptionHandlerWithProblemDetails();
                 })
                 .Configure(app =>
@@ -217,9 +226,48 @@ namespace Data.Tests
             public List<string> Devices { get; set; } = new List<string>();
         }
 
-        private sealed class NoLocationProvider : IVirtualStorageLocationProvider
+        private sealed class RecordTypesBinder : DefaultSerializationBinder
         {
-            public string GetMediaVirtualStorageLocation(DtoBase dto) => throw new NotSupportedException();
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = base.BindToType(assemblyName, typeName);
+                if (!typeof(DtoBase).IsAssignableFrom(type))
+                    throw new Newtonsoft.Json.JsonSerializationException($"'{typeName}' is no record type.");
+
+                return type;
+            }
+        }
+
+        [Fact]
+        public async Task VirtualPath_OfAMedium_IsItsGuidInItsPatientsFolder_ThroughTheChunkServiceController()
+        {
+            using (var server = CreateChunkServer(new FileChunkRepository(CreateMediaShare())))
+            {
+                var typedJson = Newtonsoft.Json.JsonSerializer.Create(new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Objects });
+                var client = new ChunkServiceClient(new ClientConfiguration { HttpClient = server.CreateClient(), Serializer = new JsonSerializer(typedJson) }, new NullLoggerService());
+                var medium = new MediaBaseDto { Key = 31, Guid = new Guid("9c0e5b7a-41d2-4f3e-8a6b-2d1c0f9e8b7a"), PatientKey = 7 };
+
+                var virtualPath = client.GetVirtualPath(medium);
+                Assert.Equal(@"P_7\9c0e5b7a-41d2-4f3e-8a6b-2d1c0f9e8b7a", virtualPath);
+
+                // Callers append each file's extension; the files land in the patient's folder of the media share.
+                using (var data = new MemoryStream(new byte[] { 1, 2 }))
+                {
+                    client.Save(virtualPath + ".preview.png", data);
+                }
+
+                Assert.True(File.Exists(Path.Combine(_pdata, "P_7", "9c0e5b7a-41d2-4f3e-8a6b-2d1c0f9e8b7a.preview.png")));
+
+                // A medium without patient is placed by its name only; other records by their type and key.
+                medium.PatientKey = null;
+                Assert.Equal("9c0e5b7a-41d2-4f3e-8a6b-2d1c0f9e8b7a", await client.GetVirtualPathAsync(medium, CancellationToken.None));
+                Assert.Equal(@"MediaBaseDescriptor\4", client.GetVirtualPath(new MediaBaseDescriptorDto { Key = 4, LogicalName = "Intraoral" }));
+
+                // Without the type the server has a bare record, which has no place.
+                var untypedClient = new ChunkServiceClient(new ClientConfiguration { HttpClient = server.CreateClient(), Serializer = new JsonSerializer() }, new NullLoggerService());
+                var error = Assert.Throws<WebApiException>(() => untypedClient.GetVirtualPath(medium));
+                Assert.Equal(500, error.StatusCode);
+            }
         }
     }
 }

@@ -35,9 +35,9 @@ namespace Evvovik.ImportModule.Converter
 
             // None, ShowDuplicateHint and IsThirdPartyVolume in the first value count as no
             // warning; any other value shows the warning icon whatever the second value is.
-            if (wikiIssue == ImportItemIssues.None || wikiIssue == ImportItemIssues.ShowDuplicateHint || wikiIssue == ImportItemIssues.IsThirdPartyVolume)
+            if (wikiIssue == ImportItemIssues.NoIssue || wikiIssue == ImportItemIssues.ShowDuplicateHint || wikiIssue == ImportItemIssues.IsThirdPartyVolume)
             {
-                if (nonWikiIssue != ImportItemIssues.None)
+                if (nonWikiIssue != ImportItemIssues.NoIssue)
                 {
                     return IconInfo;
                 }

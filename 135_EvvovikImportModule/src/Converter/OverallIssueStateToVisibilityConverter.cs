@@ -18,7 +18,7 @@ public class OverallIssueStateToVisibilityConverter : IValueConverter
     public object Convert([CanBeNull] object value, Type targetType, object parameter, CultureInfo culture)
     {
         // The value is unboxed directly, so it must be an ImportItemIssues.
-        return (ImportItemIssues) value == ImportItemIssues.None ? Visibility.Visible : Visibility.Collapsed;
+        return (ImportItemIssues) value == ImportItemIssues.NoIssue ? Visibility.Visible : Visibility.Collapsed;
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();

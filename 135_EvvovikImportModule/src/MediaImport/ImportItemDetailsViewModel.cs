@@ -16,6 +16,7 @@ using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Tools.Callbacks;
 using VelnoLin.Tools.Exceptions;
+using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Patient;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using VelnoLin.Tools.Types;
@@ -25,9 +26,10 @@ using Evvovik.Sidexis.Business.Common.Contracts.Capabilities;
 using Evvovik.Sidexis.Business.Common.Contracts.Import;
 using Evvovik.Sidexis.Business.Common.Import;
 using ImportResources = Evvovik.ImportModule.Resources.Properties.Resources;
+using PatientInfo = VelnoLin.Business.PatientManagement.Contracts.PatientImportInfo;
 namespace Evvovik.ImportModule.MediaImport
 {
-    public class ImportItemDetailsViewModel : NotifyPropertyChangedBase, IMediaImportItem, IDisposable
+    public partial class ImportItemDetailsViewModel : NotifyPropertyChangedBase, IMediaImportItem, IDisposable
     {
         private readonly IImageRepository _imageRepository;
 
@@ -264,7 +266,7 @@ namespace Evvovik.ImportModule.MediaImport
                     return false;
                 }
                 IPatientModel registeredPatient = _patientRegistrationManager.RegisteredPatient;
-                PatientInfo? patientInfo = (registeredPatient == null) ? null : ((PatientInfo?)registeredPatient.GetPatientInfo());
+                PatientInfo? patientInfo = (registeredPatient == null) ? null : ((PatientInfo?)registeredPatient.GetPatientImportInfo());
                 // If the original patient is missing or invalid, the comparison runs against a
                 // default value, not null.
                 PatientImportInfo value = OriginalPatient.GetValueOrDefault();

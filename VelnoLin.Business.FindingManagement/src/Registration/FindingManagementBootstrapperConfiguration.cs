@@ -12,9 +12,8 @@ namespace VelnoLin.Business.FindingManagement.Registration
 {
     /// <summary>
     /// Registers the application's finding manager, and <see cref="FindingModel"/> as the new finding the
-    /// importers create. The data services are resolved when first used: the findings are stored through the
-    /// registered store of finding records, else through the finding data service if it is one; the media data
-    /// service and the user manager are taken only if they are registered.
+    /// importers create. The data services and the user manager are resolved when first used; the findings are
+    /// stored through the finding data service's client (a store of finding records).
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host)]
     public class FindingManagementBootstrapperConfiguration : OwsBootstrapperConfigurationBase
@@ -27,11 +26,9 @@ namespace VelnoLin.Business.FindingManagement.Registration
                 config
                     .Register(() => new FindingManager(
                         () => container.Resolve<IFindingDataService>(),
-                        () => container.IsTypeRegistered<IDataServiceBase<FindingDto>>()
-                            ? container.Resolve<IDataServiceBase<FindingDto>>()
-                            : container.Resolve<IFindingDataService>() as IDataServiceBase<FindingDto>,
-                        () => container.IsTypeRegistered<IMediaBaseDataService>() ? container.Resolve<IMediaBaseDataService>() : null,
-                        () => container.IsTypeRegistered<IUserManager>() ? container.Resolve<IUserManager>() : null))
+                        () => container.Resolve<IFindingDataService>() as IDataServiceBase<FindingDto>,
+                        () => container.Resolve<IMediaBaseDataService>(),
+                        () => container.Resolve<IUserManager>()))
                     .SetRole<IFindingManager>()
                     .Singleton();
             });

@@ -230,7 +230,7 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
         {
             get
             {
-                if (_order == null && OrderManager != null && MediaBase.Key > 0 && MediaBase.OrderId.HasValue)
+                if (_order == null && MediaBase.Key > 0 && MediaBase.OrderId.HasValue)
                 {
                     _order = OrderManager.TryGetOrderModelFromMediaGuid(Guid);
                 }
@@ -573,7 +573,7 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
         /// <summary>Reads again whether findings are stored for the medium.</summary>
         public void RefreshFindingRelatedData()
         {
-            if (FindingDataService == null || Id <= 0)
+            if (Id <= 0)
             {
                 _hasFinding = false;
                 return;
@@ -637,8 +637,7 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
                 return;
             }
 
-            var manager = Container.IsTypeRegistered<IMediaBaseDescriptorManager>() ? Container.Resolve<IMediaBaseDescriptorManager>() : null;
-            var known = manager?.TryGetByLogicalName(descriptor.LogicalName);
+            var known = Container.Resolve<IMediaBaseDescriptorManager>().TryGetByLogicalName(descriptor.LogicalName);
             if (known == null)
             {
                 return;

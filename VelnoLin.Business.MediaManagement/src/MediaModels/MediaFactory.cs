@@ -44,7 +44,7 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
             }
             else
             {
-                var descriptor = TryResolve<IMediaBaseDescriptorManager>()?.TryGetByLogicalName(descriptorLogicalName);
+                var descriptor = _container.Resolve<IMediaBaseDescriptorManager>().TryGetByLogicalName(descriptorLogicalName);
                 var kind = MediaModelKinds.Choose(descriptor?.Category, KindOf(typeof(T)))
                            ?? throw new ArgumentException($"No media model is known for the descriptor '{descriptorLogicalName}' ({(descriptor == null ? "not known" : descriptor.Category.ToString())}).", nameof(descriptorLogicalName));
                 model = Create(kind);
@@ -98,14 +98,14 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
         private IMediaBaseModel Create(MediaModelKind kind)
         {
             var container = _container;
-            var locker = TryResolve<ILocker>();
+            var locker = _container.Resolve<ILocker>();
             var loggerService = _container.Resolve<ILoggerService>();
-            var loaderSaverLocator = TryResolve<ILoaderSaverLocator>();
-            var orderManager = TryResolve<IOrderManager>();
+            var loaderSaverLocator = _container.Resolve<ILoaderSaverLocator>();
+            var orderManager = _container.Resolve<IOrderManager>();
             var descriptorFactory = TryResolve<IMediaBaseDescriptorFactoryInternal>();
-            var namespaceRepository = TryResolve<INamespaceRepository>();
-            var renderService = TryResolve<IRenderService>();
-            var findingDataService = TryResolve<IFindingDataService>();
+            var namespaceRepository = _container.Resolve<INamespaceRepository>();
+            var renderService = _container.Resolve<IRenderService>();
+            var findingDataService = _container.Resolve<IFindingDataService>();
 
             switch (kind)
             {
@@ -126,7 +126,7 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
             }
         }
 
-        /// <summary>The service when it is registered; the models work without the ones not registered.</summary>
+        /// <summary>The service when it is registered (the descriptor factory is registered by no part yet).</summary>
         private TService TryResolve<TService>() where TService : class
         {
             return _container.IsTypeRegistered<TService>() ? _container.Resolve<TService>() : null;

@@ -19,35 +19,35 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
         /// <summary>The display state (rotation, mirroring) stored for the raster image, or null.</summary>
         internal static RasterImageMetadata TryLoadRasterImageMetadata(INamespaceRepository namespaceRepository, Guid mediaGuid)
         {
-            return namespaceRepository?.GetNamespaceFor(NamespaceName).TryLoadMetadataFor(mediaGuid, typeof(IMediaBaseModel), typeof(RasterImageMetadata)) as RasterImageMetadata;
+            return namespaceRepository.GetNamespaceFor(NamespaceName).TryLoadMetadataFor(mediaGuid, typeof(IMediaBaseModel), typeof(RasterImageMetadata)) as RasterImageMetadata;
         }
 
         internal static void StoreRasterImageMetadata(INamespaceRepository namespaceRepository, Guid mediaGuid, RasterImageMetadata metadata)
         {
-            namespaceRepository?.GetNamespaceFor(NamespaceName).StoreMetadataFor(metadata, typeof(IMediaBaseModel), mediaGuid);
+            namespaceRepository.GetNamespaceFor(NamespaceName).StoreMetadataFor(metadata, typeof(IMediaBaseModel), mediaGuid);
         }
 
         /// <summary>The voxel layout stored for the volume, or null.</summary>
         internal static VolumeHeader? TryLoadVolumeHeader(INamespaceRepository namespaceRepository, Guid mediaGuid)
         {
-            var stored = namespaceRepository?.GetNamespaceFor(NamespaceName).TryLoadMetadataFor(mediaGuid, typeof(IMediaBaseModel), typeof(VolumeHeaderMetadata)) as VolumeHeaderMetadata;
+            var stored = namespaceRepository.GetNamespaceFor(NamespaceName).TryLoadMetadataFor(mediaGuid, typeof(IMediaBaseModel), typeof(VolumeHeaderMetadata)) as VolumeHeaderMetadata;
             return stored?.ToHeader();
         }
 
         internal static void StoreVolumeHeader(INamespaceRepository namespaceRepository, Guid mediaGuid, VolumeHeader header)
         {
-            namespaceRepository?.GetNamespaceFor(NamespaceName).StoreMetadataFor(VolumeHeaderMetadata.From(header), typeof(IMediaBaseModel), mediaGuid);
+            namespaceRepository.GetNamespaceFor(NamespaceName).StoreMetadataFor(VolumeHeaderMetadata.From(header), typeof(IMediaBaseModel), mediaGuid);
         }
 
         /// <summary>The label stored for the mesh, or null.</summary>
         internal static MeshMetadata TryLoadMeshMetadata(INamespaceRepository namespaceRepository, Guid mediaGuid)
         {
-            return namespaceRepository?.GetNamespaceFor(NamespaceName).TryLoadMetadataFor(mediaGuid, typeof(IMediaBaseModel), typeof(MeshMetadata)) as MeshMetadata;
+            return namespaceRepository.GetNamespaceFor(NamespaceName).TryLoadMetadataFor(mediaGuid, typeof(IMediaBaseModel), typeof(MeshMetadata)) as MeshMetadata;
         }
 
         internal static void StoreMeshMetadata(INamespaceRepository namespaceRepository, Guid mediaGuid, MeshMetadata metadata)
         {
-            namespaceRepository?.GetNamespaceFor(NamespaceName).StoreMetadataFor(metadata, typeof(IMediaBaseModel), mediaGuid);
+            namespaceRepository.GetNamespaceFor(NamespaceName).StoreMetadataFor(metadata, typeof(IMediaBaseModel), mediaGuid);
         }
 
         /// <summary>The hash of imported data (SHA-256, lower-case hex) by which a second import of the same data is found.</summary>

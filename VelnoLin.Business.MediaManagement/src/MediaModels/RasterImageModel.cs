@@ -1,11 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using VelnoLin.Business.MediaManagement.Contracts.LoadSave;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Business.MediaManagement.Media;
 using VelnoLin.Business.MediaManagement.MediaModels;
 using VelnoLin.Business.Model.Contracts.ExternalMetadata;
 using VelnoLin.Business.Model.Contracts.Locking;
@@ -117,7 +117,7 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
                     if (displayVersion.Id > 0)
                     {
                         var key = displayVersion.Id;
-                        System.Threading.Tasks.Task.Run(() => MediaBaseDataService.AddDeletionTagAsync(key, CancellationToken.None)).GetAwaiter().GetResult();
+                        MediaBaseRecords.RunSynchronously(token => MediaBaseDataService.AddDeletionTagAsync(key, token));
                     }
                 }
             }

@@ -66,8 +66,8 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
             _mediaSummaryGateway = mediaSummaryGateway ?? throw new ArgumentNullException(nameof(mediaSummaryGateway));
             _mediaSummaryContainerBuilder = mediaSummaryContainerBuilder ?? throw new ArgumentNullException(nameof(mediaSummaryContainerBuilder));
             _lockManager = lockManager ?? throw new ArgumentNullException(nameof(lockManager));
-            _eventAggregator = eventAggregator;
-            _logger = loggerService?.GetLogger(GetType());
+            _eventAggregator = eventAggregator ?? throw new ArgumentNullException(nameof(eventAggregator));
+            _logger = (loggerService ?? throw new ArgumentNullException(nameof(loggerService))).GetLogger(GetType());
         }
 
         public IMediaSessionModel CurrentMediaSession => _currentMediaSession;
@@ -89,7 +89,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
             {
                 if (_currentMediaSession == null)
                 {
-                    var patientGuid = _patientRegistrationManager()?.RegisteredPatient?.Guid ?? Guid.Empty;
+                    var patientGuid = _patientRegistrationManager().RegisteredPatient?.Guid ?? Guid.Empty;
                     var session = CreateSession(Guid.NewGuid(), patientGuid, null, DateTime.Now, 0);
                     _currentPreviewFile = null;
                     SetCurrentMediaSession(session, false);
@@ -296,7 +296,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
                     PublishPersistenceChanged(stored.PatientGuid, sessionGuid);
                 }
 
-                _eventAggregator?.GetEvent<SessionEvents.MediaSessionTitleChangedEvent>()
+                _eventAggregator.GetEvent<SessionEvents.MediaSessionTitleChangedEvent>()
                     .Publish(new SessionTitleChangedArgs { SessionGuid = sessionGuid, NewSessionTitle = newTitle });
             }
         }
@@ -344,7 +344,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
                 var stored = FindStoredSession(sessionGuid);
                 if (stored == null)
                 {
-                    _logger?.Warn("The media session " + sessionGuid + " to restore is not stored.");
+                    _logger.Warn("The media session " + sessionGuid + " to restore is not stored.");
                     return new WorkspaceRestorationResult(false, new[] { WorkspaceRestorationIssue.Unknown });
                 }
 
@@ -486,7 +486,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
         {
             try
             {
-                var prototype = (_mediaWorkspaceManager()?.MediaWorkspaceCatalog ?? Enumerable.Empty<IMediaWorkspacePrototype>())
+                var prototype = _mediaWorkspaceManager().MediaWorkspaceCatalog
                     .FirstOrDefault(candidate => candidate != null && candidate.LogicalTypeName == storedWorkspace.WorkspaceType);
                 if (prototype == null)
                 {
@@ -541,7 +541,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
             }
             catch (Exception exception)
             {
-                _logger?.Error("Restoring the workspace " + storedWorkspace.Guid + " (" + storedWorkspace.WorkspaceType + ") failed.", exception);
+                _logger.Error("Restoring the workspace " + storedWorkspace.Guid + " (" + storedWorkspace.WorkspaceType + ") failed.", exception);
                 issues.Add(WorkspaceRestorationIssue.Exception);
                 return null;
             }
@@ -559,7 +559,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
             }
             catch (Exception exception)
             {
-                _logger?.Warn("The opening of the media session " + stored.Guid + " could not be stored: " + exception.Message);
+                _logger.Warn("The opening of the media session " + stored.Guid + " could not be stored: " + exception.Message);
             }
         }
 
@@ -597,13 +597,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
 
         private IList<ILockInfo> GetWriteLocksOfOtherStations(Guid sessionGuid)
         {
-            var lockManager = _lockManager();
-            if (lockManager == null)
-            {
-                return new ILockInfo[0];
-            }
-
-            return (lockManager.TryGetHeldLocks(LockOwnerScope.Others, new[] { sessionGuid }) ?? new List<ILockInfo>())
+            return (_lockManager().TryGetHeldLocks(LockOwnerScope.Others, new[] { sessionGuid }) ?? new List<ILockInfo>())
                 .Where(info => info != null && info.InstanceId == sessionGuid && info.Level >= LockLevel.Write)
                 .ToList();
         }
@@ -619,12 +613,6 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
             }
 
             ReleaseSessionLock();
-            var lockManager = _lockManager();
-            if (lockManager == null)
-            {
-                return true;
-            }
-
             var request = new LockRequest(session.Guid, LockLevel.ReadWrite, LockType.Exclusive, session.PatientGuid);
             try
             {
@@ -633,13 +621,13 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
                     return false;
                 }
 
-                lockManager.AcquireLock(request);
+                _lockManager().AcquireLock(request);
                 _heldSessionLock = request;
                 return true;
             }
             catch (Exception exception)
             {
-                _logger?.Warn("The lock on the media session " + session.Guid + " could not be acquired: " + exception.Message);
+                _logger.Warn("The lock on the media session " + session.Guid + " could not be acquired: " + exception.Message);
                 return false;
             }
         }
@@ -655,11 +643,11 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
             _heldSessionLock = null;
             try
             {
-                _lockManager()?.ReleaseLock(request);
+                _lockManager().ReleaseLock(request);
             }
             catch (Exception exception)
             {
-                _logger?.Warn("The lock on the media session " + request.InstanceId + " could not be released: " + exception.Message);
+                _logger.Warn("The lock on the media session " + request.InstanceId + " could not be released: " + exception.Message);
             }
         }
 
@@ -670,7 +658,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
         private MediaSessionModel CreateSession(Guid guid, Guid patientGuid, string title, DateTime creationTimeStamp, int key)
         {
             return new MediaSessionModel(guid, patientGuid, title, creationTimeStamp, key,
-                () => _mediaWorkspaceManager()?.MediaWorkspaceCatalog, _eventAggregator);
+                () => _mediaWorkspaceManager().MediaWorkspaceCatalog, _eventAggregator);
         }
 
         private MediaSessionModel GetCurrentSessionOrThrow()
@@ -691,7 +679,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
         private MediaSessionDto FindStoredSession(Guid sessionGuid)
         {
             var patientGuids = new List<Guid>();
-            var registeredPatient = _patientRegistrationManager()?.RegisteredPatient;
+            var registeredPatient = _patientRegistrationManager().RegisteredPatient;
             if (registeredPatient != null)
             {
                 patientGuids.Add(registeredPatient.Guid);
@@ -740,8 +728,8 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
             }
 
             RaisePropertyChanged(nameof(CurrentMediaSession));
-            _eventAggregator?.GetEvent<SessionEvents.CurrentMediaSessionChangedEvent>().Publish(new CurrentMediaSessionChangedEventArgs(this, oldSession, session));
-            _eventAggregator?.GetEvent<DisplayCurrentMediaSessionChangedEvent>().Publish(new CurrentMediaSessionChangedEventArgs(this, oldSession, session));
+            _eventAggregator.GetEvent<SessionEvents.CurrentMediaSessionChangedEvent>().Publish(new CurrentMediaSessionChangedEventArgs(this, oldSession, session));
+            _eventAggregator.GetEvent<DisplayCurrentMediaSessionChangedEvent>().Publish(new CurrentMediaSessionChangedEventArgs(this, oldSession, session));
         }
 
         private void SetSaved(bool isSaved)
@@ -771,7 +759,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
 
         private void PublishPersistenceChanged(Guid patientGuid, Guid sessionGuid)
         {
-            _eventAggregator?.GetEvent<SessionEvents.MediaSessionPersistanceChangedEvent>().Publish(new SessionPersistanceChangedArgs
+            _eventAggregator.GetEvent<SessionEvents.MediaSessionPersistanceChangedEvent>().Publish(new SessionPersistanceChangedArgs
             {
                 PatientGuid = patientGuid,
                 SessionGuid = sessionGuid,

@@ -257,19 +257,8 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
 
             var openCandidates = new[] { _currentMediaWorkspace }.Concat(_openMediaWorkspaces).Where(workspace => workspace != null).Distinct().ToList();
             var catalog = _workspaceCatalog?.Invoke() ?? Enumerable.Empty<IMediaWorkspacePrototype>();
-            if (selectionStrategy is MediaWorkspaceSelectionStrategyBase strategy)
-            {
-                return strategy.SelectWorkspace(openCandidates, openWorkspaceAccepts, catalog, prototypeAccepts);
-            }
-
-            var openTarget = openCandidates.FirstOrDefault(openWorkspaceAccepts);
-            if (openTarget != null)
-            {
-                return openTarget;
-            }
-
-            var prototype = catalog.FirstOrDefault(candidate => candidate != null && prototypeAccepts(candidate));
-            return prototype?.GetInstance();
+            var strategy = selectionStrategy as MediaWorkspaceSelectionStrategyBase ?? new OpenThenCatalogMediaWorkspaceSelectionStrategy();
+            return strategy.SelectWorkspace(openCandidates, openWorkspaceAccepts, catalog, prototypeAccepts);
         }
 
         private static bool CanAdd(IMediaWorkspaceModel workspace, IEnumerable<IMediaSummaryContainer> media)

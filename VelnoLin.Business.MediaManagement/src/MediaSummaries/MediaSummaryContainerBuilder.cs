@@ -6,6 +6,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensio
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryTypes.Types;
+using VelnoLin.Business.MediaManagement.Contracts.Viewset;
 using VelnoLin.Tools.Extensions.Media;
 
 namespace VelnoLin.Business.MediaManagement.MediaBase.MediaSummaryExtensions.MediaSummaryContainer
@@ -27,7 +28,6 @@ namespace VelnoLin.Business.MediaManagement.MediaBase.MediaSummaryExtensions.Med
     /// </summary>
     public class MediaSummaryContainerBuilder : IMediaSummaryContainerBuilder
     {
-        private const string ViewsetLogicalNamePrefix = "Viewset";
         private const string CadCamLogicalNamePrefix = "CADCAM.";
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace VelnoLin.Business.MediaManagement.MediaBase.MediaSummaryExtensions.Med
             switch (GetCategory(summary))
             {
                 case MediaCategory.Scan:
-                    return logicalName.StartsWith(ViewsetLogicalNamePrefix, StringComparison.OrdinalIgnoreCase)
+                    return ViewsetHandlingSupporter.IsViewsetLogicalName(logicalName)
                                ? new ViewsetContainer(summary, path, context)
                                : null;
 

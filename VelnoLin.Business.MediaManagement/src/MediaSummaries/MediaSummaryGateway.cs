@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Business.MediaManagement.Media;
 using VelnoLin.Business.MediaManagement.MediaBase;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Data.Dto;
@@ -85,7 +86,7 @@ namespace VelnoLin.Business.MediaManagement
             var readRoots = new HashSet<Guid>();
             foreach (var medium in _mediaBaseDataService.GetByGuids(mediaGuids))
             {
-                var rootGuid = GetRootGuid(medium);
+                var rootGuid = MediaBaseRecords.RootGuidOf(medium);
                 if (!readRoots.Add(rootGuid))
                 {
                     continue;
@@ -118,9 +119,9 @@ namespace VelnoLin.Business.MediaManagement
         private MediaSummary ToSummary(MediaBaseDto record, IDictionary<int, Guid?> patientGuids)
         {
             var descriptor = record.Descriptor == null ? null : new MediaSummaryDescriptor(record.Descriptor);
-            var parentGuid = record.Parent.HasValue && record.Parent.Value != Guid.Empty && record.Parent.Value != record.Guid ? record.Parent : null;
+            var parentGuid = MediaBaseRecords.IsRoot(record) ? null : record.Parent;
 
-            return new MediaSummary(record.Guid, record.Key, record.Name, descriptor, parentGuid, GetRootGuid(record),
+            return new MediaSummary(record.Guid, record.Key, record.Name, descriptor, parentGuid, MediaBaseRecords.RootGuidOf(record),
                                     record.State == MediaState.ActiveAndComplete)
             {
                 Hash = record.ImportHash,
@@ -153,11 +154,6 @@ namespace VelnoLin.Business.MediaManagement
             }
 
             return patientGuid;
-        }
-
-        private static Guid GetRootGuid(MediaBaseDto record)
-        {
-            return record.RootNode != Guid.Empty ? record.RootNode : record.Guid;
         }
 
         /// <summary>

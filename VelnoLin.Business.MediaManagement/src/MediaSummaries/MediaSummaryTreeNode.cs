@@ -34,35 +34,5 @@ namespace VelnoLin.Business.MediaManagement.MediaBase.MediaSummaryExtensions
         public IEnumerable<ITreeNode<T>> Children => _children;
 
         public IRootTreeNode<T> Root => RootNode;
-
-        /// <summary>
-        /// This node and every node below it, parents before their children.
-        /// </summary>
-        public IEnumerable<MediaSummaryTreeNode<T>> SelfAndDescendants()
-        {
-            yield return this;
-
-            foreach (var child in _children)
-            {
-                foreach (var node in child.SelfAndDescendants())
-                {
-                    yield return node;
-                }
-            }
-        }
-
-        /// <summary>
-        /// This node's ancestors from the root down, then this node.
-        /// </summary>
-        public IEnumerable<MediaSummaryTreeNode<T>> PathFromRoot()
-        {
-            var path = new List<MediaSummaryTreeNode<T>>();
-            for (var node = this; node != null; node = node.ParentNode)
-            {
-                path.Insert(0, node);
-            }
-
-            return path;
-        }
     }
 }

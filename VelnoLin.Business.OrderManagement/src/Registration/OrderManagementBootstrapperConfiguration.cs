@@ -10,8 +10,8 @@ using VelnoLin.Tools.Extensions.Events.Contracts;
 namespace VelnoLin.Business.OrderManagement.Registration
 {
     /// <summary>
-    /// Registers the application's order manager. The data services it stores through are resolved
-    /// when first used, the user manager only if it is registered.
+    /// Registers the application's order manager. The data services it stores through and the user
+    /// manager are resolved when first used.
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host)]
     public class OrderManagementBootstrapperConfiguration : OwsBootstrapperConfigurationBase
@@ -25,7 +25,7 @@ namespace VelnoLin.Business.OrderManagement.Registration
                         () => container.Resolve<IOrderDataService>(),
                         () => container.Resolve<IMediaBaseDataService>(),
                         container.Resolve<IOwsEventAggregator>(),
-                        () => container.IsTypeRegistered<IUserManager>() ? container.Resolve<IUserManager>() : null))
+                        () => container.Resolve<IUserManager>()))
                     .SetRole<IOrderManager>()
                     .Singleton();
             });

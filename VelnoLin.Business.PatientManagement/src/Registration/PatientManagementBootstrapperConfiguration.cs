@@ -13,8 +13,8 @@ namespace VelnoLin.Business.PatientManagement.Registration
     /// <summary>
     /// Registers the application's patient manager: one instance that is both the
     /// <see cref="IPatientManager"/> and the <see cref="IPatientClosable"/>. The data services it
-    /// stores through and the locker are resolved when first used, the user manager and patient
-    /// storage only if they are registered. Also registers the registration manager over that
+    /// stores through, the locker, the user manager and the patient storage are resolved when first
+    /// used. Also registers the registration manager over that
     /// patient manager.
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host)]
@@ -29,9 +29,9 @@ namespace VelnoLin.Business.PatientManagement.Registration
                         () => container.Resolve<IPatientDataService>(),
                         () => container.Resolve<IMediaBaseDataService>(),
                         container.Resolve<IOwsEventAggregator>(),
-                        () => TryResolve<IUserManager>(container),
+                        () => container.Resolve<IUserManager>(),
                         () => container.Resolve<ILocker>(),
-                        () => TryResolve<IPatientStorageService>(container)))
+                        () => container.Resolve<IPatientStorageService>()))
                     .SetRole<IPatientManager>()
                     .SetRole<IPatientClosable>()
                     .Singleton();
@@ -42,11 +42,6 @@ namespace VelnoLin.Business.PatientManagement.Registration
                         container.Resolve<IOwsEventAggregator>()))
                     .Singleton();
             });
-        }
-
-        private static T TryResolve<T>(IOwsContainer container) where T : class
-        {
-            return container.IsTypeRegistered<T>() ? container.Resolve<T>() : null;
         }
     }
 }

@@ -63,6 +63,23 @@ namespace VelnoLin.Data.Management.File.Registration
     }
 
     /// <summary>
+    /// Registers where the chunk service places the files of a record on the media share (its VirtualPath request).
+    /// </summary>
+    [BootstrapperMapping(ApplicationLayer.Data, RestRole.Host, RestRole.Service)]
+    public class VirtualStorageLocationProviderBootstrapperConfiguration : OwsBootstrapperConfigurationBase
+    {
+        public override void ConfigureContainer(IOwsContainer container)
+        {
+            container.Fluent(config =>
+            {
+                config
+                    .Register<IVirtualStorageLocationProvider>(() => new VirtualStorageLocationProvider())
+                    .Singleton();
+            });
+        }
+    }
+
+    /// <summary>
     /// Registers the key-value store kept on the registered media share (app services, planning API, raw data eraser).
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Data, RestRole.Client, RestRole.Host, RestRole.Service)]

@@ -51,7 +51,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos
 
         public string DescriptorLogicalName { get; }
 
-        public DateTime? CreationDate { get; }
+        public DateTime? CreationDate { get; set; }
 
         public long CalculatedMemorySize { get; }
 

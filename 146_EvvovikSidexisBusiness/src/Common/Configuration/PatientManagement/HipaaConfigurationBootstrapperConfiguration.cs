@@ -10,8 +10,8 @@ namespace Evvovik.Sidexis.Business.Common.Configuration.PatientManagement
 {
     /// <summary>
     /// Registers the application's HIPAA settings gateway, one for the process in every role, as reader (both
-    /// gateway contracts) and writer. The categorized configuration is resolved when first used, the
-    /// notification sender only if it is registered.
+    /// gateway contracts) and writer. The categorized configuration and the notification sender are
+    /// resolved when first used.
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Business)]
     public class HipaaConfigurationBootstrapperConfiguration : OwsBootstrapperConfigurationBase
@@ -23,7 +23,7 @@ namespace Evvovik.Sidexis.Business.Common.Configuration.PatientManagement
                 config
                     .Register(() => new HipaaConfigurationGateway(
                         () => container.Resolve<IOwsCategorizedConfiguration>(),
-                        () => container.IsTypeRegistered<INotificationSender>() ? container.Resolve<INotificationSender>() : null))
+                        () => container.Resolve<INotificationSender>()))
                     .SetRole<IPatientManagementHipaaConfigurationGateway>()
                     .SetRole<IHipaaConfigurationGateway>()
                     .SetRole<IHipaaConfigurationWriter>()
