@@ -27,6 +27,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 using Evvovik.Sidexis.Presentation.Common.MediaWorkspace;
 using Thumb = System.Windows.Controls.Primitives.Thumb;
+using VelnoLin.Shell.Contracts.Layout;
 
 #endregion
 

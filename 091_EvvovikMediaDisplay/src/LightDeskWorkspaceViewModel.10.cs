@@ -2,34 +2,18 @@
 
 using System;
 using System.Linq;
-using VelnoLin.Architecture.Exceptions.Contracts;
-using VelnoLin.Architecture.Exceptions.Extensions.ParameterizedMessageContainer.Factories;
-using VelnoLin.Architecture.Windows.Controls.Contracts.DockPanel.Helper;
-using VelnoLin.Architecture.Windows.Threading.Contracts.SynchronizationContainers;
-using VelnoLin.Business.MediaManagement.Contracts.DynamicMediaFrameArray;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Common;
 using VelnoLin.Business.Model.Contracts;
-using VelnoLin.Data.OrderManagement.Contracts.ObjectModel.Common.Elements.Contracts.Media.Contracts;
-using VelnoLin.Data.OrderManagement.Contracts.ObjectModel.Common.Elements.Contracts.Media.Contracts.Collections;
-using VelnoLin.Data.OrderManagement.Contracts.ObjectModel.Common.Elements.Contracts.Media.Contracts.Types;
-using VelnoLin.Data.OrderManagement.Contracts.ObjectModel.Common.Elements.Contracts.StudyView.Medias.Contracts;
 using VelnoLin.Presentation.Common.Contracts;
-using VelnoLin.Presentation.Model.Extensions.MediaFrame;
-using VelnoLin.Resources.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Types;
 using Evvovik.MediaDisplay.Contracts;
-using Evvovik.MediaDisplay.Contracts.Overlays;
 using Evvovik.MediaDisplay.Model;
-using Evvovik.MediaDisplay.Overlays;
-using Evvovik.MediaDisplay.ViewModel.MediaFrame.DynamicMedia;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Presentation.Common.MediaWorkspace;
-using Evvovik.Sidexis.Presentation.Common.MediaWorkspace.Interfaces;
 
 #endregion
 

@@ -16,14 +16,10 @@ using VelnoLin.Data.Dto.Base;
 using VelnoLin.Data.OrderManagement.Contracts;
 using VelnoLin.Data.Services.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Infrastructure.Core.ClientConnector.Contracts.ApplicationFactories;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Presentation.Common.Contracts.Commands;
 using VelnoLin.Presentation.Common.Contracts.ContextMenu;
-using VelnoLin.Presentation.Common.Contracts.Dialogs;
-using VelnoLin.Presentation.Common.Contracts.MultiCategory;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
-using VelnoLin.Presentation.Scenes3D.Instrument;
 using VelnoLin.Resources;
 using VelnoLin.Shell.Contracts.Applications;
 using VelnoLin.Shell.Contracts.Applications.ApplicationLoader;
@@ -35,15 +31,9 @@ using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Types;
 using Evvovik.MediaDisplay.Contracts;
-using Evvovik.MediaDisplay.MediaLayout.Configuration;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
-using Evvovik.Sidexis.Business.Common.Contracts.RegistryConfiguration;
-using Evvovik.Sidexis.Presentation.Common.MediaDisplay;
-using Evvovik.Sidexis.Presentation.Common.MediaDisplay.ContextMenu.MediaWorkspace;
 using Evvovik.Sidexis.Presentation.Common.MediaWorkspace;
-using Res = Evvovik.MediaDisplay.Resources.Res;
-using ResMediaCommon = Evvovik.Sidexis.Presentation.Common.MediaDisplay.Resources.Res;
-using PRes = VelnoLin.Presentation.Common.Resources.Res;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 
 namespace Evvovik.MediaDisplay
 {

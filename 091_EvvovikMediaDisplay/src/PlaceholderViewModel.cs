@@ -3,7 +3,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Security.Policy;
 using System.Windows.Input;
-using Microsoft.Expression.Interactions.Media;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.Viewset;

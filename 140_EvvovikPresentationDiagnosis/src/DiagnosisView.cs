@@ -45,7 +45,7 @@ namespace Evvovik.Presentation.Diagnosis
     public override Uri PreviewUri => null;
 
     /// <inheritdoc />
-    public override string ViewTitle => Resources.ToolbarTitle;
+    public override string ViewTitle => Evvovik.Diagnosis.Resources.Properties.Resources.ToolbarTitle;
 
     protected override IOwsCategorizedConfiguration CategorizedConfiguration => _categorizedConfiguration;
 

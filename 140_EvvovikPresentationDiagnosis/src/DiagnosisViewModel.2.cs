@@ -14,6 +14,7 @@ using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using Evvovik.Presentation.Diagnosis.Contracts;
+using Evvovik.Exposure.Client;
 
 namespace Evvovik.Presentation.Diagnosis
 {

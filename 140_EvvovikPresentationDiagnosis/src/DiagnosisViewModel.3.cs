@@ -5,12 +5,14 @@ namespace Evvovik.Presentation.Diagnosis
     using System.Linq;
     using VelnoLin.Business.Model.Contracts;
     using VelnoLin.Business.Model.Contracts.Events;
+    using UserIdleStateDetector = VelnoLin.Business.Model.Contracts.UserIdleStateDetector;
     using VelnoLin.Business.Model.Contracts.Locking;
     using VelnoLin.Services.ReadWriteLockService.Contracts;
     using VelnoLin.Tools;
     using VelnoLin.Business.FindingManagement.Contracts;
     using VelnoLin.Business.FindingManagement.Contracts.FindingEvents;
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+    using VelnoLin.Business.PatientManagement.Contracts;
     using VelnoLin.Business.PatientManagement.Contracts.Events;
     using VelnoLin.Business.UserManagement.Contracts;
     using VelnoLin.Data.Dto;
@@ -67,7 +69,7 @@ namespace Evvovik.Presentation.Diagnosis
 
             // SingleOrDefault throws if two local findings share a Guid, so the list must never
             // hold duplicates.
-            IFindingViewModel localFinding = Findings.SingleOrDefault(finding => ((IIdentifyable)finding.Model).Guid == findingEventArgument.FindingGuid);
+            IFindingViewModel localFinding = Findings.SingleOrDefault(finding => ((IIdentifyable)finding.Finding).Guid == findingEventArgument.FindingGuid);
 
             if (localFinding == null)
             {
@@ -84,7 +86,7 @@ namespace Evvovik.Presentation.Diagnosis
                 return;
             }
 
-            IFindingViewModel localFinding = Findings.SingleOrDefault(finding => ((IIdentifyable)finding.Model).Guid == findingEventArgument.FindingGuid);
+            IFindingViewModel localFinding = Findings.SingleOrDefault(finding => ((IIdentifyable)finding.Finding).Guid == findingEventArgument.FindingGuid);
 
             if (localFinding == null)
             {
@@ -122,7 +124,7 @@ namespace Evvovik.Presentation.Diagnosis
 
             int? tmpFindingEventMediaID = findingEventArgument.FindingDto?.AssociatedMediaId;
 
-            if (tmpFindingEventMediaID.HasValue && (tmpFindingEventMediaID != medium.DicomId))
+            if (tmpFindingEventMediaID.HasValue && (tmpFindingEventMediaID != medium.Id))
             {
                 return false;
             }
@@ -166,9 +168,9 @@ namespace Evvovik.Presentation.Diagnosis
             // Last() throws on an empty list, so at least one finding must be present here.
             IFindingViewModel lastFinding = Findings.Last();
 
-            if ((lastFinding != null) && IsFindingTransient(lastFinding.Model))
+            if ((lastFinding != null) && IsFindingTransient(lastFinding.Finding))
             {
-                lastFinding.Model.ResponsibleDoctor = newDoctor;
+                lastFinding.Finding.ResponsibleDoctor = newDoctor;
             }
 
             // Every finding refreshes its doctor, because whether it matches the selected doctor
@@ -242,7 +244,7 @@ namespace Evvovik.Presentation.Diagnosis
 
             // This guards against adding the same finding twice when the event arrives after the
             // finding has already been loaded locally.
-            IFindingViewModel localFinding = Findings.FirstOrDefault(finding => ((IIdentifyable)finding.Model).Guid == findingEventArgument.FindingGuid);
+            IFindingViewModel localFinding = Findings.FirstOrDefault(finding => ((IIdentifyable)finding.Finding).Guid == findingEventArgument.FindingGuid);
 
             if (localFinding != null)
             {
@@ -265,7 +267,7 @@ namespace Evvovik.Presentation.Diagnosis
                 return;
             }
 
-            bool reselectionNecessary = SelectedFinding?.Model.Guid == localFinding.Model.Guid;
+            bool reselectionNecessary = SelectedFinding?.Finding.Guid == localFinding.Finding.Guid;
 
             // Releasing the read-lock entry and deleting both run on the UI thread, in this order,
             // so the bound list changes on its owning thread.
@@ -278,7 +280,7 @@ namespace Evvovik.Presentation.Diagnosis
 
         private void HandleFindingModifiedOnOtherStation(IFindingViewModel localFinding)
         {
-            IFindingModel modifiedFinding = ((IFindingManager)_findingManager).GetFindingsOfMedia(Model?.CurrentMediaBaseModel).FirstOrDefault(finding => finding.Guid == ((IIdentifyable)localFinding.Model).Guid);
+            IFindingModel modifiedFinding = ((IFindingManager)_findingManager).GetFindingsOfMedia(Model?.CurrentMediaBaseModel).FirstOrDefault(finding => finding.Guid == ((IIdentifyable)localFinding.Finding).Guid);
 
             // A missing finding or a null description is logged as an error and the update is
             // skipped. This leaves the local copy unchanged.

@@ -14,9 +14,9 @@ using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Shell.Contracts;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.Linq;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using VelnoLin.Tools.Types;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using Evvovik.Diagnosis.Resources;
 using Evvovik.Presentation.Diagnosis.Contracts;
 
@@ -40,7 +40,7 @@ namespace Evvovik.Presentation.Diagnosis
             {
                 TraceExecutionException(
                     UI.Exception_CreatingLockFailed,
-                    LockerDefinitions.CreateLockFailedMessage(lockException.ValidationState, findings, lockException.BlockingLockInfos),
+                    LockerDefinitions.CreateLockFailedMessage(lockException.LockerValidationState, findings, lockException.BlockingLockInfos),
                     lockException,
                     nameof(Refresh));
             }
@@ -110,7 +110,7 @@ namespace Evvovik.Presentation.Diagnosis
 
                 // A further finding may be added only when the list is empty or the last one has a
                 // region or text. This keeps blank trailing findings from stacking up.
-                canAdd = IsEnabled && (Findings.Any() == false || Findings.Last() is var lastFindingViewModel && (string.IsNullOrWhiteSpace(lastFindingViewModel.AnatomicRegion) == false || string.IsNullOrWhiteSpace(lastFindingViewModel.Text) == false));
+                canAdd = IsEnabled && (Findings.Any() == false || Findings.Last() is var lastFindingViewModel && (string.IsNullOrWhiteSpace(lastFindingViewModel.AnatomicRegionString) == false || string.IsNullOrWhiteSpace(lastFindingViewModel.Text) == false));
             }
             catch (Exception exception)
             {
@@ -277,7 +277,7 @@ namespace Evvovik.Presentation.Diagnosis
                 findingViewModel.Finding.Guid,
                 LockLevel.Associated,
                 LockType.Write,
-                findingViewModel.Finding.AssociatedMediaBaseModel.RootNode.Patient.Guid);
+                ((IMediaBaseModel)findingViewModel.Finding.AssociatedMediaBaseModel).RootNode.Patient.Guid);
 
             // The handle is kept so it can be disposed on release. A second acquire replaces the
             // field without disposing the earlier handle.

@@ -5,6 +5,7 @@ using VelnoLin.Business.PatientManagement.Contracts.Events;
 using VelnoLin.Business.SiteManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Fundamentals.UI.Controls;
+using OptionsControl = VelnoLin.Fundamentals.UI.Controls.OptionsControl;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Resources.Properties;
 using VelnoLin.Shell.Contracts.Dialog;

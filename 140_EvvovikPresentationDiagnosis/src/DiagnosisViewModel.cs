@@ -31,6 +31,8 @@ using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using VelnoLin.Tools.Types;
 using VelnoLin.Tools;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
+using Evvovik.Presentation.MediaManagement;
 using Evvovik.Diagnosis.Resources;
 
 namespace Evvovik.Presentation.Diagnosis
@@ -64,7 +66,7 @@ namespace Evvovik.Presentation.Diagnosis
 		private IFindingViewModel _selectedFinding;
 		private IUserModel _selectedDoctor;
 		private object _odontogramHelper;
-		private IFindingModel _writeLockSelectedItem;
+		private ILockContainer _writeLockSelectedItem;
 		private IPatientRegistrationManager _patientRegistrationManager;
 		private readonly OwsWeakEventSubscriptionManager _patientRelatedSubscriptions;
 		private object _localLocksChangedSubscriptionToken;
@@ -215,7 +217,7 @@ namespace Evvovik.Presentation.Diagnosis
 			}
 		}
 
-		public string ToolTip => _toolTip as string;
+		public string ToolTip { get => _toolTip as string; private set => CompareSetRaiseProperty(ref _toolTip, value); }
 
 		public TextSnippetPanelViewModel TextSnippets => textSnippetPanel;
 
@@ -247,7 +249,7 @@ namespace Evvovik.Presentation.Diagnosis
 		/// False when no model is set or the model has no media base item.
 		/// </summary>
 		public bool MediaBaseModelSelected =>
-			Model is IDiagnosisModel diagnosis && diagnosis.MediaBaseModel != null;
+			Model is IDiagnosisModel diagnosis && diagnosis.CurrentMediaBaseModel != null;
 
 		public OrderInformationPanelViewModel OrderInformationPanelViewModel => orderInfoPanel;
 

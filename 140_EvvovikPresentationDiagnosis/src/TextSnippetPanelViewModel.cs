@@ -8,6 +8,7 @@ using System.Resources;
 using System.Runtime.CompilerServices;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Fundamentals.UI.Controls;
+using OptionsControl = VelnoLin.Fundamentals.UI.Controls.OptionsControl;
 using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Resources.Properties;

@@ -18,6 +18,7 @@ using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using VelnoLin.Tools.Types;
+using VelnoLin.Tools.Extensions;
 using Evvovik.Business.Import;
 using Evvovik.Business.Import.Contracts;
 using Evvovik.DirectoryMonitoring.InteractiveFileImport.Contracts;

@@ -10,6 +10,7 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
     using System.Windows.Input;
 
     using VelnoLin.Business.MediaManagement.Contracts;
+    using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
     using VelnoLin.Business.Model.Contracts.Configuration;
     using VelnoLin.Business.PatientManagement;
     using VelnoLin.Business.PatientManagement.Contracts;
@@ -19,6 +20,7 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
     using VelnoLin.Presentation.Common.Commands;
     using VelnoLin.Services.NotificationService.Contracts;
     using VelnoLin.Tools.Configuration;
+    using RoleType = VelnoLin.Tools.Configuration.Contracts.OwsRestRole.OwsRestRoles;
     using VelnoLin.Tools.Extensions;
     using VelnoLin.Tools.Extensions.Events.Contracts;
     using VelnoLin.Fundamentals.Logging.Contracts;
@@ -156,10 +158,10 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
             // command changes. Dispose unsubscribes them, so the aggregator stops calling back
             // into a disposed view model.
             _eventAggregator.GetEvent<UpdateImportItemsEvent>()
-                .Subscribe(UpdateImportItems, OwsThreadOption.UiThreadFireAndForget, false);
+                .Subscribe(UpdateImportItems, OwsThreadOption.UIThread, false);
             _eventAggregator.GetEvent<TaskRunnerStateChanged>().Subscribe(
                 OnTaskRunnerStateChanged,
-                OwsThreadOption.UiThreadFireAndForget,
+                OwsThreadOption.UIThread,
                 false);
 
             // The flag passed here is true whenever RestRoleProvider.Role holds anything other

@@ -31,9 +31,10 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
                 {
                     // Only these three values show the duplicate indicator. Any other enum value,
                     // including ones added later, is collapsed.
-                    case MediaDuplicationType.Eq:
-                    case MediaDuplicationType.Duplicate:
-                    case MediaDuplicationType.ExactDuplicate:
+                    case MediaDuplicationType.IsDuplicationOfExistingMediaGuid:
+                    case MediaDuplicationType.IsDuplicationOfExistingMediaHash:
+                    case MediaDuplicationType.IsDuplicationOfAnotherImportMedia:
+                    case MediaDuplicationType.Data:
                         return Visibility.Visible;
                 }
             }

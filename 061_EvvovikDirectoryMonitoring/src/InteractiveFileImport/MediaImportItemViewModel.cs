@@ -245,7 +245,7 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
         {
             var logicalName = MediaImportItemOriginal.MediaInfo.DescriptorLogicalName;
 
-            return _imageRepository.TryGetBigDescriptorIcon(logicalName);
+            return _imageRepository.TryGetBigDescriptorIcon(logicalName) as BitmapImage;
         }
 
         /// <summary>

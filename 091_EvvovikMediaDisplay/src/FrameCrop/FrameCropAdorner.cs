@@ -5,7 +5,6 @@ using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Presentation.Model.Contracts;
 using Evvovik.Sidexis.Presentation.Common;
 using Evvovik.Sidexis.Presentation.Common.Contracts;
-using Evvovik.Exposure.ClientModule;
 using VelnoLin.Presentation.Controls;
 using Evvovik.MediaCompare.Resources;
 using VelnoLin.Shell.Resources;

@@ -6,7 +6,6 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Types;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
-using Evvovik.Sidexis.Business.Common.MediaDisplay;
 
 /// <summary>
 /// Holds the media of one layout, sorted by kind; every list is exposed directly, so callers fill

@@ -7,6 +7,7 @@ using VelnoLin.Data.Dto.Viewsets;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
+using Size = System.Windows.Size;
 
 namespace Evvovik.MediaDisplay.MediaTemplate
 {

@@ -6,6 +6,7 @@ using VelnoLin.Infrastructure.Core.Assertions;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using System.Collections.Generic;
 using System.Windows;
+using Rect = System.Windows.Rect;
 
 namespace Evvovik.MediaDisplay.Model
 {

@@ -1,9 +1,7 @@
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Tools.Context;
-using VelnoLin.Tools.Context.Contracts;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using Evvovik.MediaDisplay.View;
 using Evvovik.Sidexis.Business.Common;
 
 namespace Evvovik.MediaDisplay.Model

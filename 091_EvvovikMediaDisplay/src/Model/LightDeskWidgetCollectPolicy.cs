@@ -1,4 +1,3 @@
-using Evvovik.MediaDisplay.View;
 using Evvovik.Sidexis.Business.Common;
 using Evvovik.Sidexis.Business.Common.Contracts;
 

@@ -9,13 +9,10 @@ namespace Evvovik.MediaDisplay.Model
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
     using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-    using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Proxies;
-    using VelnoLin.Business.Model.Contracts.Annotations.Mixin;
     using VelnoLin.Business.Model.Contracts.Events;
     using VelnoLin.Business.Model.Contracts.Locking;
     using VelnoLin.Infrastructure.Core.Exceptions;
     using VelnoLin.Tools;
-    using VelnoLin.Tools.Cloning;
     using VelnoLin.Tools.Extensions;
     using Evvovik.MediaDisplay.Resources.Properties;
     using Evvovik.Sidexis.Business.Common.Contracts;

@@ -1,24 +1,16 @@
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;
-using VelnoLin.Business.MediaManagement.Contracts.MediaLayout;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.Viewset;
 using Evvovik.Sidexis.Business.Common.Contracts.LightDesk;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 using VelnoLin.Business.MediaManagement.MediaBase;
 using VelnoLin.Business.MediaManagement.MediaFrame.Base;
-using VelnoLin.Business.MediaManagement.MediaSelection;
 using VelnoLin.Business.MediaManagement.MediaSession;
-using VelnoLin.Business.MediaManagement.MediaStack;
-using VelnoLin.Business.MediaManagement.MediaViewset;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Progress;
 using VelnoLin.Tools.Types;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
-using VelnoLin.Business.MediaManagement.Contracts.MediaViewport;
-using VelnoLin.Data.Dto.Common.Physics;
-using VelnoLin.Tools.Extensions.Throw;
-using VelnoLin.Tools.Math;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,8 +19,8 @@ using System.Windows.Input;
 using Evvovik.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-using VelnoLin.Business.MediaManagement.Contracts.MediaViewport.ViewportManipulation;
 using Evvovik.MediaDisplay.Resources;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 
 namespace Evvovik.MediaDisplay.Model
 {

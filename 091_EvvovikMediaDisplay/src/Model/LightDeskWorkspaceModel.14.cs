@@ -9,31 +9,20 @@ namespace Evvovik.MediaDisplay.Model
     using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
     using VelnoLin.Business.MediaManagement.Contracts.Viewset;
     using VelnoLin.Tools;
-    using Evvovik.MediaCompare.Model.VisualPresent.Synchronization;
-    using Evvovik.MediaCompareModule.LightDeskRoot.MediaCompare.Model.Workspace;
-    using Evvovik.MediaDisplay.Model.Workspace;
     using Evvovik.Sidexis.Business.Common;
     using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
     using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
     using Evvovik.Sidexis.Business.Common.Contracts.PatientManagement;
-    using Evvovik.Sidexis.Business.Common.Contracts.Print;
     using Evvovik.Sidexis.Business.Common.Contracts.Printing;
-    using Evvovik.Sidexis.Business.Common.Contracts.ViewportAlignmentLink;
     using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
-    using Evvovik.Sidexis.Business.Common.LightDeskResources;
-    using Evvovik.Sidexis.Business.Common.LightDeskRoot.MediaDisplay.Model;
-    using Evvovik.Sidexis.Business.Common.LightDeskRoot.MediaDisplay.Model.Preloading;
     using Evvovik.Sidexis.Business.Common.MediaWorkspace;
-    using Evvovik.Sidexis.Business.Common.Utils;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using System.Reflection;
     using System.Windows;
-    using Evvovik.MediaDisplay.Contracts.Resources;
-    using IndexChangedEventArgs = Evvovik.Sidexis.Business.Common.MediaWorkspace.IndexChangedEventArgs;
 
-    public partial class LightDeskWorkspaceModel : DynamicMediaWorkspaceBase<LightDeskMediaData, ILightDeskWorkspaceModelExternalDependency, LightDeskWorkspaceModelState>,
+    public partial class LightDeskWorkspaceModel : DynamicMediaWorkspaceBase,
         ILightDeskWorkspaceModel
     {
         /// <summary>

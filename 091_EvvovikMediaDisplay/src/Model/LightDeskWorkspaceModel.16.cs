@@ -12,18 +12,12 @@ using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Data.Dto.Viewsets;
 using VelnoLin.Shell.Contracts.ModelManagement;
 using VelnoLin.Tools.Extensions;
-using Evvovik.Exposure.ClientModule.Model.Common;
 using Evvovik.MediaDisplay.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;
-using Evvovik.Sidexis.Presentation.Common.ExportManagement.Sdx;
-using Evvovik.Sidexis.Presentation.Common.ExportManagement.Sdx.Process;
-using Evvovik.Sidexis.Presentation.Common.ExportManagement.Sdx.Process.Ctf;
-using Evvovik.Sidexis.Presentation.Common.ExportManagement.Sdx.Process.Ctf.ExportProcessStrategy;
-using Evvovik.Sidexis.Presentation.Common.ExportManagement.Sdx.Strategy;
-using Evvovik.Sidexis.Presentation.Common.Media;
-using Evvovik.Sidexis.Presentation.Common.Viewset;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
+using Rect = System.Windows.Rect;
 
 namespace Evvovik.MediaDisplay.Model
 {

@@ -6,17 +6,12 @@ namespace Evvovik.MediaDisplay.Model
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
     using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
     using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
-    using VelnoLin.Business.MediaManagement.Contracts.UserInterface.Services;
     using VelnoLin.Business.MediaManagement.Contracts.Viewset;
     using VelnoLin.Business.Model.Contracts.Locking;
     using VelnoLin.Data.Dto.Viewsets;
     using VelnoLin.Tools;
     using VelnoLin.Tools.Extensions.Progress.Contracts;
-    using VelnoLin.Tools.Extensions.Progress.ProgressSequence;
-    using VelnoLin.Tools.Threading;
     using VelnoLin.Tools.Types;
-    using VelnoLin.Tools.UI.Extensions;
-    using VelnoLin.Tools.UI.Layout;
     using Evvovik.MediaDisplay.Resources.Properties;
     using Evvovik.Sidexis.Business.Common;
     using Evvovik.Sidexis.Business.Common.Contracts;
@@ -37,6 +32,7 @@ namespace Evvovik.MediaDisplay.Model
 
     using ViewsetReadyToBeRemovedEvent = VelnoLin.Business.MediaManagement.Contracts.Events.MediaFrameEvents.ViewsetReadyToBeRemovedEvent;
     using ViewsetReadyToBeRemovedEventArgs = VelnoLin.Business.MediaManagement.Contracts.Events.MediaFrameEvents.ViewsetReadyToBeRemovedEventArgs;
+    using VelnoLin.Services.ReadWriteLockService.Contracts;
 
     public partial class LightDeskWorkspaceModel : DynamicMediaWorkspaceBase, ILightDeskWorkspaceModel
     {

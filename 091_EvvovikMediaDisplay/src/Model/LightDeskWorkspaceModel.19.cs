@@ -19,9 +19,8 @@ using Evvovik.Sidexis.Business.Common.Configuration;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
-using Evvovik.Sidexis.Business.Common.LightDesk;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;
-using FloatingPointExtensions = VelnoLin.Business.MediaManagement.Helper.FloatingPointExtensions;
+using FloatingPointExtensions = VelnoLin.Tools.Extensions.FloatingPointExtensions;
 
 namespace Evvovik.MediaDisplay.Model
 {

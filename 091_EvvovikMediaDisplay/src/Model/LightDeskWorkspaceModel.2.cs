@@ -4,51 +4,25 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using JetBrains.Annotations;
-using VelnoLin.Business.Model.Contracts.MetaData;
-using VelnoLin.Business.PatientManagement.Contracts.Patient;
-using VelnoLin.Fundamentals.Enums;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Infrastructure.Core.Contracts;
-using VelnoLin.Presentation.Common.Contracts.Logging;
-using VelnoLin.Presentation.Contracts.Enums;
-using VelnoLin.Presentation.Contracts.Messages;
 using VelnoLin.Shell.Contracts;
-using Evvovik.MediaDisplay.Model.Commands;
 using Evvovik.MediaDisplay.Resources;
-using Evvovik.MediaDisplay.Resources.Keys;
 using Evvovik.Sidexis.Business.Common;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
-using VelnoLin.Business.MediaManagement.Contracts.GenericMetadata.Contract;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using MediaSummaryContainer = VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types.IMediaSummaryContainer;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.Services;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Image.Types;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.Viewset;
-using VelnoLin.Data.Dto.Order;
-using VelnoLin.Data.Services.Contracts.LazyPropertyRequestManager;
-using VelnoLin.Resources.Keys;
-using VelnoLin.Resources.Unicode;
 using VelnoLin.Shell.Contracts.Layout;
-using Evvovik.Exposure.ClientModule.Model;
-using Evvovik.MediaDisplayModule.Model.Modes;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.LightDesk;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
-using Evvovik.Sidexis.Business.Common.Contracts.Patient;
-using Evvovik.Sidexis.Business.Common.Contracts.Patient.DicomModules;
-using Evvovik.Sidexis.Business.Common.Contracts.Patient.Properties;
-using Evvovik.Sidexis.Business.Common.Contracts.Viewset.ViewsetTypes;
-using Evvovik.Sidexis.Business.Common.Contracts.Workplace;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;
-using Evvovik.Sidexis.Business.Common.Messages;
 using VelnoLin.Tools;
-using VelnoLin.Tools.Contracts;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Mixins;
 using VelnoLin.Tools.Types;
-using VelnoLin.Tools.Types.Events;
 
 namespace Evvovik.MediaDisplay.Model
 {
@@ -207,7 +181,7 @@ namespace Evvovik.MediaDisplay.Model
         /// </summary>
         public ILightDeskLayoutTemplate LayoutTemplate
         {
-            [return: NotNull]get
+            [NotNull]get
             {
                 lock (base.Lock)
                 {
@@ -273,7 +247,7 @@ namespace Evvovik.MediaDisplay.Model
         [PublicAPI]
         [NotNull]public IOwsReadOnlyList<IPlaceholderModel> Placeholders
         {
-            [return: NotNull]get
+            [NotNull]get
             {
                 lock (base.Lock)
                 {
@@ -289,7 +263,7 @@ namespace Evvovik.MediaDisplay.Model
         /// </summary>
         [CanBeNull]public IMediaWorkspacePrototypeExternalDependency PrototypeExternalDependency
         {
-            [return: CanBeNull]get
+            [CanBeNull]get
             {
                 lock (base.Lock)
                 {
@@ -315,7 +289,7 @@ namespace Evvovik.MediaDisplay.Model
         [PublicAPI]
         public Size VisibleSize
         {
-            [return: NotNull]get
+            [NotNull]get
             {
                 lock (base.Lock)
                 {

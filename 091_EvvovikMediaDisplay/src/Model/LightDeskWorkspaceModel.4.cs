@@ -5,25 +5,11 @@ using System.Linq;
 using System.Threading;
 using VelnoLin.Business.MediaManagement.Contracts.Interaction;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.Basic;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.BitmapCache;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.X3DMediaCache;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.Viewset;
 using VelnoLin.Business.MediaManagement.MediaBase;
-using VelnoLin.Business.MediaManagement.MediaObject;
-using VelnoLin.Business.MediaManagement.MediaSession.Frames;
-using VelnoLin.Business.MediaManagement.MediaSession.Frames.ClassifyingFrame;
-using VelnoLin.Business.MediaManagement.MediaSession.Frames.ExposureFrame34;
-using VelnoLin.Business.MediaManagement.MediaSession.Frames.MediaWorkspace;
-using VelnoLin.Business.MediaManagement.MediaSession.Frames.OPGImage;
-using VelnoLin.Business.MediaManagement.MediaSession.Frames.RasterImage;
-using VelnoLin.Business.MediaManagement.MediaSession.Frames.VirtualTreatmentFrame34;
-using VelnoLin.Business.MediaManagement.MediaSession.Viewsets.ClassifyingFrame;
-using VelnoLin.Business.MediaManagement.MediaSession.Viewsets.ExposureFrame;
-using VelnoLin.Business.MediaManagement.Model.Contracts;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.Services.Contracts;
 using VelnoLin.Shell.Contracts;
@@ -38,13 +24,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.LightDesk;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
-using Evvovik.Sidexis.Business.Common.Contracts.WorkspaceTypeProperties;
-using Evvovik.Sidexis.Business.Common.DisplayObject;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;
-using Evvovik.Sidexis.Presentation.Common.Contracts.ViewModels.MediaDisplay.Maximized;
-using Evvovik.Sidexis.Presentation.Common.Contracts.ViewModels.MediaDisplay.Splitter;
-using MediaBaseHelper = VelnoLin.Business.MediaManagement.MediaSession.Frames.MediaWorkspace.MediaBaseHelper;
-using PositionableMediaWorkspaceModel = Evvovik.Sidexis.Business.Common.MediaWorkspace.PositionableMediaWorkspaceModel;
 
 namespace Evvovik.MediaDisplay.Model
 {
@@ -74,20 +54,6 @@ namespace Evvovik.MediaDisplay.Model
         IExportableMediaWorkspace,
         IPrintable
     {
-        private readonly Dictionary<IMediaFrameModel, MaximizedFrameInfo> _maximizedFramesRestoreInfos;
-        private readonly List<IMediaFrameModel> _multiSelectedFrames;
-        private readonly AutoResetEvent _viewsetPreviewReadyToRenderEvent;
-        private IClosable _lightDeskViewModel;
-        public IPlaceholderModel CurrentPlaceholder { get; set; }
-        public IOwsReadOnlyList<IPlaceholderModel> Placeholders { get; }
-        protected bool IsLayoutTableViewInRegistration { get; set; }
-        protected List<LayoutConstraint> LayoutConstraints { get; }
-        protected ILayoutManager LayoutManager { get; }
-        protected LayoutableView LightDeskWorkspaceView { get; set; }
-        protected IMediaWorkspaceInstanceExternalDependency ProtectedInstanceExternalDependency { get; set; }
-        protected bool ProtectedIsOverlayInUse { get; set; }
-        protected TreeNode<LightDeskMediaData> RepresentationTree { get; }
-        protected IViewsetChangedBroker ViewsetChangedBroker { get; }
 
         /// <summary>
         /// Combines the base class objections with those from the external dependency and an

@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using Evvovik.MediaDisplay.Model.Interfaces;
 using VelnoLin.Business.MediaManagement.MediaBase;
 using VelnoLin.Business.MediaManagement.MediaBase.Memory;
 using VelnoLin.Business.MediaManagement.MediaSession;
@@ -9,30 +8,24 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
 using VelnoLin.Business.MediaManagement.Contracts.Interaction;
-using Evvovik.Sidexis.Business.Common.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
-using Evvovik.MediaDisplay.Definitions.Contracts.MediaWorkspace;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Shell.Contracts.Dialogs;
 using System.Windows.Media.Media3D;
 using System.Collections.Concurrent;
-using VelnoLin.Presentation.Controls.Contracts.MediaFrame;
 using VelnoLin.Tools;
 using System.Security.Claims;
 using VelnoLin.Tools.Extensions.Progress;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using System.Collections.Generic;
-using VelnoLin.Business.MediaManagement.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaAspects;
-using Evvovik.Sidexis.Business.Common.Contracts.Modes.DisplayModes.Settings;
-using Evvovik.MediaDisplayModule.Contracts;
 
 namespace Evvovik.MediaDisplay.Model
 {

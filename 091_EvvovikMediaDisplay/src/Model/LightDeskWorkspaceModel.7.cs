@@ -19,18 +19,11 @@ using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Exceptions;
-using Evvovik.Exposure.MediaDisplayModule.MediaBase;
 using Evvovik.Sidexis.Business.Common.Contracts.LightDesk;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;
-using Evvovik.Sidexis.Business.Common.Utilities;
-using Evvovik.Sidexis.Presentation.Common.Contracts.MediaDisplay.MediaActions.Specification;
-using Evvovik.Sidexis.Presentation.Common.Contracts.MediaDisplay.MediaContextMenu;
-using Evvovik.Evvovik.MediaDisplay.MediaActions.Specification;
-using Evvovik.Evvovik.MediaDisplay.PerformanceMeasurement;
-using Evvovik.Evvovik.MediaDisplay.Utilities;
 
 namespace Evvovik.MediaDisplay.Model;
 

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using VelnoLin.Business.MediaManagement.Workspace.MediaWorkspace;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.MediaFrameMaximization;
-using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.MediaFrameStateProvider;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
 using VelnoLin.Business.MediaManagement.Interaction;
 using VelnoLin.Business.Model.Contracts.Locking;
@@ -18,10 +15,7 @@ using VelnoLin.Tools.Extensions.Progress.Contracts;
 using Evvovik.Sidexis.Business.Common;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.LightDesk;
-using Evvovik.Sidexis.Business.Common.Contracts.LightDesk.Workspace;
-using Evvovik.Sidexis.Business.Common.Contracts.LightDesk.LightDeskWorkspace;
 using Evvovik.Sidexis.Business.Common.Contracts.Media;
-using Evvovik.Sidexis.Business.Common.Contracts.Media.ImageProducer;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
@@ -29,8 +23,6 @@ using Evvovik.Sidexis.Business.Common.MediaWorkspace;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Tools;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
-using Evvovik.Sidexis.Common.Util;
-using static VelnoLin.Business.MediaManagement.Workspace.MediaWorkspace.MediaToken;
 
 namespace Evvovik.MediaDisplay.Model
 {

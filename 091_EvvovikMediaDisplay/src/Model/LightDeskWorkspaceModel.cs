@@ -7,27 +7,20 @@ using System.Windows;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.Viewset;
-using VelnoLin.Business.OrderManagement.Contracts.Controller;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Shell.Contracts.Help;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using VelnoLin.Tools.Types;
-using VelnoLin.Tools.Types.Media.Data;
-using Evvovik.Sidexis.Business.Common.Contracts.Licensing;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;
 using Evvovik.Sidexis.Presentation.Common.MediaWorkspace;
-using VelnoLin.Business.MediaManagement.Contracts.Devices;
 using VelnoLin.Business.MediaManagement.Contracts.Export;
 using VelnoLin.Shell.Contracts.UserInput;
-using VelnoLin.Tools.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
-using Evvovik.Sidexis.Business.Common.Workflow.Actions;
-using Evvovik.Sidexis.Business.Common.Workflow.Switches;
 
 namespace Evvovik.MediaDisplay.Model
 {

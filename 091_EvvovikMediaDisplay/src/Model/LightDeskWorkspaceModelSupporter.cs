@@ -11,6 +11,7 @@ using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
+using Size = System.Windows.Size;
 
 namespace Evvovik.MediaDisplay.Model
 {

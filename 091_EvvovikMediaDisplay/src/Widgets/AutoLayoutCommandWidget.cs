@@ -5,11 +5,8 @@ using VelnoLin.Shell.Widgets.Attributes;
 using VelnoLin.Shell.Widgets.CommandWidgets;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Tools.Extensions;
-using Evvovik.MediaDisplay.Resources.DataTransfer;
-using VelnoLin.Presentation.Common.Resources;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using Evvovik.MediaDisplay.Model;
-using Evvovik.Sidexis.Business.Common.Contracts.DataTransfer;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 
 namespace Evvovik.MediaDisplay.Widgets

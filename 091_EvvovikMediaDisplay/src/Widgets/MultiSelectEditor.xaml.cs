@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Evvovik.MediaDisplay.ViewModels;
 using VelnoLin.Presentation.Controls.Contracts;
 
 namespace Evvovik.MediaDisplay.Widgets;

@@ -14,7 +14,7 @@ namespace Evvovik.TransferFunctionEditor.Utility
 {
     public abstract class TFPresetUtility
     {
-        private static readonly String _localizedCopyString = Resources.Title_Session_Copy;
+        private static readonly String _localizedCopyString = Evvovik.Sidexis.Common.Resources.Properties.Resources.Title_Session_Copy;
         /// <summary>
         /// Convert <see cref="TransferFunctionEditorPreset"/> to <see cref="ITransferFunctionModel"/>
         /// </summary>

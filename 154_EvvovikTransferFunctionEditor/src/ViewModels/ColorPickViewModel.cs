@@ -3,7 +3,6 @@ using VelnoLin.Presentation.Common;
 using VelnoLin.Tools.Types;
 using System.Windows.Media;
 using VelnoLin.Business.MediaManagement.TransferFunction;
-using VelnoLin.Tools.Color.WPF;
 using System.Windows;
 using System.Windows.Controls;
 using VelnoLin.Presentation.Model;

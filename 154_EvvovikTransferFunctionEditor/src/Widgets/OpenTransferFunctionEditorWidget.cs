@@ -4,7 +4,7 @@ using VelnoLin.Shell.Widgets.CommandWidgets;
 
 namespace Evvovik.TransferFunctionEditor.Widgets
 {
-	public sealed class OpenTransferFunctionEditorWidget : CommandWidgetModelBase<IMediaWorkspaceModel>
+	public sealed partial class OpenTransferFunctionEditorWidget : CommandWidgetModelBase<IMediaWorkspaceModel>
 	{
 		private readonly ITransferFunctionAdjusterCapability _transferFunctionAdjusterCapability;
 

@@ -8,7 +8,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.TransferFunction
     /// </summary>
     public interface ITransferFunctionModel
     {
-        Guid Id { get; }
+        Guid Id { get; set; }
 
         string Title { get; }
 

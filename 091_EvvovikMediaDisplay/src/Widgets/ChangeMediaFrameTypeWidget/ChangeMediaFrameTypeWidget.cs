@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
-using VelnoLin.Presentation.Common.Contracts.Models;
 using VelnoLin.Shell.Widgets.CommandWidgets;
 using VelnoLin.Tools.Extensions;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;

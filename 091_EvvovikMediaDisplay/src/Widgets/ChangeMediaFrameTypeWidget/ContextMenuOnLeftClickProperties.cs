@@ -12,7 +12,6 @@ using System.Windows.Data;
 using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.Extensions.Generics;
 using EventTrigger = System.Windows.Interactivity.EventTrigger;
 using TriggerCollection = System.Windows.Interactivity.TriggerCollection;
 

@@ -9,14 +9,10 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensio
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.WorkspaceSelection;
 using VelnoLin.Presentation.Controls.Contracts;
-using VelnoLin.Screen;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using Evvovik.Sidexis.Common.Resources;
-using Ows.Business.OrderManagement.Contracts;
-using Evvovik.Exposure.ClientModule.Routing;
 using Evvovik.Sidexis.Presentation.Common.Contracts;
-using Evvovik.Sidexis.Resources;
 
 #endregion
 

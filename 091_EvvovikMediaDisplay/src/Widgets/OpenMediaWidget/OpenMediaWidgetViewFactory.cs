@@ -3,6 +3,7 @@ using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Presentation.Controls.Contracts.OpenMedia;
 using VelnoLin.Presentation.Controls.OpenMedia;
 using VelnoLin.Shell.Widgets.Contracts;
+using VelnoLin.Business.MediaManagement.Contracts.MediaSession.WorkspaceSelection;
 
 namespace Evvovik.MediaDisplay.Widgets.OpenMediaWidget
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.Annotations;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Tools;
-using Evvovik.MediaDisplay.Widgets.ObjectBrowser.Annotations.ReferenceMeasurement;
 
 namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Annotations
 {

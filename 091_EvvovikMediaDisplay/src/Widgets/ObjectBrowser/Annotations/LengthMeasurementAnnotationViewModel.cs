@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using VelnoLin.Business.MediaManagement.Contracts.Annotations;
-using VelnoLin.Presentation.Common.Contracts.Extensions;
 
 namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Annotations
 {

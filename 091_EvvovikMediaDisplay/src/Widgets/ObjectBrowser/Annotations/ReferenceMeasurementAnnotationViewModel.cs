@@ -1,7 +1,6 @@
 using VelnoLin.Business.MediaManagement.Contracts.Annotations;
 using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Presentation.Common.Contracts;
-using VelnoLin.Presentation.Common.Contracts.Extensions;
 using System;
 using System.ComponentModel;
 using System.Globalization;

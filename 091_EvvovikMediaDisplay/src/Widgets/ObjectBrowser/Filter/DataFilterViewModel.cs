@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using VelnoLin.Business.MediaManagement.Contracts.Filters;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
-using VelnoLin.Business.MediaManagement.Contracts.MediaCategoryBase;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Presentation.Common.Contracts;

@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Evvovik.Business.Import.Contracts;
+using Evvovik.DirectoryMonitoring.Configuration;
+using Evvovik.DirectoryMonitoring.InteractiveFileImport.Contracts;
+using Evvovik.DirectoryMonitoring.Monitoring;
+using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
+using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
+using VelnoLin.Business.Model.Contracts.Configuration;
+using VelnoLin.Business.PatientManagement.Contracts;
+using Xunit;
+using SidexisImport = Evvovik.Sidexis.Business.Common.Contracts.Import;
+
+namespace Business.Tests
+{
+    public class DirectoryMonitoringTests
+    {
+        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(15);
+
+        [Fact]
+        public void BackgroundMonitor_ImportsNewFilesOfItsTypesWithoutInteraction_UntilUnregistered()
+        {
+            var folder = CreateFolder();
+            var worker = new RecordingImportWorker();
+            var interaction = new RecordingImportModel();
+            var registrar = new DirectoryMonitorDeviceRegistrar(interaction, worker, new ImportConfiguration { ImportDuplicates = true }, new PatientManagementTests.NullLoggerService());
+            try
+            {
+                registrar.RegisterDirectoryMonitorDevices(Configuration(Monitor(folder, false, false, "*.dcm")));
+
+                File.WriteAllText(Path.Combine(folder, "notes.txt"), "x");
+                var scan = Path.Combine(folder, "scan.DCM");
+                File.WriteAllText(scan, "x");
+
+                var call = Next(worker.Calls);
+                Assert.Equal(new[] { scan }, call.Files);
+                Assert.True(call.DeleteFiles);
+                Assert.True(call.ImportDuplicates);
+                Assert.Null(call.Patient);
+                Assert.Empty(interaction.Calls);
+
+                registrar.UnregisterDirectoryMonitorDevices();
+                File.WriteAllText(Path.Combine(folder, "later.dcm"), "x");
+                Assert.False(worker.Calls.TryTake(out _, TimeSpan.FromSeconds(2)));
+            }
+            finally
+            {
+                registrar.Dispose();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void InteractiveMonitor_HandsFilesInSubfoldersToTheImportInteraction()
+        {
+            var folder = CreateFolder();
+            var sub = Directory.CreateDirectory(Path.Combine(folder, "sub")).FullName;
+            var worker = new RecordingImportWorker();
+            var interaction = new RecordingImportModel();
+            var registrar = new DirectoryMonitorDeviceRegistrar(interaction, worker, new ImportConfiguration(), new PatientManagementTests.NullLoggerService());
+            try
+            {
+                registrar.RegisterDirectoryMonitorDevices(Configuration(Monitor(folder, true, true, "DICOMDIR")));
+
+                var dicomDir = Path.Combine(sub, "DICOMDIR");
+                File.WriteAllText(dicomDir, "x");
+
+                var call = Next(interaction.Calls);
+                Assert.Equal(new[] { dicomDir }, call.Items);
+                Assert.Equal(true, call.DeleteOverride);
+                Assert.Empty(worker.Calls);
+            }
+            finally
+            {
+                registrar.Dispose();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void SaveMonitors_StoresThemAndWatchesOnlyTheSavedSet()
+        {
+            var first = CreateFolder();
+            var second = CreateFolder();
+            var store = new StationStore();
+            var worker = new RecordingImportWorker();
+            var registrar = new DirectoryMonitorDeviceRegistrar(new RecordingImportModel(), worker, new ImportConfiguration(), new PatientManagementTests.NullLoggerService());
+            var model = new DirectoryMonitoringConfigurationModel(new DirectoryMonitoringConfigurationProvider(store), registrar, new Locator());
+            try
+            {
+                Assert.Empty(model.GetMonitors());
+
+                model.SaveMonitors(new[] { Monitor(first, false, false, "*.tif") });
+                model.SaveMonitors(new[] { Monitor(second, false, false, "*.tif") });
+
+                Assert.Equal(second, Assert.Single(store.Stored.Monitors).Directory);
+                File.WriteAllText(Path.Combine(first, "old.tif"), "x");
+                var image = Path.Combine(second, "new.tif");
+                File.WriteAllText(image, "x");
+                Assert.Equal(new[] { image }, Next(worker.Calls).Files);
+                Assert.False(worker.Calls.TryTake(out _, TimeSpan.FromSeconds(2)));
+            }
+            finally
+            {
+                registrar.Dispose();
+                Directory.Delete(first, true);
+                Directory.Delete(second, true);
+            }
+        }
+
+        [Fact]
+        public void ConfigurationModel_OffersTheMonitorableTypesAndAllowsBackgroundImportOnlyForDicomAndTiff()
+        {
+            var model = new DirectoryMonitoringConfigurationModel(null, null, new Locator());
+
+            Assert.Equal(new[] { "*.dcm", "*.tif", "DICOMDIR" }, model.GetSupportedFileExtensions().ToArray());
+            Assert.True(model.BackgroundImportAllowed(new[] { "*.DCM", "DICOMDIR", "*.tiff" }));
+            Assert.False(model.BackgroundImportAllowed(new[] { "*.dcm", "*.png" }));
+            Assert.False(model.BackgroundImportAllowed(new string[0]));
+        }
+
+        [Fact]
+        public void NewMonitor_IsNumberedAfterTheHighestDefaultName()
+        {
+            var model = new DirectoryMonitoringConfigurationModel(null, null, new Locator());
+            var existing = new[] { "Undefined 2", "Undefined 5x", "Scanner" }
+                .Select(name => new DirectoryMonitorConfiguration { Name = name });
+
+            var monitor = model.CreateMonitorConfiguration(existing);
+
+            Assert.Equal("Undefined 6", monitor.Name);
+            Assert.True(monitor.InteractiveAssociation);
+            Assert.Empty(monitor.FileExtensions);
+            Assert.Equal("Undefined 1", model.CreateMonitorConfiguration(new DirectoryMonitorConfiguration[0]).Name);
+        }
+
+        private static T Next<T>(System.Collections.Concurrent.BlockingCollection<T> calls)
+        {
+            Assert.True(calls.TryTake(out var call, Timeout), "No import within the timeout.");
+            return call;
+        }
+
+        private static string CreateFolder()
+        {
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "dirmon-" + Guid.NewGuid().ToString("N"))).FullName;
+        }
+
+        private static DirectoryMonitorConfiguration Monitor(string folder, bool interactive, bool includeSubfolders, params string[] extensions)
+        {
+            return new DirectoryMonitorConfiguration
+            {
+                Guid = Guid.NewGuid(),
+                Name = Path.GetFileName(folder),
+                Directory = folder,
+                InteractiveAssociation = interactive,
+                IncludeSubfolders = includeSubfolders,
+                DeleteSourceFiles = true,
+                FileExtensions = extensions.ToList()
+            };
+        }
+
+        private static DirectoryMonitoringConfiguration Configuration(params DirectoryMonitorConfiguration[] monitors)
+        {
+            return new DirectoryMonitoringConfiguration { Monitors = monitors.ToList() };
+        }
+
+        private sealed class WorkerCall
+        {
+            public List<string> Files;
+            public IPatientModel Patient;
+            public bool DeleteFiles;
+            public bool ImportDuplicates;
+        }
+
+        private sealed class RecordingImportWorker : IImportWorkerInternal
+        {
+            public System.Collections.Concurrent.BlockingCollection<WorkerCall> Calls { get; } = new System.Collections.Concurrent.BlockingCollection<WorkerCall>();
+
+            public void QueueForGatherAndStorage(IEnumerable<string> files, IPatientModel patientModel, bool deleteFilesAfterImport, bool wrapAndGoHack, bool importDuplicates, Action<SidexisImport.IImportResult> finishedCallback)
+            {
+                Calls.Add(new WorkerCall { Files = files.ToList(), Patient = patientModel, DeleteFiles = deleteFilesAfterImport, ImportDuplicates = importDuplicates });
+            }
+
+            public List<SidexisImport.IMediaImportItem> GatherAllImportItems(IList<IStreamProvider> streamProviders, bool combinePackages, CancellationToken cancellationToken) => throw new NotSupportedException();
+
+            public void QueueForStorage(IList<SidexisImport.IMediaImportItem> mediaImportItems, bool deleteFilesAfterImport, bool importDuplicates, Action<SidexisImport.IImportResult> finishedCallback) => throw new NotSupportedException();
+
+            public SidexisImport.StoreMTokenMediaResult StoreMTokenMedia(MediaInfo mediaInfo, IPatientModel patientModel) => throw new NotSupportedException();
+        }
+
+        private sealed class InteractionCall
+        {
+            public List<string> Items;
+            public bool? DeleteOverride;
+        }
+
+        private sealed class RecordingImportModel : IImportModel
+        {
+            public System.Collections.Concurrent.BlockingCollection<InteractionCall> Calls { get; } = new System.Collections.Concurrent.BlockingCollection<InteractionCall>();
+
+            public void AddItems(IEnumerable<string> importItems, bool? deleteOverride = null)
+            {
+                Calls.Add(new InteractionCall { Items = importItems.ToList(), DeleteOverride = deleteOverride });
+            }
+
+            public bool IsImportRunning => false;
+            public bool ImportDuplicatesDefault => false;
+            public bool DeleteFilesDefault => false;
+            public bool CanDragDropToList { get; set; }
+            public SidexisImport.ImportLimitConfiguration Configuration => null;
+            public bool CanImport => true;
+            public void ConfirmImport(IList<SidexisImport.IMediaImportItem> itemsToImport, bool deleteFilesAfterImport, bool importDuplikates) => throw new NotSupportedException();
+            public void CancelItemSelection() => throw new NotSupportedException();
+        }
+
+        private sealed class Locator : IImporterExporterLocator
+        {
+            public IEnumerable<IMediaFileImporter> Importers { get; } = new IMediaFileImporter[]
+            {
+                new Importer(true, ".tif", ".dcm"),
+                new Importer(true, "DICOMDIR", ".dcm"),
+                new Importer(false, ".png")
+            };
+
+            public object GetExporter(string formatExtension) => null;
+        }
+
+        private sealed class Importer : IMediaFileImporter
+        {
+            private readonly List<string> _extensions;
+
+            public Importer(bool monitorable, params string[] extensions)
+            {
+                CanFilesBeDirectoryMonitored = monitorable;
+                _extensions = extensions.ToList();
+            }
+
+            public bool CanFilesBeDirectoryMonitored { get; }
+
+            public List<string> GetSupportedFileExtensions() => _extensions;
+
+            public IMediaInfoSource TryGatherMedia(IStreamProvider streamProvider) => null;
+        }
+
+        private sealed class StationStore : IOwsCategorizedConfiguration
+        {
+            public DirectoryMonitoringConfiguration Stored { get; private set; }
+
+            public T LoadStationSpecificConfigurationFor<T>() where T : class, IVersionableConfiguration => (Stored ?? new DirectoryMonitoringConfiguration()) as T;
+            public void StoreStationSpecificConfigurationFor<T>(T configuration) where T : class, IVersionableConfiguration => Stored = configuration as DirectoryMonitoringConfiguration;
+            public T LoadGlobalConfigurationFor<T>() where T : class, IVersionableConfiguration => throw new NotSupportedException();
+            public void StoreGlobalConfigurationFor<T>(T configuration) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+            public void StoreGlobalConfigurationFor(Stream data, string key) => throw new NotSupportedException();
+            public void StoreStationSpecificConfigurationFor(Stream data, string key) => throw new NotSupportedException();
+            public Stream TryLoadGlobalConfigurationFor(string key) => throw new NotSupportedException();
+            public Stream TryLoadStationSpecificConfigurationFor(string key) => throw new NotSupportedException();
+            public Task<T> LoadGlobalConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+            public Task<T> LoadStationSpecificConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+            public Task<bool> ExistsGlobalConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+            public Task StoreGlobalConfigurationForAsync<T>(T configuration, CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+            public Task StoreStationSpecificConfigurationAsync<T>(T configuration, CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+        }
+    }
+}
