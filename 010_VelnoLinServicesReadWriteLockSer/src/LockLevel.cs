@@ -44,6 +44,11 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         /// <summary>
         /// Name of <see cref="ReadWrite"/> used by some callers (exclusive to its owner, not passed on to other stations).
         /// </summary>
-        ExclusiveNoDistribute = ReadWrite
+        ExclusiveNoDistribute = ReadWrite,
+        /// <summary>
+        /// Name of <see cref="Read"/> used by some callers (a lock that marks an object as in use by its owner, e.g. a
+        /// finding being edited, with the lock type telling what for; read locks of others on it stay possible).
+        /// </summary>
+        Associated = Read
     }
 }

@@ -18,6 +18,12 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         Patient,
 
         /// <summary>Name of <see cref="Others"/> used by some callers (locks held by other application instances).</summary>
-        Instance = Others
+        Instance = Others,
+
+        /// <summary>Name of <see cref="Others"/> used by some callers (locks held from other machines).</summary>
+        Machine = Others,
+
+        /// <summary>Name of <see cref="Others"/> used by some callers (locks held by other user sessions).</summary>
+        UserSession = Others
     }
 }

@@ -12,7 +12,7 @@ namespace Evvovik.MediaDisplay
     /// IsParentInMaximizedMode and IsMaximized, so every setter that touches either one must also
     /// raise Visibility.
     /// </summary>
-    public class LightDeskMediaFrameViewModel : ViewModelBase, ILightDeskMediaFrameViewModel, ILightDeskElementViewModel
+    public partial class LightDeskMediaFrameViewModel : ViewModelBase, ILightDeskMediaFrameViewModel, ILightDeskElementViewModel
     {
         #region fields
 

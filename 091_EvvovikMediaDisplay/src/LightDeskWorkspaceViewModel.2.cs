@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Presentation.Model.Contracts;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Windows;
@@ -53,7 +54,7 @@ namespace Evvovik.MediaDisplay
         #region Protected Stuff
 
         #region Property
-        protected object CurrentElementViewModelLock => ki;
+        protected object CurrentElementViewModelLock => _layoutLock;
         /// <summary>
         /// Both getters read the shared current element under CurrentElementViewModelLock, so a
         /// frame and a placeholder are never both current; each getter yields null when the element
@@ -107,32 +108,32 @@ namespace Evvovik.MediaDisplay
             // A null placeholder view model clears the model's current placeholder.
             set => Model.CurrentPlaceholder = value?.Model;
         }
-        protected IUIDispatcherContext DispatcherContext => kj;
-        protected IOwsEventAggregator EventAggregator => kk;
+        protected IUIDispatcherContext DispatcherContext => _uiDispatcherContext;
+        protected IOwsEventAggregator EventAggregator => _eventAggregator;
         protected bool IsSwapOngoing
         {
-            get => kl;
-            set => kl = value;
+            get => _isClosed;
+            set => _isClosed = value;
         }
-        protected object IsSwapOngoingLock => km;
-        protected ILoggerService LoggerService => kn;
-        protected IMediaEraserWorkflow MediaEraser => ko;
-        protected IHideMediaWorkflow MediaHider => kp;
-        protected IMoveMediaWorkflow MediaMover => kq;
-        protected IMediaSessionManager MediaSessionManager => kr;
-        protected Func<LightDeskMediaFrameViewModel> OuterMediaFrameViewModelFactory => ks;
-        protected Func<PlaceholderViewModel> PlaceholderViewModelFactory => kt;
+        protected object IsSwapOngoingLock => _closeLock;
+        protected ILoggerService LoggerService => _loggerService;
+        protected IMediaEraserWorkflow MediaEraser => _mediaEraserWorkflow;
+        protected IHideMediaWorkflow MediaHider => _hideMediaWorkflow;
+        protected IMoveMediaWorkflow MediaMover => _moveMediaWorkflow;
+        protected IMediaSessionManager MediaSessionManager => _mediaSessionManager;
+        protected Func<LightDeskMediaFrameViewModel> OuterMediaFrameViewModelFactory => _mediaFrameViewModelFactory;
+        protected Func<PlaceholderViewModel> PlaceholderViewModelFactory => _placeholderViewModelFactory;
         protected SwappingViewModel SwappingViewModel
         {
-            get => ku;
-            set => ku = value;
+            get => _swappingViewModel;
+            set => _swappingViewModel = value;
         }
-        protected IUserInputController UserInputController => kv;
-        protected IViewboxRenderStrategy ViewboxRenderStrategy => kw;
-        protected IViewsetChangedBroker ViewsetChangedBroker => kx;
-        protected IViewsetMutationService ViewsetMutationService => ky;
-        protected IViewsetRepository ViewsetRepository => kz;
-        protected double ZoomPriority => la;
+        protected IUserInputController UserInputController => _userInputController;
+        protected IViewboxRenderStrategy ViewboxRenderStrategy => _viewboxRenderStrategy;
+        protected IViewsetChangedBroker ViewsetChangedBroker => _viewsetChangedBroker;
+        protected IViewsetMutationService ViewsetMutationService => _viewsetMutationService;
+        protected IViewsetRepository ViewsetRepository => _viewsetRepositoryService;
+        protected double ZoomPriority => _frameSpacing;
 
         #endregion
 

@@ -12,6 +12,7 @@ using VelnoLin.Business.MediaManagement.Contracts.Viewset;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Fundamentals.UI.Controls.Dialog;
+using Option = VelnoLin.Fundamentals.UI.Controls.Dialog.Option;
 using VelnoLin.Fundamentals.UI.Controls.OptionsControl;
 using Evvovik.MediaDisplay.Contracts;
 using VelnoLin.Tools;

@@ -1,4 +1,6 @@
 using System;
+using VelnoLin.Business.MediaManagement.MediaBase;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;

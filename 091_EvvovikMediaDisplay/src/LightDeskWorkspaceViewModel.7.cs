@@ -1,4 +1,6 @@
 using System;
+using VelnoLin.Tools.Exceptions;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System.Linq;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Types;

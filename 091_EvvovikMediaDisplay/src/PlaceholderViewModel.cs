@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Security.Policy;
@@ -37,7 +38,7 @@ namespace Evvovik.MediaDisplay
     /// planned series. It exposes geometry, tooltip and cursor state, and resumes the series on
     /// double click.
     /// </summary>
-    public class PlaceholderViewModel : ViewModelBase<PlaceholderModel>, ILightDeskElementViewModel
+    public partial class PlaceholderViewModel : ViewModelBase<PlaceholderModel>, ILightDeskElementViewModel
     {
         private readonly IOrderDataService _orderDataService;
         private IScanModel _viewsetScan;

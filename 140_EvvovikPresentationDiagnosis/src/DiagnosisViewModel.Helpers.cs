@@ -54,7 +54,7 @@ namespace Evvovik.Presentation.Diagnosis
 
         private static IFindingModel GetFinding(IFindingViewModel findingViewModel) => findingViewModel?.Finding;
 
-        private static ViewFocusState GetFindingViewFocus(IFindingModel finding) => finding?.ViewFocus;
+        private static ViewFocusState GetFindingViewFocus(IFindingModel finding) => finding?.ViewFocus as ViewFocusState;
 
         private static IMediaSessionModel GetCurrentMediaSession(IMediaSessionManager mediaSessionManager) => mediaSessionManager.CurrentMediaSession;
 

@@ -26,5 +26,28 @@ namespace VelnoLin.Business.FindingManagement.Contracts
         /// The findings written for the medium (a media model).
         /// </summary>
         IEnumerable<IFindingModel> GetFindingsOfMedia(IIdentifyable media);
+
+        /// <summary>
+        /// Removes the stored finding; a finding never stored is left as it is.
+        /// </summary>
+        void DeleteFinding(IFindingModel findingModel);
+
+        /// <summary>
+        /// Takes a read lock on the finding (others may read it too), held until it is released. A finding this
+        /// manager holds a read lock on already is left as it is.
+        /// </summary>
+        void ReadLockFinding(IFindingModel findingModel);
+
+        /// <summary>
+        /// As <see cref="ReadLockFinding"/> for each finding: all are locked or, when one cannot be, none.
+        /// </summary>
+        void ReadLockFindings(IEnumerable<IFindingModel> findingModels);
+
+        /// <summary>
+        /// Gives back the read lock this manager holds on the finding, if any.
+        /// </summary>
+        void ReleaseFinding(IFindingModel findingModel);
+
+        void ReleaseFindings(IEnumerable<IFindingModel> findingModels);
     }
 }

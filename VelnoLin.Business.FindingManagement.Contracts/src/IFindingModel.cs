@@ -30,5 +30,16 @@ namespace VelnoLin.Business.FindingManagement.Contracts
         /// The medium (a media model) the finding is written for.
         /// </summary>
         IIdentifyable AssociatedMediaBaseModel { get; set; }
+
+        /// <summary>
+        /// True while the finding was never stored.
+        /// </summary>
+        bool IsTransient { get; }
+
+        /// <summary>
+        /// The view the finding was written in (a view focus state of the media workspace), so it can be shown
+        /// again; null if none was saved.
+        /// </summary>
+        object ViewFocus { get; set; }
     }
 }

@@ -5,11 +5,13 @@ using System.Threading;
 using System.Threading.Tasks;
 using VelnoLin.Business.FindingManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Business.UserManagement.Contracts;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.FindingManagement.Contracts;
 using VelnoLin.Data.MediaManagement.Contracts;
 using VelnoLin.Data.Services.Contracts.Base;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Tools;
 
 namespace VelnoLin.Business.FindingManagement
@@ -30,14 +32,17 @@ namespace VelnoLin.Business.FindingManagement
         private readonly Func<IDataServiceBase<FindingDto>> _findingStore;
         private readonly Func<IMediaBaseDataService> _mediaBaseDataService;
         private readonly Func<IUserManager> _userManager;
+        private readonly Func<ILocker> _locker;
+        private readonly object _readLocksSync = new object();
+        private readonly Dictionary<Guid, ILockContainer> _readLocks = new Dictionary<Guid, ILockContainer>();
 
         /// <param name="findingDataService">Reads the findings.</param>
         /// <param name="findingStore">Stores the findings; null: saving is not possible.</param>
         /// <param name="mediaBaseDataService">Finds media by guid; null: only media models with their id are known.</param>
         /// <param name="userManager">Finds the responsible doctors; null: read findings have none.</param>
         public FindingManager(IFindingDataService findingDataService, IDataServiceBase<FindingDto> findingStore = null,
-            IMediaBaseDataService mediaBaseDataService = null, IUserManager userManager = null)
-            : this(() => findingDataService, () => findingStore, () => mediaBaseDataService, () => userManager)
+            IMediaBaseDataService mediaBaseDataService = null, IUserManager userManager = null, ILocker locker = null)
+            : this(() => findingDataService, () => findingStore, () => mediaBaseDataService, () => userManager, () => locker)
         {
             if (findingDataService == null) throw new ArgumentNullException(nameof(findingDataService));
         }
@@ -47,8 +52,9 @@ namespace VelnoLin.Business.FindingManagement
         /// services are registered. All but the finding data service function may return null.
         /// </summary>
         internal FindingManager(Func<IFindingDataService> findingDataService, Func<IDataServiceBase<FindingDto>> findingStore,
-            Func<IMediaBaseDataService> mediaBaseDataService, Func<IUserManager> userManager)
+            Func<IMediaBaseDataService> mediaBaseDataService, Func<IUserManager> userManager, Func<ILocker> locker = null)
         {
+            _locker = locker ?? (() => null);
             _findingDataService = findingDataService ?? throw new ArgumentNullException(nameof(findingDataService));
             _findingStore = findingStore ?? (() => null);
             _mediaBaseDataService = mediaBaseDataService ?? (() => null);
@@ -132,6 +138,104 @@ namespace VelnoLin.Business.FindingManagement
                 .OrderBy(finding => finding.CreationTimeStamp)
                 .Select(finding => (IFindingModel)CreateModel(finding, media, doctorsByKey))
                 .ToList();
+        }
+
+        public void DeleteFinding(IFindingModel findingModel)
+        {
+            if (findingModel == null)
+            {
+                throw new ArgumentNullException(nameof(findingModel));
+            }
+
+            var key = (findingModel as FindingModel)?.Key ?? 0;
+            if (key <= 0)
+            {
+                return;
+            }
+
+            var store = _findingStore() ?? throw new InvalidOperationException("No store of findings is available.");
+            store.Delete(key);
+            ((FindingModel)findingModel).Key = 0;
+        }
+
+        public void ReadLockFinding(IFindingModel findingModel) => ReadLockFindings(new[] { findingModel });
+
+        /// <summary>
+        /// Without a locker (a host that runs without the lock service) nothing is locked.
+        /// </summary>
+        public void ReadLockFindings(IEnumerable<IFindingModel> findingModels)
+        {
+            if (findingModels == null)
+            {
+                throw new ArgumentNullException(nameof(findingModels));
+            }
+
+            var locker = _locker();
+            if (locker == null)
+            {
+                return;
+            }
+
+            lock (_readLocksSync)
+            {
+                var acquired = new List<KeyValuePair<Guid, ILockContainer>>();
+                try
+                {
+                    foreach (var finding in findingModels.Where(finding => finding != null))
+                    {
+                        if (_readLocks.ContainsKey(finding.Guid) || acquired.Any(entry => entry.Key == finding.Guid))
+                        {
+                            continue;
+                        }
+
+                        var patientGuid = (finding.AssociatedMediaBaseModel as IMediaBaseModel)?.RootNode?.Patient?.Guid;
+                        var container = locker.Acquire(new LockRequest(finding.Guid, LockLevel.Read, LockType.Read, patientGuid));
+                        acquired.Add(new KeyValuePair<Guid, ILockContainer>(finding.Guid, container));
+                    }
+                }
+                catch
+                {
+                    foreach (var entry in acquired)
+                    {
+                        entry.Value?.Dispose();
+                    }
+
+                    throw;
+                }
+
+                foreach (var entry in acquired)
+                {
+                    _readLocks[entry.Key] = entry.Value;
+                }
+            }
+        }
+
+        public void ReleaseFinding(IFindingModel findingModel) => ReleaseFindings(new[] { findingModel });
+
+        public void ReleaseFindings(IEnumerable<IFindingModel> findingModels)
+        {
+            if (findingModels == null)
+            {
+                return;
+            }
+
+            var containers = new List<ILockContainer>();
+            lock (_readLocksSync)
+            {
+                foreach (var finding in findingModels.Where(finding => finding != null).ToList())
+                {
+                    if (_readLocks.TryGetValue(finding.Guid, out var container))
+                    {
+                        _readLocks.Remove(finding.Guid);
+                        containers.Add(container);
+                    }
+                }
+            }
+
+            foreach (var container in containers)
+            {
+                container?.Dispose();
+            }
         }
 
         /// <summary>

@@ -42,5 +42,9 @@ namespace VelnoLin.Business.FindingManagement
         public IEnumerable<string> ClassicRegions { get; set; }
 
         public IIdentifyable AssociatedMediaBaseModel { get; set; }
+
+        public bool IsTransient => Key == 0;
+
+        public object ViewFocus { get; set; }
     }
 }

@@ -26,7 +26,16 @@ namespace VelnoLin.Tools.Extensions.Events.Contracts
         BackgroundThread,
 
         /// <summary>On the UI thread, before Publish returns (the publisher waits for it).</summary>
-        DispatchedWait
+        DispatchedWait,
+
+        /// <summary>Name of <see cref="PublisherThread"/> used by some callers.</summary>
+        Default = PublisherThread,
+
+        /// <summary>Name of <see cref="UIThread"/> used by some callers.</summary>
+        MainThread = UIThread,
+
+        /// <summary>Name of <see cref="BackgroundThread"/> used by some callers.</summary>
+        Async = BackgroundThread
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 namespace Evvovik.MediaDisplay.Model
 {
 
-	public class LightDeskMediaData : IIdentifyable
+	public partial class LightDeskMediaData : IIdentifyable
 	{
 		/// <summary>
 		/// Generated once per instance and never changes, so two items holding the same model still

@@ -304,7 +304,7 @@ namespace Evvovik.MediaDisplay.Model
             }
             if (!IsEnoughMemoryAvailableToOpenMedia(toOpen.Values))
             {
-                throw new VelnoLin.Business.MediaManagement.MediaBase.Memory.OwsInsufficientMemoryException("Not enough memory available to add media to the workspace (" + LogicalTypeName + "): " + string.Join(", ", toOpen));
+                throw new VelnoLin.Tools.Exceptions.OwsInsufficientMemoryException("Not enough memory available to add media to the workspace (" + LogicalTypeName + "): " + string.Join(", ", toOpen));
             }
             return toOpen.ToDictionary(m => m.Key, m => MediaHelper.GetMainModel(m.Value));
         }

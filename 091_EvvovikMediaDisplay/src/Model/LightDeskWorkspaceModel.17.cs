@@ -138,16 +138,16 @@ namespace Evvovik.MediaDisplay.Model
 		/// </summary>
 		static LightDeskWorkspaceModel()
 		{
-			aae = 0d;
-			aaf = 0d;
-			aag = 3;
-			aah = 20d;
-			aai = 20d;
-			aaj = 120000;
-			aak = 600d;
-			aal = new System.Windows.Size(aam, DefaultVisibleHeight);
-			aam = 800d;
-			aan = 1;
+			LayoutMargin = 0d;
+			LayoutSpacing = 0d;
+			MaximumColumnCount = 3;
+			MinimumFrameWidth = 20d;
+			MinimumFrameHeight = 20d;
+			MaximumRowCount = 120000;
+			AspectRatioTolerance = 600d;
+			DefaultFrameSize = new System.Windows.Size(ZoomFactorStep, DefaultVisibleHeight);
+			ZoomFactorStep = 800d;
+			MaximumFrameCount = 1;
 
 			// Each version is registered separately with its own number; a new version must be
 			// added here as well as defined.

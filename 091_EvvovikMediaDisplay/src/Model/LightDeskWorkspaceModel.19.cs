@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq.Expressions;

@@ -38,7 +38,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             get
             {
-                return aae;
+                return LayoutMargin;
             }
         }
 
@@ -49,7 +49,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             get
             {
-                return aaf;
+                return LayoutSpacing;
             }
         }
 
@@ -60,7 +60,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             get
             {
-                return aag;
+                return MaximumColumnCount;
             }
         }
 
@@ -71,7 +71,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             get
             {
-                return aah;
+                return MinimumFrameWidth;
             }
         }
 
@@ -82,7 +82,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             get
             {
-                return aai;
+                return MinimumFrameHeight;
             }
         }
 
@@ -93,7 +93,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             get
             {
-                return aaj;
+                return MaximumRowCount;
             }
         }
 
@@ -104,7 +104,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             get
             {
-                return aak;
+                return AspectRatioTolerance;
             }
         }
 
@@ -115,7 +115,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             get
             {
-                return aal;
+                return DefaultFrameSize;
             }
         }
 
@@ -126,7 +126,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             get
             {
-                return aam;
+                return ZoomFactorStep;
             }
         }
 
@@ -137,7 +137,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             get
             {
-                return aan;
+                return MaximumFrameCount;
             }
         }
 
@@ -365,10 +365,10 @@ namespace Evvovik.MediaDisplay.Model
         /// </summary>
         protected bool IsLayoutTableViewInRegistration
         {
-            get { return aao; }
+            get { return _isLayoutTableViewInRegistration; }
             // Plain field access with no check, so keeping out a second registration depends on
             // callers testing this flag before they set it.
-            set { aao = value; }
+            set { _isLayoutTableViewInRegistration = value; }
         }
 
         /// <summary>
@@ -380,7 +380,7 @@ namespace Evvovik.MediaDisplay.Model
             {
                 // The list instance itself is returned, so callers add or remove constraints
                 // directly on the shared list without taking any lock.
-                return aap;
+                return _availableLayoutConstraints;
             }
         }
 
@@ -391,7 +391,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             get
             {
-                return aaq;
+                return _layoutManager;
             }
         }
 
@@ -402,7 +402,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             get
             {
-                return aar;
+                return _lightDeskWorkspaceFactory;
             }
         }
         #endregion

@@ -1,4 +1,5 @@
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
@@ -33,76 +34,76 @@ namespace Evvovik.MediaDisplay.Model
 
         protected LayoutableView LightDeskWorkspaceView
         {
-            get => aas;
-            set { aas = value; }
+            get => _layoutView;
+            set { _layoutView = value; }
         }
 
-        protected INotifyPropertyChangedListener MaximizedFrameChangeListener => aat;
+        protected INotifyPropertyChangedListener MaximizedFrameChangeListener => _mediaDisplayResourceObserver;
 
-        protected object ProcessLock => aau;
+        protected object ProcessLock => _protectedStateLock;
 
-        protected Func<IProgressSequence> ProgressSequenceFactory => aav;
+        protected Func<IProgressSequence> ProgressSequenceFactory => _progressSequenceFactory;
 
         protected Boolean ProtectedAutoRequestLayout
         {
-            get => aaw;
-            set { aaw = value; }
+            get => _autoRequestLayout;
+            set { _autoRequestLayout = value; }
         }
 
         protected IPlaceholderModel ProtectedCurrentPlaceholder
         {
-            get => aax;
-            set { aax = value; }
+            get => _currentPlaceholder;
+            set { _currentPlaceholder = value; }
         }
 
         protected IMediaWorkspaceInstanceExternalDependency ProtectedInstanceExternalDependency
         {
-            get => aay;
-            set { aay = value; }
+            get => _instanceExternalDependency;
+            set { _instanceExternalDependency = value; }
         }
 
         protected Boolean ProtectedIsClosing
         {
-            get => aaz;
-            set { aaz = value; }
+            get => _isClosing;
+            set { _isClosing = value; }
         }
 
         protected Boolean ProtectedIsOverlayInUse
         {
-            get => aba;
-            set { aba = value; }
+            get => _isOverlayInUse;
+            set { _isOverlayInUse = value; }
         }
 
         protected LayoutState ProtectedLayoutState
         {
-            get => abb;
-            set { abb = value; }
+            get => _layoutState;
+            set { _layoutState = value; }
         }
 
         protected ILightDeskLayoutTemplate ProtectedLayoutTemplate
         {
-            get => abc;
-            set { abc = value; }
+            get => _lightDeskLayoutTemplate;
+            set { _lightDeskLayoutTemplate = value; }
         }
 
         protected IMediaFrameModel ProtectedMaximizedFrame
         {
-            get => abd;
-            set { abd = value; }
+            get => _maximizedFrame;
+            set { _maximizedFrame = value; }
         }
 
-        protected ChangeActionList<IPlaceholderModel> ProtectedPlaceholders => abe;
+        protected ChangeActionList<IPlaceholderModel> ProtectedPlaceholders => _placeholderPool;
 
         protected IMediaWorkspacePrototypeExternalDependency ProtectedPrototypeExternalDependency
         {
-            get => abf;
-            set { abf = value; }
+            get => _prototypeExternalDependency;
+            set { _prototypeExternalDependency = value; }
         }
 
         protected Size ProtectedVisibleSize
         {
-            get => abg;
-            set { abg = value; }
+            get => _renderSize;
+            set { _renderSize = value; }
         }
 
         protected ViewsetWorkspaceHelperDto RestorationTrigger
@@ -118,18 +119,18 @@ namespace Evvovik.MediaDisplay.Model
         /// </summary>
         protected MaximizedFrameInfo RestoreMaximizedFrameInfo
         {
-            get => abi;
-            set { abi = value; }
+            get => _mMaximizedFrameRestoreInfo;
+            set { _mMaximizedFrameRestoreInfo = value; }
         }
 
-        protected TreeNode<LightDeskMediaData> RepresentationTree => abh;
+        protected TreeNode<LightDeskMediaData> RepresentationTree => _treeRoot;
 
-        protected IUserInputController UserInputController => abj;
+        protected IUserInputController UserInputController => _userInputController;
 
         /// <summary>
         ///     Publish/Subscribe interface which simplifies the links to the viewset to the viewset maker responsible
         /// </summary>
-        protected IViewsetChangedBroker ViewsetChangedBroker => abk;
+        protected IViewsetChangedBroker ViewsetChangedBroker => _viewsetChangedBroker;
 
         /// <summary>
         /// Contains a helper object providing relevant viewset information for this workspace instance.
@@ -148,9 +149,9 @@ namespace Evvovik.MediaDisplay.Model
         /// <summary>
         /// Contains a list of helper objects providing viewset information for all workspaces handled in this LightDesk model
         /// </summary>
-        protected IList<ViewsetWorkspaceHelperDto> ViewsetInformation => abl;
+        protected IList<ViewsetWorkspaceHelperDto> ViewsetInformation => _viewsetWorkspaceHelperDtos;
 
-        protected IViewsetRepository ViewsetRepository => abm;
+        protected IViewsetRepository ViewsetRepository => _viewsetRepository;
 
         #endregion Fields / Properties
 

@@ -8,7 +8,7 @@ namespace Evvovik.MediaDisplay.Model
     /// <summary>
     /// Carries the inputs for adding media to the light desk in one object.
     /// </summary>
-    internal sealed class LightDeskWorkspaceModelAddMediaData
+    internal sealed partial class LightDeskWorkspaceModelAddMediaData
     {
         public IList<IMediaFrameModel> Frames { get; set; }
 

@@ -12,6 +12,7 @@ using VelnoLin.Tools.Extensions;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Size = System.Windows.Size;
+using Rect = System.Windows.Rect;
 
 namespace Evvovik.MediaDisplay.Model
 {

@@ -8,7 +8,7 @@ namespace Evvovik.MediaDisplay.Model
     /// Snapshot of a frame's layout and view state, taken before the frame is shown maximized and
     /// written back afterwards to put it where it was.
     /// </summary>
-    public sealed class MaximizedFrameInfo
+    public sealed partial class MaximizedFrameInfo
     {
         /// <summary>
         /// An empty snapshot starts at zoom 1 so restoring it does not scale the frame to zero;

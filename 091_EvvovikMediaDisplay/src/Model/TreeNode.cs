@@ -8,7 +8,7 @@ namespace Evvovik.MediaDisplay.Model
     /// Represents a tree node object.
     /// </summary>
     /// <typeparam name="T">the object type that is managed by the tree node</typeparam>
-    public sealed class TreeNode<T>
+    public sealed partial class TreeNode<T>
     {
         private readonly List<TreeNode<T>> _children;
 

@@ -1,4 +1,5 @@
 using VelnoLin.Business.FindingManagement.Contracts;
+using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Business.UserManagement.Contracts;
 using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
@@ -28,7 +29,8 @@ namespace VelnoLin.Business.FindingManagement.Registration
                         () => container.Resolve<IFindingDataService>(),
                         () => container.Resolve<IFindingDataService>() as IDataServiceBase<FindingDto>,
                         () => container.Resolve<IMediaBaseDataService>(),
-                        () => container.Resolve<IUserManager>()))
+                        () => container.Resolve<IUserManager>(),
+                        () => container.Resolve<ILocker>()))
                     .SetRole<IFindingManager>()
                     .Singleton();
             });

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VelnoLin.Tools;
 
 namespace VelnoLin.Business.Model.Contracts.Locking
 {
@@ -52,5 +53,52 @@ namespace VelnoLin.Business.Model.Contracts.Locking
             var onInstance = infos.Where(info => info.InstanceId == instanceId).ToList();
             return CreateLockFailedMessage(validationState, onInstance.Count > 0 ? onInstance : infos);
         }
+
+        /// <summary>
+        /// As <see cref="CreateLockFailedMessage(LockerValidationState, Guid, IEnumerable{BlockingLockInfo})"/>
+        /// for the object; a null object names all given locks.
+        /// </summary>
+        public static string CreateLockFailedMessage(LockerValidationState validationState, IIdentifyable identifiable, IEnumerable<BlockingLockInfo> blockingLockInfos)
+        {
+            return identifiable == null
+                ? CreateLockFailedMessage(validationState, blockingLockInfos)
+                : CreateLockFailedMessage(validationState, identifiable.Guid, blockingLockInfos);
+        }
+
+        /// <summary>
+        /// As <see cref="CreateLockFailedMessage(LockerValidationState, Guid, IEnumerable{BlockingLockInfo})"/>
+        /// for several objects: only the locks on them are named when there are any, otherwise all given locks.
+        /// </summary>
+        public static string CreateLockFailedMessage(LockerValidationState validationState, IEnumerable<IIdentifyable> identifiables, IEnumerable<BlockingLockInfo> blockingLockInfos)
+        {
+            var guids = new HashSet<Guid>((identifiables ?? Enumerable.Empty<IIdentifyable>()).Where(item => item != null).Select(item => item.Guid));
+            var infos = (blockingLockInfos ?? Enumerable.Empty<BlockingLockInfo>()).Where(info => info != null).ToList();
+            var onInstances = infos.Where(info => guids.Contains(info.InstanceId)).ToList();
+            return CreateLockFailedMessage(validationState, onInstances.Count > 0 ? onInstances : infos);
+        }
+
+        /// <summary>
+        /// Splits a lock owner name formatted as "user::=machine::=application" into its parts. A name
+        /// that is not formatted so (such as the default name of a lock participant) gives null for all
+        /// parts, so callers show the name as it is.
+        /// </summary>
+        public static void ParseFormattedName(string formattedName, out string userName, out string machineName, out string applicationName)
+        {
+            userName = null;
+            machineName = null;
+            applicationName = null;
+
+            var parts = (formattedName ?? string.Empty).Split(new[] { OwnerNameSeparator }, StringSplitOptions.None);
+            if (parts.Length != 3)
+            {
+                return;
+            }
+
+            userName = parts[0].Trim();
+            machineName = parts[1].Trim();
+            applicationName = parts[2].Trim();
+        }
+
+        private const string OwnerNameSeparator = "::=";
     }
 }
