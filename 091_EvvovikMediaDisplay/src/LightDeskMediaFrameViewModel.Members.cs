@@ -4,6 +4,9 @@ namespace Evvovik.MediaDisplay
     {
         private bool _isInGhostMode;
 
+        /// <summary>The frame model shown by the inner view model; null while there is none.</summary>
+        public VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base.IMediaFrameModel Model => InnerViewModel?.Model;
+
         /// <summary>True while the frame is dragged over a placeholder that previews it.</summary>
         public bool IsInGhostMode
         {

@@ -14,6 +14,7 @@ namespace Evvovik.MediaDisplay.Contracts
 	public interface ILightDeskMediaFrameViewModel : ILightDeskElementViewModel
 	{
 		IMediaFrameViewModel InnerViewModel { get; }
+		VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base.IMediaFrameModel Model { get; }
 		bool IsCloseable { get; set; }
 		bool IsMaximized { get; set; }
 		bool IsParentInMaximizedMode { get; set; }

@@ -63,7 +63,7 @@ namespace Evvovik.MediaDisplay.Model
       var temp = layoutTemplate;
       ExecuteWithProcessLock(_ =>
       {
-        this.layoutTemplate = layoutTemplate;
+        this.LayoutTemplate = layoutTemplate;
         _layoutEditing.ApplyLayoutTemplate(temp);
         // The display shape is adjusted after the template is applied so that it follows the new
         // layout.
@@ -82,14 +82,14 @@ namespace Evvovik.MediaDisplay.Model
 
     public void SetPrototypeExternalDependency(IMediaWorkspacePrototypeExternalDependency externalDependency)
     {
-      ExecuteWithProcessLock(_ => { this.externalDependency = externalDependency; return null; }, null);
+      ExecuteWithProcessLock(_ => { this.PrototypeExternalDependency = externalDependency; return null; }, null);
     }
 
     public void SetTypeNames(string logicalTypeName, string logicalCategoryName)
     {
       ExecuteWithProcessLock(_ => {
-        this.logicalTypeName = logicalTypeName;
-        this.logicalCategoryName = logicalCategoryName;
+        this.LogicalTypeName = logicalTypeName;
+        this.LogicalCategoryName = logicalCategoryName;
         return null;
       }, null);
     }

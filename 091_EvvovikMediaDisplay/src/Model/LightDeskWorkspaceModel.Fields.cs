@@ -10,5 +10,8 @@ namespace Evvovik.MediaDisplay.Model
 
         /// <summary>Backs <see cref="ProtectedIsOverlayInUse"/>.</summary>
         private bool _isOverlayInUse;
+
+        /// <summary>The lock that gives exclusive access under the process lock (see <see cref="ProcessLock"/>).</summary>
+        protected object ExclusiveAccessWithProcessLock => ProcessLock;
     }
 }

@@ -15,7 +15,7 @@ namespace Evvovik.MediaDisplay.Widgets
     /// Toggle widget whose checked state mirrors AutoRequestLayout on a LightDeskWorkspaceModel
     /// context; any other context reads as unchecked.
     /// </summary>
-    public class AutoLayoutCommandWidget : ToggleCommandWidgetModelBase<IMediaWorkspaceModel>
+    public partial class AutoLayoutCommandWidget : ToggleCommandWidgetModelBase<IMediaWorkspaceModel>
     {
         private readonly Func<INotifyPropertyChangedListener> _getNewPropertyChangedListener;
         private INotifyPropertyChangedListener _notifyPropertyChangedListener;

@@ -9,7 +9,7 @@ using Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 
 namespace Evvovik.MediaDisplay.Widgets
 {
-    public class TogglePositionGuideWidget : ToggleCommandWidgetModelBase<IMediaWorkspaceModel>
+    public partial class TogglePositionGuideWidget : ToggleCommandWidgetModelBase<IMediaWorkspaceModel>
     {
         public override IEnumerable<Type> AcceptableContextTypes
         {

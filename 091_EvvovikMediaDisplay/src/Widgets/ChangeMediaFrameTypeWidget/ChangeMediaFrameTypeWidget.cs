@@ -12,7 +12,7 @@ namespace Evvovik.MediaDisplay.Widgets.ChangeMediaFrameTypeWidget
   /// <summary>
   /// Toolbar command that offers the view types the current frame can switch to.
   /// </summary>
-  public class ChangeMediaFrameTypeWidget : CommandWidgetModelBase<IMediaWorkspaceModel>
+  public partial class ChangeMediaFrameTypeWidget : CommandWidgetModelBase<IMediaWorkspaceModel>
   {
     private bool _showSelectableFrameTypes;
 

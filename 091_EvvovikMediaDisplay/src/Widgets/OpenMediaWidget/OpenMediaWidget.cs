@@ -12,7 +12,7 @@ namespace Evvovik.MediaDisplay.Widgets.OpenMediaWidget
     /// Widget whose context is the media workspace it was shown for; the adapter reads that context
     /// when it is created.
     /// </summary>
-    public class OpenMediaWidget : WidgetModelBase<IMediaWorkspaceModel>
+    public partial class OpenMediaWidget : WidgetModelBase<IMediaWorkspaceModel>
     {
         #region Interface IReusableWidget
 

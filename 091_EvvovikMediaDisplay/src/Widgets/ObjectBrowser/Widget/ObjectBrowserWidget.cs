@@ -4,7 +4,7 @@ using VelnoLin.Shell.Widgets;
 
 namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Widget
 {
-    public class ObjectBrowserWidget : WidgetModelBase<IMediaWorkspaceModel>
+    public partial class ObjectBrowserWidget : WidgetModelBase<IMediaWorkspaceModel>
     {
         #region Overrides of ModelBase
 
