@@ -18,7 +18,6 @@ using System.Threading.Tasks;
 using VelnoLin.Business.MediaManagement;
 using VelnoLin.Fundamentals.UI.Controls;
 using VelnoLin.Shell;
-using VelnoLin.Shell.Widgets.Controls;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Shell.Widgets.Extensions;
 using VelnoLin.Tools.Domain.Core;

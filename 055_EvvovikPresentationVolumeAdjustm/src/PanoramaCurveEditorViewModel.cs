@@ -11,7 +11,6 @@ namespace Evvovik.Presentation.VolumeAdjustment
     using VelnoLin.Presentation.Common.Commands;
     using VelnoLin.Presentation.Common.Contracts;
     using VelnoLin.Presentation.Model.Contracts.MediaFrame;
-    using VelnoLin.Shell.Model.ViewModel;
     using VelnoLin.Tools;
     using VelnoLin.Tools.Extensions.Debugging;
     using VelnoLin.Tools.Extensions.Events.Contracts;

@@ -35,7 +35,6 @@ using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Extensions.Memory;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using VelnoLin.Tools.TypeMapping;
-using VelnoLin.Shell.Contracts.Logging;
 using Evvovik.Business.Filters;
 using Evvovik.Business.Imaging3D.Contracts;
 using Evvovik.Presentation.Imaging3D.Contracts;

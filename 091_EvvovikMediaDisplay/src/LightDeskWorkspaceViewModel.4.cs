@@ -22,8 +22,6 @@ using VelnoLin.Presentation.Common.Contracts.ContextMenu;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
 using VelnoLin.Resources;
 using VelnoLin.Shell.Contracts.Applications;
-using VelnoLin.Shell.Contracts.Applications.ApplicationLoader;
-using VelnoLin.Shell.Contracts.Applications.Parameter;
 using VelnoLin.Tools;
 using VelnoLin.Tools.ActionQuery;
 using VelnoLin.Tools.Extensions;

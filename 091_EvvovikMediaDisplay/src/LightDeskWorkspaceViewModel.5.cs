@@ -19,7 +19,6 @@ using VelnoLin.Presentation.Common.Contracts.ContextMenu;
 using VelnoLin.Presentation.Controls.Contracts;
 using VelnoLin.Presentation.Model.Contracts;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
-using VelnoLin.Shell.Contracts.ModalDialogs;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Types;

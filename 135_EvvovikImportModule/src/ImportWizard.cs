@@ -11,7 +11,6 @@ using VelnoLin.Presentation.PatientManagement.Contracts;
 using VelnoLin.Resources;
 using VelnoLin.Shell.Contracts.Help;
 using VelnoLin.Shell.Contracts.Layout;
-using VelnoLin.Shell.Contracts.Menu;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Extensions.Container.Contracts;

@@ -4,7 +4,6 @@ namespace Evvovik.Presentation.Diagnosis
   using VelnoLin.Business.Model.Contracts;
   using VelnoLin.Business.PatientManagement.Contracts;
   using VelnoLin.Fundamentals.Logging.Contracts;
-  using VelnoLin.Shell.Contracts.Services;
   using VelnoLin.Tools.Types;
   using Evvovik.Diagnosis.Resources.Properties;
   using Evvovik.Presentation.Diagnosis.Contracts;

@@ -1,10 +1,6 @@
 using VelnoLin.Tools;
 using VelnoLin.Tools.Types;
 using VelnoLin.Shell.Contracts;
-using VelnoLin.Shell.Contracts.Intents;
-using VelnoLin.Shell.Intents.Operations;
-using VelnoLin.Shell.Contracts.Exceptions;
-using VelnoLin.Shell.Exceptions;
 using Evvovik.RawDataEraser.Client.ViewInterfaces;
 using System.Windows;
 

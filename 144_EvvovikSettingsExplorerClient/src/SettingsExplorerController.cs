@@ -3,7 +3,6 @@ using System.Linq;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Infrastructure.Core.Logging;
 using VelnoLin.Shell.Contracts.Help;
-using VelnoLin.Shell.Contracts.Regions.Contracts;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Tools.Commands;
 using VelnoLin.Tools.Commands.Contracts;

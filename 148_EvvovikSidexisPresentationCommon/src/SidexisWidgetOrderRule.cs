@@ -7,7 +7,6 @@ using Evvovik.Sidexis.Presentation.Common.Contracts;
 using OrderHintsDict = System.Collections.Generic.Dictionary<string, int>;
 using RemovedHintsDict = System.Collections.Generic.Dictionary<int, int>;
 using Evvovik.Sidexis.Business.Common.Contracts.Widgets;
-using VelnoLin.Shell.Contracts.Widgets;
 
 namespace Evvovik.Sidexis.Presentation.Common
 {

@@ -1,4 +1,3 @@
-using VelnoLin.Shell.Fundamentals.Controls.Accordion;
 
 namespace Evvovik.Sidexis.Presentation.Common
 {

@@ -2,7 +2,6 @@ using System;
 using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
-using VelnoLin.Shell.Contracts.DependencyInjection;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Fundamentals.Logging.Contracts;

@@ -7,7 +7,6 @@ using Evvovik.Sidexis.Business.Common.Contracts.Export;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Shell.Contracts.Settings;
-using VelnoLin.Shell.Export;
 using Evvovik.Sidexis.Business.Common;
 
 namespace Evvovik.ExportModule.ExportOverview

@@ -10,7 +10,6 @@ using VelnoLin.Business.Model.Contracts.Events;
 using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Data.Dto.Viewsets;
-using VelnoLin.Shell.Contracts.ModelManagement;
 using VelnoLin.Tools.Extensions;
 using Evvovik.MediaDisplay.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;

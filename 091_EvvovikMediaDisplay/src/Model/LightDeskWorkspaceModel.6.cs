@@ -13,7 +13,6 @@ using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Exceptions;
-using VelnoLin.Shell.Contracts.Dialogs;
 using System.Windows.Media.Media3D;
 using System.Collections.Concurrent;
 using VelnoLin.Tools;

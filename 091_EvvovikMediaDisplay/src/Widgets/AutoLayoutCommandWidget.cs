@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
-using VelnoLin.Shell.Widgets.Attributes;
 using VelnoLin.Shell.Widgets.CommandWidgets;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Tools.Extensions;

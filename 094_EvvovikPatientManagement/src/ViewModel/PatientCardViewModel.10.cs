@@ -23,7 +23,6 @@ using VelnoLin.Presentation.Controls;
 using VelnoLin.Presentation.Controls.Commanding;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Shell.Contracts;
-using VelnoLin.Shell.Resources.Localization;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.ListExtension;
 using Evvovik.PatientManagement.Internal;

@@ -9,7 +9,6 @@ using VelnoLin.Infrastructure.Core.Logging.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
-using VelnoLin.Shell.Contracts.Enumerations;
 using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Events.Impl;
 using Evvovik.Reporting.MediaManagement.Frames;

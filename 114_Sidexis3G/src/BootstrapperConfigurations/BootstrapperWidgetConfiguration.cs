@@ -4,7 +4,6 @@ using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Shell.Widgets.CommandWidgets;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Shell.Widgets.Extensions;
-using VelnoLin.Shell.Widgets.MediaInfo;
 using VelnoLin.Shell.Widgets.Widget;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts;

@@ -6,7 +6,6 @@ using Evvovik.ImportModule.Resources;
 using Evvovik.Sidexis.Business.Common.Configuration;
 using Evvovik.Sidexis.Business.Common.Contracts.ConfirmMessage;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Shell.Contracts.Events;
 using VelnoLin.Business.Model.Contracts.Events;
 using Evvovik.Sidexis.Business.Common.Contracts.Help;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using VelnoLin.Fundamentals.UI.Controls;
-using VelnoLin.Shell.Contracts.Navigation;
 using VelnoLin.Shell.Widgets;
 
 namespace Evvovik.Sidexis.Presentation.Common.Helpers

@@ -34,7 +34,6 @@ using Evvovik.Sidexis.Business.Common.Contracts.Tools;
 using Evvovik.Sidexis.Common.Resources.Properties;
 using Evvovik.Sidexis.Presentation.Common.Contracts;
 using VelnoLin.Business.SiteManagement.Contracts;
-using VelnoLin.Shell.Contracts.AppModel;
 
 namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 {

@@ -37,8 +37,6 @@ using VelnoLin.Processes.Modules.Common.Filming.Mref4.GenericX;
 using VelnoLin.Processes.Modules.Common.Filming.Sidexis4.GenericF;
 using VelnoLin.Processes.Modules.Common.Filming.Sidexis4.GenericX;
 using VelnoLin.Shell.Contracts.Layout;
-using VelnoLin.Shell.Contracts.Mtf;
-using VelnoLin.Shell.Mtf.Group;
 using VelnoLin.Tools;
 using VelnoLin.Tools.ActionQuery;
 using VelnoLin.Tools.Extensions;

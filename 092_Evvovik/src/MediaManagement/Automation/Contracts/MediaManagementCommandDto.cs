@@ -1,4 +1,3 @@
-using VelnoLin.Shell.Contracts.Automation;
 
 namespace Evvovik.MediaManagement.Automation.Contracts
 {

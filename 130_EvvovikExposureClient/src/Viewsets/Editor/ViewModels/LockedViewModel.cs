@@ -5,7 +5,6 @@ using VelnoLin.Presentation.Common;
 using Evvovik.Exposure.Client.Viewsets.Enums;
 using Evvovik.Exposure.Client.Viewsets.EventArgs;
 
-using VelnoLin.Shell.Enums;
 
 namespace Evvovik.Exposure.Client.Viewsets.Editor.ViewModels
 {
