@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.WebUtilities;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.PatientManagement.Contracts;
 using VelnoLin.Data.Services.Client;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Tools.Extensions.WebApi;
@@ -37,26 +34,8 @@ namespace VelnoLin.Data.PatientManagement.Client
         /// <summary>
         /// One page of the patients matching the query; no body (none found) gives an empty list.
         /// </summary>
-        public async Task<IList<PatientDto>> SearchPatientsAsync(QueryList query, int pageSize, int pageIndex, bool includeDeleted, CancellationToken cancellationToken = default)
-        {
-            Assertion.IsTrue(pageSize >= 0, "The pageSize must not be negative.");
-            Assertion.IsTrue(pageIndex >= 0, "The pageIndex must not be negative.");
-
-            var queryParams = new Dictionary<string, string>
-            {
-                ["pageSize"] = pageSize.ToString(CultureInfo.InvariantCulture),
-                ["pageIndex"] = pageIndex.ToString(CultureInfo.InvariantCulture),
-                ["includeDeleted"] = includeDeleted.ToString(),
-            };
-
-            var requestString = QueryHelpers.AddQueryString($"{ServiceName}/SearchPatients", queryParams);
-            using var request = new HttpRequestMessage(HttpMethod.Post, requestString);
-            request.Content = Serializer.SerializeToStreamContent(query);
-
-            using var response = await HttpClient.SendAsync(request, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
-
-            return await response.GetContentResultAsync<List<PatientDto>>(Serializer).ConfigureAwait(false) ?? new List<PatientDto>();
-        }
+        public Task<IList<PatientDto>> SearchPatientsAsync(QueryList query, int pageSize, int pageIndex, bool includeDeleted, CancellationToken cancellationToken = default)
+            => SearchAsync("SearchPatients", query, pageSize, pageIndex, includeDeleted, cancellationToken);
 
         public int PostPatientQueryCount(QueryList query)
             => AsyncExtensions.CallSynchronous<QueryList, int>(PostPatientQueryCountAsync, query, default);

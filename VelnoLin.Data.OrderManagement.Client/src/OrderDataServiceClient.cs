@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.WebUtilities;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.OrderManagement.Contracts;
 using VelnoLin.Data.Services.Client;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Tools.Extensions.WebApi;
@@ -37,26 +33,8 @@ namespace VelnoLin.Data.OrderManagement.Client
         /// <summary>
         /// One page of the orders matching the query (page size 0: all); no body (none found) gives an empty list.
         /// </summary>
-        public async Task<IList<OrderDto>> SearchOrdersAsync(QueryList query, int pageSize, int pageIndex, bool includeDeleted, CancellationToken cancellationToken = default)
-        {
-            Assertion.IsTrue(pageSize >= 0, "The pageSize must not be negative.");
-            Assertion.IsTrue(pageIndex >= 0, "The pageIndex must not be negative.");
-
-            var queryParams = new Dictionary<string, string>
-            {
-                ["pageSize"] = pageSize.ToString(CultureInfo.InvariantCulture),
-                ["pageIndex"] = pageIndex.ToString(CultureInfo.InvariantCulture),
-                ["includeDeleted"] = includeDeleted.ToString(),
-            };
-
-            var requestString = QueryHelpers.AddQueryString($"{ServiceName}/SearchOrders", queryParams);
-            using var request = new HttpRequestMessage(HttpMethod.Post, requestString);
-            request.Content = Serializer.SerializeToStreamContent(query);
-
-            using var response = await HttpClient.SendAsync(request, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
-
-            return await response.GetContentResultAsync<List<OrderDto>>(Serializer).ConfigureAwait(false) ?? new List<OrderDto>();
-        }
+        public Task<IList<OrderDto>> SearchOrdersAsync(QueryList query, int pageSize, int pageIndex, bool includeDeleted, CancellationToken cancellationToken = default)
+            => SearchAsync("SearchOrders", query, pageSize, pageIndex, includeDeleted, cancellationToken);
 
         /// <summary>
         /// Stores the order through the data service base; the stored order the service answers is not needed here.
