@@ -4,8 +4,10 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using VelnoLin.Business.MediaManagement.Contracts.Viewset;
+using VelnoLin.Business.OrderManagement.Contracts;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.MediaManagement.Contracts;
+using VelnoLin.Data.OrderManagement.Contracts;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Tools.Extensions.Query.Contracts;
 
@@ -29,6 +31,22 @@ namespace VelnoLin.Business.MediaManagement.Media
         internal static bool IsRoot(MediaBaseDto dto)
         {
             return !dto.Parent.HasValue || dto.Parent.Value == Guid.Empty || dto.Parent.Value == dto.Guid;
+        }
+
+        /// <summary>The stored key of the order: the model's own, else the stored order's of its guid; null if not stored.</summary>
+        internal static int? OrderKeyOf(IOrderModel orderModel, IOrderDataService orderDataService)
+        {
+            return orderModel is IAccessOrderModelKey accessOrderModelKey
+                ? accessOrderModelKey.Key
+                : orderDataService.GetByGuid(orderModel.Guid)?.Key;
+        }
+
+        /// <summary>The records acquired for the order of that key, in the order they were stored.</summary>
+        internal static List<MediaBaseDto> MediaOfOrder(IMediaBaseDataService dataService, int orderKey)
+        {
+            return (dataService.SearchMediaByOrderIds(new List<int> { orderKey }) ?? new List<MediaBaseDto>())
+                .OrderBy(dto => dto.Key)
+                .ToList();
         }
 
         /// <summary>True for the record of a viewset scan (a scan with a viewset descriptor).</summary>

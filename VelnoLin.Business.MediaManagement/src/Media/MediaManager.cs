@@ -269,15 +269,13 @@ namespace VelnoLin.Business.MediaManagement.Media
                 return null;
             }
 
-            var orderKey = orderModel is IAccessOrderModelKey accessOrderModelKey
-                ? accessOrderModelKey.Key
-                : _orderDataService().GetByGuid(orderModel.Guid)?.Key;
+            var orderKey = MediaBaseRecords.OrderKeyOf(orderModel, _orderDataService());
             if (!orderKey.HasValue)
             {
                 return null;
             }
 
-            var record = GetMediaOfOrder(orderKey.Value)
+            var record = MediaBaseRecords.MediaOfOrder(_mediaBaseDataService, orderKey.Value)
                 .OrderBy(dto => MediaBaseRecords.IsRoot(dto) ? 0 : 1)
                 .FirstOrDefault();
             return record == null ? null : GetMediaModel<IMediaBaseModel>(record.Guid);
@@ -286,7 +284,7 @@ namespace VelnoLin.Business.MediaManagement.Media
         /// <summary>The scan acquired for the order of that key, or null.</summary>
         public IScanModel TryGetMediaByOrderId(int orderId)
         {
-            var record = GetMediaOfOrder(orderId).FirstOrDefault(dto => dto.Descriptor?.Category == MediaCategory.Scan);
+            var record = MediaBaseRecords.MediaOfOrder(_mediaBaseDataService, orderId).FirstOrDefault(dto => dto.Descriptor?.Category == MediaCategory.Scan);
             return record == null ? null : GetMediaModel<IScanModel>(record.Guid);
         }
 
@@ -385,13 +383,6 @@ namespace VelnoLin.Business.MediaManagement.Media
             }
 
             return changed.AsReadOnly();
-        }
-
-        private IList<MediaBaseDto> GetMediaOfOrder(int orderKey)
-        {
-            return (_mediaBaseDataService.SearchMediaByOrderIds(new List<int> { orderKey }) ?? new List<MediaBaseDto>())
-                .OrderBy(dto => dto.Key)
-                .ToList();
         }
 
         /// <summary>

@@ -48,9 +48,7 @@ namespace VelnoLin.Business.MediaManagement.Viewset
                 return null;
             }
 
-            var orderKey = orderModel is IAccessOrderModelKey accessOrderModelKey
-                ? accessOrderModelKey.Key
-                : _orderDataService().GetByGuid(orderModel.Guid)?.Key;
+            var orderKey = MediaBaseRecords.OrderKeyOf(orderModel, _orderDataService());
             if (!orderKey.HasValue)
             {
                 return null;
@@ -200,10 +198,7 @@ namespace VelnoLin.Business.MediaManagement.Viewset
 
         private MediaBaseDto TryGetViewsetScanOfOrder(int orderKey)
         {
-            return (_mediaBaseDataService.SearchMediaByOrderIds(new List<int> { orderKey }) ?? new List<MediaBaseDto>())
-                .Where(MediaBaseRecords.IsViewsetScan)
-                .OrderBy(dto => dto.Key)
-                .FirstOrDefault();
+            return MediaBaseRecords.MediaOfOrder(_mediaBaseDataService, orderKey).FirstOrDefault(MediaBaseRecords.IsViewsetScan);
         }
 
         /// <summary>The roots of the media trees acquired for the orders that continue the viewset's order.</summary>
