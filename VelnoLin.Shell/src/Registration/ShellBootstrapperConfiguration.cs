@@ -4,11 +4,13 @@ using VelnoLin.Shell.Contracts.Dialog;
 using VelnoLin.Shell.Contracts.Help;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Shell.Contracts.Settings;
+using VelnoLin.Shell.Contracts.ToolsArea;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Shell.Dialog;
 using VelnoLin.Shell.Help;
 using VelnoLin.Shell.Layout;
 using VelnoLin.Shell.Settings;
+using VelnoLin.Shell.ToolsArea;
 using VelnoLin.Shell.UserInput;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Events.Contracts;
@@ -17,7 +19,7 @@ namespace VelnoLin.Shell.Registration
 {
     /// <summary>
     /// Registers the shell's services for the applications with the shell: one settings manager, layout manager,
-    /// help manager, dialog service and user input controller each, shared by all their users.
+    /// help manager, dialog service, user input controller and tools area each, shared by all their users.
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Shell)]
     public class ShellBootstrapperConfiguration : OwsBootstrapperConfigurationBase
@@ -27,6 +29,11 @@ namespace VelnoLin.Shell.Registration
             container.RegisterSingletonInstance<ISettingsManager, SettingsManager>();
             container.RegisterSingletonInstance<IUserInputController, UserInputController>();
             container.RegisterSingletonInstance<IAboutDialogRegistrar, AboutDialogRegistrar>();
+
+            // One tools area: what modules register is what the tools area controller lists.
+            var toolsArea = new ToolsAreaRepository();
+            container.RegisterSingletonInstance<IToolsAreaRegistrar>(toolsArea);
+            container.RegisterSingletonInstance<IToolsAreaRepository>(toolsArea);
 
             // Built by factory so that their optional constructor arguments keep their defaults (the system's
             // handler for help items, the default OK text, the default workspace regions) instead of being asked
