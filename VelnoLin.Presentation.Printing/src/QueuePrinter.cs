@@ -95,6 +95,27 @@ namespace VelnoLin.Presentation.Printing
 
         internal PrintQueue Queue => _queue;
 
+        /// <summary>The ticket the printer driver is set to.</summary>
+        internal PrintTicket DriverTicket
+        {
+            get
+            {
+                EnsureLoaded();
+                return _ticket;
+            }
+        }
+
+        /// <summary>Takes the ticket the driver's properties dialog confirmed as the driver's own.</summary>
+        internal void ApplyDriverTicket(PrintTicket ticket)
+        {
+            EnsureLoaded();
+            lock (_sync)
+            {
+                _ticket = ticket;
+                _ticketForPrinting = null;
+            }
+        }
+
         public void FinalizePrintTicketForPrinting(PageOrientation orientation)
         {
             EnsureLoaded();

@@ -7,7 +7,7 @@ namespace VelnoLin.Presentation.Printing.Registration
 {
     /// <summary>
     /// Registers the application's one print service, so every print model and printer shares the printers and
-    /// the current printer, and the XPS document creator of the print previews and jobs.
+    /// the current printer, and the XPS document creator of the print previews and jobs, and the printer driver's properties dialog.
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.PresentationAndRendering, RestRole.Client, RestRole.Host)]
     public class PrintingBootstrapperConfiguration : OwsBootstrapperConfigurationBase
@@ -16,6 +16,7 @@ namespace VelnoLin.Presentation.Printing.Registration
         {
             container.RegisterSingletonInstance<IPrintService, PrintService>();
             container.RegisterSingletonInstance<IReportXpsDocumentCreator, ReportXpsDocumentCreator>();
+            container.Register<IPrinterPropertiesDialogAdapter, PrinterPropertiesDialogAdapter>();
         }
     }
 }
