@@ -1,6 +1,7 @@
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
+using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
@@ -13,7 +14,8 @@ using VelnoLin.Tools.Extensions.Events.Contracts;
 namespace VelnoLin.Business.MediaManagement.MediaSession
 {
     /// <summary>
-    /// Registers the station's one <see cref="IMediaSessionManager"/>. The services it stores, reads and locks
+    /// Registers the station's one <see cref="IMediaSessionManager"/> and the one registrar of the session
+    /// previews' workspace icons. The services it stores, reads and locks
     /// sessions with are resolved when first used, so the manager can be built at the start before the modules
     /// register them.
     /// </summary>
@@ -36,6 +38,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
                         container.Resolve<ILoggerService>()))
                     .Singleton();
             });
+            container.RegisterSingletonInstance<IMediaSessionIconRegistrar, MediaSessionIconRegistrar>();
         }
     }
 }
