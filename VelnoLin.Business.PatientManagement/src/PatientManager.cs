@@ -12,6 +12,7 @@ using VelnoLin.Data.Dto;
 using VelnoLin.Data.MediaManagement.Contracts;
 using VelnoLin.Data.PatientManagement.Contracts;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
+using VelnoLin.Shell.Contracts;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Extensions.Patient;
@@ -25,7 +26,7 @@ namespace VelnoLin.Business.PatientManagement
     /// patient currently opened. It also decides whether that patient may be closed
     /// (<see cref="IPatientClosable"/>): not while a close protection is entered or a stakeholder objects.
     /// </summary>
-    public partial class PatientManager : IPatientManager, IPatientClosable
+    public partial class PatientManager : IPatientManager, IPatientClosable, IAppClosable
     {
         private readonly Func<IPatientDataService> _patientDataService;
         private readonly Func<IMediaBaseDataService> _mediaBaseDataService;
@@ -120,6 +121,12 @@ namespace VelnoLin.Business.PatientManagement
         }
 
         public bool CanClosePatientModel()
+        {
+            return IsPatientClosable();
+        }
+
+        /// <summary>The application closes its current patient on the way out, so it may close when the patient may.</summary>
+        public bool IsAppClosable()
         {
             return IsPatientClosable();
         }

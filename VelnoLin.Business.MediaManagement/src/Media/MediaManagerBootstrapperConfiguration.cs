@@ -6,6 +6,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.Viewset;
 using VelnoLin.Business.MediaManagement.Viewset;
 using VelnoLin.Business.Model.Contracts.ExternalMetadata;
+using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
@@ -59,6 +60,9 @@ namespace VelnoLin.Business.MediaManagement.Media
                     .Singleton();
                 config
                     .Register<IMediaWorkspaceManager>(() => new MediaWorkspaceManager(container.Resolve<ILoggerService>()))
+                    .Singleton();
+                config
+                    .Register<IImageRepository>(() => new ImageRepository(() => container.Resolve<IMediaBaseDescriptorManager>()))
                     .Singleton();
                 config
                     .Register<IMediaBaseModelToSummaryHelper>(() => new MediaBaseModelToSummaryHelper(

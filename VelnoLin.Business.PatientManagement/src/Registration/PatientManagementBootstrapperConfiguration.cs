@@ -5,6 +5,7 @@ using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Data.MediaManagement.Contracts;
 using VelnoLin.Data.PatientManagement.Contracts;
+using VelnoLin.Shell.Contracts;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 
@@ -34,6 +35,7 @@ namespace VelnoLin.Business.PatientManagement.Registration
                         () => container.Resolve<IPatientStorageService>()))
                     .SetRole<IPatientManager>()
                     .SetRole<IPatientClosable>()
+                    .SetRole<IAppClosable>()
                     .Singleton();
                 config
                     .Register<IPatientRegistrationManager>(() => new PatientRegistrationManager(

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using VelnoLin.Business.MediaManagement.Contracts;
+using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
+
+namespace VelnoLin.Business.MediaManagement.Media
+{
+    /// <summary>
+    /// The pictures shown for media: preview files read from their paths, and the descriptors' icons that the
+    /// descriptor manager stores. Each picture is read once, frozen (so any thread may show it) and kept.
+    /// </summary>
+    public class ImageRepository : IImageRepository
+    {
+        private readonly Func<IMediaBaseDescriptorManager> _descriptorManager;
+        private readonly ConcurrentDictionary<string, BitmapImage> _previews = new ConcurrentDictionary<string, BitmapImage>(StringComparer.OrdinalIgnoreCase);
+        private readonly ConcurrentDictionary<string, ImageSource> _icons = new ConcurrentDictionary<string, ImageSource>(StringComparer.Ordinal);
+
+        public ImageRepository(Func<IMediaBaseDescriptorManager> descriptorManager)
+        {
+            _descriptorManager = descriptorManager;
+        }
+
+        public BitmapImage GetPreviewImage(string previewImagePath, bool forceReload = false)
+        {
+            if (string.IsNullOrEmpty(previewImagePath))
+                return null;
+            if (!forceReload && _previews.TryGetValue(previewImagePath, out var cached))
+                return cached;
+            if (!File.Exists(previewImagePath))
+                return null;
+
+            var image = Decode(File.ReadAllBytes(previewImagePath));
+            if (image != null)
+                _previews[previewImagePath] = image;
+            return image;
+        }
+
+        public Task<ImageSource> GetPreviewImageAsync(string previewImagePath, bool forceReload, CancellationToken cancellationToken)
+        {
+            return Task.Run(() => (ImageSource)GetPreviewImage(previewImagePath, forceReload), cancellationToken);
+        }
+
+        public ImageSource TryGetDescriptorIcon(IMediaBaseDescriptorModel descriptor)
+        {
+            return TryGetIcon(descriptor, false);
+        }
+
+        public ImageSource TryGetBigDescriptorIcon(IMediaBaseDescriptorModel descriptor)
+        {
+            return TryGetIcon(descriptor, true);
+        }
+
+        public ImageSource TryGetBigDescriptorIcon(string descriptorLogicalName)
+        {
+            return string.IsNullOrEmpty(descriptorLogicalName) ? null : TryGetIcon(_descriptorManager().TryGetByLogicalName(descriptorLogicalName), true);
+        }
+
+        private ImageSource TryGetIcon(IMediaBaseDescriptorModel descriptor, bool big)
+        {
+            if (descriptor?.LogicalName == null)
+                return null;
+
+            var key = descriptor.LogicalName + (big ? "|big" : "|small");
+            if (_icons.TryGetValue(key, out var cached))
+                return cached;
+
+            var icon = Decode(_descriptorManager().TryGetIconData(descriptor, big));
+            if (icon != null)
+                _icons[key] = icon;
+            return icon;
+        }
+
+        private static BitmapImage Decode(byte[] data)
+        {
+            if (data == null || data.Length == 0)
+                return null;
+
+            try
+            {
+                var image = new BitmapImage();
+                image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.StreamSource = new MemoryStream(data);
+                image.EndInit();
+                image.Freeze();
+                return image;
+            }
+            catch (NotSupportedException)
+            {
+                return null;
+            }
+        }
+    }
+}
