@@ -44,6 +44,28 @@ namespace Evvovik.MediaImExport
         private readonly IMediaStorageDataService _mediaStorageDataService;
         private readonly IMediaStorageInfoFactory _mediaStorageInfoFactory;
 
+        public SafeModelImporters(
+            ILoggerService loggerService,
+            IFindingManager findingManager,
+            IChunkService chunkService,
+            ModelImportFactories factories,
+            IViewsetRepository viewsetRepository,
+            IAcquisitionInfoPatchGateway acquisitionInfoPatchGateway,
+            IMediaBaseDescriptorManager mediaBaseDescriptorManager,
+            IMediaStorageDataService mediaStorageDataService,
+            IMediaStorageInfoFactory mediaStorageInfoFactory)
+        {
+            _logger = loggerService.GetLogger(GetType());
+            _findingManager = findingManager;
+            _chunkService = chunkService;
+            _factories = factories;
+            _viewsetRepository = viewsetRepository;
+            _acquisitionInfoPatchGateway = acquisitionInfoPatchGateway;
+            _mediaBaseDescriptorManager = mediaBaseDescriptorManager;
+            _mediaStorageDataService = mediaStorageDataService;
+            _mediaStorageInfoFactory = mediaStorageInfoFactory;
+        }
+
         /// <summary>
         /// Saves all <paramref name="relevantChunks"/>. Replaces paths with GUID placeholders.
         /// </summary>

@@ -1,5 +1,7 @@
+using Evvovik.Business.Import;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
+using VelnoLin.Business.Model.MediaBaseDescriptor;
 using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Tools.Extensions.Container.Contracts;
@@ -14,7 +16,8 @@ namespace Evvovik.MediaImExport.Registration
     /// Registers the file importers and the bitmap exporter of this assembly, so the importer/exporter
     /// locator finds them: the importers under the role <see cref="IMediaFileImporter"/>, the exporter under
     /// <see cref="IRasterImageFileExporter"/>. The DICOMDIR importer gets the directory importers (the
-    /// single-frame DICOM importer and the volume importer) and the third-party volume importer.
+    /// single-frame DICOM importer and the volume importer) and the third-party volume importer. The model
+    /// factories and safe importers of the archive import are registered under their interfaces.
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host)]
     public class MediaImExportBootstrapperConfiguration : OwsBootstrapperConfigurationBase
@@ -53,6 +56,11 @@ namespace Evvovik.MediaImExport.Registration
                     .Singleton();
 
                 config.RegisterType<BitmapFileExporter>().AddToRoles<IRasterImageFileExporter>().Singleton();
+
+                // What the import of archives builds its models with and stores them through.
+                config.RegisterType<ModelImportFactories>().SetRole<ModelImportFactories>().SetRole<IModelImportFactories>().Singleton();
+                config.RegisterType<SafeModelImporters>().SetRole<ISafeModelImporters>().Singleton();
+                config.RegisterType<MediaStorageInfoFactory>().SetRole<IMediaStorageInfoFactory>().Singleton();
             });
         }
     }
