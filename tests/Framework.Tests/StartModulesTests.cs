@@ -37,8 +37,10 @@ namespace Framework.Tests
 
         /// <summary>
         /// Every service that the start's configurations and the client's modules resolve — directly, through the
-        /// constructors of what they resolve, or by a Resolve in those classes — is registered by a configuration or a
-        /// module of the program folder. Read from the assemblies' code (WPF types do not load under Mono).
+        /// constructors of what they resolve (a <c>Func&lt;T&gt;</c> or <c>Lazy&lt;T&gt;</c> parameter asks for T, a factory
+        /// of more arguments must be registered itself), or by a Resolve in those classes — is registered on the
+        /// container by code that the start runs: its own program, the client's bootstrapper mappings and the modules
+        /// the catalog loads. Read from the assemblies' code (WPF types do not load under Mono).
         /// </summary>
         [Fact]
         public void ClientStart_RegistersEveryServiceItsConfigurationsAndModulesResolve()
@@ -50,62 +52,120 @@ namespace Framework.Tests
                 .Select(f => { try { return AssemblyDefinition.ReadAssembly(f, new ReaderParameters { AssemblyResolver = resolver }); } catch (BadImageFormatException) { return null; } })
                 .Where(a => a != null && (a.Name.Name.StartsWith("VelnoLin") || a.Name.Name.StartsWith("Evvovik") || a.Name.Name == "Sidexis3G")).ToList();
             var ownNames = new HashSet<string>(own.Select(a => a.Name.Name));
+            var ownTypes = own.SelectMany(a => a.MainModule.GetTypes()).ToList();
             var registered = new Dictionary<string, List<TypeReference>>();
             var roots = new List<(TypeReference Type, string Path)>();
 
+            bool IsOwn(TypeReference type) => ownNames.Contains(type.Scope.Name.Replace(".dll", "").Replace(".exe", ""));
+            bool IsFactory(TypeReference type) => type is GenericInstanceType generic && generic.ElementType.Namespace == "System"
+                && (generic.ElementType.Name.StartsWith("Func`") || generic.ElementType.Name == "Lazy`1");
+            // A factory of more than one argument is registered as itself; other services by their (open) type.
+            string Key(TypeReference type) => IsFactory(type) && ((GenericInstanceType)type).GenericArguments.Count > 1 ? type.FullName : type.GetElementType().FullName;
+            bool IsContainerCall(MethodReference call) => call.DeclaringType.Namespace.StartsWith("VelnoLin.Tools.Extensions.Container")
+                || call.DeclaringType.Namespace.StartsWith("VelnoLin.Common.Registration") || call.DeclaringType.Namespace.StartsWith("Unity")
+                || call.Name == "RegisterHttpClient" || call.Name == "RegisterDataServiceClient" || call.Name == "RegisterClientProxy";
+
             void Register(TypeReference service, TypeReference implementation)
             {
-                var key = service.GetElementType().FullName;
+                var key = Key(service);
                 if (!registered.TryGetValue(key, out var list)) registered[key] = list = new List<TypeReference>();
                 if (implementation != null) list.Add(implementation);
             }
 
-            foreach (var method in own.SelectMany(a => a.MainModule.GetTypes()).SelectMany(t => t.Methods).Where(m => m.HasBody))
+            // What the start runs: the program's own code, the client's shell mappings and the loaded modules, and
+            // every method of the program's assemblies that these call (all methods of a type they create).
+            var clientRole = ownTypes.First(t => t.FullName == "VelnoLin.Common.Registration.RestRole").Fields.First(f => f.Name == "Client").Constant;
+            bool IsClientMapping(TypeDefinition type) => type.CustomAttributes.Where(a => a.AttributeType.Name == "BootstrapperMappingAttribute")
+                .Any(a => !(a.ConstructorArguments.Count > 1 && a.ConstructorArguments[1].Value is CustomAttributeArgument[] roles && roles.Length > 0)
+                          || ((CustomAttributeArgument[])a.ConstructorArguments[1].Value).Any(r => Equals(r.Value, clientRole)));
+            var reached = new HashSet<MethodDefinition>();
+            var pending = new Queue<MethodDefinition>();
+            void Reach(TypeDefinition type)
+            {
+                foreach (var method in new[] { type }.Concat(type.NestedTypes).SelectMany(t => t.Methods))
+                    if (reached.Add(method)) pending.Enqueue(method);
+            }
+
+            foreach (var type in ownTypes.Where(t => t.Module.Assembly.Name.Name == "Sidexis3G" || moduleTypes.Contains(t.FullName) || IsClientMapping(t)))
+                Reach(type);
+            while (pending.Count > 0)
+            {
+                var method = pending.Dequeue();
+                if (!method.HasBody) continue;
+                foreach (var instruction in method.Body.Instructions)
+                {
+                    if (!(instruction.Operand is MethodReference call) || !IsOwn(call.DeclaringType)) continue;
+                    var definition = ResolveType(call.DeclaringType);
+                    if (definition == null) continue;
+                    if (instruction.OpCode == OpCodes.Newobj) Reach(definition);
+                    var target = ResolveMethod(call);
+                    if (target != null && reached.Add(target)) pending.Enqueue(target);
+                }
+            }
+
+            foreach (var method in reached.Where(m => m.HasBody))
             {
                 var isRoot = method.Name == "InitializeComponents" || moduleTypes.Contains(method.DeclaringType.FullName);
                 // An injection constructor or a factory supplies the constructor's arguments itself.
                 var explicitArguments = method.Body.Instructions.Any(i => i.OpCode == OpCodes.Newobj && ((MethodReference)i.Operand).DeclaringType.Name == "OwsInjectionConstructor");
+                var tokens = new List<TypeReference>();
                 foreach (var instruction in method.Body.Instructions)
                 {
+                    if (instruction.OpCode == OpCodes.Ldtoken && instruction.Operand is TypeReference token)
+                        tokens.Add(token);
                     if (instruction.Operand is GenericInstanceMethod call && !call.GenericArguments[0].IsGenericParameter)
                     {
                         var arguments = call.GenericArguments;
                         if (call.Name == "RegisterHttpClient" || call.Name == "RegisterDataServiceClient" || call.Name == "RegisterClientProxy")
                             Register(arguments[0], null);
-                        else if (call.Name.StartsWith("Register") || call.Name == "SetRole")
+                        else if ((call.Name.StartsWith("Register") || call.Name == "SetRole" || call.Name == "AddToRoles") && IsContainerCall(call))
                             Register(arguments[0], arguments.Count > 1 && !explicitArguments ? arguments[1] : IsConcrete(arguments[0]) && !explicitArguments ? arguments[0] : null);
                         else if (call.Name.StartsWith("Resolve") && isRoot)
                             roots.Add((arguments[0], method.DeclaringType.Name + "." + method.Name));
                     }
-                    else if (instruction.Operand is MethodReference plain && plain.Name.StartsWith("Register") && plain.Parameters.Any(p => p.ParameterType.FullName == "System.Type"))
+                    else if (instruction.Operand is MethodReference plain && plain.Name.StartsWith("Register") && IsContainerCall(plain) && plain.Parameters.Any(p => p.ParameterType.FullName == "System.Type"))
                     {
-                        // Registrations by Type arguments: the types the method loads by token.
-                        foreach (var type in method.Body.Instructions.Where(i => i.OpCode == OpCodes.Ldtoken).Select(i => i.Operand).OfType<TypeReference>())
-                            Register(type, null);
+                        // Registrations by Type arguments: the types loaded by token for this call, the concrete one built
+                        // for the others.
+                        var implementation = tokens.FirstOrDefault(IsConcrete);
+                        foreach (var type in tokens)
+                            Register(type, explicitArguments ? null : implementation);
+                        tokens.Clear();
                     }
                 }
             }
 
-            bool IsConcrete(TypeReference type) { var definition = Resolve(type); return definition != null && !definition.IsInterface && !definition.IsAbstract; }
-            TypeDefinition Resolve(TypeReference type) { try { return type.Resolve(); } catch (AssemblyResolutionException) { return null; } }
+            bool IsConcrete(TypeReference type) { var definition = ResolveType(type); return definition != null && !definition.IsInterface && !definition.IsAbstract; }
+            TypeDefinition ResolveType(TypeReference type) { try { return type.Resolve(); } catch (AssemblyResolutionException) { return null; } }
+            MethodDefinition ResolveMethod(MethodReference method) { try { return method.Resolve(); } catch (AssemblyResolutionException) { return null; } }
 
-            roots.AddRange(own.SelectMany(a => a.MainModule.GetTypes()).Where(t => moduleTypes.Contains(t.FullName)).Select(t => ((TypeReference)t, "module " + t.Name)));
+            roots.AddRange(ownTypes.Where(t => moduleTypes.Contains(t.FullName)).Select(t => ((TypeReference)t, "module " + t.Name)));
             var missing = new List<string>();
             var seen = new HashSet<string>();
             var queue = new Queue<(TypeReference Type, string Path)>(roots);
             while (queue.Count > 0)
             {
                 var (type, path) = queue.Dequeue();
-                var key = type.GetElementType().FullName;
-                if (type.IsArray || type.IsGenericParameter || !seen.Add(key) || !ownNames.Contains(type.Scope.Name.Replace(".dll", "").Replace(".exe", "")))
+                if (IsFactory(type))
+                {
+                    var generic = (GenericInstanceType)type;
+                    if (generic.GenericArguments.Count == 1)
+                        queue.Enqueue((generic.GenericArguments[0], path));
+                    else if (seen.Add(type.FullName) && !registered.ContainsKey(type.FullName) && generic.GenericArguments.Any(IsOwn))
+                        missing.Add(type.FullName + " (" + path + ")");
+                    continue;
+                }
+
+                var key = Key(type);
+                if (type.IsArray || type.IsGenericParameter || !seen.Add(key) || !IsOwn(type))
                     continue;
                 if (registered.TryGetValue(key, out var implementations))
                 {
-                    foreach (var implementation in implementations.Where(i => i.GetElementType().FullName != key)) queue.Enqueue((implementation, path + " > " + implementation.Name));
-                    if (implementations.All(i => i.GetElementType().FullName != key)) continue;
+                    foreach (var implementation in implementations.Where(i => Key(i) != key)) queue.Enqueue((implementation, path + " > " + implementation.Name));
+                    if (implementations.All(i => Key(i) != key)) continue;
                 }
 
-                var definition = Resolve(type);
+                var definition = ResolveType(type);
                 if (definition == null) continue;
                 if (definition.IsInterface || definition.IsAbstract)
                 {
@@ -123,7 +183,7 @@ namespace Framework.Tests
             }
 
             Assert.True(roots.Count > 50, "roots: " + roots.Count);
-            Assert.Empty(missing);
+            Assert.True(missing.Count == 0, string.Join(Environment.NewLine, missing));
         }
 
         private static System.Collections.Generic.IList<OwsModuleInfo> ClientModules()
