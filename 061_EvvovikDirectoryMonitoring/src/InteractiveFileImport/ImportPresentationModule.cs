@@ -3,6 +3,8 @@ using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
 using Evvovik.Business.Import.Contracts;
+using Evvovik.DirectoryMonitoring.Configuration;
+using Evvovik.DirectoryMonitoring.Monitoring;
 using Evvovik.DirectoryMonitoring.InteractiveFileImport.Contracts;
 
 namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
@@ -27,6 +29,9 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
             // Registered as a singleton so the selection model is shared by every file selection
             // view.
             container.RegisterSingletonInstance<ISelectFilesModel, SelectFilesModel>();
+            // One registrar of the monitored folders: the settings page re-registers what the start registered.
+            container.RegisterSingletonInstance<DirectoryMonitorDeviceRegistrar>();
+            container.RegisterSingletonInstance<DirectoryMonitoringConfigurationModel>();
         }
 
         public override void OnPostInitialization(IOwsContainer container)
