@@ -1,3 +1,4 @@
+using Evvovik.SidexisXGStub.RenbeDex;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
@@ -40,6 +41,8 @@ namespace Evvovik.Exposure.Client
             container.RegisterSingletonInstance<ExposureModel>();
             container.RegisterSingletonInstance<ViewsetEditorAdapter>();
             container.RegisterSingletonInstance<SettingsAdapter>();
+            // One record of the running legacy plugin, which every program view reads.
+            container.RegisterSingletonInstance<RenbeDexPluginHandling>();
             // Registered as a singleton, so OnStartUp registers shortcuts on one adapter.
             container.RegisterSingletonInstance<ExposureCommandAdapter, ExposureCommandAdapter>();
             // Registered without the singleton call, so the order processor is registered
