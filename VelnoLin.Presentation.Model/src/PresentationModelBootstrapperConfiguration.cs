@@ -1,7 +1,6 @@
 using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Presentation.Model.Contracts.IDataTypes;
-using VelnoLin.Presentation.Model.Contracts.MediaFrame;
 using VelnoLin.Presentation.Model.MediaFrame;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 
@@ -9,7 +8,7 @@ namespace VelnoLin.Presentation.Model
 {
     /// <summary>
     /// Registers what the media frame view models of this assembly are made with: each view model
-    /// gets its own volume (and mesh) adapter; and the one factory that makes the view model of a frame.
+    /// gets its own volume (and mesh) adapter.
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Shell)]
     public class PresentationModelBootstrapperConfiguration : OwsBootstrapperConfigurationBase
@@ -18,7 +17,6 @@ namespace VelnoLin.Presentation.Model
         {
             container.Register<IVolumeModelAdapter, VolumeModelAdapter>();
             container.Register<IMeshModelAdapter, MeshModelAdapter>();
-            container.RegisterSingletonInstance<IMediaFrameViewModelFactory>(new MediaFrameViewModelFactory(container));
         }
     }
 }
