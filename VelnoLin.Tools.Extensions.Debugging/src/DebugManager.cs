@@ -13,6 +13,17 @@ namespace VelnoLin.Tools.Extensions.Debugging
     {
         private readonly List<Entry> _entries = new List<Entry>();
 
+        public DebugManager()
+        {
+            Current = this;
+        }
+
+        /// <summary>
+        /// The debug manager created last (the application's singleton); instances register with it through
+        /// <see cref="DebugExtensions.RegisterForDebug"/>.
+        /// </summary>
+        public static DebugManager Current { get; private set; }
+
         public void Register(object instance, string name, bool mustBeDestroyedWhenPatientIsRegistered)
         {
             if (instance == null)

@@ -5,7 +5,6 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Debugging;
 using VelnoLin.Tools.Types;
-using Evvovik.Business.VolumeAdjustment.Cephalogram;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 
 namespace Evvovik.Business.VolumeAdjustment

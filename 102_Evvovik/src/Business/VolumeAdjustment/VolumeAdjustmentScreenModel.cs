@@ -11,8 +11,6 @@ using VelnoLin.Tools.Callbacks;
 using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Extensions.Debugging;
 using VelnoLin.Tools.Types;
-using VelnoLin.Presentation.Scenes3D.Contracts;
-using Evvovik.Business.VolumeAdjustment.Utilities;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using VelnoLin.Business.Model.Contracts.Configuration;

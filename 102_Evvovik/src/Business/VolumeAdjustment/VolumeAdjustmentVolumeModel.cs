@@ -13,7 +13,7 @@ namespace Evvovik.Business.VolumeAdjustment
     public class VolumeAdjustmentVolumeModel : EvvovikVolumeModel
     {
         private PanoramaRegion _effectivePanoramaCurve;
-        private Pose3D _effectivePatientPose;
+        private Pose3D? _effectivePatientPose;
 
         public VolumeAdjustmentVolumeModel(IVolumeModel volume): base(volume)
         {
@@ -35,7 +35,7 @@ namespace Evvovik.Business.VolumeAdjustment
             }
         }
 
-        public override Pose3D PatientPoseRelativeToDevice
+        public override Pose3D? PatientPoseRelativeToDevice
         {
             get => _effectivePatientPose;
             set

@@ -19,14 +19,11 @@ using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Extensions.Debugging;
 using VelnoLin.Tools.Extensions;
-using VelnoLin.Tools.IO;
 using VelnoLin.Tools.TypeMapping;
 using VelnoLin.Utils;
 using Evvovik.Quatato.Utilities;
-using Evvovik.Business.Quatato.VisualizationManagement.Contracts.Events;
 using Evvovik.Business.VolumeAdjustment;
 using Evvovik.Sidexis.Business.Common.Tools;
-using Evvovik.Sidexis.Business.Common.VisualProcessing;
 
 namespace Evvovik.Presentation.VolumeAdjustment
 {

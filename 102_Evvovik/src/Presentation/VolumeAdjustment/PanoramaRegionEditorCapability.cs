@@ -46,6 +46,23 @@ namespace Evvovik.Presentation.VolumeAdjustment
     /// </summary>
     private readonly Guid                                     _id = new Guid("{FAB89FE4-6B44-4ee0-AEC6-2F2CF21C70D6}");
 
+    public PanoramaRegionEditorCapability(ILayoutManager layoutManager, IOwsEventAggregator eventAggregator,
+                                          VolumeAdjustmentScreenModelFactory volumeAdjustmentScreenModelFactory,
+                                          ISplineComputationFactory splineComputationFactory, ILoggerService loggerService,
+                                          IHelpManager helpManager, INotifyPropertyChangedListener changeListener,
+                                          IMediaFrameViewModelFactory mediaFrameViewModelFactory)
+    {
+      _layoutManager                      = layoutManager;
+      _eventAggregator                    = eventAggregator;
+      _volumeAdjustmentScreenModelFactory = volumeAdjustmentScreenModelFactory;
+      _splineComputationFactory           = splineComputationFactory;
+      _loggerService                      = loggerService;
+      _helpManager                        = helpManager;
+      _changeListener                     = changeListener;
+      _mediaFrameViewModelFactory         = mediaFrameViewModelFactory;
+      _eventAggregator.GetEvent<PatientRegistrationChangedEvent>().Subscribe(EventAggregatorOnEvent, OwsThreadOption.UIThread);
+    }
+
     public Guid Id
     {
       get { return _id; }
@@ -55,6 +72,8 @@ namespace Evvovik.Presentation.VolumeAdjustment
     {
       get { return Resources.Description; }
     }
+
+    public bool IsUsedAsTool { get; set; }
 
     public bool CanExecute(IVolumeModel inputValue)
     {

@@ -3,10 +3,7 @@ using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Debugging;
 using VelnoLin.Tools.Types;
-using Evvovik.Quatato.Visualization.CommonCs.Contracts;
 using Evvovik.Business.VolumeAdjustment;
-using Evvovik.Sidexis.Business.Common.Contracts.Logging;
-using Evvovik.Sidexis.Business.Common.Contracts.Theme;
 using System.Windows;
 using System.Windows.Input;
 

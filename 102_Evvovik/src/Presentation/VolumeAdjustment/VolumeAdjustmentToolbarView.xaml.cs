@@ -1,6 +1,5 @@
 using System;
 using VelnoLin.Presentation.Common.Contracts;
-using VelnoLin.Presentation.Common.Contracts.Azm;
 using VelnoLin.Presentation.Model.Contracts;
 using VelnoLin.Shell.Layout;
 using VelnoLin.Business.Model.Contracts.Configuration;

@@ -10,12 +10,15 @@ using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Fundamentals.UI.Controls;
 using VelnoLin.Resources.Properties;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Shell.Contracts.Dialog;
 using VelnoLin.Shell.Widgets.CommandWidgets;
+using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Callbacks;
 using VelnoLin.Tools.Types;
 using Evvovik.Sidexis.Business.Common.Contracts.Capabilities;
+using Evvovik.Sidexis.Business.Common.Contracts.Widgets;
 
 #endregion
 
@@ -23,6 +26,19 @@ namespace Evvovik.Business.VolumeAdjustment.Widgets
 {
     public partial class OpenPanoramaRegionEditorCommandWidget : CommandWidgetModelBase<IMediaFrameModel>
     {
+        private readonly IPanoramaRegionEditorCapability _panoramaRegionEditorCapability;
+        private readonly ILogger _logger;
+        private readonly ILocker _locker;
+        private readonly IDialogService _dialogService;
+
+        public OpenPanoramaRegionEditorCommandWidget(IPanoramaRegionEditorCapability panoramaRegionEditorCapability, WidgetCategoryModel category, ILoggerService loggerService, ILocker locker, IDialogService dialogService) : base(SidexisWidgetIds.OpenPanoramaRegionEditor, category)
+        {
+            _panoramaRegionEditorCapability = panoramaRegionEditorCapability;
+            _logger = loggerService.GetLogger(GetType());
+            _locker = locker;
+            _dialogService = dialogService;
+        }
+
         public override bool IsReadyForContext(IMediaFrameModel context)
         {
             return base.IsReadyForContext(context) && context is IMediaFrameVolProjection;
