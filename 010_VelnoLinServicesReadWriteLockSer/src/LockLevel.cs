@@ -49,6 +49,16 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         /// Name of <see cref="Read"/> used by some callers (a lock that marks an object as in use by its owner, e.g. a
         /// finding being edited, with the lock type telling what for; read locks of others on it stay possible).
         /// </summary>
-        Associated = Read
+        Associated = Read,
+
+        /// <summary>
+        /// Name of <see cref="Write"/> used by some callers (a write lock).
+        /// </summary>
+        WriteLock = Write,
+
+        /// <summary>
+        /// Name of <see cref="Write"/> used by some callers (the write lock held while a medium is saved).
+        /// </summary>
+        Save = Write
     }
 }

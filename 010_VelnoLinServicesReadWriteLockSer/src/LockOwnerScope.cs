@@ -24,6 +24,9 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         Machine = Others,
 
         /// <summary>Name of <see cref="Others"/> used by some callers (locks held by other user sessions).</summary>
-        UserSession = Others
+        UserSession = Others,
+
+        /// <summary>Name of <see cref="Others"/> used by some callers (locks held by any other owner).</summary>
+        AnyOther = Others
     }
 }

@@ -16,5 +16,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.BaseTypes
         /// Length of the sampled spline (panorama curve) in volume units.
         /// </summary>
         double Length { get; }
+
+        /// <summary>The samples along the curve, first to last control point.</summary>
+        IList<Point3D> SampledPoints { get; }
+
+        /// <summary>The unit normals of the curve at the samples, in the axial plane.</summary>
+        IList<Vector3D> SampledNormals { get; }
     }
 }

@@ -1,3 +1,4 @@
+using System.Threading;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 
 namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame
@@ -7,5 +8,12 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaFrame
     /// </summary>
     public interface IMediaFrameVolThickSliceModel : IMediaFrameVolSliceProjection
     {
+        /// <summary>
+        /// The token the asynchronous renders of this frame watch; <see cref="CancelAsynchronousRendering"/> cancels it.
+        /// </summary>
+        CancellationToken AsynchronousRenderingToken { get; }
+
+        /// <summary>Cancels the asynchronous renders of this frame that are running; later renders run again.</summary>
+        void CancelAsynchronousRendering();
     }
 }

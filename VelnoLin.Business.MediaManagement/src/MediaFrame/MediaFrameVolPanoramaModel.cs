@@ -24,6 +24,7 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
     {
         private PanoramaRegion _defaultPanoramaRegion;
         private PanoramaRegion _panoramaRegion;
+        private bool _fitExtentToVolume = true;
 
         public MediaFrameVolPanoramaModel(MediaFrameBaseDIArgs diArgs)
             : base(diArgs, new SplineRoiFocusPoint())
@@ -68,7 +69,20 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
             }
         }
 
-        /// <summary>The unrolled slab: the curve's length by the region's height.</summary>
+        public bool FitExtentToVolume
+        {
+            get { return _fitExtentToVolume; }
+            set
+            {
+                if (CompareSetRaiseProperty(ref _fitExtentToVolume, value))
+                    RaiseViewChanged();
+            }
+        }
+
+        /// <summary>
+        /// The unrolled slab: the curve's length by the region's height (cut to the volume's height
+        /// when <see cref="FitExtentToVolume"/> is set).
+        /// </summary>
         public override Size ContentSize
         {
             get
@@ -77,7 +91,11 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
                 if (roi == null)
                     return new Size(0, 0);
 
-                return new Size(roi.Spline.Length, roi.Height);
+                var height = roi.Height;
+                if (FitExtentToVolume && Volume != null && !Volume.Extent.IsEmpty)
+                    height = Math.Min(height, Volume.Extent.SizeZ);
+
+                return new Size(roi.Spline.Length, height);
             }
         }
 

@@ -1,3 +1,4 @@
+using System.Threading;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.MediaFrame.Base;
@@ -14,6 +15,7 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
         private static readonly RangeWithDefault<double> DefaultThicknessRange = RangeWithDefault.Of(0.0, 500.0, 10.0);
 
         private double _thickness;
+        private CancellationTokenSource _asynchronousRendering = new CancellationTokenSource();
 
         public MediaFrameVolThickSliceModel(MediaFrameBaseDIArgs diArgs)
             : base(diArgs)
@@ -31,5 +33,15 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
         }
 
         public virtual RangeWithDefault<double> ThicknessRange => DefaultThicknessRange;
+
+        public CancellationToken AsynchronousRenderingToken => _asynchronousRendering.Token;
+
+        public void CancelAsynchronousRendering()
+        {
+            // The renders running now watch the old token; the next renders get a fresh one.
+            var running = Interlocked.Exchange(ref _asynchronousRendering, new CancellationTokenSource());
+            running.Cancel();
+            running.Dispose();
+        }
     }
 }

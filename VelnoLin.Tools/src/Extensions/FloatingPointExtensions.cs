@@ -20,5 +20,11 @@ namespace VelnoLin.Tools.Extensions
             double difference = Math.Abs(value - other);
             return difference <= epsilon || difference <= epsilon * Math.Max(Math.Abs(value), Math.Abs(other));
         }
+
+        /// <summary>True if both components of the two vectors are almost equal (see <see cref="AlmostEqual(double, double, double)"/>).</summary>
+        public static bool AlmostEqual(this System.Windows.Vector value, System.Windows.Vector other, double epsilon)
+        {
+            return AlmostEqual(value.X, other.X, epsilon) && AlmostEqual(value.Y, other.Y, epsilon);
+        }
     }
 }

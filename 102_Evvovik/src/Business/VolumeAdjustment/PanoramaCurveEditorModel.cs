@@ -25,7 +25,7 @@ namespace Evvovik.Business.VolumeAdjustment
 
             MediaFramePanoramaModel = mediaFrameFactory.CreatePanoramaFrame(volume);
             MediaFramePanoramaModel.FitExtentToVolume = false;
-            MediaFrameVolumeAxialModel = mediaFrameFactory.CreatePlanarFrame(volume, MFTypePlanar.PlanarSliceAxial);
+            MediaFrameVolumeAxialModel = mediaFrameFactory.CreatePlanarFrame(volume, MFTypes.PlanarSliceAxial);
             MediaFrameVolumeAxialModel.Title = volume.Name + ", " + Resources.Axial;
 
             var configs = configuration.LoadGlobalConfigurationFor<PancurveConfigurations>();
@@ -89,7 +89,7 @@ namespace Evvovik.Business.VolumeAdjustment
 
             // Only the height of the focus point is kept from before the swap; its X and Y come
             // from the focus point as it stands under the new curve.
-            MediaFramePanoramaModel.SetRoiPosition(new Point3D(newPosition.X, newPosition.Y, oldPosition.Z));
+            ((IMediaFrameModelSplineRoiFocusPoint)MediaFramePanoramaModel).SetSplineRoiPosition(new Point3D(newPosition.X, newPosition.Y, oldPosition.Z));
 
         }
 

@@ -94,7 +94,7 @@ namespace Evvovik.Business.VolumeAdjustment
         /// <param name="highPerformanceMode">Indicator to display all image media realtime</param>
         public TiltHeadModel(ISidexisMediaFrameFactory mediaFrameFactory, VolumeAdjustmentVolumeModel volume, bool highPerformanceMode)
         {
-            _tiltCorrection = volume.PatientPoseRelativeToDevice;
+            _tiltCorrection = (Pose3D)volume.PatientPoseRelativeToDevice;
             // Snapshot used by IsModified to compare the current tilt against the starting value.
             _startTiltCorrection = _tiltCorrection;
             _volume = volume;

@@ -9,6 +9,7 @@ using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Callbacks;
 using VelnoLin.Tools.Context;
+using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Debugging;
 using VelnoLin.Tools.Types;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;

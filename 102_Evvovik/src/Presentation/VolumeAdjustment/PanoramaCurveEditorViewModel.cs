@@ -10,15 +10,19 @@ using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
+using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Business.PatientManagement.Contracts.Events;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Presentation.Common;
+using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Extensions.Debugging;
 using VelnoLin.Tools.Extensions;
+using VelnoLin.Tools.Extensions.Events;
+using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.TypeMapping;
 using VelnoLin.Utils;
 using Evvovik.Quatato.Utilities;
@@ -47,6 +51,60 @@ namespace Evvovik.Presentation.VolumeAdjustment
 		private bool _isModified;
 
 		#endregion Member Variables
+
+		#region Constructor
+
+		public PanoramaCurveEditorViewModel(PanoramaCurveEditorModel model, ISplineComputationFactory splineComputationFactory,
+											ILoggerService loggerService, IMediaFrameViewModelFactory mediaFrameViewModelFactory,
+											IOwsEventAggregator eventAggregator, INotifyPropertyChangedListener changeListener)
+		{
+			PanoramaCurveNames = new ObservableCollection<CurvePreSetting>();
+			_changeListener = changeListener;
+
+			// When the patient registration changes, the control points are dropped.
+			eventAggregator.GetEvent<PatientRegistrationChangedEvent>().Subscribe(OnPatientRegistrationChanged, OwsThreadOption.UIThread);
+			_splineComputationFactory = splineComputationFactory;
+			_loggerService = loggerService;
+			PreviewCommand = new OwsUICommand(HandlePreviewCommand);
+
+			PanoramaViewModel = (IMediaFrameVolPanoramaViewModel)mediaFrameViewModelFactory.CreateViewModel(model.MediaFramePanoramaModel);
+			AxialSliceViewModel = (IMediaFrameViewModelVolSliceProjection)mediaFrameViewModelFactory.CreateViewModel(model.MediaFrameVolumeAxialModel);
+
+			WorldToFrame = d => new Point(d.X, d.Y);
+
+			if (!DesignTime.IsInDesignMode)
+			{
+				this.RegisterForDebug(string.Empty);
+			}
+
+			_model = model;
+
+			foreach (var curveName in _model.PanoramaCurveNames)
+			{
+				// A preset's size comes from its name; "Wide" is checked last.
+				var size = "Small";
+				if (curveName.Contains("Medium"))
+				{
+					size = "Medium";
+				}
+				if (curveName.Contains("Wide"))
+				{
+					size = "Wide";
+				}
+
+				PanoramaCurveNames.Add(new CurvePreSetting(curveName, size));
+			}
+
+			// To calculate pixel dimensions.
+			changeListener.Attach(_model.MediaFrameVolumeAxialModel, m => m.Width, CalculateData);
+			changeListener.Attach(_model.MediaFrameVolumeAxialModel, m => m.Height, CalculateData);
+
+			_mapper = new TypeMapper();
+
+			InitViewModels();
+		}
+
+		#endregion Constructor
 
 		#region Properties
 
@@ -92,7 +150,7 @@ namespace Evvovik.Presentation.VolumeAdjustment
 			get => PanoramaViewModel.Model.Volume.PanoramaCurve.Thickness;
 			set
 			{
-				if (PanoramaViewModel.Model.Volume.PanoramaCurve.Thickness.AlmostEqual(value))
+				if (QuatatoFloatingPointExtensions.AlmostEqual(PanoramaViewModel.Model.Volume.PanoramaCurve.Thickness, value))
 				{
 					return;
 				}
@@ -340,8 +398,8 @@ namespace Evvovik.Presentation.VolumeAdjustment
 
 		private void InitViewModels()
 		{
-			PanoramaViewModel.Model = _model.MediaFramePanoramaModel;
-			AxialSliceViewModel.Model = _model.MediaFrameVolumeAxialModel;
+			((IMediaFrameViewModel)PanoramaViewModel).Model = _model.MediaFramePanoramaModel;
+			((IMediaFrameViewModel)AxialSliceViewModel).Model = _model.MediaFrameVolumeAxialModel;
 
 			_mediaFrameSynchronizer = new PropertySynchronizer<IMediaFrameModel>(_loggerService);
 			var syncProps = _mediaFrameSynchronizer;
@@ -349,7 +407,7 @@ namespace Evvovik.Presentation.VolumeAdjustment
 			_mediaFrameSynchronizer.Add(PanoramaViewModel.Model);
 			_mediaFrameSynchronizer.Add(AxialSliceViewModel.Model);
 
-			_mapper.DefineMap<IMediaFrameBoxRoiFocusPoint, IMediaFrameSplineRoiFocusPoint>().Action((src, dest) =>
+			_mapper.DefineMap<IMediaFrameModelBoxRoiFocusPoint, IMediaFrameModelSplineRoiFocusPoint>().Action((src, dest) =>
 				{
 					// Going from box to spline focus, only Z comes from the source. X and Y keep
 					// the spline's current ROI position, so the slice height is shared but the
@@ -358,10 +416,10 @@ namespace Evvovik.Presentation.VolumeAdjustment
 					realPos.X = dest.FocusPoint.RoiPosition.X;
 					realPos.Y = dest.FocusPoint.RoiPosition.Y;
 					realPos.Z = src.FocusPoint.RoiPosition.Z;
-					dest.SetRoiPosition(realPos);
+					dest.SetSplineRoiPosition(realPos);
 				});
 
-			_mapper.DefineMap<IMediaFrameSplineRoiFocusPoint, IMediaFrameBoxRoiFocusPoint>().Action((src, dest) =>
+			_mapper.DefineMap<IMediaFrameModelSplineRoiFocusPoint, IMediaFrameModelBoxRoiFocusPoint>().Action((src, dest) =>
 				{
 					dest.SetPosition(src.FocusPoint.Position);
 				});
@@ -408,7 +466,7 @@ namespace Evvovik.Presentation.VolumeAdjustment
 
 			var newRoiPosition = PanoramaViewModel.FocusPoint.RoiPosition;
 
-			PanoramaViewModel.Model.SetRoiPosition(new Point3D(newRoiPosition.X, newRoiPosition.Y, curRoiPosition.Z));
+			((IMediaFrameModelSplineRoiFocusPoint)PanoramaViewModel.Model).SetSplineRoiPosition(new Point3D(newRoiPosition.X, newRoiPosition.Y, curRoiPosition.Z));
 		}
 	}
 }

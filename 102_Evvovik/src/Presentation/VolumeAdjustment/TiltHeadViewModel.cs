@@ -123,7 +123,7 @@ namespace Evvovik.Presentation.VolumeAdjustment
         private static IMediaFrameVolThickSliceViewModel CreateMediaFrameVolThickSliceViewModel(object mediaFrameViewModelFactory, object model)
         {
             var result = ((IMediaFrameViewModelFactory)mediaFrameViewModelFactory).CreateViewModel<IMediaFrameVolThickSliceViewModel>();
-            ((IMediaFrameViewModelVolSliceProjection)result).Model = (IMediaFrameVolSliceProjection)model;
+            ((IMediaFrameViewModel)result).Model = (IMediaFrameVolSliceProjection)model;
             return result;
         }
 

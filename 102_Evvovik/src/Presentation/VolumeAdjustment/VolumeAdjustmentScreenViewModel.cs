@@ -1,7 +1,12 @@
+using System;
+using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Presentation.Common;
+using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Debugging;
+using VelnoLin.Tools.Extensions.Events;
+using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Types;
 using Evvovik.Business.VolumeAdjustment;
 using System.Windows;
@@ -30,6 +35,23 @@ namespace Evvovik.Presentation.VolumeAdjustment
         #endregion
 
         #region Constructors
+
+        public VolumeAdjustmentScreenViewModel(PanoramaCurveEditorViewModel panoramaCurveEditorViewModel, TiltHeadViewModel tiltHeadViewModel, IOwsEventAggregator eventAggregator)
+        {
+            _panoramaCurveEditorViewModel = panoramaCurveEditorViewModel;
+            _tiltHeadViewModel = tiltHeadViewModel;
+            _confirmCommand = new OwsUICommand((Action<object>)ExecuteConfirmCommand);
+            _cancelCommand = new OwsUICommand((Action<object>)ExecuteCancelCommand);
+            // A change of the registered patient ends the adjustment as a cancel, so the layout and
+            // the workflow are given back.
+            eventAggregator.GetEvent<PatientRegistrationChangedEvent>().Subscribe(_ => ExecuteCancelCommand(), OwsThreadOption.UIThread);
+
+            if (!DesignTime.IsInDesignMode)
+            {
+                this.RegisterForDebug(string.Empty, true);
+            }
+        }
+
         #endregion
 
         #region Properties

@@ -1,7 +1,9 @@
 // Stand-in for the viewport scene base of the 3D scene views: the real views render the frame's
 // content in a WPF Viewport3D with the platform's renderer. This one shows a plain (empty)
 // Viewport3D and keeps the frame's view model in step with the view: its size, and the mouse
-// input it hands to the frame's interactors.
+// input it hands to the frame's interactors. Its "rendering" is the layout pass of the viewport:
+// FinishedRendering is raised after each one.
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -22,7 +24,11 @@ namespace VelnoLin.Presentation.Scenes3D.ViewportScenes.Base
             Content = Viewport;
             Focusable = true;
             SizeChanged += OnSizeChanged;
+            Viewport.LayoutUpdated += (sender, e) => FinishedRendering?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>Raised after the scene was drawn anew.</summary>
+        public event EventHandler FinishedRendering;
 
         /// <summary>The viewport the scene is shown in.</summary>
         public Viewport3D Viewport { get; }

@@ -9,6 +9,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Fundamentals.UI.Controls;
+using OptionsControl = VelnoLin.Fundamentals.UI.Controls.OptionsControl;
 using VelnoLin.Resources.Properties;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Shell.Contracts.Dialog;
