@@ -4,6 +4,7 @@ using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
+using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Business.PatientManagement.Contracts.Events;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
@@ -12,6 +13,7 @@ using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools.Callbacks;
 using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Extensions;
+using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Types;
@@ -46,6 +48,23 @@ namespace Evvovik.Presentation.VolumeAdjustment
     /// </summary>
     private readonly Guid                                     _id = new Guid("{FAB89FE4-6B44-4ee0-AEC6-2F2CF21C70D6}");
 
+    public PanoramaRegionEditorCapability(ILayoutManager layoutManager, IOwsEventAggregator eventAggregator,
+                                          VolumeAdjustmentScreenModelFactory volumeAdjustmentScreenModelFactory,
+                                          ISplineComputationFactory splineComputationFactory, ILoggerService loggerService,
+                                          IHelpManager helpManager, INotifyPropertyChangedListener changeListener,
+                                          IMediaFrameViewModelFactory mediaFrameViewModelFactory)
+    {
+      _layoutManager                      = layoutManager;
+      _eventAggregator                    = eventAggregator;
+      _volumeAdjustmentScreenModelFactory = volumeAdjustmentScreenModelFactory;
+      _splineComputationFactory           = splineComputationFactory;
+      _loggerService                      = loggerService;
+      _helpManager                        = helpManager;
+      _changeListener                     = changeListener;
+      _mediaFrameViewModelFactory         = mediaFrameViewModelFactory;
+      _eventAggregator.GetEvent<PatientRegistrationChangedEvent>().Subscribe(EventAggregatorOnEvent, OwsThreadOption.UIThread);
+    }
+
     public Guid Id
     {
       get { return _id; }
@@ -55,6 +74,8 @@ namespace Evvovik.Presentation.VolumeAdjustment
     {
       get { return Resources.Description; }
     }
+
+    public bool IsUsedAsTool { get; set; }
 
     public bool CanExecute(IVolumeModel inputValue)
     {
