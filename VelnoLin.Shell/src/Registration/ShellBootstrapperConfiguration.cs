@@ -30,11 +30,6 @@ namespace VelnoLin.Shell.Registration
             container.RegisterSingletonInstance<IUserInputController, UserInputController>();
             container.RegisterSingletonInstance<IAboutDialogRegistrar, AboutDialogRegistrar>();
 
-            // One tools area: what modules register is what the tools area controller lists.
-            var toolsArea = new ToolsAreaRepository();
-            container.RegisterSingletonInstance<IToolsAreaRegistrar>(toolsArea);
-            container.RegisterSingletonInstance<IToolsAreaRepository>(toolsArea);
-
             // Built by factory so that their optional constructor arguments keep their defaults (the system's
             // handler for help items, the default OK text, the default workspace regions) instead of being asked
             // of the container.
@@ -44,6 +39,10 @@ namespace VelnoLin.Shell.Registration
                 config.Register<IDialogService>(() => new DialogService()).Singleton();
                 config.Register<ILayoutManager>(() => new LayoutManager(container, container.Resolve<IOwsEventAggregator>(), container.Resolve<IHelpManager>()))
                     .Singleton();
+
+                // One tools area: what modules register is what the tools area controller lists.
+                config.Register<IToolsAreaRegistrar>(() => new ToolsAreaRepository()).Singleton();
+                config.Register<IToolsAreaRepository>(() => (IToolsAreaRepository)container.Resolve<IToolsAreaRegistrar>()).Singleton();
             });
         }
     }
