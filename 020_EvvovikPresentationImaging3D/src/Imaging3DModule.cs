@@ -34,7 +34,7 @@ using UIResources = Evvovik.Sidexis.Common.Resources.Properties.UIResources;
 /// The module loads only after its listed dependencies. The high load order places it late among
 /// modules.
 /// </summary>
-[OwsModule(ModuleName = "Presentation.Imaging3D", DependsOn = ["Business.Filters", "Presentation.Sidexis3GApp"], LoadOrder = 100000, IsLegacy = false)]
+[OwsModule(ModuleName = "Presentation.Imaging3D", DependsOn = ["Evvovik.Filters", "Presentation.Sidexis3GApp"], LoadOrder = 100000, IsLegacy = false)]
 public class Imaging3DModule : OwsModuleBase
 {
     private readonly Uri _moduleResourceUri = new Uri("pack://application:,,,/Evvovik.Presentation.Imaging3DModule;component/Resources/ModuleResourceDictionary.xaml");

@@ -19,7 +19,7 @@ namespace Evvovik.PatientManagement
   /// <summary>
   /// Module entry point for the patient management.
   /// </summary>
-  [OwsModule(ModuleName = "Evvovik.PatientManagement", DependsOn = new string[] { "Sidexis3GApp", "Evvovik.Exposure.Client", "Evvovik.MediaDisplay", "MediaManagement" }, LoadOrder = 5, IsLegacy = false)]
+  [OwsModule(ModuleName = "Evvovik.PatientManagement", DependsOn = new string[] { "Business.Sidexis3GApp", "Evvovik.Exposure.Client", "Evvovik.MediaDisplay", "Business.MediaManagement" }, LoadOrder = 5, IsLegacy = false)]
   public class PatientManagementModule : OwsModuleBase
   {
     // Built once per module instance, so every read of ModuleResourceDictionaryUri returns the

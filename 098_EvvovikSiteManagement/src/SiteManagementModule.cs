@@ -11,7 +11,7 @@ using VelnoLin.Tools.Extensions.Modularity.Contracts;
 
 namespace Evvovik.SiteManagement
 {
-    [OwsModule(ModuleName = "Evvovik.SiteManagement", IsLegacy = false, LoadOrder = 10, DependsOn = new[] { "Sidexis3GApp", "SettingsExplorer" })]
+    [OwsModule(ModuleName = "Evvovik.SiteManagement", IsLegacy = false, LoadOrder = 10, DependsOn = new[] { "Business.Sidexis3GApp", "SettingsExplorer" })]
     public class SiteManagementModule : OwsModuleBase
     {
         private ISection _generalSection;

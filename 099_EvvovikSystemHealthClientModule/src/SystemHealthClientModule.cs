@@ -15,7 +15,7 @@ namespace Evvovik.SystemHealth.ClientModule;
 /// Loaded only in the Client role, and only after the module named in DependsOn.
 /// </summary>
 [OwsModule(ModuleName = "Evvovik.SystemHealth.ClientModule", IncludeInRoles = "Client",
-    DependsOn = new[] { "Sidexis3GApp" })]
+    DependsOn = new[] { "Business.Sidexis3GApp" })]
 public class SystemHealthClientModule : OwsModuleBase
 {
     private SystemHealthWindowScope _systemHealthWindowScope;

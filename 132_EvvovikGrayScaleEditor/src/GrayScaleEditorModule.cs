@@ -20,7 +20,7 @@ namespace Evvovik.GrayScaleEditor
         ModuleName = "GrayScaleEditorModule",
         IsLegacy = false,
         LoadOrder = 100000,
-        DependsOn = new[] { "Sidexis3GApp", "SettingsExplorer" })]
+        DependsOn = new[] { "Business.Sidexis3GApp", "SettingsExplorer" })]
     public sealed class GrayScaleEditorModule : VelnoLin.Tools.Extensions.Modularity.OwsModuleBase
     {
         #region Constructors

@@ -10,10 +10,10 @@ namespace Evvovik.RawDataEraser.Client
 {
 
     /// <summary>
-    /// Loads only in the client role and after the module named Sidexis3GApp, whose services this
+    /// Loads only in the client role and after the module named Business.Sidexis3GApp, whose services this
     /// module relies on.
     /// </summary>
-    [OwsModule(ModuleName = "Evvovik.RawDataEraser.Client", DependsOn = new[] { "Sidexis3GApp" }, IsLegacy = false, LoadOrder = 100000, IncludeInRoles = "Client")]
+    [OwsModule(ModuleName = "Evvovik.RawDataEraser.Client", DependsOn = new[] { "Business.Sidexis3GApp" }, IsLegacy = false, LoadOrder = 100000, IncludeInRoles = "Client")]
     public class Module : OwsModuleBase
     {
         public override void OnInitialization(IOwsContainer container)

@@ -10,10 +10,10 @@ using Sidexis.ToolsArea.Resources;
 namespace Evvovik.ToolsArea.Client
 {
     /// <summary>
-    /// Loaded after the "Sidexis3GApp" module it depends on; LoadOrder 3 places it among the other
+    /// Loaded after the "Business.Sidexis3GApp" module it depends on; LoadOrder 3 places it among the other
     /// modules at startup.
     /// </summary>
-    [OwsModule(ModuleName = "ToolsArea", DependsOn = new[] { "Sidexis3GApp" }, LoadOrder = 3, IsLegacy = false)]
+    [OwsModule(ModuleName = "ToolsArea", DependsOn = new[] { "Business.Sidexis3GApp" }, LoadOrder = 3, IsLegacy = false)]
     public class ToolsAreaModule : OwsModuleBase
     {
         private readonly Uri _moduleResourceUri;

@@ -12,9 +12,9 @@ using VelnoLin.Tools.Extensions.Modularity;
 namespace Evvovik.TransferFunctionEditor
 {
 	/// <summary>
-	/// Depends on Sidexis3GApp, so the host application module loads before this one.
+	/// Depends on Business.Sidexis3GApp, so the host application module loads before this one.
 	/// </summary>
-	[OwsModule(ModuleName = "TransferFunctionEditorModule", DependsOn = new string[] { "Sidexis3GApp" }, IsLegacy = false, LoadOrder = 100000)]
+	[OwsModule(ModuleName = "TransferFunctionEditorModule", DependsOn = new string[] { "Business.Sidexis3GApp" }, IsLegacy = false, LoadOrder = 100000)]
 	public sealed class TransferFunctionEditorModule : OwsModuleBase
 	{
 		private readonly Uri _moduleResourceDictionaryUri = new Uri("pack://application:,,,/Evvovik.TransferFunctionEditorModule;component/Resources/ModuleResourceDictionary.xaml");

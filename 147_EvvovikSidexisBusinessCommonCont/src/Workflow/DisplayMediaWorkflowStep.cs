@@ -32,7 +32,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
 
   public sealed class DisplayMediaWorkflowStep : IWorkflowStep<DisplayPayload>, IWorkflowStep
   {
-    private const string MEDIA_RELOCATION_CLIENT_MODULE_NAME = "Evvovik.MediaRelocation.Client";
+    private const string MEDIA_RELOCATION_CLIENT_MODULE_NAME = "Business.MediaRelocation.Client";
     private const string VOLUME_ADJUSTMENT_CLIENT_MODULE_NAME = "VolumeAdjustment";
     private readonly IMediaSessionManager _mediaSessionManager;
     private readonly IMediaWorkspaceSelectionStrategies _selectionStrategies;
@@ -110,7 +110,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
         return false;
       // The relocation client is required only in the ServiceProvider role when refreshed media is
       // outsourced. In every other case its absence does not block.
-      if (!this._moduleInitializationService.IsModuleLoaded("Evvovik.MediaRelocation.Client") && RestRoleProvider.Role == OwsRestRole.OwsRestRoles.ServiceProvider && this.GetUpdatedMediaSummaryContainers((IReadOnlyCollection<IMediaSummaryContainer>) displayPayload.MediaToDisplay.ToList<IMediaSummaryContainer>()).Any<IMediaSummaryContainer>((Func<IMediaSummaryContainer, bool>) (mediaSummaryContainer => mediaSummaryContainer.Info.IsOutsourced)))
+      if (!this._moduleInitializationService.IsModuleLoaded(MEDIA_RELOCATION_CLIENT_MODULE_NAME) && RestRoleProvider.Role == OwsRestRole.OwsRestRoles.ServiceProvider && this.GetUpdatedMediaSummaryContainers((IReadOnlyCollection<IMediaSummaryContainer>) displayPayload.MediaToDisplay.ToList<IMediaSummaryContainer>()).Any<IMediaSummaryContainer>((Func<IMediaSummaryContainer, bool>) (mediaSummaryContainer => mediaSummaryContainer.Info.IsOutsourced)))
       {
         this._logger.Debug((object) "CanPerform: MediaRelocationModule is not loaded yet!");
         return false;

@@ -37,8 +37,8 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
 
         private void _moduleLoader_ModuleInitializationReady(object sender, InitializationReadyEventArgs args)
         {
-            // Only the module named exactly "MediaManagement" enables this step.
-            if (args.ModuleName == "MediaManagement")
+            // Only the module named exactly "Business.MediaManagement" enables this step.
+            if (args.ModuleName == "Business.MediaManagement")
             {
                 _moduleLoaded = true;
                 RaiseCanPerformChanged();

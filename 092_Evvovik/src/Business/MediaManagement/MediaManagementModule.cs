@@ -15,7 +15,7 @@ namespace Evvovik.Business.MediaManagement;
 /// </summary>
 [OwsModule(
     ModuleName = "MediaManagement",
-    DependsOn = new[] { "Sidexis3GApp" },
+    DependsOn = new[] { "Business.Sidexis3GApp" },
     IsLegacy = false,
     LoadOrder = 5)]
 public class MediaManagementModule : OwsModuleBase
