@@ -1,10 +1,13 @@
 using System.Windows.Input;
 using Evvovik.SystemHealth.ClientModule.Models;
+using Evvovik.SystemHealth.ClientModule.RestClients;
 using Evvovik.SystemHealth.ClientModule.Views;
 using VelnoLin.Tools.Commands;
 using VelnoLin.Tools.Commands.Contracts;
 using VelnoLin.Tools.Context;
+using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Commands.Contracts;
+using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
@@ -34,6 +37,8 @@ public class SystemHealthClientModule : OwsModuleBase
 
         // Singleton so repeated resolves return the one monitor that shutdown disposes.
         container.RegisterSingletonInstance<ClientSystemHealthMonitor>();
+        // The monitor's client factory: a client over the system health service's own configuration.
+        container.Register<SystemHealthClient>(new OwsInjectionConstructor(SystemHealthClient.GetConfiguration(), typeof(ILoggerService)));
     }
 
     public override void OnStartUp(IOwsContainer container)

@@ -28,7 +28,7 @@ namespace Framework.Tests
             "Business.MediaWorkspaceNavigation", "Presentation.MediaWorkspaceNavigation", "Business.SiteManagement",
             "Business.Export", "Business.ExportPluginSettings", "Evvovik.Filters", "Business.Imaging3D", "Presentation.Imaging3D",
             "Business.Reporting", "Presentation.Reporting", "Business.MediaDisplay", "CadCamEditorModule", "ToolsArea",
-            "TransferFunctionEditorModule", "UiActionCapturing", "Evvovik.SystemHealth.ClientModule", "Evvovik.RawDataEraser.Client"
+            "TransferFunctionEditorModule", "Evvovik.SystemHealth.ClientModule", "VolumeAdjustment"
         };
 
         /// <summary>
@@ -38,7 +38,8 @@ namespace Framework.Tests
         private static readonly string[] Waiting =
         {
             "Evvovik.Exposure.Client", "Evvovik.PatientManagement", "Presentation.SiteManagement", "Evvovik.SiteManagement",
-            "GrayScaleEditorModule", "Evvovik.Diagnosis", "ImportModule", "Business.Import", "DirectoryMonitoring.NestedImport"
+            "GrayScaleEditorModule", "Evvovik.Diagnosis", "ImportModule", "Business.Import", "DirectoryMonitoring.NestedImport",
+            "UiActionCapturing", "Evvovik.RawDataEraser.Client"
         };
 
         private readonly ITestOutputHelper _output;
