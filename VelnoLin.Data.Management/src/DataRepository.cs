@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using NHibernate;
+using NHibernate.Criterion;
+using VelnoLin.Data.Dto.Base;
+using VelnoLin.Data.Management.Contracts;
+using VelnoLin.Tools.Extensions.Query.Contracts;
+
+namespace VelnoLin.Data.Management
+{
+    /// <summary>
+    /// The records of any mapped type over NHibernate. A record with a Guid (DtoStandardBase) is deleted by its
+    /// deletion flag and date, and can be undeleted; others are removed. Within <see cref="InvokeInTransactionContext"/>
+    /// every call of the thread shares one session and transaction.
+    /// </summary>
+    public class DataRepository : IDataRepository
+    {
+        private readonly ISessionFactory _sessionFactory;
+        private readonly ThreadLocal<ISession> _transactionSession = new ThreadLocal<ISession>();
+
+        public DataRepository(ISessionFactory sessionFactory)
+        {
+            _sessionFactory = sessionFactory ?? throw new ArgumentNullException(nameof(sessionFactory));
+        }
+
+        public IList<T> Search<T>(IQueryList queryList) where T : DtoBase
+        {
+            return InSession(session => session.CreateCriteria<T>().ApplyQueryList(queryList).List<T>());
+        }
+
+        public IList<T> Search<T>(IQueryList queryList, int pageSize, int pageIndex) where T : DtoBase
+        {
+            if (pageSize <= 0)
+                throw new ArgumentOutOfRangeException(nameof(pageSize), "A page holds at least one record.");
+            if (pageIndex < 0)
+                throw new ArgumentOutOfRangeException(nameof(pageIndex), "The page index counts from 0.");
+
+            return InSession(session => session.CreateCriteria<T>()
+                .ApplyQueryList(queryList)
+                .AddOrder(Order.Asc(nameof(DtoBase.Key)))
+                .SetFirstResult(pageIndex * pageSize)
+                .SetMaxResults(pageSize)
+                .List<T>());
+        }
+
+        public T Insert<T>(T dto) where T : DtoBase
+        {
+            if (dto == null)
+                throw new ArgumentNullException(nameof(dto));
+            if (dto.Key != 0)
+                throw new ArgumentException($"The record already has the key {dto.Key}.", nameof(dto));
+
+            return Save(dto);
+        }
+
+        public T Save<T>(T dto) where T : DtoBase
+        {
+            if (dto == null)
+                throw new ArgumentNullException(nameof(dto));
+
+            return InTransaction(session => SaveIn(session, dto));
+        }
+
+        public void SaveAll<T>(IEnumerable<T> dtos) where T : DtoBase
+        {
+            if (dtos == null)
+                throw new ArgumentNullException(nameof(dtos));
+
+            InTransaction(session =>
+            {
+                foreach (var dto in dtos)
+                    SaveIn(session, dto);
+                return true;
+            });
+        }
+
+        public void Delete<T>(T dto) where T : DtoBase
+        {
+            if (dto == null)
+                throw new ArgumentNullException(nameof(dto));
+
+            InTransaction(session =>
+            {
+                if (dto is DtoStandardBase standard)
+                {
+                    standard.IsDeleted = true;
+                    standard.DeletionDate = DateTime.Now;
+                    SaveIn(session, dto);
+                }
+                else
+                {
+                    var stored = session.Get<T>(dto.Key);
+                    if (stored != null)
+                        session.Delete(stored);
+                }
+
+                return true;
+            });
+        }
+
+        public void UndeleteDto<T>(Guid guid) where T : DtoBase
+        {
+            InTransaction(session =>
+            {
+                var stored = session.CreateCriteria<T>().Add(Restrictions.Eq(nameof(DtoStandardBase.Guid), guid)).UniqueResult<T>();
+                if (stored is DtoStandardBase standard)
+                {
+                    standard.IsDeleted = false;
+                    standard.DeletionDate = null;
+                }
+
+                return true;
+            });
+        }
+
+        public void InvokeInTransactionContext(Action action)
+        {
+            if (action == null)
+                throw new ArgumentNullException(nameof(action));
+
+            if (_transactionSession.Value != null)
+            {
+                action();
+                return;
+            }
+
+            using (var session = _sessionFactory.OpenSession())
+            using (var transaction = session.BeginTransaction())
+            {
+                _transactionSession.Value = session;
+                try
+                {
+                    action();
+                    session.Flush();
+                    transaction.Commit();
+                }
+                finally
+                {
+                    _transactionSession.Value = null;
+                }
+            }
+        }
+
+        private static T SaveIn<T>(ISession session, T dto) where T : DtoBase
+        {
+            if (dto.Key == 0)
+            {
+                if (dto is DtoStandardBase standard && standard.Guid == Guid.Empty)
+                    standard.Guid = Guid.NewGuid();
+
+                session.Save(dto);
+                return dto;
+            }
+
+            var merged = session.Merge(dto);
+            return merged;
+        }
+
+        private T InSession<T>(Func<ISession, T> read)
+        {
+            if (_transactionSession.Value != null)
+                return read(_transactionSession.Value);
+
+            using (var session = _sessionFactory.OpenSession())
+            {
+                return read(session);
+            }
+        }
+
+        private T InTransaction<T>(Func<ISession, T> write)
+        {
+            if (_transactionSession.Value != null)
+                return write(_transactionSession.Value);
+
+            using (var session = _sessionFactory.OpenSession())
+            using (var transaction = session.BeginTransaction())
+            {
+                var result = write(session);
+                session.Flush();
+                transaction.Commit();
+                return result;
+            }
+        }
+    }
+}

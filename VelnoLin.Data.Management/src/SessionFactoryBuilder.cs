@@ -1,0 +1,39 @@
+using System.IO;
+using FluentNHibernate.Cfg;
+using FluentNHibernate.Cfg.Db;
+using NHibernate;
+using NHibernate.Tool.hbm2ddl;
+
+namespace VelnoLin.Data.Management
+{
+    /// <summary>
+    /// Builds the server's NHibernate session factory: part 071's mappings over the SQLite file in the data folder
+    /// (its schema created when the file is first made), or part 072's over SQL Server.
+    /// </summary>
+    public static class SessionFactoryBuilder
+    {
+        public static ISessionFactory Build(DatabaseSettings settings)
+        {
+            if (settings.UseSqlServer)
+            {
+                return Fluently.Configure()
+                    .Database(MsSqlConfiguration.MsSql2012.ConnectionString(settings.ConnectionString))
+                    .Mappings(m => m.FluentMappings.AddFromAssemblyOf<Mapping.SqlServer.DeviceMapping>())
+                    .BuildSessionFactory();
+            }
+
+            Directory.CreateDirectory(settings.DataFolder);
+            var isNew = !File.Exists(settings.DatabaseFilePath);
+
+            return Fluently.Configure()
+                .Database(SQLiteConfiguration.Standard.UsingFile(settings.DatabaseFilePath).Driver<SqliteDriver>())
+                .Mappings(m => m.FluentMappings.AddFromAssemblyOf<Mapping.SQLite.DeviceMapping>())
+                .ExposeConfiguration(c =>
+                {
+                    if (isNew)
+                        new SchemaExport(c).Create(false, true);
+                })
+                .BuildSessionFactory();
+        }
+    }
+}
