@@ -24,6 +24,11 @@ namespace VelnoLin.Data.Management
 
         protected ISessionFactory SessionFactory { get; }
 
+        /// <summary>Joins what a record refers to with the stored records before the record is stored.</summary>
+        protected virtual void Prepare(ISession session, TDto dto)
+        {
+        }
+
         /// <summary>Loads what a record holds beyond its own columns before the session closes.</summary>
         protected virtual void Load(TDto dto)
         {
@@ -150,6 +155,7 @@ namespace VelnoLin.Data.Management
 
             return Write(session =>
             {
+                Prepare(session, item);
                 var stored = item.Key == 0 ? Insert(session, item) : session.Merge(item);
                 session.Flush();
                 return Loaded(stored);
@@ -163,6 +169,7 @@ namespace VelnoLin.Data.Management
 
             return WriteAsync(async session =>
             {
+                Prepare(session, item);
                 var stored = item.Key == 0 ? Insert(session, item) : await session.MergeAsync(item, cancellationToken).ConfigureAwait(false);
                 await session.FlushAsync(cancellationToken).ConfigureAwait(false);
                 return Loaded(stored);
