@@ -1,0 +1,24 @@
+using NHibernate;
+using VelnoLin.Common.Registration;
+using VelnoLin.Common.Registration.BootstrapperConfigurations;
+using VelnoLin.Data.PatientManagement.Contracts;
+using VelnoLin.Tools.Extensions.Container.Contracts;
+
+namespace VelnoLin.Data.PatientManagement.Registration
+{
+    /// <summary>
+    /// In the service process, which hosts the data services: the patient data services over the server's database.
+    /// </summary>
+    [BootstrapperMapping(ApplicationLayer.Data, RestRole.Service)]
+    public class PatientDataServicesBootstrapperConfiguration : OwsBootstrapperConfigurationBase
+    {
+        public override void ConfigureContainer(IOwsContainer container)
+        {
+            container.Fluent(config =>
+            {
+                config.Register<IPatientDataService>(() => new PatientDataService(container.Resolve<ISessionFactory>())).Singleton();
+                config.Register<IPatientCompactDataService>(() => new PatientCompactDataService(container.Resolve<ISessionFactory>())).Singleton();
+            });
+        }
+    }
+}
