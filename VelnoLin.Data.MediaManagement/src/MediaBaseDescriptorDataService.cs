@@ -57,7 +57,7 @@ namespace VelnoLin.Data.MediaManagement
         /// The stored descriptor that a record refers to: the one of its key, else the one of its logical name, else
         /// the descriptor given, stored now (media and orders name their descriptor by its logical name).
         /// </summary>
-        internal static MediaBaseDescriptorDto Stored(ISession session, MediaBaseDescriptorDto descriptor)
+        public static MediaBaseDescriptorDto Stored(ISession session, MediaBaseDescriptorDto descriptor)
         {
             if (descriptor == null || descriptor.Key != 0)
                 return descriptor;

@@ -5,6 +5,8 @@ using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Data.Management.Contracts;
 using VelnoLin.Data.MediaManagement.Contracts;
 using VelnoLin.Data.Services.Contracts.Viewsets;
+using VelnoLin.Data.Dto;
+using VelnoLin.Data.Services.Contracts.Base;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 
 namespace VelnoLin.Data.MediaManagement.Registration
@@ -25,6 +27,9 @@ namespace VelnoLin.Data.MediaManagement.Registration
                 config.Register<IMediaSessionDataService>(() => new MediaSessionDataService(container.Resolve<ISessionFactory>())).Singleton();
                 config.Register<IMediaFrameDataService>(() => new MediaFrameDataService(container.Resolve<ISessionFactory>())).Singleton();
                 config.Register<IMediaWorkspaceDataService>(() => new MediaWorkspaceDataService(container.Resolve<ISessionFactory>())).Singleton();
+                // The same services for controllers on the data services' base (011), which take the records' CRUD calls.
+                config.Register<IDataServiceBase<MediaFrameDto>>(() => (MediaFrameDataService)container.Resolve<IMediaFrameDataService>()).Singleton();
+                config.Register<IDataServiceBase<MediaWorkspaceDto>>(() => (MediaWorkspaceDataService)container.Resolve<IMediaWorkspaceDataService>()).Singleton();
                 config.Register<IMediaSummaryDataService>(() => new MediaSummaryDataService()).Singleton();
                 config.Register<IViewsetDataService>(() => new ViewsetDataService(container.Resolve<IKeyValueStore>())).Singleton();
                 config.Register<IMediaStorageDataService>(() => new MediaStorageDataService(

@@ -2,6 +2,8 @@ using NHibernate;
 using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Data.PatientManagement.Contracts;
+using VelnoLin.Data.Dto;
+using VelnoLin.Data.Services.Contracts.Base;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 
 namespace VelnoLin.Data.PatientManagement.Registration
@@ -17,6 +19,8 @@ namespace VelnoLin.Data.PatientManagement.Registration
             container.Fluent(config =>
             {
                 config.Register<IPatientDataService>(() => new PatientDataService(container.Resolve<ISessionFactory>())).Singleton();
+                // The same service for a controller on the data services' base (011), which takes the records' CRUD calls.
+                config.Register<IDataServiceBase<PatientDto>>(() => (PatientDataService)container.Resolve<IPatientDataService>()).Singleton();
                 config.Register<IPatientCompactDataService>(() => new PatientCompactDataService(container.Resolve<ISessionFactory>())).Singleton();
             });
         }
