@@ -7,7 +7,7 @@ namespace VelnoLin.Data.Management
     /// <summary>
     /// Where the server keeps its records, from the appSettings of the server's configuration: the SQLite database
     /// file in the server's data folder (the default), or a SQL Server database when "DataServices.Database" says
-    /// "SqlServer" and "DataServices.ConnectionString" names it.
+    /// "SqlServer" and "DataServices.ConnectionString" names it. A relative data folder is taken from the program's folder.
     /// </summary>
     public class DatabaseSettings
     {
@@ -39,7 +39,7 @@ namespace VelnoLin.Data.Management
             };
 
             if (!string.IsNullOrWhiteSpace(settings[DataFolderKey]))
-                result.DataFolder = Environment.ExpandEnvironmentVariables(settings[DataFolderKey]);
+                result.DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Environment.ExpandEnvironmentVariables(settings[DataFolderKey]));
 
             if (result.UseSqlServer && string.IsNullOrWhiteSpace(result.ConnectionString))
                 throw new ConfigurationErrorsException($"The SQL Server database needs the setting '{ConnectionStringKey}'.");
