@@ -90,9 +90,7 @@ namespace VelnoLin.Data.Management
                 }
                 else
                 {
-                    var stored = session.Get<T>(dto.Key);
-                    if (stored != null)
-                        session.Delete(stored);
+                    session.Delete(dto);
                 }
 
                 return true;
