@@ -18,7 +18,14 @@ namespace VelnoLin.Data.Management
             {
                 return Fluently.Configure()
                     .Database(MsSqlConfiguration.MsSql2012.ConnectionString(settings.ConnectionString))
-                    .Mappings(m => m.FluentMappings.AddFromAssemblyOf<Mapping.SqlServer.DeviceMapping>())
+                    .Mappings(m => m.FluentMappings.AddFromAssemblyOf<Mapping.SqlServer.DeviceMapping>()
+                        // The records whose mappings part 072 holds only in another version (or not at all) take part 071's.
+                        .Add<Mapping.SQLite.FindingMapping>()
+                        .Add<Mapping.SQLite.HardwareComponentMapping>()
+                        .Add<Mapping.SQLite.MediaBaseDescriptorMapping>()
+                        .Add<Mapping.SQLite.OwsUserMapping>()
+                        .Add<Mapping.SQLite.QualityCheckMapping>()
+                        .Add<Mapping.SQLite.QualityCheckStandardMapping>())
                     .BuildSessionFactory();
             }
 
