@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using NHibernate;
 using NHibernate.Criterion;
+using NHibernate.Proxy;
 using VelnoLin.Data.Dto.Base;
 using VelnoLin.Data.Services.Contracts.Base;
 
@@ -32,6 +33,15 @@ namespace VelnoLin.Data.Management
         /// <summary>Loads what a record holds beyond its own columns before the session closes.</summary>
         protected virtual void Load(TDto dto)
         {
+        }
+
+        /// <summary>
+        /// The record itself in place of a lazy reference's proxy (loaded now), so that it serializes as the record's type.
+        /// </summary>
+        protected static T Unproxied<T>(T entity)
+            where T : class
+        {
+            return entity is INHibernateProxy proxy ? (T)proxy.HibernateLazyInitializer.GetImplementation() : entity;
         }
 
         protected TDto Loaded(TDto dto)

@@ -33,11 +33,9 @@ namespace VelnoLin.Data.MediaManagement
 
         protected override void Load(MediaBaseDto dto)
         {
+            dto.Descriptor = Unproxied(dto.Descriptor);
             if (dto.Descriptor != null)
-            {
-                NHibernateUtil.Initialize(dto.Descriptor);
                 NHibernateUtil.Initialize(dto.Descriptor.Localizations);
-            }
         }
 
         public void AddDeletionTag(int mediumId) => Tag("id = :id", mediumId, true);

@@ -29,13 +29,13 @@ namespace VelnoLin.Data.OrderManagement
 
         protected override void Load(OrderDto dto)
         {
-            NHibernateUtil.Initialize(dto.OrderMediaType);
+            dto.OrderMediaType = Unproxied(dto.OrderMediaType);
+            dto.IndicatingDoctor = Unproxied(dto.IndicatingDoctor);
+            dto.RadiologyTech = Unproxied(dto.RadiologyTech);
             foreach (var doctor in new[] { dto.IndicatingDoctor, dto.RadiologyTech })
             {
-                if (doctor == null)
-                    continue;
-                NHibernateUtil.Initialize(doctor);
-                NHibernateUtil.Initialize(doctor.Roles);
+                if (doctor != null)
+                    NHibernateUtil.Initialize(doctor.Roles);
             }
         }
 

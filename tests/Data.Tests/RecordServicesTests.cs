@@ -78,8 +78,9 @@ namespace Data.Tests
         public void OrdersShareTheirMediaTypeByLogicalName_AndDeletedOrdersAndFindingsAreFoundOnlyWhenAsked()
         {
             var orders = new OrderDataService(_factory);
+            var doctor = new VelnoLin.Data.UserManagement.UserDataService(_factory).Save(new UserDto { LastName = "Doc" });
             foreach (var deleted in new[] { false, true })
-                orders.Save(new OrderDto { CreationTimeStamp = DateTime.Now, IsDeleted = deleted, OrderMediaType = new MediaBaseDescriptorDto { LogicalName = "XRay2D.Pan" } });
+                orders.Save(new OrderDto { CreationTimeStamp = DateTime.Now, IsDeleted = deleted, IndicatingDoctor = doctor, OrderMediaType = new MediaBaseDescriptorDto { LogicalName = "XRay2D.Pan" } });
             var findings = new FindingDataService(_factory);
             foreach (var deleted in new[] { false, true, false })
                 findings.Save(new FindingDto { PatientId = 4, AssociatedMediaId = 9, IsDeleted = deleted, CreationTimeStamp = DateTime.Now });
@@ -87,6 +88,8 @@ namespace Data.Tests
             var all = orders.SearchOrders(new QueryList(), 10, 0, includeDeleted: true);
             Assert.Equal(2, all.Count);
             Assert.Equal(all[0].OrderMediaType.Key, all[1].OrderMediaType.Key);
+            // The doctor is the record itself, not a lazy proxy, so that it serializes as a UserDto.
+            Assert.Equal(typeof(UserDto), all[0].IndicatingDoctor.GetType());
             Assert.Single(orders.SearchOrders(new QueryList(), 10, 0, includeDeleted: false));
             Assert.Single(findings.GetAllFindingsByPatientId(4, 1, 1, includeDeleted: false));
             Assert.Equal(3, findings.GetAllFindingsByMediaId(9, 10, 0, includeDeleted: true).Count);
