@@ -45,25 +45,11 @@ namespace VelnoLin.Data.MediaManagement.Client
 			AsyncExtensions.CallSynchronous<int>(AddDeletionTagAsync, mediumId, default);
 		}
 
-		/// <summary>
-		/// Fire-and-forget from the caller's view: the response body is not read.
-		/// </summary>
-		public async Task AddDeletionTagAsync(int mediumId, CancellationToken cancellationToken)
-		{
-			var request = new HttpRequestMessage(HttpMethod.Post, $"{_baseAddress}/mediaBaseDataService/addDeletionTag/{mediumId}");
+		public Task AddDeletionTagAsync(int mediumId, CancellationToken cancellationToken)
+			=> AddDeletionTagByMediaIdAsync(mediumId, cancellationToken);
 
-			var response = await _httpClient.SendWithRetryAsync(request, cancellationToken).ConfigureAwait(false);
-		}
-
-		/// <summary>
-		/// Tags every medium of the patient in one request rather than one request per medium.
-		/// </summary>
-		public async Task AddDeletionTagForPatientMediaAsync(int patientId, CancellationToken cancellationToken)
-		{
-			var request = new HttpRequestMessage(HttpMethod.Post, $"{_baseAddress}/mediaBaseDataService/patient/{patientId}/addDeletionTag");
-
-			var response = await _httpClient.SendWithRetryAsync(request, cancellationToken).ConfigureAwait(false);
-		}
+		public Task AddDeletionTagForPatientMediaAsync(int patientId, CancellationToken cancellationToken)
+			=> AddDeletionTagByPatientIdAsync(patientId, cancellationToken);
 
 		public void AddDeletionTagForPatientMedia(int patientId)
 		{
@@ -78,21 +64,8 @@ namespace VelnoLin.Data.MediaManagement.Client
 			return result;
 		}
 
-		public async Task<bool> DoesMediumExistAsync(QueryList predicate, CancellationToken cancellationToken = default)
-		{
-			// The query list goes out as UTF-8 text of its byte form. EscapeDataString then
-			// encodes characters such as '&', '=' and spaces, so they cannot split or end the
-			// stringPredicate parameter.
-			var stringPredicates = Encoding.UTF8.GetString(predicate.ToByteArray());
-
-			var request = new HttpRequestMessage(HttpMethod.Post, $"{_baseAddress}/mediaBaseDataService/doesMediumExist?stringPredicate={Uri.EscapeDataString(stringPredicates)}");
-
-			var result = await _httpClient.SendWithRetryAsync(request, cancellationToken).ConfigureAwait(false);
-
-			var responseString = await result.Content.ReadAsStringAsync().ConfigureAwait(false);
-
-			return JsonConvert.DeserializeObject<bool>(responseString);
-		}
+		public Task<bool> DoesMediumExistAsync(QueryList predicate, CancellationToken cancellationToken = default)
+			=> DoesMediumExist(predicate, cancellationToken);
 
 		public IEnumerable<Guid> GetGuids(QueryList predicate)
 		{
@@ -101,30 +74,8 @@ namespace VelnoLin.Data.MediaManagement.Client
 			return result;
 		}
 
-		public async Task<IEnumerable<Guid>> GetGuidsAsync(QueryList predicate, CancellationToken cancellationToken = default)
-		{
-			var responseList = new List<Guid>();
-			// Encoded the same way as in DoesMediumExistAsync, so the server reads both parameters
-			// alike.
-			var stringPredicates = Encoding.UTF8.GetString(predicate.ToByteArray());
-
-			var request = new HttpRequestMessage(HttpMethod.Post, $"{_baseAddress}/mediaBaseDataService/getByGuids?stringPredicate={Uri.EscapeDataString(stringPredicates)}");
-
-			var response = await _httpClient.SendWithRetryAsync(request, cancellationToken).ConfigureAwait(false);
-
-			var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-
-			var responseObject = JsonConvert.DeserializeObject<List<Guid>>(responseString);
-
-			// A body of "null" deserializes to null. Returning the empty list in that case means
-			// callers never get null from this method.
-			if (responseObject is not null)
-			{
-				return responseObject;
-			}
-
-			return responseList;
-		}
+		public Task<IEnumerable<Guid>> GetGuidsAsync(QueryList predicate, CancellationToken cancellationToken = default)
+			=> GetGuids(predicate, cancellationToken);
 
 		public IEnumerable<int> GetIds(QueryList predicate)
 		{
@@ -133,44 +84,11 @@ namespace VelnoLin.Data.MediaManagement.Client
 			return result;
 		}
 
-		public async Task<IEnumerable<int>> GetIdsAsync(QueryList predicate, CancellationToken cancellationToken = default)
-		{
-			var responseList = new List<int>();
-			// Encoded the same way as in DoesMediumExistAsync, so the server reads both parameters
-			// alike.
-			var stringPredicates = Encoding.UTF8.GetString(predicate.ToByteArray());
+		public Task<IEnumerable<int>> GetIdsAsync(QueryList predicate, CancellationToken cancellationToken = default)
+			=> GetIds(predicate, cancellationToken);
 
-			var request = new HttpRequestMessage(HttpMethod.Post, $"{_baseAddress}/mediaBaseDataService/getByIds?stringPredicate={Uri.EscapeDataString(stringPredicates)}");
-
-			var response = await _httpClient.SendWithRetryAsync(request, cancellationToken).ConfigureAwait(false);
-
-			var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-
-			var responseObject = JsonConvert.DeserializeObject<List<int>>(responseString);
-
-			// As in GetGuidsAsync, a null result becomes an empty list, so callers never get null.
-			if (responseObject is not null)
-			{
-				return responseObject;
-			}
-
-			return responseList;
-		}
-
-		public async Task<int> GetPatientMediaCountAsync(int patientId, CancellationToken cancellationToken)
-		{
-			var request = new HttpRequestMessage(HttpMethod.Post, $"{_baseAddress}/mediaBaseDataService/patient/{patientId}/mediaCount");
-
-			var response = await _httpClient.SendWithRetryAsync(request, cancellationToken).ConfigureAwait(false);
-
-			var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-
-			// The body must be plain integer text such as "3". Anything else, including an empty
-			// body, makes int.Parse throw FormatException.
-			var result = int.Parse(responseString);
-
-			return result;
-		}
+		public Task<int> GetPatientMediaCountAsync(int patientId, CancellationToken cancellationToken)
+			=> GetCountByPatientId(patientId, cancellationToken);
 
 		public int GetPatientMediaCount(int patientId)
 		{
@@ -184,71 +102,26 @@ namespace VelnoLin.Data.MediaManagement.Client
 			AsyncExtensions.CallSynchronous<int>(RemoveDeletionTagAsync, mediumId, default);
 		}
 
-		public async Task RemoveDeletionTagAsync(int mediumId, CancellationToken cancellationToken)
-		{
-			// The medium id comes before the action segment here, whereas addDeletionTag puts it
-			// after; the two routes differ in shape.
-			var request = new HttpRequestMessage(HttpMethod.Post, $"{_baseAddress}/mediaBaseDataService/{mediumId}/removeDeletionTag");
-
-			var response = await _httpClient.SendWithRetryAsync(request, cancellationToken).ConfigureAwait(false);
-		}
+		public Task RemoveDeletionTagAsync(int mediumId, CancellationToken cancellationToken)
+			=> RemoveDeletionTag(mediumId, cancellationToken);
 
 		public void RemoveDeletionTagForPatientMedia(int patientId)
 		{
 			AsyncExtensions.CallSynchronous<int>(RemoveDeletionTagForPatientMediaAsync, patientId, default);
 		}
 
-		/// <summary>
-		/// Removes the tag from every medium of the patient in one request.
-		/// </summary>
-		public async Task RemoveDeletionTagForPatientMediaAsync(int patientId, CancellationToken cancellationToken)
-		{
-			var request = new HttpRequestMessage(HttpMethod.Post, $"{_baseAddress}/mediaBaseDataService/patient/{patientId}/removeDeletionTag");
-
-			var response = await _httpClient.SendWithRetryAsync(request, cancellationToken).ConfigureAwait(false);
-		}
+		public Task RemoveDeletionTagForPatientMediaAsync(int patientId, CancellationToken cancellationToken)
+			=> RemoveDeletionTagForPatientMedia(patientId, cancellationToken);
 
 		/// <summary>
-		/// pageSize and pageIndex are passed through unchanged; their range and whether the index
-		/// starts at zero are decided by the server.
+		/// The interface's calls go to the routes of the media base controller (074) through the requests of this
+		/// client's other pieces; pageIndex counts from 0.
 		/// </summary>
 		public IList<MediaBaseDto> SearchMediaBaseDtos(QueryList queryList, int pageSize, int pageIndex)
 			=> AsyncExtensions.CallSynchronous<QueryList, int, int, IList<MediaBaseDto>>(SearchMediaBaseDtosAsync, queryList, pageSize, pageIndex, default);
 
-		public async Task<IList<MediaBaseDto>> SearchMediaBaseDtosAsync(QueryList queryList, int pageSize, int pageIndex, CancellationToken cancellationToken)
-		{
-			var responseList = new List<MediaBaseDto>();
-
-			var searchMediaBaseDto = new SearchMediaBaseDto()
-			{
-				QueryList = queryList,
-				PageSize = pageSize,
-				PageIndex = pageIndex,
-			};
-
-			// The query and the paging values travel together in a JSON body rather than in the
-			// URL, so a large query list is not limited by URL length.
-			var json = JsonConvert.SerializeObject(searchMediaBaseDto);
-			var jsonObject = new StringContent(json, Encoding.UTF8, "application/json");
-
-			var request = new HttpRequestMessage(HttpMethod.Post, $"{_baseAddress}/mediaBaseDataService/searchMediaBaseDtos");
-
-			request.Content = jsonObject;
-
-			var response = await _httpClient.SendWithRetryAsync(request, cancellationToken).ConfigureAwait(false);
-
-			var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-
-			var responseListMediaBaseDto = JsonConvert.DeserializeObject<List<MediaBaseDto>>(responseString);
-
-			// A null result becomes the empty list, so callers can enumerate without a null check.
-			if (responseListMediaBaseDto is not null)
-			{
-				return responseListMediaBaseDto;
-			}
-
-			return responseList;
-		}
+		public Task<IList<MediaBaseDto>> SearchMediaBaseDtosAsync(QueryList queryList, int pageSize, int pageIndex, CancellationToken cancellationToken)
+			=> SearchAsync(queryList, pageIndex, pageSize, cancellationToken);
 
 		public IList<MediaBaseDto> SearchMediaByOrderIds(IList<int> orderKeys)
 		{
@@ -257,31 +130,8 @@ namespace VelnoLin.Data.MediaManagement.Client
 			return result;
 		}
 
-		public async Task<IList<MediaBaseDto>> SearchMediaByOrderIdsAsync(IList<int> orderKeys, CancellationToken cancellationToken)
-		{
-			var responseList = new List<MediaBaseDto>();
-
-			var json = JsonConvert.SerializeObject(orderKeys);
-
-			var queryParam = new Dictionary<string, string?>()
-			{
-				["orderKeys"] = json,
-			};
-
-			var request = new HttpRequestMessage(HttpMethod.Post, $"{_baseAddress}/mediaBaseDataService/searchByOrderIds");
-			// AddQueryString URL-encodes the JSON array into the query string, so keys [1,2] are
-			// sent as orderKeys=%5B1%2C2%5D on the existing address.
-			request.RequestUri = new Uri(QueryHelpers.AddQueryString(request.RequestUri.OriginalString, queryParam));
-
-			var response = await _httpClient.SendWithRetryAsync(request, cancellationToken).ConfigureAwait(false);
-
-			var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-			// Unlike the other searches, there is no empty-list fallback here, so a body of "null"
-			// is returned as null.
-			var responseObject = JsonConvert.DeserializeObject<IList<MediaBaseDto>>(responseString);
-
-			return responseObject!;
-		}
+		public Task<IList<MediaBaseDto>> SearchMediaByOrderIdsAsync(IList<int> orderKeys, CancellationToken cancellationToken)
+			=> SearchByOrderKeysAsync(orderKeys, cancellationToken);
 
 		public int? TryGetOrderIdByGuid(Guid mediumGuid)
 		{
@@ -290,19 +140,7 @@ namespace VelnoLin.Data.MediaManagement.Client
 			return result;
 		}
 
-		public async Task<int?> TryGetOrderIdByGuidAsync(Guid mediumGuid, CancellationToken cancellationToken = default)
-		{
-			// This is the only GET here; the guid is embedded in the path in its default
-			// hyphenated form.
-			var request = new HttpRequestMessage(HttpMethod.Get, $"{_baseAddress}/mediaBaseDataService/{mediumGuid}/tryGetOrderIdByGuid");
-			var response = await _httpClient.SendWithRetryAsync(request, cancellationToken).ConfigureAwait(false);
-			var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-
-			// A body of "null" gives null, which callers of this Try method receive as the absence
-			// of an order id.
-			var result = JsonConvert.DeserializeObject<int?>(responseString);
-
-			return result;
-		}
+		public Task<int?> TryGetOrderIdByGuidAsync(Guid mediumGuid, CancellationToken cancellationToken = default)
+			=> TryGetOrderIdByGuid(mediumGuid, cancellationToken);
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using NHibernate;
 using NHibernate.Criterion;
@@ -61,7 +62,7 @@ namespace VelnoLin.Data.Management
         private static ICriterion ToCriterion(ICriteria criteria, QueryElement element, HashSet<string> aliases)
         {
             var property = PropertyPath(criteria, element.Key, aliases);
-            var value = element.Value;
+            var value = ToPropertyType(criteria, element.Key, element.Value);
 
             switch (element.Operator)
             {
@@ -118,6 +119,43 @@ namespace VelnoLin.Data.Management
                 default:
                     throw new NotSupportedException($"The query operator '{element.Operator}' of '{element.Key}' is not supported.");
             }
+        }
+
+        /// <summary>
+        /// The value (each value of a list) as the type of the record's property that the key names: query lists that
+        /// travel as JSON hand numbers over as Int64 and Guids as text.
+        /// </summary>
+        private static object ToPropertyType(ICriteria criteria, string key, object value)
+        {
+            var type = criteria.GetRootEntityTypeIfAvailable();
+            foreach (var name in key.Split('.'))
+            {
+                var property = type?.GetProperty(name);
+                type = property?.PropertyType;
+            }
+
+            if (type == null || value == null)
+                return value;
+
+            type = Nullable.GetUnderlyingType(type) ?? type;
+            if (!(value is string) && value is IEnumerable values && type != typeof(string))
+                return values.Cast<object>().Select(item => Converted(item, type)).ToArray();
+
+            return Converted(value, type);
+        }
+
+        private static object Converted(object value, Type type)
+        {
+            if (value == null || type.IsInstanceOfType(value))
+                return value;
+            if (type.IsEnum)
+                return value is string name ? Enum.Parse(type, name) : Enum.ToObject(type, value);
+            if (type == typeof(Guid))
+                return Guid.Parse(Convert.ToString(value, CultureInfo.InvariantCulture));
+            if (type == typeof(string) || !(value is IConvertible))
+                return value;
+
+            return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
         private static object[] Values(object value)
