@@ -92,6 +92,11 @@ namespace Data.Tests
             Assert.Equal($"P_3\\{stored.Guid:D}.dcm", listed.FilePath);
             Assert.Equal("image", new StreamReader(chunks.LoadChunk(listed.FilePath)).ReadToEnd());
             Assert.Equal("preview", new StreamReader(chunks.LoadChunk(listed.PreviewFilePath)).ReadToEnd());
+
+            var previewPath = await storage.SavePreviewImageAsync(stored.Guid, new MemoryStream(Encoding.UTF8.GetBytes("png")), Guid.Empty, CancellationToken.None);
+            Assert.Equal($"P_3\\{stored.Guid:D}.preview.png", previewPath);
+            Assert.Equal(previewPath, _media.GetByGuid(stored.Guid).PreviewFilePath);
+            Assert.Equal("png", new StreamReader(chunks.LoadChunk(previewPath)).ReadToEnd());
         }
 
         private sealed class StorageInfo : IMediaStorageInfo
