@@ -16,133 +16,104 @@ namespace SIDEXISNG
         /// KeyNotFoundException, which makes GetPrinterXML fall back to an empty PRINTERS document
         /// for the whole listing. Add an entry here for every media size a connected printer may
         /// report. The ISO A and B sizes and Letter and Legal carry their dimensions in millimetres
-        /// inside the text. The vendor-specific names reuse the enum name as their text. These
+        /// inside the text (System.Printing has no ISO B5 sheet: its B5 envelope has the same size,
+        /// and no ISO B6; the video printers' own media sizes have no name there). These
         /// strings appear unchanged as the Descriptor of each paper size in the produced XML, so a
         /// consumer matching on them depends on the exact spelling, including the prefix and the
         /// spacing around the "x".
         /// </summary>
         private static readonly Dictionary<PageMediaSizeName, string> Descriptions = new Dictionary<PageMediaSizeName, string>
                                                                                          {
-                                                                                             { PageMediaSizeName.A0, "Gr. A0 (841 x 1189 mm)" },
+                                                                                             { PageMediaSizeName.ISOA0, "Gr. A0 (841 x 1189 mm)" },
                                                                                              {
-                                                                                                 PageMediaSizeName.A1,
+                                                                                                 PageMediaSizeName.ISOA1,
                                                                                                  "Gr. A1 (594 x 841 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.A2,
+                                                                                                 PageMediaSizeName.ISOA2,
                                                                                                  "Gr. A2 (420 x 594 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.A3,
+                                                                                                 PageMediaSizeName.ISOA3,
                                                                                                  "Gr. A3 (297 x 420 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.A4,
+                                                                                                 PageMediaSizeName.ISOA4,
                                                                                                  "Gr. A4 (210 x 297 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.A5,
+                                                                                                 PageMediaSizeName.ISOA5,
                                                                                                  "Gr. A5 (148 x 210 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.A6,
+                                                                                                 PageMediaSizeName.ISOA6,
                                                                                                  "Gr. A6 (105 x 148 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.A7,
+                                                                                                 PageMediaSizeName.ISOA7,
                                                                                                  "Gr. A7 (74 x 105 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.A8,
+                                                                                                 PageMediaSizeName.ISOA8,
                                                                                                  "Gr. A8 (52 x 74 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.A9,
+                                                                                                 PageMediaSizeName.ISOA9,
                                                                                                  "Gr. A9 (37 x 52 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.A10,
+                                                                                                 PageMediaSizeName.ISOA10,
                                                                                                  "Gr. A10 (26 x 37 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.B0,
+                                                                                                 PageMediaSizeName.ISOB0,
                                                                                                  "Gr. B0 (1000 x 1414 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.B1,
+                                                                                                 PageMediaSizeName.ISOB1,
                                                                                                  "Gr. B1 (707 x 1000 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.B2,
+                                                                                                 PageMediaSizeName.ISOB2,
                                                                                                  "Gr. B2 (500 x 707 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.B3,
+                                                                                                 PageMediaSizeName.ISOB3,
                                                                                                  "Gr. B3 (353 x 500 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.B4,
+                                                                                                 PageMediaSizeName.ISOB4,
                                                                                                  "Gr. B4 (250 x 353 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.B5,
+                                                                                                 PageMediaSizeName.ISOB5Envelope,
                                                                                                  "Gr. B5 (176 x 250 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.B6,
-                                                                                                 "Gr. B6 (125 x 176 mm)"
-                                                                                             },
-                                                                                             {
-                                                                                                 PageMediaSizeName.B7,
+                                                                                                 PageMediaSizeName.ISOB7,
                                                                                                  "Gr. B7 (88 x 125 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.B8,
+                                                                                                 PageMediaSizeName.ISOB8,
                                                                                                  "Gr. B8 (62 x 88 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.B9,
+                                                                                                 PageMediaSizeName.ISOB9,
                                                                                                  "Gr. B9 (44 x 62 mm)"
                                                                                              },
                                                                                              {
-                                                                                                 PageMediaSizeName.B10,
+                                                                                                 PageMediaSizeName.ISOB10,
                                                                                                  "Gr. B10 (31 x 44 mm)"
                                                                                              },
                                                                                              {
                                                                                                  PageMediaSizeName.
-                                                                                                 Letter,
+                                                                                                 NorthAmericaLetter,
                                                                                                  "Brief (215.9 x 279.4 mm)"
                                                                                              },
                                                                                              {
                                                                                                  PageMediaSizeName.
-                                                                                                 Legal,
+                                                                                                 NorthAmericaLegal,
                                                                                                  "Legal (215.9 x 355.6 mm)"
-                                                                                             },
-                                                                                             { PageMediaSizeName.VRx100, "VRx100" },
-                                                                                             {
-                                                                                                 PageMediaSizeName.
-                                                                                                 VRx100Plus,
-                                                                                                 "VRx100 Plus"
-                                                                                             },
-                                                                                             { PageMediaSizeName.BMP90x90Mm, "BMP90x90Mm" },
-                                                                                             { PageMediaSizeName.VRx50, "VRx50" },
-                                                                                             { PageMediaSizeName.VRx60, "VRx60" },
-                                                                                             {
-                                                                                                 PageMediaSizeName.
-                                                                                                 VRx100x150Margin
-                                                                                                 ,
-                                                                                                 "VRx100x150Margin"
-                                                                                             },
-                                                                                             {
-                                                                                                 PageMediaSizeName.
-                                                                                                 VRx100x150NoMargin
-                                                                                                 ,
-                                                                                                 "VRx100x150NoMargin"
-                                                                                             },
-                                                                                             {
-                                                                                                 PageMediaSizeName.
-                                                                                                 PrintIt203x254Mm,
-                                                                                                 "PrintIt203x254Mm"
                                                                                              }
                                                                                          };
 

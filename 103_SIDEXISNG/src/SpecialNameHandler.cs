@@ -42,6 +42,25 @@ namespace SIDEXISNG
         private readonly FileSystemFacade _fileSystemFacade;
 
         /// <summary>
+        ///   Builds the special-name tables over the repositories, and the printer listing of the printer factory's
+        ///   folder; options that are no special name are read from and written to the files the facade finds.
+        /// </summary>
+        public SpecialNameHandler(
+            FileSystemFacade fileSystemFacade,
+            SpecialNameRepository specialNameRepository,
+            SIDEXISNG.OptMan.SpecialNames.SpecialActionRepository specialActionRepository,
+            SIDEXISNG.OptMan.PrinterFactory printerFactory,
+            ILoggerService loggerService)
+        {
+            _fileSystemFacade = fileSystemFacade ?? throw new ArgumentNullException(nameof(fileSystemFacade));
+            _logger = (loggerService ?? throw new ArgumentNullException(nameof(loggerService))).GetLogger(GetType());
+            var availablePrinters = printerFactory.GetAvailablePrinters();
+            _specialNameGetter = this.BuildSpecialNameGetters(specialNameRepository, availablePrinters);
+            _specialNameSetter = this.BuildSpecialNameSetters(specialNameRepository, availablePrinters);
+            _specialActionPerformer = this.BuildSpecialActionPerformer(specialActionRepository);
+        }
+
+        /// <summary>
         ///   Returns a value containing the requested configuration optionOf the requested option.
         /// </summary>
         /// <param name="option">

@@ -60,6 +60,20 @@ namespace SIDEXISNG
         /// </summary>
         private ILogger _logger;
 
+        public SpecialNameRepository(
+            MediaShareResolver mediaShareResolver,
+            ISidexisXGLegacySettings sidexisXgLegacySettings,
+            ISiteManager siteManager,
+            IOwsCategorizedConfiguration configuration,
+            ILoggerService loggerService)
+        {
+            this._mediaShareResolver = mediaShareResolver ?? throw new ArgumentNullException(nameof(mediaShareResolver));
+            this._sidexisXgLegacySettings = sidexisXgLegacySettings ?? throw new ArgumentNullException(nameof(sidexisXgLegacySettings));
+            this._siteManager = siteManager ?? throw new ArgumentNullException(nameof(siteManager));
+            this._configuration = configuration ?? throw new ArgumentNullException(nameof(configuration));
+            this._logger = (loggerService ?? throw new ArgumentNullException(nameof(loggerService))).GetLogger(this.GetType());
+        }
+
         [DllImport("kernel32", EntryPoint = "GetLongPathName")]
         private static extern int GetLongPathName(string lpszShortPath, StringBuilder lpszLongPath, int bufSize);
 

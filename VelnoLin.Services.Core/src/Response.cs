@@ -89,5 +89,16 @@ namespace VelnoLin.Services.Core
     public class Response<TResult> : Response, IResponse<TResult>
     {
         public TResult Result { get; set; }
+
+        /// <summary>
+        /// A failed response without result: the message and the exception as error hints.
+        /// </summary>
+        public static Response<TResult> CreateErrorResponse(Exception exception, string message)
+        {
+            var response = new Response<TResult>();
+            response.AppendError(message);
+            response.AppendError(exception);
+            return response;
+        }
     }
 }

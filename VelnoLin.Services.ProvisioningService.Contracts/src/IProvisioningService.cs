@@ -16,5 +16,11 @@ namespace VelnoLin.Services.ProvisioningService.Contracts
         /// </summary>
         [OperationContract]
         Response<ProvisioningJobDescriptor> GetServerInitialJob(GetServerProvisioningJobRequest request);
+
+        /// <summary>
+        /// What the server knows of the classic installation the system was migrated from.
+        /// </summary>
+        [OperationContract]
+        Response<LegacyDataDescriptor> GetLegacyData();
     }
 }

@@ -391,6 +391,8 @@ namespace Data.Tests
                 LastRequest = request;
                 return Response;
             }
+
+            public VelnoLin.Services.Core.Response<LegacyDataDescriptor> GetLegacyData() => throw new NotSupportedException();
         }
 
         // ---------------------------------------------------------------- version 1: patients

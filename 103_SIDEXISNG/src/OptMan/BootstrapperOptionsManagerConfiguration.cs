@@ -29,9 +29,9 @@ namespace SIDEXISNG.OptMan
 			container.Register<FileSystemFacade>();
 			container.Register<PrinterFactory>();
 			container.Register<SpecialNameHandler>();
-			// Pins the OptionsManager constructor taking the special-name handler and both
-			// repositories, so the container does not pick another overload.
-			container.Register<IOptionsManager, OptionsManager>(new OwsInjectionConstructor(typeof(SpecialNameHandler), typeof(SpecialNameRepository), typeof(SpecialActionRepository)));
+			// Pins the OptionsManager constructor the class factory uses (file system facade,
+			// special-name handler, logger service), so the container does not pick the empty one.
+			container.Register<IOptionsManager, OptionsManager>(new OwsInjectionConstructor(typeof(FileSystemFacade), typeof(SpecialNameHandler), typeof(ILoggerService)));
 			container.Register<OptionsManager3GClassFactory>();
 			container.Register<OutProcComServer>();
 			// Singletons, so every resolve shares one registry and one set of RabbitMQ managers.

@@ -21,6 +21,13 @@ namespace SIDEXISNG.OptMan.SpecialNames
         private readonly ILogger _logger;
         private readonly IOwsCategorizedConfiguration _configuration;
 
+        public SpecialActionRepository(FileSystemFacade fileSystemFacade, IOwsCategorizedConfiguration configuration, ILoggerService loggerService)
+        {
+            _fileSystemFacade = fileSystemFacade ?? throw new ArgumentNullException(nameof(fileSystemFacade));
+            _configuration = configuration ?? throw new ArgumentNullException(nameof(configuration));
+            _logger = (loggerService ?? throw new ArgumentNullException(nameof(loggerService))).GetLogger(GetType());
+        }
+
         /// <summary>
         /// Mailslot sync runs first. It rethrows on failure, so the partner sync is not reached
         /// when the mailslot sync throws.

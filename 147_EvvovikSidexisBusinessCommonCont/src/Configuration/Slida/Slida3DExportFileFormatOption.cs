@@ -14,6 +14,11 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Configuration.Slida
         /// <summary>
         /// Plain files written to a disk folder (the classic setting DicomDir other than 1).
         /// </summary>
-        Scandisk
+        Scandisk,
+
+        /// <summary>
+        /// Surface files (STL); the options manager's value when the classic DICOMDIR setting names no format.
+        /// </summary>
+        Stl
     }
 }

@@ -27,6 +27,26 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Configuration.Slida
         /// <summary>
         /// The partner receives no volumes.
         /// </summary>
-        None
+        None,
+
+        /// <summary>
+        /// No classic setting could be read (the options manager's migration of the SLIDA partners).
+        /// </summary>
+        Undefined,
+
+        /// <summary>
+        /// The classic partner setting ReceiveVolume=0, as the options manager names it.
+        /// </summary>
+        Manual,
+
+        /// <summary>
+        /// The classic partner setting ReceiveVolume=1, as the options manager names it.
+        /// </summary>
+        Automatic,
+
+        /// <summary>
+        /// The classic partner setting ReceiveVolume=2, as the options manager names it.
+        /// </summary>
+        EventLog
     }
 }
