@@ -9,7 +9,7 @@ namespace VelnoLin.Tools.Extensions.Debugging
     /// Keeps the instances registered for diagnosis without keeping them alive (weak references), so it can tell
     /// which of them are still alive, e.g. the ones that must be gone once another patient is registered.
     /// </summary>
-    public class DebugManager : IDebugRegistrar
+    public class DebugManager : IDebugRegistrar, IDebugObjectContext
     {
         private readonly List<Entry> _entries = new List<Entry>();
 
