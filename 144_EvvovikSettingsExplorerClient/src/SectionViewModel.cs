@@ -19,6 +19,14 @@ namespace Evvovik.SettingsExplorer.Client
         private int _selectedCategoryIndex;
         #endregion
 
+        public SectionViewModel(SettingsExplorerViewModel parent, ISection section)
+        {
+            _parent = parent;
+            _section = section;
+            _categories = new ObservableCollection<CategoryViewModel>();
+            Update();
+        }
+
         #region Properties
         public int SelectedCategoryIndex
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using VelnoLin.Infrastructure.Core.Assertions;
-using VelnoLin.Infrastructure.Core.Logging;
 using VelnoLin.Shell.Contracts.Help;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Tools.Commands;

@@ -443,6 +443,19 @@ namespace Evvovik.SettingsExplorer.Client
       _eventAggregator.GetEvent<ConfirmMessageEvent>().Publish(new ConfirmMessage(text, null, false));
     }
 
+    /// <summary>
+    /// Tells every page that keeps cached input (its view or itself) to drop it, as the
+    /// explorer closes.
+    /// </summary>
+    public void ClearCache()
+    {
+      foreach (var content in AllContents())
+      {
+        (content as ISettingsCacheHolder)?.ClearCache();
+        (content.View as ISettingsCacheHolderView)?.ClearCache();
+      }
+    }
+
     private IEnumerable<IContent> AllContents()
     {
       // Passes null to AllContents of each category, across every section, not only the selected

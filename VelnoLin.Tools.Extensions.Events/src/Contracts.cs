@@ -31,6 +31,9 @@ namespace VelnoLin.Tools.Extensions.Events.Contracts
         /// <summary>Name of <see cref="PublisherThread"/> used by some callers.</summary>
         Default = PublisherThread,
 
+        /// <summary>Name of <see cref="PublisherThread"/> used by some callers.</summary>
+        CallerThread = PublisherThread,
+
         /// <summary>Name of <see cref="UIThread"/> used by some callers.</summary>
         MainThread = UIThread,
 
