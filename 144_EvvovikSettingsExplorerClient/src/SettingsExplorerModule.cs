@@ -41,7 +41,7 @@ namespace Evvovik.SettingsExplorer.Client
         public override void OnStartUp(IOwsContainer container)
         {
             // Resolving the controller at startup makes it exist before any view asks for it.
-            container.Resolve<SettingsExplorerController>();
+            container.Resolve<ISettingsExplorerController>();
         }
 
         /// <inheritdoc />

@@ -79,6 +79,28 @@ namespace VelnoLin.Services.Core
             AppendError("{0}", message);
         }
 
+        /// <summary>
+        /// Takes over the hints of another response and, when that one failed, its failure and error.
+        /// </summary>
+        public void CopyFrom(IResponse other)
+        {
+            if (other == null)
+            {
+                return;
+            }
+
+            foreach (var hint in other.Hints)
+            {
+                Hints.Add(hint);
+            }
+
+            if (!other.Succeeded)
+            {
+                Succeeded = false;
+                ErrorDescriptor = other.ErrorDescriptor ?? ErrorDescriptor;
+            }
+        }
+
         private static string Format(string format, object[] args)
         {
             return args == null || args.Length == 0 ? format ?? string.Empty : string.Format(CultureInfo.InvariantCulture, format ?? string.Empty, args);

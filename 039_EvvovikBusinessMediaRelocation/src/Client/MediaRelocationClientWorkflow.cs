@@ -14,30 +14,28 @@ namespace Evvovik.Business.MediaRelocation.Client
 {
     public class MediaRelocationClientWorkflow : IMediaRelocationWorkflow
     {
-        private readonly IMediaRelocator _mediaRelocator;
+        private readonly IMediaRelocatorModel _mediaRelocator;
         private readonly IMediaSummaryGateway _mediaSummaryGateway;
-        private readonly IMediaSummaryTreeBuilder _mediaSummaryTreeBuilder;
         private readonly IMediaSummaryContainerBuilder _mediaSummaryContainerBuilder;
         private readonly IMediaManager _mediaManager;
         private readonly IUserInputController _userInputController;
 
-        public MediaRelocationClientWorkflow(IMediaRelocator mediaRelocator,
+        public MediaRelocationClientWorkflow(IMediaRelocatorModel mediaRelocator,
             IMediaSummaryGateway mediaSummaryGateway,
-            IMediaSummaryTreeBuilder mediaSummaryTreeBuilder,
             IMediaSummaryContainerBuilder mediaSummaryContainerBuilder,
             IMediaManager mediaManager,
             IUserInputController userInputController)
         {
             _mediaRelocator = mediaRelocator;
             _mediaSummaryGateway = mediaSummaryGateway;
-            _mediaSummaryTreeBuilder = mediaSummaryTreeBuilder;
             _mediaSummaryContainerBuilder = mediaSummaryContainerBuilder;
             _mediaManager = mediaManager;
             _userInputController = userInputController;
         }
 
         public IReadOnlyCollection<IMediaSummaryContainer> TryMakeMediaAccessible(
-            IReadOnlyCollection<IMediaSummaryContainer> media)
+            IReadOnlyCollection<IMediaSummaryContainer> media,
+            IReadOnlyCollection<IRootTreeNode<TypedMediaSummary>> allOutsourcedRoots)
         {
             // Null input yields null rather than an empty list.
             if (media == null)
@@ -60,13 +58,13 @@ namespace Evvovik.Business.MediaRelocation.Client
                 return media;
             }
 
-            outsourcedMediaRoots.ForEach(outsourcedRoot => _mediaRelocator.Relocate(outsourcedRoot));
+            outsourcedMediaRoots.ForEach(outsourcedRoot => _mediaRelocator.Relocate(outsourcedRoot, _mediaRelocator.GetOutsourcingDirectory(outsourcedRoot)));
 
             // Summaries are reloaded after relocation so they reflect the moved state.
             var mediaSummarySet =
                 _mediaSummaryGateway.GetSummarySet(outsourcedMediaRoots.Select(rootTreeNode => rootTreeNode.MediaSummary.Guid));
 
-            var mediaSummaryRoots = _mediaSummaryTreeBuilder.BuildTypedTree(mediaSummarySet).ToList();
+            var mediaSummaryRoots = _mediaSummaryContainerBuilder.BuildTypedTree(mediaSummarySet).ToList();
 
             // If any summary is still outsourced after relocation, the whole operation reports
             // failure with null, before caches or previews are touched.
@@ -78,7 +76,7 @@ namespace Evvovik.Business.MediaRelocation.Client
             // Cache invalidation must precede preview creation so models load from the relocated
             // data.
             foreach (var el in outsourcedMediaRoots)
-                _mediaManager.InvalidateCache(el);
+                _mediaManager.InvalidateCache(new[] { el.MediaSummary.Guid });
 
             // User input stays locked for the whole preview rebuild and is released by the using
             // block even if it throws.

@@ -7,6 +7,8 @@ using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using Evvovik.Business.MediaRelocation.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaRelocation;
+using VelnoLin.Data.ChunkManagement.Contracts;
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -203,7 +205,7 @@ namespace Evvovik.Business.MediaRelocation.Client
                         // The stream is not disposed here, so it stays open after SaveChunk
                         // returns.
                         var fileStream = File.OpenRead(filename);
-                        _chunkService.SaveChunk(new StorageInfo(mediaBaseModel.MediaSummary.GetOutsourcingInfo().MediaFilePath!, fileStream));
+                        _chunkService.Save(mediaBaseModel.MediaSummary.GetOutsourcingInfo().MediaFilePath!, fileStream);
                     }
 
                     var directory = Path.GetDirectoryName(filename);
@@ -272,6 +274,16 @@ namespace Evvovik.Business.MediaRelocation.Client
             }
         }
         
+        /// <summary>
+        /// A relocation directory is valid when it is an absolute path without invalid characters.
+        /// </summary>
+        private static bool CheckRelocationgDirectory(string? relocationDirectory)
+        {
+            return !string.IsNullOrWhiteSpace(relocationDirectory)
+                   && relocationDirectory!.IndexOfAny(Path.GetInvalidPathChars()) < 0
+                   && Path.IsPathRooted(relocationDirectory);
+        }
+
         private string? GetXGEmigrationPath()
         {
             // Creates the COM options manager through its ProgID. The null-forgiving operators

@@ -1,7 +1,7 @@
 using VelnoLin.Tools.Extensions.Container.Contracts.Extensions;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
-using Evvovik.Business.MediaRelocation.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaRelocation;
 
 namespace Evvovik.Business.MediaRelocation.Server
 {

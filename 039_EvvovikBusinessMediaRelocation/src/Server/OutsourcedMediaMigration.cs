@@ -71,10 +71,7 @@ namespace Evvovik.Business.MediaRelocation.Server
             // repair and the outsourcing reset are meant to stand or fall together.
             _sidexisRepository.InvokeInTransactionContext(() =>
             {
-                var queryDto = new AndQueryList
-                {
-                    {"Guid", mediaRootGuid}
-                };
+                var queryDto = new AndQueryList().AddQueryEntry("Guid", mediaRootGuid);
 
                 var mediaRoots = _sidexisRepository.Search<MediaBaseDto>(queryDto);
                 var mediaRoot = mediaRoots.FirstOrDefault();
@@ -94,10 +91,7 @@ namespace Evvovik.Business.MediaRelocation.Server
                     // category of the new descriptor decides whether MigrateScan runs at all.
                     if (descriptorDto.LogicalName == "Image2D" && DetectXvSpecialType(mediaRoot, 0) == 2) // 2 => Facescan
                     {
-                        var queryDescriptor = new AndQueryList
-                        {
-                            {"LogicalName", "Scan"}
-                        };
+                        var queryDescriptor = new AndQueryList().AddQueryEntry("LogicalName", "Scan");
 
                         var descriptor = _sidexisRepository.Search<MediaBaseDescriptorDto>(queryDescriptor).FirstOrDefault();
                         if (descriptor == null)
@@ -124,10 +118,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
                     // This search runs after MigrateScan, so it sees any nodes that scan repair
                     // inserted or re-rooted under this root GUID.
-                    var queryDataset = new AndQueryList
-                    {
-                        {"RootNode", mediaRootGuid}
-                    };
+                    var queryDataset = new AndQueryList().AddQueryEntry("RootNode", mediaRootGuid);
 
                     var allMedias = _sidexisRepository.Search<MediaBaseDto>(queryDataset);
                     foreach (var medium in allMedias)
@@ -883,10 +874,7 @@ namespace Evvovik.Business.MediaRelocation.Server
             var result = new Response<bool>{Succeeded = true, Result = true};
 
             // Get all children of old scannode
-            var searchByParent = new AndQueryList
-            {
-                {"Parent", parent.Guid}
-            };
+            var searchByParent = new AndQueryList().AddQueryEntry("Parent", parent.Guid);
 
             var firstLevelChildren = _sidexisRepository.Search<MediaBaseDto>(searchByParent);
             if (firstLevelChildren.IsNotNullOrEmpty())
@@ -910,10 +898,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
                     foreach (var xray3DScanDto in xrayRevolutionNode)
                     {
-                        var queryXrayScanNode = new AndQueryList
-                        {
-                            {"Parent", xray3DScanDto.Guid}
-                        };
+                        var queryXrayScanNode = new AndQueryList().AddQueryEntry("Parent", xray3DScanDto.Guid);
 
                         var xray3dScanNodes = _sidexisRepository.Search<MediaBaseDto>(queryXrayScanNode);
                         // A 3D scan node with no children is deleted, but first its findings and
@@ -944,10 +929,7 @@ namespace Evvovik.Business.MediaRelocation.Server
                                 if (findingsSingle != null && findingsSingle.Count > 0)
                                 {
                                     // check facescans that are already known
-                                    var queryFaceScanNodes = new AndQueryList
-                                    {
-                                        {"RootNode", xray3DScanDto.RootNode}
-                                    };
+                                    var queryFaceScanNodes = new AndQueryList().AddQueryEntry("RootNode", xray3DScanDto.RootNode);
 
                                     var faceScanNode = _sidexisRepository.Search<MediaBaseDto>(queryFaceScanNodes).SingleOrDefault(child => child.Descriptor.LogicalName.Equals("FS.Surface"));
                                     if (faceScanNode != null)
@@ -1906,12 +1888,7 @@ namespace Evvovik.Business.MediaRelocation.Server
         /// <returns></returns>
         private IList<FindingDto> GetFindings(MediaBaseDto mediaBaseDto)
         {
-            var findingsQuery = new AndQueryList
-            {
-                {
-                    "AssociatedMediaId", mediaBaseDto.Key, QueryOperator.Equal
-                }
-            };
+            var findingsQuery = new AndQueryList().AddQueryEntry("AssociatedMediaId", mediaBaseDto.Key, QueryOperator.Equal);
 
 
             var findings = _sidexisRepository.Search<FindingDto>(findingsQuery);
@@ -1980,10 +1957,7 @@ namespace Evvovik.Business.MediaRelocation.Server
         /// <returns></returns>
         private IList<MediaBaseDto> GetAllMediaForPatient(int patientId)
         {
-            var queryMb = new AndQueryList
-            {
-                {"PatientKey", patientId}
-            };
+            var queryMb = new AndQueryList().AddQueryEntry("PatientKey", patientId);
 
             var mediaBaseDtos = _sidexisRepository.Search<MediaBaseDto>(queryMb);
             return mediaBaseDtos;
@@ -2054,10 +2028,7 @@ namespace Evvovik.Business.MediaRelocation.Server
         /// <returns><c>true</c> if [is media guid in use] [the specified guid2test]; otherwise, <c>false</c>.</returns>
         private bool IsMediaGuidInUse(Guid guid2test)
         {
-            var queryGuid = new AndQueryList
-            {
-                {"Guid", guid2test}
-            };
+            var queryGuid = new AndQueryList().AddQueryEntry("Guid", guid2test);
 
             var existing = _sidexisRepository.Search<MediaBaseDto>(queryGuid);
             // Matches the GUID across all patients, not just the current one.
@@ -2393,10 +2364,7 @@ namespace Evvovik.Business.MediaRelocation.Server
             }
 
             // The surface is looked for among the direct children of the new FS.Scan.
-            var queryFacescanScanNode = new AndQueryList
-            {
-                {"Parent", fsScan.Guid}
-            };
+            var queryFacescanScanNode = new AndQueryList().AddQueryEntry("Parent", fsScan.Guid);
 
             var firstSubLevelOfFsScan = _sidexisRepository.Search<MediaBaseDto>(queryFacescanScanNode);
             if (firstSubLevelOfFsScan.Count > 0)
@@ -2417,10 +2385,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
                 // Projections are looked for by the face scan's Parent used as RootNode, which is
                 // the root scan GUID, so every FS.Projection under that root is moved.
-                var queryRoot = new AndQueryList
-                {
-                    {"RootNode", fsScan.Parent}
-                };
+                var queryRoot = new AndQueryList().AddQueryEntry("RootNode", fsScan.Parent);
 
                 var fsProjections =
                     _sidexisRepository.Search<MediaBaseDto>(queryRoot)
@@ -2474,10 +2439,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
             // The volume's siblings are searched, so projections that share the volume's parent
             // are moved under it.
-            var queryVolumeNode = new AndQueryList
-            {
-                {"Parent", volume.Parent}
-            };
+            var queryVolumeNode = new AndQueryList().AddQueryEntry("Parent", volume.Parent);
 
             var firstSubLevelOfFsScan = _sidexisRepository.Search<MediaBaseDto>(queryVolumeNode);
             if (firstSubLevelOfFsScan.Count > 0)
@@ -2715,11 +2677,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
         private bool IsMediaKnown(MediaBaseDto media2test)
         {
-            var queryVolDto = new AndQueryList
-            {
-                {"Guid", media2test.Guid},
-                {"PatientKey", media2test.PatientKey}
-            };
+            var queryVolDto = new AndQueryList().AddQueryEntry("Guid", media2test.Guid).AddQueryEntry("PatientKey", media2test.PatientKey);
 
             if (media2test.Descriptor.Category == MediaCategory.Volume)
             {
@@ -2733,11 +2691,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
         private bool HasFoundMediaDifferentRootNode(MediaBaseDto media2test, MediaBaseDto rootNodeOfMedia2test)
         {
-            var queryXG = new AndQueryList
-            {
-                {"Guid", media2test.Guid},
-                {"PatientKey", media2test.PatientKey}
-            };
+            var queryXG = new AndQueryList().AddQueryEntry("Guid", media2test.Guid).AddQueryEntry("PatientKey", media2test.PatientKey);
 
             if (media2test.Descriptor.Category == MediaCategory.Volume)
             {

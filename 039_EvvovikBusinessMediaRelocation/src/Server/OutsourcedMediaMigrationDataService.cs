@@ -4,7 +4,7 @@ using VelnoLin.Data.Management.NHibernate.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Assertions;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using Evvovik.Business.MediaRelocation.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaRelocation;
 
 namespace Evvovik.Business.MediaRelocation.Server
 {

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.Hierarchical;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryTypes.Types;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
@@ -30,7 +32,7 @@ namespace Evvovik.Business.MediaRelocation.Standalone
         /// Returns the input collection unchanged when nothing is outsourced; an empty collection
         /// passes through.
         /// </summary>
-        public IReadOnlyCollection<IMediaSummaryContainer> TryMakeMediaAccessible(IReadOnlyCollection<IMediaSummaryContainer> media)
+        public IReadOnlyCollection<IMediaSummaryContainer> TryMakeMediaAccessible(IReadOnlyCollection<IMediaSummaryContainer> media, IReadOnlyCollection<IRootTreeNode<TypedMediaSummary>> allOutsourcedRoots)
         {
             // A single outsourced item rejects the whole batch, since nothing here can bring
             // moved-out media back.

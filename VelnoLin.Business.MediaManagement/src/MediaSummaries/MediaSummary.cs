@@ -10,7 +10,7 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
     /// node's place in its media tree (parent and root) and whether the node is stored completely,
     /// which the summary sets and the container builder read.
     /// </summary>
-    public class MediaSummary : IMediaSummary
+    public class MediaSummary : IMediaSummary, IMediaSummaryOutsourcing
     {
         public MediaSummary(Guid guid, int id, string name, IMediaBaseDescriptorModel mediaDescriptor, Guid? parentGuid, Guid rootGuid, bool isStateComplete)
         {
@@ -45,6 +45,8 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
         public IEnumerable<string> AnatomicRegions { get; set; }
 
         public bool IsOutsourced { get; set; }
+
+        public MediaOutsourcingInfo OutsourcingInfo { get; set; }
 
         public bool? WasCreatedOnSite { get; set; }
 

@@ -131,6 +131,7 @@ namespace VelnoLin.Business.MediaManagement
                 DateUpdated = record.MediaModified ?? record.InsertionTimeStamp,
                 AnatomicRegions = ClassicRegionCollection.SafeDeserialize(record.AnatomicRegions).ToList(),
                 IsOutsourced = IsOutsourced(record),
+                OutsourcingInfo = new MediaOutsourcingInfo(record.OutsourcingVolume, record.OutsourcedFile, record.FilePath, record.OutsourcedDate),
                 WasCreatedOnSite = record.WasCreatedOnSite,
                 PreviewImagePath = record.PreviewFilePath,
                 IsHidden = record.IsHidden,

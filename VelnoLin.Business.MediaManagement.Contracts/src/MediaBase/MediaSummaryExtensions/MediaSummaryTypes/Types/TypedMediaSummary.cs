@@ -18,5 +18,16 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExte
         public Guid Guid => Summary.Guid;
 
         public Guid? PatientGuid => Summary.PatientGuid;
+
+        public bool IsOutsourced => Summary.IsOutsourced;
+
+        /// <summary>
+        /// Where the medium was outsourced to; <see cref="MediaOutsourcingInfo.None"/> when the summary
+        /// carries no such info.
+        /// </summary>
+        public MediaOutsourcingInfo GetOutsourcingInfo()
+        {
+            return (Summary as IMediaSummaryOutsourcing)?.OutsourcingInfo ?? MediaOutsourcingInfo.None;
+        }
     }
 }

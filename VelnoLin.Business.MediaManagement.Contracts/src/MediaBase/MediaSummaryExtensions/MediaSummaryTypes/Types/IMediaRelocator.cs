@@ -1,7 +1,0 @@
-
-namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryTypes.Types
-{
-    public interface IMediaRelocator
-    {
-    }
-}

@@ -1,0 +1,180 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using NHibernate;
+using NHibernate.Criterion;
+using VelnoLin.Data.Dto.Base;
+using VelnoLin.Data.Management.NHibernate.Contracts;
+using VelnoLin.Tools.Extensions.Query;
+using VelnoLin.Tools.Extensions.Query.Contracts;
+using VelnoLin.Tools.Query.Contracts;
+
+namespace VelnoLin.Data.Management.NHibernate
+{
+    /// <summary>
+    /// Reads and writes records of any mapped type. Inside <see cref="InvokeInTransactionContext"/> all calls of the
+    /// thread share one session and transaction, committed when the action returns and rolled back when it throws;
+    /// outside it, each call runs in a transaction of its own.
+    /// </summary>
+    public class NHibernateDataRepository
+    {
+        private readonly IOwsSessionFactory _sessionFactory;
+
+        [ThreadStatic]
+        private static ISession _transactionSession;
+
+        public NHibernateDataRepository(IOwsSessionFactory sessionFactory)
+        {
+            _sessionFactory = sessionFactory ?? throw new ArgumentNullException(nameof(sessionFactory));
+        }
+
+        public IList<T> GetAll<T>() where T : DtoBase
+        {
+            return Run(session => session.CreateCriteria<T>().List<T>());
+        }
+
+        public IList<T> Search<T>(IQueryList queryList) where T : DtoBase
+        {
+            return Run(session => session.CreateCriteria<T>().Add(ToCriterion(queryList)).List<T>());
+        }
+
+        public T Insert<T>(T dto) where T : DtoBase
+        {
+            return Run(session =>
+            {
+                session.Save(dto);
+                return dto;
+            });
+        }
+
+        public T Save<T>(T dto) where T : DtoBase
+        {
+            return Run(session =>
+            {
+                session.SaveOrUpdate(dto);
+                return dto;
+            });
+        }
+
+        public T Update<T>(T dto) where T : DtoBase
+        {
+            return Run(session =>
+            {
+                session.Update(dto);
+                return dto;
+            });
+        }
+
+        public void Delete<T>(T dto) where T : DtoBase
+        {
+            Run(session =>
+            {
+                session.Delete(dto);
+                return true;
+            });
+        }
+
+        public void InvokeInTransactionContext(Action action)
+        {
+            if (_transactionSession != null)
+            {
+                action();
+                return;
+            }
+
+            using (var session = _sessionFactory.OpenSession())
+            using (var transaction = session.BeginTransaction())
+            {
+                _transactionSession = session;
+                try
+                {
+                    action();
+                    transaction.Commit();
+                }
+                finally
+                {
+                    _transactionSession = null;
+                }
+            }
+        }
+
+        private TResult Run<TResult>(Func<ISession, TResult> work)
+        {
+            if (_transactionSession != null)
+            {
+                var result = work(_transactionSession);
+                _transactionSession.Flush();
+                return result;
+            }
+
+            using (var session = _sessionFactory.OpenSession())
+            using (var transaction = session.BeginTransaction())
+            {
+                var result = work(session);
+                transaction.Commit();
+                return result;
+            }
+        }
+
+        private static ICriterion ToCriterion(IQueryList queryList)
+        {
+            var list = queryList as QueryList;
+            Junction junction = list?.QueryType == QueryListType.OrList ? (Junction)Restrictions.Disjunction() : Restrictions.Conjunction();
+            foreach (var element in queryList.QueryElements)
+            {
+                junction.Add(ToCriterion(element));
+            }
+
+            if (list != null)
+            {
+                foreach (var subList in list.SubQueryLists)
+                {
+                    var criterion = ToCriterion(subList);
+                    junction.Add(subList.QueryType == QueryListType.Not ? Restrictions.Not(criterion) : criterion);
+                }
+            }
+
+            return junction;
+        }
+
+        private static ICriterion ToCriterion(QueryElement element)
+        {
+            var key = element.Key;
+            var value = element.Value;
+            switch (element.Operator)
+            {
+                case QueryOperator.Equal:
+                    return value == null ? Restrictions.IsNull(key) : Restrictions.Eq(key, value);
+                case QueryOperator.Unequal:
+                    return value == null ? Restrictions.IsNotNull(key) : Restrictions.Not(Restrictions.Eq(key, value));
+                case QueryOperator.LowerThan:
+                    return Restrictions.Lt(key, value);
+                case QueryOperator.GreaterThan:
+                    return Restrictions.Gt(key, value);
+                case QueryOperator.LessOrEqual:
+                    return Restrictions.Le(key, value);
+                case QueryOperator.GreaterOrEqualThan:
+                    return Restrictions.Ge(key, value);
+                case QueryOperator.Like:
+                    return Restrictions.Like(key, value);
+                case QueryOperator.Contains:
+                    return Restrictions.Like(key, Convert.ToString(value), MatchMode.Anywhere);
+                case QueryOperator.StartsWith:
+                    return Restrictions.Like(key, Convert.ToString(value), MatchMode.Start);
+                case QueryOperator.EndsWith:
+                    return Restrictions.Like(key, Convert.ToString(value), MatchMode.End);
+                case QueryOperator.InList:
+                    return Restrictions.In(key, ((IEnumerable)value).Cast<object>().ToArray());
+                case QueryOperator.NotIn:
+                    return Restrictions.Not(Restrictions.In(key, ((IEnumerable)value).Cast<object>().ToArray()));
+                case QueryOperator.IsNull:
+                    return Restrictions.IsNull(key);
+                case QueryOperator.IsNotNull:
+                    return Restrictions.IsNotNull(key);
+                default:
+                    throw new NotSupportedException($"The query operator {element.Operator} is not supported.");
+            }
+        }
+    }
+}
