@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Transactions;
+using Evvovik.Business.MediaRelocation.Contracts;
+using Evvovik.Business.MediaRelocation.Server;
+using FluentNHibernate.Cfg;
+using FluentNHibernate.Cfg.Db;
+using NHibernate;
+using NHibernate.Criterion;
+using NHibernate.Tool.hbm2ddl;
+using VelnoLin.Business.MediaManagement;
+using VelnoLin.Business.MediaManagement.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
+using VelnoLin.Business.MediaManagement.Contracts.Notifications;
+using VelnoLin.Data.ChunkManagement.Contracts;
+using VelnoLin.Data.Dto;
+using VelnoLin.Data.Dto.Media;
+using VelnoLin.Data.Management.Mapping.SQLite;
+using VelnoLin.Data.Management.NHibernate;
+using VelnoLin.Data.Management.NHibernate.Contracts;
+using VelnoLin.Data.MediaManagement.Contracts;
+using VelnoLin.Data.PatientManagement.Contracts;
+using VelnoLin.Fundamentals.Logging;
+using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Services.NotificationService.Contracts;
+using VelnoLin.Shell.Contracts.UserInput;
+using VelnoLin.Shell.UserInput;
+using VelnoLin.Tools;
+using VelnoLin.Tools.Extensions.Container;
+using VelnoLin.Tools.Extensions.Events;
+using VelnoLin.Tools.Extensions.Events.Contracts;
+using VelnoLin.Tools.Extensions.Modularity;
+using VelnoLin.Tools.Extensions.Progress;
+using VelnoLin.Tools.Extensions.Progress.Contracts;
+using VelnoLin.Tools.Extensions.Query;
+using VelnoLin.Tools.Extensions.Query.Contracts;
+using VelnoLin.Tools.Query.Contracts;
+using Xunit;
+using ClientModule = Evvovik.Business.MediaRelocation.Client.MediaRelocationModule;
+using MediaCategory = VelnoLin.Tools.Extensions.Media.MediaCategory;
+
+namespace Business.Tests
+{
+    /// <summary>
+    /// Media relocation (part 039): an outsourced medium is copied back into the media storage from the folder it was
+    /// moved to, the server's migration service marks its records as no longer outsourced, and the media summaries
+    /// show it accessible again. The client and the server module register themselves; the server's database is
+    /// SQLite over part 071's mappings.
+    /// </summary>
+    public class MediaRelocationTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "MediaRelocationTests_" + Guid.NewGuid().ToString("N"));
+        private readonly ISessionFactory _sessionFactory;
+
+        public MediaRelocationTests()
+        {
+            Directory.CreateDirectory(_folder);
+            _sessionFactory = Fluently.Configure()
+                .Database(SQLiteConfiguration.Standard.UsingFile(Path.Combine(_folder, "media.db")).Driver<MonoSqliteDriver>())
+                .Mappings(m => m.FluentMappings.AddFromAssemblyOf<MediaBaseMapping>())
+                .ExposeConfiguration(c => new SchemaExport(c).Create(false, true))
+                .BuildSessionFactory();
+        }
+
+        public void Dispose()
+        {
+            _sessionFactory.Dispose();
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void An_outsourced_medium_is_relocated_from_its_folder_and_is_accessible_again()
+        {
+            var repository = new NHibernateDataRepository(new OwsSessionFactory(_sessionFactory));
+            var outsourcedDate = new DateTime(2020, 1, 31, 14, 25, 0);
+            var relocationFolder = Path.Combine(_folder, "archive");
+            var descriptor = repository.Insert(new MediaBaseDescriptorDto { LogicalName = "Photo", Category = MediaCategory.RasterImage, IsDisplayable = true });
+            var guid = Guid.NewGuid();
+            repository.Insert(new MediaBaseDto
+            {
+                Guid = guid, RootNode = guid, Name = "Photo", Descriptor = descriptor, State = MediaState.ActiveAndComplete,
+                FilePath = Path.Combine("P_1", "photo.jpg"), CreationTimeStamp = outsourcedDate, InsertionTimeStamp = outsourcedDate,
+                OutsourcedDate = outsourcedDate, OutsourcingVolume = relocationFolder, OutsourcedFile = "photo.jpg"
+            });
+            var archived = Path.Combine(relocationFolder, "SIDEXIS_DATA_2020-01-31--142500");
+            Directory.CreateDirectory(archived);
+            File.WriteAllBytes(Path.Combine(archived, "photo.jpg"), new byte[] { 1, 2, 3 });
+            var logger = LoggerService.GetInstance();
+            using (var server = new OwsContainer())
+            using (var client = new OwsContainer())
+            {
+                server.RegisterSingletonInstance<ILoggerService>(logger);
+                server.RegisterSingletonInstance<IOwsSessionFactory>(new OwsSessionFactory(_sessionFactory));
+                server.RegisterSingletonInstance(ProxyFake<IMediaShare>.Create(("get_UncPath", args => _folder)));
+                var loaded = new OwsModuleLoader(new ModuleInitializationService())
+                    .LoadModules(server, new[] { typeof(MediaRelocationServerModule).Assembly }, new ModuleFilter(), "Server");
+                Assert.Equal(new[] { "Business.MediaRelocation.Server" }, loaded.Select(m => m.ModuleName));
+
+                var stored = new Dictionary<string, byte[]>();
+                var informed = new List<object>();
+                client.RegisterSingletonInstance<ILoggerService>(logger);
+                client.RegisterSingletonInstance<IOwsEventAggregator>(new OwsEventAggregator());
+                client.Register<IProgressSequence, ProgressSequence>();
+                client.RegisterSingletonInstance<IUserInputController>(new UserInputController(null));
+                client.RegisterSingletonInstance(ProxyFake<IChunkService>.Create(("Save", args =>
+                {
+                    var data = new MemoryStream();
+                    ((Stream)args[1]).CopyTo(data);
+                    stored[(string)args[0]] = data.ToArray();
+                    return null;
+                })));
+                client.RegisterSingletonInstance(ProxyFake<INotificationSender>.Create(("Inform", args => { informed.Add(args[0]); return null; })));
+                new ClientModule().OnPreInitialization(client);
+                var gateway = new MediaSummaryGateway(MediaData(), ProxyFake<IPatientDataService>.Create());
+                var root = new MediaSummaryContainerBuilder().BuildTypedTree(gateway.GetSummarySet(new[] { guid })).Single();
+                Assert.True(root.MediaSummary.IsOutsourced);
+
+                var relocator = client.Resolve<IMediaRelocatorModel>();
+                Assert.Equal(OutsourcingType.SifiledbOutsourcedtable, relocator.GetOutsourcingType(root.MediaSummary));
+                relocator.Relocate(root, relocator.GetOutsourcingDirectory(root));
+
+                Assert.Equal(new byte[] { 1, 2, 3 }, stored[Path.Combine("P_1", "photo.jpg")]);
+                Assert.Equal(guid, Assert.IsType<MediaInsourcedNotification>(Assert.Single(informed)).MediaGuid);
+                var summary = Assert.Single(gateway.GetSummarySet(new[] { guid }).Summaries);
+                Assert.False(summary.IsOutsourced);
+            }
+        }
+
+        /// <summary>
+        /// The client's media data service, reading the server's records as the service would send them (loaded whole).
+        /// </summary>
+        private IMediaBaseDataService MediaData()
+        {
+            IList<MediaBaseDto> Read(IEnumerable<QueryElement> elements)
+            {
+                // Under Mono, WCF leaves an ambient transaction on the thread that opens a host or calls a service;
+                // the reads here must not join it.
+                using (new TransactionScope(TransactionScopeOption.Suppress))
+                using (var session = _sessionFactory.OpenSession())
+                {
+                    var criteria = session.CreateCriteria<MediaBaseDto>();
+                    foreach (var element in elements)
+                        criteria.Add(Restrictions.Eq(element.Key, element.Value));
+                    var records = criteria.List<MediaBaseDto>();
+                    foreach (var record in records)
+                        NHibernateUtil.Initialize(record.Descriptor?.Localizations);
+                    return records;
+                }
+            }
+
+            return ProxyFake<IMediaBaseDataService>.Create(
+                ("GetByGuid", args => Read(new[] { new QueryElement(nameof(MediaBaseDto.Guid), args[0], QueryOperator.Equal) }).FirstOrDefault()),
+                ("SearchMediaBaseDtos", args => Read(((QueryList)args[0]).QueryElements)));
+        }
+
+        /// <summary>
+        /// NHibernate driver for Mono's SQLite provider (Mono.Data.Sqlite).
+        /// </summary>
+        public sealed class MonoSqliteDriver : NHibernate.Driver.ReflectionBasedDriver
+        {
+            public MonoSqliteDriver()
+                : base("Mono.Data.Sqlite", "Mono.Data.Sqlite", "Mono.Data.Sqlite.SqliteConnection", "Mono.Data.Sqlite.SqliteCommand")
+            {
+            }
+
+            public override bool UseNamedPrefixInSql => true;
+
+            public override bool UseNamedPrefixInParameter => true;
+
+            public override string NamedPrefix => "@";
+
+            public override bool SupportsMultipleOpenReaders => false;
+        }
+    }
+}
