@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using NHibernate;
 using NHibernate.Criterion;
 using VelnoLin.Data.Dto.Base;
@@ -21,8 +22,7 @@ namespace VelnoLin.Data.Management.NHibernate
     {
         private readonly IOwsSessionFactory _sessionFactory;
 
-        [ThreadStatic]
-        private static ISession _transactionSession;
+        private readonly ThreadLocal<ISession> _transactionSession = new ThreadLocal<ISession>();
 
         public NHibernateDataRepository(IOwsSessionFactory sessionFactory)
         {
@@ -77,7 +77,7 @@ namespace VelnoLin.Data.Management.NHibernate
 
         public void InvokeInTransactionContext(Action action)
         {
-            if (_transactionSession != null)
+            if (_transactionSession.Value != null)
             {
                 action();
                 return;
@@ -86,7 +86,7 @@ namespace VelnoLin.Data.Management.NHibernate
             using (var session = _sessionFactory.OpenSession())
             using (var transaction = session.BeginTransaction())
             {
-                _transactionSession = session;
+                _transactionSession.Value = session;
                 try
                 {
                     action();
@@ -94,17 +94,18 @@ namespace VelnoLin.Data.Management.NHibernate
                 }
                 finally
                 {
-                    _transactionSession = null;
+                    _transactionSession.Value = null;
                 }
             }
         }
 
         private TResult Run<TResult>(Func<ISession, TResult> work)
         {
-            if (_transactionSession != null)
+            var transactionSession = _transactionSession.Value;
+            if (transactionSession != null)
             {
-                var result = work(_transactionSession);
-                _transactionSession.Flush();
+                var result = work(transactionSession);
+                transactionSession.Flush();
                 return result;
             }
 
