@@ -7,7 +7,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.MediaRelocation;
 
 namespace Evvovik.Business.MediaRelocation.Client
 {
-    [OwsModule(ModuleName = "Evvovik.MediaRelocation.Client", IncludeInRoles = "Client",
+    [OwsModule(ModuleName = "Business.MediaRelocation.Client", IncludeInRoles = "Client",
         IsLegacy = false, LoadOrder = 100000, DependsOn = new[] { "Presentation.Sidexis3GApp" })]
     public class MediaRelocationModule : OwsModuleBase
     {
