@@ -113,7 +113,7 @@ namespace Evvovik.Business.MediaWorkspaceNavigation
     /// </summary>
     protected override bool IsVisible(LayoutableView layoutableView)
     {
-      var isActive = _mainWorkflowPhaseModel.ActiveMainWorkflowPhase == null;
+      var isActive = _mainWorkflowPhaseModel.ActiveMainWorkflowPhase == MainWorkflowPhases.NoPhase;
 
       if (isActive)
         RegisterCommonCommands(LayoutableView);

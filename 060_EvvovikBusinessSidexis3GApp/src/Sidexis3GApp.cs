@@ -29,6 +29,7 @@ using Evvovik.Business.Sidexis3GApp.WorkspaceNavigation;
 using Evvovik.Presentation.Sidexis3GApp.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.CommonEvents;
 using Evvovik.Sidexis.Business.Common.Contracts.ConfirmMessage;
+using Evvovik.Sidexis.Business.Common.Contracts.Events;
 using Evvovik.Sidexis.Business.Common.Contracts.Help;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using Evvovik.Sidexis.Business.KeyboardCommandManager.Contracts;
@@ -178,6 +179,11 @@ public class Sidexis3GApp : OwsModuleBase, ISidexis3GAppModel
         _layoutManager.RegisterView(CompanyLogoView);
         _layoutManager.RegisterView(ProductLogoView);
         _layoutManager.RegisterView(StaticMessageView);
+
+        // The home view fills the main content beneath every workspace; when the modules are ready the workflow
+        // starts with the home step (the home phase, "displayed after app startup").
+        _layoutManager.RegisterView(HomeView);
+        _eventAggregator.GetEvent<ExtensionModulesInitializedEvent>().Subscribe(OnExtensionModulesInitialized, OwsThreadOption.UIThread, true);
     }
 
     #endregion Public Methods
@@ -242,6 +248,18 @@ public class Sidexis3GApp : OwsModuleBase, ISidexis3GAppModel
         _container.RegisterSingletonInstance<IWorkflowStep, CloseApplicationWorkflowStep>("CloseApplication");
         _container.RegisterSingletonInstance<IWorkflowStep, RasterImageExportWorkfowStep>("RasterImageExport");
         _container.RegisterSingletonInstance<IWorkflowStep, EMailExportWorkflowStep>("EMailExport");
+    }
+
+    /// <summary>
+    /// The first screen after the start: the home step, unless the modules failed or a step is active already (the
+    /// command line may have opened a patient).
+    /// </summary>
+    private void OnExtensionModulesInitialized(ModulesInitializedEventArgs args)
+    {
+        if (args.Errors.Count == 0 && _workflowManager.ActiveWorkflowStep == null && _workflowManager.CanPerformWorkflowStep<HomeWorkflowStep>())
+        {
+            _workflowManager.PerformWorkflowStep<HomeWorkflowStep>();
+        }
     }
 
     private void OnF1HelpCommand(object obj)

@@ -32,8 +32,9 @@ namespace VelnoLin.Tools.Extensions.Modularity
     }
 
     /// <summary>
-    /// Module initialization service for module phases run off the UI thread (e.g. in a task): the module resource
-    /// dictionaries are merged on the application's dispatcher.
+    /// Module initialization service for module phases started off the UI thread (e.g. in a task): the modules are
+    /// created, their resource dictionaries merged and their phases run on the application's dispatcher, where WPF
+    /// needs the views they create; the caller waits for each piece.
     /// </summary>
     public class ModuleBackgroundInitializationService : ModuleInitializationService
     {
@@ -46,6 +47,24 @@ namespace VelnoLin.Tools.Extensions.Modularity
             : base(loggerService)
         {
             ResourceDictionaryLoader = ModuleResourceDictionaryMerger.Merge;
+            ModuleWorkInvoker = InvokeOnApplicationDispatcher;
+        }
+
+        /// <summary>
+        /// Runs <paramref name="work"/> on the WPF application's dispatcher and waits for it; at once on the UI thread
+        /// or without an application.
+        /// </summary>
+        public static void InvokeOnApplicationDispatcher(Action work)
+        {
+            var dispatcher = Application.Current?.Dispatcher;
+            if (dispatcher == null || dispatcher.CheckAccess())
+            {
+                work();
+            }
+            else
+            {
+                dispatcher.Invoke(work);
+            }
         }
     }
 }

@@ -170,21 +170,23 @@ namespace VelnoLin.Tools.Extensions.Modularity
         }
 
         /// <summary>
-        /// Creates the shell window; none by default.
+        /// Creates the shell window through the <see cref="IShellFactory"/> the configurations registered (the shell
+        /// layer's); none without one.
         /// </summary>
         protected virtual DependencyObject CreateShell()
         {
-            return null;
+            return Container.IsRegistered<IShellFactory>() ? (DependencyObject)Container.Resolve<IShellFactory>().CreateShell() : null;
         }
 
         /// <summary>
-        /// Makes the shell the application's main window.
+        /// Makes the shell the application's main window and shows it.
         /// </summary>
         protected virtual void InitializeShell()
         {
             if (Shell is Window window && Application.Current != null)
             {
                 Application.Current.MainWindow = window;
+                window.Show();
             }
         }
 

@@ -29,19 +29,20 @@ namespace VelnoLin.Services.MaintenanceService.Client
     public static class MaintenanceManagerLightFactory
     {
         /// <summary>
-        /// A maintenance manager for the server of the "serviceConsumer" section (host and data services port).
+        /// A maintenance manager for the server of the "serviceConsumer" section (host and data services port, which
+        /// is a TLS port: the "DataServices" group of ServiceConfiguration.config is https on it, as the data clients use it).
         /// </summary>
         /// <exception cref="ConfigurationErrorsException">The application has no "serviceConsumer" section.</exception>
         public static IMaintenanceManagerLight CreateMaintenanceManagerLight()
         {
             var configuration = ServiceConsumerConfiguration.GetInstance()
                 ?? throw new ConfigurationErrorsException($"The configuration section '{ServiceConsumerConfiguration.SectionName}' is missing.");
-            return new MaintenanceManagerLight(new UriBuilder(Uri.UriSchemeHttp, configuration.Server, configuration.DataServicesPort).Uri);
+            return new MaintenanceManagerLight(new UriBuilder(Uri.UriSchemeHttps, configuration.Server, configuration.DataServicesPort).Uri);
         }
     }
 
     /// <summary>
-    /// Gets the server's version from the maintenance service over plain HTTP (GET MaintenanceService/GetServerVersion,
+    /// Gets the server's version from the maintenance service (GET MaintenanceService/GetServerVersion,
     /// answered with the version as a JSON string).
     /// </summary>
     public class MaintenanceManagerLight : IMaintenanceManagerLight

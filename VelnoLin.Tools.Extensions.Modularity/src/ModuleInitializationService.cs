@@ -41,6 +41,13 @@ namespace VelnoLin.Tools.Extensions.Modularity
         /// </summary>
         public Action<Uri> ResourceDictionaryLoader { get; set; }
 
+        /// <summary>
+        /// Runs a piece of the modules' work (creating a module, merging its resources, one of its phases) and returns
+        /// when it is done; set by a WPF host to run it on the UI thread, as the modules create views there. Without
+        /// it the work runs on the calling thread.
+        /// </summary>
+        public Action<Action> ModuleWorkInvoker { get; set; }
+
         public void RegisterModules(IEnumerable<OwsModuleInfo> modules)
         {
             lock (_sync)
@@ -111,14 +118,14 @@ namespace VelnoLin.Tools.Extensions.Modularity
                 foreach (var stage in ordered)
                 {
                     current = stage;
-                    stage.CreateModule(container);
+                    RunModuleWork(() => stage.CreateModule(container));
                     _logger?.Debug($"Module {stage.Name} created.");
                 }
 
                 foreach (var stage in ordered)
                 {
                     current = stage;
-                    stage.LoadResources(ResourceDictionaryLoader);
+                    RunModuleWork(() => stage.LoadResources(ResourceDictionaryLoader));
                 }
 
                 RunPhase(ordered, s => s.PreInitialize(container), "pre-initialization", ref current);
@@ -184,7 +191,20 @@ namespace VelnoLin.Tools.Extensions.Modularity
             {
                 current = stage;
                 _logger?.Debug($"Module {stage.Name}: {phaseName}.");
-                phase(stage);
+                RunModuleWork(() => phase(stage));
+            }
+        }
+
+        private void RunModuleWork(Action work)
+        {
+            var invoker = ModuleWorkInvoker;
+            if (invoker == null)
+            {
+                work();
+            }
+            else
+            {
+                invoker(work);
             }
         }
 

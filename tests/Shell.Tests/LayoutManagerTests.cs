@@ -59,7 +59,8 @@ namespace Shell.Tests
 
             Assert.True(manager.TryRegisterView(view));
             Assert.False(manager.TryRegisterView(view));
-            Assert.Throws<InvalidOperationException>(() => manager.RegisterView(view));
+            manager.RegisterView(view);
+            Assert.Single(manager.GetRegisteredViews());
 
             manager.UnregisterView(view);
 

@@ -6,6 +6,11 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
     public enum MainWorkflowPhases
     {
         /// <summary>
+        /// No main phase: the step shown is outside the phases below.
+        /// </summary>
+        NoPhase = 0,
+
+        /// <summary>
         /// This is the home phase which is displayed after app startup.
         /// It allows users to enter a patient case and proceed to the next phases.
         /// </summary>

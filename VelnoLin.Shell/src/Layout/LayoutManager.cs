@@ -19,19 +19,26 @@ namespace VelnoLin.Shell.Layout
     public class LayoutManager : ILayoutManager
     {
         /// <summary>
-        /// The regions whose views are workspaces when no other set is given.
+        /// The regions whose views are workspaces when no other set is given: the views that fill the main content
+        /// (the home view and home screen, media selection, media compare, the 3D workspace, the print preview, the
+        /// CAD/CAM editor, the export screens). The media workspace navigation is a panel beside them.
         /// </summary>
         public static readonly IReadOnlyCollection<ContextCategory> DefaultWorkspaceCategories = new[]
         {
             ContextCategory.Workspace,
             ContextCategory.Workspace2D,
             ContextCategory.Workspace3D,
-            ContextCategory.MediaWorkspace,
             ContextCategory.MediaCompareWorkspace,
             ContextCategory.GlobalWorkspace,
             ContextCategory.SettingsWorkspace,
             ContextCategory.LayoutRegionMainContent,
-            ContextCategory.HomeScreen
+            ContextCategory.HomeScreen,
+            ContextCategory.Model,
+            ContextCategory.Diagnostic1200,
+            ContextCategory.Processing,
+            ContextCategory.Editor,
+            ContextCategory.ControlPanelContent,
+            ContextCategory.DataAndPreview
         };
 
         private readonly object _sync = new object();
@@ -98,11 +105,15 @@ namespace VelnoLin.Shell.Layout
             return category != null && category.Overlaps(_workspaceCategories);
         }
 
+        /// <summary>
+        /// A view registered already is brought to the front of its region again (callers register a cached view
+        /// each time it is to be shown).
+        /// </summary>
         public void RegisterView(LayoutableView layoutableView)
         {
             if (!TryRegisterView(layoutableView))
             {
-                throw new InvalidOperationException($"The view {layoutableView} is registered already.");
+                ShowView(layoutableView);
             }
         }
 

@@ -15,7 +15,7 @@ namespace VelnoLin.Shell.Contracts.Layout
         LayoutableView CurrentWorkspace { get; }
 
         /// <summary>
-        /// Registers the view in its region. Throws when it is registered already.
+        /// Registers the view in its region; a view registered already is shown again (see <see cref="ShowView"/>).
         /// </summary>
         void RegisterView(LayoutableView layoutableView);
 
