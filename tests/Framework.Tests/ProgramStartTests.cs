@@ -22,25 +22,19 @@ namespace Framework.Tests
         public void Start_ConfiguresTheBootstrapperFromTheProgramsOwnConfigurationAndFolder()
         {
             var setup = new AppDomainSetup { ApplicationBase = ProgramFolder, ConfigurationFile = Path.Combine(ProgramFolder, "Sidexis3G.exe.config") };
+            // Not unloaded: Mono's unloading of a domain is not reliable; the domain ends with the test process.
             var domain = AppDomain.CreateDomain("Sidexis3G start", null, setup);
-            try
-            {
-                var start = (ProgramStart)domain.CreateInstanceFromAndUnwrap(typeof(ProgramStart).Assembly.Location, typeof(ProgramStart).FullName);
-                start.RunUpToTheBootstrapper();
+            var start = (ProgramStart)domain.CreateInstanceFromAndUnwrap(typeof(ProgramStart).Assembly.Location, typeof(ProgramStart).FullName);
+            start.RunUpToTheBootstrapper();
 
-                Assert.Equal("4.4.1.2", start.TargetVersion);
-                // The version check asks the server where the data clients reach it: the data services' TLS port.
-                Assert.Equal("https://localhost:42928/", start.VersionCheckAddress);
-                Assert.Equal(start.DataServicesAddress, start.VersionCheckAddress);
-                Assert.Subset(start.Configurations.ToHashSet(), new[] { "SerializationBootstrapperConfiguration", "ShellBootstrapperConfiguration",
-                    "ShellWindowBootstrapperConfiguration", "BootstrapperStandaloneEssentialConfiguration", "BootstrapperRegionAdapterMappingConfiguration" }.ToHashSet());
-                Assert.Equal("Client", start.Role);
-                Assert.Subset(start.Modules.ToHashSet(), new[] { "Business.Sidexis3GApp", "Presentation.Sidexis3GApp", "Business.HomeScreen", "Presentation.HomeScreen" }.ToHashSet());
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            Assert.Equal("4.4.1.2", start.TargetVersion);
+            // The version check asks the server where the data clients reach it: the data services' TLS port.
+            Assert.Equal("https://localhost:42928/", start.VersionCheckAddress);
+            Assert.Equal(start.DataServicesAddress, start.VersionCheckAddress);
+            Assert.Subset(start.Configurations.ToHashSet(), new[] { "SerializationBootstrapperConfiguration", "ShellBootstrapperConfiguration",
+                "ShellWindowBootstrapperConfiguration", "BootstrapperStandaloneEssentialConfiguration", "BootstrapperRegionAdapterMappingConfiguration" }.ToHashSet());
+            Assert.Equal("Client", start.Role);
+            Assert.Subset(start.Modules.ToHashSet(), new[] { "Business.Sidexis3GApp", "Presentation.Sidexis3GApp", "Business.HomeScreen", "Presentation.HomeScreen" }.ToHashSet());
         }
     }
 
