@@ -54,7 +54,7 @@ namespace VelnoLin.Tools.Extensions.Modularity
         /// Runs <paramref name="work"/> on the WPF application's dispatcher and waits for it; at once on the UI thread
         /// or without an application.
         /// </summary>
-        public static void InvokeOnApplicationDispatcher(Action work)
+        private static void InvokeOnApplicationDispatcher(Action work)
         {
             var dispatcher = Application.Current?.Dispatcher;
             if (dispatcher == null || dispatcher.CheckAccess())
