@@ -1,3 +1,5 @@
+// Stand-in for the scene view selection of the 3D renderer's theme: picks the plain scene view (see
+// ViewportScenes) that stands for the renderer's view of a media frame view model.
 using System;
 using System.Windows;
 using System.Windows.Controls;
