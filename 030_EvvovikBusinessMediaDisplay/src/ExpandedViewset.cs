@@ -6,7 +6,7 @@ namespace Evvovik.Business.MediaDisplay
 	using System.Collections.Generic;
 	using System.Windows;
 
-	using Contracts;
+	using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 
 	using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 	using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;

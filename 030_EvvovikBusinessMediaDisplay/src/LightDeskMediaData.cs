@@ -5,7 +5,7 @@ namespace Evvovik.Business.MediaDisplay
 	using System;
 	using System.Collections.Generic;
 
-	using Contracts;
+	using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 
 	using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 	using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;

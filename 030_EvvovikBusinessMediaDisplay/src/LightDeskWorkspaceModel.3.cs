@@ -21,7 +21,7 @@ using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
 using VelnoLin.Tools.Types;
-using Evvovik.Business.MediaDisplay.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.MediaDisplay.Resources.Properties;
 using Evvovik.Sidexis.Business.Common;
 using Evvovik.Sidexis.Business.Common.Contracts;

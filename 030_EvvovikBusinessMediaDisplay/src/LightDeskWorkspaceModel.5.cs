@@ -14,7 +14,7 @@ using Rect = System.Windows.Rect;
 using VelnoLin.Resources.Properties;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Events;
-using Evvovik.Business.MediaDisplay.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.MediaDisplay.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;

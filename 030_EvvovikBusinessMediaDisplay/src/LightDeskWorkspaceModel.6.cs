@@ -5,7 +5,7 @@ namespace Evvovik.Business.MediaDisplay
     using System.Linq;
     using System.Threading;
     using System.Windows;
-    using Contracts;
+    using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
     using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;

@@ -15,7 +15,7 @@ using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools.ActionQuery;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Progress;
-using Evvovik.Business.MediaDisplay.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.LightDesk;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;

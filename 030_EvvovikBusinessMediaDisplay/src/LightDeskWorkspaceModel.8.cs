@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Evvovik.Business.MediaDisplay.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Presentation.MediaDisplay.Contracts;
 using Evvovik.Sidexis.Business.Common;
 using Evvovik.Sidexis.Business.Common.MediaWorkspace;

@@ -10,7 +10,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensio
 using VelnoLin.Data.Dto.Viewsets;
 using Size = System.Windows.Size;
 using VelnoLin.Infrastructure.Core.Assertions;
-using Evvovik.Business.MediaDisplay.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using VelnoLin.Tools.Extensions.Progress;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ namespace Evvovik.Business.MediaDisplay
   using System;
   using System.Collections.Generic;
   using System.Linq;
-  using Evvovik.Business.MediaDisplay.Contracts;
+  using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
   using Evvovik.Sidexis.Business.Common;
   using Evvovik.Sidexis.Business.Common.Contracts;
   using Evvovik.Sidexis.Business.Common.MediaWorkspace;

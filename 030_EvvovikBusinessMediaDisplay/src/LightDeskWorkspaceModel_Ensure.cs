@@ -7,7 +7,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensio
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions;
-using Evvovik.Business.MediaDisplay.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
 
 namespace Evvovik.Business.MediaDisplay

@@ -8,7 +8,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Types;
-using Evvovik.Business.MediaDisplay.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.Viewsets;
 
 namespace Evvovik.Business.MediaDisplay

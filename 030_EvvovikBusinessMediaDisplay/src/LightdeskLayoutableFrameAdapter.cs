@@ -4,7 +4,7 @@ namespace Evvovik.Business.MediaDisplay
 
 	using System;
 
-	using Contracts;
+	using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 
 	using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 

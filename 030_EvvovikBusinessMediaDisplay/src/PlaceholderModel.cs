@@ -4,7 +4,7 @@ using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions.Progress;
 using VelnoLin.Tools.Types;
 using VelnoLin.Tools.TypeMapping;
-using Evvovik.Business.MediaDisplay.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;

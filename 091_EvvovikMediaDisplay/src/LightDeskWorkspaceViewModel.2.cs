@@ -24,7 +24,7 @@ using VelnoLin.Tools.Types;
 using Evvovik.Exposure.Client.Viewsets.Editor.ViewModels;
 using Evvovik.MediaCompare.Resources;
 using Evvovik.MediaDisplay.Contracts;
-using Evvovik.MediaDisplay.Model;
+using Evvovik.Business.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaManagement;

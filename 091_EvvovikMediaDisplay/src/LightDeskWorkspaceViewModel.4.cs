@@ -21,7 +21,6 @@ using VelnoLin.Presentation.Common.Contracts.Commands;
 using VelnoLin.Presentation.Common.Contracts.ContextMenu;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
 using VelnoLin.Resources;
-using VelnoLin.Shell.Contracts.Applications;
 using VelnoLin.Tools;
 using VelnoLin.Tools.ActionQuery;
 using VelnoLin.Tools.Extensions;

@@ -27,7 +27,7 @@ using Evvovik.Exposure.Client.Viewsets.Editor.Views;
 using Evvovik.MediaCompare.Resources;
 using Evvovik.MediaCompare.Resources.Properties;
 using Evvovik.MediaDisplay.Contracts;
-using Evvovik.MediaDisplay.Model;
+using Evvovik.Business.MediaDisplay;
 using Evvovik.MediaDisplay.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;

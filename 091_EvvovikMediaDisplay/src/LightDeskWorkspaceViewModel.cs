@@ -12,7 +12,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Evvovik.Exposure.Client.Viewsets.Editor.ViewModels;
 using Evvovik.MediaDisplay.Contracts;
-using Evvovik.MediaDisplay.Model;
+using Evvovik.Business.MediaDisplay;
 using Evvovik.MediaDisplay.Resources.Properties;
 using Evvovik.Sidexis.Business.Common;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;

@@ -14,6 +14,7 @@ using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
+using Evvovik.Business.MediaDisplay;
 using Evvovik.MediaDisplay.MediaTemplate;
 using Evvovik.MediaDisplay.Model;
 using Evvovik.MediaDisplay.Widgets;
@@ -21,6 +22,7 @@ using Evvovik.MediaDisplay.Widgets.ChangeMediaFrameTypeWidget;
 using Evvovik.MediaDisplay.Widgets.ObjectBrowser.Widget;
 using Evvovik.MediaDisplay.Widgets.OpenMediaWidget;
 using Evvovik.Presentation.Exposure;
+using Evvovik.Presentation.MediaDisplay.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.LightDesk;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
@@ -53,6 +55,9 @@ namespace Evvovik.MediaDisplay
 			container.Register<IMediaDisplayer, MediaDisplayer>(Array.Empty<OwsInjectionMember>());
 			container.Register<ILayoutableFrameAdapter, LightdeskLayoutableFrameAdapter>("LightdeskLayoutableFrameAdapter", Array.Empty<OwsInjectionMember>());
 			container.Register<LightDeskWorkspaceViewModel>(Array.Empty<OwsInjectionMember>());
+			// The model creates its view through the layout manager by these roles.
+			container.Register<ILightDeskWorkspaceViewModel, LightDeskWorkspaceViewModel>(Array.Empty<OwsInjectionMember>());
+			container.Register<ILightDeskWorkspaceView, LightDeskWorkspaceView>(Array.Empty<OwsInjectionMember>());
 			container.Register<LightDeskMediaFrameViewModel>(Array.Empty<OwsInjectionMember>());
 			// A single MediaFrameHelper instance is shared by all resolvers.
 			container.RegisterSingletonInstance<MediaFrameHelper>(Array.Empty<OwsInjectionMember>());

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Media;
 using VelnoLin.Presentation.Model.Contracts;
-using Evvovik.MediaDisplay.Model;
+using Evvovik.Business.MediaDisplay;
 
 namespace Evvovik.MediaDisplay.Contracts
 {

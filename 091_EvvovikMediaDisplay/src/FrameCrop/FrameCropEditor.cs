@@ -15,7 +15,7 @@ using VelnoLin.Tools.Types;
 
 using Evvovik.MediaDisplay.Base;
 using Evvovik.MediaDisplay.Contracts;
-using Evvovik.MediaDisplay.Model;
+using Evvovik.Business.MediaDisplay;
 
 namespace Evvovik.MediaDisplay.FrameCrop
 {

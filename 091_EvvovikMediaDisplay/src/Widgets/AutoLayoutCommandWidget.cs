@@ -5,7 +5,7 @@ using VelnoLin.Shell.Widgets.CommandWidgets;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
-using Evvovik.MediaDisplay.Model;
+using Evvovik.Business.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 
 namespace Evvovik.MediaDisplay.Widgets
