@@ -1,6 +1,7 @@
 #region using
 
 using System.Collections.Generic;
+using Evvovik.Presentation.MediaDisplay.Contracts;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -33,7 +34,7 @@ using VelnoLin.Shell.Contracts.Layout;
 
 namespace Evvovik.MediaDisplay
 {
-    public partial class LightDeskWorkspaceView : UserControl, IDataTarget<IMediaSummaryContainer>, IView<LightDeskWorkspaceViewModel>, IViewSupportsDiagnosis
+    public partial class LightDeskWorkspaceView : UserControl, IDataTarget<IMediaSummaryContainer>, IView<LightDeskWorkspaceViewModel>, IViewSupportsDiagnosis, ILightDeskWorkspaceView
     {
         #region fields
 

@@ -129,10 +129,10 @@ namespace Evvovik.MediaDisplay
             Mouse.OverrideCursor = null;
 
             // show dialog
-            var okOption = new Option(MediaDisplayResources.ButtonOk, new Uri("pack://application:,,,/VelnoLin.Fundamentals.UI.Controls;component/Resources/Icons/IconApply.png"));
-            var dontDoAnything = new Option(MediaDisplayResources.ButtonDontDoAnything, new Uri("pack://application:,,,/VelnoLin.Fundamentals.UI.Controls;component/Resources/Icons/IconCancel_active.png") ,true ,true);
+            var okOption = new Option(MediaDisplayResources.ApplyButton, new Uri("pack://application:,,,/VelnoLin.Fundamentals.UI.Controls;component/Resources/Icons/IconApply.png"));
+            var dontDoAnything = new Option(MediaDisplayResources.CancelButton, new Uri("pack://application:,,,/VelnoLin.Fundamentals.UI.Controls;component/Resources/Icons/IconCancel_active.png") ,true ,true);
 
-            var dialogResult = _dialogService.ShowOptions(new OptionsDialogData(MediaDisplayResources.EditFMX, MediaDisplayResources.DoYouReallyWantToMovePreDiagnostic2FmxOrOrder, new Option[]
+            var dialogResult = _dialogService.ShowOptions(new OptionsDialogData(MediaDisplayResources.EditFMX, MediaDisplayResources.EditFMXDialogQuestion, new Option[]
             { dontDoAnything, okOption }, default(OptionsIcon)));
 
             // Ghost mode and the preview are reset whether or not the user confirms, so a
@@ -155,7 +155,7 @@ namespace Evvovik.MediaDisplay
             if (((IMediaBaseDescriptorModel) mediaRoot.MediaDescriptor).Category != default(MediaCategory))
             {
                 _dialogService.ShowUserMessage(MediaDisplayResources.EditFMX,
-                    MediaDisplayResources.YouCanDragAndDropFrameFromAnyModalityInPlaceholder,
+                    MediaDisplayResources.WarnInvalidViewsetMedium,
                     OptionsIcon.Error);
 
                 return;
@@ -170,7 +170,7 @@ namespace Evvovik.MediaDisplay
 
                 default:
                     _dialogService.ShowUserMessage(MediaDisplayResources.EditFMX,
-                        MediaDisplayResources.YouCanDragAndDropFrameFromAnyModalityInPlaceholder,
+                        MediaDisplayResources.WarnInvalidViewsetMedium,
                         OptionsIcon.Error);
 
                     return;
@@ -205,7 +205,7 @@ namespace Evvovik.MediaDisplay
             if (order.Parent != null && order.Parent != Guid.Empty)
             {
                 _dialogService.ShowUserMessage(MediaDisplayResources.EditFMX,
-                    MediaDisplayResources.OrderIsAlreadyAssignedToViewset,
+                    MediaDisplayResources.WarnImageAlreadyAssociatedToViewset,
                     OptionsIcon.Error);
 
                 return;
@@ -222,7 +222,7 @@ namespace Evvovik.MediaDisplay
                 if (viewBox.MediaId != Guid.Empty)
                 {
                     _dialogService.ShowUserMessage(MediaDisplayResources.EditFMX,
-                        MediaDisplayResources.PlaceholderIsAlreadyOccupied,
+                        MediaDisplayResources.WarnInvalidViewsetMediumNotEmpty,
                         OptionsIcon.Error);
 
                     return;

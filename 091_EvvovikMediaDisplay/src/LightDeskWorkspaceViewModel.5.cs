@@ -171,8 +171,8 @@ namespace Evvovik.MediaDisplay
                 {
                     IconResourceKey = "pack://application:,,,/Evvovik.Sidexis.Common.Resources;component/Resources/IconVisible.png",
                     IconBrushResourceKey = "UIControls_IconVisible",
-                    Header = Evvovik.MediaDisplay.Resources.Properties.Resources.UnhideMediaContextMenu,
-                    Tooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.UnhideMediaContextMenu
+                    Header = Evvovik.MediaDisplay.Resources.Properties.Resources.UnHideMediaContextMenu,
+                    Tooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.UnHideMediaContextMenu
                 });
             frame.ContextMenuConfig.SetContextMenuItem(ContextMenuPosition.Bottom,
                 new ContextMenuItem(null, ai => DeleteMediaFrameCommand.Execute(frame), ai => CanDeleteMediaFrame(frame),

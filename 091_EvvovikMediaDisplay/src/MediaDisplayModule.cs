@@ -10,6 +10,7 @@ using VelnoLin.Shell.Resources.Properties;
 using VelnoLin.Shell.Widgets;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Shell.Widgets.Extensions;
+using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
@@ -153,7 +154,7 @@ namespace Evvovik.MediaDisplay
 			}
 			// The field is null if OnInitialization has not assigned it, so the call is skipped
 			// instead of throwing.
-			ActionExtensions.InvokeIfNotNull<IOwsContainer>(this._startupLightDeskToolBar, container);
+			this._startupLightDeskToolBar.InvokeIfNotNull(container);
 		}
 
 		public MediaDisplayModule()

@@ -383,7 +383,7 @@ namespace Evvovik.MediaDisplay
                 // The shared lock on the scan, with the patient as context, is taken before
                 // resuming, so a lock conflict stops the operation before the order processor is
                 // called.
-                Locker.Acquire(new LockRequest(ViewsetScan.Guid, LockLevel.LockAndLabel, LockType.Shared, ViewsetScan.RootNode.Patient.Guid));
+                Locker.Acquire(new LockRequest(ViewsetScan.Guid, LockLevel.Read, LockType.Shared, ViewsetScan.RootNode.Patient.Guid));
 
                 // Single throws if no view box, or more than one, has this order position; that
                 // lands in the general catch and shows the generic warning. The flag is true when

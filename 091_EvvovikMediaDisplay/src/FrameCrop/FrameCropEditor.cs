@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using VelnoLin.Fundamentals.UI.Controls.Common;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -322,7 +324,7 @@ namespace Evvovik.MediaDisplay.FrameCrop
         private void PrepareForLightdeskMediaFrameCropping(
             IMediaFrameViewModel frameViewModel)
         {
-            var target = VisualTreeTools.FindChildByDataContext<MediaFrameViewBase>(AdornedElement, frameViewModel);
+            var target = VisualTreeTools.FindChildren<MediaFrameViewBase>(AdornedElement).FirstOrDefault(view => ReferenceEquals(view.DataContext, frameViewModel));
             if (target is null)
             {
                 return;
@@ -408,7 +410,7 @@ namespace Evvovik.MediaDisplay.FrameCrop
                 maxImageSize = new Size(1000, 1000);
             }
 
-            _currentOperation = new DragOperationInfo(frameViewModel, target, currentPadding, maxImageSize, null);
+            _currentOperation = new DragOperationInfo(target, frameViewModel, currentPadding, maxImageSize, null);
 
             IsActive = true;
         }

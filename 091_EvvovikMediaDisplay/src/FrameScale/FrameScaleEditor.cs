@@ -273,6 +273,17 @@ namespace Evvovik.MediaDisplay.FrameScale
                 _initialControlPosition = initialControlPosition;
             }
 
+            /// <summary>
+            /// Constructs the object for a media frame targetted by the resize operation.
+            /// </summary>
+            public DragOperationInfo(IMediaFrameViewModel target, Size initialCanvasSize, Size initialControlSize, Point initialControlPosition)
+            {
+                _target = target;
+                _initialCanvasSize = initialCanvasSize;
+                _initialControlSize = initialControlSize;
+                _initialControlPosition = initialControlPosition;
+            }
+
             #endregion
 
             #region Properties

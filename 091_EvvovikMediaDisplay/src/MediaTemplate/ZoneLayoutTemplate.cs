@@ -230,7 +230,7 @@ namespace Evvovik.MediaDisplay.MediaTemplate
                         ".");
                 }
                 // Every frame in the set is adapted, even one that the layout had already sized.
-                mediaFrameModel.Adapt();
+                mediaFrameModel.Adapt(FrameAdaptMode.Inflate);
             }
             #endregion
         }

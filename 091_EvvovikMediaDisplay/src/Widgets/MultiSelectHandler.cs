@@ -268,7 +268,7 @@ namespace Evvovik.MediaDisplay.Widgets
                     new DisplayFramePayload(
                         _baseToSummaryHelper,
                         context,
-                        new FixedMediaWorkspaceSelection(prototype));
+                        prototype.AsSelection());
 
                 // The mode is left before the workflow runs, so toolbars, workflows and the right
                 // panel are restored and the selection is cleared even if the workflow then

@@ -4,7 +4,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Annotations
     /// <summary>
     /// A free line drawing annotation.
     /// </summary>
-    public interface IFreeLineDrawingAnnotationModel : IAnnotationModel
+    public interface IFreeLineDrawingAnnotationModel : IWidgetAnnotationModel
     {
     }
 }

@@ -4,7 +4,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Annotations
     /// <summary>
     /// A length measurement annotation.
     /// </summary>
-    public interface ILengthMeasurementModelBase : IAnnotationModel
+    public interface ILengthMeasurementModelBase : IWidgetAnnotationModel
     {
         double Length { get; }
 

@@ -4,9 +4,8 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Annotations
     /// <summary>
     /// A length measurement used as reference to calibrate other measurements.
     /// </summary>
-    public interface IReferenceMeasurementModel : IAnnotationModel
+    public interface IReferenceMeasurementModel : ILengthMeasurementModelBase
     {
-        double Length { get; }
 
         /// <summary>
         /// The unit Length is given in (before calibration).

@@ -17,7 +17,14 @@ namespace VelnoLin.Business.MediaManagement.Contracts.CadCam
 
         bool IsSelected { get; set; }
 
+        bool IsFocused { get; set; }
+
         Color MeshColor { get; set; }
+
+        /// <summary>
+        /// The colour the mesh was loaded with; resetting the colour returns to it.
+        /// </summary>
+        Color DefaultMeshColor { get; }
 
         CadCamMeshDescriptor ModelType { get; set; }
 

@@ -21,7 +21,7 @@ namespace Evvovik.MediaDisplay.Widgets.ChangeMediaFrameTypeWidget
     public bool ShowSelectableFrameTypes
     {
       get { return _showSelectableFrameTypes;  }
-      set { PropertyChanged.CompareSetRaiseProperty(ref _showSelectableFrameTypes, value, () => ShowSelectableFrameTypes); }
+      set { CompareSetRaiseProperty(ref _showSelectableFrameTypes, value, () => ShowSelectableFrameTypes); }
     }
 
     public MFType CurrentMediaFrameChangeType

@@ -55,7 +55,7 @@ namespace Evvovik.MediaDisplay.Widgets.OpenMediaWidget
             {
                 var summaryContainer = baseToSummaryHelper.GetMediaContainerForRepresentative(mediaFrame.MediaRoot);
 
-                _selectedMediaModels = new SelectedMediaModelWithFrame(mediaFrame, summaryContainer).AsEnumerable();
+                _selectedMediaModels = new[] { new SelectedMediaModelWithFrame(mediaFrame, summaryContainer) };
             }
             else
             {
@@ -107,17 +107,17 @@ namespace Evvovik.MediaDisplay.Widgets.OpenMediaWidget
             // is null dropped, so the list may be empty.
             if (_workspaceInContext is not ILightDeskWorkspaceModel lightDesk)
             {
-                return new AddFramesContext(_selectedMediaModels.Select(x => x.MediaFrameModel.Target).Where(x => x != null).ToList(), _workspaceInContext);
+                return new AddFramesContext(_selectedMediaModels.Select(x => x.MediaFrame).Where(x => x != null).ToList(), _workspaceInContext, false);
             }
 
             // In multi-select mode the light desk's whole multi-selection is sent instead of the
             // frame captured at construction.
             if (lightDesk.Interaction is MultiSelectInteraction)
             {
-                return new AddFramesContext(lightDesk.MultiSelectedFramesGet(), _workspaceInContext);
+                return new AddFramesContext(lightDesk.MultiSelectedFramesGet(), _workspaceInContext, false);
             }
 
-            return new AddFramesContext(_selectedMediaModels.Select(x => x.MediaFrameModel.Target).Where(x => x != null).ToList(), _workspaceInContext);
+            return new AddFramesContext(_selectedMediaModels.Select(x => x.MediaFrame).Where(x => x != null).ToList(), _workspaceInContext, false);
         }
 
         #endregion

@@ -18,7 +18,7 @@ namespace Evvovik.MediaDisplay.Widgets.OpenMediaWidget
 
             // Enabled from the start; nothing in this class ever disables it.
             IsEnabled = true;
-            Category = new WidgetCategoryViewModel() {DisplayName = Resources.ViewIn};
+            Category = new WidgetCategoryViewModel() {DisplayName = Evvovik.MediaDisplay.Resources.Properties.Resources.ViewIn};
             PresentationSize = WidgetPresentationSize.Medium;
             OpenMediaViewModel = openMediaViewModel;
         }

@@ -2,12 +2,17 @@
 // content in a WPF Viewport3D with the platform's renderer. This one shows a plain (empty)
 // Viewport3D and keeps the frame's view model in step with the view: its size, and the mouse
 // input it hands to the frame's interactors.
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using System.Windows.Media.Media3D;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
 using VelnoLin.Presentation.Model.MediaFrame.Base;
+using VelnoLin.Tools.Extensions.Rendering;
+using VelnoLin.Tools.Types;
 
 namespace VelnoLin.Presentation.Scenes3D.ViewportScenes.Base
 {
@@ -29,6 +34,27 @@ namespace VelnoLin.Presentation.Scenes3D.ViewportScenes.Base
 
         /// <summary>The view model of the frame shown (the DataContext).</summary>
         public IMediaFrameViewModel ViewModel => DataContext as IMediaFrameViewModel;
+
+        /// <summary>
+        /// Renders this view into a bitmap of about <paramref name="desiredSize"/> pixels for the frame
+        /// shown in <paramref name="state"/>; <paramref name="resolution"/> receives the content units
+        /// per pixel of the bitmap (the state's resolution divided by the scaling factor).
+        /// </summary>
+        public void RenderToBitmapSource(FrameState state, Size desiredSize, VisualScaling scaling, double originalResolution,
+            ref double resolution, ref BitmapSource bitmap)
+        {
+            var renderResolution = state.Resolution > 0 ? state.Resolution : originalResolution;
+            var factor = scaling.GetScalingFactor(desiredSize, renderResolution);
+            var width = Math.Max(1, (int)Math.Ceiling(desiredSize.Width));
+            var height = Math.Max(1, (int)Math.Ceiling(desiredSize.Height));
+
+            var target = new RenderTargetBitmap(width, height, 96 * factor, 96 * factor, PixelFormats.Pbgra32);
+            target.Render(this);
+            target.Freeze();
+
+            bitmap = target;
+            resolution = renderResolution / factor;
+        }
 
         protected override void OnMouseWheel(MouseWheelEventArgs e)
         {

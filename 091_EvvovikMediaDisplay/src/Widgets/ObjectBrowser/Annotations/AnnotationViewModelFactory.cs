@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Tools.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.Annotations;

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Media;
 using VelnoLin.Business.MediaManagement.Contracts.CadCam;
 using VelnoLin.Presentation.Common;
+using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Tools.Extensions;
 using StringExtensions = VelnoLin.Tools.Extensions.StringExtensions;
@@ -45,6 +46,27 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.CadCam
             _upperJawText = Sidexis.Common.Resources.Properties.Resources.MeshDescriptor_UpperJaw_Text;
             _buccalText = Sidexis.Common.Resources.Properties.Resources.MeshDescriptor_Buccal_Text;
             _otherText = Sidexis.Common.Resources.Properties.Resources.MeshDescriptor_Other_Text;
+        }
+
+        /// <summary>
+        /// meshSelected runs each time the entry is selected (the object browser deselects the other
+        /// meshes with it).
+        /// </summary>
+        public MeshAnnotationViewModel(IMeshAnnotationModel cadCamMesh, Action meshSelected)
+        {
+            _cadCamMesh = cadCamMesh;
+            _meshSelected = meshSelected;
+
+            ConfirmColorCommand = new OwsUICommand(o => OnPickedColorChanged());
+            BringIntoFocusCommand = new OwsUICommand(OnBringIntoFocus);
+            ResetColorCommand = new OwsUICommand(o => OnResetColor());
+
+            // Without a running application or the resource, the icon stays null.
+            _typeIcon = Application.Current?.TryFindResource("UIControls_IconCadCam") as Brush;
+            _pickedColor = _cadCamMesh.MeshColor;
+
+            GenerateAnnotationNameFromDescriptor();
+            _cadCamMesh.PropertyChanged += OnMeshAnnotationChanged;
         }
 
         #endregion

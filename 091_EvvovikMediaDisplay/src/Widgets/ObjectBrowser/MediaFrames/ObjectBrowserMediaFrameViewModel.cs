@@ -5,6 +5,7 @@ using Evvovik.MediaDisplay.Widgets.ObjectBrowser.CadCam;
 using Evvovik.MediaDisplay.Widgets.ObjectBrowser.Filter;
 
 using System;
+using VelnoLin.Tools.Extensions;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -267,8 +268,8 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.MediaFrames
 			// Frames that are not raster images, or that have no data filter, get an empty data
 			// filter list. An identity source is also left out.
 			if (rasterMediaFrame?.DataFilter is null) return;
-			if (!(rasterMediaFrame.DataFilter is VelnoLin.Business.MediaManagement.Filters.IdentityRasterImageSource))
-				_dataFilters.Add(new DataFilterViewModel(rasterMediaFrame.DataFilter));
+			if (!(rasterMediaFrame.DataFilter is VelnoLin.Business.MediaManagement.Filters.IdentityRasterImageSource) && rasterMediaFrame.DataFilter is IDorriRoFilter dataFilter)
+				_dataFilters.Add(new DataFilterViewModel(dataFilter));
 		}
 
 		private void DoSelect()

@@ -1,6 +1,7 @@
 #region Usings
 
 using System.Windows;
+using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
@@ -49,7 +50,7 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.MediaFrames
 
         public RangeWithDefault<double> RotationAngleURange
         {
-            get { return _mediaFrameModel.RotationRange.URange; }
+            get { return (_mediaFrameModel as ISidexisMediaFrameSlice)?.RotationAngleRange; }
         }
 
         /// <summary>
@@ -74,7 +75,7 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.MediaFrames
 
         public RangeWithDefault<double> RotationAngleVRange
         {
-            get { return _mediaFrameModel.RotationRange.VRange; }
+            get { return (_mediaFrameModel as ISidexisMediaFrameSlice)?.RotationAngleRange; }
         }
 
         public Visibility RotationVVisibility

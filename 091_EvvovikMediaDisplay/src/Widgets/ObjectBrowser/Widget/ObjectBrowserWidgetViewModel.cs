@@ -24,7 +24,7 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Widget
 
         private ObjectBrowserMediaFrameViewModel _selectedFrame;
 
-        public ObjectBrowserWidgetViewModel(ObjectBrowserWidget widgetModel, IOwsEventAggregator eventAggregator, IMediaSessionManager mediaSessionManager, IWidgetCategoryViewModelFactory widgetCategoryViewModelFactory, IUIDispatcherContext uiDispatcher)
+        public ObjectBrowserWidgetViewModel(ObjectBrowserWidget widgetModel, IOwsEventAggregator eventAggregator, IMediaSessionManager mediaSessionManager, IUIDispatcherContext uiDispatcher)
         {
             _widgetModel = widgetModel;
 
@@ -32,7 +32,7 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Widget
             _mediaSessionManager = mediaSessionManager;
             _mediaFrameViewModelFactory = new MediaFrameViewModelFactory(_mediaSessionManager, uiDispatcher);
 
-            Category = (WidgetCategoryViewModel)widgetCategoryViewModelFactory.Create(WidgetCategories.DoubleCategory1, string.Empty);
+            Category = new WidgetCategoryViewModel { DisplayName = string.Empty };
             PresentationSize = WidgetPresentationSize.Small;
 
 

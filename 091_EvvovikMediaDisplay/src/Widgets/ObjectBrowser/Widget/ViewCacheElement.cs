@@ -12,6 +12,12 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Widget
         private readonly IMediaWorkspaceModel _workspaceModel;
         private readonly IWidgetView _view;
 
+        public ViewCacheElement(IMediaWorkspaceModel workspaceModel, IWidgetView view)
+        {
+            _workspaceModel = workspaceModel;
+            _view = view;
+        }
+
         public IMediaWorkspaceModel WorkspaceModel => _workspaceModel;
         public IWidgetView View => _view;
     }

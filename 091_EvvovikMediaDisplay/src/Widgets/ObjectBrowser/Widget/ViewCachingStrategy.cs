@@ -2,6 +2,7 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Widget
 {
     using System.Collections.Generic;
     using System.Linq;
+    using VelnoLin.Business.PatientManagement.Contracts;
     using VelnoLin.Business.PatientManagement.Contracts.Events;
     using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
     using VelnoLin.Shell.Widgets.Contracts;
@@ -15,6 +16,16 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Widget
     /// </summary>
     public class ViewCachingStrategy
     {
+        public ViewCachingStrategy(IOwsEventAggregator eventAggregator, IMediaSessionManager mediaSessionManager, IUIDispatcherContext uiDispatcher)
+        {
+            _eventAggregator = eventAggregator;
+            _mediaSessionManager = mediaSessionManager;
+            _uiDispatcher = uiDispatcher;
+            _views = new List<ViewCacheElement>();
+
+            _eventAggregator.GetEvent<PatientRegistrationChangedEvent>().Subscribe(OnActiveDocumentChanged, OwsThreadOption.UIThread);
+        }
+
         public IWidgetView GetViewForCurrentContext(ObjectBrowserWidget widget)
         {
             var workSpace = _mediaSessionManager.CurrentMediaSession?.CurrentMediaWorkspace;
@@ -25,7 +36,7 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Widget
 
             if (view is null)
             {
-                view = new ObjectBrowserWidgetView(new ObjectBrowserWidgetViewModel(widget, _eventAggregator, _mediaSessionManager, _widgetCategoryViewModelFactory, _uiDispatcher));
+                view = new ObjectBrowserWidgetView(new ObjectBrowserWidgetViewModel(widget, _eventAggregator, _mediaSessionManager, _uiDispatcher));
 
                 // With no current session or workspace a fresh view is built on every call and
                 // never cached, since a null key would be shared by every such context.
@@ -45,7 +56,6 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Widget
 
         private readonly IOwsEventAggregator _eventAggregator;
         private readonly IMediaSessionManager _mediaSessionManager;
-        private readonly IWidgetCategoryViewModelFactory _widgetCategoryViewModelFactory;
         private readonly IUIDispatcherContext _uiDispatcher;
         private readonly List<ViewCacheElement> _views;
     }
