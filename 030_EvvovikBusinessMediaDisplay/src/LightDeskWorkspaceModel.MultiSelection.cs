@@ -55,9 +55,9 @@ namespace Evvovik.Business.MediaDisplay
         /// </summary>
         public IMediaFrameModel GetNextViewsetFrameByOrderPosition(int currentOrderPosition, IList<int> viewsetOrderPositions, bool increasing, out int nextOrderPosition)
         {
-            // Order positions of 0 or below mean no current position. In that case the result is
-            // null and nextOrderPosition is 0.
-            if (currentOrderPosition <= 0)
+            // Order positions of 0 or below mean no current position, and an empty list has no
+            // position to step to. In both cases the result is null and nextOrderPosition is 0.
+            if (currentOrderPosition <= 0 || viewsetOrderPositions.Count == 0)
             {
                 nextOrderPosition = 0;
                 return null;

@@ -91,7 +91,7 @@ namespace Evvovik.MediaDisplay
                 // model switch.
                 foreach (var mediaFrame in Model?.MediaFrames)
                     foreach (var annotation in mediaFrame?.Annotations)
-                        annotation.IsVisible = false;
+                        annotation.IsHidden = true;
 
                 Model.CurrentMediaFrame = value.Model;
             }
@@ -148,7 +148,7 @@ namespace Evvovik.MediaDisplay
         /// </summary>
         public void Add(IEnumerable<IMediaSummaryContainer> media)
         {
-            TryDoAdd(() => Model.AddAndPlaceElements(media.ConvertAll<IImageSourceModel>((x) => x as IImageSourceModel)));
+            TryDoAdd(() => Model.Add(media, out _));
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace Evvovik.MediaDisplay
         /// </summary>
         public void Add(IEnumerable<IMediaSummaryContainer> media, Point anchor, bool centeredAnchor)
         {
-            TryDoAdd(() => Model.AddAndPlaceElements(media.ConvertAll<IImageSourceModel>((x) => x as IImageSourceModel), anchor, centeredAnchor));
+            TryDoAdd(() => Model.Add(media, anchor, centeredAnchor));
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace Evvovik.MediaDisplay
 
         public void ElementEdited()
         {
-            Model?.HandleEditing();
+            Model?.ElementEdited();
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace Evvovik.MediaDisplay
                     Model.SetFramePosition(lightDeskElem.InnerViewModel.Model, x, y);
             if (element is PlaceholderViewModel placeHolderElem)
                 if (placeHolderElem?.Model is PlaceholderModel phModel)
-                    Model.SetFramePosition(phModel, x, y);
+                    Model.SetPlaceholderPosition(phModel, x, y);
         }
 
         /// <summary>
@@ -217,7 +217,7 @@ namespace Evvovik.MediaDisplay
         /// </summary>
         public void OnViewLoaded()
         {
-            Model.CleanUpSelections();
+            Model.OnLightDeskViewLoaded();
         }
         #endregion
     }

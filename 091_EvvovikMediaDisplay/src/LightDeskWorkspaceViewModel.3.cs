@@ -85,12 +85,12 @@ namespace Evvovik.MediaDisplay
             viewSetPlaceholder.IsReadyForDrop = true;
             mediaFrame.IsReadyForDrop = true;
 
-            var imageSource = (BitmapSource) mediaFrame.InnerViewModel.Model.MediaRoot.ThumbnailImageSource;
+            var imageSource = (BitmapSource) mediaFrame.InnerViewModel.Model.MediaRoot.PreviewImage;
             // A thumbnail owned by another thread's dispatcher cannot be used directly on this
             // thread, so it is re-encoded to JPEG and a new frame is built from that stream;
             // frozen images without a dispatcher are assigned as is.
             if (imageSource.Dispatcher != null && !imageSource.Dispatcher.CheckAccess())
-                viewSetPlaceholder.PreviewImageSource = BitmapFrame.Create(imageSource.ToJpgStream());
+                viewSetPlaceholder.PreviewImageSource = BitmapFrame.Create(imageSource.ToPngStream());
             else
                 viewSetPlaceholder.PreviewImageSource = imageSource;
 
@@ -132,7 +132,7 @@ namespace Evvovik.MediaDisplay
             var okOption = new Option(MediaDisplayResources.ApplyButton, new Uri("pack://application:,,,/VelnoLin.Fundamentals.UI.Controls;component/Resources/Icons/IconApply.png"));
             var dontDoAnything = new Option(MediaDisplayResources.CancelButton, new Uri("pack://application:,,,/VelnoLin.Fundamentals.UI.Controls;component/Resources/Icons/IconCancel_active.png") ,true ,true);
 
-            var dialogResult = _dialogService.ShowOptions(new OptionsDialogData(MediaDisplayResources.EditFMX, MediaDisplayResources.EditFMXDialogQuestion, new Option[]
+            var dialogResult = _dialogService.ShowOptionsDialog(new OptionsDialogData(MediaDisplayResources.EditFMX, MediaDisplayResources.EditFMXDialogQuestion, new Option[]
             { dontDoAnything, okOption }, default(OptionsIcon)));
 
             // Ghost mode and the preview are reset whether or not the user confirms, so a
@@ -161,7 +161,7 @@ namespace Evvovik.MediaDisplay
                 return;
             }
 
-            switch (mediaRoot.MediaDescriptor.MediaClassification)
+            switch (mediaRoot.MediaDescriptor.Classification)
             {
                 case MediaClassification.Cephalon:
                 case MediaClassification.Panorama:
@@ -192,13 +192,13 @@ namespace Evvovik.MediaDisplay
             // before it is reloaded as the active order below.
             if (order == null)
             {
-                order = (IOrderModel) _orderManager.CreateOrder(_patientRegistrationManager.CurrentPatient,
+                order = (IOrderModel) _orderManager.CreateOrderModel(_patientRegistrationManager.RegisteredPatient,
                     mediaRoot.MediaDescriptor, default(OrderExecutionMode));
 
-                _orderManager.UpdateOrder(order);
+                _orderManager.SaveOrder(order);
             }
 
-            order = (IOrderModel) _orderManager.GetActiveOrder(order.Id);
+            order = (IOrderModel) _orderManager.GetOrderModel(order.Guid);
 
             // An order that already has a non-empty parent is already part of a viewset and must
             // not be moved again.
@@ -219,7 +219,7 @@ namespace Evvovik.MediaDisplay
             // order is still linked, only without a media id being set.
             if (viewBox != null)
             {
-                if (viewBox.MediaId != Guid.Empty)
+                if (viewBox.AssociatedImageGuid != Guid.Empty)
                 {
                     _dialogService.ShowUserMessage(MediaDisplayResources.EditFMX,
                         MediaDisplayResources.WarnInvalidViewsetMediumNotEmpty,
@@ -228,26 +228,26 @@ namespace Evvovik.MediaDisplay
                     return;
                 }
 
-                viewBox.MediaId = mediaRoot.Id;
+                viewBox.AssociatedImageGuid = mediaRoot.Guid;
             }
 
             // The viewset metadata is saved before the order's parent is set and updated, and the
             // raster merge runs last, once both are stored.
             _viewsetRepository.SaveMetadata((IScanModel) placeholderViewModel.Scan, viewset);
 
-            order.Parent = viewsetOrder.Id;
+            order.Parent = viewsetOrder.Guid;
 
-            _orderManager.UpdateOrder(order);
+            _orderManager.SaveOrder(order);
 
             Model.MergeRasterImageIntoViewset(frameViewModel.Model, 
-                new ViewsetChangedPayload(false, placeholderViewModel.Scan.Id,
+                new ViewsetChangedPayload(false, placeholderViewModel.Scan.Guid,
                     orderPosition, true, true));
         }
 
         protected override bool CanExecuteChangeView( IMediaFrameViewModelVolProjection frame,
             MFType toType)
         {
-            return Model.CanModifyMediaFrameType(frame.Model, toType);
+            return Model.CanChangeMediaFrame(frame.Model, toType);
         }
 
         protected override bool CanFramePerformFmxRetake( IMediaFrameViewModel frameViewModel,
@@ -255,7 +255,7 @@ namespace Evvovik.MediaDisplay
         {
             if  (Model is ILightDeskWorkspaceModel model)
             {
-                return model.CanFramePerformFmxRetake(frameViewModel?.Model);
+                return model.CanFramePerformViewsetRetake(frameViewModel?.Model);
             }
 
             return false;
@@ -264,14 +264,14 @@ namespace Evvovik.MediaDisplay
         protected override void ExecuteChangeView(IMediaFrameViewModelVolProjection frame,
                                                   MFType toType)
         {
-           Model.ModifyMediaFrameType(frame.Model, toType);
+           Model.ChangeMediaFrame(frame.Model, toType);
         }
 
         protected override bool IsFrameInFmxMode( IMediaFrameViewModel frameViewModel, IOrderModel viewsetScanOrder)
         {
             if ( Model is ILightDeskWorkspaceModel model )
             {
-                return model.IsFrameInFmxMode(frameViewModel?.Model);
+                return model.IsFrameInViewsetMode(frameViewModel?.Model);
             }
 
             return false;
@@ -288,7 +288,7 @@ namespace Evvovik.MediaDisplay
 
             if ( oldModel != null )
             {
-                _propertyListener.StopListenRecursive(oldModel);
+                _propertyListener.Detach(oldModel);
             }
 
             if ( newModel != null )
@@ -299,7 +299,7 @@ namespace Evvovik.MediaDisplay
 
                 // The current media frame takes precedence; the selected block is used only when
                 // there is no current frame.
-                UpdateCurrentElementByModel((IIdentifyable) newModel.CurrentMediaFrame ?? newModel.SelectedBlock);
+                UpdateCurrentElementByModel((IIdentifyable) newModel.CurrentMediaFrame ?? newModel.CurrentPlaceholder);
 
                 UpdateMaximizedFrame();
             }

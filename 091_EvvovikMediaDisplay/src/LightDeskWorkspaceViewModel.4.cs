@@ -43,10 +43,15 @@ namespace Evvovik.MediaDisplay
         /// Updates the zindices of the elements depending on their
         /// zindex and priority.
         /// </summary>
+        private static bool IsMaximized(ILightDeskElementViewModel element)
+        {
+            return element is ILightDeskMediaFrameViewModel frame && frame.IsMaximized;
+        }
+
         private static void UpdateZIndices(IReadOnlyList<ILightDeskElementViewModel> elements)
         {
             //Sort elements that can be reordered depending on their ZIndex.
-            var positiveList = elements.Where(e => e.ZIndexPriority == default).OrderBy(e => e.ZIndex).ToList();
+            var positiveList = elements.Where(e => !IsMaximized(e)).OrderBy(e => e.ZIndex).ToList();
 
             // select all other elements
             var otherElementList = elements.Where(e => !positiveList.Contains(e)).ToList();
@@ -54,13 +59,12 @@ namespace Evvovik.MediaDisplay
             //Sort maximized device first and overlay afterwards so that the maximized one always
             //has greater zindex.
             var maximizedDeviceList =
-                otherElementList.Where(e => e.MediaViewProcessContext.MediaViewScope.IsMaximized()).ToList();
+                otherElementList.Where(IsMaximized).ToList();
 
             // Elements with a non-default ZIndexPriority that are neither maximized nor overlay
             // end up in no list, so their ZIndex is never reassigned here.
             var overlayList = otherElementList.Where(e =>
-                e.MediaViewProcessContext.MediaViewScope.IsOverlay() &&
-                !e.MediaViewProcessContext.MediaViewScope.IsMaximized()).ToList();
+                !IsMaximized(e)).ToList();
 
             // Numbering restarts at 1 on every call, so the resulting indices are always
             // contiguous: for three free elements, one overlay and one maximized frame they become
@@ -80,9 +84,9 @@ namespace Evvovik.MediaDisplay
             if (model != null)
             {
                 _propertyListener.Attach(model, property => property.MediaFrames,
-                    () => _mediaFrameViewModelIndexer.Initialize(model.MediaFrames));
+                    () => _mediaFrameViewModelCollectionSynchronizer.Synchronize(model.GetItems()));
                 _propertyListener.Attach(model, property => property.Placeholders,
-                    () => UpdatePlaceholders(model.Placeholders));
+                    () => _mediaFrameViewModelCollectionSynchronizer.Synchronize(model.GetItems()));
                 _propertyListener.Attach(model, property => property.CurrentMediaFrame, () =>
                 {
                     // CurrentMediaFrame is matched by reference identity while CurrentElement
@@ -95,10 +99,10 @@ namespace Evvovik.MediaDisplay
                             model.CurrentMediaFrame));
                 });
                 // Setting IsClosing on the model closes this workspace directly.
-                _propertyListener.Attach(model, property => property.IsClosing, Close);
+                _propertyListener.Attach(model, property => property.IsClosing, OnClosing);
                 _propertyListener.Attach(model, property => property.CurrentPlaceholder, () =>
                 {
-                    OnPropertyChanged(nameof(CurrentPlaceholder));
+                    RaisePropertyChanged(nameof(CurrentPlaceholder));
                 });
                 _propertyListener.Attach(model, property => property.MaximizedFrame, UpdateMaximizedFrame);
             }
@@ -123,7 +127,7 @@ namespace Evvovik.MediaDisplay
             // updated.
             if (queryResult == null)
             {
-                return MediaWorkspaceElementViewModels.Any(e => e.MediaViewProcessContext.MediaViewScope.IsMaximized())
+                return MediaWorkspaceElementViewModels.Any(e => e == senderViewModel)
                        && senderViewModel.IsCloseable;
             }
 
@@ -135,7 +139,7 @@ namespace Evvovik.MediaDisplay
 
             if (senderViewModel.IsCloseable)
             {
-                return MediaWorkspaceElementViewModels.Any(e => e.MediaViewProcessContext.MediaViewScope.IsMaximized())
+                return MediaWorkspaceElementViewModels.Any(e => e == senderViewModel)
                        && senderViewModel.IsCloseable;
             }
 
@@ -146,7 +150,7 @@ namespace Evvovik.MediaDisplay
             senderViewModel.DisabledToolTip = firstOrDefault?.Description;
             // Every path ends in the same rule: closing a frame needs some maximized element in
             // the workspace as well as a closeable frame.
-            return MediaWorkspaceElementViewModels.Any(e => e.MediaViewProcessContext.MediaViewScope.IsMaximized())
+            return MediaWorkspaceElementViewModels.Any(e => e == senderViewModel)
                    && senderViewModel.IsCloseable;
 
         }
@@ -157,9 +161,7 @@ namespace Evvovik.MediaDisplay
             // Maximizing needs a raster image frame that is idle or in zoom-click interaction and
             // is not under control of a scene interactor.
             var canEdit = commandArgument.SourceContext.InnerViewModel.Model is IMediaFrameRasterImageModel &&
-                          (commandArgument.SourceContext.InnerViewModel.Interaction is NoSpecificInteraction ||
-                           commandArgument.SourceContext.InnerViewModel.Interaction is ZoomClickInteraction) &&
-                          !commandArgument.SourceContext.InnerViewModel.SceneInteractorIsResponsible;
+                          (Interaction == null || Interaction is NoSpecificInteraction);
             return canEdit;
         }
 
@@ -198,13 +200,13 @@ namespace Evvovik.MediaDisplay
             if (!(MaximizedFrame.InnerViewModel.Model is IMediaFrameRasterImageModel))
                 return false;
 
-            return Model.HasNextViewsetFrame(MaximizedFrame);
+            return Model.GetNextViewsetFrameByOrderPosition(CurrentFrameOrderPosition, GetViewsetOrderPositions(MaximizedFrame), true, out _) != null;
         }
 
         private bool CanRotateCurrentFrame(double degrees)
         {
             // A current frame that is not a raster image view model is passed on as null.
-            return CanExecuteRotateSpecificFrame(CurrentMediaFrame?.InnerViewModel as IMediaFrameRasterImageViewModel, degrees);
+            return CanRotateFrame(ManipulationManager, CurrentMediaFrame?.InnerViewModel as IMediaFrameRasterImageViewModel, degrees);
         }
 
         private bool CanShowOrderPosition(IMediaFrameModel mediaFrame)
@@ -217,13 +219,13 @@ namespace Evvovik.MediaDisplay
 
             // The frame's own classification is checked first; if it is not a raster image, the
             // root media summary decides, accepting 3D volumes and STL surfaces.
-            if (mediaFrame.GetMediaFrameDescriptor().Classification == MediaClassification.RasterImage)
+            if (mediaFrame.MediaRoot.MediaDescriptor.Classification == MediaClassification.RasterImage)
                 return true;
 
-            if (mediaFrame.MediaRoot.GetMediaSummaryDescriptor().Classification == MediaClassification.Volume3D)
+            if (mediaFrame.MediaRoot.MediaDescriptor.Classification == MediaClassification.Volume3D)
                 return true;
 
-            return mediaFrame.MediaRoot.GetMediaSummaryDescriptor().Classification == MediaClassification.StlSurface;
+            return mediaFrame.MediaRoot.MediaDescriptor.Classification == MediaClassification.StlSurface;
         }
 
         private bool CanSwapImages(IMediaFrameViewModel frame, ContextMenuItem contextMenuItem)

@@ -74,7 +74,7 @@ namespace Evvovik.MediaDisplay
             var model = Model;
             // A null model or a frame without a model yields null here, which means the frame has
             // nothing to swap.
-            scanModel = model?.SwappableInfo(frame?.Model);
+            scanModel = model?.TryGetViewsetScanModel(frame?.Model);
             var scanInformation = scanModel;
             if (scanInformation == null)
             {
@@ -85,11 +85,11 @@ namespace Evvovik.MediaDisplay
             // resource key names the maximized-frame case.
             if (contextMenuItem != null)
             {
-                contextMenuItem.DisabledStateTooltip = Evvovik.Exposure.Client.Viewsets.Editor.Resources.Properties.Resources.DisableSwapImagesContextMenuTooltipMaximizedFrame;
+                contextMenuItem.DisabledStateTooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.DisabledSwapImagesForMaximizedViewContextMenuTooltip;
             }
 
             // An application-scope lock already held on the swappable scan blocks the swap.
-            if (Locker.GetHeldLocks(new List<Guid> { scanInformation.Uuid }, LockOwnerScope.Application).Any())
+            if (Locker.GetHeldLocks(new List<Guid> { scanInformation.Guid }, LockOwnerScope.Own).Any())
             {
                 return false;
             }
@@ -99,7 +99,7 @@ namespace Evvovik.MediaDisplay
             // from the check.
             return !((IMediaSessionModel)MediaSessionManager).OpenMediaWorkspaces.OfType<ILightDeskWorkspaceModel>()
                 .Where(workspace => workspace != model)
-                .Where(workspace => Locker.GetHeldLocks(new List<Guid> { workspace.Uuid }, LockOwnerScope.Application)
+                .Where(workspace => Locker.GetHeldLocks(new List<Guid> { workspace.Guid }, LockOwnerScope.Own)
                     .Any())
                 .Any();
         }
@@ -127,7 +127,7 @@ namespace Evvovik.MediaDisplay
             var model = Model;
             if (model != null)
             {
-                SetIsSwapping(model, false);
+                model.IsOverlayInUse = false;
             }
 
             lock (IsSwapOngoingLock)
@@ -161,7 +161,7 @@ namespace Evvovik.MediaDisplay
                 {
                     IconResourceKey = "pack://application:,,,/Evvovik.Sidexis.Common.Resources;component/Resources/IconHideMedia.png",
                     IconBrushResourceKey = "UIControls_IconHidden",
-                    Header = AcqResources.HideMediaContextMenu,
+                    Header = Evvovik.MediaDisplay.Resources.Properties.Resources.HideMediaContextMenu,
                     Tooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.HideMediaContextMenuTooltip,
                     DisabledStateTooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.DisabledHideMediaContextMenuTooltip
                 });
@@ -181,8 +181,8 @@ namespace Evvovik.MediaDisplay
                     IconResourceKey = "pack://application:,,,/Evvovik.Sidexis.Common.Resources;component/Resources/IconDeleteTb.png",
                     IconBrushResourceKey = "UIControls_IconDeleteTb",
                     Header = Evvovik.MediaDisplay.Resources.Properties.Resources.DeleteMediaContextMenu,
-                    Tooltip = AcqResources.DeleteMediaContextMenu,
-                    DisabledStateTooltip = AcqResources.DeleteMediaContextMenuDisabled
+                    Tooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.DeleteMediaContextMenuTooltip,
+                    DisabledStateTooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.DisabledDeleteMediaContextMenuTooltip
                 });
             frame.ContextMenuConfig.SetContextMenuItem(ContextMenuPosition.Bottom,
                 new ContextMenuItem(null, ai => UndeleteFrameCommand.Execute(frame),
@@ -191,8 +191,8 @@ namespace Evvovik.MediaDisplay
                     IconResourceKey = "pack://application:,,,/Evvovik.Sidexis.Common.Resources;component/Resources/IconDeleteTb.png",
                     IconBrushResourceKey = "UIControls_IconDeleteTb",
                     Header = Evvovik.MediaDisplay.Resources.Properties.Resources.UndeleteMediaContextMenu,
-                    Tooltip = AcqResources.UndeleteContextMenu,
-                    DisabledStateTooltip = AcqResources.DeleteMediaContextMenuDisabled
+                    Tooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.UndeleteMediaContextMenu,
+                    DisabledStateTooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.DisabledDeleteMediaContextMenuTooltip
                 });
 
             // The variable is declared first so the execute lambda can capture the item itself and
@@ -209,11 +209,7 @@ namespace Evvovik.MediaDisplay
 
                 // The target is the first element whose swappable scan is the same instance the
                 // model returned. If none matches, or the model is null, Swap receives null.
-                var targetFrame = Model?.GetElements()
-                    .Select(vm => vm.InnerViewModel)
-                    .FirstOrDefault(vm => vm.Model.GetSwappableScan() == swappableScan);
-
-                Swap(frame, targetFrame);
+                SwapImages(frame);
             }, ai => CanSwapImages(frame, false, out _), frame)
             {
                 Tooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.SwapImagesContextMenuTooltip,
@@ -237,7 +233,7 @@ namespace Evvovik.MediaDisplay
                 return new SwappingView(swappingViewModel);
             }
 
-            swappingViewModel.OnDisposed(_ => modalScreenDisposal?.Dispose());
+            swappingViewModel.Disposable = modalScreenDisposal;
             return new SwappingView(swappingViewModel);
         }
 
@@ -278,7 +274,7 @@ namespace Evvovik.MediaDisplay
         {
             if (model is IMediaFrameModel frameModel)
             {
-                var innerViewModel = FrameViewModelFactory.CreateViewModel(frameModel);
+                var innerViewModel = MediaFrameViewModelFactory.CreateViewModel(frameModel);
                 var frameViewModel = OuterMediaFrameViewModelFactory();
                 frameViewModel.InnerViewModel = innerViewModel;
 
@@ -300,7 +296,6 @@ namespace Evvovik.MediaDisplay
                     }
                 }
 
-                frameViewModel.InnerViewModel.AddInteractor(f => StandardInteractors.CreateAndSetVolumeHandler(f));
 
                 return frameViewModel;
             }
@@ -365,17 +360,7 @@ namespace Evvovik.MediaDisplay
                 return;
             }
 
-            ((IInteractionHost)commandArgument.SourceContext.InnerViewModel.Model)
-                .SetInteraction(new ZoomClickInteraction());
-
-            // The invert handler is added only for raster frames in the MONOCHROME1 format; every
-            // other frame gets null.
-            commandArgument.SourceContext.InnerViewModel.AddInteractor(
-                f => f is RasterImageMediaFrameModel &&
-                     ((MediaFormatModel)f.Format)?.Type == MonochromeOrColorMediaTypeHelper.MONOCHROME1TypeInfo
-                         .MediaType
-                    ? StandardInteractors.CreateAndSetInvertHandler()
-                    : null);
+            commandArgument.SourceContext.InnerViewModel.AddInteractor(f => CreateInteractorZoom(f.Model));
 
             // The order position is determined after toggling, so that it is read for the
             // now-current element.

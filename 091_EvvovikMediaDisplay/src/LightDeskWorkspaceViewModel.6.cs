@@ -1,4 +1,7 @@
 using System;
+using System.Windows;
+using Evvovik.Exposure.Client.Viewsets.Editor.ViewModels;
+using VelnoLin.Business.MediaManagement.Contracts.Interaction;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -40,21 +43,21 @@ namespace Evvovik.MediaDisplay
             // Clicking to zoom only makes sense while a frame is maximized. If that interactor is
             // active, it is replaced so the frame doesn't keep a zoom-by-click mode after it is
             // restored.
-            if (_maximizedFrameViewModel.InnerViewModel.HasInteractor(typeof(InteractorZoomByClick)))
+            if (_maximizedFrameViewModel.InnerViewModel.Model is IInteractionHost interactionHost && !(interactionHost.Interaction is NoSpecificInteraction))
             {
-                _maximizedFrameViewModel.InnerViewModel.Model.Interaction = new NoSpecificInteraction();
+                interactionHost.SetInteraction(new NoSpecificInteraction());
             }
 
-            Model.MaximizedFrame = null;
+            Model.DemaximizeFrame();
             _maximizedFrameViewModel = null;
             // Puts back the scroll position saved when the frame was maximized, so the desk
             // returns to the view the user had before.
             HorizontalScrollOffset = _scrollPositionBeforeMaximize.X;
             VerticalScrollOffset = _scrollPositionBeforeMaximize.Y;
 
-            OnPropertyChanged(nameof(HasMaximizedFrame));
-            OnPropertyChanged(nameof(CanMaximizedFrameBeScrolled));
-            OnPropertyChanged(nameof(IsOrderPositionShown));
+            RaisePropertyChanged(nameof(HasMaximizedFrame));
+            RaisePropertyChanged(nameof(CanMaximizedFrameBeScrolled));
+            RaisePropertyChanged(nameof(IsOrderPositionShown));
             // The order position is cleared together with the maximized state.
             CurrentFrameOrderPosition = 0;
         }
@@ -82,7 +85,7 @@ namespace Evvovik.MediaDisplay
                 return;
             }
 
-            MediaWorkspaceElementViewModels.OfType<ILightDeskMediaFrameViewModel>().Where(m => m.Model == args.Media).ForEach(m => UpdateAnchor(m));
+            MediaWorkspaceElementViewModels.OfType<ILightDeskMediaFrameViewModel>().Where(m => m.Model == args.Media).ForEach(m => Model.ElementEdited());
         }
 
         private void OnElementViewModelConstructException(object model, Exception exception)
@@ -95,8 +98,8 @@ namespace Evvovik.MediaDisplay
                 return;
             }
 
-            Logger.Error("Exception building view model for " + frameModel.Id, exception);
-            EventAggregator.GetEvent<ConfirmMessageEvent>().Publish(new ConfirmMessage(string.Format(System.Globalization.CultureInfo.InvariantCulture, Resources.MediaWorkspaceTranslationResources.ExceptionWhileViewing, frameModel.Media.Name, frameModel.MediaRoot.GetObjectModelName(), exception.Message), null, false));
+            Logger.Error("Exception building view model for " + frameModel.MediaRoot?.Guid, exception);
+            EventAggregator.GetEvent<ConfirmMessageEvent>().Publish(new ConfirmMessage(string.Format(System.Globalization.CultureInfo.InvariantCulture, Resources.Properties.Resources.ErrDisplayingMedia, frameModel.MediaRoot?.Name, frameModel.MediaRoot?.GetType().Name, exception.Message), null, false));
             // The frame that failed is taken off the desk, so it is not shown broken or built
             // again.
             Model.Remove(new[] { frameModel });
@@ -186,21 +189,19 @@ namespace Evvovik.MediaDisplay
                 return;
             }
 
-            PrintWorkspaceWorkflow.Start(Model);
+            PrintWorkflow.Start(Model);
         }
 
         private void PerformSwappingTaskChain(VelnoLin.Presentation.Model.Contracts.MediaFrame.IMediaFrameViewModel frame, IScanModel scanModel, IDisposable userInputDisposable)
         {
             // If the frame, its model or its media is null, Guid.Empty is passed on as the swap
             // id.
-            var swappingGuid = frame?.Model?.Media?.Id ?? Guid.Empty;
-            // The token is created uncancelled and nothing else holds it, so it can never signal
-            // cancellation.
-            var task = new Task(() => SwapFrames(scanModel, SwappingViewModel.DesiredQuality, SwappingViewModel.DesiredBase, swappingGuid, userInputDisposable, new CancellationToken(false)));
-            // Each continuation runs however the step before it ends. PostProcessSwapping gets
-            // IsCanceled from the ShowSwappingView task, not from the swap itself.
-            task.ContinueWith(ShowSwappingView)
-                .ContinueWith(t => PostProcessSwapping(swappingGuid, t.IsCanceled));
+            var swappingGuid = frame?.Model?.MediaRoot?.Guid ?? Guid.Empty;
+            // The swapping view model loads the viewset off the UI thread; the view that lets the
+            // user pick the target position is shown once it is ready.
+            var task = new Task(() => SwappingViewModel = new SwappingViewModel(CleanUpSwapping, ViewsetChangedBroker.Signal, UserInputController, LoggerService,
+                ViewsetRepository, ViewboxRenderStrategy, ViewsetMutationService, scanModel, swappingGuid, DispatcherContext) { Disposable = userInputDisposable });
+            task.ContinueWith(ShowSwappingView);
 
             task.Start();
         }
@@ -232,18 +233,18 @@ namespace Evvovik.MediaDisplay
             // Works on a snapshot of the elements. OrderBy is stable, so elements with equal
             // indices keep their list order. The result is renumbered 1..n without gaps, for
             // example 3, 7, 7 becomes 1, 2, 3.
-            using (IEnumerator<ILightDeskElementViewModel> enumerator = MediaWorkspaceElementViewModels.ToList().OrderBy(m => m.Index).GetEnumerator())
+            using (IEnumerator<ILightDeskElementViewModel> enumerator = MediaWorkspaceElementViewModels.ToList().OrderBy(m => m.ZIndex).GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
-                    enumerator.Current.Index = ++zIndex;
+                    enumerator.Current.ZIndex = ++zIndex;
                 }
             }
         }
 
         private void RotateCurrentFrame(double degrees)
         {
-            RotateFrame(FrameManipulationManager, CurrentMediaFrame?.InnerViewModel as IMediaFrameRasterImageViewModel, degrees);
+            RotateFrame(ManipulationManager, CurrentMediaFrame?.InnerViewModel as IMediaFrameRasterImageViewModel, degrees);
         }
 
         private void ShowSwappingView(Task previousTask)
@@ -256,12 +257,9 @@ namespace Evvovik.MediaDisplay
                 return;
             }
 
-            // IsSwapping is bound to the UI, and this runs on a pool thread, so it is set through
-            // the dispatcher.
-            DispatcherContext.Invoke(() =>
-            {
-                IsSwapping = false;
-            });
+            // The view is shown on the UI thread, and this runs on a pool thread; the swapping flag
+            // is cleared by CleanUpSwapping once the user has swapped or cancelled.
+            DispatcherContext.Invoke(ShowSwappingView);
         }
         #endregion
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System.Linq;
@@ -71,7 +72,7 @@ namespace Evvovik.MediaDisplay
                     // The write lock at MediaSwapping level is held in a field so it can be
                     // released when the swap chain ends; a refusal raises LockException, handled
                     // below with a confirm message instead of rethrowing.
-                    _swappingLock = LockManager.AcquireLock(new LockRequest(scanModel.Id, LockLevel.MediaSwapping, LockType.Write, scanModel.RootNode.Patient.Id));
+                    _swappingLock = Locker.Acquire(new LockRequest(scanModel.Guid, LockLevel.Write, LockType.Write, scanModel.RootNode.Patient.Guid));
                     PerformSwappingTaskChain(frame, scanModel, input);
                 }
                 catch
@@ -88,8 +89,8 @@ namespace Evvovik.MediaDisplay
                 Logger.Error("An exception occurred upon execution of the method SwapImages.", exception);
                 EventAggregator.GetEvent<ConfirmMessageEvent>().Publish(
                     new ConfirmMessage(
-                        VelnoLin.Business.Model.Contracts.Locking.LockerDefinitions.CreateLockFailedMessage(exception.Message, scanModel, exception.BlockingLockInfos),
-                        VelnoLin.Business.Model.Contracts.Locking.LockerDefinitions.LockFailedCaption,
+                        VelnoLin.Business.Model.Contracts.Locking.LockerDefinitions.CreateLockFailedMessage(exception.LockerValidationState, scanModel, exception.BlockingLockInfos),
+                        Evvovik.MediaDisplay.Resources.Properties.Resources.SwapImagesContextMenu,
                         false));
             }
             catch (Exception exception)
@@ -108,7 +109,7 @@ namespace Evvovik.MediaDisplay
             new UIDispatcherContext().Invoke(
                 () =>
                 {
-                    SynchronizeCore(model);
+                    _mediaFrameViewModelCollectionSynchronizer.Synchronize(model.GetItems());
                 });
         }
 
@@ -145,7 +146,7 @@ namespace Evvovik.MediaDisplay
                 Logger.Error("Couldn't construct media frames for media base models.", e);
                 EventAggregator.GetEvent<ConfirmMessageEvent>().Publish(
                     new ConfirmMessage(
-                        string.Format(VelnoLin.Resources.Properties.BasicResources.CouldNotAddMediaToWorkspace, e.DisplayMessage),
+                        string.Format(VelnoLin.Resources.Properties.BasicResources.CouldNotAddMediaToWorkspace, e.Message),
                         null,
                         false));
             }
@@ -170,7 +171,7 @@ namespace Evvovik.MediaDisplay
                 return;
             }
 
-            var candidate = elementViewModel.FirstOrDefault(s => s.Model == current);
+            var candidate = elementViewModel.FirstOrDefault(s => ReferenceEquals((s as ILightDeskMediaFrameViewModel)?.Model ?? (object)(s as PlaceholderViewModel)?.Model, current));
             if (candidate != null)
             {
                 PerformUpdateCurrentElementByModel(candidate);
@@ -183,7 +184,7 @@ namespace Evvovik.MediaDisplay
 
             if (maximizedModel == null)
             {
-                ObjectExtensions.InvokeOnInstanceIfNotNull(MaximizedFrame, o => o.IsMaximized = false);
+                if (MaximizedFrame != null) MaximizedFrame.IsMaximized = false;
                 MaximizedFrame = null;
                 return;
             }
@@ -212,14 +213,14 @@ namespace Evvovik.MediaDisplay
             var frame = MaximizedFrame.InnerViewModel.Model;
             frame.Height = model.VisibleSize.Height;
             frame.Width = model.VisibleSize.Width;
-            var viewportRoi = frame.TryGetVisualizationInfoResult().Roi;
+            var viewportRoi = frame.TryGetVisualizationInfo()?.Roi ?? Rect.Empty;
             // When the content region is smaller than the visible area in both directions, the
             // frame adapts to the current size of its content; if either side is as large or
             // larger, the adapt mode is left unchanged.
             if (viewportRoi.Width < model.VisibleSize.Width
                 && viewportRoi.Height < model.VisibleSize.Height)
             {
-                frame.AdaptMode = FrameAdaptMode.CurrentSizeToContent;
+                frame.Adapt(FrameAdaptMode.CurrentSizeToContent);
             }
         }
         private void OnMediaFrameMirrored(MediaFrameChangedEventArgs obj)
@@ -236,7 +237,7 @@ namespace Evvovik.MediaDisplay
             // Only a change to the current frame's media refreshes the preview; events for other
             // frames are ignored.
             var frame = CurrentMediaFrame.InnerViewModel.Model;
-            if (frame.MediaRoot.Id != mediaGuid)
+            if (frame.MediaRoot.Guid != mediaGuid)
             {
                 return;
             }
@@ -248,7 +249,7 @@ namespace Evvovik.MediaDisplay
                 return;
             }
 
-            ViewsetChangedBroker.Payload = new ViewsetChangedPayload(true, viewsetScan.Id, 0, false, true);
+            ViewsetChangedBroker.Signal(new ViewsetChangedPayload(true, viewsetScan.Guid, 0, false, true));
         }
 
         private void RaiseHasMaximizedFrameChanged()

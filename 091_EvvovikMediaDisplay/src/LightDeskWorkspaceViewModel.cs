@@ -119,7 +119,7 @@ namespace Evvovik.MediaDisplay
         {
             get
             {
-                if (MaximizedFrame == null || !Model.IsFrameInViewsetModeCached(MaximizedFrame))
+                if (MaximizedFrame == null || !Model.IsFrameInViewsetMode(MaximizedFrame.Model))
                     return false;
 
                 return true;
@@ -259,11 +259,11 @@ namespace Evvovik.MediaDisplay
         {
             get
             {
-                return Model.Size;
+                return Model.VisibleSize;
             }
             set
             {
-                Model.Size = value;
+                Model.VisibleSize = value;
             }
         }
 
@@ -280,7 +280,7 @@ namespace Evvovik.MediaDisplay
                 // the field already holds the new value.
                 UpdateSwapImagesTooltips(_maximizedFrameViewModel, value);
 
-                CompareSetRaiseProperty(ref _maximizedFrameViewModel, value, OnMaximizedFrameChanged, () => MaximizedFrame);
+                CompareSetRaiseProperty(ref _maximizedFrameViewModel, value, RaiseHasMaximizedFrameChanged, () => MaximizedFrame);
 
                 // Every frame is updated, not just the old and new ones. The new frame is flagged
                 // IsMaximized and all others are cleared, so setting null clears the flag on every
@@ -294,7 +294,7 @@ namespace Evvovik.MediaDisplay
                     frameViewModel.IsMaximized = value == frameViewModel;
                     // While any frame is maximized, every frame gets CloseMaximizedMeasurements
                     // set to true, not just the maximized one.
-                    frameViewModel.CloseMaximizedMeasurements = value != null;
+                    frameViewModel.IsParentInMaximizedMode = value != null;
                 }
 
                 RaisePropertyChanged("CanMaximizedFrameBeScrolled");
@@ -311,9 +311,9 @@ namespace Evvovik.MediaDisplay
             if (targetValue != null)
             {
                 var mfVmTarget = (IMediaFrameViewModel)targetValue;
-                var currentSwapWithMenuItem = mfVmTarget.ContextMenuConfig.Children.FirstOrDefault(x => x.CommandParameter == (MFType.Monochrome));
+                var currentSwapWithMenuItem = mfVmTarget.ContextMenuConfig.Items.FirstOrDefault(x => x.Header == Resources.Properties.Resources.SwapImagesContextMenu);
                 if (currentSwapWithMenuItem != null)
-                    currentSwapWithMenuItem.ToolTip = Resources.Properties.Resources.DisabledSwapImagesContextMenuTooltip;
+                    currentSwapWithMenuItem.DisabledStateTooltip = Resources.Properties.Resources.DisabledSwapImagesForMaximizedViewContextMenuTooltip;
             }
 
             // If both arguments are the same frame, this block runs last. That frame therefore
@@ -321,9 +321,9 @@ namespace Evvovik.MediaDisplay
             if (currentValue != null)
             {
                 var mfVm = (IMediaFrameViewModel)currentValue;
-                var currentSwapWithMenuItem = mfVm.ContextMenuConfig.Children.FirstOrDefault(x => x.CommandParameter == ((MFType)MFType.Monochrome));
+                var currentSwapWithMenuItem = mfVm.ContextMenuConfig.Items.FirstOrDefault(x => x.Header == Resources.Properties.Resources.SwapImagesContextMenu);
                 if (currentSwapWithMenuItem != null)
-                    currentSwapWithMenuItem.ToolTip = Sidexis.Common.Resources.Language.Resources.Resources.SwapImagesCurrentViewContextMenuEntry;
+                    currentSwapWithMenuItem.DisabledStateTooltip = Resources.Properties.Resources.DisabledSwapImagesContextMenuTooltip;
 
             }
         }

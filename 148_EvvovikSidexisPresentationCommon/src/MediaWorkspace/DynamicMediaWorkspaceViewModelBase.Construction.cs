@@ -27,7 +27,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaWorkspace
         /// Hands the rotation to the manager together with the frame's own rotate action and
         /// check; a frame that shows no raster image reaches the manager with null delegates.
         /// </summary>
-        private static void RotateFrame(IMediaFrameManipulationManager manipulationManager, IMediaFrameRasterImageViewModel frame, double degrees)
+        protected static void RotateFrame(IMediaFrameManipulationManager manipulationManager, IMediaFrameRasterImageViewModel frame, double degrees)
         {
             var frameModel = frame?.Model as IMediaFrameRasterImageModel;
             manipulationManager?.RotateFrame(frameModel,
@@ -36,7 +36,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaWorkspace
                 degrees);
         }
 
-        private static bool CanRotateFrame(IMediaFrameManipulationManager manipulationManager, IMediaFrameRasterImageViewModel frame, double degrees)
+        protected static bool CanRotateFrame(IMediaFrameManipulationManager manipulationManager, IMediaFrameRasterImageViewModel frame, double degrees)
         {
             var frameModel = frame?.Model as IMediaFrameRasterImageModel;
             return manipulationManager != null && manipulationManager.CanRotateFrame(frameModel,

@@ -1,3 +1,4 @@
+using VelnoLin.Business.MediaManagement.Contracts.Events.MediaFrameEvents;
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
@@ -369,6 +370,7 @@ namespace Evvovik.Sidexis.Business.Common.MediaManagement
                            frame.MediaRoot.RootNode.Patient.Guid)))
             {
                 execute(degrees);
+                _eventAggregator.GetEvent<MediaFrameRotatedEvent>().Publish(new MediaFrameChangedEventArgs(frame.MediaRoot.Guid));
             }
         }
 
@@ -385,6 +387,7 @@ namespace Evvovik.Sidexis.Business.Common.MediaManagement
                 frame.MediaRoot.RootNode.Patient.Guid)))
             {
                 execute(mirroring);
+                _eventAggregator.GetEvent<MediaFrameMirroredEvent>().Publish(new MediaFrameChangedEventArgs(frame.MediaRoot.Guid));
             }
         }
 
