@@ -41,7 +41,7 @@ namespace Evvovik.MediaDisplay
 	/// </summary>
 	[OwsModule(ModuleName = "Evvovik.MediaDisplay", DependsOn = new string[]
 	{
-		"Sidexis3GApp"
+		"Business.Sidexis3GApp"
 	}, IsLegacy = false, LoadOrder = 4)]
 	public class MediaDisplayModule : OwsModuleBase
 	{

@@ -70,7 +70,7 @@ namespace VelnoLin.Tools.Extensions.Modularity
                     // The attribute is looked at first: it is read from metadata, while the base type test loads the
                     // type, which for types of other UI classes needs their assemblies; the base type is walked rather than
                     // the type's fields and interfaces loaded.
-                    if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(OwsModuleAttribute), false) && type.IsSubclassOf(typeof(OwsModuleBase)))
+                    if (type.IsClass && !type.IsAbstract && IsMarkedAsModule(type) && type.IsSubclassOf(typeof(OwsModuleBase)))
                     {
                         var attribute = type.GetCustomAttribute<OwsModuleAttribute>(false);
                         if (attribute != null)
@@ -90,6 +90,22 @@ namespace VelnoLin.Tools.Extensions.Modularity
         public static IList<OwsModuleInfo> Filter(IEnumerable<OwsModuleInfo> modules, ModuleFilter moduleFilter, string role = null)
         {
             return modules.Where(m => (moduleFilter == null || moduleFilter.IsModuleAllowed(m)) && m.IsInRole(role)).ToList();
+        }
+
+        /// <summary>
+        /// A type whose other attributes come from an assembly that cannot be loaded here (UI attributes of
+        /// controls where WPF is missing) is no module class.
+        /// </summary>
+        private static bool IsMarkedAsModule(Type type)
+        {
+            try
+            {
+                return type.IsDefined(typeof(OwsModuleAttribute), false);
+            }
+            catch (FileNotFoundException)
+            {
+                return false;
+            }
         }
 
         internal static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
