@@ -60,7 +60,6 @@ namespace Evvovik.MediaDisplay
             IUserInputController userInputController,
             IViewboxRenderStrategy viewboxRenderStrategy,
             IViewsetChangedBroker viewsetChangedBroker,
-            IViewsetMutationService viewsetMutationService,
             INotifyPropertyChangedTalkThroughListener propertyListener)
             : base(args)
         {
@@ -81,8 +80,10 @@ namespace Evvovik.MediaDisplay
             _userInputController = userInputController;
             _viewboxRenderStrategy = viewboxRenderStrategy;
             _viewsetChangedBroker = viewsetChangedBroker;
-            _viewsetMutationService = viewsetMutationService;
             _propertyListener = propertyListener;
+            // No part implements the viewset mutation service (an interface without members); the
+            // swapping view model it is handed to does not use it.
+            _viewsetMutationService = null;
             _layoutLock = new object();
             _closeLock = new object();
             // The zoom interactors of the light desk rank like those of the other workspaces.
