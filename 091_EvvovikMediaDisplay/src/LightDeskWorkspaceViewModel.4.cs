@@ -158,10 +158,9 @@ namespace Evvovik.MediaDisplay
         private bool CanExecuteMaximizeRasterImage(
             OwsSourceContextUICommandArg<ILightDeskMediaFrameViewModel> commandArgument)
         {
-            // Maximizing needs a raster image frame that is idle or in zoom-click interaction and
-            // is not under control of a scene interactor.
-            var canEdit = commandArgument.SourceContext.InnerViewModel.Model is IMediaFrameRasterImageModel &&
-                          (Interaction == null || Interaction is NoSpecificInteraction);
+            // Maximizing needs a raster image frame whose own interaction is idle.
+            var canEdit = commandArgument.SourceContext.InnerViewModel.Model is IMediaFrameRasterImageModel frame &&
+                          (frame.Interaction == null || frame.Interaction is NoSpecificInteraction);
             return canEdit;
         }
 

@@ -297,6 +297,10 @@ namespace Evvovik.MediaDisplay
                 }
 
 
+                // Each frame zooms with the mouse wheel and fits its content on a double click, as in
+                // the other workspaces.
+                frameViewModel.InnerViewModel.AddInteractor(f => CreateInteractorZoom(f.Model));
+
                 return frameViewModel;
             }
 
@@ -359,8 +363,6 @@ namespace Evvovik.MediaDisplay
                 ExecuteToggleCurrentFrameMaximizeCommand();
                 return;
             }
-
-            commandArgument.SourceContext.InnerViewModel.AddInteractor(f => CreateInteractorZoom(f.Model));
 
             // The order position is determined after toggling, so that it is read for the
             // now-current element.
