@@ -199,8 +199,21 @@ namespace Evvovik.MediaDisplay
             var swappingGuid = frame?.Model?.MediaRoot?.Guid ?? Guid.Empty;
             // The swapping view model loads the viewset off the UI thread; the view that lets the
             // user pick the target position is shown once it is ready.
-            var task = new Task(() => SwappingViewModel = new SwappingViewModel(CleanUpSwapping, ViewsetChangedBroker.Signal, UserInputController, LoggerService,
-                ViewsetRepository, ViewboxRenderStrategy, ViewsetMutationService, scanModel, swappingGuid, DispatcherContext) { Disposable = userInputDisposable });
+            var task = new Task(() =>
+            {
+                try
+                {
+                    SwappingViewModel = new SwappingViewModel(CleanUpSwapping, ViewsetChangedBroker.Signal, UserInputController, LoggerService,
+                        ViewsetRepository, ViewboxRenderStrategy, ViewsetMutationService, scanModel, swappingGuid, DispatcherContext) { Disposable = userInputDisposable };
+                }
+                catch
+                {
+                    // Without a swapping view the user input lock is released here; the failed task
+                    // then cleans up the rest.
+                    userInputDisposable?.Dispose();
+                    throw;
+                }
+            });
             task.ContinueWith(ShowSwappingView);
 
             task.Start();
