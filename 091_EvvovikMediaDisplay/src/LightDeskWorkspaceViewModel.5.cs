@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Tools;
 using VelnoLin.Business.MediaManagement.MediaBase;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System.Collections.Generic;
@@ -233,7 +234,14 @@ namespace Evvovik.MediaDisplay
                 return new SwappingView(swappingViewModel);
             }
 
-            swappingViewModel.Disposable = modalScreenDisposal;
+            // Finishing the swap releases both the user input lock taken when swapping started and
+            // the modal screen.
+            var userInputDisposal = swappingViewModel.Disposable;
+            swappingViewModel.Disposable = new DisposableHandle(() =>
+            {
+                userInputDisposal?.Dispose();
+                modalScreenDisposal?.Dispose();
+            });
             return new SwappingView(swappingViewModel);
         }
 
