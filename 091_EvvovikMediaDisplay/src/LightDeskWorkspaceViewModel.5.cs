@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Tools;
 using VelnoLin.Business.MediaManagement.MediaBase;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System.Collections.Generic;
@@ -27,7 +28,7 @@ using Evvovik.Exposure.Client.Viewsets.Editor.Views;
 using Evvovik.MediaCompare.Resources;
 using Evvovik.MediaCompare.Resources.Properties;
 using Evvovik.MediaDisplay.Contracts;
-using Evvovik.MediaDisplay.Model;
+using Evvovik.Business.MediaDisplay;
 using Evvovik.MediaDisplay.Resources.Properties;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
@@ -74,7 +75,7 @@ namespace Evvovik.MediaDisplay
             var model = Model;
             // A null model or a frame without a model yields null here, which means the frame has
             // nothing to swap.
-            scanModel = model?.SwappableInfo(frame?.Model);
+            scanModel = model?.TryGetViewsetScanModel(frame?.Model);
             var scanInformation = scanModel;
             if (scanInformation == null)
             {
@@ -85,11 +86,11 @@ namespace Evvovik.MediaDisplay
             // resource key names the maximized-frame case.
             if (contextMenuItem != null)
             {
-                contextMenuItem.DisabledStateTooltip = Evvovik.Exposure.Client.Viewsets.Editor.Resources.Properties.Resources.DisableSwapImagesContextMenuTooltipMaximizedFrame;
+                contextMenuItem.DisabledStateTooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.DisabledSwapImagesForMaximizedViewContextMenuTooltip;
             }
 
             // An application-scope lock already held on the swappable scan blocks the swap.
-            if (Locker.GetHeldLocks(new List<Guid> { scanInformation.Uuid }, LockOwnerScope.Application).Any())
+            if (Locker.GetHeldLocks(new List<Guid> { scanInformation.Guid }, LockOwnerScope.Own).Any())
             {
                 return false;
             }
@@ -99,7 +100,7 @@ namespace Evvovik.MediaDisplay
             // from the check.
             return !((IMediaSessionModel)MediaSessionManager).OpenMediaWorkspaces.OfType<ILightDeskWorkspaceModel>()
                 .Where(workspace => workspace != model)
-                .Where(workspace => Locker.GetHeldLocks(new List<Guid> { workspace.Uuid }, LockOwnerScope.Application)
+                .Where(workspace => Locker.GetHeldLocks(new List<Guid> { workspace.Guid }, LockOwnerScope.Own)
                     .Any())
                 .Any();
         }
@@ -127,7 +128,7 @@ namespace Evvovik.MediaDisplay
             var model = Model;
             if (model != null)
             {
-                SetIsSwapping(model, false);
+                model.IsOverlayInUse = false;
             }
 
             lock (IsSwapOngoingLock)
@@ -161,7 +162,7 @@ namespace Evvovik.MediaDisplay
                 {
                     IconResourceKey = "pack://application:,,,/Evvovik.Sidexis.Common.Resources;component/Resources/IconHideMedia.png",
                     IconBrushResourceKey = "UIControls_IconHidden",
-                    Header = AcqResources.HideMediaContextMenu,
+                    Header = Evvovik.MediaDisplay.Resources.Properties.Resources.HideMediaContextMenu,
                     Tooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.HideMediaContextMenuTooltip,
                     DisabledStateTooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.DisabledHideMediaContextMenuTooltip
                 });
@@ -171,8 +172,8 @@ namespace Evvovik.MediaDisplay
                 {
                     IconResourceKey = "pack://application:,,,/Evvovik.Sidexis.Common.Resources;component/Resources/IconVisible.png",
                     IconBrushResourceKey = "UIControls_IconVisible",
-                    Header = Evvovik.MediaDisplay.Resources.Properties.Resources.UnhideMediaContextMenu,
-                    Tooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.UnhideMediaContextMenu
+                    Header = Evvovik.MediaDisplay.Resources.Properties.Resources.UnHideMediaContextMenu,
+                    Tooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.UnHideMediaContextMenu
                 });
             frame.ContextMenuConfig.SetContextMenuItem(ContextMenuPosition.Bottom,
                 new ContextMenuItem(null, ai => DeleteMediaFrameCommand.Execute(frame), ai => CanDeleteMediaFrame(frame),
@@ -181,8 +182,8 @@ namespace Evvovik.MediaDisplay
                     IconResourceKey = "pack://application:,,,/Evvovik.Sidexis.Common.Resources;component/Resources/IconDeleteTb.png",
                     IconBrushResourceKey = "UIControls_IconDeleteTb",
                     Header = Evvovik.MediaDisplay.Resources.Properties.Resources.DeleteMediaContextMenu,
-                    Tooltip = AcqResources.DeleteMediaContextMenu,
-                    DisabledStateTooltip = AcqResources.DeleteMediaContextMenuDisabled
+                    Tooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.DeleteMediaContextMenuTooltip,
+                    DisabledStateTooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.DisabledDeleteMediaContextMenuTooltip
                 });
             frame.ContextMenuConfig.SetContextMenuItem(ContextMenuPosition.Bottom,
                 new ContextMenuItem(null, ai => UndeleteFrameCommand.Execute(frame),
@@ -191,8 +192,8 @@ namespace Evvovik.MediaDisplay
                     IconResourceKey = "pack://application:,,,/Evvovik.Sidexis.Common.Resources;component/Resources/IconDeleteTb.png",
                     IconBrushResourceKey = "UIControls_IconDeleteTb",
                     Header = Evvovik.MediaDisplay.Resources.Properties.Resources.UndeleteMediaContextMenu,
-                    Tooltip = AcqResources.UndeleteContextMenu,
-                    DisabledStateTooltip = AcqResources.DeleteMediaContextMenuDisabled
+                    Tooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.UndeleteMediaContextMenu,
+                    DisabledStateTooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.DisabledDeleteMediaContextMenuTooltip
                 });
 
             // The variable is declared first so the execute lambda can capture the item itself and
@@ -209,11 +210,7 @@ namespace Evvovik.MediaDisplay
 
                 // The target is the first element whose swappable scan is the same instance the
                 // model returned. If none matches, or the model is null, Swap receives null.
-                var targetFrame = Model?.GetElements()
-                    .Select(vm => vm.InnerViewModel)
-                    .FirstOrDefault(vm => vm.Model.GetSwappableScan() == swappableScan);
-
-                Swap(frame, targetFrame);
+                SwapImages(frame);
             }, ai => CanSwapImages(frame, false, out _), frame)
             {
                 Tooltip = Evvovik.MediaDisplay.Resources.Properties.Resources.SwapImagesContextMenuTooltip,
@@ -237,7 +234,14 @@ namespace Evvovik.MediaDisplay
                 return new SwappingView(swappingViewModel);
             }
 
-            swappingViewModel.OnDisposed(_ => modalScreenDisposal?.Dispose());
+            // Finishing the swap releases both the user input lock taken when swapping started and
+            // the modal screen.
+            var userInputDisposal = swappingViewModel.Disposable;
+            swappingViewModel.Disposable = new DisposableHandle(() =>
+            {
+                userInputDisposal?.Dispose();
+                modalScreenDisposal?.Dispose();
+            });
             return new SwappingView(swappingViewModel);
         }
 
@@ -278,7 +282,7 @@ namespace Evvovik.MediaDisplay
         {
             if (model is IMediaFrameModel frameModel)
             {
-                var innerViewModel = FrameViewModelFactory.CreateViewModel(frameModel);
+                var innerViewModel = MediaFrameViewModelFactory.CreateViewModel(frameModel);
                 var frameViewModel = OuterMediaFrameViewModelFactory();
                 frameViewModel.InnerViewModel = innerViewModel;
 
@@ -300,7 +304,10 @@ namespace Evvovik.MediaDisplay
                     }
                 }
 
-                frameViewModel.InnerViewModel.AddInteractor(f => StandardInteractors.CreateAndSetVolumeHandler(f));
+
+                // Each frame zooms with the mouse wheel and fits its content on a double click, as in
+                // the other workspaces.
+                frameViewModel.InnerViewModel.AddInteractor(f => CreateInteractorZoom(f.Model));
 
                 return frameViewModel;
             }
@@ -364,18 +371,6 @@ namespace Evvovik.MediaDisplay
                 ExecuteToggleCurrentFrameMaximizeCommand();
                 return;
             }
-
-            ((IInteractionHost)commandArgument.SourceContext.InnerViewModel.Model)
-                .SetInteraction(new ZoomClickInteraction());
-
-            // The invert handler is added only for raster frames in the MONOCHROME1 format; every
-            // other frame gets null.
-            commandArgument.SourceContext.InnerViewModel.AddInteractor(
-                f => f is RasterImageMediaFrameModel &&
-                     ((MediaFormatModel)f.Format)?.Type == MonochromeOrColorMediaTypeHelper.MONOCHROME1TypeInfo
-                         .MediaType
-                    ? StandardInteractors.CreateAndSetInvertHandler()
-                    : null);
 
             // The order position is determined after toggling, so that it is read for the
             // now-current element.

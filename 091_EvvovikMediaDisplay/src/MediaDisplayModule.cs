@@ -10,10 +10,12 @@ using VelnoLin.Shell.Resources.Properties;
 using VelnoLin.Shell.Widgets;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Shell.Widgets.Extensions;
+using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
+using Evvovik.Business.MediaDisplay;
 using Evvovik.MediaDisplay.MediaTemplate;
 using Evvovik.MediaDisplay.Model;
 using Evvovik.MediaDisplay.Widgets;
@@ -21,6 +23,7 @@ using Evvovik.MediaDisplay.Widgets.ChangeMediaFrameTypeWidget;
 using Evvovik.MediaDisplay.Widgets.ObjectBrowser.Widget;
 using Evvovik.MediaDisplay.Widgets.OpenMediaWidget;
 using Evvovik.Presentation.Exposure;
+using Evvovik.Presentation.MediaDisplay.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.LightDesk;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
@@ -38,7 +41,7 @@ namespace Evvovik.MediaDisplay
 	/// </summary>
 	[OwsModule(ModuleName = "Evvovik.MediaDisplay", DependsOn = new string[]
 	{
-		"Sidexis3GApp"
+		"Business.Sidexis3GApp"
 	}, IsLegacy = false, LoadOrder = 4)]
 	public class MediaDisplayModule : OwsModuleBase
 	{
@@ -53,6 +56,9 @@ namespace Evvovik.MediaDisplay
 			container.Register<IMediaDisplayer, MediaDisplayer>(Array.Empty<OwsInjectionMember>());
 			container.Register<ILayoutableFrameAdapter, LightdeskLayoutableFrameAdapter>("LightdeskLayoutableFrameAdapter", Array.Empty<OwsInjectionMember>());
 			container.Register<LightDeskWorkspaceViewModel>(Array.Empty<OwsInjectionMember>());
+			// The model creates its view through the layout manager by these roles.
+			container.Register<ILightDeskWorkspaceViewModel, LightDeskWorkspaceViewModel>(Array.Empty<OwsInjectionMember>());
+			container.Register<ILightDeskWorkspaceView, LightDeskWorkspaceView>(Array.Empty<OwsInjectionMember>());
 			container.Register<LightDeskMediaFrameViewModel>(Array.Empty<OwsInjectionMember>());
 			// A single MediaFrameHelper instance is shared by all resolvers.
 			container.RegisterSingletonInstance<MediaFrameHelper>(Array.Empty<OwsInjectionMember>());
@@ -148,7 +154,7 @@ namespace Evvovik.MediaDisplay
 			}
 			// The field is null if OnInitialization has not assigned it, so the call is skipped
 			// instead of throwing.
-			ActionExtensions.InvokeIfNotNull<IOwsContainer>(this._startupLightDeskToolBar, container);
+			this._startupLightDeskToolBar.InvokeIfNotNull(container);
 		}
 
 		public MediaDisplayModule()
