@@ -28,19 +28,14 @@ namespace Framework.Tests
             "Business.MediaWorkspaceNavigation", "Presentation.MediaWorkspaceNavigation", "Business.SiteManagement",
             "Business.Export", "Business.ExportPluginSettings", "Evvovik.Filters", "Business.Imaging3D", "Presentation.Imaging3D",
             "Business.Reporting", "Presentation.Reporting", "Business.MediaDisplay", "CadCamEditorModule", "ToolsArea",
-            "TransferFunctionEditorModule", "Evvovik.SystemHealth.ClientModule", "VolumeAdjustment"
+            "TransferFunctionEditorModule", "Evvovik.SystemHealth.ClientModule", "VolumeAdjustment", "Evvovik.MediaDisplay",
+            "SettingsExplorer", "Business.MediaRelocation.Client", "Evvovik.Exposure.Client", "Evvovik.PatientManagement",
+            "Presentation.SiteManagement", "Evvovik.SiteManagement", "GrayScaleEditorModule", "Evvovik.Diagnosis", "ImportModule",
+            "Business.Import", "DirectoryMonitoring.NestedImport", "UiActionCapturing", "Evvovik.RawDataEraser.Client"
         };
 
-        /// <summary>
-        /// The client modules in the folder that the App.config filter leaves out until the parts they depend on
-        /// (091, 144) are in the build.
-        /// </summary>
-        private static readonly string[] Waiting =
-        {
-            "Evvovik.Exposure.Client", "Evvovik.PatientManagement", "Presentation.SiteManagement", "Evvovik.SiteManagement",
-            "GrayScaleEditorModule", "Evvovik.Diagnosis", "ImportModule", "Business.Import", "DirectoryMonitoring.NestedImport",
-            "UiActionCapturing", "Evvovik.RawDataEraser.Client"
-        };
+        /// <summary>The client modules in the folder that the App.config filter leaves out: copies of other versions.</summary>
+        private static readonly string[] Waiting = { "Sidexis3GApp", "MediaManagement" };
 
         private readonly ITestOutputHelper _output;
 

@@ -4,6 +4,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensio
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.Viewset;
+using VelnoLin.Business.MediaManagement.MediaSession;
 using VelnoLin.Business.MediaManagement.Viewset;
 using VelnoLin.Business.Model.Contracts.ExternalMetadata;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
@@ -62,7 +63,18 @@ namespace VelnoLin.Business.MediaManagement.Media
                     .Register<IMediaWorkspaceManager>(() => new MediaWorkspaceManager(container.Resolve<ILoggerService>()))
                     .Singleton();
                 config
-                    .Register<IImageRepository>(() => new ImageRepository(() => container.Resolve<IMediaBaseDescriptorManager>()))
+                    .Register(() => new ImageRepository(() => container.Resolve<IMediaBaseDescriptorManager>()))
+                    .SetRole<IImageRepository>()
+                    .SetRole<IImageRepoCacheController>()
+                    .Singleton();
+                config
+                    .Register<IViewsetTemplateService>(() => new ViewsetTemplateService(() => container.Resolve<IViewsetDataService>()))
+                    .Singleton();
+                config
+                    .Register<IMediaWorkflowMemoryChecker>(() => new MediaWorkflowMemoryChecker())
+                    .Singleton();
+                config
+                    .Register<IMediaToPatientAssignmentLogger>(() => new MediaToPatientAssignmentLogger(container.Resolve<ILoggerService>()))
                     .Singleton();
                 config
                     .Register<IMediaBaseModelToSummaryHelper>(() => new MediaBaseModelToSummaryHelper(

@@ -525,16 +525,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
         /// </summary>
         protected virtual long GetAvailableMemoryInBytes()
         {
-            if (Environment.Is64BitProcess)
-            {
-                return long.MaxValue;
-            }
-
-            const long addressSpace32Bit = 2L * 1024 * 1024 * 1024;
-            using (var process = Process.GetCurrentProcess())
-            {
-                return Math.Max(0, addressSpace32Bit - process.PrivateMemorySize64);
-            }
+            return MediaWorkflowMemoryChecker.GetAvailableMemoryInBytes();
         }
 
         private bool IsEnoughMemoryAvailable(IEnumerable<MemCostToken> costs)

@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using VelnoLin.Business.MediaManagement.Contracts.Viewset;
+using VelnoLin.Data.Dto.Viewsets;
+using VelnoLin.Data.Services.Contracts.Viewsets;
+
+namespace VelnoLin.Business.MediaManagement.Viewset
+{
+    /// <summary>
+    /// Stores the site's viewset templates in the viewset data service's template configuration, keeping the
+    /// configuration's other settings.
+    /// </summary>
+    public class ViewsetTemplateService : IViewsetTemplateService
+    {
+        private readonly Func<IViewsetDataService> _viewsetDataService;
+
+        public ViewsetTemplateService(Func<IViewsetDataService> viewsetDataService)
+        {
+            _viewsetDataService = viewsetDataService ?? throw new ArgumentNullException(nameof(viewsetDataService));
+        }
+
+        public void SaveTemplateConfiguration(List<ViewsetTemplateDto> templates)
+        {
+            var dataService = _viewsetDataService();
+            var configuration = dataService.GetTemplateConfiguration() ?? new ViewsetTemplateConfiguration();
+            configuration.Templates = templates ?? new List<ViewsetTemplateDto>();
+            dataService.SaveTemplateConfiguration(configuration);
+        }
+    }
+}
