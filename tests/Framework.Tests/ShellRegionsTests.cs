@@ -42,9 +42,12 @@ namespace Framework.Tests
             var baml = CompiledShell();
             Assert.All(hosts, h => Assert.Contains(h, baml));
 
-            var registered = RegisteredCategories();
-            Assert.Subset(registered, new HashSet<string> { "LayoutRegionMainContent", "HomeScreen", "LayoutRegionLeftTopBar", "LayoutRegionMiddleTopBar", "Model", "QuickControl", "MediaWorkspace" });
-            var missing = registered.Where(c => !hosted.Contains(c)).ToList();
+            // A view of several categories goes into the region of the first one that has a host.
+            var groups = RegisteredCategories();
+            var registered = new HashSet<string>(groups.SelectMany(g => g));
+            Assert.Subset(registered, new HashSet<string> { "LayoutRegionMainContent", "HomeScreen", "LayoutRegionLeftTopBar", "LayoutRegionMiddleTopBar", "Model", "QuickControl", "MediaWorkspace", "LightDesk", "Patient" });
+            // All stands for every category.
+            var missing = groups.Where(g => !g.Any(c => c == nameof(ContextCategory.All) || hosted.Contains(c))).Select(g => string.Join("|", g)).ToList();
             Assert.True(missing.Count == 0, "no host for: " + string.Join(", ", missing) + " (registered: " + string.Join(", ", registered.OrderBy(c => c)) + ")");
 
             // The workspaces share the main content host, which shows the current one.
@@ -73,10 +76,10 @@ namespace Framework.Tests
         }
 
         /// <summary>
-        /// The context categories handed to the creation of a view (a LayoutableView, CreateLayoutableView, or the base
+        /// The context categories handed to the creation of each view (several where they are combined) (a LayoutableView, CreateLayoutableView, or the base
         /// constructor of a visibility controller) in the classes that register views with the layout manager.
         /// </summary>
-        private static HashSet<string> RegisteredCategories()
+        private static List<HashSet<string>> RegisteredCategories()
         {
             var resolver = new DefaultAssemblyResolver();
             resolver.AddSearchDirectory(ProgramFolder);
@@ -98,7 +101,7 @@ namespace Framework.Tests
                         .Any(c => (c.Name == "RegisterView" || c.Name == "TryRegisterView" || c.Name == "ShowView") && c.DeclaringType.Name.EndsWith("LayoutManager"))))
                 .Select(Outer).Concat(types.Where(IsVisibilityController)));
 
-            var categories = new HashSet<string>();
+            var categories = new List<HashSet<string>>();
             foreach (var method in types.Where(t => registering.Contains(Outer(t))).SelectMany(t => t.Methods).Where(m => m.HasBody))
             {
                 var pending = new List<string>();
@@ -128,8 +131,8 @@ namespace Framework.Tests
                         || (call.Name == ".ctor" && call.DeclaringType.Name == "LayoutableView")
                         || (call.Name == ".ctor" && method.IsConstructor && IsVisibilityController(method.DeclaringType)
                             && BaseTypes(method.DeclaringType).Any(b => b.GetElementType().FullName == call.DeclaringType.GetElementType().FullName));
-                    if (createsView)
-                        categories.UnionWith(pending);
+                    if (createsView && pending.Count > 0)
+                        categories.Add(new HashSet<string>(pending));
                     // A call that takes no category (e.g. a resource text's getter) leaves the loaded categories on the stack.
                     if (createsView || call.Parameters.Any(p => p.ParameterType.FullName == ContextCategoryType))
                         pending.Clear();

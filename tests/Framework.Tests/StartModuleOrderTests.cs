@@ -35,7 +35,7 @@ namespace Framework.Tests
         };
 
         /// <summary>The client modules in the folder that the App.config filter leaves out: copies of other versions.</summary>
-        private static readonly string[] Waiting = { "Sidexis3GApp", "MediaManagement" };
+        private static readonly string[] Waiting = { "MediaManagement" };
 
         private readonly ITestOutputHelper _output;
 

@@ -38,7 +38,12 @@ namespace VelnoLin.Shell.Layout
             ContextCategory.Processing,
             ContextCategory.Editor,
             ContextCategory.ControlPanelContent,
-            ContextCategory.DataAndPreview
+            ContextCategory.DataAndPreview,
+            ContextCategory.LightDesk,
+            ContextCategory.Patient,
+            ContextCategory.Imaging,
+            ContextCategory.Workflow,
+            ContextCategory.Medium
         };
 
         private readonly object _sync = new object();
