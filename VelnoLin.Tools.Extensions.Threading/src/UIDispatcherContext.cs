@@ -82,6 +82,20 @@ namespace VelnoLin.Tools.Extensions.Threading
 
         private static Dispatcher GetApplicationDispatcher()
         {
+            try
+            {
+                return GetWpfApplicationDispatcher();
+            }
+            catch (System.IO.FileNotFoundException)
+            {
+                // A process without WPF (the server under Mono) has no application.
+                return null;
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static Dispatcher GetWpfApplicationDispatcher()
+        {
             return Application.Current?.Dispatcher;
         }
     }

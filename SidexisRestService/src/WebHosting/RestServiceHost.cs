@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography.X509Certificates;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http.Features;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Controllers;
+using Microsoft.Extensions.DependencyInjection;
+using VelnoLin.Data.ChunkManagement.WebApi;
+using VelnoLin.Data.Environment.WebApi;
+using VelnoLin.Data.MediaManagement.WebApi;
+using VelnoLin.Data.UserManagement.WebApi;
+using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Services.Core;
+using VelnoLin.Services.MaintenanceService;
+using VelnoLin.Tools.Extensions.Container.Contracts;
+using VelnoLin.Tools.Extensions.WebApi.Diagnostics;
+
+namespace SidexisRestService.WebHosting
+{
+    /// <summary>
+    /// The server's web host (Kestrel): one address per service group. The data services' addresses serve the data
+    /// controllers (at the root, as the data service clients call them, and under the group's path); the app services'
+    /// addresses hand their requests to the Web API server of the registered facades.
+    /// </summary>
+    public static class RestServiceHost
+    {
+        public static IWebHost Create(IOwsContainer container, WebApiRegistrar registrar, IList<ServiceGroupAddress> groups, X509Certificate2 certificate)
+        {
+            var dataPorts = new HashSet<int>(groups.Where(g => g.IsDataServices).Select(g => g.Port));
+            var dataPathBases = groups.Where(g => g.IsDataServices).Select(g => g.PathBase).Where(p => p.Length > 0).Distinct().ToList();
+            var appServicesPath = groups.First(g => g.Name == ServiceGroupDescriptor.AppServicesGroupName).PathBase;
+            var webApiBridge = new WebApiBridge(registrar.CreateServer(container, appServicesPath.Length == 0 ? "/" : appServicesPath));
+
+            return new WebHostBuilder()
+                .UseKestrel(options =>
+                {
+                    foreach (var group in groups.GroupBy(g => g.Port).Select(g => g.First()))
+                    {
+                        options.Listen(ListenAddress(group.Uri.Host), group.Port, listen =>
+                        {
+                            if (!group.IsHttps)
+                            {
+                                return;
+                            }
+
+                            if (group.Name == ServiceGroupAddress.DataServicesGroupName)
+                            {
+                                listen.ConnectionAdapters.Add(new TlsOrPlainConnectionAdapter(certificate));
+                            }
+                            else
+                            {
+                                listen.UseHttps(certificate);
+                            }
+                        });
+                    }
+                })
+                .ConfigureServices(services =>
+                {
+                    services.AddSingleton(container.Resolve<ILoggerService>());
+                    services.AddSingleton<IControllerActivator>(new ContainerControllerActivator(container));
+                    // Version 2.2 lets action parameters take their binding source from model metadata, so a
+                    // CancellationToken beside a [FromBody] parameter is not taken for a second body.
+                    services.AddMvc().SetCompatibilityVersion(CompatibilityVersion.Version_2_2)
+                        .AddApplicationPart(typeof(UserDataServiceController).Assembly)
+                        .AddApplicationPart(typeof(ChunkServiceController).Assembly)
+                        .AddApplicationPart(typeof(EnvironmentInformationServiceController).Assembly)
+                        .AddApplicationPart(typeof(MediaBaseDataServiceController).Assembly)
+                        .AddApplicationPart(typeof(MaintenanceServiceController).Assembly)
+                        .AddExceptionHandlerWithProblemDetails();
+                })
+                .Configure(app =>
+                {
+                    app.Use((context, next) =>
+                    {
+                        if (context.Features.Get<ITlsConnectionFeature>() != null)
+                        {
+                            context.Request.Scheme = "https";
+                        }
+
+                        return next();
+                    });
+                    app.MapWhen(context => !dataPorts.Contains(context.Connection.LocalPort), appServices => appServices.Run(webApiBridge.InvokeAsync));
+                    foreach (var pathBase in dataPathBases)
+                    {
+                        app.UsePathBase(pathBase);
+                    }
+
+                    app.UseExceptionHandlerWithProblemDetails();
+                    app.UseMvc();
+                })
+                .Build();
+        }
+
+        /// <summary>
+        /// The server listens on this machine's loopback address when its configured host is this machine's local name,
+        /// else on every address.
+        /// </summary>
+        private static IPAddress ListenAddress(string host)
+        {
+            if (IPAddress.TryParse(host, out var address))
+            {
+                return address;
+            }
+
+            return string.Equals(host, "localhost", System.StringComparison.OrdinalIgnoreCase) ? IPAddress.Loopback : IPAddress.Any;
+        }
+    }
+}
