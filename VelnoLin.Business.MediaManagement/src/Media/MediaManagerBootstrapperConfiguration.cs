@@ -25,7 +25,7 @@ namespace VelnoLin.Business.MediaManagement.Media
     /// metadata namespaces, summary gateway and container builder) are resolved when first used, so the
     /// services can be built at the start.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service)]
     public class MediaManagerBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)

@@ -17,7 +17,7 @@ namespace VelnoLin.Business.PatientManagement.Registration
     /// used. Also registers the registration manager over that
     /// patient manager.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service)]
     public class PatientManagementBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)
