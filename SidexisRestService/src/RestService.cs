@@ -96,6 +96,7 @@ namespace SidexisRestService
 
             var configurations = new List<IOwsBootstrapperConfiguration>();
             configurations.AddRange(new BootstrapperConfigurationFactory().GetMappings(new ClientRoleRequirement(RestRole.Service), new PresentationAndRenderingLayerRequirement()));
+            configurations.Add(new ServerNotificationConfiguration());
             configurations.Add(new WebApiHostConfiguration(registrar));
             configurations.Add(new BootstrapperApiConfiguration(ModuleExecutionContext.Server));
             configurations.Add(new BootstrapperApiConfiguration(ModuleExecutionContext.EvvovikApi));

@@ -17,6 +17,7 @@ namespace VelnoLin.Services.MaintenanceService
         /// configuration (written by installation, as on the clients), answered as a JSON string.
         /// </summary>
         [HttpGet]
+        [Produces("application/json")]
         [ProducesResponseType(200, Type = typeof(string))]
         public string GetServerVersion()
         {

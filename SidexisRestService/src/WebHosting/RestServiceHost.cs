@@ -41,18 +41,9 @@ namespace SidexisRestService.WebHosting
                     {
                         options.Listen(ListenAddress(group.Uri.Host), group.Port, listen =>
                         {
-                            if (!group.IsHttps)
+                            if (group.IsHttps)
                             {
-                                return;
-                            }
-
-                            if (group.Name == ServiceGroupAddress.DataServicesGroupName)
-                            {
-                                listen.ConnectionAdapters.Add(new TlsOrPlainConnectionAdapter(certificate));
-                            }
-                            else
-                            {
-                                listen.UseHttps(certificate);
+                                listen.ConnectionAdapters.Add(new TlsConnectionAdapter(certificate, group.Name == ServiceGroupAddress.DataServicesGroupName));
                             }
                         });
                     }

@@ -11,19 +11,22 @@ using Microsoft.AspNetCore.Server.Kestrel.Core.Adapter.Internal;
 namespace SidexisRestService.WebHosting
 {
     /// <summary>
-    /// The connections of the data services' port: the data service clients speak TLS there, while the clients' version
-    /// check (MaintenanceManagerLight, before any certificate is set up) asks the same port in plain HTTP. A connection
-    /// whose first byte opens a TLS handshake is served with the server's certificate; any other as plain HTTP.
+    /// TLS on the server's https addresses, with the server's certificate. On the data services' port a connection may
+    /// also be plain HTTP (<paramref name="allowPlainHttp"/>): the data service clients speak TLS there, while the
+    /// clients' version check (MaintenanceManagerLight, before any certificate is set up) asks the same port in plain
+    /// HTTP; a connection whose first byte opens a TLS handshake is served with TLS, any other as plain HTTP.
     /// </summary>
-    public class TlsOrPlainConnectionAdapter : IConnectionAdapter
+    public class TlsConnectionAdapter : IConnectionAdapter
     {
         private const byte TlsHandshakeRecord = 0x16;
 
         private readonly X509Certificate2 _certificate;
+        private readonly bool _allowPlainHttp;
 
-        public TlsOrPlainConnectionAdapter(X509Certificate2 certificate)
+        public TlsConnectionAdapter(X509Certificate2 certificate, bool allowPlainHttp)
         {
             _certificate = certificate ?? throw new ArgumentNullException(nameof(certificate));
+            _allowPlainHttp = allowPlainHttp;
         }
 
         public bool IsHttps => false;
@@ -35,6 +38,11 @@ namespace SidexisRestService.WebHosting
             var stream = new ReplayStream(context.ConnectionStream, read == 1 ? first[0] : -1);
             if (read != 1 || first[0] != TlsHandshakeRecord)
             {
+                if (!_allowPlainHttp)
+                {
+                    throw new AuthenticationException("The connection did not open with a TLS handshake.");
+                }
+
                 return new AdaptedConnection(stream);
             }
 
