@@ -29,6 +29,15 @@ namespace SidexisRestService.WebHosting
 
         public static X509Certificate2 CreateForThisMachine()
         {
+            var password = Guid.NewGuid().ToString("N");
+            return new X509Certificate2(CreatePkcs12ForThisMachine(password), password, X509KeyStorageFlags.Exportable);
+        }
+
+        /// <summary>
+        /// A new certificate for this machine with its private key, as a PKCS#12 file protected by <paramref name="password"/>.
+        /// </summary>
+        public static byte[] CreatePkcs12ForThisMachine(string password)
+        {
             var random = new SecureRandom();
             var keyGenerator = new RsaKeyPairGenerator();
             keyGenerator.Init(new KeyGenerationParameters(random, 2048));
@@ -57,11 +66,10 @@ namespace SidexisRestService.WebHosting
                 .SetCertAlgorithm(PkcsObjectIdentifiers.PbeWithShaAnd3KeyTripleDesCbc)
                 .Build();
             store.SetKeyEntry("server", new AsymmetricKeyEntry(keyPair.Private), new[] { new X509CertificateEntry(certificate) });
-            var password = Guid.NewGuid().ToString("N");
             using (var stream = new MemoryStream())
             {
                 store.Save(stream, password.ToCharArray(), random);
-                return new X509Certificate2(stream.ToArray(), password, X509KeyStorageFlags.Exportable);
+                return stream.ToArray();
             }
         }
     }

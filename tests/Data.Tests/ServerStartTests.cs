@@ -1,0 +1,224 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Evvovik.Sidexis.Services.Common.Contracts.RawDataEraser;
+using SidexisRestService.WebHosting;
+using VelnoLin.Data.ChunkManagement.Client;
+using VelnoLin.Data.Dto;
+using VelnoLin.Data.Environment.Client;
+using VelnoLin.Data.UserManagement.Client;
+using VelnoLin.Services.MaintenanceService.Client;
+using VelnoLin.Tools.Extensions.WebApi;
+using VelnoLin.Tools.Extensions.WebApi.Serialization.Json;
+using Xunit;
+
+namespace Data.Tests
+{
+    /// <summary>
+    /// The server's start (SidexisRestService.exe, its build output copied to a temporary folder and pointed at free
+    /// ports of 127.0.0.1, with a server certificate installed for it) runs as its own process; the program's own
+    /// clients call it: the version check in plain HTTP, the user, environment and chunk clients over TLS on the data
+    /// services' port, and the raw data eraser's WCF host that the server-role module registered.
+    /// </summary>
+    public class ServerStartTests
+    {
+        private static readonly string ServerFolder = Path.GetFullPath(Path.Combine(
+            AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "SidexisRestService", "bin", "Debug"));
+
+        [Fact]
+        public async Task ServerStart_AnswersTheProgramsClients_WithWhatTheyWereSent()
+        {
+            using (var server = await RunningServer.StartAsync())
+            {
+                // The version check of the clients' start (114), before any certificate is set up: plain HTTP.
+                var version = new MaintenanceManagerLight(new Uri($"http://127.0.0.1:{server.DataPort}/"))
+                    .GetServerVersionWithRetryTimeout(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(10));
+                Assert.Equal("4.4.1.2", version);
+
+                var logger = new NullLoggerService();
+                // A user stored through the user controller's Save (108's base addresses another route form, see the
+                // report), then found by the user client's name search.
+                var configuration = server.CreateClientConfiguration();
+                var lastName = "Lovelace-" + Guid.NewGuid().ToString("N");
+                var user = new UserDto { Guid = Guid.NewGuid(), FirstName = "Ada", LastName = lastName, IsActive = true, IsVisible = true };
+                var response = await configuration.HttpClient.PostAsync("UserDataService/Save",
+                    new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(user), Encoding.UTF8, "application/json"));
+                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                var users = new UserDataServiceClient(configuration, logger);
+                var found = await users.GetUsersByNameAsync("Ada", lastName);
+                Assert.Equal(user.Guid, Assert.Single(found).Guid);
+                Assert.Empty(await users.GetUsersByNameAsync("Grace", lastName));
+
+                var environment = new EnvironmentInformationServiceClient(server.CreateClientConfiguration(), logger);
+                // The identifier the server keeps in its data folder.
+                var serverId = await environment.GetServerIdAsync();
+                Assert.Equal(File.ReadAllText(Path.Combine(server.Folder, "Data", "ServerId")).Trim(), serverId.ToString("D"));
+
+                var chunks = new ChunkServiceClient(server.CreateClientConfiguration(), logger);
+                var path = "ServerStartTests\\" + Guid.NewGuid().ToString("N") + ".bin";
+                var content = Encoding.UTF8.GetBytes("chunk " + lastName);
+                await chunks.SaveAsync(path, new MemoryStream(content), CancellationToken.None);
+                using (var loaded = await chunks.LoadAsync(path, CancellationToken.None))
+                using (var copy = new MemoryStream())
+                {
+                    await loaded.CopyToAsync(copy);
+                    Assert.Equal(content, copy.ToArray());
+                }
+
+                // The server-role module 143 hosts the raw data eraser; its WCF host answers on 127.0.0.1.
+                var backup = Path.Combine(server.Folder, "Backup-" + Guid.NewGuid().ToString("N"));
+                var factory = new ChannelFactory<IRawDataEraserService>(new BasicHttpBinding(), $"http://127.0.0.1:{server.ServiceHostPort}/VelnoLin/rawDataEraser");
+                try
+                {
+                    Assert.Equal(Path.GetFullPath(backup), factory.CreateChannel().CreateBackupDirectory(backup));
+                    Assert.True(Directory.Exists(backup));
+                }
+                finally
+                {
+                    factory.Abort();
+                }
+            }
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private sealed class RunningServer : IDisposable
+        {
+            private Process _process;
+            private System.Security.Cryptography.X509Certificates.X509Certificate2 _certificate;
+
+            public string Folder { get; private set; }
+            public int DataPort { get; private set; }
+            public int ServiceHostPort { get; private set; }
+
+            public static async Task<RunningServer> StartAsync()
+            {
+                var server = new RunningServer { Folder = Path.Combine(Path.GetTempPath(), "SidexisRestService-" + Guid.NewGuid().ToString("N")) };
+                try
+                {
+                    server.Prepare();
+                    await server.StartProcessAsync();
+                    return server;
+                }
+                catch
+                {
+                    server.Dispose();
+                    throw;
+                }
+            }
+
+            public ClientConfiguration CreateClientConfiguration()
+            {
+                var handler = new HttpClientHandler
+                {
+                    ServerCertificateCustomValidationCallback = (request, certificate, chain, errors) => certificate?.Thumbprint == _certificate.Thumbprint
+                };
+                return new ClientConfiguration
+                {
+                    HttpClient = new HttpClient(handler) { BaseAddress = new Uri($"https://127.0.0.1:{DataPort}/") },
+                    Serializer = new JsonSerializer()
+                };
+            }
+
+            private void Prepare()
+            {
+                foreach (var file in Directory.GetFiles(ServerFolder, "*", SearchOption.AllDirectories)
+                             .Where(f => !f.Substring(ServerFolder.Length).TrimStart(Path.DirectorySeparatorChar).StartsWith("Data")))
+                {
+                    var target = Path.Combine(Folder, file.Substring(ServerFolder.Length).TrimStart(Path.DirectorySeparatorChar));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target);
+                }
+
+                // Every service group on a free port of this machine (installation writes these files).
+                var groupsFile = Path.Combine(Folder, "ServiceConfiguration.config");
+                var groups = Regex.Replace(File.ReadAllText(groupsFile), "//localhost:\\d+/", m => $"//127.0.0.1:{FreePort()}/");
+                File.WriteAllText(groupsFile, groups);
+                DataPort = int.Parse(Regex.Match(groups, "name=\"DataServices\" baseUrl=\"https://127.0.0.1:(\\d+)/").Groups[1].Value);
+                ServiceHostPort = FreePort();
+
+                // The server certificate installed for this server (the certificate store reads it from the file).
+                var pkcs12 = ServerCertificate.CreatePkcs12ForThisMachine("server");
+                File.WriteAllBytes(Path.Combine(Folder, "server.pfx"), pkcs12);
+                _certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(pkcs12, "server");
+
+                var configFile = Path.Combine(Folder, "SidexisRestService.exe.config");
+                var config = XDocument.Load(configFile);
+                var appSettings = config.Root.Element("appSettings");
+                appSettings.Elements("add").Single(e => (string)e.Attribute("key") == "OwsServiceBaseAddress")
+                    .SetAttributeValue("value", $"http://127.0.0.1:{ServiceHostPort}/VelnoLin/");
+                appSettings.Add(new XElement("add", new XAttribute("key", "OwsCertificateStore:Sidexis[Server]"), new XAttribute("value", "server.pfx")));
+                appSettings.Add(new XElement("add", new XAttribute("key", "OwsCertificateStore:Sidexis[Server]:Password"), new XAttribute("value", "server")));
+                // No message broker runs for the test: the notification services get a port where none answers.
+                config.Root.Element("notificationConfiguration").Element("Port").SetAttributeValue("value", FreePort());
+                config.Save(configFile);
+            }
+
+            private async Task StartProcessAsync()
+            {
+                var exe = Path.Combine(Folder, "SidexisRestService.exe");
+                var onMono = Type.GetType("Mono.Runtime") != null;
+                _process = Process.Start(new ProcessStartInfo(onMono ? "mono" : exe, onMono ? $"\"{exe}\"" : "")
+                {
+                    WorkingDirectory = Folder,
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true
+                });
+                var error = _process.StandardError.ReadToEndAsync();
+                var started = Task.Run(() =>
+                {
+                    string line;
+                    while ((line = _process.StandardOutput.ReadLine()) != null)
+                    {
+                        if (line.StartsWith("Server started"))
+                        {
+                            return true;
+                        }
+                    }
+
+                    return false;
+                });
+                if (await Task.WhenAny(started, Task.Delay(TimeSpan.FromSeconds(120))) != started || !started.Result)
+                {
+                    throw new InvalidOperationException("The server did not start: " + (error.IsCompleted ? error.Result : "(still running)"));
+                }
+            }
+
+            public void Dispose()
+            {
+                if (_process != null && !_process.HasExited)
+                {
+                    _process.Kill();
+                    _process.WaitForExit(10000);
+                }
+
+                _process?.Dispose();
+                try
+                {
+                    Directory.Delete(Folder, true);
+                }
+                catch (IOException)
+                {
+                }
+            }
+        }
+    }
+}
