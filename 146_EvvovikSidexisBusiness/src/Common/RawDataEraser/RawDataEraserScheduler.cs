@@ -17,6 +17,20 @@ public sealed class RawDataEraserScheduler : IRawDataEraserScheduler
 
     private readonly ILogger _logger;
 
+    /// <summary>
+    /// Asks the registered job factories about once a minute (the activation time window of the erasers is under a
+    /// minute wide) and runs their jobs one after the other on the queue runner's thread.
+    /// </summary>
+    public RawDataEraserScheduler(ILoggerService loggerService)
+    {
+        _lock = new object();
+        _jobFactories = new List<IEraserSchedulerJobFactory>();
+        _logger = loggerService.GetLogger(GetType());
+        _queueRunner = new QueueRunner(e => _logger.Error("A raw data eraser job failed.", e), nameof(RawDataEraserScheduler));
+        _intervalScheduler = new IntervalScheduler(TimeBoundary.NotSet, AddJobsToScheduler);
+        _intervalScheduler.Start(TimeSpan.FromMinutes(1));
+    }
+
     public void RegisterJobFactory(IEraserSchedulerJobFactory factory)
     {
         lock (_lock)
