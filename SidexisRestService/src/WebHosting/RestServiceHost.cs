@@ -10,6 +10,9 @@ using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.Extensions.DependencyInjection;
 using VelnoLin.Data.ChunkManagement.WebApi;
 using VelnoLin.Data.Environment.WebApi;
+using VelnoLin.Data.FindingManagement.WebApi;
+using VelnoLin.Data.OrderManagement.WebApi;
+using VelnoLin.Data.PatientManagement.WebApi;
 using VelnoLin.Data.MediaManagement.WebApi;
 using VelnoLin.Data.UserManagement.WebApi;
 using VelnoLin.Fundamentals.Logging.Contracts;
@@ -60,6 +63,9 @@ namespace SidexisRestService.WebHosting
                         .AddApplicationPart(typeof(EnvironmentInformationServiceController).Assembly)
                         .AddApplicationPart(typeof(MediaBaseDataServiceController).Assembly)
                         .AddApplicationPart(typeof(MaintenanceServiceController).Assembly)
+                        .AddApplicationPart(typeof(PatientDataServiceController).Assembly)
+                        .AddApplicationPart(typeof(OrderDataServiceController).Assembly)
+                        .AddApplicationPart(typeof(FindingDataServiceController).Assembly)
                         .AddExceptionHandlerWithProblemDetails();
                 })
                 .Configure(app =>
