@@ -7,7 +7,7 @@ namespace VelnoLin.Data.Notifications.Dto.V1.SystemHealth
     /// Heartbeat message carrying the sending machine's name.
     /// </summary>
     [Serializable]
-    [NotificationContextClass(NotificationContext.Ping)]
+    [NotificationContextClass(NotificationContext.Reliable)]
     public class PingNotification : INotification
     {
         private DateTime? creationtimestamp;
