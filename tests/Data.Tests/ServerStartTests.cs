@@ -12,6 +12,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Evvovik.Sidexis.Services.Common.Contracts.RawDataEraser;
+using SidexisLinkSidexisClient.Api;
 using SidexisRestService.WebHosting;
 using VelnoLin.Data.ChunkManagement.Client;
 using VelnoLin.Data.Dto;
@@ -75,6 +76,15 @@ namespace Data.Tests
                     Assert.Equal(content, copy.ToArray());
                 }
 
+                // A patient stored through the patient controller, listed by the SIDEXIS link's client of the app services (V4).
+                var patient = new PatientDto { Guid = Guid.NewGuid(), FirstName = "Ada", LastName = lastName, CardId = "C-1", EntryDate = DateTime.Today };
+                response = await configuration.HttpClient.PostAsync("PatientDataService/Save",
+                    new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(patient), Encoding.UTF8, "application/json"));
+                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                var patients = await new PatientServiceApiV4(server.AppServicesBaseUrl).PatientList(new PatientListParams { PageSize = "10", PageIndex = "0", LastName = lastName.Substring(0, 20) });
+                Assert.Equal(1, patients.OverallCount);
+                Assert.Equal(patient.Guid, Assert.Single(patients.Patients).Id);
+
                 // The server-role module 143 hosts the raw data eraser; its WCF host answers on 127.0.0.1.
                 var backup = Path.Combine(server.Folder, "Backup-" + Guid.NewGuid().ToString("N"));
                 var factory = new ChannelFactory<IRawDataEraserService>(new BasicHttpBinding(), $"http://127.0.0.1:{server.ServiceHostPort}/VelnoLin/rawDataEraser");
@@ -107,6 +117,7 @@ namespace Data.Tests
             public string Folder { get; private set; }
             public int DataPort { get; private set; }
             public int ServiceHostPort { get; private set; }
+            public string AppServicesBaseUrl { get; private set; }
 
             public static async Task<RunningServer> StartAsync()
             {
@@ -152,6 +163,7 @@ namespace Data.Tests
                 var groups = Regex.Replace(File.ReadAllText(groupsFile), "//localhost:\\d+/", m => $"//127.0.0.1:{FreePort()}/");
                 File.WriteAllText(groupsFile, groups);
                 DataPort = int.Parse(Regex.Match(groups, "name=\"DataServices\" baseUrl=\"https://127.0.0.1:(\\d+)/").Groups[1].Value);
+                AppServicesBaseUrl = Regex.Match(groups, "name=\"AppServices\" baseUrl=\"([^\"]+)\"").Groups[1].Value;
                 ServiceHostPort = FreePort();
 
                 // The server certificate installed for this server (the certificate store reads it from the file).
