@@ -6,7 +6,7 @@ using VelnoLin.Tools.Extensions.Modularity;
 namespace Evvovik.Api.AppServices.V4
 {
     /// <summary>
-    /// Registers the version 4 patient service as a Web API host within the EvvovikApi module context, as version 1's
+    /// Registers the version 4 patient and settings services as Web API hosts within the EvvovikApi module context, as version 1's
     /// facade does for its controllers.
     /// </summary>
     [OwsFacadeContext(ModuleExecutionContext.EvvovikApi)]
@@ -16,6 +16,8 @@ namespace Evvovik.Api.AppServices.V4
         {
             container.Fluent(c => c.RegisterType<V4PatientServiceFacade>().PerRequest());
             container.Resolve<IWebApiRegistrar>().RegisterWebApiHost<V4PatientServiceFacade>();
+            container.Fluent(c => c.RegisterType<V4SettingsServiceFacade>().PerRequest());
+            container.Resolve<IWebApiRegistrar>().RegisterWebApiHost<V4SettingsServiceFacade>();
         }
 
         public override void InitializeFacadeConsumers(IOwsContainer container)
