@@ -57,7 +57,9 @@ namespace SidexisRestService.WebHosting
                     services.AddSingleton<IControllerActivator>(new ContainerControllerActivator(container));
                     // Version 2.2 lets action parameters take their binding source from model metadata, so a
                     // CancellationToken beside a [FromBody] parameter is not taken for a second body.
+                    // Records that refer back to their owner (a descriptor's localizations) are written once.
                     services.AddMvc().SetCompatibilityVersion(CompatibilityVersion.Version_2_2)
+                        .AddJsonOptions(options => options.SerializerSettings.ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore)
                         .AddApplicationPart(typeof(UserDataServiceController).Assembly)
                         .AddApplicationPart(typeof(ChunkServiceController).Assembly)
                         .AddApplicationPart(typeof(EnvironmentInformationServiceController).Assembly)
