@@ -17,6 +17,7 @@ using SidexisRestService.WebHosting;
 using VelnoLin.Data.ChunkManagement.Client;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.Environment.Client;
+using VelnoLin.Data.PatientManagement.Client;
 using VelnoLin.Data.UserManagement.Client;
 using VelnoLin.Services.MaintenanceService.Client;
 using VelnoLin.Tools.Extensions.WebApi;
@@ -76,14 +77,15 @@ namespace Data.Tests
                     Assert.Equal(content, copy.ToArray());
                 }
 
-                // A patient stored through the patient controller, listed by the SIDEXIS link's client of the app services (V4).
-                var patient = new PatientDto { Guid = Guid.NewGuid(), FirstName = "Ada", LastName = lastName, CardId = "C-1", EntryDate = DateTime.Today };
-                response = await configuration.HttpClient.PostAsync("PatientDataService/Save",
-                    new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(patient), Encoding.UTF8, "application/json"));
-                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                // A patient saved by the patient storage client, listed by the SIDEXIS link's client of the app services (V4).
+                var patientGuid = Guid.NewGuid();
+                var patientStorage = new PatientStorageServiceClient(server.CreateClientConfiguration(), logger);
+                var savedPatient = await patientStorage.SavePatientAsync(
+                    new PatientCompactDto { Guid = patientGuid, FirstName = "Ada", LastName = lastName, CardId = "C-1", EntryDate = DateTime.Today }, CancellationToken.None);
+                Assert.Equal(patientGuid, savedPatient.ResultValue.Guid);
                 var patients = await new PatientServiceApiV4(server.AppServicesBaseUrl).PatientList(new PatientListParams { PageSize = "10", PageIndex = "0", LastName = lastName.Substring(0, 20) });
                 Assert.Equal(1, patients.OverallCount);
-                Assert.Equal(patient.Guid, Assert.Single(patients.Patients).Id);
+                Assert.Equal(patientGuid, Assert.Single(patients.Patients).Id);
 
                 // The server-role module 143 hosts the raw data eraser; its WCF host answers on 127.0.0.1.
                 var backup = Path.Combine(server.Folder, "Backup-" + Guid.NewGuid().ToString("N"));
