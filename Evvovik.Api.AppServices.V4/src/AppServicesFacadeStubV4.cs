@@ -6,7 +6,7 @@ using VelnoLin.Tools.Extensions.Modularity;
 namespace Evvovik.Api.AppServices.V4
 {
     /// <summary>
-    /// Registers the version 4 patient and settings services as Web API hosts within the EvvovikApi module context, as version 1's
+    /// Registers the version 4 patient, settings and viewset services as Web API hosts within the EvvovikApi module context, as version 1's
     /// facade does for its controllers.
     /// </summary>
     [OwsFacadeContext(ModuleExecutionContext.EvvovikApi)]
@@ -18,6 +18,8 @@ namespace Evvovik.Api.AppServices.V4
             container.Resolve<IWebApiRegistrar>().RegisterWebApiHost<V4PatientServiceFacade>();
             container.Fluent(c => c.RegisterType<V4SettingsServiceFacade>().PerRequest());
             container.Resolve<IWebApiRegistrar>().RegisterWebApiHost<V4SettingsServiceFacade>();
+            container.Fluent(c => c.RegisterType<V4ViewsetServiceFacade>().PerRequest());
+            container.Resolve<IWebApiRegistrar>().RegisterWebApiHost<V4ViewsetServiceFacade>();
         }
 
         public override void InitializeFacadeConsumers(IOwsContainer container)

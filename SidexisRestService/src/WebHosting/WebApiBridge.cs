@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web.Http;
+using System.Web.Http.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Extensions;
 
@@ -26,6 +27,9 @@ namespace SidexisRestService.WebHosting
             using (var request = new HttpRequestMessage(new HttpMethod(context.Request.Method), context.Request.GetEncodedUrl()))
             {
                 request.Content = new StreamContent(context.Request.Body);
+                // Error details go to callers on this machine only (the configuration's LocalOnly policy).
+                var remoteAddress = context.Connection.RemoteIpAddress;
+                request.Properties[HttpPropertyKeys.IsLocalKey] = new Lazy<bool>(() => remoteAddress != null && System.Net.IPAddress.IsLoopback(remoteAddress));
                 foreach (var header in context.Request.Headers)
                 {
                     if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value.ToArray()))
