@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Server.Kestrel.Core;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Controllers;
@@ -24,7 +26,7 @@ using VelnoLin.Tools.Extensions.WebApi.Diagnostics;
 namespace SidexisRestService.WebHosting
 {
     /// <summary>
-    /// The server's web host (Kestrel): one address per service group. The data services' addresses serve the data
+    /// The server's web host (Kestrel): one address per service group, on this machine's loopback addresses for "localhost". The data services' addresses serve the data
     /// controllers (at the root, as the data service clients call them, and under the group's path); the app services'
     /// addresses hand their requests to the Web API server of the registered facades.
     /// </summary>
@@ -42,13 +44,23 @@ namespace SidexisRestService.WebHosting
                 {
                     foreach (var group in groups.GroupBy(g => g.Port).Select(g => g.First()))
                     {
-                        options.Listen(ListenAddress(group.Uri.Host), group.Port, listen =>
+                        void Configure(ListenOptions listen)
                         {
                             if (group.IsHttps)
                             {
                                 listen.ConnectionAdapters.Add(new TlsConnectionAdapter(certificate, group.Name == ServiceGroupAddress.DataServicesGroupName));
                             }
-                        });
+                        }
+
+                        // "localhost" is both loopback addresses (clients may try either first).
+                        if (string.Equals(group.Uri.Host, "localhost", StringComparison.OrdinalIgnoreCase))
+                        {
+                            options.ListenLocalhost(group.Port, Configure);
+                        }
+                        else
+                        {
+                            options.Listen(IPAddress.TryParse(group.Uri.Host, out var address) ? address : IPAddress.Any, group.Port, Configure);
+                        }
                     }
                 })
                 .ConfigureServices(services =>
@@ -91,20 +103,6 @@ namespace SidexisRestService.WebHosting
                     app.UseMvc();
                 })
                 .Build();
-        }
-
-        /// <summary>
-        /// The server listens on this machine's loopback address when its configured host is this machine's local name,
-        /// else on every address.
-        /// </summary>
-        private static IPAddress ListenAddress(string host)
-        {
-            if (IPAddress.TryParse(host, out var address))
-            {
-                return address;
-            }
-
-            return string.Equals(host, "localhost", System.StringComparison.OrdinalIgnoreCase) ? IPAddress.Loopback : IPAddress.Any;
         }
     }
 }
