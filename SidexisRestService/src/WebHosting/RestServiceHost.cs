@@ -26,9 +26,9 @@ using VelnoLin.Tools.Extensions.WebApi.Diagnostics;
 namespace SidexisRestService.WebHosting
 {
     /// <summary>
-    /// The server's web host (Kestrel): one address per service group, on this machine's loopback addresses for "localhost". The data services' addresses serve the data
-    /// controllers (at the root, as the data service clients call them, and under the group's path); the app services'
-    /// addresses hand their requests to the Web API server of the registered facades.
+    /// The server's web host (Kestrel): one address per service group (for "localhost" both loopback addresses). The data
+    /// services' addresses serve the data controllers (at the root, as the data service clients call them, and under the
+    /// group's path); the app services' addresses hand their requests to the Web API server of the registered facades.
     /// </summary>
     public static class RestServiceHost
     {
