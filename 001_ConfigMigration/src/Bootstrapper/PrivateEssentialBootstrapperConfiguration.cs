@@ -9,7 +9,6 @@ using VelnoLin.Business.SiteManagement;
 using VelnoLin.Business.SiteManagement.Contracts;
 using VelnoLin.Business.UserManagement;
 using VelnoLin.Business.UserManagement.Contracts;
-using VelnoLin.Common.Contracts.Services;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Fundamentals.CachingBehavior;
 using VelnoLin.Fundamentals.Logging;
@@ -21,7 +20,9 @@ using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
-using VelnoLin.Tools.Extensions.PrimitiveNumberExtension;
+using VelnoLin.Data.Serialization.Protobuf;
+using HipaaConfigurationGateway = Evvovik.Sidexis.Business.Common.Configuration.PatientManagement.HipaaConfigurationGateway;
+using IHipaaConfigurationWriter = Evvovik.Sidexis.Business.Common.Contracts.Configuration.PatientManagement.IHipaaConfigurationWriter;
 
 namespace ConfigMigration.Bootstrapper;
 
