@@ -14,6 +14,7 @@ using VelnoLin.Data.Dto;
 using VelnoLin.Data.Management.Contracts;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Tools.Extensions.Query.Contracts;
+using QualityCheckQuery = VelnoLin.Api.DeviceService.V3.Types.Query.QualityCheckQuery;
 
 namespace VelnoLin.Data.DeviceManagement.V3
 {

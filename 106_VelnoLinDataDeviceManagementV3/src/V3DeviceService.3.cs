@@ -184,7 +184,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         [ActionName(nameof(UpdateDeviceActiveState))]
         public void UpdateDeviceActiveState(UpdateDeviceActiveStateRequest updateDeviceInfo)
         {
-            _lock.Write(() => LoadAndModifyActiveState(updateDeviceInfo.DeviceUid, updateDeviceInfo.IsActive));
+            _lock.Write(() => UpdateDeviceAndChildrenActiveState(updateDeviceInfo));
         }
 
         /// <summary>

@@ -120,7 +120,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             });
         }
 
-        public async Task AssociateMediaToQualityCheck(Guid qualityCheckGuid, Guid rootMedia)
+        private void AssociateRootMediaToQualityCheck(Guid qualityCheckGuid, Guid rootMedia)
         {
             _lock.Write(() =>
             {

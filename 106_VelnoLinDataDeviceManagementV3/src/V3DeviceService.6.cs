@@ -48,7 +48,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             return GetByGuid<QualityCheckSlimDto>(qualityCheck).Map(MapContext.Start(_specializedRepository), includeDeleted, includeInactive);
         }
 
-        public QualityCheckInfo AddAcceptanceQualityCheck(NewAcceptanceQualityCheckInfo acceptanceQualityCheck)
+        private QualityCheckInfo InsertAcceptanceQualityCheck(NewAcceptanceQualityCheckInfo acceptanceQualityCheck)
         {
             // Validate quality check
             if (string.IsNullOrWhiteSpace(acceptanceQualityCheck.Description))
@@ -71,24 +71,10 @@ namespace VelnoLin.Data.DeviceManagement.V3
         }
 
         /// <summary>
-        /// The cascade and the delete share one transaction context.
-        /// </summary>
-        public void DeleteQualityCheck(Guid qualityCheck)
-        {
-            _dataRepository.InvokeInTransactionContext(() =>
-            {
-                var qualityCheckDto = Delete<QualityCheckSlimDto>(qualityCheck);
-                // Runs in the same transaction as the delete above, so a failing cascade leaves
-                // the quality check itself undeleted.
-                DeleteCascaded(qualityCheckDto);
-            });
-        }
-
-        /// <summary>
         /// The acceptance check guid is resolved first, so an unknown guid fails before the
         /// standard is looked up or created.
         /// </summary>
-        public QualityCheckInfo AddConstancyQualityCheck(NewConstancyQualityCheckInfo constancyQualityCheck)
+        private QualityCheckInfo InsertConstancyQualityCheck(NewConstancyQualityCheckInfo constancyQualityCheck)
         {
             // Validate quality check
             if (string.IsNullOrWhiteSpace(constancyQualityCheck.Description))

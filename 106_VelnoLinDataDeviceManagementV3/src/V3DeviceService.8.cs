@@ -23,7 +23,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
     {
         #region Device public methods
         /// <inheritdoc />
-        public void UpdateDeviceActiveState(UpdateDeviceActiveStateRequest updateDeviceInfo)
+        private void UpdateDeviceAndChildrenActiveState(UpdateDeviceActiveStateRequest updateDeviceInfo)
         {
             // Loads the device and applies the new active flag. The saved device key scopes the
             // hardware set lookup that follows.
@@ -95,7 +95,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         }
 
         /// <inheritdoc />
-        public void UpdateHardwareComponent(Guid hardwareComponent, UpdateHardwareComponentInfo hardwareComponentInfo)
+        private void UpdateExistingHardwareComponent(Guid hardwareComponent, UpdateHardwareComponentInfo hardwareComponentInfo)
         {
             AssertHwComponentBaseValues(hardwareComponentInfo.Name, hardwareComponentInfo.SerialNumber);
 

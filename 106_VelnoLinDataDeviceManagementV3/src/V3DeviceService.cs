@@ -46,7 +46,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         public V3DeviceService(DeviceServiceRepositoryFactory deviceServiceRepositoryFactory, ILoggerService loggerService,
             QualityCheckStorage qualityCheckStorage)
         {
-            _dataRepository = deviceServiceRepositoryFactory();
+            _dataRepository = deviceServiceRepositoryFactory.GetRepository();
             _specializedRepository = new SlimDtoRepository(_dataRepository);
             _logger = loggerService.GetLogger(GetType());
             _qualityCheckStorage = qualityCheckStorage;
@@ -211,17 +211,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         [Route("qualityCheck/{qualityCheckGuid}/associate")]
         [HttpPost]
         public void AssociateMediaToQualityCheck([FromBody] Guid rootMedia, Guid qualityCheckGuid)
-        {
-            _lock.Write(() =>
-            {
-                var element = new MediaSetMemberSlimDto { ElementGuid = rootMedia };
-                _specializedRepository.Save(element);
-                // The relation holds the saved member object itself, while the hardware-set
-                // relation holds only the member's Guid.
-                var relationDto = new MediaSetRelationDto { Element = element, MediaSetGuid = qualityCheckGuid };
-                _dataRepository.Save(relationDto);
-            });
-        }
+            => AssociateRootMediaToQualityCheck(qualityCheckGuid, rootMedia);
         /// <inheritdoc />
         public QualityCheckInfo[] GetQualityChecks(bool includeDeleted = false, bool includeInactive = false)
             => _lock.Read(() => _specializedRepository.LoadQualityChecks(includeDeleted, includeInactive).Select(qc => qc.ToQualityCheckInfo(_specializedRepository)).ToArray());
@@ -327,13 +317,13 @@ namespace VelnoLin.Data.DeviceManagement.V3
         [Route("qualityCheck/constancy")]
         [HttpPost]
         public ConstancyQualityCheckInfo AddConstancyQualityCheck(NewConstancyQualityCheckInfo constancyQualityCheck)
-            => (ConstancyQualityCheckInfo)_lock.Write(() => _qualityCheckStorage.AddQualityCheck(constancyQualityCheck));
+            => (ConstancyQualityCheckInfo)_lock.Write(() => InsertConstancyQualityCheck(constancyQualityCheck));
         /// <inheritdoc />
         [Route("qualityCheck/acceptance")]
         [HttpPost]
         [ActionName("AddAcceptanceQualityCheck")]
         public AcceptanceQualityCheckInfo AddAcceptanceQualityCheck(NewAcceptanceQualityCheckInfo acceptanceQualityCheck)
-            => (AcceptanceQualityCheckInfo)_lock.Write(() => _qualityCheckStorage.AddQualityCheck(acceptanceQualityCheck));
+            => (AcceptanceQualityCheckInfo)_lock.Write(() => InsertAcceptanceQualityCheck(acceptanceQualityCheck));
         #endregion
     }
 }

@@ -1,0 +1,64 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using VelnoLin.Business.MediaManagement.Contracts.Configuration.AutoPostprocessing;
+using VelnoLin.Business.Model.Configuration;
+using VelnoLin.Fundamentals.CachingBehavior;
+using VelnoLin.Business.Model.Contracts.Configuration;
+using VelnoLin.Tools.Documents;
+using Xunit;
+
+namespace Services.Tests
+{
+    /// <summary>
+    /// ConfigMigration.exe as the provisioning starts it (its four arguments), run as its own process under Mono with
+    /// MONO_IOMAP=all for the steps' backslash paths, on a sample old installation in a temp folder.
+    /// </summary>
+    public class ConfigMigrationProgramTests : IDisposable
+    {
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "h001-program-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            Directory.Delete(_root, true);
+        }
+
+        [Fact]
+        public void ConfigMigrationExe_WritesTheMigratedConfiguration()
+        {
+            var oldFolder = Path.Combine(_root, "old");
+            var newFolder = Path.Combine(_root, "new");
+            Directory.CreateDirectory(oldFolder);
+            Directory.CreateDirectory(newFolder);
+            Directory.CreateDirectory(Path.Combine(_root, "pdata"));
+            File.WriteAllText(Path.Combine(oldFolder, "sidexis.ini"), "[INSTALL]\nSite=Praxis\n[Autopost]\nXI=1,2\n");
+            File.WriteAllText(Path.Combine(oldFolder, "sifiledb.ini"), "[Location]\nODBCSrc=OLDSOURCE\nNet=0\n");
+
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigMigration.exe");
+            var onMono = Type.GetType("Mono.Runtime") != null;
+            var arguments = $"-newsidexispath=\"{newFolder}\" -oldsidexispath=\"{oldFolder}\" -masterstation=\"no-such-station-h001\" -pdatapath=\"{Path.Combine(_root, "pdata")}\"";
+            var startInfo = new ProcessStartInfo(onMono ? "mono" : exe, onMono ? $"\"{exe}\" {arguments}" : arguments) { UseShellExecute = false };
+            startInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (var process = Process.Start(startInfo))
+            {
+                Assert.True(process.WaitForExit(120000));
+                // plugins.xml and the other classic files are missing from the sample: those steps fail and say so.
+                Assert.Equal(1, process.ExitCode);
+            }
+
+            var sidexisIni = new IniDocument();
+            sidexisIni.Load(Path.Combine(newFolder, "sidexis.ini"));
+            Assert.Equal("Praxis", sidexisIni.ReadSingleValue("INSTALL", "Site"));
+            Assert.Equal("1", sidexisIni.ReadSingleValue("DEBUG", "LogFileOn"));
+            var sifiledbIni = new IniDocument();
+            sifiledbIni.Load(Path.Combine(newFolder, "sifiledb.ini"));
+            Assert.Equal("OLDSOURCE", sifiledbIni.ReadSingleValue("Location", "ODBCSrc"));
+
+            // The auto postprocessing of this station, in the program's categorized configuration.
+            var configuration = new OwsCategorizedConfiguration(new CachingHelper<IVersionableConfiguration>(null), new NullLoggerService());
+            var autoPost = configuration.LoadStationSpecificConfigurationFor<AutoPostprocessingConfiguration>();
+            Assert.Equal("1,2", autoPost.Items.Single(i => i.Key == "XI").Value);
+        }
+    }
+}
