@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Data.Dto;
+using VelnoLin.Data.Dto.Base;
 using VelnoLin.Data.Management.Contracts;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Tools.Extensions.Query.Contracts;

@@ -15,6 +15,8 @@ using VelnoLin.Data.Management.Contracts;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Tools.Extensions.Query.Contracts;
 using QualityCheckQuery = VelnoLin.Api.DeviceService.V3.Types.Query.QualityCheckQuery;
+using QualityCheckType = VelnoLin.Api.DeviceService.V3.Types.Query.QualityCheckType;
+using SortDirection = VelnoLin.Api.DeviceService.V3.Types.Query.SortDirection;
 
 namespace VelnoLin.Data.DeviceManagement.V3
 {

@@ -227,7 +227,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         {
             // Requests whose EntityId is 0 contribute no components and are skipped without a
             // lookup.
-            return modificationRequests.SelectMany(req => req.EntityId != 0 ? LoadAndModifyHardwareComponentsActiveState(req.EntityId, req.ModificationArgument) : new HardwareComponentSlimDto[0]).ToList();
+            return modificationRequests.SelectMany(req => req.Context != 0 ? LoadAndModifyHardwareComponentsActiveState(req.Context, req.Modification) : new HardwareComponentSlimDto[0]).ToList();
         }
 
         private IReadOnlyCollection<HardwareComponentSlimDto> LoadAndModifyHardwareComponentsActiveState(int hardwareSetId, IEnumerable<UpdateHardwareComponentActiveStateRequest> componentRequests)

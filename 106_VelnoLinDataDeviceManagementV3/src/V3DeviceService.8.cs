@@ -34,10 +34,10 @@ namespace VelnoLin.Data.DeviceManagement.V3
             var modifiedHardwareSets = this.LoadAndModifyHardwareSetsActiveState(modifiedDeviceDto.Key, updateDeviceInfo.UpdateHardwareSetActiveStateRequests);
             // Each set's OldState holds the already-modified set DTO. It is the instance passed on
             // to be saved.
-            var qualityChecks = modifiedHardwareSets.Select(x => x.OldState).ToList();
+            var qualityChecks = modifiedHardwareSets.Select(x => x.Result).ToList();
             // Pairs each set's key with its component requests, so components are resolved within
             // their own set rather than globally.
-            var hardwareComponentRequests = modifiedHardwareSets.Select(x => new ModificationRequest<int, IEnumerable<UpdateHardwareComponentActiveStateRequest>>(x.OldState.Key, x.Request.UpdateHardwareComponentActiveStateRequests)).ToList();
+            var hardwareComponentRequests = modifiedHardwareSets.Select(x => new ModificationRequest<int, IEnumerable<UpdateHardwareComponentActiveStateRequest>>(x.Result.Key, x.Request.UpdateHardwareComponentActiveStateRequests)).ToList();
             var modifiedHardwareComponents = this.LoadAndModifyHardwareComponentsActiveState(hardwareComponentRequests);
             // All loading and modifying runs before the transaction opens. Device, set and
             // component changes are then written together, so a failed save leaves none of them
