@@ -7,6 +7,7 @@ using VelnoLin.Business.Model.Configuration;
 using VelnoLin.Fundamentals.CachingBehavior;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Tools.Documents;
+using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Slida;
 using Xunit;
 
 namespace Services.Tests
@@ -27,13 +28,20 @@ namespace Services.Tests
         [Fact]
         public void ConfigMigrationExe_WritesTheMigratedConfiguration()
         {
+            // The sample old installation (plugins, module manager, user manager, language files, ini files with an
+            // office management partner) copied to a temp folder, the new installation folder empty.
+            var sample = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigMigrationSample", "old");
             var oldFolder = Path.Combine(_root, "old");
             var newFolder = Path.Combine(_root, "new");
-            Directory.CreateDirectory(oldFolder);
+            foreach (var file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(oldFolder, file.Substring(sample.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+
             Directory.CreateDirectory(newFolder);
             Directory.CreateDirectory(Path.Combine(_root, "pdata"));
-            File.WriteAllText(Path.Combine(oldFolder, "sidexis.ini"), "[INSTALL]\nSite=Praxis\n[Autopost]\nXI=1,2\n");
-            File.WriteAllText(Path.Combine(oldFolder, "sifiledb.ini"), "[Location]\nODBCSrc=OLDSOURCE\nNet=0\n");
 
             var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigMigration.exe");
             var onMono = Type.GetType("Mono.Runtime") != null;
@@ -43,8 +51,8 @@ namespace Services.Tests
             using (var process = Process.Start(startInfo))
             {
                 Assert.True(process.WaitForExit(120000));
-                // plugins.xml and the other classic files are missing from the sample: those steps fail and say so.
-                Assert.Equal(1, process.ExitCode);
+                // Every step of a client station's migration ran without error.
+                Assert.Equal(0, process.ExitCode);
             }
 
             var sidexisIni = new IniDocument();
@@ -54,11 +62,15 @@ namespace Services.Tests
             var sifiledbIni = new IniDocument();
             sifiledbIni.Load(Path.Combine(newFolder, "sifiledb.ini"));
             Assert.Equal("OLDSOURCE", sifiledbIni.ReadSingleValue("Location", "ODBCSrc"));
+            Assert.True(File.Exists(Path.Combine(newFolder, "Media", "1031", "ngmgm.xml")));
 
-            // The auto postprocessing of this station, in the program's categorized configuration.
+            // The auto postprocessing and the order production partner of this station, in the program's categorized
+            // configuration.
             var configuration = new OwsCategorizedConfiguration(new CachingHelper<IVersionableConfiguration>(null), new NullLoggerService());
             var autoPost = configuration.LoadStationSpecificConfigurationFor<AutoPostprocessingConfiguration>();
             Assert.Equal("1,2", autoPost.Items.Single(i => i.Key == "XI").Value);
+            var orderProduction = configuration.LoadStationSpecificConfigurationFor<OrderProductionConfiguration>();
+            Assert.Equal("Praxisprogramm", Assert.Single(orderProduction.OrderProductionConfigurationItems).PartnerName);
         }
     }
 }
