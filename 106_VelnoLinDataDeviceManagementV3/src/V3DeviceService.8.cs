@@ -23,7 +23,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
     {
         #region Device public methods
         /// <inheritdoc />
-        public void UpdateDeviceActiveState(UpdateDeviceActiveStateRequest updateDeviceInfo)
+        private void UpdateDeviceAndChildrenActiveState(UpdateDeviceActiveStateRequest updateDeviceInfo)
         {
             // Loads the device and applies the new active flag. The saved device key scopes the
             // hardware set lookup that follows.
@@ -34,10 +34,10 @@ namespace VelnoLin.Data.DeviceManagement.V3
             var modifiedHardwareSets = this.LoadAndModifyHardwareSetsActiveState(modifiedDeviceDto.Key, updateDeviceInfo.UpdateHardwareSetActiveStateRequests);
             // Each set's OldState holds the already-modified set DTO. It is the instance passed on
             // to be saved.
-            var qualityChecks = modifiedHardwareSets.Select(x => x.OldState).ToList();
+            var qualityChecks = modifiedHardwareSets.Select(x => x.Result).ToList();
             // Pairs each set's key with its component requests, so components are resolved within
             // their own set rather than globally.
-            var hardwareComponentRequests = modifiedHardwareSets.Select(x => new ModificationRequest<int, IEnumerable<UpdateHardwareComponentActiveStateRequest>>(x.OldState.Key, x.Request.UpdateHardwareComponentActiveStateRequests)).ToList();
+            var hardwareComponentRequests = modifiedHardwareSets.Select(x => new ModificationRequest<int, IEnumerable<UpdateHardwareComponentActiveStateRequest>>(x.Result.Key, x.Request.UpdateHardwareComponentActiveStateRequests)).ToList();
             var modifiedHardwareComponents = this.LoadAndModifyHardwareComponentsActiveState(hardwareComponentRequests);
             // All loading and modifying runs before the transaction opens. Device, set and
             // component changes are then written together, so a failed save leaves none of them
@@ -95,7 +95,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         }
 
         /// <inheritdoc />
-        public void UpdateHardwareComponent(Guid hardwareComponent, UpdateHardwareComponentInfo hardwareComponentInfo)
+        private void UpdateExistingHardwareComponent(Guid hardwareComponent, UpdateHardwareComponentInfo hardwareComponentInfo)
         {
             AssertHwComponentBaseValues(hardwareComponentInfo.Name, hardwareComponentInfo.SerialNumber);
 
