@@ -49,7 +49,10 @@ namespace VelnoLin.Tools.Extensions.Modularity
             {
                 try
                 {
-                    assemblies.Add(Assembly.LoadFrom(file));
+                    // An assembly of the same identity that the process has loaded already is that one (Mono would load
+                    // a second copy from another folder, whose types are not the loaded ones).
+                    var name = AssemblyName.GetAssemblyName(file).FullName;
+                    assemblies.Add(AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(loaded => loaded.FullName == name) ?? Assembly.LoadFrom(file));
                 }
                 catch (BadImageFormatException)
                 {
