@@ -5,6 +5,7 @@ using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Shell.Contracts.Settings;
 using VelnoLin.Tools.Types;
+using Evvovik.Export.Resources.Properties;
 using Evvovik.Presentation.Export.EMailExport;
 using Evvovik.Presentation.Export.RasterImageExport;
 
@@ -100,12 +101,37 @@ namespace Evvovik.Presentation.Export.Configuration
 
         /// <summary>
         /// Reads the profiles again and tells the subscribers of
-        /// <see cref="ReloadProfileListEventHandler"/>.
+        /// <see cref="ReloadProfileListEventHandler"/>. While none are stored, the default profiles
+        /// are stored first.
         /// </summary>
         public void LoadConfiguration()
         {
-            ExportProfilesConfigOptions = _owsConfiguration.LoadGlobalConfigurationFor<ExportProfilesConfiguration>();
+            var configuration = _owsConfiguration.LoadGlobalConfigurationFor<ExportProfilesConfiguration>();
+            if (!configuration.OutputProfiles.Any() && AddDefaultProfiles(configuration))
+            {
+                _owsConfiguration.StoreGlobalConfigurationFor(configuration);
+            }
+
+            ExportProfilesConfigOptions = configuration;
             ReloadProfileListEventHandler?.Invoke();
+        }
+
+        /// <summary>
+        /// The profiles the exports start with: one for the raster image files (data transfer, the
+        /// raster export's default) and one for the e-mail export (volume, the type its settings take
+        /// as default), both in the first export format. None while no exporter offers a format.
+        /// </summary>
+        private bool AddDefaultProfiles(ExportProfilesConfiguration configuration)
+        {
+            var format = ExportFormats.FirstOrDefault();
+            if (format == null)
+            {
+                return false;
+            }
+
+            configuration.OutputProfiles.Add(new OutputProfile { Key = 1, ProfileType = ProfileType.DataTransfer, ProfileName = Resources.RasterImageExportName, ExportFormatGuid = format.Key });
+            configuration.OutputProfiles.Add(new OutputProfile { Key = 2, ProfileType = ProfileType.Volume, ProfileName = Resources.EMailExportName, ExportFormatGuid = format.Key });
+            return true;
         }
 
         private IList<string> DistinctValues(Func<OutputProfile, string> selector)

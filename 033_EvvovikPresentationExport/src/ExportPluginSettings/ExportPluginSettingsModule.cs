@@ -4,8 +4,14 @@ using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
 using Evvovik.Export.Resources.Properties;
+using Evvovik.ExportModule.ExportOverview;
 using Evvovik.Presentation.Export.Configuration;
+using Evvovik.Presentation.Export.EMailExport;
+using Evvovik.Presentation.Export.EMailExport.Contracts;
+using Evvovik.Presentation.Export.RasterImageExport;
+using Evvovik.Presentation.Export.RasterImageExport.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Export;
+using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using System;
 
 namespace Evvovik.Presentation.Export.ExportPluginSettings
@@ -28,6 +34,26 @@ namespace Evvovik.Presentation.Export.ExportPluginSettings
             // The settings manager is resolved only to create the section and is released right
             // away.
             container.Teardown(settingsManager);
+
+            // One plug-in configuration for the settings page and the overview, so a saved change
+            // rebuilds the overview's list. The overview is the output step's context and the
+            // export model the plug-ins go back to.
+            container.RegisterSingletonInstance<ExportPluginConfigurationProvider>();
+            container.Fluent(config =>
+            {
+                config.RegisterType<ExportOverviewViewModel>().SetRole<IOutputOverviewWorkflowStepContext>().SetRole<IExportModel>().Singleton();
+                config.RegisterType<ExportProfilesConfigModel>().SetRole<ExportProfilesConfigModel>().SetRole<IExportProfilesConfigModel>().Singleton();
+            });
+            container.RegisterSingletonInstance<IRasterImageExportConfigModel, RasterImageExportConfigModel>();
+            container.RegisterSingletonInstance<IEMailExportConfigModel, EMailExportConfigModel>();
+            container.RegisterSingletonInstance<IRasterImageExportModel, RasterImageExportModel>();
+            container.RegisterSingletonInstance<IEMailExportModel, EMailExportModel>();
+
+            // The e-mail export's views, built by the layout manager for its model.
+            container.Register<IEMailExportViewModel, EMailExportViewModel>();
+            container.Register<IEMailExportView, EMailExportView>();
+            container.Register<IEMailExportOptionsViewModel, EMailExportOptionsViewModel>();
+            container.Register<IEMailExportOptionsView, EMailExportOptionsView>();
         }
 
         public override void OnInitialization(IOwsContainer container)
@@ -36,6 +62,12 @@ namespace Evvovik.Presentation.Export.ExportPluginSettings
             // two dependencies.
             container.RegisterSingletonInstance<ExportPluginSettingsController>(
                 new OwsInjectionConstructor(_outputSection, typeof(IExportPluginsFactory), typeof(ExportPluginConfigurationProvider)));
+
+            // The plug-ins of this assembly are announced while the modules initialize; the factory
+            // builds them when the overview or the settings page first asks for them.
+            var pluginsFactory = container.Resolve<IExportPluginsFactory>();
+            pluginsFactory.RegisterExportPlugin<EMailExportPlugin>("EMailExportPlugin");
+            pluginsFactory.RegisterExportPlugin<RasterImageExportPlugin>("RasterImageExportPlugin");
         }
 
         public override void OnStartUp(IOwsContainer container)
