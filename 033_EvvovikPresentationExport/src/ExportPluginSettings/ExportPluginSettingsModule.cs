@@ -26,15 +26,6 @@ namespace Evvovik.Presentation.Export.ExportPluginSettings
 
         public override void OnPreInitialization(IOwsContainer container)
         {
-            var settingsManager = container.Resolve<ISettingsManager>();
-            // Creates the shared "UiWorkspaceSelect_Output" section. Other pages add categories to
-            // it by that key, so the section is created in pre-initialization, ahead of them.
-            _outputSection = settingsManager.CreateSection("UiWorkspaceSelect_Output", Resources.SettingsSectionTitle, Resources.SettingsSectionLongTitle,
-                new Uri("pack://application:,,,/Evvovik.Sidexis.Common.Resources;component/Resources/Big/IconSettings.png"), 10);
-            // The settings manager is resolved only to create the section and is released right
-            // away.
-            container.Teardown(settingsManager);
-
             // One plug-in configuration for the settings page and the overview, so a saved change
             // rebuilds the overview's list. The overview is the output step's context and the
             // export model the plug-ins go back to.
@@ -48,12 +39,16 @@ namespace Evvovik.Presentation.Export.ExportPluginSettings
             container.RegisterSingletonInstance<IEMailExportConfigModel, EMailExportConfigModel>();
             container.RegisterSingletonInstance<IRasterImageExportModel, RasterImageExportModel>();
             container.RegisterSingletonInstance<IEMailExportModel, EMailExportModel>();
+            RegisterEMailExportViews(container);
 
-            // The e-mail export's views, built by the layout manager for its model.
-            container.Register<IEMailExportViewModel, EMailExportViewModel>();
-            container.Register<IEMailExportView, EMailExportView>();
-            container.Register<IEMailExportOptionsViewModel, EMailExportOptionsViewModel>();
-            container.Register<IEMailExportOptionsView, EMailExportOptionsView>();
+            var settingsManager = container.Resolve<ISettingsManager>();
+            // Creates the shared "UiWorkspaceSelect_Output" section. Other pages add categories to
+            // it by that key, so the section is created in pre-initialization, ahead of them.
+            _outputSection = settingsManager.CreateSection("UiWorkspaceSelect_Output", Resources.SettingsSectionTitle, Resources.SettingsSectionLongTitle,
+                new Uri("pack://application:,,,/Evvovik.Sidexis.Common.Resources;component/Resources/Big/IconSettings.png"), 10);
+            // The settings manager is resolved only to create the section and is released right
+            // away.
+            container.Teardown(settingsManager);
         }
 
         public override void OnInitialization(IOwsContainer container)
@@ -68,6 +63,17 @@ namespace Evvovik.Presentation.Export.ExportPluginSettings
             var pluginsFactory = container.Resolve<IExportPluginsFactory>();
             pluginsFactory.RegisterExportPlugin<EMailExportPlugin>("EMailExportPlugin");
             pluginsFactory.RegisterExportPlugin<RasterImageExportPlugin>("RasterImageExportPlugin");
+        }
+
+        /// <summary>
+        /// The e-mail export's views, built by the layout manager for its model.
+        /// </summary>
+        private static void RegisterEMailExportViews(IOwsContainer container)
+        {
+            container.Register<IEMailExportViewModel, EMailExportViewModel>();
+            container.Register<IEMailExportView, EMailExportView>();
+            container.Register<IEMailExportOptionsViewModel, EMailExportOptionsViewModel>();
+            container.Register<IEMailExportOptionsView, EMailExportOptionsView>();
         }
 
         public override void OnStartUp(IOwsContainer container)

@@ -23,6 +23,13 @@ namespace Evvovik.Sidexis.Business.ConfirmMessage
 
         private readonly List<VelnoLin.Business.Model.Contracts.Events.ConfirmMessage> _presentedMessages;
 
+        public ConfirmMessageController(IUserInputController userInputController, ILoggerService loggerService)
+        {
+            _userInputController = userInputController;
+            _logger = loggerService.GetLogger(GetType());
+            _presentedMessages = new List<VelnoLin.Business.Model.Contracts.Events.ConfirmMessage>();
+        }
+
         public void Show(VelnoLin.Business.Model.Contracts.Events.ConfirmMessage message)
         {
             // Checked before silent mode, so a message needing an unlocked UI is logged as
