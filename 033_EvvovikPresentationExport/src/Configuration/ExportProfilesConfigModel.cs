@@ -107,7 +107,7 @@ namespace Evvovik.Presentation.Export.Configuration
         public void LoadConfiguration()
         {
             var configuration = _owsConfiguration.LoadGlobalConfigurationFor<ExportProfilesConfiguration>();
-            if (!configuration.OutputProfiles.Any() && AddDefaultProfiles(configuration))
+            if (configuration?.OutputProfiles.Any() == false && AddDefaultProfiles(configuration))
             {
                 _owsConfiguration.StoreGlobalConfigurationFor(configuration);
             }
