@@ -4,8 +4,14 @@ using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
 using Evvovik.Export.Resources.Properties;
+using Evvovik.ExportModule.ExportOverview;
 using Evvovik.Presentation.Export.Configuration;
+using Evvovik.Presentation.Export.EMailExport;
+using Evvovik.Presentation.Export.EMailExport.Contracts;
+using Evvovik.Presentation.Export.RasterImageExport;
+using Evvovik.Presentation.Export.RasterImageExport.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Export;
+using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using System;
 
 namespace Evvovik.Presentation.Export.ExportPluginSettings
@@ -20,6 +26,21 @@ namespace Evvovik.Presentation.Export.ExportPluginSettings
 
         public override void OnPreInitialization(IOwsContainer container)
         {
+            // One plug-in configuration for the settings page and the overview, so a saved change
+            // rebuilds the overview's list. The overview is the output step's context and the
+            // export model the plug-ins go back to.
+            container.RegisterSingletonInstance<ExportPluginConfigurationProvider>();
+            container.Fluent(config =>
+            {
+                config.RegisterType<ExportOverviewViewModel>().SetRole<IOutputOverviewWorkflowStepContext>().SetRole<IExportModel>().Singleton();
+                config.RegisterType<ExportProfilesConfigModel>().SetRole<ExportProfilesConfigModel>().SetRole<IExportProfilesConfigModel>().Singleton();
+            });
+            container.RegisterSingletonInstance<IRasterImageExportConfigModel, RasterImageExportConfigModel>();
+            container.RegisterSingletonInstance<IEMailExportConfigModel, EMailExportConfigModel>();
+            container.RegisterSingletonInstance<IRasterImageExportModel, RasterImageExportModel>();
+            container.RegisterSingletonInstance<IEMailExportModel, EMailExportModel>();
+            RegisterEMailExportViews(container);
+
             var settingsManager = container.Resolve<ISettingsManager>();
             // Creates the shared "UiWorkspaceSelect_Output" section. Other pages add categories to
             // it by that key, so the section is created in pre-initialization, ahead of them.
@@ -36,6 +57,23 @@ namespace Evvovik.Presentation.Export.ExportPluginSettings
             // two dependencies.
             container.RegisterSingletonInstance<ExportPluginSettingsController>(
                 new OwsInjectionConstructor(_outputSection, typeof(IExportPluginsFactory), typeof(ExportPluginConfigurationProvider)));
+
+            // The plug-ins of this assembly are announced while the modules initialize; the factory
+            // builds them when the overview or the settings page first asks for them.
+            var pluginsFactory = container.Resolve<IExportPluginsFactory>();
+            pluginsFactory.RegisterExportPlugin<EMailExportPlugin>("EMailExportPlugin");
+            pluginsFactory.RegisterExportPlugin<RasterImageExportPlugin>("RasterImageExportPlugin");
+        }
+
+        /// <summary>
+        /// The e-mail export's views, built by the layout manager for its model.
+        /// </summary>
+        private static void RegisterEMailExportViews(IOwsContainer container)
+        {
+            container.Register<IEMailExportViewModel, EMailExportViewModel>();
+            container.Register<IEMailExportView, EMailExportView>();
+            container.Register<IEMailExportOptionsViewModel, EMailExportOptionsViewModel>();
+            container.Register<IEMailExportOptionsView, EMailExportOptionsView>();
         }
 
         public override void OnStartUp(IOwsContainer container)
