@@ -7,6 +7,10 @@ namespace VelnoLin.Services.ProvisioningService.Contracts
     /// </summary>
     public class GetServerProvisioningJobRequest
     {
+        public GetServerProvisioningJobRequest()
+        {
+        }
+
         public GetServerProvisioningJobRequest(Guid packageId, Guid versionId)
         {
             PackageId = packageId;

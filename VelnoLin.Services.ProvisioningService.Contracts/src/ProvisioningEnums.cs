@@ -6,7 +6,8 @@ namespace VelnoLin.Services.ProvisioningService.Contracts
         Installation,
         Provision,
         SetupSidexis,
-        Xg
+        Xg,
+        Xg3
     }
 
     /// <summary>The kind of machine a provisioning job ran on.</summary>
