@@ -6,6 +6,7 @@ namespace Evvovik.Business.Provisioning.Extensions {
   using VelnoLin.Infrastructure.Core;
   using VelnoLin.Infrastructure.Core.IO;
   using VelnoLin.Tools.Assertions;
+using VelnoLin.Tools.IntegrationTesting;
   using Evvovik.Business.Provisioning.Configuration.Provider;
   using Evvovik.Business.Provisioning.Configuration.Settings;
   using Evvovik.Business.Provisioning.Contracts;

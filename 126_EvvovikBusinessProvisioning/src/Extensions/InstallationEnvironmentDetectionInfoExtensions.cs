@@ -4,6 +4,7 @@ namespace Evvovik.Business.Provisioning.Extensions {
   using VelnoLin.Infrastructure.Core;
   using VelnoLin.Services.ProvisioningService.Contracts;
   using VelnoLin.Tools.Assertions;
+using VelnoLin.Tools.IntegrationTesting;
   using Evvovik.Business.Provisioning.Contracts;
   using System;
   /// <summary>

@@ -1,6 +1,7 @@
 namespace Evvovik.Business.Provisioning.Extensions {
   using VelnoLin.Business.Provisioning.Model;
   using VelnoLin.Tools.Assertions;
+using VelnoLin.Tools.IntegrationTesting;
   using Evvovik.Business.Provisioning.Contracts;
 
   public static class MediaShareExtensions {

@@ -12,6 +12,7 @@ namespace Evvovik.Business.Provisioning.Extensions
 	using VelnoLin.Business.Provisioning.Model;
 	using VelnoLin.Business.Provisioning.ProvisioningSteps;
 	using VelnoLin.Tools.Assertions;
+using VelnoLin.Tools.IntegrationTesting;
 
 	using PopulateMediaShareStepSection = VelnoLin.Business.Provisioning.Configuration.PopulateMediaShareStepSection;
 

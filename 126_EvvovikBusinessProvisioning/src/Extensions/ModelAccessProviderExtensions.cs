@@ -1,6 +1,7 @@
 #nullable disable
 namespace Evvovik.Business.Provisioning.Extensions {
   using VelnoLin.Tools.Assertions;
+using VelnoLin.Tools.IntegrationTesting;
   using Evvovik.Business.Provisioning.Models.Access;
   using System;
 

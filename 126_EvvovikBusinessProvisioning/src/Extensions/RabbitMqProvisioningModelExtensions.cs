@@ -3,6 +3,7 @@ namespace Evvovik.Business.Provisioning.Extensions {
   using Evvovik.Business.Provisioning.Contracts;
   using Evvovik.Business.Provisioning.Models;
   using VelnoLin.Tools.Assertions;
+using VelnoLin.Tools.IntegrationTesting;
   using System;
 
   public static class RabbitMqProvisioningModelExtensions {

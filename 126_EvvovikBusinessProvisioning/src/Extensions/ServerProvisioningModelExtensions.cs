@@ -2,6 +2,7 @@ using VelnoLin.Business.Provisioning.Model;
 using VelnoLin.Infrastructure.Advanced.WindowsServiceManagement;
 using VelnoLin.Infrastructure.Core.Exceptions;
 using VelnoLin.Tools.Assertions;
+using VelnoLin.Tools.IntegrationTesting;
 using Evvovik.Business.Provisioning.Configuration.Provider;
 using Evvovik.Business.Provisioning.Configuration.Settings;
 using Evvovik.Business.Provisioning.Contracts;

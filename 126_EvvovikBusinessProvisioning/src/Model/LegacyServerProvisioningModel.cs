@@ -25,6 +25,7 @@ using VelnoLin.Infrastructure.Core;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Infrastructure.Core.Credentials;
 using VelnoLin.Infrastructure.Core.Exceptions;
+using Evvovik.Installation.Common.Extensions;
 using VelnoLin.Infrastructure.Core.IO;
 using VelnoLin.Infrastructure.DatabaseManagement;
 using VelnoLin.Infrastructure.DatabaseManagement.Contracts;

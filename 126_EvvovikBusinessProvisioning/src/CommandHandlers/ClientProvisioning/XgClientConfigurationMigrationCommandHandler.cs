@@ -1,6 +1,7 @@
 using VelnoLin.Fundamentals.Contracts.CommandProcessing;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Core.Exceptions;
+using Evvovik.Installation.Common.Extensions;
 using VelnoLin.Infrastructure.Core.Processes;
 using VelnoLin.Business.Provisioning.Extensions;
 using VelnoLin.Business.Provisioning.Services;

@@ -4,8 +4,10 @@ using System.Threading.Tasks;
 using VelnoLin.Fundamentals.Contracts.CommandProcessing;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Core.Exceptions;
+using Evvovik.Installation.Common.Extensions;
 using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
 using VelnoLin.Tools.Assertions;
+using VelnoLin.Tools.IntegrationTesting;
 using Evvovik.Business.Provisioning.Commands.ServerProvisioning;
 using Evvovik.Business.Provisioning.Helpers;
 

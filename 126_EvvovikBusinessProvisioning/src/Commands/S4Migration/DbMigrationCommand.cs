@@ -50,8 +50,8 @@ namespace Evvovik.Business.Provisioning.Commands.S4Migration
         /// </summary>
         public DatabaseDescriptor MasterDatabaseDescriptor => new DatabaseDescriptor
         {
-            Server = DatabaseServerLocation,
-            Database = "master",
+            ServerHostName = DatabaseServerLocation,
+            DatabaseName = "master",
             User = DatabaseLoginKey.S4DBAdmin,
             Password = "<db-admin-password>",
             UseIntegratedSecurity = false

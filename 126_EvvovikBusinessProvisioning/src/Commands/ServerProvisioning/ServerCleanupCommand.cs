@@ -2,6 +2,7 @@ using VelnoLin.Fundamentals.Contracts.CommandProcessing;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Infrastructure.Core.Credentials;
 using VelnoLin.Tools.Assertions;
+using VelnoLin.Tools.IntegrationTesting;
 using Evvovik.Business.Provisioning.CommandHandlers.ServerProvisioning;
 using Evvovik.Installation.Common.Attributes;
 using Evvovik.Provisioning.Common.Resources.Properties;

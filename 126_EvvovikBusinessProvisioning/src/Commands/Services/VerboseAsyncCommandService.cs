@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using VelnoLin.Fundamentals.Contracts.CommandProcessing;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Core.Exceptions;
+using Evvovik.Installation.Common.Extensions;
 
 namespace Evvovik.Business.Provisioning.Commands.Services
 {

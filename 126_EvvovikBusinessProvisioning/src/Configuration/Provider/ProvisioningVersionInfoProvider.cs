@@ -3,6 +3,7 @@ using System.Linq;
 using VelnoLin.Business.Provisioning.Model;
 using VelnoLin.Infrastructure.Core.Exceptions;
 using VelnoLin.Tools.Assertions;
+using VelnoLin.Tools.IntegrationTesting;
 
 namespace Evvovik.Business.Provisioning.Configuration.Provider
 {
