@@ -53,5 +53,7 @@ namespace VelnoLin.Business.Provisioning.Model
         public WindowsAccountDescriptor WindowsAccountDescriptor { get; set; }
 
         public FileSystemRights FileSystemRights { get; set; }
+
+        public CredentialAction Action { get; set; } = CredentialAction.Allow;
     }
 }

@@ -20,7 +20,7 @@ namespace VelnoLin.Business.Provisioning.Model
         private MediaShare(UncName uncPath, LocalPathName localPath, MediaShareErrorCode errorCode, string errorMessage)
         {
             UncPath = uncPath ?? new UncName(null, true);
-            LocalPath = localPath ?? new LocalPathName(null, true);
+            LocalPath = localPath ?? LocalPathName.Empty;
             ErrorCode = errorCode;
             ErrorMessage = errorMessage;
         }

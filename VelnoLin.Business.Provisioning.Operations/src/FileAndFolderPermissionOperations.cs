@@ -70,7 +70,8 @@ namespace VelnoLin.Business.Provisioning.Operations
                 {
                     var file = new FileInfo(descriptor.File);
                     var security = file.GetAccessControl();
-                    security.AddAccessRule(new FileSystemAccessRule(descriptor.WindowsAccountDescriptor.ToSecurityIdentifier(), descriptor.FileSystemRights, AccessControlType.Allow));
+                    security.AddAccessRule(new FileSystemAccessRule(descriptor.WindowsAccountDescriptor.ToSecurityIdentifier(), descriptor.FileSystemRights,
+                        descriptor.Action == CredentialAction.Deny ? AccessControlType.Deny : AccessControlType.Allow));
                     file.SetAccessControl(security);
                 }
                 catch (Exception exception) when (!(exception is OperationCanceledException))

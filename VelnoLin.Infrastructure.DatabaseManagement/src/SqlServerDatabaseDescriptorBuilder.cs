@@ -71,6 +71,19 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
         /// <summary>
         /// A copy of the descriptor built so far; the builder can go on without changing it.
         /// </summary>
+        /// <summary>
+        /// Takes data source, database, integrated security, user and password from a SQL Server connection string.
+        /// </summary>
+        public SqlServerDatabaseDescriptorBuilder PopulateByConnectionString(string connectionString)
+        {
+            var builder = new System.Data.SqlClient.SqlConnectionStringBuilder(connectionString ?? string.Empty);
+            return WithDataSource(builder.DataSource)
+                .WithDatabaseName(string.IsNullOrEmpty(builder.InitialCatalog) ? null : builder.InitialCatalog)
+                .WithUseIntegratedSecurity(builder.IntegratedSecurity)
+                .WithUserName(builder.IntegratedSecurity ? null : builder.UserID)
+                .WithPassword(builder.IntegratedSecurity ? null : builder.Password);
+        }
+
         public DatabaseDescriptor Build()
         {
             return new DatabaseDescriptor

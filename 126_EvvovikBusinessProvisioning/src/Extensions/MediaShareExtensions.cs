@@ -1,4 +1,5 @@
 namespace Evvovik.Business.Provisioning.Extensions {
+using VelnoLin.Tools.Extensions;
   using VelnoLin.Business.Provisioning.Model;
   using VelnoLin.Tools.Assertions;
 using VelnoLin.Tools.IntegrationTesting;

@@ -20,6 +20,8 @@ using SqlServerInstanceInfo = VelnoLin.Infrastructure.DatabaseManagement.SqlServ
 
 namespace Evvovik.Business.Provisioning.Extensions
 {
+    using MediaShare = VelnoLin.Business.Provisioning.Model.MediaShare;
+
     /// <summary>
     /// Defines extensions for <see cref="ServerProvisioningModel"/>.
     /// </summary>

@@ -1,3 +1,4 @@
+using VelnoLin.Infrastructure.DatabaseManagement;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using System.Threading.Tasks;
 using System.Threading;

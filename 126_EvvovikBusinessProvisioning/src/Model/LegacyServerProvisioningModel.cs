@@ -1435,7 +1435,7 @@ namespace Evvovik.Business.Provisioning.Model
             // null previous version counts as 4.0.0 and therefore also qualifies.
             if (ProvisioningMode is ProvisioningMode.Update && PreviouslyInstalledS4VersionOrDefault < _sidexis4V432)
             {
-                yield return new StationSpecificConfigurationDeploymentDescriptor("LayoutConfiguration.xml", StationSpecificConfigurationDeploymentAction.FileCopy);
+                yield return new StationSpecificConfigurationDeploymentDescriptor("LayoutConfiguration.xml", StationSpecificConfigurationDeploymentAction.Copy);
             }
         }
 

@@ -26,6 +26,9 @@ namespace VelnoLin.Infrastructure.Core.IO
             }
         }
 
+        /// <summary>The one path that names no folder (what a share without local path has).</summary>
+        public static LocalPathName Empty { get; } = new LocalPathName(null, true);
+
         public bool IsValid => ErrorMessage == null;
 
         public string ErrorMessage { get; }

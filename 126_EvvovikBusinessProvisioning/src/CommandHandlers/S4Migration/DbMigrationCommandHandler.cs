@@ -1,3 +1,4 @@
+using VelnoLin.Tools.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,3 +1,4 @@
+using VelnoLin.Services.Core;
 using System.Threading;
 using System.Threading.Tasks;
 using VelnoLin.Business.Provisioning.Extensions;

@@ -19,7 +19,7 @@ namespace Evvovik.Business.Provisioning.Configuration.Provider
 			{
 				yield return new FileCredentialDescriptor()
 				{
-					FilePath = Path.Combine(installLocation, publicFile),
+					File = Path.Combine(installLocation, publicFile),
 					FileSystemRights = FileSystemRights.FullControl,
 					WindowsAccountDescriptor = new WindowsAccountDescriptor(WellKnownSidType.WorldSid),
 					Action = CredentialAction.Allow

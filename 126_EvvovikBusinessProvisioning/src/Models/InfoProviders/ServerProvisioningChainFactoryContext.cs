@@ -1,3 +1,4 @@
+using VelnoLin.Tools.Extensions;
 using Evvovik.Business.Provisioning.Contracts;
 using Evvovik.Business.Provisioning.Extensions;
 using Evvovik.Business.Provisioning.Model;
