@@ -24,7 +24,7 @@ namespace Business.Tests
             // A descriptor not known, or of a category no model holds, leaves the kind asked for.
             Assert.Equal(MediaModelKind.RasterImage, MediaModelKinds.Choose(null, MediaModelKind.RasterImage));
             Assert.Equal(MediaModelKind.Mesh, MediaModelKinds.Choose(MediaCategory.Report, MediaModelKind.Mesh));
-            Assert.Null(MediaModelKinds.Choose(MediaCategory.TextureSequence, null));
+            Assert.Null(MediaModelKinds.Choose(MediaCategory.Audio, null));
             Assert.Null(MediaModelKinds.Choose(null, null));
         }
 

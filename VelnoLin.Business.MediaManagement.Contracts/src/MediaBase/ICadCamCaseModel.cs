@@ -18,7 +18,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase
 
         /// <summary>
         /// Takes over the surfaces read for the case as its children; <paramref name="segmentationThreshold"/>
-        /// is the threshold the surfaces were segmented with.
+        /// is the factor the importer scaled their meshes down by (it becomes <see cref="UniformMeshScalingFactor"/>).
         /// </summary>
         void LoadSurfaces(List<ISurfaceModel> surfaces, double segmentationThreshold);
     }

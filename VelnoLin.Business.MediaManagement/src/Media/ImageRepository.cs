@@ -14,7 +14,7 @@ namespace VelnoLin.Business.MediaManagement.Media
     /// The pictures shown for media: preview files read from their paths, and the descriptors' icons that the
     /// descriptor manager stores. Each picture is read once, frozen (so any thread may show it) and kept.
     /// </summary>
-    public class ImageRepository : IImageRepository
+    public class ImageRepository : IImageRepository, IImageRepoCacheController
     {
         private readonly Func<IMediaBaseDescriptorManager> _descriptorManager;
         private readonly ConcurrentDictionary<string, BitmapImage> _previews = new ConcurrentDictionary<string, BitmapImage>(StringComparer.OrdinalIgnoreCase);
@@ -60,12 +60,30 @@ namespace VelnoLin.Business.MediaManagement.Media
             return string.IsNullOrEmpty(descriptorLogicalName) ? null : TryGetIcon(_descriptorManager().TryGetByLogicalName(descriptorLogicalName), true);
         }
 
+        public void InvalidateDescriptorIcon(IMediaBaseDescriptorModel descriptor)
+        {
+            Invalidate(descriptor, false);
+        }
+
+        public void InvalidateBigDescriptorIcon(IMediaBaseDescriptorModel descriptor)
+        {
+            Invalidate(descriptor, true);
+        }
+
+        private void Invalidate(IMediaBaseDescriptorModel descriptor, bool big)
+        {
+            if (descriptor?.LogicalName != null)
+                _icons.TryRemove(IconKey(descriptor, big), out _);
+        }
+
+        private static string IconKey(IMediaBaseDescriptorModel descriptor, bool big) => descriptor.LogicalName + (big ? "|big" : "|small");
+
         private ImageSource TryGetIcon(IMediaBaseDescriptorModel descriptor, bool big)
         {
             if (descriptor?.LogicalName == null)
                 return null;
 
-            var key = descriptor.LogicalName + (big ? "|big" : "|small");
+            var key = IconKey(descriptor, big);
             if (_icons.TryGetValue(key, out var cached))
                 return cached;
 

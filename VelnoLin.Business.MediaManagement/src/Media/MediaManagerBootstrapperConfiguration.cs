@@ -20,7 +20,7 @@ namespace VelnoLin.Business.MediaManagement.Media
 {
     /// <summary>
     /// Registers the station's one media manager (as <see cref="IMediaManager"/> and
-    /// <see cref="IMediaManagerInternal"/>), the viewset repository and query service, the workspace
+    /// <see cref="IMediaManagerInternal"/>), the viewset repository, query and template services, the image repository (with its cache control), the workspace
     /// catalog and the model-to-summary helper. The services they read through that the modules or other
     /// configurations register (media factory, patient manager, order and viewset data services,
     /// metadata namespaces, summary gateway and container builder) are resolved when first used, so the
@@ -52,6 +52,9 @@ namespace VelnoLin.Business.MediaManagement.Media
                         () => container.Resolve<IMediaManager>()))
                     .Singleton();
                 config
+                    .Register<IViewsetTemplateService>(() => new ViewsetTemplateService(() => container.Resolve<IViewsetDataService>()))
+                    .Singleton();
+                config
                     .Register<IViewsetRepository>(() => new ViewsetRepository(
                         () => container.Resolve<INamespaceLocator>(),
                         () => container.Resolve<IViewsetQueryService>(),
@@ -62,7 +65,9 @@ namespace VelnoLin.Business.MediaManagement.Media
                     .Register<IMediaWorkspaceManager>(() => new MediaWorkspaceManager(container.Resolve<ILoggerService>()))
                     .Singleton();
                 config
-                    .Register<IImageRepository>(() => new ImageRepository(() => container.Resolve<IMediaBaseDescriptorManager>()))
+                    .Register<ImageRepository>(() => new ImageRepository(() => container.Resolve<IMediaBaseDescriptorManager>()))
+                    .SetRole<IImageRepository>()
+                    .SetRole<IImageRepoCacheController>()
                     .Singleton();
                 config
                     .Register<IMediaBaseModelToSummaryHelper>(() => new MediaBaseModelToSummaryHelper(

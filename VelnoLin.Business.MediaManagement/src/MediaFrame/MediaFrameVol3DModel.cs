@@ -6,6 +6,8 @@ using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Business.MediaManagement.Contracts.CadCam;
 using VelnoLin.Business.MediaManagement.Contracts.Interaction;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.TransferFunction;
@@ -17,7 +19,8 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
 {
     /// <summary>
     /// A frame rendering a volume in 3D through a transfer function, optionally with the meshes of
-    /// a CAD/CAM case (shown as mesh annotations) and cut by a clipping plane.
+    /// a CAD/CAM case (shown as mesh annotations) and cut by a clipping plane; a CAD/CAM case of its
+    /// own (without volume) it shows as its meshes.
     /// </summary>
     public class MediaFrameVol3DModel : MediaFrameVolProjectionBase<BoxRoiFocusPoint>, IMediaFrameVol3DModel, IMediaFrameBoxRoiFocusPoint, IMediaFrameModelBoxRoiFocusPoint
     {
@@ -84,8 +87,8 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
 
         public virtual RangeWithDefault<double> MeshOpacityRange => DefaultMeshOpacityRange;
 
-        /// <summary>The CAD/CAM case among the shown volume's children; null when there is none.</summary>
-        public ICadCamCaseModel CadCamCaseModel => Volume?.ChildNodes?.OfType<ICadCamCaseModel>().FirstOrDefault();
+        /// <summary>The shown CAD/CAM case, or the one among the shown volume's children; null when there is none.</summary>
+        public ICadCamCaseModel CadCamCaseModel => MediaRoot as ICadCamCaseModel ?? Volume?.ChildNodes?.OfType<ICadCamCaseModel>().FirstOrDefault();
 
         /// <summary>The mesh annotations of the frame.</summary>
         public IReadOnlyList<IMeshAnnotationModel> CadCamMeshList => Annotations.OfType<IMeshAnnotationModel>().ToList();
@@ -93,12 +96,17 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
         /// <summary>The annotation holding the case's meshes; null when the frame has none.</summary>
         public IMeshesCaseAnnotationModel CadCamMeshesCase => Annotations.OfType<IMeshesCaseAnnotationModel>().FirstOrDefault();
 
-        /// <summary>The rendered volume seen from any side: its diagonal both ways.</summary>
+        /// <summary>
+        /// The rendered volume seen from any side: its diagonal both ways; for a CAD/CAM case that of
+        /// the unit cube, which the importer scales the case's meshes into.
+        /// </summary>
         public override Size ContentSize
         {
             get
             {
                 var volume = Volume;
+                if (volume == null && MediaRoot is ICadCamCaseModel)
+                    return new Size(Math.Sqrt(3), Math.Sqrt(3));
                 if (volume == null || volume.Extent.IsEmpty)
                     return new Size(0, 0);
 
@@ -113,6 +121,11 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
             get { return FocusPoint; }
             set { FocusPoint = value as BoxRoiFocusPoint ?? throw new ArgumentException("A 3D frame takes a " + nameof(BoxRoiFocusPoint) + ".", nameof(value)); }
         }
+
+        /// <summary>A 3D frame shows volumes and CAD/CAM cases.</summary>
+        public override bool Accepts(IMediaBaseModel media) => base.Accepts(media) || media is ICadCamCaseModel;
+
+        public override bool Accepts(IMediaSummaryContainer mediaSummaryContainer) => base.Accepts(mediaSummaryContainer) || mediaSummaryContainer is ICadCamCaseContainer;
 
         /// <summary>A 3D frame takes every interaction (transfer function editing, rotating, ...).</summary>
         public override bool CanHandleInteraction(IInteraction interaction)

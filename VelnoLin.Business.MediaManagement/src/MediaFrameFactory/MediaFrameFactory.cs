@@ -122,21 +122,45 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame
         /// <summary>
         /// Adds the position guides every frame shows and does not have yet: the length scale on
         /// planar frames (images, slices, panoramas), the orientation indicator and selector on 3D
-        /// frames.
+        /// frames; a 3D frame with a CAD/CAM case also gets the annotation of the case's meshes and
+        /// one of each mesh.
         /// </summary>
         public void AddDefaultAnnotations(IMediaFrameModel frame)
         {
             if (frame == null)
                 throw new ArgumentNullException(nameof(frame));
 
-            if (frame is IMediaFrameVol3DModel)
+            if (frame is IMediaFrameVol3DModel frame3D)
             {
                 AddIfMissing<OrientationIndicator3DAnnotationModel>(frame);
                 AddIfMissing<OrientationSelector3DAnnotationModel>(frame);
+                AddCadCamCaseAnnotations(frame3D);
             }
             else
             {
                 AddIfMissing<ScaleAnnotationModel>(frame);
+            }
+        }
+
+        /// <summary>
+        /// The annotation of the frame's CAD/CAM case (with the case's transformation) and one of each
+        /// of its meshes (normals flipped as the case says), unless the frame has them already.
+        /// </summary>
+        private static void AddCadCamCaseAnnotations(IMediaFrameVol3DModel frame)
+        {
+            var cadCamCase = frame.CadCamCaseModel;
+            if (cadCamCase == null || frame.CadCamMeshesCase != null)
+                return;
+
+            var meshesCase = new MeshesCaseAnnotationModel { MeshesTransformation = cadCamCase.Transformation };
+            if (frame.CanAddAnnotation(meshesCase))
+                frame.AddAnnotation(meshesCase);
+
+            foreach (var mesh in cadCamCase.GetAllChildrenModels().OfType<IMeshModel>())
+            {
+                var meshAnnotation = new MeshAnnotationModel(mesh) { FlipNormal = cadCamCase.MeshNormalsFlipped, SwapVertexOrdering = cadCamCase.MeshNormalsFlipped };
+                if (frame.CanAddAnnotation(meshAnnotation))
+                    frame.AddAnnotation(meshAnnotation);
             }
         }
 

@@ -62,6 +62,16 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
         /// <summary>The kind of model the requested model type stands for; null for the general media types.</summary>
         private static MediaModelKind? KindOf(Type requested)
         {
+            if (typeof(ICadCamCaseModel).IsAssignableFrom(requested))
+            {
+                return MediaModelKind.CadCamCase;
+            }
+
+            if (typeof(ITextureSequenceModel).IsAssignableFrom(requested))
+            {
+                return MediaModelKind.TextureSequence;
+            }
+
             if (typeof(ISurfaceModel).IsAssignableFrom(requested))
             {
                 return MediaModelKind.Surface;
@@ -121,6 +131,10 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
                     return new SurfaceModel(container, locker, loggerService, loaderSaverLocator, orderManager, descriptorFactory, namespaceRepository, renderService, findingDataService);
                 case MediaModelKind.Extension:
                     return new ExtensionMediaModel(container, locker, loggerService, loaderSaverLocator, orderManager, descriptorFactory, namespaceRepository, renderService, findingDataService);
+                case MediaModelKind.TextureSequence:
+                    return new TextureSequenceModel(container, locker, loggerService, loaderSaverLocator, orderManager, descriptorFactory, namespaceRepository, renderService, findingDataService);
+                case MediaModelKind.CadCamCase:
+                    return new CadCamCaseModel(container, locker, loggerService, loaderSaverLocator, orderManager, descriptorFactory, namespaceRepository, renderService, findingDataService);
                 default:
                     throw new ArgumentOutOfRangeException(nameof(kind), kind, "No media model of that kind is known.");
             }

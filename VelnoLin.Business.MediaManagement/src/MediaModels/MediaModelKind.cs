@@ -10,7 +10,9 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
         Volume,
         Mesh,
         Surface,
-        Extension
+        Extension,
+        TextureSequence,
+        CadCamCase
     }
 
     /// <summary>
@@ -37,6 +39,8 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
                     return MediaModelKind.Surface;
                 case MediaCategory.Extension:
                     return MediaModelKind.Extension;
+                case MediaCategory.TextureSequence:
+                    return MediaModelKind.TextureSequence;
                 default:
                     return null;
             }

@@ -494,11 +494,7 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
                     return null;
                 }
 
-                var mediaGuids = (storedWorkspace.MediaFrameDtos ?? new List<MediaFrameDto>())
-                    .Where(frame => frame?.MediaBaseGuid != null)
-                    .Select(frame => frame.MediaBaseGuid.Value)
-                    .Distinct()
-                    .ToList();
+                var mediaGuids = StoredMediaFrames.MediaInFrameOrder(storedWorkspace);
                 if (mediaGuids.Count == 0)
                 {
                     issues.Add(WorkspaceRestorationIssue.NoValidFramesFound);
@@ -521,6 +517,8 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
                     available = available.Except(moved).ToList();
                 }
 
+                // The frames come back in the order they were stored in.
+                available = available.OrderBy(summary => mediaGuids.IndexOf(summary.Guid)).ToList();
                 var media = available.Count == 0
                     ? new List<IMediaSummaryContainer>()
                     : (_mediaSummaryContainerBuilder().BuildContainer(available) ?? Enumerable.Empty<IMediaSummaryContainer>()).ToList();
@@ -531,10 +529,28 @@ namespace VelnoLin.Business.MediaManagement.MediaSession
                 }
 
                 var workspace = prototype.GetInstance();
-                workspace.Add(media, out _);
+                workspace.Add(media, out var frames);
                 if (storedWorkspace.Key != 0)
                 {
                     workspace.UpdateKey(storedWorkspace.Key);
+                }
+
+                // The workspace keeps its stored identity (the session's current workspace names it),
+                // and each frame the title it was stored with.
+                if (storedWorkspace.Guid != Guid.Empty)
+                {
+                    workspace.UpdateGuid(storedWorkspace.Guid);
+                }
+
+                var restoredFrames = (frames ?? Enumerable.Empty<IMediaFrameModel>()).Where(frame => frame != null).ToList();
+                var storedFrames = StoredMediaFrames.Match(storedWorkspace.MediaFrameDtos,
+                    restoredFrames.Select(frame => Tuple.Create(frame.MediaRoot?.Guid, frame.GetType().AssemblyQualifiedName)));
+                for (var index = 0; index < restoredFrames.Count; index++)
+                {
+                    if (storedFrames[index]?.Title != null)
+                    {
+                        restoredFrames[index].Title = storedFrames[index].Title;
+                    }
                 }
 
                 return workspace;
