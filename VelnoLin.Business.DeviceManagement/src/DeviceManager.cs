@@ -27,11 +27,14 @@ namespace VelnoLin.Business.DeviceManagement
         private readonly IOwsEventAggregator _eventAggregator;
         private readonly object _lock = new object();
         private readonly List<IDeviceModel> _devices = new List<IDeviceModel>();
+        private readonly Func<IEnumerable<IDeviceModel>> _findNetworkDevices;
         private int _openNetworkLookups;
 
-        public DeviceManager(IOwsEventAggregator eventAggregator)
+        /// <param name="findNetworkDevices">The network device lookup; without one no network device is found.</param>
+        public DeviceManager(IOwsEventAggregator eventAggregator, Func<IEnumerable<IDeviceModel>> findNetworkDevices = null)
         {
             _eventAggregator = eventAggregator ?? throw new ArgumentNullException(nameof(eventAggregator));
+            _findNetworkDevices = findNetworkDevices;
         }
 
         /// <summary>
@@ -101,11 +104,26 @@ namespace VelnoLin.Business.DeviceManagement
             _eventAggregator.GetEvent<DeviceRegisteredEvent>().Publish(deviceModel);
         }
 
+        /// <summary>
+        /// Opens one lookup; the first one open registers the network devices the lookup finds (a device
+        /// kept under the same id is replaced by the one found).
+        /// </summary>
         public void InitializeNetworkDeviceManagers()
         {
+            bool first;
             lock (_lock)
             {
-                _openNetworkLookups++;
+                first = ++_openNetworkLookups == 1;
+            }
+
+            if (!first || _findNetworkDevices == null)
+            {
+                return;
+            }
+
+            foreach (var device in _findNetworkDevices() ?? Enumerable.Empty<IDeviceModel>())
+            {
+                RegisterDevice(device);
             }
         }
 

@@ -65,9 +65,11 @@ namespace VelnoLin.Business.MediaManagement.Media
                     .Register<IMediaWorkspaceManager>(() => new MediaWorkspaceManager(container.Resolve<ILoggerService>()))
                     .Singleton();
                 config
-                    .Register<ImageRepository>(() => new ImageRepository(() => container.Resolve<IMediaBaseDescriptorManager>()))
-                    .SetRole<IImageRepository>()
-                    .SetRole<IImageRepoCacheController>()
+                    .Register<IImageRepository>(() => new ImageRepository(() => container.Resolve<IMediaBaseDescriptorManager>()))
+                    .Singleton();
+                // The cache control of the one image repository drops the icons it keeps.
+                config
+                    .Register<IImageRepoCacheController>(() => (ImageRepository)container.Resolve<IImageRepository>())
                     .Singleton();
                 config
                     .Register<IMediaBaseModelToSummaryHelper>(() => new MediaBaseModelToSummaryHelper(

@@ -45,7 +45,7 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
             else
             {
                 var descriptor = _container.Resolve<IMediaBaseDescriptorManager>().TryGetByLogicalName(descriptorLogicalName);
-                var kind = MediaModelKinds.Choose(descriptor?.Category, KindOf(typeof(T)))
+                var kind = MediaModelKinds.Choose(descriptor?.Category, MediaModelKinds.ForModelType(typeof(T)))
                            ?? throw new ArgumentException($"No media model is known for the descriptor '{descriptorLogicalName}' ({(descriptor == null ? "not known" : descriptor.Category.ToString())}).", nameof(descriptorLogicalName));
                 model = Create(kind);
             }
@@ -57,52 +57,6 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
 
             return model as T
                    ?? throw new InvalidCastException($"The media model made for the descriptor '{descriptorLogicalName}' is a '{model.GetType().FullName}', not a '{typeof(T).FullName}'.");
-        }
-
-        /// <summary>The kind of model the requested model type stands for; null for the general media types.</summary>
-        private static MediaModelKind? KindOf(Type requested)
-        {
-            if (typeof(ICadCamCaseModel).IsAssignableFrom(requested))
-            {
-                return MediaModelKind.CadCamCase;
-            }
-
-            if (typeof(ITextureSequenceModel).IsAssignableFrom(requested))
-            {
-                return MediaModelKind.TextureSequence;
-            }
-
-            if (typeof(ISurfaceModel).IsAssignableFrom(requested))
-            {
-                return MediaModelKind.Surface;
-            }
-
-            if (typeof(IMeshModel).IsAssignableFrom(requested))
-            {
-                return MediaModelKind.Mesh;
-            }
-
-            if (typeof(IScanModel).IsAssignableFrom(requested))
-            {
-                return MediaModelKind.Scan;
-            }
-
-            if (typeof(IRasterImageModel).IsAssignableFrom(requested))
-            {
-                return MediaModelKind.RasterImage;
-            }
-
-            if (typeof(IVolumeModel).IsAssignableFrom(requested))
-            {
-                return MediaModelKind.Volume;
-            }
-
-            if (typeof(IExtensionMediaModel).IsAssignableFrom(requested))
-            {
-                return MediaModelKind.Extension;
-            }
-
-            return null;
         }
 
         private IMediaBaseModel Create(MediaModelKind kind)

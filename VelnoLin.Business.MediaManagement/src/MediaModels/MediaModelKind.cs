@@ -1,3 +1,5 @@
+using System;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Tools.Extensions.Media;
 
 namespace VelnoLin.Business.MediaManagement.MediaModels
@@ -54,6 +56,52 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
         {
             var byCategory = descriptorCategory.HasValue ? ForCategory(descriptorCategory.Value) : null;
             return byCategory ?? requestedKind;
+        }
+
+        /// <summary>The kind of model the requested model type stands for; null for the general media types.</summary>
+        public static MediaModelKind? ForModelType(Type requested)
+        {
+            if (typeof(ICadCamCaseModel).IsAssignableFrom(requested))
+            {
+                return MediaModelKind.CadCamCase;
+            }
+
+            if (typeof(ITextureSequenceModel).IsAssignableFrom(requested))
+            {
+                return MediaModelKind.TextureSequence;
+            }
+
+            if (typeof(ISurfaceModel).IsAssignableFrom(requested))
+            {
+                return MediaModelKind.Surface;
+            }
+
+            if (typeof(IMeshModel).IsAssignableFrom(requested))
+            {
+                return MediaModelKind.Mesh;
+            }
+
+            if (typeof(IScanModel).IsAssignableFrom(requested))
+            {
+                return MediaModelKind.Scan;
+            }
+
+            if (typeof(IRasterImageModel).IsAssignableFrom(requested))
+            {
+                return MediaModelKind.RasterImage;
+            }
+
+            if (typeof(IVolumeModel).IsAssignableFrom(requested))
+            {
+                return MediaModelKind.Volume;
+            }
+
+            if (typeof(IExtensionMediaModel).IsAssignableFrom(requested))
+            {
+                return MediaModelKind.Extension;
+            }
+
+            return null;
         }
     }
 }
