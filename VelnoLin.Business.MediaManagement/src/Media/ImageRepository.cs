@@ -12,7 +12,8 @@ namespace VelnoLin.Business.MediaManagement.Media
 {
     /// <summary>
     /// The pictures shown for media: preview files read from their paths, and the descriptors' icons that the
-    /// descriptor manager stores. Each picture is read once, frozen (so any thread may show it) and kept.
+    /// descriptor manager stores. Each picture is read once, frozen (so any thread may show it) and kept; a
+    /// descriptor's icon is read anew once it was dropped (after the icon changed).
     /// </summary>
     public class ImageRepository : IImageRepository, IImageRepoCacheController
     {
