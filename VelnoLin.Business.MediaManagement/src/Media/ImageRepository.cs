@@ -12,8 +12,8 @@ namespace VelnoLin.Business.MediaManagement.Media
 {
     /// <summary>
     /// The pictures shown for media: preview files read from their paths, and the descriptors' icons that the
-    /// descriptor manager stores. Each picture is read once, frozen (so any thread may show it) and kept; a descriptor's
-    /// icon is read anew once its cached copy is dropped.
+    /// descriptor manager stores. Each picture is read once, frozen (so any thread may show it) and kept; a
+    /// descriptor's icon is read anew once it was dropped (after the icon changed).
     /// </summary>
     public class ImageRepository : IImageRepository, IImageRepoCacheController
     {
@@ -63,20 +63,21 @@ namespace VelnoLin.Business.MediaManagement.Media
 
         public void InvalidateDescriptorIcon(IMediaBaseDescriptorModel descriptor)
         {
-            if (descriptor?.LogicalName != null)
-                _icons.TryRemove(IconKey(descriptor, false), out _);
+            Invalidate(descriptor, false);
         }
 
         public void InvalidateBigDescriptorIcon(IMediaBaseDescriptorModel descriptor)
         {
-            if (descriptor?.LogicalName != null)
-                _icons.TryRemove(IconKey(descriptor, true), out _);
+            Invalidate(descriptor, true);
         }
 
-        private static string IconKey(IMediaBaseDescriptorModel descriptor, bool big)
+        private void Invalidate(IMediaBaseDescriptorModel descriptor, bool big)
         {
-            return descriptor.LogicalName + (big ? "|big" : "|small");
+            if (descriptor?.LogicalName != null)
+                _icons.TryRemove(IconKey(descriptor, big), out _);
         }
+
+        private static string IconKey(IMediaBaseDescriptorModel descriptor, bool big) => descriptor.LogicalName + (big ? "|big" : "|small");
 
         private ImageSource TryGetIcon(IMediaBaseDescriptorModel descriptor, bool big)
         {

@@ -21,8 +21,8 @@ namespace VelnoLin.Business.MediaManagement.Media
 {
     /// <summary>
     /// Registers the station's one media manager (as <see cref="IMediaManager"/> and
-    /// <see cref="IMediaManagerInternal"/>), the viewset repository and query service, the workspace
-    /// catalog and the model-to-summary helper. The services they read through that the modules or other
+    /// <see cref="IMediaManagerInternal"/>), the viewset repository, query and template services, the image repository (with its cache control), the workspace
+    /// catalog, the memory check and the patient reassignment log of imports and the model-to-summary helper. The services they read through that the modules or other
     /// configurations register (media factory, patient manager, order and viewset data services,
     /// metadata namespaces, summary gateway and container builder) are resolved when first used, so the
     /// services can be built at the start.
@@ -53,6 +53,9 @@ namespace VelnoLin.Business.MediaManagement.Media
                         () => container.Resolve<IMediaManager>()))
                     .Singleton();
                 config
+                    .Register<IViewsetTemplateService>(() => new ViewsetTemplateService(() => container.Resolve<IViewsetDataService>()))
+                    .Singleton();
+                config
                     .Register<IViewsetRepository>(() => new ViewsetRepository(
                         () => container.Resolve<INamespaceLocator>(),
                         () => container.Resolve<IViewsetQueryService>(),
@@ -63,18 +66,17 @@ namespace VelnoLin.Business.MediaManagement.Media
                     .Register<IMediaWorkspaceManager>(() => new MediaWorkspaceManager(container.Resolve<ILoggerService>()))
                     .Singleton();
                 config
-                    .Register(() => new ImageRepository(() => container.Resolve<IMediaBaseDescriptorManager>()))
-                    .SetRole<IImageRepository>()
-                    .SetRole<IImageRepoCacheController>()
-                    .Singleton();
-                config
-                    .Register<IViewsetTemplateService>(() => new ViewsetTemplateService(() => container.Resolve<IViewsetDataService>()))
+                    .Register<IImageRepository>(() => new ImageRepository(() => container.Resolve<IMediaBaseDescriptorManager>()))
                     .Singleton();
                 config
                     .Register<IMediaWorkflowMemoryChecker>(() => new MediaWorkflowMemoryChecker())
                     .Singleton();
                 config
                     .Register<IMediaToPatientAssignmentLogger>(() => new MediaToPatientAssignmentLogger(container.Resolve<ILoggerService>()))
+                    .Singleton();
+                // The cache control of the one image repository drops the icons it keeps.
+                config
+                    .Register<IImageRepoCacheController>(() => (ImageRepository)container.Resolve<IImageRepository>())
                     .Singleton();
                 config
                     .Register<IMediaBaseModelToSummaryHelper>(() => new MediaBaseModelToSummaryHelper(

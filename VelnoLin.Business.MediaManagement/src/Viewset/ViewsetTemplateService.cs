@@ -7,8 +7,8 @@ using VelnoLin.Data.Services.Contracts.Viewsets;
 namespace VelnoLin.Business.MediaManagement.Viewset
 {
     /// <summary>
-    /// Stores the site's viewset templates in the viewset data service's template configuration, keeping the
-    /// configuration's other settings.
+    /// Stores the site's viewset templates in the viewset data service's template configuration; the
+    /// exposure settings stored with them stay as they are.
     /// </summary>
     public class ViewsetTemplateService : IViewsetTemplateService
     {
@@ -21,9 +21,14 @@ namespace VelnoLin.Business.MediaManagement.Viewset
 
         public void SaveTemplateConfiguration(List<ViewsetTemplateDto> templates)
         {
+            if (templates == null)
+            {
+                throw new ArgumentNullException(nameof(templates));
+            }
+
             var dataService = _viewsetDataService();
             var configuration = dataService.GetTemplateConfiguration() ?? new ViewsetTemplateConfiguration();
-            configuration.Templates = templates ?? new List<ViewsetTemplateDto>();
+            configuration.Templates = templates;
             dataService.SaveTemplateConfiguration(configuration);
         }
     }
