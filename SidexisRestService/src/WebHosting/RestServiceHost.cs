@@ -20,6 +20,7 @@ using VelnoLin.Data.UserManagement.WebApi;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Services.Core;
 using VelnoLin.Services.MaintenanceService;
+using VelnoLin.Services.ProvisioningService.Business;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.WebApi.Diagnostics;
 
@@ -80,6 +81,7 @@ namespace SidexisRestService.WebHosting
                         .AddApplicationPart(typeof(PatientDataServiceController).Assembly)
                         .AddApplicationPart(typeof(OrderDataServiceController).Assembly)
                         .AddApplicationPart(typeof(FindingDataServiceController).Assembly)
+                        .AddApplicationPart(typeof(ProvisioningServiceController).Assembly)
                         .AddExceptionHandlerWithProblemDetails();
                 })
                 .Configure(app =>

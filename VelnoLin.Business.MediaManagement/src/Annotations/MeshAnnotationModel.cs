@@ -16,6 +16,7 @@ namespace VelnoLin.Business.MediaManagement.Annotations
         private bool _swapVertexOrdering;
         private double _opacity = 1.0;
         private bool _useTexture = true;
+        private bool _isFocused;
 
         public MeshAnnotationModel(IMeshModel meshModel)
         {
@@ -52,6 +53,15 @@ namespace VelnoLin.Business.MediaManagement.Annotations
                 IsHidden = !value;
                 RaisePropertyChanged(nameof(IsVisible));
             }
+        }
+
+        /// <summary>The colour the mesh is loaded with (white); resetting the colour returns to it.</summary>
+        public Color DefaultMeshColor => Colors.White;
+
+        public bool IsFocused
+        {
+            get { return _isFocused; }
+            set { CompareSetRaiseProperty(ref _isFocused, value); }
         }
 
         public Color MeshColor
