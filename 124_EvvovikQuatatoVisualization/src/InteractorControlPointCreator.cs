@@ -15,7 +15,7 @@ namespace Evvovik.Quatato.Visualization
 
         private bool HoverPrecondition(MouseEvent e)
         {
-            if (e.Type == MouseEventType.MouseMove && e.Button == MouseButtonType.None)
+            if (e.Type == MouseEventType.Move && e.Button == MouseButtonType.None)
             {
                 return this.IsInClientArea(e.ToPoint());
             }
@@ -25,7 +25,7 @@ namespace Evvovik.Quatato.Visualization
 
         private bool OutsideClickPrecondition(MouseEvent e)
         {
-            if (e.Type == MouseEventType.MouseDown && e.Button == MouseButtonType.Left)
+            if (e.Type == MouseEventType.Down && e.Button == MouseButtonType.Left)
             {
                 return !this.IsInClientArea(e.ToPoint());
             }
@@ -44,7 +44,7 @@ namespace Evvovik.Quatato.Visualization
 
         private bool PointCreationPrecondition(MouseEvent e)
         {
-            if (e.Type == MouseEventType.MouseDown && e.Button == MouseButtonType.Left)
+            if (e.Type == MouseEventType.Down && e.Button == MouseButtonType.Left)
             {
                 return this.IsInClientArea(e.ToPoint());
             }
@@ -64,7 +64,7 @@ namespace Evvovik.Quatato.Visualization
 
         private bool LeftPointMovePrecondition(MouseEvent e)
         {
-            if (e.Type == MouseEventType.MouseMove && e.Button == MouseButtonType.Left)
+            if (e.Type == MouseEventType.Move && e.Button == MouseButtonType.Left)
             {
                 return this.IsInClientArea(e.ToPoint());
             }
@@ -78,7 +78,7 @@ namespace Evvovik.Quatato.Visualization
         /// </summary>
         private bool PointPositioningPrecondition(MouseEvent e)
         {
-            if (e.Type == MouseEventType.MouseMove && e.Button == MouseButtonType.Left && this.IsInClientArea(e.ToPoint()))
+            if (e.Type == MouseEventType.Move && e.Button == MouseButtonType.Left && this.IsInClientArea(e.ToPoint()))
             {
                 return !PointCreator.IsComplete;
             }

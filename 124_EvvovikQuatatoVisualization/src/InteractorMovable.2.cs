@@ -51,6 +51,21 @@ namespace Evvovik.Quatato.Visualization
         }
 
         ///<summary>
+        /// Initializes a new instance of the <see cref="InteractorMovable"/> class with the button and cursors of a mouse configuration (the default one when null).
+        ///</summary>
+        public InteractorMovable(PriorityInfo priority, Scene scene, IMovable movable, Func<IEnumerable<Point>> boundsFunc, Interactors.InteractorMouseConfig mouseConfig)
+            : this(priority, scene, mouseConfig ?? new Interactors.InteractorMouseConfig())
+        {
+            _boundsFunc = boundsFunc;
+            Movable = movable;
+        }
+
+        private InteractorMovable(PriorityInfo priority, Scene scene, Interactors.InteractorMouseConfig mouseConfig)
+            : base(priority, scene, mouseConfig.ButtonType, mouseConfig.IdleCursor, mouseConfig.HoverCursor, mouseConfig.StartCursor, mouseConfig.MoveCursor)
+        {
+        }
+
+        ///<summary>
         /// Initializes a new instance of the <see cref="InteractorMovable"/> class with the hand cursors.
         ///</summary>
         ///<param name="priority">Priority of the interactor.</param>

@@ -53,15 +53,24 @@ namespace Evvovik.Quatato.Visualization
         /// <param name="moveCursor">The move cursor.</param>
         protected InteractorMovableBase(PriorityInfo priority, Scene scene, MouseButtonType buttonType, Cursor idleCursor, Cursor hoverCursor,
             Cursor startCursor, Cursor moveCursor)
+            : this(priority, scene, buttonType, () => idleCursor, () => hoverCursor, () => startCursor, () => moveCursor)
+        {
+        }
+
+        /// <summary>
+        /// As above, with cursors worked out again each time a state is entered.
+        /// </summary>
+        protected InteractorMovableBase(PriorityInfo priority, Scene scene, MouseButtonType buttonType, Func<Cursor> idleCursor, Func<Cursor> hoverCursor,
+            Func<Cursor> startCursor, Func<Cursor> moveCursor)
             : base(priority, scene)
         {
             // Delay in milliseconds passed to the base interactor; derived classes may override
             // it, as the focus point interactor sets it to zero.
             _delayedUpdateTime = 350;
-            var idle = CreateState(idleCursor, InteractorResponse.NotInteracting, "Idle");
-            var hover = CreateState(hoverCursor, InteractorResponse.Interacting, "Hover");
-            var start = CreateState(startCursor, InteractorResponse.Interacting, "Start");
-            var move = CreateState(moveCursor, InteractorResponse.Interacting, "Move");
+            var idle = CreateState(idleCursor, InteractorResponse.NoInterest, "Idle");
+            var hover = CreateState(hoverCursor, InteractorResponse.Responsible, "Hover");
+            var start = CreateState(startCursor, InteractorResponse.Responsible, "Start");
+            var move = CreateState(moveCursor, InteractorResponse.Responsible, "Move");
             // Only the idle state is registered as initial for the select context; every other
             // state is reached through the transitions below.
             SetInitialState(InteractionContexts.SelectContext, idle);
@@ -106,7 +115,7 @@ namespace Evvovik.Quatato.Visualization
 
             //abort interaction by keyboard event
             CreateTransition<KeyEvent>(move, idle,
-                e => e.Type == KeyEventType.Down && e.Key == Key.Escape, Abort);
+                e => e.Type == KeyEventType.KeyDown && e.Key == Key.Escape, Abort);
         }
 
         #endregion

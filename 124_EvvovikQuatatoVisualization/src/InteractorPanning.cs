@@ -17,39 +17,39 @@ namespace Evvovik.Quatato.Visualization
         public InteractorPanning(PriorityInfo priority, Scene scene)
             : base(priority, scene)
         {
-            var idleState = CreateState(Cursors.Arrow, InteractorResponse.Ignore, "idle");
-            var panningPrepareState = CreateState(Cursors.Arrow, InteractorResponse.Handle, "panningPrepare");
-            var panningState = CreateState(Cursors.ScrollAll, InteractorResponse.Handle, "panning");
-            var panningOutsideState = CreateState(Cursors.Arrow, InteractorResponse.Handle, "outside");
+            var idleState = CreateState(Cursors.Arrow, InteractorResponse.NoInterest, "idle");
+            var panningPrepareState = CreateState(Cursors.Arrow, InteractorResponse.Responsible, "panningPrepare");
+            var panningState = CreateState(Cursors.ScrollAll, InteractorResponse.Responsible, "panning");
+            var panningOutsideState = CreateState(Cursors.Arrow, InteractorResponse.Responsible, "outside");
             SetInitialState(InteractionContexts.PreCreateObjectContext, idleState);
             SetInitialState(InteractionContexts.SelectContext, idleState);
 
             CreateTransition<MouseEvent>(idleState, panningPrepareState,
                                          mouseEvent => mouseEvent.Button == MouseButtonType.Right &&
-                                                       mouseEvent.Type == MouseEventType.MouseDown, IdleToPanningPrepare);
+                                                       mouseEvent.Type == MouseEventType.Down, IdleToPanningPrepare);
 
             CreateTransition<MouseEvent>(panningPrepareState, idleState,
-                                         mouseEvent => mouseEvent.Type == MouseEventType.MouseUp,
+                                         mouseEvent => mouseEvent.Type == MouseEventType.Up,
                                          PanningPrepareToIdle);
 
             // A move only starts panning if the pointer left the press point, so a move event at
             // the same spot keeps the prepare state.
             CreateTransition<MouseEvent>(panningPrepareState, panningState,
                                          mouseEvent =>
-                                         mouseEvent.Type == MouseEventType.MouseMove &&
+                                         mouseEvent.Type == MouseEventType.Move &&
                                          mouseEvent.Button == MouseButtonType.Right &&
                                          !_currentPosition.Equals(new Point(mouseEvent.X, mouseEvent.Y)),
                                          PanningPrepareToPanning);
 
             CreateTransition<MouseEvent>(panningState, panningState,
                                          mouseEvent =>
-                                         mouseEvent.Type == MouseEventType.MouseMove &&
+                                         mouseEvent.Type == MouseEventType.Move &&
                                          mouseEvent.Button == MouseButtonType.Right && !MouseMovedOutside(mouseEvent),
                                          Panning);
 
             CreateTransition<MouseEvent>(panningState, panningOutsideState,
                                          mouseEvent =>
-                                         mouseEvent.Type == MouseEventType.MouseMove &&
+                                         mouseEvent.Type == MouseEventType.Move &&
                                          mouseEvent.Button == MouseButtonType.Right && MouseMovedOutside(mouseEvent),
                                          PanningOutside);
 
@@ -57,17 +57,17 @@ namespace Evvovik.Quatato.Visualization
             // the next move does not jump the scene by the whole path taken outside.
             CreateTransition<MouseEvent>(panningOutsideState, panningState,
                                          mouseEvent =>
-                                         mouseEvent.Type == MouseEventType.MouseMove &&
+                                         mouseEvent.Type == MouseEventType.Move &&
                                          mouseEvent.Button == MouseButtonType.Right && !MouseMovedOutside(mouseEvent),
                                          PanningOutside);
 
             CreateTransition<MouseEvent>(panningState, idleState,
                                          mouseEvent => mouseEvent.Button == MouseButtonType.Right &&
-                                                       mouseEvent.Type == MouseEventType.MouseUp, PanningToIdle);
+                                                       mouseEvent.Type == MouseEventType.Up, PanningToIdle);
 
             CreateTransition<MouseEvent>(panningOutsideState, idleState,
                                          mouseEvent => mouseEvent.Button == MouseButtonType.Right &&
-                                                       mouseEvent.Type == MouseEventType.MouseUp, PanningToIdle);
+                                                       mouseEvent.Type == MouseEventType.Up, PanningToIdle);
         }
 
         protected virtual void IdleToPanningPrepare(MouseEvent mouseEvent)

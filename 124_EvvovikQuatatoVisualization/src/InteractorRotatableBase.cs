@@ -132,12 +132,12 @@ namespace Evvovik.Quatato.Visualization
 		{
 			// Only Idle passes events on. The other three states consume them and capture the
 			// mouse, so the drag keeps arriving after the pointer leaves the handle.
-			var idle = CreateState(idleCursor, InteractorResponse.None);
-			var circleHover = CreateState(hoverCursor, InteractorResponse.ConsumeAndCaptureMouse);
-			var rotationStart = CreateState(moveCursor, InteractorResponse.ConsumeAndCaptureMouse);
+			var idle = CreateState(idleCursor, InteractorResponse.NoInterest);
+			var circleHover = CreateState(hoverCursor, InteractorResponse.Responsible);
+			var rotationStart = CreateState(moveCursor, InteractorResponse.Responsible);
 			// RotationStart and Rotate share the move cursor, so the user sees no change when the
 			// first drag move enters Rotate.
-			var rotate = CreateState(moveCursor, InteractorResponse.ConsumeAndCaptureMouse);
+			var rotate = CreateState(moveCursor, InteractorResponse.Responsible);
 			SetInitialState(InteractionContexts.SelectContext, idle);
 
 			// Hovering needs no button held, which keeps a drag that began elsewhere from being
@@ -145,14 +145,14 @@ namespace Evvovik.Quatato.Visualization
 			CreateTransition<MouseEvent>(idle, circleHover, e => e.Type == MouseEventType.Move && e.Button == MouseButtonType.None && IsMouseOverRotatable(e), IdleToCircleHover);
 			CreateTransition<MouseEvent>(circleHover, idle, e => e.Type == MouseEventType.Move && e.Button == MouseButtonType.None && !IsMouseOverRotatable(e), CircleHoverToIdle);
 			// A press of the rotation button off the handle drops the hover and returns to Idle.
-			CreateTransition<MouseEvent>(circleHover, idle, e => e.Type == MouseEventType.ButtonDown && e.Button == buttonType && !IsMouseOverRotatable(e), CircleHoverToIdle);
-			CreateTransition<MouseEvent>(circleHover, idle, e => e.Type == MouseEventType.ButtonDown && e.Button == MouseButtonType.Right, CircleHoverToIdle);
+			CreateTransition<MouseEvent>(circleHover, idle, e => e.Type == MouseEventType.Down && e.Button == buttonType && !IsMouseOverRotatable(e), CircleHoverToIdle);
+			CreateTransition<MouseEvent>(circleHover, idle, e => e.Type == MouseEventType.Down && e.Button == MouseButtonType.Right, CircleHoverToIdle);
 			CreateTransition<MouseEvent>(circleHover, circleHover, e => e.Type == MouseEventType.Move && e.Button == MouseButtonType.None && IsMouseOverRotatable(e), CircleHoverToHover);
-			CreateTransition<MouseEvent>(circleHover, rotationStart, e => e.Type == MouseEventType.ButtonDown && e.Button == buttonType && IsMouseOverRotatable(e), CircleHoverToRotationStart);
+			CreateTransition<MouseEvent>(circleHover, rotationStart, e => e.Type == MouseEventType.Down && e.Button == buttonType && IsMouseOverRotatable(e), CircleHoverToRotationStart);
 			// A release off the handle matches no RotationStart transition, so the state stays in
 			// RotationStart. Only a release over the handle, a double click, or a drag move leaves
 			// it.
-			CreateTransition<MouseEvent>(rotationStart, circleHover, e => e.Type == MouseEventType.ButtonUp && e.Button == buttonType && IsMouseOverRotatable(e), RotationStartToCircleHover);
+			CreateTransition<MouseEvent>(rotationStart, circleHover, e => e.Type == MouseEventType.Up && e.Button == buttonType && IsMouseOverRotatable(e), RotationStartToCircleHover);
 			CreateTransition<MouseEvent>(rotationStart, circleHover, e => e.Type == MouseEventType.DoubleClick && e.Button == buttonType, RotationStartToCircleHover);
 			// Any move with the button held starts the rotation, even a move that leaves the
 			// handle.
@@ -161,7 +161,7 @@ namespace Evvovik.Quatato.Visualization
 			CreateTransition<MouseEvent>(rotate, rotate, e => e.Type == MouseEventType.Move && e.Button == buttonType && ReadjustNecessary(), ReadjustRotation);
 			// Releasing always returns to CircleHover, even off the handle. The next unpressed
 			// move goes on to Idle if the pointer is no longer over it.
-			CreateTransition<MouseEvent>(rotate, circleHover, e => e.Type == MouseEventType.ButtonUp && e.Button == buttonType, RotateTocircleHover);
+			CreateTransition<MouseEvent>(rotate, circleHover, e => e.Type == MouseEventType.Up && e.Button == buttonType, RotateTocircleHover);
 			// The wheel and Escape both cancel only from Rotate, go straight to Idle and drop the
 			// event argument. In RotationStart neither one has a transition.
 			CreateTransition<MouseEvent>(rotate, idle, e => e.Type == MouseEventType.Wheel, e => AbortToIdle());

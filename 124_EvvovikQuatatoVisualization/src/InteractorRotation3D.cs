@@ -16,12 +16,12 @@ namespace Evvovik.Quatato.Visualization
 
         public InteractorRotation3D(PriorityInfo priority, Scene3D scene) : base(priority, scene)
         {
-            InteractionState interactionState = CreateState(Visualization.Cursors.CustomCursors.Arrow, InteractorResponse.ShowInteractionCursor);
+            InteractionState interactionState = CreateState(Visualization.Cursors.CustomCursors.Arrow, InteractorResponse.CursorChange);
             // Pressed and dragging states both capture interaction interrupts.
             InteractionState interactionState1 = CreateState(Visualization.Cursors.CustomCursors.Rotate3D,
-                InteractorResponse.ShowInteractionCursor | InteractorResponse.CaptureInteractionInterrupt);
+                InteractorResponse.CursorChange | InteractorResponse.Responsible);
             InteractionState interactionState2 = CreateState(Visualization.Cursors.CustomCursors.Rotate3D,
-                InteractorResponse.ShowInteractionCursor | InteractorResponse.CaptureInteractionInterrupt);
+                InteractorResponse.CursorChange | InteractorResponse.Responsible);
             SetInitialState(InteractionContexts.SelectContext, interactionState);
             // set initial vars
             LowerResolutionDuringInteraction = true;

@@ -37,9 +37,9 @@ namespace Evvovik.Quatato.Visualization
 
         public InteractorSliceRotator(PriorityInfo priority, SceneModelFocusPointInteraction sceneModel, RotationAxis rotationAxis, double interactionZoneSize) :
             base(priority, sceneModel.Scene, MouseButtonType.Left, CustomCursors.Arrow,
-          rotationAxis == RotationAxis.hAxis ? CustomCursors.TiltHorizontal : CustomCursors.TiltVertical,
-          rotationAxis == RotationAxis.hAxis ? CustomCursors.TiltHorizontal : CustomCursors.TiltVertical,
-          rotationAxis == RotationAxis.hAxis ? CustomCursors.TiltHorizontal : CustomCursors.TiltVertical)
+          rotationAxis == RotationAxis.Horizontal ? CustomCursors.TiltHorizontal : CustomCursors.TiltVertical,
+          rotationAxis == RotationAxis.Horizontal ? CustomCursors.TiltHorizontal : CustomCursors.TiltVertical,
+          rotationAxis == RotationAxis.Horizontal ? CustomCursors.TiltHorizontal : CustomCursors.TiltVertical)
         {
             _sceneModel = sceneModel;
             _rotationAxis = rotationAxis;
@@ -54,7 +54,7 @@ namespace Evvovik.Quatato.Visualization
         protected override bool IsMouseOverMovable(MouseEvent me)
         {
             // if the mouse isn't over the slice rotation axis hit zone each axis is assigned to, don't start rotation
-            var axes = _rotationAxis == RotationAxis.hAxis ? _sceneModel.GetHorizontalLines() : _sceneModel.GetVerticalLines();
+            var axes = _rotationAxis == RotationAxis.Horizontal ? _sceneModel.GetHorizontalLines() : _sceneModel.GetVerticalLines();
 
             // The first line whose start lies within the zone wins, and its index is stored in
             // _axis as a side effect of hit testing.
@@ -95,7 +95,7 @@ namespace Evvovik.Quatato.Visualization
 
         protected override void MoveToMove(MouseEvent me)
         {
-            if (_rotationAxis == RotationAxis.hAxis)
+            if (_rotationAxis == RotationAxis.Horizontal)
             {
                 var dy = me.Y - _lastPos.Y;
                 // The angle is accumulated from the scene's current U, so each move adds to the

@@ -22,13 +22,13 @@ namespace Evvovik.Quatato.Visualization
 
 			_radius = PresentationConfiguration.RadiusXrayMouse;
 
-			var standby = CreateState(Cursors.Arrow, InteractorResponse.Ignore);
+			var standby = CreateState(Cursors.Arrow, InteractorResponse.NoInterest);
 			SetInitialState(InteractionContexts.SelectContext, standby);
 
-			var op = CreateState(Cursors.Arrow, InteractorResponse.Interrupt);
+			var op = CreateState(Cursors.Arrow, InteractorResponse.Responsible);
 
 			CreateTransition<KeyEvent>(standby, op, 
-				e => Equals(e.Type, KeyEventType.Press) && Equals(e.Key, Key.Space), 
+				e => Equals(e.Type, KeyEventType.KeyDown) && Equals(e.Key, Key.Space), 
 				ActivateXRay);
 
 			CreateTransition<MouseEvent>(standby, standby, 
@@ -40,7 +40,7 @@ namespace Evvovik.Quatato.Visualization
 				Hover);
 
 			CreateTransition<KeyEvent>(op, standby, 
-				e => Equals(e.Type, KeyEventType.Release) && Equals(e.Key, Key.Space),
+				e => Equals(e.Type, KeyEventType.KeyUp) && Equals(e.Key, Key.Space),
 				DeactivateXray);
 		}
 		      

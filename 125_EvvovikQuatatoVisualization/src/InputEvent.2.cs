@@ -9,9 +9,9 @@ namespace Evvovik.Quatato.Visualization
     /// </summary>
     public enum InteractionStateEnum
     {
-        INTERACTION_STARTED,
-        INTERACTION_ONGOING,
-        INTERACTION_FINISHED
+        Starting,
+        Updating,
+        Ending
     };
 
     /// <summary>
@@ -38,13 +38,13 @@ namespace Evvovik.Quatato.Visualization
 
     public enum MouseEventType
     {
-        MouseDown,
-        MouseMove,
-        MouseUp,
-        MouseWheel,
-        MouseDoubleClick,
-        MouseEnter,
-        MouseLeave
+        Down,
+        Move,
+        Up,
+        Wheel,
+        DoubleClick,
+        Enter,
+        Leave
     }
 
     public enum MouseButtonType

@@ -180,13 +180,13 @@ namespace Evvovik.Quatato.Visualization
             {
                 me = e as MouseEvent;
 
-                if (me != null && me.Type == MouseEventType.MouseMove)
+                if (me != null && me.Type == MouseEventType.Move)
                 {
                     int i;
 
                     i = _inputEventsList.Count - 1;
                     // If the last event is a MouseMove, replace it.
-                    if (i >= 0 && _inputEventsList[i] is MouseEvent && ((MouseEvent)_inputEventsList[i]).Type == MouseEventType.MouseMove)
+                    if (i >= 0 && _inputEventsList[i] is MouseEvent && ((MouseEvent)_inputEventsList[i]).Type == MouseEventType.Move)
                     {
                         _inputEventsList[i] = me;
                     }

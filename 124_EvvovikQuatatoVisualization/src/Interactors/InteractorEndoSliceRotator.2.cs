@@ -30,7 +30,7 @@ namespace Evvovik.Quatato.Visualization.Interactors
 
         protected override void MoveToMove(MouseEvent me)
         {
-            if (_rotationAxis == RotationAxis.hAxis)
+            if (_rotationAxis == RotationAxis.Horizontal)
             {
                 var dy = me.Y - _lastPos.Y;
                 if (dy > minimumDelta || dy < -minimumDelta)
