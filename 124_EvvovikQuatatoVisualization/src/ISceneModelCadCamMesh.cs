@@ -1,5 +1,6 @@
 using Evvovik.Quatato.Domain;
 using System.Windows.Media.Media3D;
+using VelnoLin.Tools.Domain.Core;
 
 namespace Evvovik.Quatato.Visualization
 {

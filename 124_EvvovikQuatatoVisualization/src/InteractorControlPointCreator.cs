@@ -2,7 +2,6 @@ using System.Windows;
 using Evvovik.Quatato.Visualization.Cursors;
 using System;
 using VelnoLin.Tools;
-using VelnoLin.Visualization;
 
 namespace Evvovik.Quatato.Visualization
 {

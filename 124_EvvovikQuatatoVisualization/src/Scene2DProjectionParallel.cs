@@ -8,7 +8,7 @@ namespace Evvovik.Quatato.Visualization
     /// <summary>
     /// Box region slice scene that also carries a projection thickness.
     /// </summary>
-    public class Scene2DProjectionParallel : SceneBoxRoi2DSlice
+    public abstract class Scene2DProjectionParallel : SceneBoxRoi2DSlice
     {
         public Scene2DProjectionParallel(double thickness)
         {

@@ -9,7 +9,7 @@ namespace Evvovik.Quatato.Visualization
     /// <summary>
     /// Specialized scene class for representing a 2d slice of a three-dimensional scene with a box region of intrest
     /// </summary>
-    public class SceneBoxRoi2DSlice : Scene2DSlice
+    public abstract class SceneBoxRoi2DSlice : Scene2DSlice
     {
 
 

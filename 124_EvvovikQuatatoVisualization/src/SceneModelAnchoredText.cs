@@ -7,7 +7,6 @@ using System.Windows.Media.Media3D;
 using Evvovik.Quatato.Domain;
 using Evvovik.Quatato.Utilities;
 using Evvovik.Quatato.Visualization.Interactors;
-using Evvovik.Quatato.Visualization.Renderers;
 using Evvovik.Quatato.Visualization.SceneModelInterfaces;
 using VelnoLin.Tools.Types;
 

@@ -1,5 +1,4 @@
 using System.Windows.Media.Media3D;
-using Evvovik.Quatato.Visualization.SceneModelConfigCreators;
 
 namespace Evvovik.Quatato.Visualization
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media.Media3D;
-using Evvovik.Quatato.Core.Constraints;
 using Evvovik.Quatato.Domain;
 using Evvovik.Quatato.Utilities;
 using Evvovik.Quatato.Visualization.Interactors;

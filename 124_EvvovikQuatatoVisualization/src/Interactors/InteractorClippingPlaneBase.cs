@@ -1,6 +1,5 @@
 using System.Windows.Input;
 
-using Evvovik.Quatato.Visualization.Clipping;
 namespace Evvovik.Quatato.Visualization.Interactors
 {
 	//==============================================================================================
