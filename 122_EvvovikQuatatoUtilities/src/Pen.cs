@@ -19,6 +19,16 @@ namespace Evvovik.Quatato.Utilities
             _thickness = thickness;
         }
 
+        public Pen(Color color, Double thickness)
+            : this(new ArgbColor(color), DashStyles.Solid, thickness)
+        {
+        }
+
+        public Pen(ArgbColor color, Double thickness)
+            : this(color, DashStyles.Solid, thickness)
+        {
+        }
+
         public double Thickness
         {
             get { return _thickness; }

@@ -17,10 +17,10 @@ namespace Evvovik.Quatato.Visualization
         public InteractorPanning(PriorityInfo priority, Scene scene)
             : base(priority, scene)
         {
-            var idleState = CreateState(Cursors.Arrow, InteractorResponse.NoInterest, "idle");
-            var panningPrepareState = CreateState(Cursors.Arrow, InteractorResponse.Responsible, "panningPrepare");
-            var panningState = CreateState(Cursors.ScrollAll, InteractorResponse.Responsible, "panning");
-            var panningOutsideState = CreateState(Cursors.Arrow, InteractorResponse.Responsible, "outside");
+            var idleState = CreateState(System.Windows.Input.Cursors.Arrow, InteractorResponse.NoInterest, "idle");
+            var panningPrepareState = CreateState(System.Windows.Input.Cursors.Arrow, InteractorResponse.Responsible, "panningPrepare");
+            var panningState = CreateState(System.Windows.Input.Cursors.ScrollAll, InteractorResponse.Responsible, "panning");
+            var panningOutsideState = CreateState(System.Windows.Input.Cursors.Arrow, InteractorResponse.Responsible, "outside");
             SetInitialState(InteractionContexts.PreCreateObjectContext, idleState);
             SetInitialState(InteractionContexts.SelectContext, idleState);
 

@@ -103,7 +103,7 @@ namespace Evvovik.Quatato.Visualization
                 if (dy > minimumDelta || dy < -minimumDelta)
                 {
                     var newValue = dy * rotationSpeed + _sceneModel.Scene.RotationAngle.U;
-                    _sceneModel.Scene.RequestRotation(new Rotation(newValue, _sceneModel.Scene.RotationAngle.V));
+                    _sceneModel.Scene.RotationAngle = new Rotation(newValue, _sceneModel.Scene.RotationAngle.V);
                 }
             }
             else
@@ -113,7 +113,7 @@ namespace Evvovik.Quatato.Visualization
                 if (dx > minimumDelta || dx < -minimumDelta)
                 {
                     var newValue = dx * rotationSpeed + _sceneModel.Scene.RotationAngle.V;
-                    _sceneModel.Scene.RequestRotation(new Rotation(_sceneModel.Scene.RotationAngle.U, newValue));
+                    _sceneModel.Scene.RotationAngle = new Rotation(_sceneModel.Scene.RotationAngle.U, newValue);
                 }
             }
 

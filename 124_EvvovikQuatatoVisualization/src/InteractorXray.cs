@@ -22,10 +22,10 @@ namespace Evvovik.Quatato.Visualization
 
 			_radius = PresentationConfiguration.RadiusXrayMouse;
 
-			var standby = CreateState(Cursors.Arrow, InteractorResponse.NoInterest);
+			var standby = CreateState(System.Windows.Input.Cursors.Arrow, InteractorResponse.NoInterest);
 			SetInitialState(InteractionContexts.SelectContext, standby);
 
-			var op = CreateState(Cursors.Arrow, InteractorResponse.Responsible);
+			var op = CreateState(System.Windows.Input.Cursors.Arrow, InteractorResponse.Responsible);
 
 			CreateTransition<KeyEvent>(standby, op, 
 				e => Equals(e.Type, KeyEventType.KeyDown) && Equals(e.Key, Key.Space), 

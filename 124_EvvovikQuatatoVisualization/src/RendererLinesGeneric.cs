@@ -31,6 +31,15 @@ namespace Evvovik.Quatato.Visualization
     private readonly ISceneModelLines<Scene, TLine> _sceneModel;
     #endregion
 
+    /// <summary>
+    ///   Creates the renderer for the lines of <paramref name="sceneModel" />, in the model's scene.
+    /// </summary>
+    public RendererLinesGeneric(PriorityInfo priority, ISceneModelLines<Scene, TLine> sceneModel)
+      : base(priority, sceneModel.Scene)
+    {
+      _sceneModel = sceneModel;
+    }
+
     #region Methods
 
     /// <summary>

@@ -29,7 +29,7 @@ namespace Evvovik.Quatato.Visualization
             Rect boundsNone, boundsRoi;
             // The slice-to-world transform is inverted to get world-to-slice, which the bounding
             // box calculation expects.
-            Matrix3D worldToSlice = EffectiveSlicePlane.GetToWorldTransformation();
+            Matrix3D worldToSlice = ProjectionPlane.GetToWorldTransformation();
             worldToSlice.Invert();
             CalculateProjectedRoiBoundingBox(out boundsNone, out boundsRoi, worldToSlice);
             // The test uses the axis-aligned canvas bounds of the projected region, not its exact
@@ -40,7 +40,7 @@ namespace Evvovik.Quatato.Visualization
         public override Point ClipCanvasPositionToROI(Point canvasPosition)
         {
             Rect boundsNone, boundsRoi;
-            Matrix3D worldToSlice = EffectiveSlicePlane.GetToWorldTransformation();
+            Matrix3D worldToSlice = ProjectionPlane.GetToWorldTransformation();
             worldToSlice.Invert();
             CalculateProjectedRoiBoundingBox(out boundsNone, out boundsRoi, worldToSlice);
             return ClampCanvasPosition(canvasPosition, boundsRoi);
@@ -49,7 +49,7 @@ namespace Evvovik.Quatato.Visualization
         public override Point ClipCanvasBoundingBoxToROI(Point ref2D, Vector offset, Rect objectBoundsAabb)
         {
             Rect boundsNone, boundsRoi;
-            Matrix3D worldToSlice = EffectiveSlicePlane.GetToWorldTransformation();
+            Matrix3D worldToSlice = ProjectionPlane.GetToWorldTransformation();
             worldToSlice.Invert();
             CalculateProjectedRoiBoundingBox(out boundsNone, out boundsRoi, worldToSlice);
 

@@ -103,7 +103,7 @@ namespace Evvovik.Quatato.Visualization
       var sceneExtent = Scene.SceneExtent;
       // Scene bounds come from the scene extent cut by the projection plane and mapped to
       // framebuffer pixels. ScenePointToFramebuffer treats points as patient space.
-      var sceneRect = sceneExtent.GetIntersectionPointsWithPlane(scene2d.ProjectionPlane)
+      var sceneRect = sceneExtent.GetIntersectionPointsWithPlane(scene2d.ProjectionPlane.P, scene2d.ProjectionPlane.DirN)
         .Select(pt => ScenePointToFramebuffer(pt))
         .GetBoundingRect();
       var left = sceneRect.Left;

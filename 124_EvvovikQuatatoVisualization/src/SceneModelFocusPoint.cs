@@ -76,7 +76,7 @@ namespace Evvovik.Quatato.Visualization
             _focusPointHighlightedColor = System.Windows.Media.Colors.Cyan;
             // Screen-aligned rendering keeps the crosshair dimensions in framebuffer pixels,
             // matching the pixel offsets used below.
-            this.LineRenderMode = LineRenderMode.ScreenAligned;
+            this.LineRenderMode = LineRenderMode.LineList;
 
             _position = new Point3D();
 
@@ -240,8 +240,8 @@ namespace Evvovik.Quatato.Visualization
             if (_isHorizontalAxisInteractionEnabled)
             {
                 leftHorizontalLineEndPointX = _focusPointInteractionLineMaxLength;
-                rightHorizontalLineEndPointX = Scene.RenderDevice.FramebufferDimension.X -
-                                               _focusPointInteractionLineMaxLength;
+                rightHorizontalLineEndPointX = (int)(Scene.RenderDevice.FramebufferDimension.X -
+                                               _focusPointInteractionLineMaxLength);
             }
 
 
@@ -285,8 +285,8 @@ namespace Evvovik.Quatato.Visualization
             if (_isVerticalAxisInteractionEnabled)
             {
                 topVerticalLineEndPointY = _focusPointInteractionLineMaxLength;
-                bottomVerticalLineEndPointY = Scene.RenderDevice.FramebufferDimension.Y -
-                                              _focusPointInteractionLineMaxLength;
+                bottomVerticalLineEndPointY = (int)(Scene.RenderDevice.FramebufferDimension.Y -
+                                              _focusPointInteractionLineMaxLength);
             }
 
 

@@ -47,7 +47,7 @@ namespace Evvovik.Quatato.Visualization
             FocusPointColor = new ArgbColor(255, 250, 128, 0);
             FocusPointHighlightedColor = new ArgbColor(255, 250, 180, 0);
 
-            LineRenderMode = LineRenderMode.RenderStaticSegments;
+            LineRenderMode = LineRenderMode.LineList;
             _isHighlighted = false;
 
             _lineThickness = config.LineThickness;

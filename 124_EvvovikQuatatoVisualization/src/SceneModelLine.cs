@@ -27,6 +27,17 @@ namespace Evvovik.Quatato.Visualization
 
         #endregion
 
+        /// <summary>
+        /// A line through the points of <paramref name="pointList"/>, drawn with a solid white pen;
+        /// <paramref name="selectable"/> is told when the line's interactor selects it.
+        /// </summary>
+        public SceneModelLine(SceneModelConfig<Scene> config, IPoint3DList pointList, ISelectable selectable = null)
+            : base(config, new Pen(new ArgbColor(255, 255, 255, 255), System.Windows.Media.DashStyles.Solid, 1.0))
+        {
+            _pointList = pointList;
+            _selectable = selectable;
+        }
+
         #region Methods
 
         public bool HitTest(Point point, double tolerance)

@@ -85,8 +85,8 @@ namespace Evvovik.Quatato.Visualization
 
                 // Both ends are projected into canvas pixels so the tolerance is measured on
                 // screen, not in world units.
-                var startCanvasPoint = Scene.RenderDevice.WorldToCanvasPixel(ConvertPointToSpace(prevPoint, pointListIsInPatientSpace), rd, ref distance);
-                var endCanvasPoint = Scene.RenderDevice.WorldToCanvasPixel(ConvertPointToSpace(currPoint, pointListIsInPatientSpace), rd, ref distance);
+                var startCanvasPoint = Scene.RenderDevice.WorldToCanvasPixel(ConvertPointToSpace(prevPoint, pointListIsInPatientSpace), rd, out distance);
+                var endCanvasPoint = Scene.RenderDevice.WorldToCanvasPixel(ConvertPointToSpace(currPoint, pointListIsInPatientSpace), rd, out distance);
 
                 // Returns on the first segment within tolerance, so later segments are not
                 // checked.

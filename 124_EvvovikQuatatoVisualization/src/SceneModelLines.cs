@@ -9,6 +9,15 @@ namespace Evvovik.Quatato.Visualization
         private readonly List<TLine> _lines;
 
         /// <summary>
+        /// An empty line set drawn with a solid white pen until a caller assigns another.
+        /// </summary>
+        public SceneModelLines(SceneModelConfig<TScene> config)
+            : base(config, new Pen(new ArgbColor(255, 255, 255, 255), System.Windows.Media.DashStyles.Solid, 1.0))
+        {
+            _lines = new List<TLine>();
+        }
+
+        /// <summary>
         /// The input is materialised before locking so enumerating it never runs while the lock is
         /// held.
         /// </summary>

@@ -212,7 +212,7 @@ namespace Evvovik.Quatato.Visualization
             {
                 // The interactor gets its point through a delegate, so hit positions follow the
                 // control point after each move.
-                var interactor = new InteractorMovable(InteractorPriority, this.Scene, this, () => GetInteractorPoint().AsEnumerable(), _mouseConfig);
+                var interactor = new InteractorMovable(InteractorPriority, this.Scene, this, () => new[] { GetInteractorPoint() }, _mouseConfig);
                 // May be null when no selectable was given to the constructor.
                 interactor.Selectable = _selectable; // set 'ISelectable' object
                 this.AddInteractor(interactor);

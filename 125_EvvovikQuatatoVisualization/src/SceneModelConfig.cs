@@ -16,6 +16,11 @@ namespace Evvovik.Quatato.Visualization
         /// Null renderer or interactor groups are accepted here; the factory always passes null for
         /// both.
         /// </summary>
+        public SceneModelConfig(TScene scene)
+            : this(scene, null, null, new PriorityInfo(1d), new PriorityInfo(1d))
+        {
+        }
+
         public SceneModelConfig(TScene scene, RendererGroupList targetRendererGroup,
             InteractorGroup targetInteractorGroup, PriorityInfo rendererPriority, PriorityInfo interactorPriority)
             : base(scene, targetRendererGroup, targetInteractorGroup, rendererPriority, interactorPriority)

@@ -24,7 +24,7 @@ namespace Evvovik.Quatato.Visualization.Interactors
 
             // A zero rotation in the Starting state opens the rotation session before any updates
             // are sent.
-            _sceneModel.Scene.RequestRotationAroundAxis(new AxisRotation(RotAxis.VAxis, 0, InteractionStateEnum.Starting));
+            _sceneModel.Scene.RotateAroundAxis(new AxisRotation(RotAxis.VAxis, 0, InteractionStateEnum.Starting));
         }
 
 
@@ -38,7 +38,7 @@ namespace Evvovik.Quatato.Visualization.Interactors
                     // Unlike the base rotator, only the per-move delta angle is sent, not an
                     // absolute angle.
                     var deltaAngle = dy * rotationSpeed;
-                    _sceneModel.Scene.RequestRotationAroundAxis(new AxisRotation(RotAxis.UAxis, deltaAngle, InteractionStateEnum.Updating));
+                    _sceneModel.Scene.RotateAroundAxis(new AxisRotation(RotAxis.UAxis, deltaAngle, InteractionStateEnum.Updating));
                 }
             }
             else
@@ -48,7 +48,7 @@ namespace Evvovik.Quatato.Visualization.Interactors
                 if (dx > minimumDelta || dx < -minimumDelta)
                 {
                     var deltaAngle = dx * rotationSpeed;
-                    _sceneModel.Scene.RequestRotationAroundAxis(new AxisRotation(RotAxis.VAxis, deltaAngle, InteractionStateEnum.Updating));
+                    _sceneModel.Scene.RotateAroundAxis(new AxisRotation(RotAxis.VAxis, deltaAngle, InteractionStateEnum.Updating));
                 }
             }
 
@@ -63,7 +63,7 @@ namespace Evvovik.Quatato.Visualization.Interactors
 
             // The Ending state closes the session with a zero angle, matching the Starting
             // request.
-            _sceneModel.Scene.RequestRotationAroundAxis(new AxisRotation(RotAxis.VAxis, 0, InteractionStateEnum.Ending));
+            _sceneModel.Scene.RotateAroundAxis(new AxisRotation(RotAxis.VAxis, 0, InteractionStateEnum.Ending));
         }
 
         #endregion
