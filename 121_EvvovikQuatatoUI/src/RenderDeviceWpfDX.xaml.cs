@@ -593,9 +593,9 @@ namespace Evvovik.Quatato.UI
                     this.DeinitializeEngine();
                 }
 
-                // Any state other than NotInitialized after deinitialization, such as a failed
+                // Any state other than Uninitialized after deinitialization, such as a failed
                 // teardown, stops initialization rather than initializing over it.
-                if (this.Engine.State != RenderEngine.InitializationState.NotInitialized)
+                if (this.Engine.State != RenderEngine.InitializationState.Uninitialized)
                 {
                     return;
                 }
