@@ -24,6 +24,7 @@ namespace VelnoLin.Data.MediaManagement.Client.Registration
             container.RegisterDataServiceClient<IMediaFrameDataService, MediaFrameDataServiceClient>();
             container.RegisterDataServiceClient<IMediaWorkspaceDataService, MediaWorkspaceDataServiceClient>();
             container.RegisterDataServiceClient<IViewsetDataService, ViewsetDataServiceClient>();
+            container.Register<IMediaQueryDataService, MediaQueryDataService>();
         }
     }
 }

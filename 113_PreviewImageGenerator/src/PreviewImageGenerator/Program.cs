@@ -11,10 +11,11 @@ using VelnoLin.Fundamentals.Security.Common.DebugFeatures;
 using VelnoLin.Fundamentals.Cryptography.Encryption;
 using VelnoLin.Services.Notifications.Connector.RabbitMq;
 using VelnoLin.Tools.Configuration;
-using VelnoLin.Tools.Configuration.Contracts.OwsRestRole;
+using static VelnoLin.Tools.Configuration.Contracts.OwsRestRole;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.WebApi;
+using Sidexis3G.BootstrapperConfigurations;
 using Evvovik.Galdedor.Security;
 using Application = System.Windows.Application;
 
@@ -74,7 +75,8 @@ internal sealed class Program
         app.Run();
     }
 
-    public static void Main(object args)
+    [STAThread]
+    public static void Main(string[] args)
     {
         // All work happens in the constructor; KeepAlive only keeps the instance referenced until
         // construction returns.

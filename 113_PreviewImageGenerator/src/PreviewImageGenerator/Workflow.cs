@@ -78,7 +78,7 @@ internal sealed class Workflow
     /// </summary>
     public void UnInitialize()
     {
-        _notificationReceivingManager.UnbindSubscriptionsAsync().WaitAndUnwrapException();
+        _notificationReceivingManager.UnbindSubscriptionsAsync(default).WaitAndUnwrapException();
         _notificationReceivingManager.Dispose();
         try
         {
@@ -113,7 +113,7 @@ internal sealed class Workflow
                 // Pages of 10 are fetched by offset with the IsNull filter on LatestMediaDate.
                 // Each pass adds 10 to startIndex, so the page boundary moves by position and not
                 // by key. The loop ends only when a page comes back empty.
-                var query = RunSynchronously(() => _patientCompactDataService.GetPatientsAsync(startIndex, 10, queryList));
+                var query = RunSynchronously(() => _patientCompactDataService.GetPatientsAsync(startIndex, 10, queryList, default));
 
                 if (query.Any() == false)
                     break;
