@@ -37,7 +37,7 @@ namespace VelnoLin.Services.ReadWriteLockService.Client.Registration
     /// On a station that reaches the services of its server, the lock service is the server's, reached through a
     /// proxy of the service named <see cref="LockClientParticipantsFactory.DefaultRelativeServiceAddress"/>.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Data, RestRole.Host)]
+    [BootstrapperMapping(ApplicationLayer.Data, RestRole.Host, RestRole.PreviewImageGen)]
     public class LockServiceProxyBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)
