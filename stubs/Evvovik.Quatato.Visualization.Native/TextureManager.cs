@@ -14,7 +14,8 @@ namespace Evvovik.Quatato.Visualization.DX
         private static TextureManager s_instance;
 
         private readonly object m_lockObject = new object();
-        private readonly Dictionary<Guid, VolumeScan> m_VolumeScans = new Dictionary<Guid, VolumeScan>();
+        // Held as IDisposable, so removing needs no type of the scan (and none of the WPF types it holds).
+        private readonly Dictionary<Guid, IDisposable> m_VolumeScans = new Dictionary<Guid, IDisposable>();
 
         private TextureManager()
         {
@@ -50,7 +51,7 @@ namespace Evvovik.Quatato.Visualization.DX
         {
             lock (m_lockObject)
             {
-                VolumeScan volumeScan;
+                IDisposable volumeScan;
                 if (!m_VolumeScans.TryGetValue(VolumeID, out volumeScan))
                     return;
                 m_VolumeScans.Remove(VolumeID);
