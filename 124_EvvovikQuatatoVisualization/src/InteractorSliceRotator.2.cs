@@ -37,9 +37,9 @@ namespace Evvovik.Quatato.Visualization
 
         public InteractorSliceRotator(PriorityInfo priority, SceneModelFocusPointInteraction sceneModel, RotationAxis rotationAxis, double interactionZoneSize) :
             base(priority, sceneModel.Scene, MouseButtonType.Left, CustomCursors.Arrow,
-          rotationAxis == RotationAxis.hAxis ? CustomCursors.TiltHorizontal : CustomCursors.TiltVertical,
-          rotationAxis == RotationAxis.hAxis ? CustomCursors.TiltHorizontal : CustomCursors.TiltVertical,
-          rotationAxis == RotationAxis.hAxis ? CustomCursors.TiltHorizontal : CustomCursors.TiltVertical)
+          rotationAxis == RotationAxis.Horizontal ? CustomCursors.TiltHorizontal : CustomCursors.TiltVertical,
+          rotationAxis == RotationAxis.Horizontal ? CustomCursors.TiltHorizontal : CustomCursors.TiltVertical,
+          rotationAxis == RotationAxis.Horizontal ? CustomCursors.TiltHorizontal : CustomCursors.TiltVertical)
         {
             _sceneModel = sceneModel;
             _rotationAxis = rotationAxis;
@@ -54,7 +54,7 @@ namespace Evvovik.Quatato.Visualization
         protected override bool IsMouseOverMovable(MouseEvent me)
         {
             // if the mouse isn't over the slice rotation axis hit zone each axis is assigned to, don't start rotation
-            var axes = _rotationAxis == RotationAxis.hAxis ? _sceneModel.GetHorizontalLines() : _sceneModel.GetVerticalLines();
+            var axes = _rotationAxis == RotationAxis.Horizontal ? _sceneModel.GetHorizontalLines() : _sceneModel.GetVerticalLines();
 
             // The first line whose start lies within the zone wins, and its index is stored in
             // _axis as a side effect of hit testing.
@@ -95,7 +95,7 @@ namespace Evvovik.Quatato.Visualization
 
         protected override void MoveToMove(MouseEvent me)
         {
-            if (_rotationAxis == RotationAxis.hAxis)
+            if (_rotationAxis == RotationAxis.Horizontal)
             {
                 var dy = me.Y - _lastPos.Y;
                 // The angle is accumulated from the scene's current U, so each move adds to the
@@ -103,7 +103,7 @@ namespace Evvovik.Quatato.Visualization
                 if (dy > minimumDelta || dy < -minimumDelta)
                 {
                     var newValue = dy * rotationSpeed + _sceneModel.Scene.RotationAngle.U;
-                    _sceneModel.Scene.RequestRotation(new Rotation(newValue, _sceneModel.Scene.RotationAngle.V));
+                    _sceneModel.Scene.RotationAngle = new Rotation(newValue, _sceneModel.Scene.RotationAngle.V);
                 }
             }
             else
@@ -113,7 +113,7 @@ namespace Evvovik.Quatato.Visualization
                 if (dx > minimumDelta || dx < -minimumDelta)
                 {
                     var newValue = dx * rotationSpeed + _sceneModel.Scene.RotationAngle.V;
-                    _sceneModel.Scene.RequestRotation(new Rotation(_sceneModel.Scene.RotationAngle.U, newValue));
+                    _sceneModel.Scene.RotationAngle = new Rotation(_sceneModel.Scene.RotationAngle.U, newValue);
                 }
             }
 

@@ -7,7 +7,6 @@ using System.Windows.Media.Media3D;
 using Evvovik.Quatato.Domain;
 using Evvovik.Quatato.Utilities;
 using Evvovik.Quatato.Visualization.Interactors;
-using Evvovik.Quatato.Visualization.Renderers;
 using Evvovik.Quatato.Visualization.SceneModelInterfaces;
 using VelnoLin.Tools.Types;
 
@@ -104,7 +103,7 @@ namespace Evvovik.Quatato.Visualization
       var sceneExtent = Scene.SceneExtent;
       // Scene bounds come from the scene extent cut by the projection plane and mapped to
       // framebuffer pixels. ScenePointToFramebuffer treats points as patient space.
-      var sceneRect = sceneExtent.GetIntersectionPointsWithPlane(scene2d.ProjectionPlane)
+      var sceneRect = sceneExtent.GetIntersectionPointsWithPlane(scene2d.ProjectionPlane.P, scene2d.ProjectionPlane.DirN)
         .Select(pt => ScenePointToFramebuffer(pt))
         .GetBoundingRect();
       var left = sceneRect.Left;

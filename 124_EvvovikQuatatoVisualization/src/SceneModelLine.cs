@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media.Media3D;
-using Evvovik.Quatato.Core.Constraints;
 using Evvovik.Quatato.Domain;
 using Evvovik.Quatato.Utilities;
 using Evvovik.Quatato.Visualization.Interactors;
@@ -27,6 +26,17 @@ namespace Evvovik.Quatato.Visualization
         private readonly ISelectable _selectable;
 
         #endregion
+
+        /// <summary>
+        /// A line through the points of <paramref name="pointList"/>, drawn with a solid white pen;
+        /// <paramref name="selectable"/> is told when the line's interactor selects it.
+        /// </summary>
+        public SceneModelLine(SceneModelConfig<Scene> config, IPoint3DList pointList, ISelectable selectable = null)
+            : base(config, new Pen(new ArgbColor(255, 255, 255, 255), System.Windows.Media.DashStyles.Solid, 1.0))
+        {
+            _pointList = pointList;
+            _selectable = selectable;
+        }
 
         #region Methods
 

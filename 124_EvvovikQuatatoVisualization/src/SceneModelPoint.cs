@@ -7,7 +7,6 @@ using System.Windows.Media.Media3D;
 using Evvovik.Quatato.Utilities;
 using Evvovik.Quatato.Visualization.Interactors;
 using Evvovik.Quatato.Visualization.SceneModelInterfaces;
-using Evvovik.Quatato.Visualization.Renderers;
 using Evvovik.Quatato.Domain;
 using Pen = Evvovik.Quatato.Utilities.Pen;
 
@@ -213,7 +212,7 @@ namespace Evvovik.Quatato.Visualization
             {
                 // The interactor gets its point through a delegate, so hit positions follow the
                 // control point after each move.
-                var interactor = new InteractorMovable(InteractorPriority, this.Scene, this, () => GetInteractorPoint().AsEnumerable(), _mouseConfig);
+                var interactor = new InteractorMovable(InteractorPriority, this.Scene, this, () => new[] { GetInteractorPoint() }, _mouseConfig);
                 // May be null when no selectable was given to the constructor.
                 interactor.Selectable = _selectable; // set 'ISelectable' object
                 this.AddInteractor(interactor);
