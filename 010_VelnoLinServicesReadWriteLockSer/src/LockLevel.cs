@@ -59,6 +59,21 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         /// <summary>
         /// Name of <see cref="Write"/> used by some callers (the write lock held while a medium is saved).
         /// </summary>
-        Save = Write
+        Save = Write,
+
+        /// <summary>
+        /// Name of <see cref="Read"/> used by some callers (a read lock).
+        /// </summary>
+        ReadLock = Read,
+
+        /// <summary>
+        /// Name of <see cref="ReadWrite"/> used by some callers (exclusive to its owner while the object is deleted).
+        /// </summary>
+        DeleteLock = ReadWrite,
+
+        /// <summary>
+        /// Name of <see cref="Write"/> used by some callers (a lock on a model being changed).
+        /// </summary>
+        Model = Write
     }
 }

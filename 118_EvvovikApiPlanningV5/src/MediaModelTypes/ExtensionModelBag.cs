@@ -1,3 +1,4 @@
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using System;

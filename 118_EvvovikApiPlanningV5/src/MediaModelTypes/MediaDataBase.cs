@@ -1,6 +1,6 @@
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System;
 using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
-using VelnoLin.Business.MediaManagement.Contracts.MediaTypes;
 using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using ApiLockLevel = Evvovik.Api.Planning.V5.Runtime.Media.LockLevel;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Media.Media3D;
 using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
-using VelnoLin.Business.MediaManagement.Contracts.MediaTypes;
 using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Api.Planning.V5.Runtime.Media;
@@ -26,7 +25,7 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
 		/// The lists are stored as given, not copied, so changes made by the creator remain visible
 		/// through Vertices and TriangleIndices.
 		/// </summary>
-		public MeshMediaData(IList<Point3D> triangleIndices, IList<Vertex> vertices, MeshAcquisitionInfo acquisitionInfo, MeshMediaInfo info, Rect3D extend, VelnoLin.Business.Model.Contracts.Locking.LockLevel lockLevel, Guid meshGuid, Action unlock, ILogger logger) : base(lockLevel, meshGuid, unlock, logger)
+		public MeshMediaData(IList<Point3D> triangleIndices, IList<Vertex> vertices, MeshAcquisitionInfo acquisitionInfo, MeshMediaInfo info, Rect3D extend, VelnoLin.Services.ReadWriteLockService.Contracts.LockLevel lockLevel, Guid meshGuid, Action unlock, ILogger logger) : base(lockLevel, meshGuid, unlock, logger)
 		{
 			this._triangleIndices = triangleIndices;
 			_vertices = vertices;

@@ -1,8 +1,8 @@
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System;
 using System.Windows;
 using System.Windows.Media;
 using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
-using VelnoLin.Business.MediaManagement.Contracts.MediaTypes;
 using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions;

@@ -7,6 +7,8 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
     using VelnoLin.Business.MediaManagement.Processing;
     using VelnoLin.Tools.Extensions;
     using VelnoLin.Tools.Types;
+    using VelnoLin.Fundamentals.Logging.Contracts;
+    using VelnoLin.Services.ReadWriteLockService.Contracts;
 
     /// <summary>
     ///     Represents dental volume data.
@@ -20,14 +22,13 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
         /// </summary>
         private int _unpinFlag;
 
-        internal VolumeMediaData(IVolumeModel volumeModel, RegisteredChangesInvalidator invalidator) : base(volumeModel,
-            invalidator)
+        internal VolumeMediaData(IVolumeModel volumeModel, VolumeMediaInfo info, VolumeHeaderInfo volumeHeader, LockLevel lockLevel, Action unlock, ILogger logger)
+            : base(lockLevel, volumeModel.Guid, unlock, logger)
         {
-            // Info is built once from the model at construction and is not refreshed if the model
+            // Info is taken once when the volume is loaded and is not refreshed if the model
             // changes later.
-            Info = new VolumeMediaInfo(volumeModel.Guid, volumeModel.Name, volumeModel.AcquisitionOrImportTimeStamp,
-                volumeModel.DescriptorLogicalName, volumeModel.AnatomicRegions, volumeModel.PatientGuid);
-            VolumeHeader = new VolumeHeaderInfo(volumeModel.VolumeHeader);
+            Info = info;
+            VolumeHeader = volumeHeader;
             _volumeModel = volumeModel;
         }
 

@@ -1,10 +1,18 @@
+using Evvovik.Api.Planning.V5.Configuration;
+
 namespace Evvovik.Api.Planning.V5.Internal.Framework
 {
     /// <summary>
-    /// Both properties have private setters and are never assigned here, so they stay null.
+    /// An extension module with the host it configures itself on.
     /// </summary>
     internal class OwsHostContainer
     {
+        internal OwsHostContainer(OwsExtensionHost host, IApiClientModule clientModule)
+        {
+            Host = host;
+            ClientModule = clientModule;
+        }
+
         internal OwsExtensionHost Host { get; private set; }
         internal IApiClientModule ClientModule { get; private set; }
     }

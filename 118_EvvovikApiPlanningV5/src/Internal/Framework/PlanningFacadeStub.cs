@@ -22,7 +22,6 @@ using Evvovik.Api.Planning.Progress;
 using Evvovik.Api.Planning.V5.Configuration;
 using Evvovik.Api.Planning.V5.Internal.Export;
 using Evvovik.Api.Planning.V5.Internal.Export.Custom;
-using Evvovik.Api.Planning.V5.Internal.Export.ImageExport;
 using Evvovik.Api.Planning.V5.Internal.MediaManagement;
 using Evvovik.Api.Planning.V5.Internal.Metadata;
 using Evvovik.Api.Planning.V5.Internal.Other;
@@ -67,7 +66,6 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
             container.Fluent(configuration => configuration.RegisterType<SettingsService>().SetRole<ISettingsService>().SetRole<ISettingsGateway>().Scoped());
             container.Fluent(configuration => configuration.RegisterType<PrototypeWorkspaceModel>().SetRole<PrototypeWorkspaceModel>().SetRole<IWorkspaceScope>().Singleton());
             container.Fluent(configuration => configuration.RegisterType<WrappingExportPlugin>().Scoped());
-            container.Fluent(configuration => configuration.RegisterType<WrappingImageExportProvider>().Singleton());
             container.Fluent(configuration => configuration.RegisterType<PlanAndTreatWorkflowStep>().SetRole<PlanAndTreatWorkflowStep>().Singleton());
             container.Fluent(configuration => configuration.RegisterType<StorageService>().SetRole<IStorageService>());
             container.Fluent(configuration => configuration.RegisterType<QueryService>().SetRole<IQueryService>());

@@ -1,3 +1,4 @@
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,5 @@
+using MediaBaseConfiguration = Evvovik.Api.Planning.V5.Configuration.MediaBaseConfiguration;
+using IMediaContext = Evvovik.Api.Planning.V5.Runtime.AggregationContexts.IMediaContext;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,11 +11,7 @@ using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Media;
 using Evvovik.Api.Planning.V5.Configuration;
-using Evvovik.Api.Planning.V5.MediaManagement;
 using Evvovik.Api.Planning.V5.Runtime.AggregationContexts;
-using Evvovik.Api.Planning.V5.Runtime.AggregationContexts.Contexts;
-using Evvovik.Api.Planning.V5.Runtime.AggregationContexts.Contexts.Impl;
-using Evvovik.MediaStorage.Types;
 
 namespace Evvovik.Api.Planning.V5.Internal.MediaManagement;
 

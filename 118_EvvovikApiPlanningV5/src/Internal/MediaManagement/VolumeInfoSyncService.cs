@@ -1,3 +1,4 @@
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System;
 using System.Linq;
 using System.Windows.Media.Media3D;

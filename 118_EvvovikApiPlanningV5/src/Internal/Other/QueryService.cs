@@ -14,7 +14,6 @@ using Evvovik.Api.Planning.V5.Internal.Framework;
 using Evvovik.Api.Planning.V5.Internal.MediaManagement;
 using Evvovik.Api.Planning.V5.MediaModelTypes;
 using Evvovik.Api.Planning.V5.Runtime.Legacy;
-using Evvovik.Api.Planning.V5.Runtime.VolumeHeaderData;
 using Evvovik.Api.Planning.V5.Runtime.QueryService;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,8 @@
+using IQueryServiceWithLegacyData = Evvovik.Api.Planning.V5.Runtime.QueryService.IQueryServiceWithLegacyData;
 using System;
 using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.ClinicalMetadata.Dental.HybridModel;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;

@@ -50,6 +50,11 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
 
         public bool ApplyPseudoColors { get; set; }
 
+        /// <summary>
+        /// The frame shows the volume untransformed.
+        /// </summary>
+        public Matrix3D EffectiveVolumeViewTransformation => Matrix3D.Identity;
+
         public DummyGenXFrame(IMediaBaseModel mediaRoot)
         {
             MediaRoot = mediaRoot;

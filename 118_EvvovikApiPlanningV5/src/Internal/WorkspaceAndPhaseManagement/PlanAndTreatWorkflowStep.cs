@@ -1,3 +1,4 @@
+using PhaseConfiguration = Evvovik.Api.Planning.V5.Configuration.PhaseConfiguration;
 using System;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using Evvovik.Api.Planning.V5.Configuration;

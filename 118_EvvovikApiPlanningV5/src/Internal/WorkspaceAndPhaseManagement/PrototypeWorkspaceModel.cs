@@ -1,3 +1,4 @@
+using IQueryServiceWithLegacyData = Evvovik.Api.Planning.V5.Runtime.QueryService.IQueryServiceWithLegacyData;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

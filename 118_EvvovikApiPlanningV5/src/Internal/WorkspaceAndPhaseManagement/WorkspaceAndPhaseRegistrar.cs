@@ -1,3 +1,4 @@
+using PhaseConfiguration = Evvovik.Api.Planning.V5.Configuration.PhaseConfiguration;
 using System;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions.Container.Contracts;

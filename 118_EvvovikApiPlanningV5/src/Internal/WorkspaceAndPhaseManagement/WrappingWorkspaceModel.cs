@@ -1,11 +1,10 @@
+using IQueryServiceWithLegacyData = Evvovik.Api.Planning.V5.Runtime.QueryService.IQueryServiceWithLegacyData;
+using IMediaFactory = Evvovik.Api.Planning.V5.Runtime.Media.IMediaFactory;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using VelnoLin.Business.Common.Contracts.Dialog.Advanced;
-using VelnoLin.Business.Common.Contracts.Exceptions;
-using VelnoLin.Business.MediaManagement.Contracts.ExapotForClipboard;
 using VelnoLin.Business.MediaManagement.Contracts.Exceptions;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
@@ -13,29 +12,11 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
-using VelnoLin.Business.MediaManagement.Contracts.Planning;
 using VelnoLin.Business.MediaManagement.MediaBase.Memory;
 using VelnoLin.Business.MediaManagement.MediaSession;
-using VelnoLin.Business.MediaManagement.MediaSession.ExportForClipboard.Mref4;
-using VelnoLin.Business.MediaManagement.MediaSession.ExportForClipboard.Sidexis4;
 using VelnoLin.Business.PatientManagement.Contracts;
-using VelnoLin.Business.SiteManagement.Contracts.Configuration;
-using VelnoLin.Common.Framework.Media;
-using VelnoLin.Data.Dto.Core;
-using VelnoLin.Data.Dto.Frames;
-using VelnoLin.Data.Dto.Frames.Components;
-using VelnoLin.Data.Dto.Frames.Components.Visuals;
-using VelnoLin.Data.Exceptions;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Core;
-using VelnoLin.Infrastructure.Core.ExtendedDataFrames;
-using VelnoLin.Infrastructure.Core.MediaSession;
-using VelnoLin.Infrastructure.Core.Modules.Filming;
-using VelnoLin.Infrastructure.Core.OwsCosby;
-using VelnoLin.Processes.Modules.Common.Filming.Mref4.GenericF;
-using VelnoLin.Processes.Modules.Common.Filming.Mref4.GenericX;
-using VelnoLin.Processes.Modules.Common.Filming.Sidexis4.GenericF;
-using VelnoLin.Processes.Modules.Common.Filming.Sidexis4.GenericX;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools;
 using VelnoLin.Tools.ActionQuery;
@@ -43,31 +24,19 @@ using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Memory;
 using VelnoLin.Tools.Extensions.Progress;
-using VelnoLin.Tools.Extensions.Progress.Core;
 using VelnoLin.Tools.TypeMapping;
 using VelnoLin.Tools.Types;
+using VelnoLin.Tools.Context;
+using VelnoLin.Tools.Extensions.Threading.Contracts;
 using VelnoLin.Shell.Contracts;
-using VelnoLin.Presentation.Controls.Contracts.BaseTypes.Application.PublicFilter;
-using Evvovik.Api.Planning.V5.Features.Persistence;
 using Evvovik.Api.Planning.V5.Internal.Framework;
 using Evvovik.Api.Planning.V5.Internal.MediaManagement;
-using Evvovik.Api.Planning.V5.Internal.Progress;
-using Evvovik.Api.Planning.V5.Internal.Progress.Context;
-using Evvovik.Api.Planning.V5.Internal.Progress.Context.Predicates;
-using Evvovik.Api.Planning.V5.Internal.Progress.Context.States;
-using Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement.Exceptions;
 using Evvovik.Api.Planning.V5.Runtime.AggregationContexts;
-using Evvovik.Api.Planning.V5.Runtime.MediaSession;
-using Evvovik.Api.Planning.V5.Runtime.Progress;
 using Evvovik.Api.Planning.V5.Runtime.QueryService;
 using Evvovik.Api.Planning.V5.Runtime.Workspace;
 using Evvovik.Api.Planning.V5.Configuration;
-using Evvovik.Api.Planning.V5.Features;
 using Evvovik.Api.Planning.V5.Runtime.Media;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
-using VelnoLin.Presentation.Common.Contracts.GlobalHelp;
-using VelnoLin.Presentation.Common.Contracts.Mvvm;
-using Evvovik.MediaStorage.Common.Serialization.Serializers;
 
 namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
 {
@@ -87,7 +56,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
         private readonly IMediaFactory _mediaFactory                 = null;
         private readonly IWorkflowManager _workflowManager           = null;
         private readonly IMediaSessionManager _mediaSessionManager   = null;
-        private readonly OwsCompositePresentationEvent<LayoutableView> _workspaceChangedEvent = null;
+        private readonly LayoutEvents.WorkspaceChangedEvent _workspaceChangedEvent = null;
         private readonly ILogger _logger                             = null;
         private readonly IDisposable _helpHandle                     = null;
         private readonly int _instanceCount                          = 0;
@@ -100,6 +69,45 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
         private bool _isActive                                       = false;
         private bool _isClosed                                       = false;
         private bool _isAddingMedia                                  = false;
+
+        /// <summary>
+        /// The views are built on the UI thread after InjectWorkspaceHost, so the view factories already see this
+        /// host; the toolbox factory gets the workspace view, so the workspace view is built first.
+        /// </summary>
+        public WrappingWorkspaceModel(Func<IQueryService> queryServiceFactory, Func<IQueryServiceWithLegacyData> queryServiceFactoryWithLegacyData, IMediaFactory mediaFactory, IWorkflowManager workflowManager, IMediaSessionManager mediaSessionManager, ILayoutManager layoutManager, LayoutEvents.WorkspaceChangedEvent workspaceChangedEvent, IUIDispatcherContext uiDispatcherContext, IWorkspaceContext workspaceContext, WorkspaceConfiguration workspaceConfiguration, ILogger logger, Func<MemCostCalculator> calcAddMemCostHelperFactory, IPatientClosable patientClosable, LockController lockController, MediaFetcher mediaFetcher)
+        {
+            _layoutManager = layoutManager;
+            _workspaceContext = workspaceContext;
+            _workspaceConfiguration = workspaceConfiguration;
+            _calcAddMemCostHelperFactory = calcAddMemCostHelperFactory;
+            _patientClosable = patientClosable;
+            _lazyView = new Lazy<LayoutableView>(() => _layoutManager.CreateLayoutableView<WrappingWorkspaceView, WrappingWorkspaceViewModel, WrappingWorkspaceModel>((ContextCategory)1023, this));
+            _lazyToolboxView = _workspaceConfiguration.ToolboxConfiguration == null ? null : new Lazy<LayoutableView>(() => _layoutManager.CreateLayoutableView<WrappingToolboxView, WrappingToolboxViewModel, WrappingWorkspaceModel>((ContextCategory)1039, this));
+            _queryServiceFactory = queryServiceFactory;
+            _queryServiceFactoryWithLegacyData = queryServiceFactoryWithLegacyData;
+            _mediaFactory = mediaFactory;
+            _workflowManager = workflowManager;
+            _mediaSessionManager = mediaSessionManager;
+            _workspaceChangedEvent = workspaceChangedEvent;
+            _logger = logger;
+            _lockController = lockController;
+            _mediaFetcher = mediaFetcher;
+            var showContextHelp = _workspaceConfiguration.ShowContextHelp;
+            _helpHandle = _layoutManager.Help.RegisterOnline(showContextHelp == null ? (Func<string>)null : (() => showContextHelp(_workspaceContext, _workspaceView).HelpFileName));
+            _instanceCount = System.Threading.Interlocked.Increment(ref _globalInstanceCount);
+            InjectWorkspaceHost(this);
+            UIElement workspaceView = null;
+            uiDispatcherContext.Invoke(() => workspaceView = _workspaceConfiguration.ViewFactory(workspaceContext));
+            _workspaceView = workspaceView;
+            UIElement toolbarView = null;
+            uiDispatcherContext.Invoke(() => toolbarView = _workspaceConfiguration.ToolboxConfiguration?.ViewFactory(_workspaceView));
+            _toolbarView = toolbarView;
+            _workspaceChangedEvent.Subscribe(OnWorkspaceChanged);
+            _lockController.LocksAcquired += OnLocksAcquired;
+            _lockController.LocksReleased += OnLocksReleased;
+            _logger.DebugFormat("Instance {0}: Subscribed to OnWorkspaceChanged", _instanceCount);
+            _patientClosable.AttachPatientClosingStakeholder(this);
+        }
 
         public Action<WrappingWorkspaceModel> OnWorkspaceClosed { get; set; } = null;
 

@@ -1,5 +1,4 @@
 using System;
-using VelnoLin.Business.PatientManagement.Contracts.Dto;
 
 namespace Evvovik.Api.Planning.V5.Runtime.QueryService
 {

@@ -1,4 +1,5 @@
 #nullable enable
+using Evvovik.Sidexis.Business.Common.Contracts.Configuration.LorveLor;
 namespace Evvovik.Api.Planning.V5.Runtime.Settings;
 
 /// <summary>
