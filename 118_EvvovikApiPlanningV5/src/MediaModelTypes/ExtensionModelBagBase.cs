@@ -24,6 +24,14 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes {
 
         protected Action Delete => _delete;
 
+        protected ExtensionModelBagBase(object payload, ExtensionMediaInfo mediaInfo, VelnoLin.Services.ReadWriteLockService.Contracts.LockLevel lockLevel, Action unlock, Action delete, VelnoLin.Fundamentals.Logging.Contracts.ILogger logger)
+            : base(lockLevel, mediaInfo.Guid, unlock, logger)
+        {
+            _payload = payload;
+            _meta = mediaInfo;
+            _delete = delete;
+        }
+
         /// <summary>
         /// delete command for evvovik V5 storage.
         /// </summary>

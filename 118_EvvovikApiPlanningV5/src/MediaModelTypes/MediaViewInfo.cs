@@ -7,7 +7,7 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
     /// </summary>
     public class MediaViewInfo
     {
-        private readonly Point3D focusPoint;
+        private readonly System.Windows.Media.Media3D.Point3D focusPoint;
         /// <summary>
         /// A null value means no rotation was given, which is distinct from a zero rotation of (0,
         /// 0, 0).
@@ -18,7 +18,7 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
         /// Internal, so instances come only from this assembly; the values cannot change after
         /// construction.
         /// </summary>
-        internal MediaViewInfo(Point3D focusPoint, Vector3D? viewRotation)
+        internal MediaViewInfo(System.Windows.Media.Media3D.Point3D focusPoint, Vector3D? viewRotation)
         {
             this.focusPoint = focusPoint;
             this.viewRotation = viewRotation;
@@ -27,7 +27,7 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
         /// <summary>
         /// Gets the projected X, Y and Z coordinates of the focus point in 3D.
         /// </summary>
-        public Point3D FocusPoint => focusPoint;
+        public System.Windows.Media.Media3D.Point3D FocusPoint => focusPoint;
 
         /// <summary>
         /// <para>

@@ -25,6 +25,18 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
         /// </summary>
         private readonly int _voxelCountX;
 
+        internal VolumeHeaderInfo(VelnoLin.Tools.Extensions.Media.Contracts.VolumeHeader volumeHeader)
+        {
+            _voxelCountX = volumeHeader.VoxelCountX;
+            _voxelCountY = volumeHeader.VoxelCountY;
+            _voxelCountZ = volumeHeader.VoxelCountZ;
+            _voxelSizeX = volumeHeader.VoxelSizeX;
+            _voxelSizeY = volumeHeader.VoxelSizeY;
+            _voxelSizeZ = volumeHeader.VoxelSizeZ;
+            _bitsPerVoxel = volumeHeader.BitsPerVoxel;
+            _dataBitsPerVoxel = volumeHeader.DataBitsPerVoxel;
+        }
+
         /// <summary>
         /// Number of voxels along the x-Axis
         /// </summary>

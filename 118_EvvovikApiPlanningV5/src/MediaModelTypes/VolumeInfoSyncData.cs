@@ -13,7 +13,7 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
         /// Every field is optional; null means the caller sends no value for that setting and
         /// HasPanData or the pose checks report it as absent.
         /// </summary>
-        private readonly IReadOnlyCollection<Point3D> panoramaCurveControlPoints;
+        private readonly IReadOnlyCollection<System.Windows.Media.Media3D.Point3D> panoramaCurveControlPoints;
         private readonly double? panoramaCurveThickness;
         private readonly double? panoramaCurveRotationZ;
         private readonly Vector? panoramaCurveTranslationXy;
@@ -29,7 +29,7 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
         /// <param name="panoramaCurveTranslationXy">The panorama curve translation xy.</param>
         /// <param name="patientPose">The patient pose.</param>
         /// <param name="volumePose">The volume pose.</param>
-        public VolumeInfoSyncData(IReadOnlyCollection<Point3D> panoramaCurveControlPoints = null, double? panoramaCurveThickness = null, double? panoramaCurveRotationZ = null, Vector? panoramaCurveTranslationXy = null, Pose3D patientPose = null, Pose3D volumePose = null)
+        public VolumeInfoSyncData(IReadOnlyCollection<System.Windows.Media.Media3D.Point3D> panoramaCurveControlPoints = null, double? panoramaCurveThickness = null, double? panoramaCurveRotationZ = null, Vector? panoramaCurveTranslationXy = null, Pose3D patientPose = null, Pose3D volumePose = null)
         {
             // Thickness is validated only when given, so a null thickness skips the check, while a
             // given value such as -0.5 fails the assertion.
@@ -50,7 +50,7 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
         /// Gets the panorama curve control points.
         /// </summary>
         /// <value>The panorama curve control points.</value>
-        public IReadOnlyCollection<Point3D> PanoramaCurveControlPoints => this.panoramaCurveControlPoints;
+        public IReadOnlyCollection<System.Windows.Media.Media3D.Point3D> PanoramaCurveControlPoints => this.panoramaCurveControlPoints;
 
         /// <summary>
         /// Gets the panorama curve thickness.

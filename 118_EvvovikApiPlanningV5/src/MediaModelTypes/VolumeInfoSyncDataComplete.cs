@@ -11,7 +11,7 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
     /// </summary>
     public class VolumeInfoSyncDataComplete
     {
-        private readonly IReadOnlyCollection<Point3D> panoramaCurveControlPoints;
+        private readonly IReadOnlyCollection<System.Windows.Media.Media3D.Point3D> panoramaCurveControlPoints;
         private readonly double panoramaCurveThickness;
         private readonly double panoramaCurveRotationZ;
         private readonly Vector panoramaCurveTranslationXy;
@@ -22,7 +22,7 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
         /// Internal construction keeps outside code from creating instances; the assertions below
         /// enforce the required values.
         /// </summary>
-        internal VolumeInfoSyncDataComplete(IReadOnlyCollection<Point3D> panoramaCurveControlPoints, double panoramaCurveThickness, double panoramaCurveRotationZ, Vector panoramaCurveTranslationXy, Pose3D patientPose, Pose3D volumePose)
+        internal VolumeInfoSyncDataComplete(IReadOnlyCollection<System.Windows.Media.Media3D.Point3D> panoramaCurveControlPoints, double panoramaCurveThickness, double panoramaCurveRotationZ, Vector panoramaCurveTranslationXy, Pose3D patientPose, Pose3D volumePose)
         {
             Assertion.NotNull(panoramaCurveControlPoints, () => panoramaCurveControlPoints);
             Assertion.IsTrue(panoramaCurveThickness >= 0, "panoramaCurveThickness must be >= 0.");
@@ -43,7 +43,7 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
         /// Gets the panorama curve control points.
         /// </summary>
         /// <value>The panorama curve control points.</value>
-        public IReadOnlyCollection<Point3D> PanoramaCurveControlPoints => this.panoramaCurveControlPoints;
+        public IReadOnlyCollection<System.Windows.Media.Media3D.Point3D> PanoramaCurveControlPoints => this.panoramaCurveControlPoints;
 
         /// <summary>
         /// Gets the panorama curve thickness.

@@ -45,7 +45,7 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
         /// <value>
         ///     The bone reference value.
         /// </value>
-        public int BoneReferenceValue => (int) _volumeModel.EffectiveGrayscaleAdjustment.BoneReferenceValue;
+        public int BoneReferenceValue => (int) _volumeModel.EffectiveGrayscaleAdjustment.BoneShiftValue;
 
         internal IVolumeModel OwsVolumeModel => _volumeModel;
 
@@ -73,8 +73,8 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
             // null-conditional access used in the return below.
             foreach (IMaterialInformation materialInformation in _volumeModel.AcquisitionInfo.VolumeSpecific.MaterialInformation)
             {
-                materials.Add(new MaterialInformation(materialInformation.DeveloperReadableName, materialInformation.AttenuationAt50KeV,
-                    materialInformation.Mean, materialInformation.Sigma));
+                materials.Add(new MaterialInformation(materialInformation.DeveloperReadableName, (float)materialInformation.AttenuationAt50KeV,
+                    (ushort)materialInformation.Mean, (float?)materialInformation.Sigma));
             }
 
             return new VolumeAcquisitionInfo(_volumeModel.AcquisitionInfo.General.Hardware,
@@ -109,8 +109,17 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
         {
             // The voxel index is passed on as-is; any rounding of fractional coordinates is left
             // to the model.
-            var voxelTriangle = new Triangle(voxelIndex.X, voxelIndex.Y, voxelIndex.Z);
-            return _volumeModel.GetVoxel(voxelTriangle);
+            int x = (int)voxelIndex.X, y = (int)voxelIndex.Y, z = (int)voxelIndex.Z;
+            if (x < 0 || y < 0 || z < 0 || x >= _volumeModel.VoxelCountX || y >= _volumeModel.VoxelCountY || z >= _volumeModel.VoxelCountZ)
+            {
+                throw new ArgumentOutOfRangeException(nameof(voxelIndex), $"The voxel index {voxelIndex} lies outside the volume.");
+            }
+
+            var bytesPerVoxel = _volumeModel.BytesPerVoxel;
+            var voxel = new byte[bytesPerVoxel];
+            var slice = _volumeModel.GetVolumeSlices()[z];
+            System.Runtime.InteropServices.Marshal.Copy(IntPtr.Add(slice, ((y * _volumeModel.VoxelCountX) + x) * bytesPerVoxel), voxel, 0, bytesPerVoxel);
+            return voxel;
         }
 
         /// <summary>
@@ -122,8 +131,8 @@ namespace Evvovik.Api.Planning.V5.MediaModelTypes
         /// <returns>The index of the voxel.</returns>
         public Point3D GetVoxelIndex(double x, double y, double z)
         {
-            var voxelIndex = _volumeModel.GetVoxelIndex(x, y, z);
-            return new Point3D(voxelIndex.X, voxelIndex.Y, voxelIndex.Z);
+            // Volume space is measured from the first voxel's corner in the voxel sizes.
+            return new Point3D((int)Math.Floor(x / _volumeModel.VoxelSizeX), (int)Math.Floor(y / _volumeModel.VoxelSizeY), (int)Math.Floor(z / _volumeModel.VoxelSizeZ));
         }
 
         private void Unpin()

@@ -82,5 +82,17 @@ namespace VelnoLin.Business.Model.MediaBaseDescriptor
             record.ShortName = localization.ShortName;
             record.VerboseName = localization.VerboseName;
         }
+
+        /// <summary>
+        /// Drops all localized names; the stored records are marked deleted.
+        /// </summary>
+        public void ClearCultures()
+        {
+            _localizations.Clear();
+            foreach (var record in Dto.Localizations.Where(item => item != null))
+            {
+                record.IsDeleted = true;
+            }
+        }
     }
 }

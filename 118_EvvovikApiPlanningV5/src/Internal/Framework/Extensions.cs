@@ -13,6 +13,8 @@ using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Tools;
 using Evvovik.Api.Planning.V5.MediaModelTypes;
 using Evvovik.Api.Planning.V5.Runtime;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.Hierarchical;
+using ScanRegion = Evvovik.Api.Planning.V5.MediaModelTypes.ScanRegion;
 
 namespace Evvovik.Api.Planning.V5.Internal.Framework
 {
@@ -109,7 +111,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
                 extensionContainer.Anchor.Name,
                 extensionContainer.Anchor.CreationTimeStamp,
                 extensionContainer.Anchor.MediaDescriptor.LogicalName,
-                extensionContainer.Anchor.AnatomicRegionLight,
+                extensionContainer.Anchor.AnatomicRegions,
                 extensionContainer.Anchor.PatientGuid ?? Guid.Empty);
             MediaInfo dto = new ExtensionMediaInfo(
 				parentInfo,
@@ -133,6 +135,40 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
 				volumeContainer.Info.PatientGuid ?? Guid.Empty);
 			return dto;
 		}
+
+        /// <summary>
+        /// A frame's medium as the API sees it. Only volumes get view information: the workspace's focus point when the
+        /// workspace provides one, else the frame's own display focus; the rotation when the workspace supplies it.
+        /// </summary>
+        private static MediaInfo ToMediaInfo(this IMediaFrameModel mediaFrameModel, IMediaWorkspaceBase sourceWorkspace)
+        {
+            var mediaInfo = mediaFrameModel.MediaRoot.ToParentMediaInfo();
+            if (mediaInfo is VolumeMediaInfo volumeMediaInfo)
+            {
+                var focusStateProvider = sourceWorkspace as IViewFocusStateProvider;
+                var directionProvider = sourceWorkspace as Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace.IViewDirectionProvider;
+                System.Windows.Media.Media3D.Point3D focusPoint = focusStateProvider?.GetViewFocus().FocusPointPosition ?? mediaFrameModel.DisplayFocus.Point;
+                Vector3D? rotation = directionProvider?.TryGetRotationVector();
+                volumeMediaInfo.SupplyViewInformation(new VolumeViewInfo(focusPoint, rotation));
+            }
+
+            return mediaInfo;
+        }
+
+        /// <summary>
+        /// The node and all nodes below it, the node first.
+        /// </summary>
+        public static IEnumerable<ITreeNode<T>> Flatten<T>(this ITreeNode<T> treeNode)
+        {
+            yield return treeNode;
+            foreach (var child in treeNode.Children)
+            {
+                foreach (var descendant in child.Flatten())
+                {
+                    yield return descendant;
+                }
+            }
+        }
 
         /// <summary>
         /// Derives the parent descriptor from the model tree. Extension media and raster images
@@ -196,7 +232,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
 		{
 			// The parent comes from ParentLink's own ToSummaryInfo overload, which is resolved at
 			// compile time from that property's type.
-			var parentInfo = projectionContainer.ParentLink.ToSummaryInfo();
+			var parentInfo = ((IVolumeContainer)projectionContainer.ParentLink).ToSummaryInfo();
 			var dto = new ProjectionMediaInfo(
 				parentInfo, 
 				projectionContainer.Info.Guid, 
@@ -234,7 +270,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
 					cadcamContainer.CadCamCase.Name,
 					cadcamContainer.CadCamCase.CreationTimeStamp,
 					cadcamContainer.CadCamCase.MediaDescriptor.LogicalName,
-					cadcamContainer.CadCamCase.AnatomicRegionLight,
+					cadcamContainer.CadCamCase.AnatomicRegions,
 					cadcamContainer.CadCamCase.PatientGuid ?? Guid.Empty);
 
 			return dto;
@@ -252,7 +288,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
 				cadcamContainer.CadCamCase.Name,
 				cadcamContainer.CadCamCase.CreationTimeStamp,
                 cadcamContainer.CadCamCase.MediaDescriptor.LogicalName,
-				cadcamContainer.CadCamCase.AnatomicRegionLight,
+				cadcamContainer.CadCamCase.AnatomicRegions,
 				cadcamContainer.CadCamCase.PatientGuid ?? Guid.Empty);
 			return dto;
 		}

@@ -48,6 +48,18 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
         private readonly ISidexisStartupConfigurationProvider _configurationProvider;
         private readonly ILegacyInterfaceSecurityManager _legacyInterfaceSecurityManager;
 
+        public PlanningFacadeStub(IProbingRegistrar probingRegistrar, ILoggerService loggerService,
+            VelnoLin.Shell.Contracts.UserInput.IUserInputController userInputController,
+            ISidexisStartupConfigurationProvider configurationProvider,
+            ILegacyInterfaceSecurityManager legacyInterfaceSecurityManager)
+        {
+            _probingRegistrar = probingRegistrar;
+            _logger = loggerService.GetLogger(GetType());
+            _userInputController = userInputController;
+            _configurationProvider = configurationProvider;
+            _legacyInterfaceSecurityManager = legacyInterfaceSecurityManager;
+        }
+
         public override void RegisterComponents(IOwsContainer container)
         {
             // PerRequest gives every resolve a new host. The registrars below are singletons
@@ -64,7 +76,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
             container.Fluent(configuration => configuration.RegisterType<WrappingWorkspaceModel>().SetRole<WrappingWorkspaceModel>().SetRole<IWorkspaceHostStub>().Scoped());
             container.Fluent(configuration => configuration.RegisterType<PhaseBarLayoutHelper>().SetRole<IPhaseBarLayoutHelper>().Scoped());
             container.Fluent(configuration => configuration.RegisterType<SettingsService>().SetRole<ISettingsService>().SetRole<ISettingsGateway>().Scoped());
-            container.Fluent(configuration => configuration.RegisterType<PrototypeWorkspaceModel>().SetRole<PrototypeWorkspaceModel>().SetRole<IWorkspaceScope>().Singleton());
+            container.Fluent(configuration => configuration.RegisterType<PrototypeWorkspaceModel>().SetRole<PrototypeWorkspaceModel>().SetRole<VelnoLin.Business.MediaManagement.Contracts.MediaSession.IWorkspaceScope>().Singleton());
             container.Fluent(configuration => configuration.RegisterType<WrappingExportPlugin>().Scoped());
             container.Fluent(configuration => configuration.RegisterType<PlanAndTreatWorkflowStep>().SetRole<PlanAndTreatWorkflowStep>().Singleton());
             container.Fluent(configuration => configuration.RegisterType<StorageService>().SetRole<IStorageService>());

@@ -4,6 +4,7 @@ using System.Linq;
 using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
 using Evvovik.Api.Planning.V5.Runtime.Media;
+using LockLevel = VelnoLin.Services.ReadWriteLockService.Contracts.LockLevel;
 
 namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
 {

@@ -77,12 +77,8 @@ internal sealed class MediaFactory : IMediaFactory
         // then works on this transformed image.
         var rasterImage = rasterImageModel.MirrorAndRotate();
 
-        var processor = new MirroringMarkerProcessor(rasterImageModel, rasterImage);
-
-        rasterImage = processor.RasterImage;
-
         // Raster images take no lock, so the result is always read-only and has no unlock action.
-        return new RasterImageMediaData(rasterImage.PixelData, rasterImage.Header.PixelWidth, rasterImage.Header.PixelHeight, rasterImage.Header.PixelSize,
+        return new RasterImageMediaData(rasterImage.PixelData, rasterImage.Header.PixelWidth, rasterImage.Header.PixelHeight, new System.Windows.Size(rasterImage.Header.PixelWidth, rasterImage.Header.PixelHeight),
             rasterImage.Header.Format, rasterImage.Header.Stride, rasterImage.Header.PhysicalPixelSizeX, rasterImage.Header.PhysicalPixelSizeY, rasterImageModel.AcquisitionInfo, LockLevel.ReadLock, rasterImageGuid, null, this._logger);
     }
 

@@ -69,7 +69,7 @@ internal class MediaRegistrar : IMediaRegistrar
         // replaced, so localizations absent from the new configuration do not survive.
         if (mediaBaseDescriptorModel is not null)
         {
-            mediaBaseDescriptorModel.ClearCultures();
+            (mediaBaseDescriptorModel as VelnoLin.Business.Model.MediaBaseDescriptor.MediaBaseDescriptorModel)?.ClearCultures();
 
             foreach (var localizationConfiguration in mediaDescriptorConfiguration.DescriptorLocalizations)
                 mediaBaseDescriptorModel.AddOrUpdateCulture(new MediaDescriptorLocalization(localizationConfiguration.Culture, localizationConfiguration.ShortName, localizationConfiguration.VerboseName));

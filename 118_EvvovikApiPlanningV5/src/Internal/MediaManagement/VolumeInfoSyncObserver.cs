@@ -29,7 +29,7 @@ namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
             _dataChangedCallback = dataChangedCallback;
             _volumeInfoSyncService = volumeInfoSyncService;
 
-            source.Updated += OnVolumeUpdated;
+            source.PropertyChanged += OnVolumePropertyChanged;
             // Seeds the baseline so the first update only fires the callback if values really
             // changed.
             _lastData = VolumeInfoSyncService.GetData(source);
@@ -37,9 +37,11 @@ namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
 
         public void Dispose()
         {
-            _source.Updated -= OnVolumeUpdated;
+            _source.PropertyChanged -= OnVolumePropertyChanged;
             _dataChangedCallback = null;
         }
+
+        private void OnVolumePropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) => OnVolumeUpdated();
 
         private void OnVolumeUpdated()
         {

@@ -108,9 +108,9 @@ namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
             var patientPose = ((IVolumeModel)volumeModel).VolumePoseRelativeToDevice.Value.Inverse();
             // Only the rotation of the device pose is reported; its translation is returned as
             // zero.
-            Pose3D devicePose = ((IVolumeModel)volumeModel).PatientPoseRelativeToDevice.Inverse();
+            Pose3D devicePose = ((IVolumeModel)volumeModel).PatientPoseRelativeToDevice.Value.Inverse();
             return new VolumeInfoSyncDataComplete(
-                ((IVolumeModel)volumeModel).PanoramaCurve.Spline.ControlPoints.Select(controlPoint => new Point3D(controlPoint.X, controlPoint.Y, controlPoint.Z)).ToList(),
+                ((IVolumeModel)volumeModel).PanoramaCurve.Spline.ControlPoints.Select(controlPoint => new System.Windows.Media.Media3D.Point3D(controlPoint.X, controlPoint.Y, controlPoint.Z)).ToList(),
                 ((IVolumeModel)volumeModel).PanoramaCurve.Thickness,
                 ((IVolumeModel)volumeModel).PanoramaCurve.Spline.RotationZ,
                 ((IVolumeModel)volumeModel).PanoramaCurve.Spline.TranslationXY,

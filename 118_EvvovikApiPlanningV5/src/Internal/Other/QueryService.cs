@@ -81,7 +81,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Other
                 patient.EntryDate,
                 patient.InsuranceNumber,
                 patient.CardId,
-                patient.BirthPlace,
+                patient.Birthplace,
                 patient.LatestMediaDate);
         }
 
@@ -133,7 +133,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Other
             return mediaSummaryContainers
                 .Where(mediaSummaryContainer => mediaSummaryContainer.IsVisibleByDeletionState(MediaFilter.ShowDeletedData))
                 .Where(mediaSummaryContainer => !mediaSummaryContainer.Info.MediaDescriptor.LogicalName.Contains("3rdParty"))
-                .Select(x => x.ToApiType())
+                .Select(x => x.ToMediaInfo())
                 .ToList();
         }
 
@@ -160,7 +160,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Other
             if (parentContainer == null)
                 return null;
 
-            return parentContainer.ToApiType();
+            return parentContainer.ToSummaryInfo();
         }
 
         public VolumeMediaInfo TryGetVolume(Guid volumeGuid)
@@ -180,7 +180,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Other
             if (container == null)
                 throw new Exception($"The media with guid {volumeGuid} is not a volume.");
 
-            return container.ToApiType();
+            return container.ToSummaryInfo();
         }
 
         public VolumeHeaderInfo TryLoadHeaderData(VolumeMediaInfo volumeMediaInfo)
@@ -225,7 +225,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Other
                 })
                 .Where(extensionContainer => extensionContainer.Info.MediaDescriptor.LogicalName == mediaConfig.Item1.LogicalName)
                 .Where(extensionContainer => extensionContainer.IsVisibleByDeletionState(MediaFilter.ShowDeletedData))
-                .Select(extensionContainer => extensionContainer.ToApiType())
+                .Select(extensionContainer => extensionContainer.ToSummaryInfo())
                 .ToList();
         }
 

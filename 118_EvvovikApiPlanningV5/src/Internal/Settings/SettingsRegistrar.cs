@@ -32,7 +32,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
             foreach (var settingsCategoryConfiguration in settingsSectionConfiguration.Categories)
             {
                 // Each category's content is built over the shared settings gateway.
-                WrappingSettingsContent content = new WrappingSettingsContent((global::Evvovik.Api.Planning.V5.Runtime.Settings.ISettingsGateway)_settingsGateway, settingsCategoryConfiguration);
+                WrappingSettingsContent content = new WrappingSettingsContent(settingsCategoryConfiguration, (global::Evvovik.Api.Planning.V5.Runtime.Settings.ISettingsService)_settingsGateway);
                 ((global::VelnoLin.Shell.Contracts.Settings.ISection)section).AddCategory(settingsCategoryConfiguration.SettingsKey, settingsCategoryConfiguration.DisplayName, settingsCategoryConfiguration.OrderHint, (global::VelnoLin.Shell.Contracts.Settings.IContent)(settingsCategoryConfiguration.Scope == global::Evvovik.Api.Planning.V5.Configuration.SettingsScope.Station ? content : null), (global::VelnoLin.Shell.Contracts.Settings.IContent)(settingsCategoryConfiguration.Scope == global::Evvovik.Api.Planning.V5.Configuration.SettingsScope.User ? content : null), null, false);
             }
         }

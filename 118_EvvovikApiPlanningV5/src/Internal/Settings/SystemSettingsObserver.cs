@@ -29,7 +29,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
             // constructor returns. Their tokens are kept so that Dispose can remove exactly these
             // subscriptions.
             _siteConfigSubscriptionToken = ((global::VelnoLin.Tools.Extensions.Events.OwsCompositePresentationEvent<global::VelnoLin.Business.Model.Contracts.Events.ConfigurationChangedArgs>)((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsEventAggregator)_eventAggregator).GetEvent<global::VelnoLin.Business.Model.Contracts.Events.SiteConfigurationChangedEvent>()).Subscribe(new global::System.Action<global::VelnoLin.Business.Model.Contracts.Events.ConfigurationChangedArgs>(OnSiteConfigurationChanged), (global::VelnoLin.Tools.Extensions.Events.Contracts.OwsThreadOption)0);
-            _hipaaConfigSubscriptionToken = ((global::VelnoLin.Tools.Extensions.Events.OwsCompositePresentationEvent<global::VelnoLin.Business.Model.Contracts.Events.HipaaConfigurationChangedEventArgs>)((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsEventAggregator)_eventAggregator).GetEvent<global::VelnoLin.Business.Model.Contracts.Events.HipaaConfigurationChangedEvent>()).Subscribe(new global::System.Action<global::VelnoLin.Business.Model.Contracts.Events.HipaaConfigurationChangedEventArgs>(OnHipaaConfigurationChanged), (global::VelnoLin.Tools.Extensions.Events.Contracts.OwsThreadOption)0);
+            _hipaaConfigSubscriptionToken = ((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsEventAggregator)_eventAggregator).GetEvent<global::Evvovik.Sidexis.Business.Common.Contracts.Events.ConfigurationSaveEvents.HipaaConfigurationChangedEvent>().Subscribe(configuration => OnHipaaConfigurationChanged(new global::VelnoLin.Business.Model.Contracts.Events.HipaaConfigurationChangedEventArgs(configuration)), (global::VelnoLin.Tools.Extensions.Events.Contracts.OwsThreadOption)0);
         }
         
         public void Dispose()
@@ -44,7 +44,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
             if (_isDisposed)
                 return;
             ((global::VelnoLin.Tools.Extensions.Events.OwsEventBase)((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsEventAggregator)_eventAggregator).GetEvent<global::VelnoLin.Business.Model.Contracts.Events.SiteConfigurationChangedEvent>()).Unsubscribe((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsSubscriptionToken)_siteConfigSubscriptionToken);
-            ((global::VelnoLin.Tools.Extensions.Events.OwsEventBase)((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsEventAggregator)_eventAggregator).GetEvent<global::VelnoLin.Business.Model.Contracts.Events.HipaaConfigurationChangedEvent>()).Unsubscribe((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsSubscriptionToken)_hipaaConfigSubscriptionToken);
+            ((global::VelnoLin.Tools.Extensions.Events.OwsEventBase)((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsEventAggregator)_eventAggregator).GetEvent<global::Evvovik.Sidexis.Business.Common.Contracts.Events.ConfigurationSaveEvents.HipaaConfigurationChangedEvent>()).Unsubscribe((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsSubscriptionToken)_hipaaConfigSubscriptionToken);
             // Exceptions from the disposal listener are swallowed, so disposal still completes and
             // the observer is marked disposed.
             try

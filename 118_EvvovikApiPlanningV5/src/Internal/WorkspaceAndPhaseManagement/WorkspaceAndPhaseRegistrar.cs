@@ -50,8 +50,8 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
             PhaseConfiguration phaseConfiguration,
             WorkspaceConfiguration workspaceConfiguration)
         {
-            Assertion.NotNull(() => phaseConfiguration);
-            Assertion.NotNull(() => workspaceConfiguration);
+            Assertion.NotNull(phaseConfiguration, () => phaseConfiguration);
+            Assertion.NotNull(workspaceConfiguration, () => workspaceConfiguration);
             // The second call fails here, before anything is registered, so a repeated Configure
             // cannot leave duplicate entries.
             _isConfigured = _isConfigured.AssertCalledOnce($"Configure Workspace");
@@ -76,7 +76,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
                     phaseConfiguration.PhaseIconResourceKey, null,
                     OpenMediaCategories.PlanAndTreat.PhaseKey), workspaceConfiguration.Title,
                 workspaceConfiguration.WorkspaceIconResourceKey,
-                null, workspaceConfiguration.Title, workspaceConfiguration.Title);
+                null, workspaceConfiguration.Title, workspaceConfiguration.Title, "- " + workspaceConfiguration.Title);
 
             // The sort order is computed per media when the sorter runs, using the query service,
             // not once at registration.

@@ -56,6 +56,13 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
         /// Each read calls the factory, so callers may get a fresh host stub every time; keep the
         /// result if one instance is needed.
         /// </summary>
-        public IWorkspaceHostStub WorkspaceHostStub => _workspaceHostStub();
+        private IWorkspaceHostStub _injectedWorkspaceHost;
+
+        /// <summary>
+        /// The workspace being built gives itself as host, before its views are built.
+        /// </summary>
+        internal void InjectWorkspaceHost(IWorkspaceHostStub workspaceHost) => _injectedWorkspaceHost = workspaceHost;
+
+        public IWorkspaceHostStub WorkspaceHostStub => _injectedWorkspaceHost ?? _workspaceHostStub();
     }
 }

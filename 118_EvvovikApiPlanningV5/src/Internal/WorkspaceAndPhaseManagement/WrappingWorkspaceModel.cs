@@ -27,6 +27,8 @@ using VelnoLin.Tools.Extensions.Progress;
 using VelnoLin.Tools.TypeMapping;
 using VelnoLin.Tools.Types;
 using VelnoLin.Tools.Context;
+using VelnoLin.Tools.Exceptions;
+using VelnoLin.Shell.Contracts.Help;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using VelnoLin.Shell.Contracts;
 using Evvovik.Api.Planning.V5.Internal.Framework;
@@ -58,7 +60,6 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
         private readonly IMediaSessionManager _mediaSessionManager   = null;
         private readonly LayoutEvents.WorkspaceChangedEvent _workspaceChangedEvent = null;
         private readonly ILogger _logger                             = null;
-        private readonly IDisposable _helpHandle                     = null;
         private readonly int _instanceCount                          = 0;
         private readonly LockController _lockController              = null;
         private readonly MediaFetcher _mediaFetcher                  = null;
@@ -74,15 +75,15 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
         /// The views are built on the UI thread after InjectWorkspaceHost, so the view factories already see this
         /// host; the toolbox factory gets the workspace view, so the workspace view is built first.
         /// </summary>
-        public WrappingWorkspaceModel(Func<IQueryService> queryServiceFactory, Func<IQueryServiceWithLegacyData> queryServiceFactoryWithLegacyData, IMediaFactory mediaFactory, IWorkflowManager workflowManager, IMediaSessionManager mediaSessionManager, ILayoutManager layoutManager, LayoutEvents.WorkspaceChangedEvent workspaceChangedEvent, IUIDispatcherContext uiDispatcherContext, IWorkspaceContext workspaceContext, WorkspaceConfiguration workspaceConfiguration, ILogger logger, Func<MemCostCalculator> calcAddMemCostHelperFactory, IPatientClosable patientClosable, LockController lockController, MediaFetcher mediaFetcher)
+        public WrappingWorkspaceModel(Func<IQueryService> queryServiceFactory, Func<IQueryServiceWithLegacyData> queryServiceFactoryWithLegacyData, IMediaFactory mediaFactory, IWorkflowManager workflowManager, IMediaSessionManager mediaSessionManager, ILayoutManager layoutManager, LayoutEvents.WorkspaceChangedEvent workspaceChangedEvent, IUIDispatcherContext uiDispatcherContext, IWorkspaceContext workspaceContext, WorkspaceConfiguration workspaceConfiguration, ILogger logger, Func<MemCostCalculator> calcAddMemCostHelperFactory, IPatientClosable patientClosable, LockController lockController, MediaFetcher mediaFetcher, IHelpManager helpManager)
         {
             _layoutManager = layoutManager;
             _workspaceContext = workspaceContext;
             _workspaceConfiguration = workspaceConfiguration;
             _calcAddMemCostHelperFactory = calcAddMemCostHelperFactory;
             _patientClosable = patientClosable;
-            _lazyView = new Lazy<LayoutableView>(() => _layoutManager.CreateLayoutableView<WrappingWorkspaceView, WrappingWorkspaceViewModel, WrappingWorkspaceModel>((ContextCategory)1023, this));
-            _lazyToolboxView = _workspaceConfiguration.ToolboxConfiguration == null ? null : new Lazy<LayoutableView>(() => _layoutManager.CreateLayoutableView<WrappingToolboxView, WrappingToolboxViewModel, WrappingWorkspaceModel>((ContextCategory)1039, this));
+            _lazyView = new Lazy<LayoutableView>(() => _layoutManager.CreateLayoutableView<WrappingWorkspaceView, WrappingWorkspaceViewModel, WrappingWorkspaceModel>(ContextCategory.Workspace, this));
+            _lazyToolboxView = _workspaceConfiguration.ToolboxConfiguration == null ? null : new Lazy<LayoutableView>(() => _layoutManager.CreateLayoutableView<WrappingToolboxView, WrappingToolboxViewModel, WrappingWorkspaceModel>(ContextCategory.Toolbar, this));
             _queryServiceFactory = queryServiceFactory;
             _queryServiceFactoryWithLegacyData = queryServiceFactoryWithLegacyData;
             _mediaFactory = mediaFactory;
@@ -92,8 +93,9 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
             _logger = logger;
             _lockController = lockController;
             _mediaFetcher = mediaFetcher;
-            var showContextHelp = _workspaceConfiguration.ShowContextHelp;
-            _helpHandle = _layoutManager.Help.RegisterOnline(showContextHelp == null ? (Func<string>)null : (() => showContextHelp(_workspaceContext, _workspaceView).HelpFileName));
+            LogicalTypeName = _workspaceConfiguration.LogicalTypeName;
+            LogicalCategoryName = _workspaceConfiguration.LogicalCategoryName ?? _workspaceConfiguration.LogicalTypeName;
+            Title = _workspaceConfiguration.Title;
             _instanceCount = System.Threading.Interlocked.Increment(ref _globalInstanceCount);
             InjectWorkspaceHost(this);
             UIElement workspaceView = null;
@@ -102,6 +104,13 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
             UIElement toolbarView = null;
             uiDispatcherContext.Invoke(() => toolbarView = _workspaceConfiguration.ToolboxConfiguration?.ViewFactory(_workspaceView));
             _toolbarView = toolbarView;
+            var showContextHelp = _workspaceConfiguration.ShowContextHelp;
+            if (showContextHelp != null)
+            {
+                // The workspace's help is offered as context help under its type name.
+                helpManager.RegisterContextHelpItem(LogicalTypeName, new HelpItem(showContextHelp(_workspaceContext, _workspaceView).HelpFileName, Title));
+            }
+
             _workspaceChangedEvent.Subscribe(OnWorkspaceChanged);
             _lockController.LocksAcquired += OnLocksAcquired;
             _lockController.LocksReleased += OnLocksReleased;
@@ -222,7 +231,6 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
             _lockController.LocksAcquired -= OnLocksAcquired;
             _lockController.LocksReleased -= OnLocksReleased;
 
-            _helpHandle.Dispose();
 
             _logger.DebugFormat("Instance {0}: Unsubscribed from OnWorkspaceChanged", _instanceCount);
 
@@ -234,7 +242,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
 
             var media = MediaInternal.ToList();
             var mediaGuids = media.Select(medium => medium.Guid).Distinct();
-            var mediaAndDescendantGuids = media.SelectMany(MediaBaseModelTreeExtensions.MeAndDescendants).Select(medium => medium.Guid).Distinct();
+            var mediaAndDescendantGuids = media.SelectMany(MediaBaseModelExtensions.MeAndDescendants).Select(medium => medium.Guid).Distinct();
 
             _workspaceConfiguration.WorkspaceClosed(_workspaceContext, (UIElement)_workspaceView);
 
@@ -349,11 +357,19 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
 
             MetaDataMapper
             .DefineMap<WrappingWorkspaceModel>(1, "Evvovik.Api.Planning.WrappingWorkspaceModel", false)
-            .Prop<WorkspacePersistenceDto, WorkspacePersistenceDto>(i => i._workspacePersistenceDto, null, null, null)
+            .Prop<WorkspacePersistenceDto, WorkspacePersistenceDto>(i => i._workspacePersistenceDto)
             .ActionTo((m, i) =>
             {
                 i.OnAfterRestore();
             });
+        }
+
+        /// <summary>
+        /// Makes this workspace the host that the workspace context hands to the extension's views.
+        /// </summary>
+        private void InjectWorkspaceHost(IWorkspaceHostStub workspaceHost)
+        {
+            (_workspaceContext as WorkspaceContext)?.InjectWorkspaceHost(workspaceHost);
         }
 
         private void DoAdd(Action add)

@@ -20,6 +20,15 @@ public class LegacyComposite
 
     private readonly Lazy<IEnumerable<LegacyComposite>> _composites;
 
+    internal LegacyComposite(LegacyMetadataComposite legacyMetadataComposite)
+    {
+        Name = legacyMetadataComposite.Name;
+        _props = Lazy.Create(() => System.Linq.Enumerable.Select(legacyMetadataComposite.Props, legacyMetadataProperty => new LegacyProperty(legacyMetadataProperty)));
+        _components = Lazy.Create(() => System.Linq.Enumerable.Select(legacyMetadataComposite.Cn, legacyMetadataComponent => new LegacyComponent(legacyMetadataComponent)));
+        // Recursive wrapping; only the levels actually read are ever created.
+        _composites = Lazy.Create(() => System.Linq.Enumerable.Select(legacyMetadataComposite.Cs, metadataComposite => new LegacyComposite(metadataComposite)));
+    }
+
     /// <summary>
     /// Name
     /// </summary>

@@ -15,6 +15,14 @@ public class LegacyProperty
     /// </summary>
     private readonly Lazy<IEnumerable<LegacyProperty>> _props;
 
+    internal LegacyProperty(LegacyMetadataProperty legacyMetadataProperty)
+    {
+        Key = legacyMetadataProperty.Key;
+        Value = legacyMetadataProperty.Value;
+        // Nested properties are built on first access of Props and then reused.
+        _props = Lazy.Create(() => System.Linq.Enumerable.Select(legacyMetadataProperty.PropProps, metadataProperty => new LegacyProperty(metadataProperty)));
+    }
+
     /// <summary>
     /// Key to identify the property
     /// </summary>

@@ -8,6 +8,13 @@ namespace Evvovik.Api.Planning.V5.Runtime.Settings;
 /// </summary>
 public sealed class DentalInfo
 {
+    internal DentalInfo(ISiteManager siteManager)
+    {
+        var siteModel = siteManager.LoadConfiguration();
+        IsDentalChartFdi = siteModel.IsFdi;
+        IsDentalChartAda = siteModel.IsAda;
+    }
+
     /// <summary>
     /// Is FDI dental chart configured.
     /// </summary>

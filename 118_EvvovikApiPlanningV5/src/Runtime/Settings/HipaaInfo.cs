@@ -12,14 +12,28 @@ namespace Evvovik.Api.Planning.V5.Runtime.Settings
     public sealed class HipaaInfo
     {
         /// <summary>
-        /// All five flags are readonly and no constructor is shown, so every instance keeps the
-        /// values it was created with; this is what lets Equals and GetHashCode depend on them.
+        /// All five flags are readonly, so every instance keeps the values it was created with; this is what lets
+        /// Equals and GetHashCode depend on them.
         /// </summary>
         private readonly bool _showCardId;
         private readonly bool _showLastName;
         private readonly bool _showFirstName;
         private readonly bool _showBirthDate;
         private readonly bool _showPatientImage;
+
+        /// <summary>
+        /// Without HIPAA on the patient display every field is shown.
+        /// </summary>
+        internal HipaaInfo(IHipaaConfigurationGateway hipaaConfigurationGateway)
+        {
+            var hipaaConfiguration = hipaaConfigurationGateway.GetHipaaConfiguration();
+            var useHipaa = hipaaConfiguration.UseOnPatientDisplay;
+            _showFirstName = !useHipaa || hipaaConfiguration.ShowFirstName;
+            _showLastName = !useHipaa || hipaaConfiguration.ShowLastName;
+            _showBirthDate = !useHipaa || hipaaConfiguration.ShowBirthDate;
+            _showPatientImage = !useHipaa || hipaaConfiguration.ShowPatientImage;
+            _showCardId = !useHipaa || hipaaConfiguration.ShowCardId;
+        }
 
         /// <summary>
         /// Flag to show the patient's card ID, otherwise <c>false</c>.

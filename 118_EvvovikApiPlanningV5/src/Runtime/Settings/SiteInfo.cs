@@ -41,6 +41,27 @@ namespace Evvovik.Api.Planning.V5.Runtime.Settings
         /// </summary>
         private readonly BitmapSource _logo;
 
+        internal SiteInfo(ISiteManager siteManager)
+        {
+            var siteModel = siteManager.LoadConfiguration();
+            // Missing text values become empty strings, so consumers need no null checks; Logo can
+            // still be null.
+            _name = siteModel.Name ?? string.Empty;
+            _additionalInfo = siteModel.AdditionalInfo ?? string.Empty;
+            _street = siteModel.Street ?? string.Empty;
+            _zip = siteModel.Zip ?? string.Empty;
+            _city = siteModel.City ?? string.Empty;
+            _country = siteModel.Country ?? string.Empty;
+            _phone = siteModel.Phone ?? string.Empty;
+            _fax = siteModel.Fax ?? string.Empty;
+            _email = siteModel.EMail ?? string.Empty;
+            _webAddress = siteModel.WebAddress ?? string.Empty;
+            _format = siteModel.Format ?? string.Empty;
+            // Each line is followed by CRLF, including the last.
+            _formattedInfo = System.Linq.Enumerable.Aggregate(siteModel.FormattedSiteInfo, string.Empty, (a, b) => a + b + "\r\n");
+            _logo = siteModel.Logo;
+        }
+
         /// <summary>
         /// Gets the name of the site as per the information in Sidexis settings.
         /// </summary>
