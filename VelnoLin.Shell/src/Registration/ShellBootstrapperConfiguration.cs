@@ -37,6 +37,7 @@ namespace VelnoLin.Shell.Registration
             {
                 config.Register<IHelpManager>(() => new HelpManager()).Singleton();
                 config.Register<IDialogService>(() => new DialogService()).Singleton();
+                config.Register<ILayoutInfoProvider>(() => new LayoutInfoProvider()).Singleton();
                 config.Register<ILayoutManager>(() => new LayoutManager(container, container.Resolve<IOwsEventAggregator>(), container.Resolve<IHelpManager>()))
                     .Singleton();
 

@@ -40,6 +40,18 @@ internal sealed class MediaFactory : IMediaFactory
     private readonly ILocker _locker;
     private readonly LockController _lockController;
 
+    public MediaFactory(VolumeHeaderDataCache volumeHeaderDataCache, IMediaManager mediaManager, IQueryService queryService,
+        IHideMediaWorkflow hideMediaWorkflow, ILoggerService loggerService, ILocker locker, LockController lockController)
+    {
+        _volumeHeaderDataCache = volumeHeaderDataCache;
+        _mediaManager = mediaManager;
+        _queryService = queryService;
+        _hideMediaWorkflow = hideMediaWorkflow;
+        _logger = loggerService.GetLogger(GetType());
+        _locker = locker;
+        _lockController = lockController;
+    }
+
     public VolumeMediaData LoadVolume(Guid destinationWorkspace, Guid volumeGuid)
     {
         // The null assignment is overwritten at once; GetModel throws rather than return null.

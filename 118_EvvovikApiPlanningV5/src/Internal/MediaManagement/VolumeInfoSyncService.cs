@@ -24,6 +24,13 @@ namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
         private readonly IUIDispatcherContext _uiDispatcherContext;
         private readonly ILocker _locker;
 
+        public VolumeInfoSyncService(IMediaManager mediaManager, IUIDispatcherContext uiDispatcherContext, ILocker locker)
+        {
+            _mediaManager = mediaManager;
+            _uiDispatcherContext = uiDispatcherContext;
+            _locker = locker;
+        }
+
         /// <summary>
         /// The caller must dispose the returned observer to stop receiving change callbacks.
         /// </summary>

@@ -22,6 +22,12 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
     private readonly IMediaManager _mediaManager;
     private readonly IQueryService _queryService;
 
+    public MemCostCalculator(IMediaManager mediaManager, IQueryService queryService)
+    {
+      _mediaManager = mediaManager;
+      _queryService = queryService;
+    }
+
     public IEnumerable<MemCostToken> CalcMemCost(WorkspaceConfiguration workspaceConfiguration,
                                                  IReadOnlyCollection<IMediaSummaryContainer> mediaSummaryContainers)
     {

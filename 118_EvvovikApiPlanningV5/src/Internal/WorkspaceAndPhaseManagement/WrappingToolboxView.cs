@@ -11,6 +11,11 @@ internal class WrappingToolboxView : DockAbleView, IView<WrappingToolboxViewMode
     private readonly IOwsCategorizedConfiguration _categorizedConfiguration;
     private string _viewTitle;
 
+    public WrappingToolboxView(IOwsCategorizedConfiguration categorizedConfiguration)
+    {
+        _categorizedConfiguration = categorizedConfiguration;
+    }
+
     public WrappingToolboxViewModel ViewModel
     {
         // Returns null when the DataContext is unset or holds another type.
