@@ -15,6 +15,7 @@ using VelnoLin.Tools.Extensions.NotifyPropertyChanged;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Extensions.Progress;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
+using VelnoLin.Tools.Extensions.Runtime;
 using VelnoLin.Tools.Extensions.Threading;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 
@@ -127,6 +128,8 @@ namespace VelnoLin.Tools.Extensions.Modularity
             // Created here, on the starting (UI) thread, so UI-thread subscriptions are delivered there.
             Container.RegisterInstance<IOwsEventAggregator>(new OwsEventAggregator());
             Container.RegisterInstance<IUIDispatcherContext>(new UIDispatcherContext());
+            // The API facades add their extensions' folders and assemblies to the process-wide resolver.
+            Container.RegisterInstance<IProbingRegistrar>(ExternalAssemblyResolver.Instance);
             Container.RegisterType<IProgressSequence, ProgressSequence>(new TransientLifetimeManager());
             Container.RegisterType<INotifyPropertyChangedListener, NotifyPropertyChangedListener>(new TransientLifetimeManager());
             Container.RegisterType<INotifyPropertyChangedTalkThroughListener, NotifyPropertyChangedTalkThroughListener>(new TransientLifetimeManager());

@@ -44,13 +44,17 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
     {
         private readonly IProbingRegistrar _probingRegistrar;
         private readonly ILogger _logger;
-        private readonly VelnoLin.Shell.Contracts.UserInput.IUserInputController _userInputController;
-        private readonly ISidexisStartupConfigurationProvider _configurationProvider;
+        private readonly Func<VelnoLin.Shell.Contracts.UserInput.IUserInputController> _userInputController;
+        private readonly Func<ISidexisStartupConfigurationProvider> _configurationProvider;
         private readonly ILegacyInterfaceSecurityManager _legacyInterfaceSecurityManager;
 
+        /// <summary>
+        /// The shell's input lock and the startup configuration are resolved when first used (with extensions
+        /// installed and the planning API switched on), so the stub also starts where they are not registered.
+        /// </summary>
         public PlanningFacadeStub(IProbingRegistrar probingRegistrar, ILoggerService loggerService,
-            VelnoLin.Shell.Contracts.UserInput.IUserInputController userInputController,
-            ISidexisStartupConfigurationProvider configurationProvider,
+            Func<VelnoLin.Shell.Contracts.UserInput.IUserInputController> userInputController,
+            Func<ISidexisStartupConfigurationProvider> configurationProvider,
             ILegacyInterfaceSecurityManager legacyInterfaceSecurityManager)
         {
             _probingRegistrar = probingRegistrar;
@@ -189,7 +193,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
                 // steps then still know the extensions are installed, even though no module will
                 // be configured.
                 bool isPlanningApiEnabled = _legacyInterfaceSecurityManager.IsEnabled(LegacyInterfaces.Norvalin)
-                                            && _configurationProvider.LoadConfiguration().InitializePlanningApiV5;
+                                            && _configurationProvider().LoadConfiguration().InitializePlanningApiV5;
                 if (!isPlanningApiEnabled)
                 {
                     apiExtensions.Clear();
@@ -258,7 +262,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
                     // When the app setting is false, true is passed here so the dialog is shown on
                     // a second UI thread. The lock stays held until InitializeAsync or the fault
                     // handler disposes it.
-                    controlLock = _userInputController.Lock(o => controller.ShowLoadNorvalinProgress("Lade Norvalin Suite", !HostLoadNorvalinViewInPrimaryUiThread()), true, false);
+                    controlLock = _userInputController().Lock(o => controller.ShowLoadNorvalinProgress("Lade Norvalin Suite", !HostLoadNorvalinViewInPrimaryUiThread()), true, false);
                 }
 
                 // Probe runs while the lock is held, so user input stays blocked during assembly
