@@ -9,6 +9,7 @@ using Evvovik.Api.Planning.V4.Internal.Export.ImageExport;
 using Evvovik.Api.Planning.V4.Internal.Framework;
 using Evvovik.Sidexis.Business.Common.Contracts.Export;
 using System;
+using CustomExportConfiguration = Evvovik.Api.Planning.V4.Contracts.Export.CustomExportConfiguration;
 
 namespace Evvovik.Api.Planning.V4.Internal.Export
 {

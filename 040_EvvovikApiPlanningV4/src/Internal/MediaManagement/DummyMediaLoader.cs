@@ -39,6 +39,8 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
         /// It is recommended to "using" the stream.
         /// </remarks>
         /// <exception cref="Exception">Thrown if an error occurred while loading the model.</exception>
+        public void Load(Stream inputStream, IMediaBaseModel outputModel, bool preferRawForImports) => Load(inputStream, outputModel);
+
         public void Load(Stream inputStream, IMediaBaseModel outputModel)
         {
             // This cast throws InvalidCastException for any other model type, so the loader must

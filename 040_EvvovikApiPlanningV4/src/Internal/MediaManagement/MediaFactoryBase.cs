@@ -2,7 +2,6 @@ using System;
 using JetBrains.Annotations;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
-using VelnoLin.Business.MediaManagement.Contracts.Rendering;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Mixins;
 using Evvovik.Api.Planning.V4.Internal.Other;

@@ -6,6 +6,7 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
     using VelnoLin.Fundamentals.Logging.Contracts;
     using Other;
     using Runtime.Media;
+    using IMediaFactory = Runtime.Media.IMediaFactory;
     using Runtime.QueryService;
     using Evvovik.Sidexis.Business.Common.Contracts.MediaManagement;
 

@@ -6,7 +6,6 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
     using VelnoLin.Business.Model.Contracts.ExternalMetadata;
     using VelnoLin.Business.Model.Contracts.Locking;
     using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
-    using VelnoLin.Business.Model.Contracts.MediaBaseRepository;
     using VelnoLin.Business.OrderManagement.Contracts;
     using VelnoLin.Data.Dto.Base;
     using VelnoLin.Data.FindingManagement.Contracts;

@@ -9,15 +9,13 @@ namespace Evvovik.Api.Planning.V4.Internal.Other
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types;
     using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryTypes.Types;
     using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
-    using VelnoLin.Business.MediaManagement.Contracts.SessionInterfaces;
     using VelnoLin.Business.Model.Contracts.ExternalMetadata;
     using VelnoLin.Business.PatientManagement.Contracts;
-    using VelnoLin.Business.PatientManagement.Contracts.Person;
-    using VelnoLin.Business.Volume.Services;
     using VelnoLin.Tools;
     using Evvovik.Api.Planning.V4.Internal.Framework;
     using Evvovik.Api.Planning.V4.Runtime.Legacy;
     using Evvovik.Api.Planning.V4.Runtime.QueryService;
+    using IQueryServiceWithLegacyData = Evvovik.Api.Planning.V4.Runtime.QueryService.IQueryServiceWithLegacyData;
     using Evvovik.MediaStorage.ExternalLegacyMetadata;
     using System;
     using System.Collections.Generic;

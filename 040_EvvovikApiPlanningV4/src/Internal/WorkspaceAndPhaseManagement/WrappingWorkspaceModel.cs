@@ -24,6 +24,8 @@ using Evvovik.Api.Planning.V4.Runtime.QueryService;
 using Evvovik.Api.Planning.V4.Runtime.Workspace;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using System;
+using IQueryServiceWithLegacyData = Evvovik.Api.Planning.V4.Runtime.QueryService.IQueryServiceWithLegacyData;
+using IMediaFactory = Evvovik.Api.Planning.V4.Runtime.Media.IMediaFactory;
 using System.Collections.Generic;
 using System.Linq;
 

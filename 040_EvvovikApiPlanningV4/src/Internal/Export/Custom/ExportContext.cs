@@ -1,0 +1,19 @@
+using Evvovik.Api.Planning.V4.Runtime.AggregationContexts;
+using Evvovik.Api.Planning.V4.Runtime.QueryService;
+using Evvovik.Api.Planning.V4.Runtime.Settings;
+
+namespace Evvovik.Api.Planning.V4.Internal.Export.Custom
+{
+    internal class ExportContext : IExportContext
+    {
+        public ExportContext(IQueryService queryService, ISettingsService settingsService)
+        {
+            QueryService = queryService;
+            SettingsService = settingsService;
+        }
+
+        public IQueryService QueryService { get; }
+
+        public ISettingsService SettingsService { get; }
+    }
+}
