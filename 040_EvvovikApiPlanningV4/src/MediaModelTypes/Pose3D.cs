@@ -1,5 +1,7 @@
 using VelnoLin.Tools.Types;
 
+using VelnoLin.Tools.Extensions;
+
 namespace Evvovik.Api.Planning.V4.MediaModelTypes
 {
     /// <summary>

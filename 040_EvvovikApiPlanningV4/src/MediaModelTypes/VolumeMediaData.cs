@@ -70,20 +70,10 @@ namespace Evvovik.Api.Planning.V4.MediaModelTypes
                 return new VolumeAcquisitionInfo();
             }
 
-            var materials = new System.Collections.Generic.List<MaterialInformation>();
-
-            // VolumeSpecific is dereferenced without a null check here, unlike the
-            // null-conditional access used in the return below.
-            foreach (IMaterialInformation materialInformation in _volumeModel.AcquisitionInfo.VolumeSpecific.MaterialInformation)
-            {
-                materials.Add(new MaterialInformation(materialInformation.DeveloperReadableName, (float)materialInformation.AttenuationAt50KeV,
-                    (ushort)materialInformation.Mean, (float?)materialInformation.Sigma));
-            }
-
             return new VolumeAcquisitionInfo(_volumeModel.AcquisitionInfo.General.Hardware,
                 _volumeModel.AcquisitionInfo.General.ImageProcessingSoftwareVersion, _volumeModel.AcquisitionInfo.General.AcquisitionDateTime,
                 _volumeModel.AcquisitionInfo.VolumeSpecific?.SpatialInformation?.IncisalPoint,
-                _volumeModel.AcquisitionInfo.VolumeSpecific?.SpatialInformation?.Origin, materials);
+                _volumeModel.AcquisitionInfo.VolumeSpecific?.SpatialInformation?.Origin);
         }
 
         /// <summary>

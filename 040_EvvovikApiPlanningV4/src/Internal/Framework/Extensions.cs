@@ -1,4 +1,5 @@
 using System;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.Hierarchical;
 using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
@@ -120,6 +121,21 @@ namespace Evvovik.Api.Planning.V4.Internal.Framework
         /// Like the frame overload, this is materialized once so that repeated enumeration does not
         /// rebuild the infos.
         /// </summary>
+        /// <summary>
+        /// The node and all nodes below it, the node first.
+        /// </summary>
+        public static IEnumerable<ITreeNode<T>> Flatten<T>(this ITreeNode<T> treeNode)
+        {
+            yield return treeNode;
+            foreach (var child in treeNode.Children)
+            {
+                foreach (var descendant in child.Flatten())
+                {
+                    yield return descendant;
+                }
+            }
+        }
+
         public static IEnumerable<MediaInfo> ToMediaInfo(this IEnumerable<IMediaSummaryContainer> mediaSummaryContainers)
         {
             return mediaSummaryContainers.Select(ToMediaInfo).ToList();
@@ -162,7 +178,7 @@ namespace Evvovik.Api.Planning.V4.Internal.Framework
             if (extensionContainer.Anchor is VolumeMediaSummary parentVolume)
             {
                 return new ExtensionMediaInfo(
-                    new VolumeMediaInfo(extensionContainer.Anchor.Guid, extensionContainer.Anchor.Name, extensionContainer.Anchor.CreationTimeStamp, extensionContainer.Anchor.MediaDescriptor.LogicalName, extensionContainer.Anchor.AnatomicRegionLight, extensionContainer.Anchor.PatientGuid.Value),
+                    new VolumeMediaInfo(extensionContainer.Anchor.Guid, extensionContainer.Anchor.Name, extensionContainer.Anchor.CreationTimeStamp, extensionContainer.Anchor.MediaDescriptor.LogicalName, extensionContainer.Anchor.AnatomicRegions, extensionContainer.Anchor.PatientGuid.Value),
                     extensionContainer.Info.Guid,
                     extensionContainer.Info.Name,
                     extensionContainer.Info.CreationTimeStamp,
@@ -191,7 +207,7 @@ namespace Evvovik.Api.Planning.V4.Internal.Framework
         private static ProjectionMediaInfo ToMediaInfo(this IProjectionContainer projectionContainer)
         {
             return new ProjectionMediaInfo(
-                projectionContainer.ParentLink.ToMediaInfo(),
+                ((IVolumeContainer)projectionContainer.ParentLink).ToMediaInfo(),
                 projectionContainer.Info.Guid,
                 projectionContainer.Info.Name,
                 projectionContainer.Info.CreationTimeStamp,

@@ -106,13 +106,12 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
             // that result, so this order is required.
             var rasterImage = rasterImageModel.MirrorAndRotate();
 
-            rasterImage = new MirroringMarkerProcessor(rasterImageModel, rasterImage).RasterImage;
 
             return new RasterImageMediaData(
                 rasterImage.PixelData,
                 rasterImage.Header.PixelWidth,
                 rasterImage.Header.PixelHeight,
-                rasterImage.Header.PixelSize,
+                new System.Windows.Size(rasterImage.Header.PixelWidth, rasterImage.Header.PixelHeight),
                 rasterImage.Header.Format,
                 rasterImage.Header.Stride,
                 rasterImage.Header.PhysicalPixelSizeX,

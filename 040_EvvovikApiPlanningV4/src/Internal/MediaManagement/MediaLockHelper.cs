@@ -116,7 +116,7 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
 
                 // New locks are released and previously held locks are stepped back down to their
                 // earlier level.
-                _lockManager.ReduceOrReleaseLocks(lockResult.AcquiredLocks, lockResult.PreviouslyHeldLocks.ToList());
+                _lockManager.ReduceOrReleaseLocks(lockResult.AcquiredLocks.ToList(), lockResult.PreviouslyHeldLocks.ToList());
 
                 MediaReleased?.Invoke(mediaBaseModel);
             }
@@ -133,7 +133,7 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
             var escalationById = media.MeAndDescendants()
                 .Select(mediaBaseModel => mediaBaseModel.Guid)
                 .Distinct()
-                .ToDictionary(guid => guid, guid => LockLevel.ReadWriteExclusive);
+                .ToDictionary(guid => guid, guid => VelnoLin.Services.ReadWriteLockService.Contracts.LockLevel.Exclusive);
 
             // The lock manager is given every guid at the exclusive level; on failure the method
             // returns the empty result with Success false.

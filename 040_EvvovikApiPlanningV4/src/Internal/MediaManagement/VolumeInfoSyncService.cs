@@ -54,7 +54,7 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
                 volumeModel.PanoramaCurve.Thickness,
                 volumeModel.PanoramaCurve.Spline.RotationZ,
                 volumeModel.PanoramaCurve.Spline.TranslationXY,
-                new MediaModelTypes.Pose3D(volumeModel.PatientPoseRelativeToDevice.Roll, volumeModel.PatientPoseRelativeToDevice.Pitch, volumeModel.PatientPoseRelativeToDevice.Yaw,
+                new MediaModelTypes.Pose3D(volumeModel.PatientPoseRelativeToDevice.Value.Roll, volumeModel.PatientPoseRelativeToDevice.Value.Pitch, volumeModel.PatientPoseRelativeToDevice.Value.Yaw,
                     0, 0, 0),
                 new MediaModelTypes.Pose3D(volumeModel.VolumePoseRelativeToDevice.Value.Roll, volumeModel.VolumePoseRelativeToDevice.Value.Pitch, volumeModel.VolumePoseRelativeToDevice.Value.Yaw,
                     volumeModel.VolumePoseRelativeToDevice.Value.X, volumeModel.VolumePoseRelativeToDevice.Value.Y, volumeModel.VolumePoseRelativeToDevice.Value.Z));
@@ -120,7 +120,7 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
                     // patient pose is kept.
                     var devicePose = target.OwsVolumeModel.PatientPoseRelativeToDevice;
                     target.OwsVolumeModel.PatientPoseRelativeToDevice = new VelnoLin.Tools.Types.Pose3D(dataToSet.PatientPose.Roll, dataToSet.PatientPose.Pitch, dataToSet.PatientPose.Yaw,
-                        devicePose.X, devicePose.Y, devicePose.Z);
+                        devicePose.Value.X, devicePose.Value.Y, devicePose.Value.Z);
                 }
 
                 // In order to not obscure the original 'LastChange' information we set the data back in calling 'IMediaBaseModel.Update' (and not via Action)..

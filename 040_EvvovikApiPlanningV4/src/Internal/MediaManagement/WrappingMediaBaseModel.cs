@@ -19,7 +19,7 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
     /// This class can be used to decouple an existing SIDEXIS media base model from its repositories and managers,
     /// so it can be modified freely, eg. to add properties or functionalities that were not originally intended.
     /// </summary>
-    internal class WrappingMediaBaseModel : MediaBaseModel
+    internal class WrappingMediaBaseModel : MediaBaseModel, VelnoLin.Business.MediaManagement.Contracts.MediaBase.IExtensionMediaModel
     {
         #region Constructors
 

@@ -11,6 +11,8 @@ using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools;
 using VelnoLin.Tools.ActionQuery;
 using VelnoLin.Tools.Context;
+using VelnoLin.Tools.Exceptions;
+using VelnoLin.Shell.Contracts.Help;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Memory;
@@ -48,7 +50,7 @@ namespace Evvovik.Api.Planning.V4.Internal.WorkspaceAndPhaseManagement
     /// this host. The toolbox factory gets the workspace view, so the workspace view must be built
     /// first.
     /// </summary>
-    public WrappingWorkspaceModel(Func<IQueryService> queryServiceFactory, Func<IQueryServiceWithLegacyData> queryServiceFactoryWithLegacyData, IMediaFactory mediaFactory, IWorkflowManager workflowManager, IMediaSessionManager mediaSessionManager, ILayoutManager layoutManager, LayoutEvents.WorkspaceChangedEvent workspaceChangedEvent, IUIDispatcherContext uiDispatcherContext, IWorkspaceContext workspaceContext, WorkspaceConfiguration workspaceConfiguration, ILogger logger, Func<MemCostCalculator> calcAddMemCostHelperFactory, IPatientClosable patientClosable)
+    public WrappingWorkspaceModel(Func<IQueryService> queryServiceFactory, Func<IQueryServiceWithLegacyData> queryServiceFactoryWithLegacyData, IMediaFactory mediaFactory, IWorkflowManager workflowManager, IMediaSessionManager mediaSessionManager, ILayoutManager layoutManager, LayoutEvents.WorkspaceChangedEvent workspaceChangedEvent, IUIDispatcherContext uiDispatcherContext, IWorkspaceContext workspaceContext, WorkspaceConfiguration workspaceConfiguration, ILogger logger, Func<MemCostCalculator> calcAddMemCostHelperFactory, IPatientClosable patientClosable, IHelpManager helpManager)
     {
       _layoutManager = layoutManager;
       _uiDispatcherContext = uiDispatcherContext;
@@ -58,10 +60,10 @@ namespace Evvovik.Api.Planning.V4.Internal.WorkspaceAndPhaseManagement
       _patientClosable = patientClosable;
       // The layout view is created lazily on the first Show. OnClosing and OnWorkspaceChanged
       // check IsValueCreated so that they never create it just to compare or unregister it.
-      _lazyView = new Lazy<LayoutableView>(() => _layoutManager.CreateLayoutableView<WrappingWorkspaceView, WrappingWorkspaceViewModel, WrappingWorkspaceModel>((ContextCategory)1023, this));
+      _lazyView = new Lazy<LayoutableView>(() => _layoutManager.CreateLayoutableView<WrappingWorkspaceView, WrappingWorkspaceViewModel, WrappingWorkspaceModel>(ContextCategory.Workspace, this));
       // Stays null when the configuration has no toolbox. Both toolbox helpers treat null as "no
       // toolbox".
-      _lazyToolboxView = _workspaceConfiguration.ToolboxConfiguration == null ? null : new Lazy<LayoutableView>(() => _layoutManager.CreateLayoutableView<WrappingToolboxView, WrappingToolboxViewModel, WrappingWorkspaceModel>((ContextCategory)1039, this));
+      _lazyToolboxView = _workspaceConfiguration.ToolboxConfiguration == null ? null : new Lazy<LayoutableView>(() => _layoutManager.CreateLayoutableView<WrappingToolboxView, WrappingToolboxViewModel, WrappingWorkspaceModel>(ContextCategory.Toolbar, this));
       _queryServiceFactory = queryServiceFactory;
       _queryServiceFactoryWithLegacyData = queryServiceFactoryWithLegacyData;
       _mediaFactory = mediaFactory;
@@ -69,10 +71,9 @@ namespace Evvovik.Api.Planning.V4.Internal.WorkspaceAndPhaseManagement
       _mediaSessionManager = mediaSessionManager;
       _workspaceChangedEvent = workspaceChangedEvent;
       _logger = logger;
-      var func = _workspaceConfiguration.ShowContextHelp;
-      // When ShowContextHelp is unset, a null provider is registered. The handle is disposed in
-      // OnClosing.
-      _helpHandle = _layoutManager.Help.RegisterOnline(func == null ? (Func<string>) null : (() => func(_workspaceContext, _workspaceView).HelpFileName));
+      LogicalTypeName = _workspaceConfiguration.LogicalTypeName;
+      LogicalCategoryName = _workspaceConfiguration.LogicalCategoryName ?? _workspaceConfiguration.LogicalTypeName;
+      Title = _workspaceConfiguration.Title;
       // The number is unique per instance and only tags log lines.
       _instanceCount = System.Threading.Interlocked.Increment(ref _globalInstanceCount);
       InjectWorkspaceHost(this);
@@ -82,6 +83,12 @@ namespace Evvovik.Api.Planning.V4.Internal.WorkspaceAndPhaseManagement
       System.Windows.UIElement toolbarView = null;
       _uiDispatcherContext.Invoke(() => toolbarView = _workspaceConfiguration.ToolboxConfiguration?.ViewFactory(_workspaceView));
       _toolbarView = toolbarView;
+      var showContextHelp = _workspaceConfiguration.ShowContextHelp;
+      if (showContextHelp != null)
+      {
+        // The workspace's help is offered as context help under its type name.
+        helpManager.RegisterContextHelpItem(LogicalTypeName, new HelpItem(showContextHelp(_workspaceContext, _workspaceView).HelpFileName, Title));
+      }
       _workspaceChangedEvent.Subscribe(OnWorkspaceChanged);
       _logger.DebugFormat("Instance {0}: Subscribed to OnWorkspaceChanged", (object) _instanceCount);
       _patientClosable.AttachPatientClosingStakeholder(this);
@@ -195,7 +202,6 @@ namespace Evvovik.Api.Planning.V4.Internal.WorkspaceAndPhaseManagement
       }
       TryDeactivateToolbox();
       _patientClosable.DetachPatientClosingStakeholder(this);
-      _helpHandle.Dispose();
       _workspaceChangedEvent.Unsubscribe(OnWorkspaceChanged);
       _logger.DebugFormat("Instance {0}: Unsubscribed from OnWorkspaceChanged", _instanceCount);
       if (_isActive)
@@ -361,6 +367,14 @@ namespace Evvovik.Api.Planning.V4.Internal.WorkspaceAndPhaseManagement
       MediaInternal.Add(mediaBaseModel);
     }
 
+    /// <summary>
+    /// Makes this workspace the host that the workspace context hands to the extension's views.
+    /// </summary>
+    private void InjectWorkspaceHost(IWorkspaceHostStub workspaceHost)
+    {
+      (_workspaceContext as WorkspaceContext)?.InjectWorkspaceHost(workspaceHost);
+    }
+
     private void OnMediaReleased(IMediaBaseModel mediaBaseModel)
     {
       MediaInternal.Remove(mediaBaseModel);
@@ -424,7 +438,6 @@ namespace Evvovik.Api.Planning.V4.Internal.WorkspaceAndPhaseManagement
     private readonly IMediaSessionManager _mediaSessionManager;
     private readonly LayoutEvents.WorkspaceChangedEvent _workspaceChangedEvent;
     private readonly ILogger _logger;
-    private readonly IDisposable _helpHandle;
     private readonly int _instanceCount;
     private readonly System.Windows.UIElement _workspaceView;
     private readonly System.Windows.UIElement _toolbarView;

@@ -24,7 +24,7 @@ namespace Evvovik.Api.Planning.V4.Runtime.Legacy
         /// </summary>
         public Stream GetBlobStream()
         {
-            return _legacyMetadataBlob.RawBlob;
+            return (Stream)_legacyMetadataBlob.RawBlob;
         }
     }
 }
