@@ -1,6 +1,7 @@
 using System;
-using System.Configuration;
 using System.Linq;
+using System.Xml.Linq;
+using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.Model.Contracts.LegacyInterfaces;
 using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
@@ -9,23 +10,34 @@ using VelnoLin.Tools.Extensions.Container.Contracts;
 namespace VelnoLin.Business.Model.LegacyInterfaces
 {
     /// <summary>
-    /// An interface is switched on when the program's setting "EnabledLegacyInterfaces" names it (comma separated,
-    /// case ignored); without the setting every interface is off.
+    /// The legacy interfaces are switched off in the global setting "LegacyInterfacesConfiguration" (the document the
+    /// SIDEXIS link server reads as well): an interface named in its <c>DisabledInterfaces</c> is off, every other is on,
+    /// also while no such setting is stored.
     /// </summary>
     public class LegacyInterfaceSecurityManager : ILegacyInterfaceSecurityManager
     {
-        public const string SettingKey = "EnabledLegacyInterfaces";
+        public const string SettingName = "LegacyInterfacesConfiguration";
+
+        private readonly IOwsCategorizedConfiguration _configuration;
+
+        public LegacyInterfaceSecurityManager(IOwsCategorizedConfiguration configuration)
+        {
+            _configuration = configuration;
+        }
 
         public bool IsEnabled(Contracts.LegacyInterfaces.LegacyInterfaces legacyInterface)
         {
-            var value = ConfigurationManager.AppSettings[SettingKey];
-            if (string.IsNullOrWhiteSpace(value))
+            using (var stream = _configuration.TryLoadGlobalConfigurationFor(SettingName))
             {
-                return false;
-            }
+                if (stream == null)
+                {
+                    return true;
+                }
 
-            return value.Split(',').Select(name => name.Trim())
-                .Any(name => string.Equals(name, legacyInterface.ToString(), StringComparison.OrdinalIgnoreCase));
+                var disabled = XDocument.Load(stream).Root?.Elements().Where(element => element.Name.LocalName == "DisabledInterfaces")
+                    .SelectMany(element => element.Elements()).Select(element => element.Value.Trim());
+                return disabled == null || !disabled.Contains(legacyInterface.ToString(), StringComparer.Ordinal);
+            }
         }
     }
 
