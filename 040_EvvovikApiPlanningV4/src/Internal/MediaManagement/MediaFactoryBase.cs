@@ -2,7 +2,6 @@ using System;
 using JetBrains.Annotations;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
-using VelnoLin.Business.MediaManagement.Contracts.Rendering;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Mixins;
 using Evvovik.Api.Planning.V4.Internal.Other;
@@ -107,13 +106,12 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
             // that result, so this order is required.
             var rasterImage = rasterImageModel.MirrorAndRotate();
 
-            rasterImage = new MirroringMarkerProcessor(rasterImageModel, rasterImage).RasterImage;
 
             return new RasterImageMediaData(
                 rasterImage.PixelData,
                 rasterImage.Header.PixelWidth,
                 rasterImage.Header.PixelHeight,
-                rasterImage.Header.PixelSize,
+                new System.Windows.Size(rasterImage.Header.PixelWidth, rasterImage.Header.PixelHeight),
                 rasterImage.Header.Format,
                 rasterImage.Header.Stride,
                 rasterImage.Header.PhysicalPixelSizeX,

@@ -22,7 +22,6 @@ using Evvovik.Api.Planning.Progress;
 using Evvovik.Api.Planning.V5.Configuration;
 using Evvovik.Api.Planning.V5.Internal.Export;
 using Evvovik.Api.Planning.V5.Internal.Export.Custom;
-using Evvovik.Api.Planning.V5.Internal.Export.ImageExport;
 using Evvovik.Api.Planning.V5.Internal.MediaManagement;
 using Evvovik.Api.Planning.V5.Internal.Metadata;
 using Evvovik.Api.Planning.V5.Internal.Other;
@@ -45,9 +44,25 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
     {
         private readonly IProbingRegistrar _probingRegistrar;
         private readonly ILogger _logger;
-        private readonly VelnoLin.Shell.Contracts.UserInput.IUserInputController _userInputController;
-        private readonly ISidexisStartupConfigurationProvider _configurationProvider;
+        private readonly Func<VelnoLin.Shell.Contracts.UserInput.IUserInputController> _userInputController;
+        private readonly Func<ISidexisStartupConfigurationProvider> _configurationProvider;
         private readonly ILegacyInterfaceSecurityManager _legacyInterfaceSecurityManager;
+
+        /// <summary>
+        /// The shell's input lock and the startup configuration are resolved when first used (with extensions
+        /// installed and the planning API switched on), so the stub also starts where they are not registered.
+        /// </summary>
+        public PlanningFacadeStub(IProbingRegistrar probingRegistrar, ILoggerService loggerService,
+            Func<VelnoLin.Shell.Contracts.UserInput.IUserInputController> userInputController,
+            Func<ISidexisStartupConfigurationProvider> configurationProvider,
+            ILegacyInterfaceSecurityManager legacyInterfaceSecurityManager)
+        {
+            _probingRegistrar = probingRegistrar;
+            _logger = loggerService.GetLogger(GetType());
+            _userInputController = userInputController;
+            _configurationProvider = configurationProvider;
+            _legacyInterfaceSecurityManager = legacyInterfaceSecurityManager;
+        }
 
         public override void RegisterComponents(IOwsContainer container)
         {
@@ -65,9 +80,8 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
             container.Fluent(configuration => configuration.RegisterType<WrappingWorkspaceModel>().SetRole<WrappingWorkspaceModel>().SetRole<IWorkspaceHostStub>().Scoped());
             container.Fluent(configuration => configuration.RegisterType<PhaseBarLayoutHelper>().SetRole<IPhaseBarLayoutHelper>().Scoped());
             container.Fluent(configuration => configuration.RegisterType<SettingsService>().SetRole<ISettingsService>().SetRole<ISettingsGateway>().Scoped());
-            container.Fluent(configuration => configuration.RegisterType<PrototypeWorkspaceModel>().SetRole<PrototypeWorkspaceModel>().SetRole<IWorkspaceScope>().Singleton());
+            container.Fluent(configuration => configuration.RegisterType<PrototypeWorkspaceModel>().SetRole<PrototypeWorkspaceModel>().SetRole<VelnoLin.Business.MediaManagement.Contracts.MediaSession.IWorkspaceScope>().Singleton());
             container.Fluent(configuration => configuration.RegisterType<WrappingExportPlugin>().Scoped());
-            container.Fluent(configuration => configuration.RegisterType<WrappingImageExportProvider>().Singleton());
             container.Fluent(configuration => configuration.RegisterType<PlanAndTreatWorkflowStep>().SetRole<PlanAndTreatWorkflowStep>().Singleton());
             container.Fluent(configuration => configuration.RegisterType<StorageService>().SetRole<IStorageService>());
             container.Fluent(configuration => configuration.RegisterType<QueryService>().SetRole<IQueryService>());
@@ -179,7 +193,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
                 // steps then still know the extensions are installed, even though no module will
                 // be configured.
                 bool isPlanningApiEnabled = _legacyInterfaceSecurityManager.IsEnabled(LegacyInterfaces.Norvalin)
-                                            && _configurationProvider.LoadConfiguration().InitializePlanningApiV5;
+                                            && _configurationProvider().LoadConfiguration().InitializePlanningApiV5;
                 if (!isPlanningApiEnabled)
                 {
                     apiExtensions.Clear();
@@ -248,7 +262,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
                     // When the app setting is false, true is passed here so the dialog is shown on
                     // a second UI thread. The lock stays held until InitializeAsync or the fault
                     // handler disposes it.
-                    controlLock = _userInputController.Lock(o => controller.ShowLoadNorvalinProgress("Lade Norvalin Suite", !HostLoadNorvalinViewInPrimaryUiThread()), true, false);
+                    controlLock = _userInputController().Lock(o => controller.ShowLoadNorvalinProgress("Lade Norvalin Suite", !HostLoadNorvalinViewInPrimaryUiThread()), true, false);
                 }
 
                 // Probe runs while the lock is held, so user input stays blocked during assembly

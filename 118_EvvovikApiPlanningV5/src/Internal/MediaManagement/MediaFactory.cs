@@ -1,15 +1,16 @@
+using VelnoLin.Services.ReadWriteLockService.Contracts;
+using LockLevel = VelnoLin.Services.ReadWriteLockService.Contracts.LockLevel;
+using ScanRegion = Evvovik.Api.Planning.V5.MediaModelTypes.ScanRegion;
+using IMediaFactory = Evvovik.Api.Planning.V5.Runtime.Media.IMediaFactory;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.CadCam;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
-using VelnoLin.Business.MediaManagement.Contracts.Rendering;
 using VelnoLin.Business.MediaManagement.MediaBase;
 using VelnoLin.Business.Model.Contracts.Locking;
-using VelnoLin.Business.PatientManagement.Contracts.Data.Patients;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools;
-using VelnoLin.Tools.Contracts;
 using Evvovik.Api.Planning.V5.Internal.Other;
 using Evvovik.Api.Planning.V5.MediaModelTypes;
 using Evvovik.Api.Planning.V5.Runtime.Media;
@@ -38,6 +39,18 @@ internal sealed class MediaFactory : IMediaFactory
     private readonly ILogger _logger;
     private readonly ILocker _locker;
     private readonly LockController _lockController;
+
+    public MediaFactory(VolumeHeaderDataCache volumeHeaderDataCache, IMediaManager mediaManager, IQueryService queryService,
+        IHideMediaWorkflow hideMediaWorkflow, ILoggerService loggerService, ILocker locker, LockController lockController)
+    {
+        _volumeHeaderDataCache = volumeHeaderDataCache;
+        _mediaManager = mediaManager;
+        _queryService = queryService;
+        _hideMediaWorkflow = hideMediaWorkflow;
+        _logger = loggerService.GetLogger(GetType());
+        _locker = locker;
+        _lockController = lockController;
+    }
 
     public VolumeMediaData LoadVolume(Guid destinationWorkspace, Guid volumeGuid)
     {
@@ -76,12 +89,8 @@ internal sealed class MediaFactory : IMediaFactory
         // then works on this transformed image.
         var rasterImage = rasterImageModel.MirrorAndRotate();
 
-        var processor = new MirroringMarkerProcessor(rasterImageModel, rasterImage);
-
-        rasterImage = processor.RasterImage;
-
         // Raster images take no lock, so the result is always read-only and has no unlock action.
-        return new RasterImageMediaData(rasterImage.PixelData, rasterImage.Header.PixelWidth, rasterImage.Header.PixelHeight, rasterImage.Header.PixelSize,
+        return new RasterImageMediaData(rasterImage.PixelData, rasterImage.Header.PixelWidth, rasterImage.Header.PixelHeight, new System.Windows.Size(rasterImage.Header.PixelWidth, rasterImage.Header.PixelHeight),
             rasterImage.Header.Format, rasterImage.Header.Stride, rasterImage.Header.PhysicalPixelSizeX, rasterImage.Header.PhysicalPixelSizeY, rasterImageModel.AcquisitionInfo, LockLevel.ReadLock, rasterImageGuid, null, this._logger);
     }
 

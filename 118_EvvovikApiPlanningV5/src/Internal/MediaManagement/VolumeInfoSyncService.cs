@@ -1,3 +1,4 @@
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using System;
 using System.Linq;
 using System.Windows.Media.Media3D;
@@ -22,6 +23,13 @@ namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
         private readonly IMediaManager _mediaManager;
         private readonly IUIDispatcherContext _uiDispatcherContext;
         private readonly ILocker _locker;
+
+        public VolumeInfoSyncService(IMediaManager mediaManager, IUIDispatcherContext uiDispatcherContext, ILocker locker)
+        {
+            _mediaManager = mediaManager;
+            _uiDispatcherContext = uiDispatcherContext;
+            _locker = locker;
+        }
 
         /// <summary>
         /// The caller must dispose the returned observer to stop receiving change callbacks.
@@ -107,9 +115,9 @@ namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
             var patientPose = ((IVolumeModel)volumeModel).VolumePoseRelativeToDevice.Value.Inverse();
             // Only the rotation of the device pose is reported; its translation is returned as
             // zero.
-            Pose3D devicePose = ((IVolumeModel)volumeModel).PatientPoseRelativeToDevice.Inverse();
+            Pose3D devicePose = ((IVolumeModel)volumeModel).PatientPoseRelativeToDevice.Value.Inverse();
             return new VolumeInfoSyncDataComplete(
-                ((IVolumeModel)volumeModel).PanoramaCurve.Spline.ControlPoints.Select(controlPoint => new Point3D(controlPoint.X, controlPoint.Y, controlPoint.Z)).ToList(),
+                ((IVolumeModel)volumeModel).PanoramaCurve.Spline.ControlPoints.Select(controlPoint => new System.Windows.Media.Media3D.Point3D(controlPoint.X, controlPoint.Y, controlPoint.Z)).ToList(),
                 ((IVolumeModel)volumeModel).PanoramaCurve.Thickness,
                 ((IVolumeModel)volumeModel).PanoramaCurve.Spline.RotationZ,
                 ((IVolumeModel)volumeModel).PanoramaCurve.Spline.TranslationXY,

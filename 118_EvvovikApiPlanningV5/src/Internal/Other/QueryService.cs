@@ -14,7 +14,6 @@ using Evvovik.Api.Planning.V5.Internal.Framework;
 using Evvovik.Api.Planning.V5.Internal.MediaManagement;
 using Evvovik.Api.Planning.V5.MediaModelTypes;
 using Evvovik.Api.Planning.V5.Runtime.Legacy;
-using Evvovik.Api.Planning.V5.Runtime.VolumeHeaderData;
 using Evvovik.Api.Planning.V5.Runtime.QueryService;
 using System;
 using System.Collections.Generic;
@@ -82,7 +81,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Other
                 patient.EntryDate,
                 patient.InsuranceNumber,
                 patient.CardId,
-                patient.BirthPlace,
+                patient.Birthplace,
                 patient.LatestMediaDate);
         }
 
@@ -134,7 +133,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Other
             return mediaSummaryContainers
                 .Where(mediaSummaryContainer => mediaSummaryContainer.IsVisibleByDeletionState(MediaFilter.ShowDeletedData))
                 .Where(mediaSummaryContainer => !mediaSummaryContainer.Info.MediaDescriptor.LogicalName.Contains("3rdParty"))
-                .Select(x => x.ToApiType())
+                .Select(x => x.ToMediaInfo())
                 .ToList();
         }
 
@@ -161,7 +160,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Other
             if (parentContainer == null)
                 return null;
 
-            return parentContainer.ToApiType();
+            return parentContainer.ToSummaryInfo();
         }
 
         public VolumeMediaInfo TryGetVolume(Guid volumeGuid)
@@ -181,7 +180,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Other
             if (container == null)
                 throw new Exception($"The media with guid {volumeGuid} is not a volume.");
 
-            return container.ToApiType();
+            return container.ToSummaryInfo();
         }
 
         public VolumeHeaderInfo TryLoadHeaderData(VolumeMediaInfo volumeMediaInfo)
@@ -226,7 +225,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Other
                 })
                 .Where(extensionContainer => extensionContainer.Info.MediaDescriptor.LogicalName == mediaConfig.Item1.LogicalName)
                 .Where(extensionContainer => extensionContainer.IsVisibleByDeletionState(MediaFilter.ShowDeletedData))
-                .Select(extensionContainer => extensionContainer.ToApiType())
+                .Select(extensionContainer => extensionContainer.ToSummaryInfo())
                 .ToList();
         }
 
