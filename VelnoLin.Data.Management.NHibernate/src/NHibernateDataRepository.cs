@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using NHibernate;
 using NHibernate.Criterion;
+using VelnoLin.Data.Management;
 using VelnoLin.Data.Dto.Base;
 using VelnoLin.Data.Management.NHibernate.Contracts;
 using VelnoLin.Tools.Extensions.Query;
@@ -36,7 +37,7 @@ namespace VelnoLin.Data.Management.NHibernate
 
         public IList<T> Search<T>(IQueryList queryList) where T : DtoBase
         {
-            return Run(session => session.CreateCriteria<T>().Add(ToCriterion(queryList)).List<T>());
+            return Run(session => session.CreateCriteria<T>().ApplyQueryList(queryList).List<T>());
         }
 
         public T Insert<T>(T dto) where T : DtoBase
@@ -115,66 +116,6 @@ namespace VelnoLin.Data.Management.NHibernate
                 var result = work(session);
                 transaction.Commit();
                 return result;
-            }
-        }
-
-        private static ICriterion ToCriterion(IQueryList queryList)
-        {
-            var list = queryList as QueryList;
-            Junction junction = list?.QueryType == QueryListType.OrList ? (Junction)Restrictions.Disjunction() : Restrictions.Conjunction();
-            foreach (var element in queryList.QueryElements)
-            {
-                junction.Add(ToCriterion(element));
-            }
-
-            if (list != null)
-            {
-                foreach (var subList in list.SubQueryLists)
-                {
-                    var criterion = ToCriterion(subList);
-                    junction.Add(subList.QueryType == QueryListType.Not ? Restrictions.Not(criterion) : criterion);
-                }
-            }
-
-            return junction;
-        }
-
-        private static ICriterion ToCriterion(QueryElement element)
-        {
-            var key = element.Key;
-            var value = element.Value;
-            switch (element.Operator)
-            {
-                case QueryOperator.Equal:
-                    return value == null ? Restrictions.IsNull(key) : Restrictions.Eq(key, value);
-                case QueryOperator.Unequal:
-                    return value == null ? Restrictions.IsNotNull(key) : Restrictions.Not(Restrictions.Eq(key, value));
-                case QueryOperator.LowerThan:
-                    return Restrictions.Lt(key, value);
-                case QueryOperator.GreaterThan:
-                    return Restrictions.Gt(key, value);
-                case QueryOperator.LessOrEqual:
-                    return Restrictions.Le(key, value);
-                case QueryOperator.GreaterOrEqualThan:
-                    return Restrictions.Ge(key, value);
-                case QueryOperator.Like:
-                    return Restrictions.Like(key, value);
-                case QueryOperator.Contains:
-                    return Restrictions.Like(key, Convert.ToString(value), MatchMode.Anywhere);
-                case QueryOperator.StartsWith:
-                    return Restrictions.Like(key, Convert.ToString(value), MatchMode.Start);
-                case QueryOperator.EndsWith:
-                    return Restrictions.Like(key, Convert.ToString(value), MatchMode.End);
-                case QueryOperator.InList:
-                    return Restrictions.In(key, ((IEnumerable)value).Cast<object>().ToArray());
-                case QueryOperator.NotIn:
-                    return Restrictions.Not(Restrictions.In(key, ((IEnumerable)value).Cast<object>().ToArray()));
-                case QueryOperator.IsNull:
-                    return Restrictions.IsNull(key);
-                case QueryOperator.IsNotNull:
-                    return Restrictions.IsNotNull(key);
-                default:
-                    throw new NotSupportedException($"The query operator {element.Operator} is not supported.");
             }
         }
     }
