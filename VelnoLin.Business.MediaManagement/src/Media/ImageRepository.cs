@@ -7,6 +7,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
+using VelnoLin.Tools.Extensions;
 
 namespace VelnoLin.Business.MediaManagement.Media
 {
@@ -101,13 +102,7 @@ namespace VelnoLin.Business.MediaManagement.Media
 
             try
             {
-                var image = new BitmapImage();
-                image.BeginInit();
-                image.CacheOption = BitmapCacheOption.OnLoad;
-                image.StreamSource = new MemoryStream(data);
-                image.EndInit();
-                image.Freeze();
-                return image;
+                return new MemoryStream(data).ToBitmapImage();
             }
             catch (NotSupportedException)
             {
