@@ -45,14 +45,14 @@ namespace VelnoLin.Tools.Extensions.Modularity
 
             var pattern = string.IsNullOrWhiteSpace(fileNameFilter) ? "*.dll" : fileNameFilter;
             var assemblies = new List<Assembly>();
+            // An assembly of the same identity that the process has loaded already is that one (Mono would load a second
+            // copy from another folder, whose types are not the loaded ones).
+            var loaded = AppDomain.CurrentDomain.GetAssemblies().GroupBy(assembly => assembly.FullName).ToDictionary(group => group.Key, group => group.First());
             foreach (var file in Directory.GetFiles(directory, pattern).OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
             {
                 try
                 {
-                    // An assembly of the same identity that the process has loaded already is that one (Mono would load
-                    // a second copy from another folder, whose types are not the loaded ones).
-                    var name = AssemblyName.GetAssemblyName(file).FullName;
-                    assemblies.Add(AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(loaded => loaded.FullName == name) ?? Assembly.LoadFrom(file));
+                    assemblies.Add(loaded.TryGetValue(AssemblyName.GetAssemblyName(file).FullName, out var assembly) ? assembly : Assembly.LoadFrom(file));
                 }
                 catch (BadImageFormatException)
                 {
