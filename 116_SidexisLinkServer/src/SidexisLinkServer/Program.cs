@@ -41,13 +41,14 @@ namespace SidexisLinkServer
     /// <summary>
     /// Called in the main thread context only
     /// </summary>
-    public void Run()
+    /// <param name="optionsManager">The options manager object to read the configuration from; null: COM creates it.</param>
+    public void Run(NetNGOptMan.IOptionsManager optionsManager = null)
     {
       Logger.Info("**************************************************");
       Logger.Info($"SidexisLink 'v{Assembly.GetExecutingAssembly().GetName().Version}' (Procid={Process.GetCurrentProcess().Id}) has been started on machine '{Environment.MachineName}'.");
 
 
-      _configuration = new ConfigurationManager(Logger);
+      _configuration = new ConfigurationManager(Logger, optionsManager);
       _configuration.LoadConfiguration();
 
       lock (_lock)

@@ -9,10 +9,14 @@ namespace SidexisLinkServer.Configuration
     public class ConfigurationManager
     {
         private readonly Logger _logger;
+        private readonly IOptionsManager _optionsManager;
 
-        public ConfigurationManager(Logger logger)
+        /// <param name="optionsManager">The options manager object the process was handed; null: created through COM
+        /// (ProgID SIDEXISNG.OptionsManager).</param>
+        public ConfigurationManager(Logger logger, IOptionsManager optionsManager = null)
         {
             _logger = logger;
+            _optionsManager = optionsManager;
         }
 
         public string RsaProviderPath { get; private set; }
@@ -123,6 +127,11 @@ namespace SidexisLinkServer.Configuration
 
         private IOptionsManager TryToGetOptMan()
         {
+            if (_optionsManager != null)
+            {
+                return _optionsManager;
+            }
+
             try
             {
                 var optionsManager = "SIDEXISNG.OptionsManager";
