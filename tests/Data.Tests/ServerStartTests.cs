@@ -111,7 +111,7 @@ namespace Data.Tests
             return port;
         }
 
-        private sealed class RunningServer : IDisposable
+        internal sealed class RunningServer : IDisposable
         {
             private Process _process;
             private System.Security.Cryptography.X509Certificates.X509Certificate2 _certificate;

@@ -27,7 +27,7 @@ namespace VelnoLin.Business.MediaManagement.Media
     /// metadata namespaces, summary gateway and container builder) are resolved when first used, so the
     /// services can be built at the start.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service, RestRole.PreviewImageGen)]
     public class MediaManagerBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)

@@ -101,7 +101,7 @@ namespace VelnoLin.Business.Model.ExternalMetaData.Namespace
     /// <summary>
     /// Registers the one namespace repository of the station, as the namespace locator and definer too.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.PreviewImageGen)]
     public class NamespaceRepositoryBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)

@@ -13,7 +13,7 @@ namespace VelnoLin.Business.OrderManagement.Registration
     /// Registers the application's order manager. The data services it stores through and the user
     /// manager are resolved when first used.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service, RestRole.PreviewImageGen)]
     public class OrderManagementBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)

@@ -14,7 +14,7 @@ namespace Evvovik.MediaStorage.Registration
     /// of a role and picks the one whose file type matches). The acquisition info gateways are registered
     /// too, since the DICOM loaders and savers take them.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.PreviewImageGen)]
     public class MediaStorageBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)
