@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -11,6 +12,7 @@ using VelnoLin.Common.Registration;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.MediaManagement.Client;
 using VelnoLin.Data.PatientManagement.Client;
+using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Tools.Extensions.Query.Contracts;
@@ -51,6 +53,25 @@ namespace Data.Tests
                 var patients = await new PatientCompactDataServiceClient(server.CreateClientConfiguration(), logger).GetPatientsAsync(0, 10, query, CancellationToken.None);
                 var patient = Assert.Single(patients);
                 Assert.Equal(saved.ResultValue.Guid, patient.Guid);
+                // The patient's read lock, through the lock service the server hosts for the worker's proxy.
+                var locks = new ChannelFactory<ILockService>(new BasicHttpBinding(), $"http://127.0.0.1:{server.ServiceHostPort}/VelnoLin/ReadWriteLockService");
+                try
+                {
+                    var lockService = locks.CreateChannel();
+                    var workerLock = new[] { new LockRequest(patient.Guid, LockLevel.Medium, LockType.Read) };
+                    var stationLock = new[] { new LockRequest(patient.Guid, LockLevel.Write, LockType.Write) };
+                    lockService.Register("PreviewImageGenerator");
+                    lockService.Register("Station");
+                    lockService.AcquireLocks("PreviewImageGenerator", workerLock);
+                    Assert.ThrowsAny<FaultException>(() => lockService.AcquireLocks("Station", stationLock));
+                    lockService.ReleaseLocks("PreviewImageGenerator", workerLock);
+                    lockService.AcquireLocks("Station", stationLock);
+                }
+                finally
+                {
+                    locks.Abort();
+                }
+
                 var media = new MediaQueryDataService(new MediaBaseDataServiceClient(server.CreateClientConfiguration(), logger))
                     .GetAllFromPatientByKey(patient.Key, default, default);
                 var listed = Assert.Single(media);
