@@ -91,6 +91,11 @@ namespace VelnoLin.Data.DeviceManagement.V3
             return queryList;
         }
 
+        /// <summary>
+        /// Hands the value on to the function, so a lookup can continue a call chain.
+        /// </summary>
+        public static TResult Into<T, TResult>(this T value, Func<T, TResult> function) => function(value);
+
         public static IList<T> Search<T>(this IDataRepository dataRepository, bool includeDeleted, bool includeInactive) where T : DtoBase
         {
             // A fresh AND list means the deleted and inactive conditions must both match; with

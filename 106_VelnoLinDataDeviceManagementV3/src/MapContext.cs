@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Tools;
+using VelnoLin.Tools.Extensions;
 
 namespace VelnoLin.Data.DeviceManagement.V3
 {

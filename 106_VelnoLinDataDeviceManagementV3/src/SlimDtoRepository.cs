@@ -111,7 +111,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             // nameof keeps only the member name, so this filters the relationship rows on their
             // HardwareSetId column. Relationship rows are never filtered for deleted or inactive;
             // that filter applies only to the components loaded below.
-            queryList.AddQueryEntry(nameof(hardwareSetDto.HardwareSetId), hardwareSetDto.Key);
+            queryList.AddQueryEntry(nameof(HardwareSetHardwareComponentRelationshipDto.HardwareSetId), hardwareSetDto.Key);
             var hardwareComponentIds = _dataRepository.Search<HardwareSetHardwareComponentRelationshipDto>(queryList).Select(relationShipDto => relationShipDto.HardwareComponentId).ToList();
 
             // A set with no link rows returns a new empty list without running the second query.
@@ -137,7 +137,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             // nameof keeps only the member name, so this filters the relationship rows on their
             // HardwareComponentId column, with no deleted or inactive filter on the links
             // themselves.
-            queryList.AddQueryEntry(nameof(hardwareComponentDto.HardwareComponentId), hardwareComponentDto.Key);
+            queryList.AddQueryEntry(nameof(HardwareSetHardwareComponentRelationshipDto.HardwareComponentId), hardwareComponentDto.Key);
             var hardwareSetIds = _dataRepository.Search<HardwareSetHardwareComponentRelationshipDto>(queryList).Select(relationShipDto => relationShipDto.HardwareSetId).ToList();
 
             // A component with no link rows returns a new empty list without running the second
@@ -158,7 +158,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         public IList<MediaBaseSlimDto> LoadMedia(QualityCheckSlimDto qualityCheckDto, bool includeDeleted)
         {
             var queryList = new AndQueryList();
-            queryList.AddQueryEntry(nameof(qualityCheckDto.QualityCheckId), qualityCheckDto.Key);
+            queryList.AddQueryEntry(nameof(MediaBaseQualityCheckRelationshipDto.QualityCheckId), qualityCheckDto.Key);
             // nameof yields "QualityCheckId", so this matches the relationship rows pointing at
             // this check.
             var mediaIds = _dataRepository.Search<MediaBaseQualityCheckRelationshipDto>(queryList).Select(relationShipDto => relationShipDto.MediaBaseId).ToList();
@@ -189,9 +189,9 @@ namespace VelnoLin.Data.DeviceManagement.V3
         public IList<QualityCheckSlimDto> LoadAllConstancyQualityChecks(bool includeDeleted)
         {
             var queryList = new AndQueryList().AddIncludeDeletedFilterCriteria(includeDeleted);
-            // A check with no AcceptanceQualityCheckId counts as a constancy check, so this
-            // returns every check that has no parent.
-            queryList.AddQueryEntry(nameof(QualityCheckSlimDto.AcceptanceQualityCheckId), null, QueryOperator.IsNull);
+            // A constancy check names its acceptance check in AcceptanceQualityCheckId, so this
+            // returns every check that has a parent.
+            queryList.AddQueryEntry(nameof(QualityCheckSlimDto.AcceptanceQualityCheckId), null, QueryOperator.IsNotNull);
 
             return _dataRepository.Search<QualityCheckSlimDto>(queryList);
         }
@@ -199,9 +199,9 @@ namespace VelnoLin.Data.DeviceManagement.V3
         public IList<QualityCheckSlimDto> LoadAllAcceptanceQualityChecks(bool includeDeleted)
         {
             var queryList = new AndQueryList().AddIncludeDeletedFilterCriteria(includeDeleted);
-            // A check with an AcceptanceQualityCheckId counts as an acceptance check; this is the
+            // A check without an AcceptanceQualityCheckId is an acceptance check; this is the
             // exact complement of LoadAllConstancyQualityChecks for the same includeDeleted.
-            queryList.AddQueryEntry(nameof(QualityCheckSlimDto.AcceptanceQualityCheckId), null, QueryOperator.IsNotNull);
+            queryList.AddQueryEntry(nameof(QualityCheckSlimDto.AcceptanceQualityCheckId), null, QueryOperator.IsNull);
 
             return _dataRepository.Search<QualityCheckSlimDto>(queryList);
         }
@@ -210,9 +210,9 @@ namespace VelnoLin.Data.DeviceManagement.V3
         {
             var queryList = new AndQueryList().AddIncludeDeletedFilterCriteria(includeDeleted);
             queryList.AddQueryEntry(nameof(QualityCheckSlimDto.HardwareSetId), hardwareSetDto.Key);
-            // Both criteria are ANDed, so only checks on this set that also have a parent are
+            // Both criteria are ANDed, so only checks on this set that have no parent are
             // returned.
-            queryList.AddQueryEntry(nameof(QualityCheckSlimDto.AcceptanceQualityCheckId), null, QueryOperator.IsNotNull);
+            queryList.AddQueryEntry(nameof(QualityCheckSlimDto.AcceptanceQualityCheckId), null, QueryOperator.IsNull);
 
             return _dataRepository.Search<QualityCheckSlimDto>(queryList);
         }

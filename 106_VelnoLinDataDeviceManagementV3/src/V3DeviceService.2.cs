@@ -51,7 +51,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
 		[HttpDelete]
 		public void DeleteQualityCheck([FromUri] Guid qualityCheck)
 		{
-			_lock.Write(() => { DeleteCascaded(_specializedRepository.LoadQualityCheckByGuid(qualityCheck)); });
+			_lock.Write(() => { DeleteCascaded(GetByGuid<QualityCheckSlimDto>(qualityCheck)); });
 		}
 
 		/// <inheritdoc/>
@@ -75,22 +75,14 @@ namespace VelnoLin.Data.DeviceManagement.V3
 			{
 				// The load, the field updates and the save all run under one write lock, so no
 				// reader sees a check that is only half updated.
-				var dto = _specializedRepository.LoadQualityCheckByGuid(qualityCheckGuid);
+				var dto = GetByGuid<QualityCheckSlimDto>(qualityCheckGuid);
 
-				dto.IntervalId = qualityCheckUpdateRequest.QualityCheck.IntervalId;
-				dto.Name = qualityCheckUpdateRequest.QualityCheck.Name;
+				dto.Comment = qualityCheckUpdateRequest.Comment;
+				dto.Description = qualityCheckUpdateRequest.Description;
 
-				// An empty or whitespace device name clears the device link. Otherwise the name
-				// doubles as the Guid of the DeviceNameDto, and a missing one is inserted on first
-				// use.
-				var deviceNameDto = String.IsNullOrWhiteSpace(qualityCheckUpdateRequest.QualityCheck.DeviceName)
-					? null : TryGetByGuid<DeviceNameDto>(qualityCheckUpdateRequest.QualityCheck.DeviceName)
-					?? _dataRepository.Insert(new DeviceNameDto { Guid = qualityCheckUpdateRequest.QualityCheck.DeviceName, Name = qualityCheckUpdateRequest.QualityCheck.DeviceName });
-
-				dto.DeviceNameId = deviceNameDto != null ? deviceNameDto.Id : ((int ?)null);
-				// A null standard in the request leaves StandardId as whatever TryGetId gives for
-				// a null dto. A standard with an unknown Guid is inserted with the request's name.
-				dto.StandardId = TryGetOrCreateQualityCheckStandardDto(qualityCheckUpdateRequest.QualityCheck.QualityCheckStandard).TryGetId();
+				// A null standard in the request unlinks the standard. A standard with an unknown
+				// Guid is inserted with the request's name.
+				dto.StandardId = TryGetOrCreateQualityCheckStandardDto(qualityCheckUpdateRequest.Standard)?.Key;
 
 				_dataRepository.Save(dto);
 			});
@@ -190,7 +182,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
 				// end and storage would read nothing.
 				await Request.Content.CopyToAsync(memoryStream);
 				memoryStream.Position = 0;				
-				_qualityCheckStorage.Save(memoryStream, filePath); // EACS.1(Identified access measures and protections for component and storage medium is enforced)[DALO01 V2.0] OWS backup files are not encrypted
+				await _qualityCheckStorage.Save(filePath, memoryStream); // EACS.1(Identified access measures and protections for component and storage medium is enforced)[DALO01 V2.0] OWS backup files are not encrypted
 			}
 		}
 
@@ -202,7 +194,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
 		{
 			return _lock.Read(() => 
 			{
-				return TryFind<QualityCheckSummaryDto>(true, BuildQualityCheckSummaryFilter(qualityCheckQuery))
+				return Search<QualityCheckSummaryDto>(BuildQualityCheckSummaryFilter(qualityCheckQuery), qualityCheckQuery.PageSize.GetValueOrDefault(), qualityCheckQuery.PageOffset.GetValueOrDefault())
 				.Select(dto => ((QualityCheckSummaryDto)dto).Map(true, false))
 				.ToArray();
 			});
@@ -226,13 +218,13 @@ namespace VelnoLin.Data.DeviceManagement.V3
 				if (qualityCheckType == QualityCheckType.Acceptance) {
 					filter.AddAndQueryEntry("IsAcceptance", true, QueryOperator.Equals);
 				}
-				else if (qualityCheckType == QualityCheckType.Maintenance) {
+				else if (qualityCheckType == QualityCheckType.Constancy) {
 					filter.AddAndQueryEntry("IsAcceptance", false, QueryOperator.Equals);
 				}
 			}
-			// Whether deleted rows are included is decided by AddIncludeDeletedFilter from the
+			// Whether deleted rows are included is decided by AddIncludeDeletedFilterCriteria from the
 			// query flag.
-			AddIncludeDeletedFilter(filter, ((QualityCheckQuery)qualityCheckQuery).IncludeDeleted);
+			filter.AddIncludeDeletedFilterCriteria(((QualityCheckQuery)qualityCheckQuery).IncludeDeleted);
 			
 			var sortDescription = ((QualityCheckQuery)qualityCheckQuery).SortDescription;
 			// Without a SortDescription no ordering entry is added, and the order stays as the
@@ -260,7 +252,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
 				var deviceSlimDto = DoTryGetDeviceByUid(deviceUid);
 				if (deviceSlimDto != null)
 				{
-					return deviceSlimDto.Map(_specializedRepository);
+					return deviceSlimDto.Map(MapContext.Start(_specializedRepository), false, false);
 				}
 			}
 
@@ -278,7 +270,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
 		public DeviceInfo TryGetDeviceByGuid(Guid deviceGuid)
 		{
 			var deviceSlimDto = DoTryGetDeviceByGuid(deviceGuid);
-			return deviceSlimDto == null ? null : deviceSlimDto.Map(_specializedRepository);
+			return deviceSlimDto == null ? null : deviceSlimDto.Map(MapContext.Start(_specializedRepository), false, false);
 		}
 
 		private DeviceSlimDto DoTryGetDeviceByGuid(Guid deviceGuid)

@@ -31,7 +31,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             filter.AddIncludeDeletedAndInactiveFilterCriteria(includeDeleted, includeInactive);
 
             // Runs under the shared read lock so it never sees a write that is only half applied.
-            return _lock.Read(() => _specializedRepository.GetDevices(filter));
+            return _lock.Read(() => _dataRepository.Search<DeviceSlimDto>(filter).Select(deviceDto => deviceDto.Map(MapContext.Start(_specializedRepository), includeDeleted, includeInactive)).ToArray());
         }
 
         [Route("device")]
@@ -49,7 +49,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
 
             // The add runs under the write lock, serialised with the UID checks in the other write
             // operations.
-            return _lock.Write(() => _specializedRepository.AddDevice(device));
+            return _lock.Write(() => _dataRepository.Insert(device.Map()).Map(MapContext.Start(_specializedRepository), false, false));
         }
 
         [ActionName("ChangeDeviceUid")]
@@ -105,9 +105,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
                 oldDeviceDto.DeviceUid = updateDeviceInfo.DeviceUid;
                 oldDeviceDto.DeviceType = updateDeviceInfo.DeviceType;
                 oldDeviceDto.Name = updateDeviceInfo.Name;
-                oldDeviceDto.Room = updateDeviceInfo.Room;
                 oldDeviceDto.Location = updateDeviceInfo.Location;
-                oldDeviceDto.DebugInfo = updateDeviceInfo.DebugInfo;
 
                 _dataRepository.Save(oldDeviceDto);
             });
@@ -141,7 +139,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
 
         /// <summary>
         /// Marks the device as deleted and saves it first, then cascades to its hardware sets. Sets
-        /// are loaded with loadDeleted set to true, so sets that are already deleted are visited
+        /// are loaded with includeDeleted set to true, so sets that are already deleted are visited
         /// again. Components are not loaded here.
         /// </summary>
         private void DeleteCascaded(DeviceSlimDto deviceDto)
@@ -149,7 +147,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             deviceDto.IsDeleted = true;
 
             _dataRepository.Save(deviceDto);
-            var hardwareSets = _specializedRepository.LoadHardwareSets(deviceDto, loadComponents: false, loadDeleted: true);
+            var hardwareSets = _specializedRepository.LoadHardwareSets(deviceDto, includeDeleted: true, includeInactive: true);
             // Each set goes to the hardware-set overload of DeleteCascaded.
             foreach (var hardwareSet in hardwareSets)
                 DeleteCascaded(hardwareSet);
@@ -157,7 +155,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
 
         /// <summary>
         /// The two UID checks use IsNullOrEmpty, while type, name and location use
-        /// IsNullOrWhiteSpace. Room and DebugInfo are not validated and may be null.
+        /// IsNullOrWhiteSpace.
         /// </summary>
         private void AssertDeviceUpdateParameters(string deviceUid, UpdateDeviceInfo updateDeviceInfo)
         {
@@ -246,7 +244,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
 
             // A component found by GUID is rejected unless it belongs to the given hardware set.
             // This stops a request from toggling components of another set.
-            if (DoesHardwareSetBelongToHardwareComponent(hardwareSetId, component) == false)
+            if (DoesHardwareSetBelongToHardwareComponent(hardwareSetId, component.Key) == false)
                 throw this.HttpException(HttpStatusCode.ExpectationFailed, $"The hardware component with Guid {hardwareComponentGuid} does not belong to the specified hardware set.");
 
             component.IsActive = isActive;

@@ -21,8 +21,8 @@ namespace VelnoLin.Data.DeviceManagement.V3
         private bool DoesHardwareSetBelongToHardwareComponent(int hardwareSetId, int hardwareComponentId)
         {
             var query = new AndQueryList();
-            query.Add("HardwareSetId", hardwareSetId);
-            query.Add("HardwareComponentId", hardwareComponentId);
+            query.AddQueryEntry("HardwareSetId", hardwareSetId);
+            query.AddQueryEntry("HardwareComponentId", hardwareComponentId);
             // True when at least one relationship row links exactly this set and this component.
             // Both conditions must match because they are combined with AND.
             return _dataRepository.Search<HardwareSetHardwareComponentRelationshipDto>(query).Any();
@@ -50,13 +50,8 @@ namespace VelnoLin.Data.DeviceManagement.V3
         public HardwareComponentInfo[] GetHardwareComponents(bool includeDeleted = false, bool includeInactive = false)
         {
             // Inactive items are dropped unless includeInactive is set. Whether deleted rows
-            // appear depends only on includeDeleted. Results are ordered by HardwareComponentId so
-            // the output is stable between calls.
-            return _lock.Read(() => TryFind<HardwareComponentSlimDto>(includeDeleted)
-                                .Where(q => includeInactive || q.Active)
-                                .OrderBy(q => q.HardwareComponentId)
-                                .Select(ToInfoType() as Func<HardwareComponentSlimDto, HardwareComponentInfo>)
-                                .ToArray());
+            // appear depends only on includeDeleted.
+            return _lock.Read(() => ListHardwareComponents(includeDeleted, includeInactive));
         }
 
         /// <summary>
@@ -76,9 +71,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             }
             // Deleted components are excluded, but inactive ones are kept. Several components may
             // share a serial, so every match is returned.
-            return _lock.Read(() => TryFind<HardwareComponentSlimDto>(false,
-                    new QueryToken(nameof(HardwareComponentDto.SerialNumber), serialNumber))
-                .Select(ToInfoType() as Func<HardwareComponentSlimDto, HardwareComponentInfo>).ToArray());
+            return _lock.Read(() => FindHardwareComponentsBySerialNumber(serialNumber));
         }
 
         /// <summary>
@@ -96,11 +89,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             {
                 return null;
             }
-            // Matches are not ordered here, so if more than one component has the name,
-            // FirstOrDefault picks whichever comes first from TryFind.
-            return _lock.Read(() => TryFind<HardwareComponentSlimDto>(false,
-                    new QueryToken(nameof(HardwareComponentDto.Name), name))
-                .Select(ToInfoType()).FirstOrDefault());
+            return _lock.Read(() => FindHardwareComponentByName(name));
         }
 
         /// <summary>
@@ -136,11 +125,11 @@ namespace VelnoLin.Data.DeviceManagement.V3
             // returned.
             if (string.IsNullOrWhiteSpace(name))
             {
-                throw HttpResponse(HttpStatusCode.BadRequest, "Name must not be empty.");
+                throw this.HttpException(HttpStatusCode.BadRequest, "Name must not be empty.");
             }
             if (string.IsNullOrWhiteSpace(serialNumber))
             {
-                throw HttpResponse(HttpStatusCode.BadRequest, "SerialNumber must not be empty.");
+                throw this.HttpException(HttpStatusCode.BadRequest, "SerialNumber must not be empty.");
             }
             // Name uniqueness is checked through the public lookup, so only components that are
             // not deleted are compared. Inactive ones still count. A name held only by a deleted
@@ -149,7 +138,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             {
                 // A duplicate name is reported as ExpectationFailed, not BadRequest, so callers
                 // can tell it apart from an empty field.
-                throw HttpResponse(HttpStatusCode.ExpectationFailed,
+                throw this.HttpException(HttpStatusCode.ExpectationFailed,
                     $"A hardware component with name '{name}' is already present.");
             }
         }
@@ -174,7 +163,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         [ActionName("DeleteHardwareComponent")]
         public void UndeleteHardwareComponent(
             [FromBody] Guid hardwareComponent)
-            => _lock.Write(() => _dataRepository.Save(FindByGuid<HardwareComponentDto>(hardwareComponent).MarkAsUndeleted()));
+            => _lock.Write(() => UndeleteExistingHardwareComponent(hardwareComponent));
 
         /// <summary>
         ///     Get all Hardware Set defintions.
@@ -184,11 +173,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         [Route("hardwareSet")]
         [ActionName("GetHardwareSets")]
         public HardwareSetInfo[] GetHardwareSets(bool includeDeleted = false, bool includeInactive = false)
-            => _lock.Read(() => TryFind<HardwareSetSlimDto>(includeDeleted)
-                .Where(q => includeInactive || q.Active)
-                .OrderBy(q => q.HardwareSetId)
-                .Select(ToInfoType() as Func<HardwareSetSlimDto, HardwareSetInfo>)
-                .ToArray());
+            => _lock.Read(() => GetAllHardwareSets(includeDeleted, includeInactive));
 
         /// <summary>
         ///     Try to get hardware set by name.
@@ -204,9 +189,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             // A blank name skips the query and the lock and falls through to return null.
             if (!string.IsNullOrWhiteSpace(name))
             {
-                return _lock.Read(() => TryFind<HardwareSetSlimDto>(false,
-                        new QueryToken(nameof(HardwareSetDto.Name), name))
-                    .Select(ToInfoType()).FirstOrDefault());
+                return _lock.Read(() => FindHardwareSetByName(name));
             }
             return null;
         }
@@ -259,7 +242,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         {
             // The set is looked up by guid and saved again with its deleted mark cleared, under
             // the write lock.
-            _lock.Write(() => _dataRepository.Save(FindByGuid<HardwareSetDto>(hardwareSet).MarkAsUndeleted()));
+            _lock.Write(() => UndeleteExistingHardwareSet(hardwareSet));
         }
 
         /// <summary>

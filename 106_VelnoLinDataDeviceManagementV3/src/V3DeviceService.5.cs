@@ -73,7 +73,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
                 includeDeleted: true, includeInactive: true);
         }
 
-        public async Task AssociateHardwareComponentWithHardwareSet(Guid hardwareSet, Guid hardwareComponent)
+        private void AssociateHardwareComponentWithHardwareSet(Guid hardwareSet, Guid hardwareComponent)
         {
             // The lookups, checks and insert all run under one write lock, so no other write can
             // change the set or component between validation and AssociateWith.
@@ -98,7 +98,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             });
         }
 
-        public async Task RemoveAssociationBetweenHardwareComponentAndHardwareSet(Guid hardwareSet, Guid hardwareComponent)
+        private void RemoveAssociationBetweenHardwareComponentAndHardwareSet(Guid hardwareSet, Guid hardwareComponent)
         {
             _lock.Write(() =>
             {

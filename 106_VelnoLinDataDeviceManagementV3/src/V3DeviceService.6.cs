@@ -39,7 +39,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             // An unknown hardware set guid fails here before any checks are loaded.
             return GetByGuid<HardwareSetSlimDto>(hardwareSet)
                 .Into(hardwareSetDto => _specializedRepository.LoadAcceptanceQualityChecks(hardwareSetDto, includeDeleted))
-                .Select(qualityCheckDto => qualityCheckDto.Map(MapContext.Start(_specializedRepository), includeDeleted, includeInactive).Cast<AcceptanceQualityCheckInfo>());
+                .Select(qualityCheckDto => (AcceptanceQualityCheckInfo)qualityCheckDto.Map(MapContext.Start(_specializedRepository), includeDeleted, includeInactive));
         }
 
         public QualityCheckInfo GetQualityCheckByGuid(Guid qualityCheck, bool includeDeleted, bool includeInactive)

@@ -80,7 +80,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         }
 
         /// <inheritdoc />
-        public HardwareComponentInfo InsertHardwareComponent(NewHardwareComponentInfo hardwareComponent)
+        private HardwareComponentInfo AddNewHardwareComponent(NewHardwareComponentInfo hardwareComponent)
         {
             AssertHwComponentBaseValues(hardwareComponent.Name, hardwareComponent.SerialNumber);
             // ComponentType is checked only on insert, because updates change only Name and

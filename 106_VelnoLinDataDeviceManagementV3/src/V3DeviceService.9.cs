@@ -1,15 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using VelnoLin.Api.DeviceService.V3.Types;
-using VelnoLin.Data.Administration;
-using VelnoLin.Data.DeviceManagement.V3.SystemHealthUtils;
-using VelnoLin.Data.DeviceManagement.V3.SystemHealthUtils.Models;
-using VelnoLin.Data.DeviceManagement.V3.SystemHealthUtils.Models.Extensions;
-using VelnoLin.Data.DeviceManagement.V3.SystemHealthUtils.SystemHealthValueConverters.Abstractions;
-using VelnoLin.Data.DeviceManagement.V3.Utils;
 using VelnoLin.Data.Dto;
-using VelnoLin.Data.Dto.Extensions;
-using VelnoLin.Data.Enums;
 using VelnoLin.Data.Management.Contracts;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Tools.Extensions.Query.Contracts;
@@ -18,7 +10,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Web.Http;
-using IAuthorizationProvider = VelnoLin.Data.Administration.IAuthorizationProvider;
 
 namespace VelnoLin.Data.DeviceManagement.V3
 {
@@ -30,13 +21,13 @@ namespace VelnoLin.Data.DeviceManagement.V3
         #region Hardware Components
 
         /// <inheritdoc/>
-        public void DeleteHardwareComponent(Guid hardwareComponent)
+        private void DoLogicalDeleteComponent(Guid hardwareComponent)
         {
             Delete<HardwareComponentSlimDto>(hardwareComponent);
         }
 
         /// <inheritdoc/>
-        public void UndeleteHardwareComponent(Guid hardwareComponent)
+        private void UndeleteExistingHardwareComponent(Guid hardwareComponent)
         {
             Undelete<HardwareComponentDto>(hardwareComponent);
         }
@@ -60,7 +51,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         }
 
         /// <inheritdoc/>
-        public HardwareSetInfo TryGetHardwareSetByName(string name)
+        private HardwareSetInfo FindHardwareSetByName(string name)
         {
             // The name lookup passes true for both include flags, so deleted or inactive content
             // is returned. SingleOrDefault throws when more than one set has this name.
@@ -70,7 +61,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         }
 
         /// <inheritdoc/>
-        public HardwareSetInfo CreateHardwareSet(NewHardwareSetInfo hardwareSet)
+        private HardwareSetInfo AddNewHardwareSet(NewHardwareSetInfo hardwareSet)
         {
             // A blank UId is rejected before the duplicate check, so an empty UId is never looked
             // up.
@@ -98,7 +89,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
 
 
         /// <inheritdoc/>
-        public void UpdateHardwareSet(Guid hardwareSetGuid, UpdateHardwareSetInfo hardwareSetInfo)
+        private void UpdateExistingHardwareSet(Guid hardwareSetGuid, UpdateHardwareSetInfo hardwareSetInfo)
         {
             // Name and UId are checked before any lookup, so a blank value is rejected with
             // BadRequest without touching the repository.
@@ -128,7 +119,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         }
 
         /// <inheritdoc/>
-        public void DeleteHardwareSet(Guid hardwareSet)
+        private void LogicalDeleteHardwareSet(Guid hardwareSet)
         {
             // executing this in a transaction context to ensure the children get deleted within the same transaction
             _dataRepository.InvokeInTransactionContext(() =>
@@ -141,7 +132,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         }
 
         /// <inheritdoc/>
-        public void UndeleteHardwareSet(Guid hardwareSet)
+        private void UndeleteExistingHardwareSet(Guid hardwareSet)
         {
             var sinDto = GetByGuid<HardwareSetSlimDto>(hardwareSet);
 
@@ -153,11 +144,6 @@ namespace VelnoLin.Data.DeviceManagement.V3
             Undelete(sinDto);
         }
 
-        /// <inheritdoc/>
-        public HardwareSetInfo TryGetHardwareSetByUid(string hardwareSetUid)
-        {
-            return DoTryGetHardwareSetByUid(hardwareSetUid);
-        }
         #endregion
     }
 }

@@ -35,7 +35,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         /// One lock shared by every instance of this class, so requests on different controller
         /// instances still serialize writes against each other and against reads.
         /// </summary>
-        private static readonly ReaderWriterLockSlim _lock = new ReaderWriterLockSlim();
+        private static readonly ReaderWriterLockSlim _lock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
         private readonly ILogger _logger;
         private readonly QualityCheckStorage _qualityCheckStorage;
         private readonly SlimDtoRepository _specializedRepository;
@@ -166,22 +166,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         [Route("hardwareSet/{hardwareSet}/associate")]
         public void AssociateHardwareSetToComponent(Guid hardwareSet, [FromBody] Guid hardwareComponent)
         {
-            _lock.Write(() =>
-            {
-                // The component is not linked directly: a set-member record is saved first so it
-                // receives its own Guid, and the relation points at that member's Guid rather than
-                // at the component Guid.
-                var element = new HardwareSetMemberSlimDto { ElementType = nameof(HardwareComponent), ElementGuid = hardwareComponent };
-                _specializedRepository.Save(element);
-                var relationDto = new HardwareSetComponentRelationDto
-                {
-                    HardwareSetGuid = hardwareSet,
-                    ElementGuid = element.Guid,
-                };
-                // Both saves run inside one write lock, so no reader sees the member without its
-                // relation; a failure in this second save still leaves the member saved.
-                _dataRepository.Save(relationDto);
-            });
+            AssociateHardwareComponentWithHardwareSet(hardwareSet, hardwareComponent);
         }
         /// <inheritdoc />
         [HttpPost]
@@ -189,20 +174,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         [ActionName("RemoveHardwareSetToComponentAssociation")]
         public void RemoveHardwareSetToComponentAssociation(Guid hardwareSet, [FromBody] Guid hardwareComponent)
         {
-            _lock.Write(() =>
-            {
-                // Both conditions must match (AND), so only the relation between this set and this
-                // element is found.
-                var queryList = new AndQueryList
-                {
-                    { nameof(HardwareSetComponentRelationDto.HardwareSetGuid), hardwareSet },
-                    { nameof(HardwareSetComponentRelationDto.ElementGuid), hardwareComponent }
-                };
-                // First throws when no relation matches, so disassociating a pair that was never
-                // linked fails instead of being ignored.
-                var relationDto = _dataRepository.Search<HardwareSetComponentRelationDto>(queryList).First();
-                _dataRepository.Delete(relationDto);
-            });
+            RemoveAssociationBetweenHardwareComponentAndHardwareSet(hardwareSet, hardwareComponent);
         }
         #region QualityChecks
 
@@ -214,7 +186,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             => AssociateRootMediaToQualityCheck(qualityCheckGuid, rootMedia);
         /// <inheritdoc />
         public QualityCheckInfo[] GetQualityChecks(bool includeDeleted = false, bool includeInactive = false)
-            => _lock.Read(() => _specializedRepository.LoadQualityChecks(includeDeleted, includeInactive).Select(qc => qc.ToQualityCheckInfo(_specializedRepository)).ToArray());
+            => _lock.Read(() => GetAllQualityChecks(includeDeleted, includeInactive));
         /// <returns><see cref="JsonResult"/> containing <see cref="QualityCheckInfo"/>[] </returns>
         /// <inheritdoc cref="GetQualityChecks"/>
         [ActionName("GetQualityChecks")]
@@ -225,7 +197,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         /// <inheritdoc />
         public QualityCheckInfo TryGetQualityCheckByGuid(Guid guid)
             => TryFind<QualityCheckSlimDto>(useOrQuery: false, new QueryToken("Guid", guid)).SingleOrDefault() is { } qualityCheckSlimDto
-            ? qualityCheckSlimDto.ToQualityCheckInfo(_specializedRepository)
+            ? qualityCheckSlimDto.Map(MapContext.Start(_specializedRepository), false, false)
             : null;
         /// <inheritdoc cref="TryGetQualityCheckByGuid"/>
         /// <returns><see cref="JsonResult"/> containing <see cref="QualityCheckInfo"/></returns>
@@ -243,7 +215,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         {
             // Still served for older clients; each call logs a warning.
             _logger.Warn("This method is deprecated in DeviceApi V3.");
-            return _lock.Read(() => _qualityCheckStorage.GetAcceptanceQualityChecks(includeDeleted, includeInactive));
+            return _lock.Read(() => GetAllAcceptanceQualityChecks(includeDeleted, includeInactive));
         }
         /// <inheritdoc />
         [HttpGet]
@@ -263,7 +235,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
         public ConstancyQualityCheckInfo[] GetConstancyQualityChecks(bool includeDeleted = false, bool includeInactive = false)
         {
             _logger.Warn("This method is deprecated in DeviceApi V3.");
-            return _lock.Read(() => _qualityCheckStorage.GetConstancyQualityChecks(includeDeleted, includeInactive));
+            return _lock.Read(() => GetAllConstancyQualityChecks(includeDeleted, includeInactive));
         }
         /// <inheritdoc />
         [ActionName("TryGetConstancyQualityCheckByGuid")]
@@ -289,8 +261,8 @@ namespace VelnoLin.Data.DeviceManagement.V3
             // of each set are loaded with the per-set overload. Unlike the other getters, this one
             // runs without the read lock.
             return _specializedRepository.LoadHardwareSets(device, includeDeleted, includeInactive)
-                .SelectMany(hws => _specializedRepository.LoadQualityChecks(hws))
-                .Select(qc => qc.ToAcceptanceQualityCheckInfo(_specializedRepository)).ToArray();
+                .SelectMany(hws => _specializedRepository.LoadQualityChecks(hws, includeDeleted))
+                .Select(qc => (AcceptanceQualityCheckInfo)qc.Map(MapContext.Start(_specializedRepository), includeDeleted, includeInactive)).ToArray();
         }
         /// <inheritdoc />
         [HttpGet]
@@ -304,7 +276,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             // The Cast throws InvalidCastException if any returned entry does not convert to
             // AcceptanceQualityCheckInfo. This path also runs without the read lock.
             return _specializedRepository.LoadAcceptanceQualityChecks(hardwareSet, includeDeleted)
-                .Select(q => q.ToQualityCheckInfo(_specializedRepository)).Cast<AcceptanceQualityCheckInfo>().ToArray();
+                .Select(q => q.Map(MapContext.Start(_specializedRepository), includeDeleted, includeInactive)).Cast<AcceptanceQualityCheckInfo>().ToArray();
         }
         /// <summary>
         /// A constancy <see cref="QualityCheckInfo"/> object (from subclasses <see cref="ConstancyQualityCheckInfo"/>)

@@ -31,8 +31,8 @@ namespace VelnoLin.Data.Management
 
         public IList<T> Search<T>(IQueryList queryList, int pageSize, int pageIndex) where T : DtoBase
         {
-            if (pageSize <= 0)
-                throw new ArgumentOutOfRangeException(nameof(pageSize), "A page holds at least one record.");
+            if (pageSize < 0)
+                throw new ArgumentOutOfRangeException(nameof(pageSize), "A page size is 0 (no limit) or more.");
             if (pageIndex < 0)
                 throw new ArgumentOutOfRangeException(nameof(pageIndex), "The page index counts from 0.");
 
@@ -40,7 +40,7 @@ namespace VelnoLin.Data.Management
                 .ApplyQueryList(queryList)
                 .AddOrder(Order.Asc(nameof(DtoBase.Key)))
                 .SetFirstResult(pageIndex * pageSize)
-                .SetMaxResults(pageSize)
+                .SetMaxResults(pageSize > 0 ? pageSize : NHibernate.Engine.RowSelection.NoValue)
                 .List<T>());
         }
 
