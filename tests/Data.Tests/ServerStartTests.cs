@@ -32,7 +32,7 @@ namespace Data.Tests
     /// clients call it: the version check in plain HTTP, the user, environment and chunk clients over TLS on the data
     /// services' port, and the raw data eraser's WCF host that the server-role module registered.
     /// </summary>
-    public class ServerStartTests
+    public partial class ServerStartTests
     {
         private static readonly string ServerFolder = Path.GetFullPath(Path.Combine(
             AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "SidexisRestService", "bin", "Debug"));

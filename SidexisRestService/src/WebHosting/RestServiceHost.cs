@@ -11,6 +11,8 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.Extensions.DependencyInjection;
 using VelnoLin.Data.ChunkManagement.WebApi;
+using VelnoLin.Data.DeviceManagement.V3;
+using VelnoLin.Data.DeviceManagement.V3.Authentication;
 using VelnoLin.Data.Environment.WebApi;
 using VelnoLin.Data.FindingManagement.WebApi;
 using VelnoLin.Data.OrderManagement.WebApi;
@@ -82,7 +84,11 @@ namespace SidexisRestService.WebHosting
                         .AddApplicationPart(typeof(OrderDataServiceController).Assembly)
                         .AddApplicationPart(typeof(FindingDataServiceController).Assembly)
                         .AddApplicationPart(typeof(ProvisioningServiceController).Assembly)
+                        .AddApplicationPart(typeof(V3DeviceService).Assembly)
+                        .AddWebApiConventions()
                         .AddExceptionHandlerWithProblemDetails();
+                    // The device service (V3) at "v{version:apiVersion}/...", for callers of its link scheme.
+                    services.AddApiVersioning().AddAuthenticationCore(options => options.AddScheme<GaldedorLinkAuthenticationHandler>(GaldedorLinkAuthenticationHandler.SchemeName, null));
                 })
                 .Configure(app =>
                 {
