@@ -63,6 +63,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             return new QualityCheckSlimDto()
             {
                 Guid = Guid.NewGuid(),
+                IsActive = true,
                 CreationDate = DateTime.Now,
                 Description = newConstancyQualityCheckInfo.Description,
                 Interval = newConstancyQualityCheckInfo.Interval,
@@ -81,6 +82,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
             return new QualityCheckSlimDto()
             {
                 Guid = Guid.NewGuid(),
+                IsActive = true,
                 CreationDate = DateTime.Now,
                 Description = newAcceptanceQualityCheckInfo.Description,
                 HardwareSetId = hardwareSetId,

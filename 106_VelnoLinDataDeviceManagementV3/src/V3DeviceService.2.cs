@@ -37,7 +37,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
 				qualityCheckStandardDto = TryGetByGuid<QualityCheckStandardDto>(qualityCheckStandard.Guid);
 				if (qualityCheckStandardDto == null)
 				{
-					qualityCheckStandardDto = _dataRepository.Insert(new QualityCheckStandardDto { Guid = qualityCheckStandard.Guid, Name = qualityCheckStandard.Name });
+					qualityCheckStandardDto = _dataRepository.Insert(new QualityCheckStandardDto { Guid = qualityCheckStandard.Guid, Name = qualityCheckStandard.Name, IsActive = true });
 				}
 			}
 
@@ -194,9 +194,12 @@ namespace VelnoLin.Data.DeviceManagement.V3
 		{
 			return _lock.Read(() => 
 			{
-				return Search<QualityCheckSummaryDto>(BuildQualityCheckSummaryFilter(qualityCheckQuery), qualityCheckQuery.PageSize.GetValueOrDefault(), qualityCheckQuery.PageOffset.GetValueOrDefault())
+				// The summaries' media are read while the repository's session is still open.
+				QualityCheckSummary[] summaries = null;
+				_dataRepository.InvokeInTransactionContext(() => summaries = Search<QualityCheckSummaryDto>(BuildQualityCheckSummaryFilter(qualityCheckQuery), qualityCheckQuery.PageSize.GetValueOrDefault(), qualityCheckQuery.PageOffset.GetValueOrDefault())
 				.Select(dto => ((QualityCheckSummaryDto)dto).Map(true, false))
-				.ToArray();
+				.ToArray());
+				return summaries;
 			});
 		}
 

@@ -37,6 +37,7 @@ namespace VelnoLin.Data.Management
                 .Mappings(m => m.FluentMappings.AddFromAssemblyOf<Mapping.SQLite.DeviceMapping>())
                 .ExposeConfiguration(c =>
                 {
+                    c.AddAuxiliaryDatabaseObject(new NHibernate.Mapping.SimpleAuxiliaryDatabaseObject(QualityCheckSummaryView.Create, QualityCheckSummaryView.Drop));
                     if (isNew)
                         new SchemaExport(c).Create(false, true);
                 })

@@ -13,7 +13,7 @@ namespace Data.Tests
 {
     /// <summary>
     /// The device service (V3, part 106) in the server's start: a device added through the service's "v3/device" is
-    /// found again by its Guid and in the device list, from the server's storage.
+    /// found again by its Guid and in the device list, from the server's storage; quality checks keep their kind.
     /// </summary>
     public partial class ServerStartTests
     {
@@ -41,6 +41,37 @@ namespace Data.Tests
 
                 var listed = JsonConvert.DeserializeObject<DeviceInfo[]>(await client.GetStringAsync("v3/device?deviceTypeFilter=IntraoralSensor"));
                 Assert.Equal(added.Guid, Assert.Single(listed, device => device.DeviceUid == uid).Guid);
+            }
+        }
+
+        [Fact]
+        public async Task ServerStart_DeviceService_ListsAnAcceptanceCheckWithItsConstancyCheck()
+        {
+            using (var server = await RunningServer.StartAsync())
+            {
+                Directory.CreateDirectory(Path.Combine(server.Folder, "SecureMediaShare"));
+                var client = server.CreateClientConfiguration().HttpClient;
+                async Task<T> Post<T>(string url, object body)
+                {
+                    var response = await client.PostAsync(url, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
+                    Assert.True(response.StatusCode == HttpStatusCode.OK, await response.Content.ReadAsStringAsync());
+                    return JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
+                }
+
+                var uid = Guid.NewGuid().ToString("N");
+                var device = await Post<DeviceInfo>("v3/device", new NewDeviceInfo(uid, "Xray", "X", "Room 1"));
+                var set = await Post<HardwareSetInfo>("v3/hardwareSet", new NewHardwareSetInfo("HS-" + uid, "Set", device.Guid, 1));
+                var component = await Post<HardwareComponentInfo>("v3/hardwareComponent", new NewHardwareComponentInfo("Tube-" + uid, "SN-" + uid, "Tube"));
+                await Post<object>($"v3/hardwareSet/{set.Guid}/associate", component.Guid);
+                var acceptance = await Post<AcceptanceQualityCheckInfo>("v3/qualityCheck/acceptance", new NewAcceptanceQualityCheckInfo("Acceptance", set.Guid, null, null));
+                var constancy = await Post<ConstancyQualityCheckInfo>("v3/qualityCheck/constancy", new NewConstancyQualityCheckInfo("Constancy", acceptance.Guid, 30, null, null));
+                Assert.Equal(acceptance.Guid, constancy.Parent.Guid);
+
+                // An acceptance check is one without a parent check; the constancy check is listed as its child.
+                var listed = Assert.Single(JsonConvert.DeserializeObject<AcceptanceQualityCheckInfo[]>(await client.GetStringAsync("v3/qualityCheck/acceptance")));
+                Assert.Equal(acceptance.Guid, listed.Guid);
+                Assert.Equal(constancy.Guid, Assert.Single(listed.Children).Guid);
+                Assert.Equal(constancy.Guid, Assert.Single(JsonConvert.DeserializeObject<ConstancyQualityCheckInfo[]>(await client.GetStringAsync("v3/qualityCheck/constancy"))).Guid);
             }
         }
     }
