@@ -134,7 +134,8 @@ namespace VelnoLin.Data.DeviceManagement.V3
         [ActionName("UndeleteDevice")]
         public void UndeleteDevice([FromBody] Guid deviceGuid)
         {
-            _lock.Write(() => LoadAndModifyActiveState(deviceGuid, isActive: true));
+            // The device is set active again and saved undeleted (a device that is not deleted fails).
+            _lock.Write(() => Undelete(LoadAndModifyActiveState(deviceGuid, isActive: true)));
         }
 
         /// <summary>
