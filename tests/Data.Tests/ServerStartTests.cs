@@ -111,7 +111,7 @@ namespace Data.Tests
             return port;
         }
 
-        private sealed class RunningServer : IDisposable
+        internal sealed class RunningServer : IDisposable
         {
             private Process _process;
             private System.Security.Cryptography.X509Certificates.X509Certificate2 _certificate;
@@ -216,7 +216,14 @@ namespace Data.Tests
                 }
             }
 
-            public void Dispose()
+            /// <summary>Stops the server's process and starts it again in the same folder, on the same ports.</summary>
+            public async Task RestartAsync()
+            {
+                Stop();
+                await StartProcessAsync();
+            }
+
+            private void Stop()
             {
                 if (_process != null && !_process.HasExited)
                 {
@@ -225,6 +232,11 @@ namespace Data.Tests
                 }
 
                 _process?.Dispose();
+            }
+
+            public void Dispose()
+            {
+                Stop();
                 try
                 {
                     Directory.Delete(Folder, true);

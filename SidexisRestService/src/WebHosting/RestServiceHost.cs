@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Server.Kestrel.Core;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Controllers;
+using Microsoft.AspNetCore.Rewrite;
 using Microsoft.Extensions.DependencyInjection;
 using VelnoLin.Data.ChunkManagement.WebApi;
 using VelnoLin.Data.Environment.WebApi;
@@ -102,6 +103,13 @@ namespace SidexisRestService.WebHosting
                     }
 
                     app.UseExceptionHandlerWithProblemDetails();
+                    // 108's data service clients address the CRUD actions by the DTO's name with the key in the path
+                    // ({X}DtoService/GetByKey/5); the controllers (011) answer at {X}DataService/{action}?key=5.
+                    app.UseRewriter(new RewriteOptions()
+                        .AddRewrite(@"^(\w+)DtoService/(GetByKey|Delete)/(-?\d+)$", "$1DataService/$2?key=$3", true)
+                        .AddRewrite(@"^(\w+)DtoService/GetByGuid/([^/]+)$", "$1DataService/GetByGuid?guid=$2", true)
+                        .AddRewrite(@"^(\w+)DtoService/GetAll/(\d+)/(\d+)$", "$1DataService/Get?pageIndex=$2&pageSize=$3", true)
+                        .AddRewrite(@"^(\w+)DtoService/Save$", "$1DataService/Save", true));
                     app.UseMvc();
                 })
                 .Build();
