@@ -1,3 +1,4 @@
+using System.Data;
 using System.IO;
 using FluentNHibernate.Cfg;
 using FluentNHibernate.Cfg.Db;
@@ -33,7 +34,7 @@ namespace VelnoLin.Data.Management
             var isNew = !File.Exists(settings.DatabaseFilePath);
 
             return Fluently.Configure()
-                .Database(SQLiteConfiguration.Standard.UsingFile(settings.DatabaseFilePath).Driver<SqliteDriver>())
+                .Database(SQLiteConfiguration.Standard.UsingFile(settings.DatabaseFilePath).Driver<SqliteDriver>().Dialect<CaseInsensitiveSQLiteDialect>())
                 .Mappings(m => m.FluentMappings.AddFromAssemblyOf<Mapping.SQLite.DeviceMapping>())
                 .ExposeConfiguration(c =>
                 {
@@ -41,6 +42,23 @@ namespace VelnoLin.Data.Management
                         new SchemaExport(c).Create(false, true);
                 })
                 .BuildSessionFactory();
+        }
+
+        /// <summary>
+        /// SQLite with text columns that compare and sort without regard to case (NOCASE), as the product's SQL Server
+        /// database does with its default collation: the program's queries rely on it (the V4 patient list's strict
+        /// search compares lower-cased names for equality).
+        /// </summary>
+        public sealed class CaseInsensitiveSQLiteDialect : NHibernate.Dialect.SQLiteDialect
+        {
+            protected override void RegisterColumnTypes()
+            {
+                base.RegisterColumnTypes();
+                RegisterColumnType(DbType.String, "TEXT COLLATE NOCASE");
+                RegisterColumnType(DbType.AnsiString, "TEXT COLLATE NOCASE");
+                RegisterColumnType(DbType.StringFixedLength, "TEXT COLLATE NOCASE");
+                RegisterColumnType(DbType.AnsiStringFixedLength, "TEXT COLLATE NOCASE");
+            }
         }
     }
 }
