@@ -48,8 +48,8 @@ namespace Data.Tests
                 Assert.Equal("4.4.1.2", version);
 
                 var logger = new NullLoggerService();
-                // A user stored through the user controller's Save (108's base addresses another route form, see the
-                // report), then found by the user client's name search.
+                // A user stored through the user controller's Save (108's CRUD calls, addressed by the DTO's name, in
+                // ServerStorageEndToEndTests), then found by the user client's name search.
                 var configuration = server.CreateClientConfiguration();
                 var lastName = "Lovelace-" + Guid.NewGuid().ToString("N");
                 var user = new UserDto { Guid = Guid.NewGuid(), FirstName = "Ada", LastName = lastName, IsActive = true, IsVisible = true };
