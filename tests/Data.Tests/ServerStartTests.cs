@@ -48,8 +48,8 @@ namespace Data.Tests
                 Assert.Equal("4.4.1.2", version);
 
                 var logger = new NullLoggerService();
-                // A user stored through the user controller's Save (108's base addresses another route form, see the
-                // report), then found by the user client's name search.
+                // A user stored through the user controller's Save (108's CRUD calls, addressed by the DTO's name, in
+                // ServerStorageEndToEndTests), then found by the user client's name search.
                 var configuration = server.CreateClientConfiguration();
                 var lastName = "Lovelace-" + Guid.NewGuid().ToString("N");
                 var user = new UserDto { Guid = Guid.NewGuid(), FirstName = "Ada", LastName = lastName, IsActive = true, IsVisible = true };
@@ -216,7 +216,14 @@ namespace Data.Tests
                 }
             }
 
-            public void Dispose()
+            /// <summary>Stops the server's process and starts it again in the same folder, on the same ports.</summary>
+            public async Task RestartAsync()
+            {
+                Stop();
+                await StartProcessAsync();
+            }
+
+            private void Stop()
             {
                 if (_process != null && !_process.HasExited)
                 {
@@ -225,6 +232,11 @@ namespace Data.Tests
                 }
 
                 _process?.Dispose();
+            }
+
+            public void Dispose()
+            {
+                Stop();
                 try
                 {
                     Directory.Delete(Folder, true);
