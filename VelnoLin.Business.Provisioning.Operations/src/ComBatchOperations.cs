@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using VelnoLin.Business.Provisioning.Contracts;
 using VelnoLin.Infrastructure.Core.Processes;
@@ -18,6 +19,40 @@ namespace VelnoLin.Business.Provisioning.Operations
         public static void ExecuteRegistrationBatch(IComBatchExecutionOperation operation, CancellationToken cancellationToken)
         {
             ComBatch.Run(operation, "registration", cancellationToken);
+        }
+
+        /// <summary>
+        /// Sets the identity of the COM+ application to its user through the COM+ catalog.
+        /// </summary>
+        public static void GrantComPrivileges(IComPrivilegesOperation operation, CancellationToken cancellationToken)
+        {
+            if (operation == null) throw new ArgumentNullException(nameof(operation));
+            cancellationToken.ThrowIfCancellationRequested();
+
+            var catalogType = Type.GetTypeFromProgID("COMAdmin.COMAdminCatalog")
+                              ?? throw new InvalidOperationException("The COM+ catalog is not available on this machine.");
+            var catalog = Activator.CreateInstance(catalogType);
+            var applications = Invoke(catalog, "GetCollection", "Applications");
+            Invoke(applications, "Populate");
+            var count = (int)applications.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, applications, null);
+            for (var i = 0; i < count; i++)
+            {
+                var application = applications.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, applications, new object[] { i });
+                var key = application.GetType().InvokeMember("Key", BindingFlags.GetProperty, null, application, null)?.ToString();
+                if (Guid.TryParse(key, out var id) && id == operation.ComApplicationId)
+                {
+                    application.GetType().InvokeMember("Value", BindingFlags.SetProperty, null, application, new object[] { "Identity", operation.ComApplicationUser });
+                    Invoke(applications, "SaveChanges");
+                    return;
+                }
+            }
+
+            throw new InvalidOperationException($"The COM+ application '{operation.ComApplicationName}' ({operation.ComApplicationId}) is not registered.");
+        }
+
+        private static object Invoke(object target, string method, params object[] arguments)
+        {
+            return target.GetType().InvokeMember(method, BindingFlags.InvokeMethod, null, target, arguments);
         }
     }
 

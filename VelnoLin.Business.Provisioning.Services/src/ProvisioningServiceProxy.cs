@@ -30,6 +30,9 @@ namespace VelnoLin.Business.Provisioning.Services
         public static Response RegisterLegacyStation(string dataServicesRootUrl, RegisterLegacyStationRequest request)
             => Post<Response>(dataServicesRootUrl, "RegisterLegacyStation", request);
 
+        public static Response SaveJob(string dataServicesRootUrl, ProvisioningJobDescriptor job)
+            => Post<Response>(dataServicesRootUrl, "SaveJob", job);
+
         public static Response UnregisterLegacyStation(string dataServicesRootUrl, UnregisterLegacyStationRequest request)
             => Post<Response>(dataServicesRootUrl, "UnregisterLegacyStation", request);
 

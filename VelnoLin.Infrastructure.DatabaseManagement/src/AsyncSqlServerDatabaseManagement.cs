@@ -11,7 +11,7 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
     /// <summary>
     /// Checks against a running SQL Server instance.
     /// </summary>
-    public static class AsyncSqlServerDatabaseManagement
+    public static partial class AsyncSqlServerDatabaseManagement
     {
         /// <summary>
         /// Whether the login of <paramref name="databaseDescriptor"/> is a member of the server role <paramref name="role"/>.

@@ -12,7 +12,6 @@ using VelnoLin.Business.Provisioning.Requests;
 using VelnoLin.Business.Provisioning.StateData;
 using VelnoLin.Business.Provisioning.TransitionSteps;
 using VelnoLin.Business.Provisioning.WizardEngine;
-using VelnoLin.Infrastructure.Advanced.WindowsInstallerManagement;
 using VelnoLin.Infrastructure.Core;
 using VelnoLin.Infrastructure.Core.Assertions;
 using VelnoLin.Infrastructure.Core.Exceptions;

@@ -16,10 +16,8 @@ using VelnoLin.Business.Provisioning.Requests;
 using VelnoLin.Business.Provisioning.StateData;
 using VelnoLin.Business.Provisioning.TransitionSteps;
 using VelnoLin.Business.Provisioning.WizardEngine;
-using VelnoLin.Data.Dataservice;
 using VelnoLin.Infrastructure.Advanced.FirewallManagement;
 using VelnoLin.Infrastructure.Advanced.SqlServerManagement;
-using VelnoLin.Infrastructure.Advanced.WindowsInstallerManagement;
 using VelnoLin.Infrastructure.Advanced.WindowsUserManagement;
 using VelnoLin.Infrastructure.Core;
 using VelnoLin.Infrastructure.Core.Assertions;
@@ -29,7 +27,6 @@ using Evvovik.Installation.Common.Extensions;
 using VelnoLin.Infrastructure.Core.IO;
 using VelnoLin.Infrastructure.DatabaseManagement;
 using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
-using VelnoLin.IO;
 using VelnoLin.Services.Core;
 using VelnoLin.Services.ProvisioningService.Contracts;
 using Evvovik.Business.Provisioning.Configuration;
@@ -37,7 +34,6 @@ using Evvovik.Business.Provisioning.Configuration.Settings;
 using VelnoLin.Business.Provisioning.Configuration.Settings;
 using Evvovik.Business.Provisioning.StateData;
 using Evvovik.Installation.Common;
-using Evvovik.Installation.MigrationXG;
 
 namespace Evvovik.Business.Provisioning.Model
 {

@@ -1,4 +1,3 @@
-using VelnoLin.PackageServices;
 
 namespace Evvovik.Business.Provisioning.Models
 {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using VelnoLin.Infrastructure.Core.Helpers;
 
 namespace Evvovik.Business.Provisioning.Models
 {

@@ -1,6 +1,5 @@
 using VelnoLin.Business.Provisioning.Model;
 using VelnoLin.Business.Provisioning.StateData;
-using VelnoLin.Infrastructure.Advanced.WindowsInstallerManagement;
 using Evvovik.Business.Provisioning.Model;
 
 namespace Evvovik.Business.Provisioning.StateData

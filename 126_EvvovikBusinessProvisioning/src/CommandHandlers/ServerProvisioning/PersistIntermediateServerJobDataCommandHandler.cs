@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using VelnoLin.Business.Provisioning.Extensions;
 using VelnoLin.Fundamentals.Contracts.CommandProcessing;
-using VelnoLin.Infrastructure.Advanced.Extensions;
 using VelnoLin.Infrastructure.Core.Exceptions;
 using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
 using VelnoLin.Services.ProvisioningService.Business;

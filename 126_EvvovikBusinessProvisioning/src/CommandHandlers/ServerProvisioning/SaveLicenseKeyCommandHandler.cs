@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Xml;
 using VelnoLin.Fundamentals.Contracts.CommandProcessing;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Infrastructure.Advanced.Extensions;
 using VelnoLin.Infrastructure.Advanced.Impersonation;
 using VelnoLin.Infrastructure.Core.Exceptions;
 using Evvovik.Business.Provisioning.Commands.ServerProvisioning;

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using VelnoLin.Fundamentals.Contracts.CommandProcessing;
 using VelnoLin.Fundamentals.Logging.Contracts;
-using VelnoLin.Infrastructure.Advanced.Extensions;
 using VelnoLin.Infrastructure.Advanced.Impersonation;
 using VelnoLin.Infrastructure.Core.Credentials;
 using VelnoLin.Infrastructure.Core.Exceptions;

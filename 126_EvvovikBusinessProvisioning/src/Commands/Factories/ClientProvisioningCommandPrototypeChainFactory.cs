@@ -8,7 +8,6 @@ using Evvovik.Business.Provisioning.Commands.CommonProvisioning;
 using Evvovik.Business.Provisioning.Contracts;
 using Evvovik.Business.Provisioning.Model;
 using Evvovik.Installation.Common.Attributes;
-using Evvovik.Installation.Common.Serilog;
 
 namespace Evvovik.Business.Provisioning.Commands.Factories
 {

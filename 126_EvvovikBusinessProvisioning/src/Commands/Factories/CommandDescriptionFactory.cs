@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Evvovik.Business.Provisioning.CommandHandlers.Tooling;
 using Evvovik.Business.Provisioning.Extensions;
 
 namespace Evvovik.Business.Provisioning.Commands.Factories

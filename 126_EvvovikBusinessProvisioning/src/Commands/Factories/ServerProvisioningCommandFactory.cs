@@ -1,8 +1,6 @@
 using VelnoLin.Business.Provisioning.Contracts;
 using VelnoLin.Business.Provisioning.ProvisioningSteps;
-using VelnoLin.Infrastructure.Advanced.CertificateManagement;
 using VelnoLin.Infrastructure.Advanced.FirewallManagement;
-using VelnoLin.Infrastructure.Advanced.WindowsServices;
 using VelnoLin.Infrastructure.Advanced.WindowsUserManagement;
 using VelnoLin.Infrastructure.Core;
 using VelnoLin.Infrastructure.Core.Credentials;
