@@ -11,12 +11,12 @@ namespace VelnoLin.Business.Provisioning.Contracts
     public class SetupMediaShareItem
     {
         public SetupMediaShareItem(MediaShare mediaShare, IList<ShareCredentialDescriptor> ntfsCredentialDescriptors,
-            IList<ShareCredentialDescriptor> netCredentialDescriptors, string description)
+            IList<ShareCredentialDescriptor> netCredentialDescriptors, string shareComment)
         {
             MediaShare = mediaShare ?? throw new ArgumentNullException(nameof(mediaShare));
             NtfsCredentialDescriptors = ntfsCredentialDescriptors ?? new List<ShareCredentialDescriptor>();
             NetCredentialDescriptors = netCredentialDescriptors ?? new List<ShareCredentialDescriptor>();
-            Description = description;
+            Description = shareComment;
         }
 
         public MediaShare MediaShare { get; }

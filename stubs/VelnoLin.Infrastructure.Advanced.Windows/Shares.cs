@@ -41,15 +41,15 @@ namespace VelnoLin.Infrastructure.Core.IO
         }
 
         /// <summary>The local path of a UNC path on this machine (the share's folder and the folders below it).</summary>
-        public static string GetLocalPath(UncName uncName)
+        public static LocalPathName GetLocalPath(UncName uncName)
         {
-            if (uncName == null || !uncName.IsValid) return null;
+            if (uncName == null || !uncName.IsValid) return LocalPathName.Empty;
             var sharePath = GetLocalSharePath(uncName.HostName, uncName.ShareName);
-            if (sharePath == null) return null;
+            if (sharePath == null) return LocalPathName.Empty;
             var path = sharePath;
             foreach (var folder in uncName.Folders)
                 path = Path.Combine(path, folder);
-            return path;
+            return new LocalPathName(path, true);
         }
 
         /// <summary>Whether the share of <paramref name="uncPath"/> exists, waiting at most <paramref name="timeoutInMs"/>.</summary>

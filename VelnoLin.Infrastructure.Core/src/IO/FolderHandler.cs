@@ -9,7 +9,7 @@ namespace VelnoLin.Infrastructure.Core.IO
         /// The folder name without trailing separators ("C:\App\" gives "C:\App"); a drive or share root keeps
         /// its separator ("C:\"). Null and blank names give an empty string.
         /// </summary>
-        public static string NormalizeFolderName(string folderName)
+        public static string NormalizeFolderName(this string folderName)
         {
             if (string.IsNullOrWhiteSpace(folderName))
             {

@@ -16,6 +16,12 @@ namespace VelnoLin.Infrastructure.DatabaseManagement.SqlBackupFiles
         /// <summary>The internal database version of the backed-up database (e.g. 706 for SQL Server 2012).</summary>
         public int? InternalSqlServerVersion { get; set; }
 
+        /// <summary>
+        /// The database the backup set names: the data set name of the MTF set block, without the " - Full
+        /// Database Backup"-style suffix that backup tools append ("PDATA_SQLEXPRESS-Full Database Backup").
+        /// </summary>
+        public string DatabaseName { get; set; }
+
         public string SqlServerVersionString => SqlServerBackupFileCompatibility.GetSqlServerVersionName(InternalSqlServerVersion);
 
         public bool IsSqlServerBackupFile() => IsTapeFormat;
@@ -58,7 +64,18 @@ namespace VelnoLin.Infrastructure.DatabaseManagement.SqlBackupFiles
                     }
 
                     stream.Seek(offset, SeekOrigin.Begin);
-                    if (stream.Read(header, 0, 4) != 4 || Encoding.ASCII.GetString(header) != "MSCI")
+                    if (stream.Read(header, 0, 4) != 4)
+                    {
+                        break;
+                    }
+
+                    var blockType = Encoding.ASCII.GetString(header);
+                    if (blockType == "SSET" && info.DatabaseName == null)
+                    {
+                        info.DatabaseName = ReadDataSetName(stream, offset);
+                    }
+
+                    if (blockType != "MSCI")
                     {
                         continue;
                     }
@@ -75,6 +92,34 @@ namespace VelnoLin.Infrastructure.DatabaseManagement.SqlBackupFiles
             }
 
             return info;
+        }
+
+        /// <summary>
+        /// The set block's data set name: the string type at 0x30 of the block header (1 ANSI, 2 Unicode) and the
+        /// name's size and offset (from the block's start) at 0x40.
+        /// </summary>
+        private static string ReadDataSetName(Stream stream, long blockOffset)
+        {
+            var fields = new byte[0x44];
+            stream.Seek(blockOffset, SeekOrigin.Begin);
+            if (stream.Read(fields, 0, fields.Length) != fields.Length)
+            {
+                return null;
+            }
+
+            var size = BitConverter.ToUInt16(fields, 0x40);
+            var nameOffset = BitConverter.ToUInt16(fields, 0x42);
+            if (size == 0 || blockOffset + nameOffset + size > stream.Length)
+            {
+                return null;
+            }
+
+            var name = new byte[size];
+            stream.Seek(blockOffset + nameOffset, SeekOrigin.Begin);
+            stream.Read(name, 0, size);
+            var text = (fields[0x30] == 2 ? Encoding.Unicode : Encoding.Default).GetString(name).TrimEnd('\0');
+            var suffix = text.IndexOf("-Full Database Backup", StringComparison.OrdinalIgnoreCase);
+            return (suffix > 0 ? text.Substring(0, suffix) : text).Trim();
         }
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Security.AccessControl;
 using System.Security.Principal;
+using VelnoLin.Business.Provisioning.Contracts;
 using VelnoLin.Business.Provisioning.ProvisioningSteps;
 using VelnoLin.Business.Provisioning.Requests;
 using VelnoLin.Infrastructure.Core;
