@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -87,57 +86,17 @@ namespace VelnoLin.Business.Provisioning.Operations
     }
 
     /// <summary>
-    /// Writes the server's configuration files into its install folder (REST role Service) and, when the server's
-    /// program configuration (SidexisRestService.exe.config) is there, points its data services at the SQL Server
-    /// database (appSettings DataServices.Database and DataServices.ConnectionString).
+    /// Writes the server's configuration files into its install folder (REST role Service).
     /// </summary>
     public static class ServerConfigurationFileOperations
     {
-        public const string ServerProgramConfigurationFileName = "SidexisRestService.exe.config";
-
         public static Task CreateOrUpdateConfigurationFilesAsync(ILogger logger, IAdjustServerConfigurationFiles configuration, CancellationToken cancellationToken)
         {
             if (configuration == null) throw new ArgumentNullException(nameof(configuration));
-            return Task.Run(() =>
-            {
-                ProgramConfigurationFiles.Write(logger, configuration.InstallLocation, "Service", configuration.SidexisServerName,
-                    configuration.NonSslPort, configuration.SslPort, configuration.SecuredDataServicesPort, configuration.AppServiceSslPort,
-                    configuration.HighSecuredAppServicesPort, configuration.RabbitMqServerName, configuration.RabbitMqServicePort,
-                    "Srv_" + Environment.MachineName, configuration.MediaShare, configuration.SecureMediaShare, cancellationToken);
-                WriteDatabaseSettings(logger, configuration);
-            }, cancellationToken);
-        }
-
-        private static void WriteDatabaseSettings(ILogger logger, IAdjustServerConfigurationFiles configuration)
-        {
-            var file = Path.Combine(configuration.InstallLocation, ServerProgramConfigurationFileName);
-            if (string.IsNullOrEmpty(configuration.SqlConnectionString) || !File.Exists(file))
-            {
-                return;
-            }
-
-            var document = XDocument.Load(file);
-            var appSettings = document.Root.Element("appSettings");
-            if (appSettings == null)
-            {
-                document.Root.Add(appSettings = new XElement("appSettings"));
-            }
-
-            SetAppSetting(appSettings, "DataServices.Database", "SqlServer");
-            SetAppSetting(appSettings, "DataServices.ConnectionString", configuration.SqlConnectionString);
-            document.Save(file);
-            logger?.Info($"The data services of '{file}' use the SQL Server database.");
-        }
-
-        private static void SetAppSetting(XElement appSettings, string key, string value)
-        {
-            var setting = appSettings.Elements("add").FirstOrDefault(e => (string)e.Attribute("key") == key);
-            if (setting == null)
-            {
-                appSettings.Add(setting = new XElement("add", new XAttribute("key", key)));
-            }
-
-            setting.SetAttributeValue("value", value);
+            return Task.Run(() => ProgramConfigurationFiles.Write(logger, configuration.InstallLocation, "Service", configuration.SidexisServerName,
+                configuration.NonSslPort, configuration.SslPort, configuration.SecuredDataServicesPort, configuration.AppServiceSslPort,
+                configuration.HighSecuredAppServicesPort, configuration.RabbitMqServerName, configuration.RabbitMqServicePort,
+                "Srv_" + Environment.MachineName, configuration.MediaShare, configuration.SecureMediaShare, cancellationToken), cancellationToken);
         }
     }
 

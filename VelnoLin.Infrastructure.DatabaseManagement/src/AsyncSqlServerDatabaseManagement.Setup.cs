@@ -192,6 +192,7 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
                 ServerHostName = descriptor.ServerHostName,
                 ServerInstanceName = descriptor.ServerInstanceName,
                 ServerPort = descriptor.ServerPort,
+                DataSource = descriptor.DataSource,
                 DatabaseName = databaseName,
                 UseIntegratedSecurity = descriptor.UseIntegratedSecurity,
                 User = descriptor.User,

@@ -4,9 +4,17 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using System.Collections.Generic;
+using Evvovik.Business.Provisioning.Commands.Progress;
 using Evvovik.Business.Provisioning.Commands.ServerProvisioning;
+using Evvovik.Business.Provisioning.Contracts;
+using Evvovik.Business.Provisioning.Engines;
+using Evvovik.Business.Provisioning.Model;
+using Evvovik.Business.Provisioning.Models;
+using Evvovik.Business.Provisioning.Models.Access;
+using VelnoLin.Infrastructure.Advanced.WindowsUserManagement;
 using Evvovik.Business.Provisioning.Registration;
-using VelnoLin.Business.Provisioning.Model;
+using MediaShareFactory = VelnoLin.Business.Provisioning.Model.MediaShareFactory;
 using VelnoLin.Fundamentals.Contracts.CommandProcessing;
 using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Fundamentals.Logging.Contracts;
@@ -16,9 +24,9 @@ using Xunit;
 namespace Services.Tests
 {
     /// <summary>
-    /// A provisioning command run as the provisioning's registrations run it: the command service of
-    /// ProvisioningCommandsBootstrapperConfiguration creates the command's handler, which writes the server's
-    /// configuration files into its install folder.
+    /// Provisioning as its registrations (ProvisioningCommandsBootstrapperConfiguration) run it: the engine runs an
+    /// operation's command chain from the models; the command service creates a command's handler, which writes the
+    /// server's configuration files into its install folder.
     /// </summary>
     public class ProvisioningCommandTests : IDisposable
     {
@@ -26,16 +34,61 @@ namespace Services.Tests
 
         public void Dispose()
         {
-            Directory.Delete(_installLocation, true);
+            if (Directory.Exists(_installLocation))
+            {
+                Directory.Delete(_installLocation, true);
+            }
+        }
+
+        [Fact]
+        public async Task ProvisioningEngine_CommonUninstall_DeletesTheServiceUserOfTheModel()
+        {
+            // The machine's account (the Windows user management stand-in) that an earlier installation created.
+            WindowsUserManager.CreateLocalWindowsUser("h126svc", "Provision#2026");
+
+            using (var container = new OwsContainer())
+            {
+                container.RegisterSingletonInstance<ILoggerService>(LoggerService.GetInstance());
+                new ProvisioningCommandsBootstrapperConfiguration().ConfigureContainer(container);
+                using (container.Resolve<IModelAccessProvider<CommonProvisioningModel>>().AccessForWrite(out var model))
+                {
+                    model.Username = "h126svc";
+                }
+
+                var engine = container.Resolve<IAsyncProvisioningOperationsProvider>();
+                var progress = new List<ProvisioningEngineProgressInfo>();
+                using (engine.SubscribeToProgress(new ProgressObserver(progress.Add)))
+                {
+                    await engine.ExecuteAsync(new ProvisioningOperation { ProvisioningType = ProvisioningType.Common, ProvisioningMode = ProvisioningMode.Uninstall },
+                        CancellationToken.None);
+                }
+
+                Assert.Null(WindowsUserManager.GetLocalWindowsUserOrDefault("h126svc"));
+                Assert.Equal(ProvisioningEngineExecutionProgressType.SuccessfullyDone, progress.Last().Type);
+                Assert.Equal(100, progress.Last().Progress);
+            }
+        }
+
+        private sealed class ProgressObserver : IObserver<ProvisioningEngineProgressInfo>
+        {
+            private readonly Action<ProvisioningEngineProgressInfo> _onNext;
+
+            public ProgressObserver(Action<ProvisioningEngineProgressInfo> onNext) => _onNext = onNext;
+
+            public void OnNext(ProvisioningEngineProgressInfo value) => _onNext(value);
+
+            public void OnError(Exception error)
+            {
+            }
+
+            public void OnCompleted()
+            {
+            }
         }
 
         [Fact]
         public async Task AdjustServerConfigurationFiles_WritesTheServersConfiguration()
         {
-            Directory.CreateDirectory(_installLocation);
-            File.WriteAllText(Path.Combine(_installLocation, "SidexisRestService.exe.config"),
-                "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings><add key=\"DataServices.DataFolder\" value=\"Data\" /></appSettings></configuration>");
-
             using (var container = new OwsContainer())
             {
                 container.RegisterSingletonInstance<ILoggerService>(LoggerService.GetInstance());
@@ -53,8 +106,7 @@ namespace Services.Tests
                     RabbitMqServerName = "SERVER01",
                     RabbitMqServicePort = 42932,
                     MediaShare = MediaShareFactory.CreateRemoteMediaShare("SERVER01"),
-                    SecureMediaShare = MediaShareFactory.CreateRemoteSecureMediaShare("SERVER01"),
-                    SqlConnectionString = @"Data Source=SERVER01\SIDEXIS_SQL;Initial Catalog=SIDEXIS;User ID=S4DBUser;Password=secret"
+                    SecureMediaShare = MediaShareFactory.CreateRemoteSecureMediaShare("SERVER01")
                 }, CancellationToken.None);
             }
 
@@ -71,12 +123,6 @@ namespace Services.Tests
             var shares = XDocument.Load(Path.Combine(_installLocation, "MediaShare.config")).Root;
             Assert.Equal(@"\\SERVER01\PDATA", (string)shares.Attribute("uncPath"));
             Assert.Equal(@"\\SERVER01\PDATA_SECURE", (string)shares.Attribute("secUncPath"));
-
-            var settings = XDocument.Load(Path.Combine(_installLocation, "SidexisRestService.exe.config")).Root.Element("appSettings").Elements("add")
-                .ToDictionary(e => (string)e.Attribute("key"), e => (string)e.Attribute("value"));
-            Assert.Equal("SqlServer", settings["DataServices.Database"]);
-            Assert.Contains("Initial Catalog=SIDEXIS", settings["DataServices.ConnectionString"]);
-            Assert.Equal("Data", settings["DataServices.DataFolder"]);
         }
     }
 }

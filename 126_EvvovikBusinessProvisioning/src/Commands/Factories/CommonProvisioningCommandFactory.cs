@@ -50,6 +50,7 @@ namespace Evvovik.Business.Provisioning.Commands.Factories
         /// <summary>
         /// Gets a command for removing the Sidexis 4 Windows user.
         /// </summary>
+        [CommandFactoryMethod]
         public DeleteSidexis4WindowsUserCommand GetDeleteSidexis4WindowsUserCommand()
         {
             using (_modelAccess.AccessForRead(out var commonModel))

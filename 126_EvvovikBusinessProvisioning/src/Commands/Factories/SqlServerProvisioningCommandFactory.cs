@@ -52,6 +52,15 @@ public class SqlServerProvisioningCommandFactory : IContextualCommandFactory
     }
 
     /// <summary>
+    /// Removes the rule that CreateAdjustSqlServerFirewallRulesCommand opens, found by its name.
+    /// </summary>
+    [CommandFactoryMethod]
+    public SqlServerOnlyProvisioning.RemoveSqlServerFirewallRulesCommand CreateRemoveSqlServerFirewallRulesCommand()
+    {
+        return new SqlServerOnlyProvisioning.RemoveSqlServerFirewallRulesCommand { FirewallRuleNames = new[] { "SIDEXIS 4 SQL Server Instance" } };
+    }
+
+    /// <summary>
     /// The host comes from the running machine. The share name must match the one in
     /// CreateOrReplaceSqlServerBackupShareCommand, or the delete would target a different share.
     /// </summary>
