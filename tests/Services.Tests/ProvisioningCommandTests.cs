@@ -1,10 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using System.Collections.Generic;
 using Evvovik.Business.Provisioning.Commands.Progress;
 using Evvovik.Business.Provisioning.Commands.ServerProvisioning;
 using Evvovik.Business.Provisioning.Contracts;
@@ -12,13 +12,13 @@ using Evvovik.Business.Provisioning.Engines;
 using Evvovik.Business.Provisioning.Model;
 using Evvovik.Business.Provisioning.Models;
 using Evvovik.Business.Provisioning.Models.Access;
-using VelnoLin.Infrastructure.Advanced.WindowsUserManagement;
 using Evvovik.Business.Provisioning.Registration;
-using MediaShareFactory = VelnoLin.Business.Provisioning.Model.MediaShareFactory;
 using VelnoLin.Fundamentals.Contracts.CommandProcessing;
 using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Infrastructure.Advanced.WindowsUserManagement;
 using VelnoLin.Tools.Extensions.Container;
+using MediaShareFactory = VelnoLin.Business.Provisioning.Model.MediaShareFactory;
 using Xunit;
 
 namespace Services.Tests
