@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Evvovik.Business.Provisioning.Commands.Progress;
+using Evvovik.Business.Provisioning.Commands.ServerProvisioning;
+using Evvovik.Business.Provisioning.Contracts;
+using Evvovik.Business.Provisioning.Engines;
+using Evvovik.Business.Provisioning.Model;
+using Evvovik.Business.Provisioning.Models;
+using Evvovik.Business.Provisioning.Models.Access;
+using Evvovik.Business.Provisioning.Registration;
+using VelnoLin.Fundamentals.Contracts.CommandProcessing;
+using VelnoLin.Fundamentals.Logging;
+using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Infrastructure.Advanced.WindowsUserManagement;
+using VelnoLin.Tools.Extensions.Container;
+using MediaShareFactory = VelnoLin.Business.Provisioning.Model.MediaShareFactory;
+using Xunit;
+
+namespace Services.Tests
+{
+    /// <summary>
+    /// Provisioning as its registrations (ProvisioningCommandsBootstrapperConfiguration) run it: the engine runs an
+    /// operation's command chain from the models; the command service creates a command's handler, which writes the
+    /// server's configuration files into its install folder.
+    /// </summary>
+    public class ProvisioningCommandTests : IDisposable
+    {
+        private readonly string _installLocation = Path.Combine(Path.GetTempPath(), "h126-provisioning-" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            if (Directory.Exists(_installLocation))
+            {
+                Directory.Delete(_installLocation, true);
+            }
+        }
+
+        [Fact]
+        public async Task ProvisioningEngine_CommonUninstall_DeletesTheServiceUserOfTheModel()
+        {
+            // The machine's account (the Windows user management stand-in) that an earlier installation created.
+            WindowsUserManager.CreateLocalWindowsUser("h126svc", "Provision#2026");
+
+            using (var container = new OwsContainer())
+            {
+                container.RegisterSingletonInstance<ILoggerService>(LoggerService.GetInstance());
+                new ProvisioningCommandsBootstrapperConfiguration().ConfigureContainer(container);
+                using (container.Resolve<IModelAccessProvider<CommonProvisioningModel>>().AccessForWrite(out var model))
+                {
+                    model.Username = "h126svc";
+                }
+
+                var engine = container.Resolve<IAsyncProvisioningOperationsProvider>();
+                var progress = new List<ProvisioningEngineProgressInfo>();
+                using (engine.SubscribeToProgress(new ProgressObserver(progress.Add)))
+                {
+                    await engine.ExecuteAsync(new ProvisioningOperation { ProvisioningType = ProvisioningType.Common, ProvisioningMode = ProvisioningMode.Uninstall },
+                        CancellationToken.None);
+                }
+
+                Assert.Null(WindowsUserManager.GetLocalWindowsUserOrDefault("h126svc"));
+                Assert.Equal(ProvisioningEngineExecutionProgressType.SuccessfullyDone, progress.Last().Type);
+                Assert.Equal(100, progress.Last().Progress);
+            }
+        }
+
+        private sealed class ProgressObserver : IObserver<ProvisioningEngineProgressInfo>
+        {
+            private readonly Action<ProvisioningEngineProgressInfo> _onNext;
+
+            public ProgressObserver(Action<ProvisioningEngineProgressInfo> onNext) => _onNext = onNext;
+
+            public void OnNext(ProvisioningEngineProgressInfo value) => _onNext(value);
+
+            public void OnError(Exception error)
+            {
+            }
+
+            public void OnCompleted()
+            {
+            }
+        }
+
+        [Fact]
+        public async Task AdjustServerConfigurationFiles_WritesTheServersConfiguration()
+        {
+            using (var container = new OwsContainer())
+            {
+                container.RegisterSingletonInstance<ILoggerService>(LoggerService.GetInstance());
+                new ProvisioningCommandsBootstrapperConfiguration().ConfigureContainer(container);
+
+                await container.Resolve<IAsyncCommandService>().ExecuteAsync(new AdjustServerConfigurationFilesCommand
+                {
+                    InstallLocation = _installLocation,
+                    SidexisServerName = "SERVER01",
+                    NonSslPort = 42927,
+                    SslPort = 42928,
+                    AppServiceSslPort = 42929,
+                    SecuredDataServicesPort = 42930,
+                    HighSecuredAppServicesPort = 42931,
+                    RabbitMqServerName = "SERVER01",
+                    RabbitMqServicePort = 42932,
+                    MediaShare = MediaShareFactory.CreateRemoteMediaShare("SERVER01"),
+                    SecureMediaShare = MediaShareFactory.CreateRemoteSecureMediaShare("SERVER01")
+                }, CancellationToken.None);
+            }
+
+            var consumer = XDocument.Load(Path.Combine(_installLocation, "ServiceConsumer.config")).Root;
+            Assert.Equal("SERVER01", (string)consumer.Attribute("OwsServer"));
+            Assert.Equal("42928", (string)consumer.Attribute("DataServicesPort"));
+            Assert.Equal("Service", (string)consumer.Attribute("OwsRestRole"));
+
+            var groups = XDocument.Load(Path.Combine(_installLocation, "ServiceConfiguration.config")).Root.Element("serviceGroups").Elements("add")
+                .ToDictionary(e => (string)e.Attribute("name"), e => (string)e.Attribute("baseUrl"));
+            Assert.StartsWith("https://SERVER01:42928/", groups["DataServices"]);
+            Assert.StartsWith("http://SERVER01:42927/", groups["AppServices"]);
+
+            var shares = XDocument.Load(Path.Combine(_installLocation, "MediaShare.config")).Root;
+            Assert.Equal(@"\\SERVER01\PDATA", (string)shares.Attribute("uncPath"));
+            Assert.Equal(@"\\SERVER01\PDATA_SECURE", (string)shares.Attribute("secUncPath"));
+        }
+    }
+}
