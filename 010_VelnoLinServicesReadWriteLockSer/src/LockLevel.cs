@@ -74,6 +74,21 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         /// <summary>
         /// Name of <see cref="Write"/> used by some callers (a lock on a model being changed).
         /// </summary>
-        Model = Write
+        Model = Write,
+
+        /// <summary>
+        /// Name of <see cref="Write"/> used by some callers (a write lock taken on this machine while a tool changes media).
+        /// </summary>
+        LocalMachine = Write,
+
+        /// <summary>
+        /// Name of <see cref="ReadWrite"/> used by some callers (a lock exclusive to its owner across machines).
+        /// </summary>
+        Machine = ReadWrite,
+
+        /// <summary>
+        /// Name of <see cref="Read"/> used by some callers (held within the process while a tool's result is in use).
+        /// </summary>
+        InProcess = Read
     }
 }

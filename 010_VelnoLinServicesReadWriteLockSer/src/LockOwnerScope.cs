@@ -27,6 +27,9 @@ namespace VelnoLin.Services.ReadWriteLockService.Contracts
         UserSession = Others,
 
         /// <summary>Name of <see cref="Others"/> used by some callers (locks held by any other owner).</summary>
-        AnyOther = Others
+        AnyOther = Others,
+
+        /// <summary>Name of <see cref="Others"/> used by some callers (locks held by other owners only).</summary>
+        OthersOnly = Others
     }
 }

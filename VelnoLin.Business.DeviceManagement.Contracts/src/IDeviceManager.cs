@@ -16,6 +16,11 @@ namespace VelnoLin.Business.DeviceManagement.Contracts
         void RegisterDevice(IDeviceModel deviceModel);
 
         /// <summary>
+        /// Removes a registered device (announced by the <see cref="DeviceUnregisteredEvent"/>); an unknown one changes nothing.
+        /// </summary>
+        void UnregisterDevice(IDeviceModel deviceModel);
+
+        /// <summary>
         /// Starts looking for network devices.
         /// </summary>
         void InitializeNetworkDeviceManagers();

@@ -104,6 +104,19 @@ namespace VelnoLin.Business.DeviceManagement
             _eventAggregator.GetEvent<DeviceRegisteredEvent>().Publish(deviceModel);
         }
 
+        public void UnregisterDevice(IDeviceModel deviceModel)
+        {
+            lock (_lock)
+            {
+                if (_devices.RemoveAll(device => ReferenceEquals(device, deviceModel)) == 0)
+                {
+                    return;
+                }
+            }
+
+            _eventAggregator.GetEvent<DeviceUnregisteredEvent>().Publish(deviceModel);
+        }
+
         /// <summary>
         /// Opens one lookup; the first one open registers the network devices the lookup finds (a device
         /// kept under the same id is replaced by the one found).

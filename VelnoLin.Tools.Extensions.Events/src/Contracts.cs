@@ -28,6 +28,9 @@ namespace VelnoLin.Tools.Extensions.Events.Contracts
         /// <summary>On the UI thread, before Publish returns (the publisher waits for it).</summary>
         DispatchedWait,
 
+        /// <summary>On a thread-pool thread; a payload published while the subscriber still handles the last one is dropped.</summary>
+        DiscardOnBusy,
+
         /// <summary>Name of <see cref="PublisherThread"/> used by some callers.</summary>
         Default = PublisherThread,
 

@@ -199,6 +199,7 @@ namespace VelnoLin.Tools.Extensions.Events
     {
         private readonly OwsThreadOption _threadOption;
         private readonly SynchronizationContext _synchronizationContext;
+        private int _busy;
 
         public OwsEventSubscription(OwsDelegateReference action, OwsThreadOption threadOption, SynchronizationContext synchronizationContext, Guid patientSelectionGuid)
         {
@@ -252,6 +253,23 @@ namespace VelnoLin.Tools.Extensions.Events
             {
                 case OwsThreadOption.BackgroundThread:
                     return Task.Run(() => action(payload));
+                case OwsThreadOption.DiscardOnBusy:
+                    if (Interlocked.CompareExchange(ref _busy, 1, 0) != 0)
+                    {
+                        return Task.CompletedTask;
+                    }
+
+                    return Task.Run(() =>
+                    {
+                        try
+                        {
+                            action(payload);
+                        }
+                        finally
+                        {
+                            Interlocked.Exchange(ref _busy, 0);
+                        }
+                    });
                 case OwsThreadOption.DispatchedWait:
                     try
                     {

@@ -20,6 +20,11 @@ namespace VelnoLin.Tools.Extensions.Media.Contracts
         /// <summary>The index in PixelData of the first byte of the pixel at (x, y).</summary>
         int GetPixelIndex(int x, int y);
 
+        /// <summary>
+        /// A copy of the bytes of the pixel at the position, with the image's pixel format.
+        /// </summary>
+        OwsPixel GetPixel(int x, int y);
+
         /// <summary>The image turned clockwise by angle degrees.</summary>
         IOwsRasterImage Rotate(double angle);
     }

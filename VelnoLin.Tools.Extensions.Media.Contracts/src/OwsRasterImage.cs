@@ -37,6 +37,13 @@ namespace VelnoLin.Tools.Extensions.Media.Contracts
             return y * Header.Stride + x * BytesPerPixel;
         }
 
+        public OwsPixel GetPixel(int x, int y)
+        {
+            var pixelData = new byte[BytesPerPixel];
+            Buffer.BlockCopy(PixelData, GetPixelIndex(x, y), pixelData, 0, pixelData.Length);
+            return new OwsPixel(Header.Format, pixelData);
+        }
+
         /// <summary>
         /// The image turned clockwise by angle degrees (negative turns counterclockwise); throws
         /// NotSupportedException unless angle is a multiple of 90. Rows of the result are unpadded.

@@ -315,7 +315,8 @@ namespace Evvovik.Api.Common.V2.Internal.Acquisition
             var pixelData = imageParams.Item2;
             var rasterImageHeader = imageParams.Item1;
 
-            pixelData.SetImageOrientationToTopLeft(rasterImageHeader);
+            // The bitmap's rows are copied top row first, so the data is already top-left oriented.
+            pixelData.SetImageOrientationToTopLeft(rasterImageHeader, ImageOrientation.TopLeft);
 
             var tiffTags = CreateDefaultTiffTags(captureDevice);
             var supplementalData = CreateSupplementalData(acquisitionInfo);
@@ -345,7 +346,8 @@ namespace Evvovik.Api.Common.V2.Internal.Acquisition
             var pixelData = imageParams.Item2;
             var rasterImageHeader = imageParams.Item1;
 
-            pixelData.SetImageOrientationToTopLeft(rasterImageHeader);
+            // The bitmap's rows are copied top row first, so the data is already top-left oriented.
+            pixelData.SetImageOrientationToTopLeft(rasterImageHeader, ImageOrientation.TopLeft);
             imageModel.Import(pixelData, rasterImageHeader, new AcquisitionInfoSource(acquisitionInfo));
 
             var rootNode = imageModel.RootNode;

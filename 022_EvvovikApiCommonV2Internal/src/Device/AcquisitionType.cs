@@ -35,45 +35,42 @@ namespace Evvovik.Api.Common.V2.Internal.Device
         PrimaryAcquisitionType GetApiPrimaryAcquisitionType(string classicTakeType)
         {
             var internalPrimaryType = ApiClassicTakeTypeHelper.GetPrimaryAcquisitionType(classicTakeType);
-            // Primary types without a case become Unknown instead of throwing, unlike the order
-            // state mapping.
+            // The business and API enums hold the same members; each maps to its namesake, anything else to Other.
             switch (internalPrimaryType)
             {
+                case Evvovik.Sidexis.Business.Common.Contracts.Media.PrimaryAcquisitionType.Empty:
+                    return PrimaryAcquisitionType.Empty;
+                case Evvovik.Sidexis.Business.Common.Contracts.Media.PrimaryAcquisitionType.Anything:
+                    return PrimaryAcquisitionType.Anything;
                 case Evvovik.Sidexis.Business.Common.Contracts.Media.PrimaryAcquisitionType.XRay:
                     return PrimaryAcquisitionType.XRay;
-                case Evvovik.Sidexis.Business.Common.Contracts.Media.PrimaryAcquisitionType.Illumination:
-                    return PrimaryAcquisitionType.Illumination;
-                case Evvovik.Sidexis.Business.Common.Contracts.Media.PrimaryAcquisitionType.Vid:
-                    return PrimaryAcquisitionType.Video;
                 default:
-                    return PrimaryAcquisitionType.Unknown;
+                    return PrimaryAcquisitionType.Other;
             }
         }
 
         SecondaryAcquisitionType GetApiSecondaryAcquisitionType(string classicTakeType)
         {
             var internalSecondaryType = ApiClassicTakeTypeHelper.GetSecondaryAcquisitionType(classicTakeType);
-            // Members are mapped by case, not by name, so differently named members still line up.
-            // For example, Hdr becomes HighDynamicRange, PanoramaGeneral becomes Panorama and Tomo
-            // becomes Tomosyntheses. Any unmatched value becomes Unknown.
+            // Members are mapped by case to their namesakes; any unmatched value becomes Other.
             switch (internalSecondaryType)
             {
-                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.Single:
-                    return SecondaryAcquisitionType.Single;
-                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.Burst:
-                    return SecondaryAcquisitionType.Burst;
-                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.Hdr:
-                    return SecondaryAcquisitionType.HighDynamicRange;
-                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.PanoramaDental:
-                    return SecondaryAcquisitionType.DentalPanorama;
-                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.PanoramaGeneral:
-                    return SecondaryAcquisitionType.Panorama;
-                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.Tomo:
-                    return SecondaryAcquisitionType.Tomosyntheses;
-                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.Ceph:
-                    return SecondaryAcquisitionType.Cephalometric;
+                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.Empty:
+                    return SecondaryAcquisitionType.Empty;
+                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.Anything:
+                    return SecondaryAcquisitionType.Anything;
+                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.ExtraoralPanorama:
+                    return SecondaryAcquisitionType.ExtraoralPanorama;
+                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.ExtraoralCeph:
+                    return SecondaryAcquisitionType.ExtraoralCeph;
+                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.ExtraoralSagital:
+                    return SecondaryAcquisitionType.ExtraoralSagital;
+                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.Intraoral:
+                    return SecondaryAcquisitionType.Intraoral;
+                case Evvovik.Sidexis.Business.Common.Contracts.Media.SecondaryAcquisitionType.Volume:
+                    return SecondaryAcquisitionType.Volume;
                 default:
-                    return SecondaryAcquisitionType.Unknown;
+                    return SecondaryAcquisitionType.Other;
             }
         }
         #endregion

@@ -13,8 +13,8 @@ namespace Evvovik.Api.Common.V2.Internal.DomainModel
         {
             switch (orderState)
             {
-                case Order.OrderState.New: return ApiDomainModel.OrderState.New;
-                case Order.OrderState.OnHold: return ApiDomainModel.OrderState.OnHold;
+                case Order.OrderState.Scheduled: return ApiDomainModel.OrderState.Scheduled;
+                case Order.OrderState.Accepted: return ApiDomainModel.OrderState.Accepted;
                 case Order.OrderState.InProgress: return ApiDomainModel.OrderState.InProgress;
                 case Order.OrderState.Completed: return ApiDomainModel.OrderState.Completed;
                 default: throw new ArgumentOutOfRangeException(nameof(orderState));
@@ -35,18 +35,12 @@ namespace Evvovik.Api.Common.V2.Internal.DomainModel
             }
         }
 
-        public static ApiDomainModel.OrderExecutionMode ToApi(this Order.OrderExecutionMode? orderExecutionMode)
+        public static ApiDomainModel.OrderExecutionMode ToApi(this Order.OrderExecutionMode orderExecutionMode)
         {
-            // A missing execution mode maps to Standby, the same result as an explicit Standby.
-            if (!orderExecutionMode.HasValue)
-            {
-                return ApiDomainModel.OrderExecutionMode.Standby;
-            }
-
             switch (orderExecutionMode)
             {
-                case Order.OrderExecutionMode.ExposureRequired: return ApiDomainModel.OrderExecutionMode.ExposureRequired;
-                case Order.OrderExecutionMode.Standby: return ApiDomainModel.OrderExecutionMode.Standby;
+                case Order.OrderExecutionMode.Automatic: return ApiDomainModel.OrderExecutionMode.AutoAccept;
+                case Order.OrderExecutionMode.Manual: return ApiDomainModel.OrderExecutionMode.Manual;
                 default: throw new ArgumentOutOfRangeException(nameof(orderExecutionMode), orderExecutionMode, null);
             }
         }

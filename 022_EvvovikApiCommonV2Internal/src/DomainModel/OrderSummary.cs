@@ -28,7 +28,6 @@ namespace Evvovik.Api.Common.V2.Internal.DomainModel
             // order's own Patient, so both must be non-null.
             Patient = new PatientSummary(patientModel, that.Patient.IsPatientPregnant);
             OrderMediaType = new Internal.Media.MediaDescriptorSummary(that.OrderMediaType);
-            // A null execution mode becomes Standby.
             ExecutionMode = that.ExecutionMode.ToApi();
         }
 

@@ -33,18 +33,18 @@ namespace Evvovik.Api.Common.V2.Internal.DomainModel
         }
 
         /// <summary>
-        /// Every role other than Administrator and Nurse maps to Doc.
+        /// Every role other than the dental assistant (the nurse role) and the radiology technician maps to Doctor.
         /// </summary>
         private static RoleNames GetRoleNameFromApiRole(UserRole role)
         {
             switch (role)
             {
-                case UserRole.Administrator:
-                    return RoleNames.Admin;
-                case UserRole.Nurse:
+                case UserRole.DentalAssistant:
                     return RoleNames.Nurse;
+                case UserRole.RadiologyTech:
+                    return RoleNames.RadiologyTech;
                 default:
-                    return RoleNames.Doc;
+                    return RoleNames.Doctor;
             }
         }
     }

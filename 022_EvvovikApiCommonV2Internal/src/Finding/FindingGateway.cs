@@ -40,7 +40,8 @@ namespace Evvovik.Api.Common.V2.Internal.Finding
         {
             // The dictionary indexer throws KeyNotFoundException for a view type name that is not
             // registered in _nameToType.
-            var mfType = MFTypes._nameToType[findingModel.ViewFocus.LogicalViewTypeName];
+            var viewFocus = (VelnoLin.Business.MediaManagement.Contracts.MediaSession.ViewFocusState)findingModel.ViewFocus;
+            var mfType = MFTypes._nameToType[viewFocus.LogicalViewTypeName];
             // Only panorama, 3D perspective and planar slice views pass the focus point on. Every
             // other view type gives null, even when a position is set.
             if (mfType is MFTypePanorama ||
@@ -51,7 +52,7 @@ namespace Evvovik.Api.Common.V2.Internal.Finding
                 mfType is MFTypePlanarSliceLsa ||
                 mfType is MFTypePlanarSliceTsa)
             {
-                return findingModel.ViewFocus.FocusPointPosition;
+                return viewFocus.FocusPointPosition;
             }
             else
             {

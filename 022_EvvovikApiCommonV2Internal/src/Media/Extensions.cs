@@ -30,70 +30,70 @@ namespace Evvovik.Api.Common.V2.Internal.Media
         {
             switch(mediaClassification)
             {
-                case MediaClassification.Unigraph:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Unigraph;
-                case MediaClassification.Texture:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Texture;
-                case MediaClassification.Mark:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Mark;
-                case MediaClassification.EnergySubtraction:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.EnergySubtraction;
-                case MediaClassification.Bright:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Bright;
-                case MediaClassification.Queen12:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Queen12;
-                case MediaClassification.RadioenergyCompare:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.RadioenergyCompare;
-                case MediaClassification.Endo:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Endo;
-                case MediaClassification.Cds:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Cds;
-                case MediaClassification.Auxiliary:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Auxiliary;
-                case MediaClassification.Aqua:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Aqua;
-                case MediaClassification.SlidingColor:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.SlidingColor;
-                case MediaClassification.Sketch:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Sketch;
-                case MediaClassification.Bg:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Bg;
-                case MediaClassification.Blend:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Blend;
-                case MediaClassification.NonDicom:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.NonDicom;
-                case MediaClassification.Sb80:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Sb80;
-                case MediaClassification.Df30:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Df30;
-                case MediaClassification.Ias:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Ias;
-                case MediaClassification.Hdpix1:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Hdpix1;
-                case MediaClassification.Clec:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Clec;
-                case MediaClassification.Irb:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Irb;
-                case MediaClassification.Sdac:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Sdac;
-                case MediaClassification.Mir:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Mir;
-                case MediaClassification.Segmentation:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Segmentation;
-                case MediaClassification.EndoPerio:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.EndoPerio;
-                case MediaClassification.Grayscale:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Grayscale;
-                case MediaClassification.Binary:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Binary;
-                case MediaClassification.Edges:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Edges;
-                case MediaClassification.Symmetric:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Symmetric;
-                case MediaClassification.Darkness:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Darkness;
-                case MediaClassification.Colorized:
-                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Colorized;
+                case MediaClassification.Void:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Void;
+                case MediaClassification.ExtraoralXRay:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRay;
+                case MediaClassification.ExtraoralXRayOPG:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayOPG;
+                case MediaClassification.ExtraoralXRayCeph:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayCeph;
+                case MediaClassification.ExtraoralXRayCephLateral:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayCephLateral;
+                case MediaClassification.ExtraoralXRayCephAP:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayCephAP;
+                case MediaClassification.ExtraoralXRayCephPA:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayCephPA;
+                case MediaClassification.ExtraoralXRayTransversal:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayTransversal;
+                case MediaClassification.ExtraoralXRayLongitudinal:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayLongitudinal;
+                case MediaClassification.ExtraoralXRayAxial:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayAxial;
+                case MediaClassification.ExtraoralXRayCoronal:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayCoronal;
+                case MediaClassification.ExtraoralXRaySagittal:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRaySagittal;
+                case MediaClassification.ExtraoralXRayBitewing:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayBitewing;
+                case MediaClassification.ExtraoralXRayTMJ:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayTMJ;
+                case MediaClassification.ExtraoralXRaySinus:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRaySinus;
+                case MediaClassification.ExtraoralXRayVolume:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayVolume;
+                case MediaClassification.ExtraoralMRVolume:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralMRVolume;
+                case MediaClassification.ExtraoralPhoto:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralPhoto;
+                case MediaClassification.ExtraoralPhotoStatus:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralPhotoStatus;
+                case MediaClassification.ExtraoralVideo:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralVideo;
+                case MediaClassification.IntraoralXRay:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralXRay;
+                case MediaClassification.IntraoralXRayStatus:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralXRayStatus;
+                case MediaClassification.IntraoralXRayBitewing:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralXRayBitewing;
+                case MediaClassification.IntraoralXRayEndoSequence:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralXRayEndoSequence;
+                case MediaClassification.IntraoralPhoto:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralPhoto;
+                case MediaClassification.IntraoralPhotoStatus:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralPhotoStatus;
+                case MediaClassification.IntraoralVideo:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralVideo;
+                case MediaClassification.Photo:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Photo;
+                case MediaClassification.AcceptanceTest:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.AcceptanceTest;
+                case MediaClassification.ConstancyTest:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.ConstancyTest;
+                case MediaClassification.Service:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Service;
+                case MediaClassification.Planning:
+                    return VelnoLin.Tools.Extensions.Media.MediaClassification.Planning;
                 default:
                     // Any value outside the listed members, such as an integer cast to the enum,
                     // ends here. A member added to the API enum without a case here also throws.
@@ -101,45 +101,44 @@ namespace Evvovik.Api.Common.V2.Internal.Media
             }
         }
         /// <summary>
-        /// Maps an API storage category to the core one; the pairs must match the mediaCategories
+        /// Maps an API category to the core one; the pairs must match the mediaCategories
         /// table below.
         /// </summary>
         public static VelnoLin.Tools.Extensions.Media.MediaCategory ToOws (this Evvovik.Api.Common.V2.Media.MediaCategory mediaCategory)
         {
             switch(mediaCategory)
             {
-                // API None corresponds to core Original; every other category maps to the member
-                // of the same name.
-                case MediaCategory.None:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Original;
-                case MediaCategory.Preview:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Preview;
-                case MediaCategory.Uncommitted:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Uncommitted;
-                case MediaCategory.Library:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Library;
-                case MediaCategory.Recycled:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Recycled;
-                case MediaCategory.Accounting:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Accounting;
-                case MediaCategory.Obsolete:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Obsolete;
-                case MediaCategory.Temporary:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Temporary;
-                case MediaCategory.Archive:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Archive;
-                case MediaCategory.Teaching:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Teaching;
-                case MediaCategory.Deleted:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Deleted;
-                case MediaCategory.ThirdParty:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.ThirdParty;
-                case MediaCategory.PreModified:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.PreModified;
-                case MediaCategory.Anonymous:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Anonymous;
-                case MediaCategory.TeaserImage:
-                    return VelnoLin.Tools.Extensions.Media.MediaCategory.TeaserImage;
+                // Every category maps to the core member of the same name.
+                case MediaCategory.RasterImage:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.RasterImage;
+                case MediaCategory.VectorImage:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.VectorImage;
+                case MediaCategory.Scan:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Scan;
+                case MediaCategory.Volume:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Volume;
+                case MediaCategory.VolumeSequence:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.VolumeSequence;
+                case MediaCategory.Extension:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Extension;
+                case MediaCategory.Mesh:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Mesh;
+                case MediaCategory.TextureSequence:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.TextureSequence;
+                case MediaCategory.Report:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Report;
+                case MediaCategory.VideoSequence:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.VideoSequence;
+                case MediaCategory.Audio:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Audio;
+                case MediaCategory.Protocol:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Protocol;
+                case MediaCategory.Documentation:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Documentation;
+                case MediaCategory.Blob:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Blob;
+                case MediaCategory.Surface:
+                    return VelnoLin.Tools.Extensions.Media.MediaCategory.Surface;
                 default:
                     // Unlike the classification switch, this throw carries no message naming the
                     // value; only the parameter name is reported.
@@ -166,19 +165,19 @@ namespace Evvovik.Api.Common.V2.Internal.Media
         public static IExtensionContainer ToApi(this VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer.Types.IExtensionContainer owsExtensionContainer)
         {
             return new ExtensionContainer(
-                extension: new ExtensionMediaSummary(owsExtensionContainer.MediaSummary.Guid,
+                mediaSummary: new ExtensionMediaSummary(owsExtensionContainer.MediaSummary.Guid,
                                                      owsExtensionContainer.MediaSummary.Name,
                                                      owsExtensionContainer.MediaSummary.IsInitial,
                                                      owsExtensionContainer.MediaSummary.CreationTimeStamp,
                                                      owsExtensionContainer.MediaSummary.MediaDescriptor.LogicalName,
-                                                     owsExtensionContainer.MediaSummary.AnatomicRegionLight,
+                                                     owsExtensionContainer.MediaSummary.AnatomicRegions,
                                                      owsExtensionContainer.MediaSummary.PatientGuid.Value),
                 anchor: owsExtensionContainer.Anchor is null ? null : new MediaSummary(owsExtensionContainer.Anchor.Guid,
                                                                                        owsExtensionContainer.Anchor.Name,
                                                                                        owsExtensionContainer.Anchor.IsInitial,
                                                                                        owsExtensionContainer.Anchor.CreationTimeStamp,
                                                                                        owsExtensionContainer.Anchor.MediaDescriptor.LogicalName,
-                                                                                       owsExtensionContainer.Anchor.AnatomicRegionLight,
+                                                                                       owsExtensionContainer.Anchor.AnatomicRegions,
                                                                                        owsExtensionContainer.Anchor.PatientGuid.Value));
         }
         /// <summary>
@@ -218,7 +217,7 @@ namespace Evvovik.Api.Common.V2.Internal.Media
                                         owsApiScan.IsInitial,
                                         owsApiScan.CreationTimeStamp,
                                         owsApiScan.MediaDescriptor.LogicalName,
-                                        owsApiScan.AnatomicRegionLight,
+                                        owsApiScan.AnatomicRegions,
                                         owsApiScan.PatientGuid.Value,
                                         order?.Guid);
         }
@@ -233,11 +232,11 @@ namespace Evvovik.Api.Common.V2.Internal.Media
                 guid: rasterImage.RasterImage.Guid,
                 name: rasterImage.RasterImage.Name,
                 isInitial: rasterImage.RasterImage.IsInitial,
-                creationTimeStamp: rasterImage.RasterImage.CreationTimeStamp,
-                logicalName: rasterImage.RasterImage.MediaDescriptor.LogicalName,
-                anatomicRegionLight: rasterImage.RasterImage.AnatomicRegionLight,
+                acquisitionOrImportTimeStamp: rasterImage.RasterImage.CreationTimeStamp,
+                descriptorLogicalName: rasterImage.RasterImage.MediaDescriptor.LogicalName,
+                anatomicRegions: rasterImage.RasterImage.AnatomicRegions,
                 patientGuid: rasterImage.RasterImage.PatientGuid.Value,
-                provideDataCallback: () => {
+                loadImageData: () => {
                     // Pixel data is fetched only when the callback runs, and on every call, so a
                     // later call reads the source instance current at that time. The "as" casts
                     // yield null when the source or image lacks the interface, and the next member
@@ -245,13 +244,13 @@ namespace Evvovik.Api.Common.V2.Internal.Media
                     // InvalidCastException.
                     var apiRasterImage = (rasterImageModel.GetDefaultSourceInstance() as IRasterImageSource).RasterImage;
                     return new RasterImage(
-                        isValidPosition : (x, y) => (apiRasterImage as IOwsRasterImage).IsValidPosition(x, y),
-                        getPixelIndex   : (x, y) => (apiRasterImage as IOwsRasterImage).GetPixelIndex(x, y),
+                        isValidPosition : (x, y) => (apiRasterImage as IOwsRasterImage).IsValidPosition((int)x, (int)y),
+                        getPixelIndex   : (x, y) => (apiRasterImage as IOwsRasterImage).GetPixelIndex((int)x, (int)y),
                         getPixel        : (x, y) => {
                                                      // The core pixel is copied into a new API Pixel on
                                                      // every call, so plug-ins never hold the core pixel
                                                      // object itself.
-                                                     var owsPixel = (apiRasterImage as IOwsRasterImage).GetPixel(x, y);
+                                                     var owsPixel = (apiRasterImage as IOwsRasterImage).GetPixel((int)x, (int)y);
                                                      return new Pixel(owsPixel.ColorFormat, owsPixel.PixelData);
                                                   },
                         header          : new RasterImageHeader(apiRasterImage.Header.PixelWidth,
@@ -260,7 +259,7 @@ namespace Evvovik.Api.Common.V2.Internal.Media
                                                                 apiRasterImage.Header.Stride,
                                                                 apiRasterImage.Header.PhysicalPixelSizeX,
                                                                 apiRasterImage.Header.PhysicalPixelSizeY),
-                        pixels          : (apiRasterImage as IOwsRasterImage).PixelData,
+                        pixelData       : (apiRasterImage as IOwsRasterImage).PixelData,
                         pixelSizeX      : (apiRasterImage as IOwsRasterImage).PixelSizeX.Value,
                         pixelSizeY      : (apiRasterImage as IOwsRasterImage).PixelSizeY.Value);
                 }
@@ -272,61 +271,60 @@ namespace Evvovik.Api.Common.V2.Internal.Media
         /// </summary>
         static Dictionary<MediaClassification, VelnoLin.Tools.Extensions.Media.MediaClassification> mediaClassifications = new Dictionary<MediaClassification, VelnoLin.Tools.Extensions.Media.MediaClassification>()
         {
-            { MediaClassification.Unigraph, VelnoLin.Tools.Extensions.Media.MediaClassification.Unigraph },
-            { MediaClassification.Texture, VelnoLin.Tools.Extensions.Media.MediaClassification.Texture },
-            { MediaClassification.Mark, VelnoLin.Tools.Extensions.Media.MediaClassification.Mark },
-            { MediaClassification.EnergySubtraction, VelnoLin.Tools.Extensions.Media.MediaClassification.EnergySubtraction },
-            { MediaClassification.Bright, VelnoLin.Tools.Extensions.Media.MediaClassification.Bright },
-            { MediaClassification.Queen12, VelnoLin.Tools.Extensions.Media.MediaClassification.Queen12 },
-            { MediaClassification.RadioenergyCompare, VelnoLin.Tools.Extensions.Media.MediaClassification.RadioenergyCompare },
-            { MediaClassification.Endo, VelnoLin.Tools.Extensions.Media.MediaClassification.Endo },
-            { MediaClassification.Cds, VelnoLin.Tools.Extensions.Media.MediaClassification.Cds },
-            { MediaClassification.Auxiliary, VelnoLin.Tools.Extensions.Media.MediaClassification.Auxiliary },
-            { MediaClassification.Aqua, VelnoLin.Tools.Extensions.Media.MediaClassification.Aqua },
-            { MediaClassification.SlidingColor, VelnoLin.Tools.Extensions.Media.MediaClassification.SlidingColor },
-            { MediaClassification.Sketch, VelnoLin.Tools.Extensions.Media.MediaClassification.Sketch },
-            { MediaClassification.Bg, VelnoLin.Tools.Extensions.Media.MediaClassification.Bg },
-            { MediaClassification.Blend, VelnoLin.Tools.Extensions.Media.MediaClassification.Blend },
-            { MediaClassification.NonDicom, VelnoLin.Tools.Extensions.Media.MediaClassification.NonDicom },
-            { MediaClassification.Sb80, VelnoLin.Tools.Extensions.Media.MediaClassification.Sb80 },
-            { MediaClassification.Df30, VelnoLin.Tools.Extensions.Media.MediaClassification.Df30 },
-            { MediaClassification.Ias, VelnoLin.Tools.Extensions.Media.MediaClassification.Ias },
-            { MediaClassification.Hdpix1, VelnoLin.Tools.Extensions.Media.MediaClassification.Hdpix1 },
-            { MediaClassification.Clec, VelnoLin.Tools.Extensions.Media.MediaClassification.Clec },
-            { MediaClassification.Irb, VelnoLin.Tools.Extensions.Media.MediaClassification.Irb },
-            { MediaClassification.Sdac, VelnoLin.Tools.Extensions.Media.MediaClassification.Sdac },
-            { MediaClassification.Mir, VelnoLin.Tools.Extensions.Media.MediaClassification.Mir },
-            { MediaClassification.Segmentation, VelnoLin.Tools.Extensions.Media.MediaClassification.Segmentation },
-            { MediaClassification.EndoPerio, VelnoLin.Tools.Extensions.Media.MediaClassification.EndoPerio },
-            { MediaClassification.Grayscale, VelnoLin.Tools.Extensions.Media.MediaClassification.Grayscale },
-            { MediaClassification.Binary, VelnoLin.Tools.Extensions.Media.MediaClassification.Binary },
-            { MediaClassification.Edges, VelnoLin.Tools.Extensions.Media.MediaClassification.Edges },
-            { MediaClassification.Symmetric, VelnoLin.Tools.Extensions.Media.MediaClassification.Symmetric },
-            { MediaClassification.Darkness, VelnoLin.Tools.Extensions.Media.MediaClassification.Darkness },
-            { MediaClassification.Colorized, VelnoLin.Tools.Extensions.Media.MediaClassification.Colorized },
+            { MediaClassification.Void, VelnoLin.Tools.Extensions.Media.MediaClassification.Void },
+            { MediaClassification.ExtraoralXRay, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRay },
+            { MediaClassification.ExtraoralXRayOPG, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayOPG },
+            { MediaClassification.ExtraoralXRayCeph, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayCeph },
+            { MediaClassification.ExtraoralXRayCephLateral, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayCephLateral },
+            { MediaClassification.ExtraoralXRayCephAP, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayCephAP },
+            { MediaClassification.ExtraoralXRayCephPA, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayCephPA },
+            { MediaClassification.ExtraoralXRayTransversal, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayTransversal },
+            { MediaClassification.ExtraoralXRayLongitudinal, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayLongitudinal },
+            { MediaClassification.ExtraoralXRayAxial, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayAxial },
+            { MediaClassification.ExtraoralXRayCoronal, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayCoronal },
+            { MediaClassification.ExtraoralXRaySagittal, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRaySagittal },
+            { MediaClassification.ExtraoralXRayBitewing, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayBitewing },
+            { MediaClassification.ExtraoralXRayTMJ, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayTMJ },
+            { MediaClassification.ExtraoralXRaySinus, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRaySinus },
+            { MediaClassification.ExtraoralXRayVolume, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralXRayVolume },
+            { MediaClassification.ExtraoralMRVolume, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralMRVolume },
+            { MediaClassification.ExtraoralPhoto, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralPhoto },
+            { MediaClassification.ExtraoralPhotoStatus, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralPhotoStatus },
+            { MediaClassification.ExtraoralVideo, VelnoLin.Tools.Extensions.Media.MediaClassification.ExtraoralVideo },
+            { MediaClassification.IntraoralXRay, VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralXRay },
+            { MediaClassification.IntraoralXRayStatus, VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralXRayStatus },
+            { MediaClassification.IntraoralXRayBitewing, VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralXRayBitewing },
+            { MediaClassification.IntraoralXRayEndoSequence, VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralXRayEndoSequence },
+            { MediaClassification.IntraoralPhoto, VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralPhoto },
+            { MediaClassification.IntraoralPhotoStatus, VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralPhotoStatus },
+            { MediaClassification.IntraoralVideo, VelnoLin.Tools.Extensions.Media.MediaClassification.IntraoralVideo },
+            { MediaClassification.Photo, VelnoLin.Tools.Extensions.Media.MediaClassification.Photo },
+            { MediaClassification.AcceptanceTest, VelnoLin.Tools.Extensions.Media.MediaClassification.AcceptanceTest },
+            { MediaClassification.ConstancyTest, VelnoLin.Tools.Extensions.Media.MediaClassification.ConstancyTest },
+            { MediaClassification.Service, VelnoLin.Tools.Extensions.Media.MediaClassification.Service },
+            { MediaClassification.Planning, VelnoLin.Tools.Extensions.Media.MediaClassification.Planning },
         };
 
         /// <summary>
-        /// Reverse table for the category ToApi, kept in step with the ToOws switch above,
-        /// including None paired with Original.
+        /// Reverse table for the category ToApi, kept in step with the ToOws switch above.
         /// </summary>
         static Dictionary<MediaCategory, VelnoLin.Tools.Extensions.Media.MediaCategory> mediaCategories = new Dictionary<MediaCategory, VelnoLin.Tools.Extensions.Media.MediaCategory>()
         {
-            { MediaCategory.None, VelnoLin.Tools.Extensions.Media.MediaCategory.Original },
-            { MediaCategory.Preview, VelnoLin.Tools.Extensions.Media.MediaCategory.Preview },
-            { MediaCategory.Uncommitted, VelnoLin.Tools.Extensions.Media.MediaCategory.Uncommitted },
-            { MediaCategory.Library, VelnoLin.Tools.Extensions.Media.MediaCategory.Library },
-            { MediaCategory.Recycled, VelnoLin.Tools.Extensions.Media.MediaCategory.Recycled },
-            { MediaCategory.Accounting, VelnoLin.Tools.Extensions.Media.MediaCategory.Accounting },
-            { MediaCategory.Obsolete, VelnoLin.Tools.Extensions.Media.MediaCategory.Obsolete },
-            { MediaCategory.Temporary, VelnoLin.Tools.Extensions.Media.MediaCategory.Temporary },
-            { MediaCategory.Archive, VelnoLin.Tools.Extensions.Media.MediaCategory.Archive },
-            { MediaCategory.Teaching, VelnoLin.Tools.Extensions.Media.MediaCategory.Teaching },
-            { MediaCategory.Deleted, VelnoLin.Tools.Extensions.Media.MediaCategory.Deleted },
-            { MediaCategory.ThirdParty, VelnoLin.Tools.Extensions.Media.MediaCategory.ThirdParty },
-            { MediaCategory.PreModified, VelnoLin.Tools.Extensions.Media.MediaCategory.PreModified },
-            { MediaCategory.Anonymous, VelnoLin.Tools.Extensions.Media.MediaCategory.Anonymous },
-            { MediaCategory.TeaserImage, VelnoLin.Tools.Extensions.Media.MediaCategory.TeaserImage },
+            { MediaCategory.RasterImage, VelnoLin.Tools.Extensions.Media.MediaCategory.RasterImage },
+            { MediaCategory.VectorImage, VelnoLin.Tools.Extensions.Media.MediaCategory.VectorImage },
+            { MediaCategory.Scan, VelnoLin.Tools.Extensions.Media.MediaCategory.Scan },
+            { MediaCategory.Volume, VelnoLin.Tools.Extensions.Media.MediaCategory.Volume },
+            { MediaCategory.VolumeSequence, VelnoLin.Tools.Extensions.Media.MediaCategory.VolumeSequence },
+            { MediaCategory.Extension, VelnoLin.Tools.Extensions.Media.MediaCategory.Extension },
+            { MediaCategory.Mesh, VelnoLin.Tools.Extensions.Media.MediaCategory.Mesh },
+            { MediaCategory.TextureSequence, VelnoLin.Tools.Extensions.Media.MediaCategory.TextureSequence },
+            { MediaCategory.Report, VelnoLin.Tools.Extensions.Media.MediaCategory.Report },
+            { MediaCategory.VideoSequence, VelnoLin.Tools.Extensions.Media.MediaCategory.VideoSequence },
+            { MediaCategory.Audio, VelnoLin.Tools.Extensions.Media.MediaCategory.Audio },
+            { MediaCategory.Protocol, VelnoLin.Tools.Extensions.Media.MediaCategory.Protocol },
+            { MediaCategory.Documentation, VelnoLin.Tools.Extensions.Media.MediaCategory.Documentation },
+            { MediaCategory.Blob, VelnoLin.Tools.Extensions.Media.MediaCategory.Blob },
+            { MediaCategory.Surface, VelnoLin.Tools.Extensions.Media.MediaCategory.Surface },
         };
         public static Evvovik.Api.Common.V2.Media.MediaClassification ToApi(this VelnoLin.Tools.Extensions.Media.MediaClassification mediaClassification)
         {
@@ -342,8 +340,7 @@ namespace Evvovik.Api.Common.V2.Internal.Media
         }
         public static Evvovik.Api.Common.V2.Media.MediaCategory ToApi(this VelnoLin.Tools.Extensions.Media.MediaCategory mediaCategory)
         {
-            // Unmapped core categories throw, and Original maps back to None, the reverse of the
-            // ToOws switch.
+            // Unmapped core categories throw; the others map back as in the ToOws switch.
             if(!mediaCategories.ContainsValue(mediaCategory))
                 throw new ArgumentOutOfRangeException(nameof(mediaCategory), "Unknown MediaCategory value: "+ mediaCategory);
 

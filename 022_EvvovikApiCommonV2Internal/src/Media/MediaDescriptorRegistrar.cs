@@ -44,7 +44,7 @@ namespace Evvovik.Api.Common.V2.Internal.Media
             {
                 // Clearing first drops cultures that are missing from the new configuration
                 // instead of keeping them next to the new ones.
-                descriptor.ClearCultures();
+                (descriptor as VelnoLin.Business.Model.MediaBaseDescriptor.MediaBaseDescriptorModel)?.ClearCultures();
                 foreach (var localization in mediaDescriptorConfiguration.DescriptorLocalizations)
                 {
 					descriptor.AddOrUpdateCulture(new MediaDescriptorLocalization(localization.Culture, localization.ShortName, localization.VerboseName));

@@ -27,8 +27,8 @@ namespace Evvovik.Api.Common.V2.Internal.Printing
                     return PageOrientation.Portrait;
                 case VelnoLin.Presentation.Printing.Contracts.PageOrientation.Landscape:
                     return PageOrientation.Landscape;
-                case VelnoLin.Presentation.Printing.Contracts.PageOrientation.Custom:
-                    return PageOrientation.Custom;
+                case VelnoLin.Presentation.Printing.Contracts.PageOrientation.Auto:
+                    return PageOrientation.Auto;
                 default:
                     // Covers values outside the named members, since an enum can hold any value of
                     // its underlying type.
@@ -52,8 +52,8 @@ namespace Evvovik.Api.Common.V2.Internal.Printing
                     return VelnoLin.Presentation.Printing.Contracts.PageOrientation.Portrait;
                 case PageOrientation.Landscape:
                     return VelnoLin.Presentation.Printing.Contracts.PageOrientation.Landscape;
-                case PageOrientation.Custom:
-                    return VelnoLin.Presentation.Printing.Contracts.PageOrientation.Custom;
+                case PageOrientation.Auto:
+                    return VelnoLin.Presentation.Printing.Contracts.PageOrientation.Auto;
                 default:
                     throw new NotSupportedException(string.Format("The page orientation {0} is not supported by ows.", apiPageOrientation));
             }

@@ -350,7 +350,7 @@ namespace Evvovik.Api.Common.V2.Internal.RemoteControl
                         return;
                     }
 
-                    var rotatable = currentMediaWorkspace.CurrentMediaFrame as IRotatable;
+                    var rotatable = currentMediaWorkspace.CurrentMediaFrame as VelnoLin.Business.MediaManagement.Contracts.MediaFrame.IMediaFrameRasterImageModel;
                     if (rotatable == null)
                     {
                         return;
@@ -431,12 +431,12 @@ namespace Evvovik.Api.Common.V2.Internal.RemoteControl
 
                     // The frame can reject the filter, for example by its own rules, so adding is
                     // checked first.
-                    if (!currentMediaWorkspace.CurrentMediaFrame.CanAdd(filter.AsEnumerable()))
+                    if (!currentMediaWorkspace.CurrentMediaFrame.CanAdd(new[] { filter }))
                     {
                         return;
                     }
 
-                    currentMediaWorkspace.CurrentMediaFrame.Add(filter.AsEnumerable());
+                    currentMediaWorkspace.CurrentMediaFrame.Add(new[] { filter });
                 });
         }
 
@@ -460,13 +460,13 @@ namespace Evvovik.Api.Common.V2.Internal.RemoteControl
                     }
 
                     // Guards Last(), which would throw on an empty filter chain.
-                    if (!currentMediaWorkspace.CurrentMediaFrame.Filters.Any)
+                    if (!currentMediaWorkspace.CurrentMediaFrame.Filters.Any())
                     {
                         return;
                     }
 
                     currentMediaWorkspace.CurrentMediaFrame.Remove(
-                        currentMediaWorkspace.CurrentMediaFrame.Filters.Last().Filter.AsEnumerable());
+                        new[] { currentMediaWorkspace.CurrentMediaFrame.Filters.Last().Filter });
                 });
         }
 
@@ -509,10 +509,10 @@ namespace Evvovik.Api.Common.V2.Internal.RemoteControl
         {
             currentMediaWorkspace = null;
 
-            // A workspace is only available while the active main workflow phase is None; any
+            // A workspace is only available while the active main workflow phase is NoPhase; any
             // other phase, or none set, blocks every remote action.
             if (this._mainWorkflowPhaseModel.ActiveMainWorkflowPhase == null
-                || this._mainWorkflowPhaseModel.ActiveMainWorkflowPhase != MainWorkflowPhases.None)
+                || this._mainWorkflowPhaseModel.ActiveMainWorkflowPhase != MainWorkflowPhases.NoPhase)
             {
                 return false;
             }

@@ -139,7 +139,7 @@ namespace Evvovik.Api.Common.V2.Internal.Rendering
 
             // The output size comes from the original snapshot, not from the converted OWS frame.
             var frameSize = MediaFrameSnapshotConverter.GetFrameSizeInPixels(frame);
-            return renderingManager.Render(frameSize);
+            return renderingManager.Render(frameSize, VelnoLin.Tools.Extensions.Rendering.VisualScaling.None, null, out _);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Evvovik.Api.Common.V2.Internal.Shell
         /// </summary>
         public void RegisterTrayIcon(FrameworkElement icon, Action callback)
         {
-            _layoutManager.RegisterView(_layoutManager.CreateCommandTraybarItem(new Evvovik.Sidexis.Business.Common.Traybar.CommandTraybarItemModel(new VelnoLin.Presentation.Common.Commands.OwsUICommand(callback), icon)));
+            _layoutManager.RegisterView(_layoutManager.CreateCommandTraybarItem(new Evvovik.Sidexis.Business.Common.Traybar.CommandTraybarItemModel(new VelnoLin.Presentation.Common.Commands.OwsUICommand(callback), icon, null)));
         }
     }
 }

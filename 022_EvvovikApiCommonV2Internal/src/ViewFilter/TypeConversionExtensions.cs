@@ -27,38 +27,38 @@ namespace Evvovik.Api.Common.V2.Internal.ViewFilter
         {
             switch (owsPixelColorFormat)
             {
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Grayscale12:
-                    return PixelColorFormat.Grayscale12;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Grayscale14:
-                    return PixelColorFormat.Grayscale14;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Grayscale16:
-                    return PixelColorFormat.Grayscale16;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Grayscale10:
-                    return PixelColorFormat.Grayscale10;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.GrayscaleUint16:
-                    return PixelColorFormat.GrayscaleUint16;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.YUVy416Packed:
-                    return PixelColorFormat.YUVy416Packed;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.YUVy416PackedInverted:
-                    return PixelColorFormat.YUVy416PackedInverted;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.YUVy416PackedLow:
-                    return PixelColorFormat.YUVy416PackedLow;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.YUVy416PackedInvertedLow:
-                    return PixelColorFormat.YUVy416PackedInvertedLow;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.RGBx:
-                    return PixelColorFormat.RGBx;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.BGRx:
-                    return PixelColorFormat.BGRx;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.xRGB:
-                    return PixelColorFormat.xRGB;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.xBGR:
-                    return PixelColorFormat.xBGR;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.RGBa:
-                    return PixelColorFormat.RGBa;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.BGRa:
-                    return PixelColorFormat.BGRa;
-                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.aRGB:
-                    return PixelColorFormat.aRGB;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.BlackWhite:
+                    return PixelColorFormat.BlackWhite;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Gray2:
+                    return PixelColorFormat.Gray2;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Gray4:
+                    return PixelColorFormat.Gray4;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Gray8:
+                    return PixelColorFormat.Gray8;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Gray16:
+                    return PixelColorFormat.Gray16;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Indexed1:
+                    return PixelColorFormat.Indexed1;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Indexed2:
+                    return PixelColorFormat.Indexed2;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Indexed4:
+                    return PixelColorFormat.Indexed4;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Indexed8:
+                    return PixelColorFormat.Indexed8;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Rgb24:
+                    return PixelColorFormat.Rgb24;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Bgr24:
+                    return PixelColorFormat.Bgr24;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Bgr32:
+                    return PixelColorFormat.Bgr32;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Bgra32:
+                    return PixelColorFormat.Bgra32;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Rgb48:
+                    return PixelColorFormat.Rgb48;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Rgba64:
+                    return PixelColorFormat.Rgba64;
+                case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Pbgra32:
+                    return PixelColorFormat.Pbgra32;
                 case VelnoLin.Tools.Extensions.Media.PixelColorFormat.Undefined:
                 default:
                     throw new ArgumentOutOfRangeException(nameof(owsPixelColorFormat), owsPixelColorFormat, null);

@@ -35,7 +35,7 @@ namespace Evvovik.Api.Common.V2.Internal.ViewFilter
             // must be registered before any saved filter is read back.
             mapDef.Ctor(meta =>
             {
-                var filterKey = meta.GetValue<string>(nameof(FilterKey));
+                var filterKey = meta.GetValue(i => i.FilterKey);
 				var wrappingViewFilter = ViewFilterRegistrar.GetViewFilterFactoryForDeserialization(filterKey);
                 return wrappingViewFilter.CreateFilterInternal(new WrappingViewFilterHandle(filterKey));
             });

@@ -135,7 +135,7 @@ namespace Evvovik.Api.Common.V2.Internal.Widgets
                 RegisterMediaFrameWidget(
                id,
                widgetCategory,
-               ToolbarCategory.ImageViewer2D,
+               ToolbarCategory.LightDesk,
                iconUri,
                enabledToolTip,
                disabledToolTip,
@@ -158,20 +158,20 @@ namespace Evvovik.Api.Common.V2.Internal.Widgets
         {
             switch (widgetCategory)
             {
-                case WidgetCategory.Undefined:
+                case WidgetCategory.UserDefined:
                     return WidgetCategories.Undefined;
-                case WidgetCategory.Image:
+                case WidgetCategory.FrameManipulation:
                     return WidgetCategories.Image;
-                case WidgetCategory.Report:
-                    return WidgetCategories.Report;
-                case WidgetCategory.Video:
-                    return WidgetCategories.Video;
-                case WidgetCategory.Widget:
+                case WidgetCategory.WorkspaceManipulation:
                     return WidgetCategories.Widget;
-                case WidgetCategory.Sensor:
-                    return WidgetCategories.Sensor;
-                case WidgetCategory.Audio:
-                    return WidgetCategories.Audio;
+                case WidgetCategory.Info:
+                    return WidgetCategories.Report;
+                case WidgetCategory.Layout:
+                    return WidgetCategories.Presentation;
+                case WidgetCategory.Analysis:
+                    return WidgetCategories.Measurements;
+                case WidgetCategory.Printing:
+                    return WidgetCategories.PrintDestination;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(widgetCategory), widgetCategory, null);
             }
@@ -191,7 +191,7 @@ namespace Evvovik.Api.Common.V2.Internal.Widgets
                     return ToolbarRegistrationCategory.AllExaminationWorkspaces;
                 case ToolbarCategory.Imaging3D:
                     return new [] {ToolbarRegistrationCategory.Imaging3D};
-                case ToolbarCategory.ImageViewer2D:
+                case ToolbarCategory.LightDesk:
                     return new[] { ToolbarRegistrationCategory.LightDesk };
                 case ToolbarCategory.MediaCompare:
                     return new[] {ToolbarRegistrationCategory.MediaCompare};

@@ -40,6 +40,13 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Filters
 
         public abstract void Apply();
 
+        /// <summary>
+        /// Raised when the filter's parameters changed, so that its output is to be computed again.
+        /// </summary>
+        public event EventHandler ParametersChanged;
+
+        protected void OnParametersChanged() => ParametersChanged?.Invoke(this, EventArgs.Empty);
+
         public abstract bool IsEqualTo(IOwsViewFilter other);
 
         /// <summary>

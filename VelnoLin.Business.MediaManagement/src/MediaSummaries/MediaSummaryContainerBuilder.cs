@@ -231,7 +231,8 @@ namespace VelnoLin.Business.MediaManagement.MediaBase.MediaSummaryExtensions.Med
                                               ?? TryGetContainer(parent, containersByNode);
                             return new ProjectionContainer(summary, path, context, surfaceLink);
                         case MediaCategory.RasterImage:
-                            return new ComputedRasterImageContainer(summary, path, context, TryGetNearestScan(node));
+                            return new ComputedRasterImageContainer(summary, path, context, TryGetNearestScan(node),
+                                                                    TryGetContainer(parent, containersByNode) as IRasterImageContainer);
                         default:
                             return new OriginalRasterImageContainer(summary, path, context, TryGetNearestScan(node));
                     }

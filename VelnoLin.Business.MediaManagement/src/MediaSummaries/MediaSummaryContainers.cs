@@ -108,18 +108,33 @@ namespace VelnoLin.Business.MediaManagement.MediaBase.MediaSummaryExtensions.Med
 
     public class OriginalRasterImageContainer : RasterImageContainer, IOriginalRasterImageContainer
     {
+        private readonly List<IComputedRasterImageContainer> _projections = new List<IComputedRasterImageContainer>();
+
         public OriginalRasterImageContainer(IMediaSummary info, IEnumerable<IMediaSummary> containingSummaries, IMediaSummaryContainerContext containerContext, IMediaSummary scan)
             : base(info, containingSummaries, containerContext, scan)
         {
         }
+
+        public IReadOnlyCollection<IComputedRasterImageContainer> Projections => _projections;
+
+        internal void AddProjection(IComputedRasterImageContainer projection) => _projections.Add(projection);
     }
 
     public class ComputedRasterImageContainer : RasterImageContainer, IComputedRasterImageContainer
     {
-        public ComputedRasterImageContainer(IMediaSummary info, IEnumerable<IMediaSummary> containingSummaries, IMediaSummaryContainerContext containerContext, IMediaSummary scan)
+        /// <summary>
+        /// <paramref name="parent"/> is the container of the raster image this one is computed from (an original or
+        /// another computed image); the original is the first original above it, which lists this container.
+        /// </summary>
+        public ComputedRasterImageContainer(IMediaSummary info, IEnumerable<IMediaSummary> containingSummaries, IMediaSummaryContainerContext containerContext, IMediaSummary scan,
+                                            IRasterImageContainer parent = null)
             : base(info, containingSummaries, containerContext, scan)
         {
+            OriginalRasterImage = parent as IOriginalRasterImageContainer ?? (parent as IComputedRasterImageContainer)?.OriginalRasterImage;
+            (OriginalRasterImage as OriginalRasterImageContainer)?.AddProjection(this);
         }
+
+        public IOriginalRasterImageContainer OriginalRasterImage { get; }
     }
 
     public class ExtensionContainer : MediaSummaryContainerBase, IExtensionContainer

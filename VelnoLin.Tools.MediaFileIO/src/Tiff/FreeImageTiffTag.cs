@@ -24,7 +24,9 @@ namespace VelnoLin.Tools.MediaFileIO.Tiff
             SHORT = FIDT_SHORT,
             LONG = FIDT_LONG,
             RATIONAL = FIDT_RATIONAL,
-            UNDEFINED = FIDT_UNDEFINED
+            UNDEFINED = FIDT_UNDEFINED,
+            TASCII = FIDT_ASCII,
+            TSHORT = FIDT_SHORT
         }
 
         public FreeImageTiffTag()

@@ -40,7 +40,7 @@ namespace Evvovik.Api.Common.V2.Internal.MediaFrame.Splines
                 new ApiSplines.Spline(
                     panoramaRegion.Thickness, 
                     panoramaRegion.Height, 
-                    splineDefinedRoi.Spline.GetLength())
+                    splineDefinedRoi.Spline.Length)
             };
             return new SplinesForMedia(splines);
         }

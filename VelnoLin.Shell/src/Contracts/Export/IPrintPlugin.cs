@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using VelnoLin.Tools.Extensions.Media.Contracts;
+
 namespace VelnoLin.Shell.Contracts.Export
 {
     /// <summary>
@@ -5,5 +8,9 @@ namespace VelnoLin.Shell.Contracts.Export
     /// </summary>
     public interface IPrintPlugin : IExportPlugin
     {
+        /// <summary>
+        /// Prints the pages, one image per page, each with its physical pixel size.
+        /// </summary>
+        void Print(IEnumerable<OwsRasterImage> pages);
     }
 }

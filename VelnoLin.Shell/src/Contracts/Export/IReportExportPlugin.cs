@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using VelnoLin.Tools.Extensions.Media.Contracts;
+
 namespace VelnoLin.Shell.Contracts.Export
 {
     /// <summary>
@@ -5,5 +8,28 @@ namespace VelnoLin.Shell.Contracts.Export
     /// </summary>
     public interface IReportExportPlugin : IExportPlugin
     {
+        /// <summary>
+        /// Exports the report.
+        /// </summary>
+        void ExportReport(ExportableReport report);
+    }
+
+    /// <summary>
+    /// A report as the report export plug-ins take it: its preview icon, its pages and its metadata.
+    /// </summary>
+    public sealed class ExportableReport
+    {
+        public ExportableReport(OwsRasterImage previewIcon, IEnumerable<OwsRasterImage> pages, byte[] metadata)
+        {
+            PreviewIcon = previewIcon;
+            Pages = pages;
+            Metadata = metadata;
+        }
+
+        public OwsRasterImage PreviewIcon { get; }
+
+        public IEnumerable<OwsRasterImage> Pages { get; }
+
+        public byte[] Metadata { get; }
     }
 }

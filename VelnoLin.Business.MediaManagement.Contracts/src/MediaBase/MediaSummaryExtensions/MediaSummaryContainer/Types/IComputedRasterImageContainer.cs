@@ -6,5 +6,9 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExte
     /// </summary>
     public interface IComputedRasterImageContainer : IRasterImageContainer
     {
+        /// <summary>
+        /// The container of the original raster image this one is computed from; null when none stands above it.
+        /// </summary>
+        IOriginalRasterImageContainer OriginalRasterImage { get; }
     }
 }

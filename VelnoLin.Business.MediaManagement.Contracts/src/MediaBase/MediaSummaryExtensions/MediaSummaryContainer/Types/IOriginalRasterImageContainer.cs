@@ -6,5 +6,9 @@ namespace VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExte
     /// </summary>
     public interface IOriginalRasterImageContainer : IRasterImageContainer
     {
+        /// <summary>
+        /// The containers of the raster images computed from this one (its computed descendants).
+        /// </summary>
+        System.Collections.Generic.IReadOnlyCollection<IComputedRasterImageContainer> Projections { get; }
     }
 }
