@@ -62,6 +62,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Filters
             var copy = (FilterBase<TData>)MemberwiseClone();
             copy.InputModel = null;
             copy.OutputModel = null;
+            copy.ParametersChanged = null;
             return copy;
         }
     }

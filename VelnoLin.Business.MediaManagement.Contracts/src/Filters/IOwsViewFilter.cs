@@ -26,5 +26,10 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Filters
         object TryCreateCustomFilterUi();
 
         IOwsViewFilter Copy();
+
+        /// <summary>
+        /// Raised when the filter's parameters changed, so that its output is to be computed again.
+        /// </summary>
+        event System.EventHandler ParametersChanged;
     }
 }

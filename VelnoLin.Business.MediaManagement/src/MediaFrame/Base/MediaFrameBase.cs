@@ -553,8 +553,25 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
             if (filters == null)
                 throw new ArgumentNullException(nameof(filters));
 
-            _filters.AddRange(filters.Where(element => element != null));
+            var added = filters.Where(element => element != null).ToList();
+            _filters.AddRange(added);
+            foreach (var element in added.Where(element => element.Filter != null))
+            {
+                element.Filter.ParametersChanged += OnFilterParametersChanged;
+            }
+
             RaiseFiltersChanged();
+        }
+
+        /// <summary>
+        /// A filter of the chain whose parameters changed gives the frame a new filtered image.
+        /// </summary>
+        private void OnFilterParametersChanged(object sender, EventArgs e)
+        {
+            if (_filters.Any(element => ReferenceEquals(element.Filter, sender)))
+            {
+                RaiseFiltersChanged();
+            }
         }
 
         public void Remove(IEnumerable<IOwsViewFilter> filters)
@@ -585,8 +602,7 @@ namespace VelnoLin.Business.MediaManagement.MediaFrame.Base
         public void SetFilterChainToDefault()
         {
             _filters.Clear();
-            _filters.AddRange((GetDefaultFilterChain() ?? Enumerable.Empty<IOwsViewFilter>()).Select(filter => new FilterChainElement(filter, filter.IsActive)));
-            RaiseFiltersChanged();
+            Add((GetDefaultFilterChain() ?? Enumerable.Empty<IOwsViewFilter>()).Select(filter => (IFilterChainElement)new FilterChainElement(filter, filter.IsActive)).ToList());
         }
 
         private void RaiseFiltersChanged()
