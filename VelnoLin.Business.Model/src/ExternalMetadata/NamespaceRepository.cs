@@ -99,9 +99,10 @@ namespace VelnoLin.Business.Model.ExternalMetaData.Namespace
     }
 
     /// <summary>
-    /// Registers the one namespace repository of the station, as the namespace locator and definer too.
+    /// Registers the one namespace repository of the station (and of the server, where the add-ons' server migrations
+    /// define their namespaces), as the namespace locator and definer too.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service)]
     public class NamespaceRepositoryBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)

@@ -63,6 +63,25 @@ namespace VelnoLin.Data.Management.File.Registration
     }
 
     /// <summary>
+    /// In the service process: the chunk service over the server's own chunk storage, for the server's services that
+    /// store chunks (the clients reach the same storage through the chunk controller).
+    /// </summary>
+    [BootstrapperMapping(ApplicationLayer.Data, RestRole.Service)]
+    public class LocalChunkServiceBootstrapperConfiguration : OwsBootstrapperConfigurationBase
+    {
+        public override void ConfigureContainer(IOwsContainer container)
+        {
+            container.Fluent(config =>
+            {
+                config
+                    .Register<VelnoLin.Data.ChunkManagement.Contracts.IChunkService>(() =>
+                        new LocalChunkService(container.Resolve<IChunkRepository>(), container.Resolve<IVirtualStorageLocationProvider>()))
+                    .Singleton();
+            });
+        }
+    }
+
+    /// <summary>
     /// Registers where the chunk service places the files of a record on the media share (its VirtualPath request).
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Data, RestRole.Host, RestRole.Service)]
