@@ -119,6 +119,8 @@ namespace Evvovik.Api.Common.V2.Internal
             container.RegisterSingletonInstance<IApplicationState, ApplicationState>();
             container.RegisterSingletonInstance<IUserInputController, UserInputController>();
             container.RegisterSingletonInstance<IWorkspaceRegistrar, WorkspaceRegistrar>();
+            // StartComponents configures it by class: the same singleton.
+            container.RegisterSingletonInstance<WorkspaceRegistrar>();
             
             // Giving WorkspaceFactory both the interface role and its concrete role lets it be
             // resolved either way from one registration.

@@ -25,7 +25,8 @@ namespace VelnoLin.Tools.Extensions.Modularity.Contracts
 
         /// <summary>
         /// Registers a stage that is no module class: the given actions run in the phases (resources, pre-initialization,
-        /// initialization, post-initialization, start-up) like a module of that name, load order and dependencies.
+        /// initialization, post-initialization, start-up) like a module of that name, load order and dependencies. A
+        /// legacy stage (an API facade's) follows those of its dependencies that are registered or loaded.
         /// </summary>
         void RegisterForStage(Type ownerType, string moduleName, int loadOrder, bool isLegacy,
             string[] dependsOn = null,

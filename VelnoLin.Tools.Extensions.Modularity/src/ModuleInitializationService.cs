@@ -74,7 +74,7 @@ namespace VelnoLin.Tools.Extensions.Modularity
 
             lock (_sync)
             {
-                AddRegistration(ModuleStage.ForActions(ownerType, moduleName, loadOrder < 0 ? 0u : (uint)loadOrder, dependsOn,
+                AddRegistration(ModuleStage.ForActions(ownerType, moduleName, loadOrder < 0 ? 0u : (uint)loadOrder, isLegacy, dependsOn,
                     onLoadResources, onModulePreInitialize, onModuleInitialize, onAfterModuleLoad, onAfterCompositionRootStub));
             }
         }
@@ -228,7 +228,8 @@ namespace VelnoLin.Tools.Extensions.Modularity
         /// <summary>
         /// Orders the stages so every stage comes after the ones it depends on; among the stages that are ready, the
         /// lowest load order (then the earliest registered) comes first. Throws if a dependency is neither registered
-        /// nor loaded, or if the dependencies form a cycle.
+        /// nor loaded, or if the dependencies form a cycle; a legacy stage (an API facade's) only follows the stages it
+        /// names that are there, as one API version may be absent from the installation.
         /// </summary>
         internal static List<ModuleStage> Order(IList<ModuleStage> stages, ISet<string> loadedNames)
         {
@@ -237,7 +238,7 @@ namespace VelnoLin.Tools.Extensions.Modularity
             {
                 foreach (var dependency in stage.DependsOn)
                 {
-                    if (!byName.ContainsKey(dependency) && !loadedNames.Contains(dependency))
+                    if (!stage.IsLegacy && !byName.ContainsKey(dependency) && !loadedNames.Contains(dependency))
                     {
                         throw new ModuleDependencyException(stage.Name,
                             $"Module '{stage.Name}' depends on module '{dependency}', which is neither registered nor loaded.");
@@ -251,7 +252,7 @@ namespace VelnoLin.Tools.Extensions.Modularity
             while (pending.Count > 0)
             {
                 var next = pending
-                    .Where(p => p.Stage.DependsOn.All(d => done.Contains(d) || (loadedNames.Contains(d) && !byName.ContainsKey(d))))
+                    .Where(p => p.Stage.DependsOn.All(d => done.Contains(d) || !byName.ContainsKey(d)))
                     .OrderBy(p => p.Stage.LoadOrder)
                     .ThenBy(p => p.Index)
                     .FirstOrDefault();
@@ -302,6 +303,8 @@ namespace VelnoLin.Tools.Extensions.Modularity
 
         public IList<string> DependsOn { get; private set; }
 
+        public bool IsLegacy { get; private set; }
+
         public OwsModuleBase Module { get; private set; }
 
         public Type ModuleType => _moduleInfo?.ModuleType;
@@ -317,13 +320,14 @@ namespace VelnoLin.Tools.Extensions.Modularity
             };
         }
 
-        public static ModuleStage ForActions(Type ownerType, string name, uint loadOrder, string[] dependsOn, Action onLoadResources,
+        public static ModuleStage ForActions(Type ownerType, string name, uint loadOrder, bool isLegacy, string[] dependsOn, Action onLoadResources,
             Action<IOwsContainer> onPreInitialize, Action<IOwsContainer> onInitialize, Action<IOwsContainer> onPostInitialize, Action<IOwsContainer> onStartUp)
         {
             return new ModuleStage
             {
                 Name = name,
                 LoadOrder = loadOrder,
+                IsLegacy = isLegacy,
                 DependsOn = (dependsOn ?? new string[0]).Where(d => !string.IsNullOrEmpty(d)).ToList(),
                 _onLoadResources = onLoadResources,
                 _onPreInitialize = onPreInitialize,

@@ -1,7 +1,9 @@
 using VelnoLin.Common.Registration;
+using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Tools.Configuration;
 using VelnoLin.Tools.Configuration.Contracts;
 using VelnoLin.Tools.Extensions.Container.Contracts;
+using VelnoLin.Tools.Extensions.Modularity;
 using System;
 using System.Collections.Generic;
 
@@ -49,6 +51,8 @@ namespace Sidexis3G.BootstrapperConfigurations
             owsBootstrapperConfigurations.Add(new BootstrapperTrayConfiguration());
             owsBootstrapperConfigurations.Add(GetEssentialConfiguration(restRole));
             owsBootstrapperConfigurations.Add(new BootstrapperRegionAdapterMappingConfiguration());
+            // The API facades of the WPF application (the common API V2's client facade) in the program's folder.
+            owsBootstrapperConfigurations.Add(new BootstrapperApiConfiguration(ModuleExecutionContext.WpfApplication));
 
             return owsBootstrapperConfigurations;
         }
