@@ -22,19 +22,24 @@ namespace Services.Tests
     /// files (SIDEXISNG.exe.config, ServiceConsumer.config, ServiceConfiguration.config). The container's options manager
     /// is made with the arguments the class factory gives the one COM creates.
     /// </summary>
+    // Beside SidexisLink's command test, which takes 103's options manager from the same domain: not at the same time.
+    [Collection("SidexisLink")]
     public class OptionsManagerTests
     {
+        /// <summary>
+        /// The one application domain of 103's process (its configuration files) in this test run. Not unloaded: under
+        /// Mono, a domain that builds the container again after another such domain was unloaded aborts the process.
+        /// </summary>
+        internal static readonly Lazy<AppDomain> Domain = new Lazy<AppDomain>(() => AppDomain.CreateDomain("OptionsManager", null, new AppDomainSetup
+        {
+            ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
+            ConfigurationFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OptionsManager", "SIDEXISNG.exe.config")
+        }));
+
         [Fact]
         public void OptionsManager_GivesSidexisLinkTheVersionProgramPathAndSecuredAppServicesAddress()
         {
-            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OptionsManager");
-            var setup = new AppDomainSetup
-            {
-                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
-                ConfigurationFile = Path.Combine(folder, "SIDEXISNG.exe.config")
-            };
-            var domain = AppDomain.CreateDomain("OptionsManager", null, setup);
-            try
+            var domain = Domain.Value;
             {
                 var process = (OptionsManagerProcess)domain.CreateInstanceAndUnwrap(typeof(OptionsManagerProcess).Assembly.FullName, typeof(OptionsManagerProcess).FullName);
                 var options = process.ReadSidexisLinkOptions();
@@ -52,10 +57,6 @@ namespace Services.Tests
 
                 // An option the manager does not know gives the caller's default.
                 Assert.Equal("fallback", options[3]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
             }
         }
 

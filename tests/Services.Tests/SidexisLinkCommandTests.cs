@@ -31,13 +31,7 @@ namespace Services.Tests
             // 103 names the program's folder as the SIDEXIS 4 path; the licence provider is not installed there.
             Assert.False(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RsaProvider.exe")));
 
-            var setup = new AppDomainSetup
-            {
-                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
-                ConfigurationFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OptionsManager", "SIDEXISNG.exe.config")
-            };
-            var domain = AppDomain.CreateDomain("OptionsManager", null, setup);
-            try
+            var domain = OptionsManagerTests.Domain.Value;
             {
                 var optionsManager = (OptionsManagerObject)domain.CreateInstanceAndUnwrap(typeof(OptionsManagerObject).Assembly.FullName, typeof(OptionsManagerObject).FullName);
                 var server = new SidexisLinkServer.SidexisLinkServer();
@@ -58,10 +52,6 @@ namespace Services.Tests
                 }
                 Assert.Null(patientList["Patients"]);
                 Assert.Null(image["Uri"]);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
             }
         }
 

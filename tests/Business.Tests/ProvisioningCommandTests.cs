@@ -21,7 +21,7 @@ using VelnoLin.Tools.Extensions.Container;
 using MediaShareFactory = VelnoLin.Business.Provisioning.Model.MediaShareFactory;
 using Xunit;
 
-namespace Services.Tests
+namespace Business.Tests
 {
     /// <summary>
     /// Provisioning as its registrations (ProvisioningCommandsBootstrapperConfiguration) run it: the engine runs an
