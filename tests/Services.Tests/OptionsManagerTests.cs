@@ -40,24 +40,22 @@ namespace Services.Tests
         public void OptionsManager_GivesSidexisLinkTheVersionProgramPathAndSecuredAppServicesAddress()
         {
             var domain = Domain.Value;
-            {
-                var process = (OptionsManagerProcess)domain.CreateInstanceAndUnwrap(typeof(OptionsManagerProcess).Assembly.FullName, typeof(OptionsManagerProcess).FullName);
-                var options = process.ReadSidexisLinkOptions();
+            var process = (OptionsManagerProcess)domain.CreateInstanceAndUnwrap(typeof(OptionsManagerProcess).Assembly.FullName, typeof(OptionsManagerProcess).FullName);
+            var options = process.ReadSidexisLinkOptions();
 
-                var info = (SIDEXISINFO)new XmlSerializer(typeof(SIDEXISINFO)).Deserialize(new StringReader(options[0]));
-                Assert.Equal("SIDEXIS 4", info.appname);
-                Assert.Equal(4.4m, info.prettyversion);
-                Assert.Equal(4.41m, info.version);
+            var info = (SIDEXISINFO)new XmlSerializer(typeof(SIDEXISINFO)).Deserialize(new StringReader(options[0]));
+            Assert.Equal("SIDEXIS 4", info.appname);
+            Assert.Equal(4.4m, info.prettyversion);
+            Assert.Equal(4.41m, info.version);
 
-                // The program's folder (the base directory), which the server looks for RsaProvider.exe in.
-                Assert.Equal(NormalizedFolder(AppDomain.CurrentDomain.BaseDirectory), options[1]);
+            // The program's folder (the base directory), which the server looks for RsaProvider.exe in.
+            Assert.Equal(NormalizedFolder(AppDomain.CurrentDomain.BaseDirectory), options[1]);
 
-                // Transport, host, port and root from ServiceConsumer.config.
-                Assert.Equal("https://localhost:42929/evvovik/gbe/817bb19c-95cb-40f3-9501-b7baa1d35cc5", options[2]);
+            // Transport, host, port and root from ServiceConsumer.config.
+            Assert.Equal("https://localhost:42929/evvovik/gbe/817bb19c-95cb-40f3-9501-b7baa1d35cc5", options[2]);
 
-                // An option the manager does not know gives the caller's default.
-                Assert.Equal("fallback", options[3]);
-            }
+            // An option the manager does not know gives the caller's default.
+            Assert.Equal("fallback", options[3]);
         }
 
         private static string NormalizedFolder(string folder)

@@ -32,27 +32,25 @@ namespace Services.Tests
             Assert.False(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RsaProvider.exe")));
 
             var domain = OptionsManagerTests.Domain.Value;
+            var optionsManager = (OptionsManagerObject)domain.CreateInstanceAndUnwrap(typeof(OptionsManagerObject).Assembly.FullName, typeof(OptionsManagerObject).FullName);
+            var server = new SidexisLinkServer.SidexisLinkServer();
+            server.Run(optionsManager);
+            // The server's process ends two seconds after it refused for its configuration; here that process is
+            // the test's, so the end is left to the test.
+            var timer = (TerminationTimer)typeof(SidexisLinkServer.SidexisLinkServer).GetField("_terminationTimer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(server);
+            typeof(TerminationTimer).GetField(nameof(TerminationTimer.OnTerminate), BindingFlags.Instance | BindingFlags.NonPublic).SetValue(timer, null);
+
+            var patientList = JObject.Parse(Send("{ \"CmdClass\": \"GetPatientList\", \"AuthToken\": \"client|x|code\", \"PageSize\": 10, \"PageIndex\": 0, \"LastName\": \"Lovelace\" }"));
+            var image = JObject.Parse(Send($"{{ \"CmdClass\": \"Get2DImage\", \"AuthToken\": \"client|x|code\", \"PatientId\": \"{Guid.NewGuid():D}\", \"MediaId\": \"{Guid.NewGuid():D}\" }}"));
+
+            // Version 4.4 and the program's folder were read from 103: the refusal is for the missing licence provider.
+            foreach (var answer in new[] { patientList, image })
             {
-                var optionsManager = (OptionsManagerObject)domain.CreateInstanceAndUnwrap(typeof(OptionsManagerObject).Assembly.FullName, typeof(OptionsManagerObject).FullName);
-                var server = new SidexisLinkServer.SidexisLinkServer();
-                server.Run(optionsManager);
-                // The server's process ends two seconds after it refused for its configuration; here that process is
-                // the test's, so the end is left to the test.
-                var timer = (TerminationTimer)typeof(SidexisLinkServer.SidexisLinkServer).GetField("_terminationTimer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(server);
-                typeof(TerminationTimer).GetField(nameof(TerminationTimer.OnTerminate), BindingFlags.Instance | BindingFlags.NonPublic).SetValue(timer, null);
-
-                var patientList = JObject.Parse(Send("{ \"CmdClass\": \"GetPatientList\", \"AuthToken\": \"client|x|code\", \"PageSize\": 10, \"PageIndex\": 0, \"LastName\": \"Lovelace\" }"));
-                var image = JObject.Parse(Send($"{{ \"CmdClass\": \"Get2DImage\", \"AuthToken\": \"client|x|code\", \"PatientId\": \"{Guid.NewGuid():D}\", \"MediaId\": \"{Guid.NewGuid():D}\" }}"));
-
-                // Version 4.4 and the program's folder were read from 103: the refusal is for the missing licence provider.
-                foreach (var answer in new[] { patientList, image })
-                {
-                    Assert.Equal(412, (int)answer["Status"]["Code"]);
-                    Assert.Equal("SidexisLink failed, RsaProvider is missing.", (string)answer["Status"]["Message"]);
-                }
-                Assert.Null(patientList["Patients"]);
-                Assert.Null(image["Uri"]);
+                Assert.Equal(412, (int)answer["Status"]["Code"]);
+                Assert.Equal("SidexisLink failed, RsaProvider is missing.", (string)answer["Status"]["Message"]);
             }
+            Assert.Null(patientList["Patients"]);
+            Assert.Null(image["Uri"]);
         }
 
         /// <summary>
