@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Business.Tests")]
+[assembly: InternalsVisibleTo("Evvovik.Api.Planning.V4")]

@@ -1,4 +1,3 @@
-using PhaseConfiguration = Evvovik.Api.Planning.V4.Configuration.PhaseConfiguration;
 using System;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using Evvovik.Api.Planning.V4.Configuration;

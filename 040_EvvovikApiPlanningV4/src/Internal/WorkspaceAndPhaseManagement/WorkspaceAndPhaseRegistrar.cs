@@ -1,4 +1,3 @@
-using PhaseConfiguration = Evvovik.Api.Planning.V4.Configuration.PhaseConfiguration;
 using System;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions.Container.Contracts;
