@@ -4,7 +4,7 @@ using Evvovik.Api.Planning.V4.Contracts;
 using Evvovik.Api.Planning.V4.Internal.Export;
 using Evvovik.Api.Planning.V4.Internal.MediaManagement;
 using Evvovik.Api.Planning.V4.Internal.Other;
-using Evvovik.Api.Planning.V4.Internal.Settings;
+using Evvovik.Api.Planning.V5.Internal.Settings;
 using Evvovik.Api.Planning.V4.Internal.WorkspaceAndPhaseManagement;
 using Evvovik.Api.Planning.V4.Runtime.Settings;
 using System;
