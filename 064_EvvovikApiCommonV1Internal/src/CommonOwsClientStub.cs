@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using VelnoLin.Common;
 using VelnoLin.Tools.Extensions;
 using VelnoLin.Tools.Extensions.Container.Contracts;
-using VelnoLin.Tools.Extensions.Container.Resolution;
+using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
@@ -32,6 +32,7 @@ using Evvovik.Api.Common.V1.Metadata;
 using Evvovik.Api.Common.V1.Runtime;
 using Evvovik.Api.Common.V1.Settings;
 using Evvovik.Api.Common.V1.Shell;
+using InitializationStage = Evvovik.Api.Common.V2.Internal.InitializationStage;
 
 namespace Evvovik.Api.Common.V1.Internal
 {

@@ -12,7 +12,7 @@ using System.Threading;
 
 namespace Evvovik.Api.Common.V2.Internal.Shell
 {
-    internal sealed class UserInputController : Evvovik.Api.Common.V2.Shell.IUserInputController
+    internal class UserInputController : Evvovik.Api.Common.V2.Shell.IUserInputController
     {
         private readonly Func<Evvovik.Sidexis.Business.Common.Contracts.ConfirmMessage.IConfirmMessageController> _owsConfirmMessageControllerFactory;
         private readonly Func<VelnoLin.Shell.Contracts.Dialog.IDialogService> _owsDialogServiceFactory;
