@@ -71,10 +71,12 @@ namespace VelnoLin.Tools.Extensions.Modularity
         /// </summary>
         public static IList<Type> FindStubTypes(IEnumerable<Assembly> assemblies, ModuleExecutionContext executionContext)
         {
+            // The attribute is looked at first: it is read from metadata, while the base type test loads the type,
+            // which for types built on UI classes needs their assemblies (not there under Mono).
             return assemblies.Distinct()
                 .SelectMany(OwsModuleCatalog.GetLoadableTypes)
-                .Where(t => t.IsClass && !t.IsAbstract && typeof(OwsFacadeStub).IsAssignableFrom(t))
-                .Where(t => t.GetCustomAttribute<OwsFacadeContextAttribute>(false)?.Contexts.Contains(executionContext) == true)
+                .Where(t => t.IsClass && !t.IsAbstract && t.GetCustomAttribute<OwsFacadeContextAttribute>(false)?.Contexts.Contains(executionContext) == true)
+                .Where(t => typeof(OwsFacadeStub).IsAssignableFrom(t))
                 .ToList();
         }
 
