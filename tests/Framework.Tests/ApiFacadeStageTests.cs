@@ -7,7 +7,7 @@ namespace Framework.Tests
 {
     /// <summary>
     /// The desktop start's API phase: the common API V2's client facade (022) registers its stage to follow the V1
-    /// API's stage, which only 064 registers, and 064 is not in the build.
+    /// API's stage, which only 064's client facade registers, in a local or remote client, not in the desktop start.
     /// </summary>
     public class ApiFacadeStageTests
     {
