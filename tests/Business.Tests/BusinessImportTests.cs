@@ -269,7 +269,7 @@ namespace Business.Tests
             repository.Metadata[viewset.Guid] = viewsetDto;
             repository.Contained[viewsetDto] = new IMediaSummaryContainer[] { new FakeContainer(imageInViewset) };
             var registrar = new FakeImportFinishedRegistrar();
-            var listener = new MediaImportListener(new NullLoggerService(), new FakeSummaryGateway(), new FakeContainerBuilder(root, containers), null,
+            var listener = new MediaImportListener(new PatientManagementTests.NullLoggerService(), new FakeSummaryGateway(), new FakeContainerBuilder(root, containers), null,
                 null, null, null, registrar, null, repository, null, null, null);
 
             var result = listener.GetMediaSummaries(new[] { imported.Guid, hidden.Guid, viewset.Guid, imageInViewset.Guid });
@@ -282,7 +282,7 @@ namespace Business.Tests
         private static ImportWorker NewWorker(FakePatientManager patientManager, FakeMediaManager mediaManager, FakeNotificationSender sender, params IMediaFileImporter[] importers)
         {
             var processor = NewProcessor(patientManager, new FakeMemoryChecker(true), new FakeModelImportFactories(), new OwsEventAggregator());
-            return new ImportWorker(new NullLoggerService(), processor, new DuplicateChecker(mediaManager), patientManager,
+            return new ImportWorker(new PatientManagementTests.NullLoggerService(), processor, new DuplicateChecker(mediaManager), patientManager,
                 new FakeLocator(importers), new OwsEventAggregator(), sender);
         }
 
@@ -290,14 +290,14 @@ namespace Business.Tests
             FakeMemoryChecker memoryChecker, FakeModelImportFactories factories, IOwsEventAggregator aggregator)
         {
             var processor = NewProcessor(patientManager, memoryChecker, factories, aggregator);
-            return new ImportWorker(new NullLoggerService(), processor, new DuplicateChecker(mediaManager), patientManager,
+            return new ImportWorker(new PatientManagementTests.NullLoggerService(), processor, new DuplicateChecker(mediaManager), patientManager,
                 new FakeLocator(new IMediaFileImporter[0]), aggregator, sender);
         }
 
         private static MediaImportItemProcessor NewProcessor(FakePatientManager patientManager, FakeMemoryChecker memoryChecker,
             FakeModelImportFactories factories, IOwsEventAggregator aggregator)
         {
-            var loggerService = new NullLoggerService();
+            var loggerService = new PatientManagementTests.NullLoggerService();
             var checker = new ImportContractsChecker(memoryChecker, new FakeAssignmentLogger());
             // Storing itself is not reached by these tests: every item fails or is dropped before it.
             var highLevelImporter = new HighLevelImporter(null, null, null, null, null, patientManager, loggerService);
@@ -581,54 +581,6 @@ namespace Business.Tests
             public IPatientModel UndeletePatient(IPatientModel patientModel) => throw new NotSupportedException();
             public void ReadLockPatient(Guid patientGuid) => throw new NotSupportedException();
             public void ReleasePatient(Guid patientGuid) => throw new NotSupportedException();
-        }
-
-        private sealed class NullLoggerService : ILoggerService
-        {
-            public ILogger GetLogger(string name) => new NullLogger();
-            public ILogger GetLogger(Type type) => new NullLogger();
-            public ILogger GetLogger(string name, string repositoryKey) => new NullLogger();
-            public ILogger GetLogger(Type type, string repositoryKey) => new NullLogger();
-            public void EnableLogEncryption(IEnumerable<string> fileAppenders, string logEncryptionCertificate = null, IEnumerable<string> pinnedCertificateNames = null) { }
-            public void ConfigureRepository(string key, string relativeFileName, int maxSizeRollBackups = 100, long maxFileSizeInByte = 5242880, bool appendToTrace = false, LogLevel minLevel = LogLevel.Debug) { }
-            public string GetLoggerDefaultOutputDirectory() => string.Empty;
-            public bool SetLoggerOutputDirectory(string appenderName, string outputDir) => false;
-        }
-
-        private sealed class NullLogger : ILogger
-        {
-            public bool IsDebugEnabled => false;
-            public bool IsErrorEnabled => false;
-            public bool IsInfoEnabled => false;
-            public bool IsWarnEnabled => false;
-            public void Debug(object message, Exception exception) { }
-            public void Debug(object message) { }
-            public void DebugFormat(IFormatProvider provider, string format, params object[] args) { }
-            public void DebugFormat(string format, object arg0, object arg1, object arg2) { }
-            public void DebugFormat(string format, object arg0, object arg1) { }
-            public void DebugFormat(string format, object arg0) { }
-            public void DebugFormat(string format, params object[] args) { }
-            public void Error(object message, Exception exception) { }
-            public void Error(object message) { }
-            public void ErrorFormat(IFormatProvider provider, string format, params object[] args) { }
-            public void ErrorFormat(string format, object arg0, object arg1, object arg2) { }
-            public void ErrorFormat(string format, object arg0, object arg1) { }
-            public void ErrorFormat(string format, object arg0) { }
-            public void ErrorFormat(string format, params object[] args) { }
-            public void Info(object message, Exception exception) { }
-            public void Info(object message) { }
-            public void InfoFormat(IFormatProvider provider, string format, params object[] args) { }
-            public void InfoFormat(string format, object arg0, object arg1, object arg2) { }
-            public void InfoFormat(string format, object arg0, object arg1) { }
-            public void InfoFormat(string format, object arg0) { }
-            public void InfoFormat(string format, params object[] args) { }
-            public void Warn(object message, Exception exception) { }
-            public void Warn(object message) { }
-            public void WarnFormat(IFormatProvider provider, string format, params object[] args) { }
-            public void WarnFormat(string format, object arg0, object arg1, object arg2) { }
-            public void WarnFormat(string format, object arg0, object arg1) { }
-            public void WarnFormat(string format, object arg0) { }
-            public void WarnFormat(string format, params object[] args) { }
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Business.Tests
         [Fact]
         public void AddNeededReminders_AddsTheThreeStandardRemindersOnceAndStoresOnlyWhenSomethingChanged()
         {
-            var configuration = new ReminderStore();
+            var configuration = new FakeConfiguration<ReminderConfiguration>();
             var model = CreateModel(configuration, new RecordingSendingManager(), new List<Reminder>());
 
             model.AddNeededRemindersIfNecessary();
@@ -45,7 +45,7 @@ namespace Business.Tests
         [Fact]
         public void AddNeededReminders_RenamesStandardRemindersAndForcesRestartForTheConstancyTest()
         {
-            var configuration = new ReminderStore();
+            var configuration = new FakeConfiguration<ReminderConfiguration>();
             var reminders = new List<Reminder>
             {
                 new Reminder { Key = "DataBackup", Name = "old name" },
@@ -67,7 +67,7 @@ namespace Business.Tests
         [Fact]
         public void SaveConfiguration_StoresTheListAndTellsAllInstances()
         {
-            var configuration = new ReminderStore();
+            var configuration = new FakeConfiguration<ReminderConfiguration>();
             var sender = new RecordingSendingManager();
             var reminders = new List<Reminder> { new Reminder { Name = "Backup tapes" } };
             var model = CreateModel(configuration, sender, reminders);
@@ -82,7 +82,7 @@ namespace Business.Tests
         [Fact]
         public void SetToDone_MovesTheDateByTheIntervalFromNowAndCopiesItOntoTheStoredEntriesOfThatName()
         {
-            var configuration = new ReminderStore();
+            var configuration = new FakeConfiguration<ReminderConfiguration>();
             var stored = new Reminder { Name = "Check sensor", IntervalInDays = 7, ReminderDate = new DateTime(2020, 1, 1) };
             var other = new Reminder { Name = "Other", IntervalInDays = 3, ReminderDate = new DateTime(2020, 1, 1) };
             var model = CreateModel(configuration, new RecordingSendingManager(), new List<Reminder> { stored, other });
@@ -101,7 +101,7 @@ namespace Business.Tests
         /// The model's constructor also registers its settings page (a view of the shell); the model is made
         /// without it and given the collaborators and list the constructor would have set.
         /// </summary>
-        private static ReminderConfigurationModel CreateModel(ReminderStore configuration, RecordingSendingManager sender, List<Reminder> reminders)
+        private static ReminderConfigurationModel CreateModel(FakeConfiguration<ReminderConfiguration> configuration, RecordingSendingManager sender, List<Reminder> reminders)
         {
             var model = (ReminderConfigurationModel)FormatterServices.GetUninitializedObject(typeof(ReminderConfigurationModel));
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -109,58 +109,6 @@ namespace Business.Tests
             typeof(ReminderConfigurationModel).GetField("_notificationSendingManager", flags).SetValue(model, sender);
             typeof(ReminderConfigurationModel).GetField("reminderList", flags).SetValue(model, reminders);
             return model;
-        }
-
-        private sealed class ReminderStore : IOwsCategorizedConfiguration
-        {
-            public ReminderConfiguration Stored { get; private set; }
-
-            public int StoreCount { get; private set; }
-
-            public T LoadGlobalConfigurationFor<T>() where T : class, IVersionableConfiguration => Stored as T;
-
-            public void StoreGlobalConfigurationFor<T>(T configuration) where T : class, IVersionableConfiguration
-            {
-                StoreCount++;
-                Stored = configuration as ReminderConfiguration;
-            }
-
-            public T LoadStationSpecificConfigurationFor<T>() where T : class, IVersionableConfiguration => throw new NotSupportedException();
-            public void StoreStationSpecificConfigurationFor<T>(T configuration) where T : class, IVersionableConfiguration => throw new NotSupportedException();
-            public void StoreGlobalConfigurationFor(Stream data, string key) => throw new NotSupportedException();
-            public void StoreStationSpecificConfigurationFor(Stream data, string key) => throw new NotSupportedException();
-            public Stream TryLoadGlobalConfigurationFor(string key) => throw new NotSupportedException();
-            public Stream TryLoadStationSpecificConfigurationFor(string key) => throw new NotSupportedException();
-            public Task<T> LoadGlobalConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
-            public Task<T> LoadStationSpecificConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
-            public Task<bool> ExistsGlobalConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
-            public Task StoreGlobalConfigurationForAsync<T>(T configuration, CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
-            public Task StoreStationSpecificConfigurationAsync<T>(T configuration, CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
-        }
-
-        private sealed class RecordingSendingManager : INotificationSendingManager
-        {
-            public List<PublishNotificationRequest> Requests { get; } = new List<PublishNotificationRequest>();
-
-            public Guid ClientGuid => Guid.Empty;
-
-            public string ServerAddressId => string.Empty;
-
-            public void Initialize()
-            {
-            }
-
-            public Task PublishNotificationAsync(PublishNotificationRequest request, CancellationToken cancellationToken = default)
-            {
-                Requests.Add(request);
-                return Task.CompletedTask;
-            }
-
-            public void PublishNotification(PublishNotificationRequest request) => Requests.Add(request);
-
-            public void Dispose()
-            {
-            }
         }
     }
 }

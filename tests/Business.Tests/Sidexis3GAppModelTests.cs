@@ -28,9 +28,9 @@ namespace Business.Tests
         [Fact]
         public void LicenseModel_OnAStationThatIsNoNetworkClient_RunsAsViewerWithoutRegistration_AndReloadsOnLicenceChange()
         {
-            var configuration = new FakeConfiguration { Stored = new RegistrationInfo { RegistrationNumber = 123 } };
+            var configuration = new FakeConfiguration<RegistrationInfo> { Stored = new RegistrationInfo { RegistrationNumber = 123 } };
             var eventAggregator = new OwsEventAggregator();
-            var notifications = new RecordingNotificationSendingManager();
+            var notifications = new RecordingSendingManager();
             var model = new RegNoLicenseModel(new FakeInstallationInfo(), notifications, eventAggregator, configuration, LoggerService.GetInstance());
 
             // These tests run without a station configuration, so the station hosts the services itself.
@@ -61,8 +61,8 @@ namespace Business.Tests
         [InlineData(3999999999)]      // below every range
         public void LicenseModel_IgnoresRegistrationNumbersOutsideTheRangesOrWithTheWrongCheckRemainder(long number)
         {
-            var configuration = new FakeConfiguration();
-            var notifications = new RecordingNotificationSendingManager();
+            var configuration = new FakeConfiguration<RegistrationInfo>();
+            var notifications = new RecordingSendingManager();
             var model = new RegNoLicenseModel(new FakeInstallationInfo(), notifications, new OwsEventAggregator(), configuration, LoggerService.GetInstance());
 
             model.SaveRegistrationNumber(number);
@@ -107,56 +107,6 @@ namespace Business.Tests
         private sealed class FakeInstallationInfo : IInstallationInfoProvider
         {
             public bool? WasXgMigrationRequired { get; set; }
-        }
-
-        private sealed class FakeConfiguration : IOwsCategorizedConfiguration
-        {
-            public RegistrationInfo Stored { get; set; }
-            public int StoreCount { get; private set; }
-
-            public T LoadGlobalConfigurationFor<T>() where T : class, IVersionableConfiguration => Stored as T;
-            public void StoreGlobalConfigurationFor<T>(T configuration) where T : class, IVersionableConfiguration
-            {
-                StoreCount++;
-                Stored = configuration as RegistrationInfo;
-            }
-
-            public T LoadStationSpecificConfigurationFor<T>() where T : class, IVersionableConfiguration => throw new NotSupportedException();
-            public void StoreStationSpecificConfigurationFor<T>(T configuration) where T : class, IVersionableConfiguration => throw new NotSupportedException();
-            public void StoreGlobalConfigurationFor(Stream data, string key) => throw new NotSupportedException();
-            public void StoreStationSpecificConfigurationFor(Stream data, string key) => throw new NotSupportedException();
-            public Stream TryLoadGlobalConfigurationFor(string key) => throw new NotSupportedException();
-            public Stream TryLoadStationSpecificConfigurationFor(string key) => throw new NotSupportedException();
-            public Task<T> LoadGlobalConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
-            public Task<T> LoadStationSpecificConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
-            public Task<bool> ExistsGlobalConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
-            public Task StoreGlobalConfigurationForAsync<T>(T configuration, CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
-            public Task StoreStationSpecificConfigurationAsync<T>(T configuration, CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
-        }
-
-        private sealed class RecordingNotificationSendingManager : INotificationSendingManager
-        {
-            public List<PublishNotificationRequest> Requests { get; } = new List<PublishNotificationRequest>();
-
-            public Guid ClientGuid => Guid.Empty;
-
-            public string ServerAddressId => string.Empty;
-
-            public void Initialize()
-            {
-            }
-
-            public Task PublishNotificationAsync(PublishNotificationRequest request, CancellationToken cancellationToken = default)
-            {
-                Requests.Add(request);
-                return Task.CompletedTask;
-            }
-
-            public void PublishNotification(PublishNotificationRequest request) => Requests.Add(request);
-
-            public void Dispose()
-            {
-            }
         }
 
         private sealed class RecordingPhaseIndicator : IWorkflowPhaseIndicator

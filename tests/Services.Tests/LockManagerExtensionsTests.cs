@@ -14,17 +14,6 @@ namespace Services.Tests
     /// </summary>
     public class LockManagerExtensionsTests
     {
-        private static ILockManager CreateManager(ILockService service, string name)
-        {
-            var manager = LockClientParticipantsFactory.CreateLockManager(
-                service,
-                new NullLoggerService(),
-                new FakeNotificationManager(),
-                new FakeNotificationReceivingManager());
-            manager.Initialize(name);
-            return manager;
-        }
-
         private static LockLevel[] OwnLevels(ILockManager manager, Guid instance)
             => manager.TryGetHeldLocks(LockOwnerScope.Own, new[] { instance }).Select(lockInfo => lockInfo.Level).OrderBy(level => level).ToArray();
 
@@ -32,7 +21,7 @@ namespace Services.Tests
         public void EscalatesOwnLocksAndTakesNewOnes_ReduceGivesBackOnlyWhatTheCallTook()
         {
             using (var service = new LockService("LockServiceUnderTest", 0, null))
-            using (var station = CreateManager(service, "station"))
+            using (var station = ReadWriteLockTests.CreateManager(service, "station"))
             {
                 var scan = Guid.NewGuid();
                 var image = Guid.NewGuid();
@@ -61,8 +50,8 @@ namespace Services.Tests
         public void TakesNothingWhenAnotherOwnersLockStandsAgainstOne()
         {
             using (var service = new LockService("LockServiceUnderTest", 0, null))
-            using (var station = CreateManager(service, "station"))
-            using (var other = CreateManager(service, "other"))
+            using (var station = ReadWriteLockTests.CreateManager(service, "station"))
+            using (var other = ReadWriteLockTests.CreateManager(service, "other"))
             {
                 var free = Guid.NewGuid();
                 var readByOther = Guid.NewGuid();

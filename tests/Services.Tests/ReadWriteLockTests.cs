@@ -11,7 +11,7 @@ namespace Services.Tests
 {
     public class ReadWriteLockTests
     {
-        private static ILockManager CreateManager(ILockService service, string name)
+        internal static ILockManager CreateManager(ILockService service, string name)
         {
             var manager = LockClientParticipantsFactory.CreateLockManager(
                 service,
