@@ -50,22 +50,11 @@ namespace Data.Tests
 
         private static TestServer CreateChunkServer(FakeChunkRepository repository)
         {
-            var builder = new WebHostBuilder()
-                .ConfigureServices(services =>
-                {
-                    services.AddSingleton<ILoggerService>(new NullLoggerService());
-                    services.AddSingleton<IChunkRepository>(repository);
-                    services.AddSingleton<IVirtualStorageLocationProvider>(new FakeLocationProvider());
-                    services.AddMvc().SetCompatibilityVersion(CompatibilityVersion.Version_2_2)
-                        .AddApplicationPart(typeof(ChunkServiceController).Assembly)
-                        .AddExceptionHandlerWithProblemDetails();
-                })
-                .Configure(app =>
-                {
-                    app.UseExceptionHandlerWithProblemDetails();
-                    app.UseMvc();
-                });
-            return new TestServer(builder);
+            return DataServiceClientControllerTests.CreateServer(services =>
+            {
+                services.AddSingleton<IChunkRepository>(repository);
+                services.AddSingleton<IVirtualStorageLocationProvider>(new FakeLocationProvider());
+            }, typeof(ChunkServiceController).Assembly);
         }
 
         private static ChunkServiceClient CreateChunkClient(TestServer server)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -34,7 +35,11 @@ namespace Data.Tests
     /// </summary>
     public class DataServiceClientControllerTests
     {
-        private static TestServer CreateServer(Action<IServiceCollection> registerServices)
+        private static TestServer CreateServer(Action<IServiceCollection> registerServices) => CreateServer(registerServices,
+            typeof(MediaBaseDataServiceController).Assembly, typeof(UserDataServiceController).Assembly, typeof(EnvironmentInformationServiceController).Assembly);
+
+        /// <summary>The given services and the controllers of the given assemblies, hosted in-process behind the 084 error handler.</summary>
+        internal static TestServer CreateServer(Action<IServiceCollection> registerServices, params Assembly[] controllerAssemblies)
         {
             var builder = new WebHostBuilder()
                 .ConfigureServices(services =>
@@ -43,11 +48,13 @@ namespace Data.Tests
                     registerServices(services);
                     // Version 2.2 lets action parameters take their binding source from model metadata,
                     // so a CancellationToken beside a [FromBody] parameter is not taken for a second body.
-                    services.AddMvc().SetCompatibilityVersion(CompatibilityVersion.Version_2_2)
-                        .AddApplicationPart(typeof(MediaBaseDataServiceController).Assembly)
-                        .AddApplicationPart(typeof(UserDataServiceController).Assembly)
-                        .AddApplicationPart(typeof(EnvironmentInformationServiceController).Assembly)
-                        .AddExceptionHandlerWithProblemDetails();
+                    var mvc = services.AddMvc().SetCompatibilityVersion(CompatibilityVersion.Version_2_2);
+                    foreach (var assembly in controllerAssemblies)
+                    {
+                        mvc.AddApplicationPart(assembly);
+                    }
+
+                    mvc.AddExceptionHandlerWithProblemDetails();
                 })
                 .Configure(app =>
                 {

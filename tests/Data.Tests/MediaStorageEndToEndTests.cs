@@ -57,24 +57,12 @@ namespace Data.Tests
             var media = new MediaBaseDataService(_factory);
             var storage = new MediaStorageDataService(media, chunks, new VirtualStorageLocationProvider(), _factory);
 
-            var builder = new WebHostBuilder()
-                .ConfigureServices(services =>
-                {
-                    services.AddSingleton<ILoggerService>(new NullLoggerService());
-                    services.AddSingleton<ISerializer>(new JsonSerializer());
-                    services.AddSingleton<IMediaBaseDataService>(media);
-                    services.AddSingleton<IMediaStorageDataService>(storage);
-                    services.AddMvc().SetCompatibilityVersion(CompatibilityVersion.Version_2_2)
-                        .AddApplicationPart(typeof(MediaStorageDataServiceController).Assembly)
-                        .AddExceptionHandlerWithProblemDetails();
-                })
-                .Configure(app =>
-                {
-                    app.UseExceptionHandlerWithProblemDetails();
-                    app.UseMvc();
-                });
-
-            using (var server = new TestServer(builder))
+            using (var server = DataServiceClientControllerTests.CreateServer(services =>
+            {
+                services.AddSingleton<ISerializer>(new JsonSerializer());
+                services.AddSingleton<IMediaBaseDataService>(media);
+                services.AddSingleton<IMediaStorageDataService>(storage);
+            }, typeof(MediaStorageDataServiceController).Assembly))
             {
                 var configuration = new ClientConfiguration { HttpClient = server.CreateClient(), Serializer = new JsonSerializer() };
                 var storageClient = new MediaStorageDataServiceClient(configuration, new NullLoggerService());
