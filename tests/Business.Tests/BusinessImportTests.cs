@@ -24,7 +24,6 @@ using VelnoLin.Business.OrderManagement.Contracts;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Business.UserManagement.Contracts;
 using VelnoLin.Data.Dto.Viewsets;
-using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Services.NotificationService.Contracts;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;

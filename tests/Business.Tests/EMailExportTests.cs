@@ -18,7 +18,6 @@ using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.Model.Contracts.Events;
-using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Media.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged;
 using VelnoLin.Tools.Extensions.Progress.Contracts;

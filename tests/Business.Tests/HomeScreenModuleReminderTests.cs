@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
-using System.Threading;
-using System.Threading.Tasks;
 using Evvovik.HomeScreen.Reminder;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Reminder;
-using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Data.Notifications.Dto.V1.Reminder;
 using VelnoLin.Services.Notifications.Contract;
 using Xunit;

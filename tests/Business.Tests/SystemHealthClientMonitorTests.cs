@@ -7,7 +7,6 @@ using Evvovik.SystemHealth.ClientModule.Models;
 using Evvovik.SystemHealth.ClientModule.Properties;
 using Evvovik.SystemHealth.ClientModule.RestClients;
 using VelnoLin.Data.Notifications.Dto.V1.SystemHealth;
-using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Services.Notifications.Contract;
 using VelnoLin.Tools.Extensions.Events;
 using Xunit;

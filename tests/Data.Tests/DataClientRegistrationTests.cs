@@ -7,9 +7,6 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting;
-using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
 using VelnoLin.Common.Registration;
@@ -29,7 +26,6 @@ using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Fundamentals.Security.Common.DebugFeatures;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.WebApi;
-using VelnoLin.Tools.Extensions.WebApi.Diagnostics;
 using VelnoLin.Tools.Extensions.WebApi.Serialization.Json;
 using Xunit;
 

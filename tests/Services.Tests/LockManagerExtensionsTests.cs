@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Services.ReadWriteLockService;
-using VelnoLin.Services.ReadWriteLockService.Client;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
 using Xunit;
 
