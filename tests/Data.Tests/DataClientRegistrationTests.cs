@@ -7,9 +7,6 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting;
-using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
 using VelnoLin.Common.Registration;
@@ -29,7 +26,6 @@ using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Fundamentals.Security.Common.DebugFeatures;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.WebApi;
-using VelnoLin.Tools.Extensions.WebApi.Diagnostics;
 using VelnoLin.Tools.Extensions.WebApi.Serialization.Json;
 using Xunit;
 
@@ -50,22 +46,11 @@ namespace Data.Tests
 
         private static TestServer CreateChunkServer(FakeChunkRepository repository)
         {
-            var builder = new WebHostBuilder()
-                .ConfigureServices(services =>
-                {
-                    services.AddSingleton<ILoggerService>(new NullLoggerService());
-                    services.AddSingleton<IChunkRepository>(repository);
-                    services.AddSingleton<IVirtualStorageLocationProvider>(new FakeLocationProvider());
-                    services.AddMvc().SetCompatibilityVersion(CompatibilityVersion.Version_2_2)
-                        .AddApplicationPart(typeof(ChunkServiceController).Assembly)
-                        .AddExceptionHandlerWithProblemDetails();
-                })
-                .Configure(app =>
-                {
-                    app.UseExceptionHandlerWithProblemDetails();
-                    app.UseMvc();
-                });
-            return new TestServer(builder);
+            return DataServiceClientControllerTests.CreateServer(services =>
+            {
+                services.AddSingleton<IChunkRepository>(repository);
+                services.AddSingleton<IVirtualStorageLocationProvider>(new FakeLocationProvider());
+            }, typeof(ChunkServiceController).Assembly);
         }
 
         private static ChunkServiceClient CreateChunkClient(TestServer server)

@@ -4,10 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting;
-using Microsoft.AspNetCore.Mvc;
-using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
 using NHibernate;
 using VelnoLin.Data.Dto;
@@ -17,11 +13,9 @@ using VelnoLin.Data.MediaManagement;
 using VelnoLin.Data.MediaManagement.Client;
 using VelnoLin.Data.MediaManagement.Contracts;
 using VelnoLin.Data.MediaManagement.WebApi;
-using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Tools.Extensions.WebApi;
-using VelnoLin.Tools.Extensions.WebApi.Diagnostics;
 using VelnoLin.Tools.Extensions.WebApi.Serialization;
 using VelnoLin.Tools.Extensions.WebApi.Serialization.Json;
 using Xunit;
@@ -57,24 +51,12 @@ namespace Data.Tests
             var media = new MediaBaseDataService(_factory);
             var storage = new MediaStorageDataService(media, chunks, new VirtualStorageLocationProvider(), _factory);
 
-            var builder = new WebHostBuilder()
-                .ConfigureServices(services =>
-                {
-                    services.AddSingleton<ILoggerService>(new NullLoggerService());
-                    services.AddSingleton<ISerializer>(new JsonSerializer());
-                    services.AddSingleton<IMediaBaseDataService>(media);
-                    services.AddSingleton<IMediaStorageDataService>(storage);
-                    services.AddMvc().SetCompatibilityVersion(CompatibilityVersion.Version_2_2)
-                        .AddApplicationPart(typeof(MediaStorageDataServiceController).Assembly)
-                        .AddExceptionHandlerWithProblemDetails();
-                })
-                .Configure(app =>
-                {
-                    app.UseExceptionHandlerWithProblemDetails();
-                    app.UseMvc();
-                });
-
-            using (var server = new TestServer(builder))
+            using (var server = DataServiceClientControllerTests.CreateServer(services =>
+            {
+                services.AddSingleton<ISerializer>(new JsonSerializer());
+                services.AddSingleton<IMediaBaseDataService>(media);
+                services.AddSingleton<IMediaStorageDataService>(storage);
+            }, typeof(MediaStorageDataServiceController).Assembly))
             {
                 var configuration = new ClientConfiguration { HttpClient = server.CreateClient(), Serializer = new JsonSerializer() };
                 var storageClient = new MediaStorageDataServiceClient(configuration, new NullLoggerService());
