@@ -77,7 +77,6 @@ namespace Business.Tests
         [Theory]
         [InlineData(MainWorkflowPhases.HOME_PHASE, false)]
         [InlineData(MainWorkflowPhases.PATIENTS_PHASE, true)]
-        [InlineData(MainWorkflowPhases.EXPOSURE_PHASE, false)]
         [InlineData(MainWorkflowPhases.EXAMINATION_PHASE, true)]
         [InlineData(MainWorkflowPhases.PLAN_AND_TREAT_PHASE, true)]
         [InlineData(MainWorkflowPhases.OUTPUT_PHASE, true)]

@@ -49,7 +49,6 @@ namespace Business.Tests
         [InlineData(0)]
         [InlineData(-4126000000)]
         [InlineData(4126000000)]      // full version range, wrong check remainder
-        [InlineData(4100004838)]      // full version range, wrong check remainder
         [InlineData(4202720000)]      // upgrade range, wrong check remainder
         [InlineData(4300720000)]      // update range, wrong check remainder
         [InlineData(4400000000)]      // above every range

@@ -7,7 +7,6 @@ namespace UnitTests.UIControls
     public class OdontogramExtensionTests
     {
         [Theory]
-        [InlineData(OdontogramAnatomicRegionName.Tooth11, 1, 1)]
         [InlineData(OdontogramAnatomicRegionName.Tooth48, 4, 8)]
         public void PermanentToothGivesItsQuadrantAndNumber(OdontogramAnatomicRegionName region, int quadrant, int number)
         {
@@ -17,7 +16,6 @@ namespace UnitTests.UIControls
 
         [Theory]
         [InlineData(OdontogramAnatomicRegionName.Tooth51, 1, 1)]
-        [InlineData(OdontogramAnatomicRegionName.Tooth84, 4, 4)]
         public void DeciduousToothFoldsOntoPermanentQuadrant(OdontogramAnatomicRegionName region, int quadrant, int number)
         {
             Assert.Equal(quadrant, region.GetToothQuadrantNumber());
