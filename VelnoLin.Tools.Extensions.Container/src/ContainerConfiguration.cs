@@ -82,7 +82,6 @@ namespace VelnoLin.Tools.Extensions.Container
 
         public IRegistrationConfiguration SetRole<TRole>()
         {
-            CheckRole(typeof(TRole));
             if (!_roles.Contains(typeof(TRole)))
             {
                 _roles.Add(typeof(TRole));
@@ -93,7 +92,6 @@ namespace VelnoLin.Tools.Extensions.Container
 
         public IRegistrationConfiguration AddToRoles<TRole>(string key = null)
         {
-            CheckRole(typeof(TRole));
             _collectionRoles.Add(new KeyValuePair<Type, string>(typeof(TRole), string.IsNullOrEmpty(key) ? Guid.NewGuid().ToString() : key));
             return this;
         }
@@ -167,14 +165,6 @@ namespace VelnoLin.Tools.Extensions.Container
                     return new HierarchicalLifetimeManager();
                 default:
                     return new TransientLifetimeManager();
-            }
-        }
-
-        private void CheckRole(Type role)
-        {
-            if (!role.IsAssignableFrom(_type))
-            {
-                throw new ArgumentException($"{_type} cannot stand in the role {role}.");
             }
         }
     }

@@ -49,8 +49,8 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
         private readonly ILegacyInterfaceSecurityManager _legacyInterfaceSecurityManager;
 
         /// <summary>
-        /// The shell's input lock and the startup configuration are resolved when first used (with extensions
-        /// installed and the planning API switched on), so the stub also starts where they are not registered.
+        /// The shell's input lock (used with extensions installed and the planning API switched on) and the startup
+        /// configuration are resolved when first used, so the stub also starts where no shell is registered (the server).
         /// </summary>
         public PlanningFacadeStub(IProbingRegistrar probingRegistrar, ILoggerService loggerService,
             Func<VelnoLin.Shell.Contracts.UserInput.IUserInputController> userInputController,
@@ -258,11 +258,11 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
                 _logger.Debug("Probe");
                 if (isApiExtensionInstalled)
                 {
-                    var controller = new LoadNorvalinProgressController(_logger);
                     // When the app setting is false, true is passed here so the dialog is shown on
                     // a second UI thread. The lock stays held until InitializeAsync or the fault
-                    // handler disposes it.
-                    controlLock = _userInputController().Lock(o => controller.ShowLoadNorvalinProgress("Lade Norvalin Suite", !HostLoadNorvalinViewInPrimaryUiThread()), true, false);
+                    // handler disposes it. The (WPF-bound) controller is made in the view factory, so this step
+                    // names no WPF type and also runs where WPF is missing (the server's start under Mono).
+                    controlLock = _userInputController().Lock(o => new LoadNorvalinProgressController(_logger).ShowLoadNorvalinProgress("Lade Norvalin Suite", !HostLoadNorvalinViewInPrimaryUiThread()), true, false);
                 }
 
                 // Probe runs while the lock is held, so user input stays blocked during assembly

@@ -1,5 +1,8 @@
 using System;
 using VelnoLin.Business.Model.Contracts.Configuration;
+using VelnoLin.Common.Registration;
+using VelnoLin.Common.Registration.BootstrapperConfigurations;
+using VelnoLin.Tools.Extensions.Container.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Startup;
 
 namespace Evvovik.Sidexis.Business.Common.Configuration.SidexisStartup
@@ -62,6 +65,19 @@ namespace Evvovik.Sidexis.Business.Common.Configuration.SidexisStartup
       SaveConfiguration(result);
 
       return result;
+    }
+  }
+
+  /// <summary>
+  /// In the service process (the stations register it in their start): the startup configuration, which the planning
+  /// API's facade stub reads.
+  /// </summary>
+  [BootstrapperMapping(ApplicationLayer.Business, RestRole.Service)]
+  public class SidexisStartupConfigurationBootstrapperConfiguration : OwsBootstrapperConfigurationBase
+  {
+    public override void ConfigureContainer(IOwsContainer container)
+    {
+      container.RegisterSingletonInstance<ISidexisStartupConfigurationProvider, SidexisStartupConfigurationProvider>();
     }
   }
 }
