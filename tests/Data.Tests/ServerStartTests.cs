@@ -121,12 +121,14 @@ namespace Data.Tests
             public int ServiceHostPort { get; private set; }
             public string AppServicesBaseUrl { get; private set; }
 
-            public static async Task<RunningServer> StartAsync()
+            /// <param name="prepareFolder">Changes the prepared server folder before the server starts.</param>
+            public static async Task<RunningServer> StartAsync(Action<string> prepareFolder = null)
             {
                 var server = new RunningServer { Folder = Path.Combine(Path.GetTempPath(), "SidexisRestService-" + Guid.NewGuid().ToString("N")) };
                 try
                 {
                     server.Prepare();
+                    prepareFolder?.Invoke(server.Folder);
                     await server.StartProcessAsync();
                     return server;
                 }
