@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using VelnoLin.Business.Provisioning.Contracts;
-using VelnoLin.Infrastructure.Core.Processes;
 
 namespace VelnoLin.Business.Provisioning.Operations
 {
@@ -87,20 +86,7 @@ namespace VelnoLin.Business.Provisioning.Operations
             // cmd /c strips the outer quotes, so the quoted batch file and its arguments are
             // wrapped in one more pair.
             var arguments = $"/c \"\"{operation.BatchFile}\" {operation.Arguments}\"";
-            var shell = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "cmd.exe");
-            var exitCode = ProcessHandler.StartProcessAndWait(shell, arguments, operation.WorkingDirectory,
-                ProcessHandler.Options.Sync | ProcessHandler.Options.WaitForExit | ProcessHandler.Options.NoWindow, out var error);
-
-            if (!string.IsNullOrEmpty(error))
-            {
-                throw new InvalidOperationException($"The COM {purpose} batch file '{operation.BatchFile}' could not be run. {error}");
-            }
-
-            var code = exitCode.GetValueOrDefault();
-            if (code != 0)
-            {
-                throw new InvalidOperationException($"The COM {purpose} batch file '{operation.BatchFile}' failed with exit code {code}.");
-            }
+            SystemTool.Run("cmd.exe", arguments, $"run the COM {purpose} batch file '{operation.BatchFile}'", workingDirectory: operation.WorkingDirectory);
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using System.IO;
 using System.Threading;
 using VelnoLin.Business.Provisioning.Contracts;
-using VelnoLin.Infrastructure.Core.Processes;
 
 namespace VelnoLin.Business.Provisioning.Operations
 {
@@ -28,20 +27,7 @@ namespace VelnoLin.Business.Provisioning.Operations
             WindowsServiceRuntimeOperations.StopWindowsService(uninstall.ServiceName, uninstall.ServiceUninstallTimeOutInSec, cancellationToken);
             cancellationToken.ThrowIfCancellationRequested();
 
-            var tool = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "sc.exe");
-            var exitCode = ProcessHandler.StartProcessAndWait(tool, $"delete \"{uninstall.ServiceName}\"", null,
-                ProcessHandler.Options.Sync | ProcessHandler.Options.WaitForExit | ProcessHandler.Options.NoWindow, out var error);
-
-            if (!string.IsNullOrEmpty(error))
-            {
-                throw new InvalidOperationException($"The service control tool could not be run. {error}");
-            }
-
-            var code = exitCode.GetValueOrDefault();
-            if (code != 0)
-            {
-                throw new InvalidOperationException($"The Windows service '{uninstall.ServiceName}' could not be deleted (sc exit code {code}).");
-            }
+            SystemTool.Run("sc.exe", $"delete \"{uninstall.ServiceName}\"", $"delete the Windows service '{uninstall.ServiceName}'");
         }
     }
 }
