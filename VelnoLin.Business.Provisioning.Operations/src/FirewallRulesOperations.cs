@@ -34,12 +34,12 @@ namespace VelnoLin.Business.Provisioning.Operations
                     continue;
                 }
 
-                if (NetshTool.Run($"advfirewall firewall delete rule name={NetshTool.Quote(rule.Name)}") == 0)
+                if (SystemTool.Run("netsh.exe", $"advfirewall firewall delete rule name={NetshTool.Quote(rule.Name)}", "delete a firewall rule", false) == 0)
                 {
                     infos.Add($"Existing firewall rule '{rule.Name}' removed.");
                 }
 
-                var code = NetshTool.Run(BuildAddArguments(rule));
+                var code = SystemTool.Run("netsh.exe", BuildAddArguments(rule), "add a firewall rule", false);
                 if (code != 0)
                 {
                     throw new InvalidOperationException($"The firewall rule '{rule}' could not be added (netsh exit code {code}).");
@@ -63,7 +63,7 @@ namespace VelnoLin.Business.Provisioning.Operations
             foreach (var name in ruleNames)
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                if (NetshTool.Run($"advfirewall firewall delete rule name={NetshTool.Quote(name)}") == 0)
+                if (SystemTool.Run("netsh.exe", $"advfirewall firewall delete rule name={NetshTool.Quote(name)}", "delete a firewall rule", false) == 0)
                 {
                     removedRules.Add(name);
                 }

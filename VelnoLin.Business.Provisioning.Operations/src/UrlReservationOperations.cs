@@ -20,9 +20,9 @@ namespace VelnoLin.Business.Provisioning.Operations
             foreach (var info in reservation.UrlReservationInfos)
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                NetshTool.Run($"http delete urlacl url={info.Url}");
+                SystemTool.Run("netsh.exe", $"http delete urlacl url={info.Url}", "delete a URL reservation", false);
 
-                var code = NetshTool.Run($"http add urlacl url={info.Url} sddl=D:(A;;GX;;;{info.SecurityIdentifier.Value})");
+                var code = SystemTool.Run("netsh.exe", $"http add urlacl url={info.Url} sddl=D:(A;;GX;;;{info.SecurityIdentifier.Value})", "add a URL reservation", false);
                 if (code != 0)
                 {
                     throw new InvalidOperationException($"The URL reservation '{info}' could not be created (netsh exit code {code}).");
@@ -40,7 +40,7 @@ namespace VelnoLin.Business.Provisioning.Operations
             foreach (var info in reservation.UrlReservationInfos)
             {
                 cancellationToken.ThrowIfCancellationRequested();
-                NetshTool.Run($"http delete urlacl url={info.Url}");
+                SystemTool.Run("netsh.exe", $"http delete urlacl url={info.Url}", "delete a URL reservation", false);
             }
         }
     }

@@ -1,10 +1,8 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Text;
 using System.Threading;
 using VelnoLin.Business.Provisioning.Contracts;
-using VelnoLin.Infrastructure.Core.Processes;
 
 namespace VelnoLin.Business.Provisioning.Operations
 {
@@ -23,7 +21,7 @@ namespace VelnoLin.Business.Provisioning.Operations
             if (task == null) throw new ArgumentNullException(nameof(task));
             cancellationToken.ThrowIfCancellationRequested();
 
-            RunScheduler(BuildCreateArguments(task));
+            SystemTool.Run("schtasks.exe", BuildCreateArguments(task), $"create the Windows task '{task.Name}'");
         }
 
         /// <summary>
@@ -34,12 +32,12 @@ namespace VelnoLin.Business.Provisioning.Operations
             if (task == null) throw new ArgumentNullException(nameof(task));
             cancellationToken.ThrowIfCancellationRequested();
 
-            if (RunScheduler($"/Query /TN {Quote(task.Name)}", throwOnFailure: false) != 0)
+            if (SystemTool.Run("schtasks.exe", $"/Query /TN {Quote(task.Name)}", $"query the Windows task '{task.Name}'", false) != 0)
             {
                 return;
             }
 
-            RunScheduler($"/Delete /TN {Quote(task.Name)} /F");
+            SystemTool.Run("schtasks.exe", $"/Delete /TN {Quote(task.Name)} /F", $"delete the Windows task '{task.Name}'");
         }
 
         /// <summary>
@@ -75,26 +73,6 @@ namespace VelnoLin.Business.Provisioning.Operations
             }
 
             return sb.ToString();
-        }
-
-        private static int RunScheduler(string arguments, bool throwOnFailure = true)
-        {
-            var tool = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "schtasks.exe");
-            var exitCode = ProcessHandler.StartProcessAndWait(tool, arguments, null,
-                ProcessHandler.Options.Sync | ProcessHandler.Options.WaitForExit | ProcessHandler.Options.NoWindow, out var error);
-
-            if (!string.IsNullOrEmpty(error))
-            {
-                throw new InvalidOperationException($"The task scheduler could not be run. {error}");
-            }
-
-            var code = exitCode.GetValueOrDefault();
-            if (code != 0 && throwOnFailure)
-            {
-                throw new InvalidOperationException($"The task scheduler failed with exit code {code}.");
-            }
-
-            return code;
         }
 
         private static string Quote(string value)
