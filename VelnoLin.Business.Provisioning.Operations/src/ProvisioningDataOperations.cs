@@ -224,7 +224,10 @@ namespace VelnoLin.Business.Provisioning.Operations
             logger?.Info($"RabbitMQ configuration '{configuration.AdvancedConfigFileFullName}' written.");
 
             cancellationToken.ThrowIfCancellationRequested();
-            RestartService(configuration.ServiceRestartTimeOutInSeconds, cancellationToken);
+            if (WindowsServiceRuntimeOperations.DoesWindowsServiceExist(ServiceName))
+            {
+                WindowsServiceRuntimeOperations.RestartWindowsService(ServiceName, configuration.ServiceRestartTimeOutInSeconds, cancellationToken);
+            }
 
             var ctl = Path.Combine(Directory.GetParent(Path.GetDirectoryName(configuration.AdvancedConfigFileFullName)).FullName, "sbin", "rabbitmqctl.bat");
             if (!File.Exists(ctl))
@@ -240,21 +243,6 @@ namespace VelnoLin.Business.Provisioning.Operations
         }
 
         private static string ErlangPath(string path) => (path ?? string.Empty).Replace('\\', '/');
-
-        private static void RestartService(int timeOutInSeconds, CancellationToken cancellationToken)
-        {
-            if (!WindowsServiceRuntimeOperations.DoesWindowsServiceExist(ServiceName))
-            {
-                return;
-            }
-
-            WindowsServiceRuntimeOperations.StopWindowsService(ServiceName, timeOutInSeconds, cancellationToken);
-            using (var controller = new System.ServiceProcess.ServiceController(ServiceName))
-            {
-                controller.Start();
-                controller.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running, TimeSpan.FromSeconds(timeOutInSeconds));
-            }
-        }
 
         private static void Ctl(string ctl, string arguments, bool mustSucceed)
         {

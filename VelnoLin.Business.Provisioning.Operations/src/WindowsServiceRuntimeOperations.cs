@@ -39,14 +39,21 @@ namespace VelnoLin.Business.Provisioning.Operations
         {
             if (restart == null) throw new ArgumentNullException(nameof(restart));
             if (string.IsNullOrWhiteSpace(restart.ServiceName)) throw new ArgumentException("No service name is given.", nameof(restart));
-            cancellationToken.ThrowIfCancellationRequested();
+            RestartWindowsService(restart.ServiceName, restart.WaitPeriod, cancellationToken);
+        }
 
-            using (var service = new ServiceController(restart.ServiceName))
+        /// <summary>
+        /// Stops the service (unless stopped) and starts it again, waiting up to the timeout for each change.
+        /// </summary>
+        public static void RestartWindowsService(string serviceName, int timeOutInSeconds, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            using (var service = new ServiceController(serviceName))
             {
-                Stop(service, restart.WaitPeriod);
+                Stop(service, timeOutInSeconds);
                 cancellationToken.ThrowIfCancellationRequested();
                 service.Start();
-                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(restart.WaitPeriod));
+                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(timeOutInSeconds));
             }
         }
 

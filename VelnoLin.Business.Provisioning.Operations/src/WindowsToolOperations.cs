@@ -248,12 +248,7 @@ namespace VelnoLin.Business.Provisioning.Operations
             var service = instance == "MSSQLSERVER" ? "MSSQLSERVER" : "MSSQL$" + instance;
             if (WindowsServiceRuntimeOperations.DoesWindowsServiceExist(service))
             {
-                WindowsServiceRuntimeOperations.StopWindowsService(service, adjustment.RestartSqlServerInstanceTimeoutInSeconds, cancellationToken);
-                using (var controller = new System.ServiceProcess.ServiceController(service))
-                {
-                    controller.Start();
-                    controller.WaitForStatus(System.ServiceProcess.ServiceControllerStatus.Running, TimeSpan.FromSeconds(adjustment.RestartSqlServerInstanceTimeoutInSeconds));
-                }
+                WindowsServiceRuntimeOperations.RestartWindowsService(service, adjustment.RestartSqlServerInstanceTimeoutInSeconds, cancellationToken);
             }
         }
     }
