@@ -7,9 +7,9 @@ using VelnoLin.Business.Provisioning.Contracts;
 namespace VelnoLin.Business.Provisioning.Operations
 {
     /// <summary>
-    /// Removes Windows services with the service control tool (sc.exe).
+    /// Removes and installs Windows services with the service control tool (sc.exe).
     /// </summary>
-    public static partial class WindowsServiceOperations
+    public static class WindowsServiceOperations
     {
         /// <summary>
         /// Stops the service, waiting up to the timeout, and deletes it. A service that does not
@@ -18,24 +18,9 @@ namespace VelnoLin.Business.Provisioning.Operations
         public static void UninstallWindowsService(IUninstallWindowsService uninstall, CancellationToken cancellationToken)
         {
             if (uninstall == null) throw new ArgumentNullException(nameof(uninstall));
-
-            if (!WindowsServiceRuntimeOperations.DoesWindowsServiceExist(uninstall.ServiceName))
-            {
-                return;
-            }
-
-            WindowsServiceRuntimeOperations.StopWindowsService(uninstall.ServiceName, uninstall.ServiceUninstallTimeOutInSec, cancellationToken);
-            cancellationToken.ThrowIfCancellationRequested();
-
-            SystemTool.Run("sc.exe", $"delete \"{uninstall.ServiceName}\"", $"delete the Windows service '{uninstall.ServiceName}'");
+            Uninstall(uninstall.ServiceName, uninstall.ServiceUninstallTimeOutInSec, cancellationToken);
         }
-    }
-}
 
-namespace VelnoLin.Business.Provisioning.Operations
-{
-    public static partial class WindowsServiceOperations
-    {
         /// <summary>
         /// Deletes the service when it exists and creates it again for its executable (with the root url and the SQL
         /// Server as arguments), running under its account, started automatically, with its restart actions.
@@ -45,7 +30,7 @@ namespace VelnoLin.Business.Provisioning.Operations
             if (install == null) throw new ArgumentNullException(nameof(install));
             if (!File.Exists(install.Executable)) throw new FileNotFoundException($"The service program '{install.Executable}' does not exist.", install.Executable);
 
-            UninstallWindowsService(new UninstallRequest(install.ServiceName, install.ServiceUninstallTimeOutInSec), cancellationToken);
+            Uninstall(install.ServiceName, install.ServiceUninstallTimeOutInSec, cancellationToken);
             cancellationToken.ThrowIfCancellationRequested();
 
             var sqlServer = string.IsNullOrEmpty(install.SqlServerInstanceName) ? install.SqlServer : $"{install.SqlServer}\\{install.SqlServerInstanceName}";
@@ -62,17 +47,17 @@ namespace VelnoLin.Business.Provisioning.Operations
             }
         }
 
-        private sealed class UninstallRequest : IUninstallWindowsService
+        private static void Uninstall(string serviceName, int timeOutInSeconds, CancellationToken cancellationToken)
         {
-            public UninstallRequest(string serviceName, int timeOut)
+            if (!WindowsServiceRuntimeOperations.DoesWindowsServiceExist(serviceName))
             {
-                ServiceName = serviceName;
-                ServiceUninstallTimeOutInSec = timeOut;
+                return;
             }
 
-            public string ServiceName { get; }
+            WindowsServiceRuntimeOperations.StopWindowsService(serviceName, timeOutInSeconds, cancellationToken);
+            cancellationToken.ThrowIfCancellationRequested();
 
-            public int ServiceUninstallTimeOutInSec { get; }
+            SystemTool.Run("sc.exe", $"delete \"{serviceName}\"", $"delete the Windows service '{serviceName}'");
         }
     }
 }
