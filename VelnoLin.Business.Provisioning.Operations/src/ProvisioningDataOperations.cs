@@ -7,11 +7,11 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using VelnoLin.Business.Provisioning.Contracts;
+using VelnoLin.Business.Provisioning.Extensions;
 using VelnoLin.Business.Provisioning.Services;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Core.IO;
 using VelnoLin.Infrastructure.Core.Processes;
-using VelnoLin.Services.Core;
 
 namespace VelnoLin.Business.Provisioning.Operations
 {
@@ -36,7 +36,7 @@ namespace VelnoLin.Business.Provisioning.Operations
             var response = ProvisioningServiceProxy.SaveJob(jobData.DataServicesRootUrl, job);
             if (!response.Succeeded)
             {
-                throw new InvalidOperationException($"The provisioning job '{job.Id}' could not be stored: {string.Join(", ", (response.Hints ?? new List<Hint>()).Select(h => h.Message))}");
+                throw new InvalidOperationException($"The provisioning job '{job.Id}' could not be stored: {response.Hints.ToLogMessageInternal(", ")}");
             }
         }
     }
