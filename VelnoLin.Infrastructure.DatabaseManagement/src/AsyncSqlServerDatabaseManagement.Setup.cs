@@ -140,7 +140,7 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
             using (var connection = new SqlConnection(databaseDescriptor.BuildConnectionString()))
             {
                 await connection.OpenAsync(cancellationToken).ConfigureAwait(false);
-                foreach (var batch in GoSeparator.Split(script).Where(b => !string.IsNullOrWhiteSpace(b)))
+                foreach (var batch in SplitBatches(script))
                 {
                     using (var command = new SqlCommand(batch, connection) { CommandTimeout = 0 })
                     {
@@ -183,6 +183,9 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
                       "'; EXEC sp_executesql @sql, N'@file nvarchar(4000)', @file;";
             await ExecuteDynamicAsync(masterDatabaseDescriptor, sql, cancellationToken, ("@db", databaseName), ("@file", backupFile)).ConfigureAwait(false);
         }
+
+        /// <summary>The batches of a script: the text between the lines GO, blank batches left out.</summary>
+        internal static IEnumerable<string> SplitBatches(string script) => GoSeparator.Split(script).Where(b => !string.IsNullOrWhiteSpace(b));
 
         private static DatabaseDescriptor WithDatabase(DatabaseDescriptor descriptor, string databaseName)
         {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using VelnoLin.Fundamentals.Logging.Contracts;
@@ -18,8 +17,6 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
     /// </summary>
     public class DuplicatePatientsAutoRepair
     {
-        private static readonly Regex GoSeparator = new Regex(@"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase);
-
         private readonly ILogger _logger;
         private readonly string _scriptFolder;
         private readonly UserCredentials _credentials;
@@ -43,7 +40,7 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
                 foreach (var script in Directory.GetFiles(_scriptFolder, "*.sql").OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
                 {
                     report.Add($"Script '{Path.GetFileName(script)}':");
-                    foreach (var batch in GoSeparator.Split(File.ReadAllText(script)).Where(b => !string.IsNullOrWhiteSpace(b)))
+                    foreach (var batch in AsyncSqlServerDatabaseManagement.SplitBatches(File.ReadAllText(script)))
                     {
                         using (var command = new SqlCommand(batch, connection) { CommandTimeout = 0 })
                         using (var reader = await command.ExecuteReaderAsync(cancellationToken).ConfigureAwait(false))
