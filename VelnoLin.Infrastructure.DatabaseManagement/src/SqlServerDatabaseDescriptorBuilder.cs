@@ -69,9 +69,6 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
         }
 
         /// <summary>
-        /// A copy of the descriptor built so far; the builder can go on without changing it.
-        /// </summary>
-        /// <summary>
         /// Takes data source, database, integrated security, user and password from a SQL Server connection string.
         /// </summary>
         public SqlServerDatabaseDescriptorBuilder PopulateByConnectionString(string connectionString)
@@ -84,6 +81,9 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
                 .WithPassword(builder.IntegratedSecurity ? null : builder.Password);
         }
 
+        /// <summary>
+        /// A copy of the descriptor built so far; the builder can go on without changing it.
+        /// </summary>
         public DatabaseDescriptor Build()
         {
             return new DatabaseDescriptor
