@@ -189,18 +189,9 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
 
         private static DatabaseDescriptor WithDatabase(DatabaseDescriptor descriptor, string databaseName)
         {
-            return new DatabaseDescriptor
-            {
-                DatabaseSystem = descriptor.DatabaseSystem,
-                ServerHostName = descriptor.ServerHostName,
-                ServerInstanceName = descriptor.ServerInstanceName,
-                ServerPort = descriptor.ServerPort,
-                DataSource = descriptor.DataSource,
-                DatabaseName = databaseName,
-                UseIntegratedSecurity = descriptor.UseIntegratedSecurity,
-                User = descriptor.User,
-                Password = descriptor.Password
-            };
+            var copy = descriptor.Copy();
+            copy.DatabaseName = databaseName;
+            return copy;
         }
 
         private static string ToRoleName(SqlServerDatabaseRoleNames role)

@@ -26,5 +26,24 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
             var slash = source.IndexOf('\\');
             return (slash < 0 ? source : source.Substring(0, slash), port);
         }
+
+        /// <summary>
+        /// A copy of the descriptor (the data source as the descriptor gives it); changing the copy leaves the descriptor as it is.
+        /// </summary>
+        internal static DatabaseDescriptor Copy(this DatabaseDescriptor databaseDescriptor)
+        {
+            return new DatabaseDescriptor
+            {
+                DatabaseSystem = databaseDescriptor.DatabaseSystem,
+                ServerHostName = databaseDescriptor.ServerHostName,
+                ServerInstanceName = databaseDescriptor.ServerInstanceName,
+                ServerPort = databaseDescriptor.ServerPort,
+                DataSource = databaseDescriptor.DataSource,
+                DatabaseName = databaseDescriptor.DatabaseName,
+                UseIntegratedSecurity = databaseDescriptor.UseIntegratedSecurity,
+                User = databaseDescriptor.User,
+                Password = databaseDescriptor.Password
+            };
+        }
     }
 }

@@ -19,18 +19,9 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
                 ? databaseDescriptor.Password
                 : Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(databaseDescriptor.Password), null, DataProtectionScope.LocalMachine));
 
-            return new DatabaseDescriptor
-            {
-                DatabaseSystem = databaseDescriptor.DatabaseSystem,
-                ServerHostName = databaseDescriptor.ServerHostName,
-                ServerInstanceName = databaseDescriptor.ServerInstanceName,
-                ServerPort = databaseDescriptor.ServerPort,
-                DataSource = databaseDescriptor.DataSource,
-                DatabaseName = databaseDescriptor.DatabaseName,
-                UseIntegratedSecurity = databaseDescriptor.UseIntegratedSecurity,
-                User = databaseDescriptor.User,
-                Password = protectedPassword
-            };
+            var copy = databaseDescriptor.Copy();
+            copy.Password = protectedPassword;
+            return copy;
         }
     }
 }

@@ -86,18 +86,7 @@ namespace VelnoLin.Infrastructure.DatabaseManagement
         /// </summary>
         public DatabaseDescriptor Build()
         {
-            return new DatabaseDescriptor
-            {
-                DatabaseSystem = _descriptor.DatabaseSystem,
-                ServerHostName = _descriptor.ServerHostName,
-                ServerInstanceName = _descriptor.ServerInstanceName,
-                ServerPort = _descriptor.ServerPort,
-                DataSource = _descriptor.DataSource,
-                DatabaseName = _descriptor.DatabaseName,
-                UseIntegratedSecurity = _descriptor.UseIntegratedSecurity,
-                User = _descriptor.User,
-                Password = _descriptor.Password
-            };
+            return _descriptor.Copy();
         }
     }
 }
