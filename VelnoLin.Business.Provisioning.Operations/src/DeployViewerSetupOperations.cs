@@ -46,7 +46,10 @@ namespace VelnoLin.Business.Provisioning.Operations
             messages.Add($"Copied {copied} file(s) from '{deployViewerSetup.SourceDirectory}' to '{deployViewerSetup.DestinationDirectory}'.");
         }
 
-        private static int CopyFolder(string source, string destination, CancellationToken cancellationToken)
+        /// <summary>
+        /// Copies the folder with its subfolders into the destination, overwriting files there; returns the number of files copied.
+        /// </summary>
+        internal static int CopyFolder(string source, string destination, CancellationToken cancellationToken)
         {
             Directory.CreateDirectory(destination);
             var count = 0;

@@ -152,7 +152,7 @@ namespace VelnoLin.Business.Provisioning.Operations
                     throw new DirectoryNotFoundException($"The setup source '{populate.ServerSetupSourceDirectory}' does not exist.");
                 }
 
-                var copied = CopyFolder(populate.ServerSetupSourceDirectory, Path.Combine(publicRoot, "Setup"), cancellationToken);
+                var copied = DeployViewerSetupOperations.CopyFolder(populate.ServerSetupSourceDirectory, Path.Combine(publicRoot, "Setup"), cancellationToken);
                 _logger.Info($"{copied} setup file(s) copied from '{populate.ServerSetupSourceDirectory}' into '{publicRoot}'.");
             }
 
@@ -195,21 +195,6 @@ namespace VelnoLin.Business.Provisioning.Operations
                     _logger.Info($"{descriptor.Action} of station configuration '{file}' done.");
                 }
             }
-        }
-
-        private static int CopyFolder(string source, string target, CancellationToken cancellationToken)
-        {
-            var count = 0;
-            foreach (var file in Directory.EnumerateFiles(source, "*", SearchOption.AllDirectories))
-            {
-                cancellationToken.ThrowIfCancellationRequested();
-                var destination = Path.Combine(target, file.Substring(source.Length).TrimStart('\\', '/'));
-                Directory.CreateDirectory(Path.GetDirectoryName(destination));
-                File.Copy(file, destination, true);
-                count++;
-            }
-
-            return count;
         }
 
         private static Regex WildcardToRegex(string pattern) =>
