@@ -5,6 +5,7 @@ using System.Security.AccessControl;
 using System.Threading;
 using VelnoLin.Business.Provisioning.Contracts;
 using VelnoLin.Business.Provisioning.Model;
+using VelnoLin.Infrastructure.Core.IO;
 
 namespace VelnoLin.Business.Provisioning.Operations
 {
@@ -79,6 +80,21 @@ namespace VelnoLin.Business.Provisioning.Operations
                     errors.Add($"The rights on the file '{descriptor.File}' could not be set. {exception.Message}");
                 }
             }
+        }
+
+        /// <summary>
+        /// Gives each account its rights on the folder, inherited by the folder's subfolders and files.
+        /// </summary>
+        internal static void AddInheritedFolderRights(string folder, IEnumerable<ShareCredentialDescriptor> credentials)
+        {
+            var security = Directory.GetAccessControl(folder);
+            foreach (var credential in credentials)
+            {
+                security.AddAccessRule(new FileSystemAccessRule(credential.WindowsAccountDescriptor.ToSecurityIdentifier(), credential.FileSystemRights,
+                    InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.None, credential.AccessControlType));
+            }
+
+            Directory.SetAccessControl(folder, security);
         }
 
         private static void Apply(string folder, bool createIfNotExists, IList<string> warnings, IList<string> errors, Func<DirectoryInfo, string> apply)

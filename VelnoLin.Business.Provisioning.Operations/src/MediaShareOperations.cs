@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Security.AccessControl;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -43,14 +42,7 @@ namespace VelnoLin.Business.Provisioning.Operations
 
             if (item.NtfsCredentialDescriptors.Count > 0)
             {
-                var security = Directory.GetAccessControl(folder);
-                foreach (var credential in item.NtfsCredentialDescriptors)
-                {
-                    security.AddAccessRule(new FileSystemAccessRule(credential.WindowsAccountDescriptor.ToSecurityIdentifier(), credential.FileSystemRights,
-                        InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.None, credential.AccessControlType));
-                }
-
-                Directory.SetAccessControl(folder, security);
+                FileAndFolderPermissionOperations.AddInheritedFolderRights(folder, item.NtfsCredentialDescriptors);
             }
 
             ShareHandler.CreateOrReplaceShare(share.UncPath.ShareName, folder);

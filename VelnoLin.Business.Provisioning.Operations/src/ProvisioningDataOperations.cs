@@ -170,15 +170,7 @@ namespace VelnoLin.Business.Provisioning.Operations
             Directory.CreateDirectory(share.ShareLocalPath);
             cancellationToken.ThrowIfCancellationRequested();
 
-            var security = Directory.GetAccessControl(share.ShareLocalPath);
-            foreach (var credential in share.ShareNtfsCredentialDescriptors ?? Enumerable.Empty<ShareCredentialDescriptor>())
-            {
-                security.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(credential.WindowsAccountDescriptor.ToSecurityIdentifier(),
-                    credential.FileSystemRights, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit,
-                    System.Security.AccessControl.PropagationFlags.None, credential.AccessControlType));
-            }
-
-            Directory.SetAccessControl(share.ShareLocalPath, security);
+            FileAndFolderPermissionOperations.AddInheritedFolderRights(share.ShareLocalPath, share.ShareNtfsCredentialDescriptors ?? Enumerable.Empty<ShareCredentialDescriptor>());
             ShareHandler.CreateOrReplaceShare(share.ShareName, share.ShareLocalPath);
         }
 
