@@ -84,7 +84,7 @@ namespace Evvovik.Business.Provisioning.Registration
                 config.Register(() => new ObservableProvisioningCommandExecutionProgress(
                     new CommandDescriptionFactory(container.Resolve<CommandFactory>().RegisteredCommandTypes))).Singleton();
 
-                config.Register<IAsyncCommandHandlerFactory>(() => new ContainerAsyncCommandHandlerFactory(container)).Singleton();
+                config.Register<IAsyncCommandHandlerFactory>(() => new ContainerAsyncCommandHandlerFactory(container, Logger)).Singleton();
                 config.Register<IAsyncCommandService>(() => new VerboseAsyncCommandService(Logger(LoggerType.Verbose),
                     new AsyncProvisioningCommandService(container.Resolve<IAsyncCommandHandlerFactory>()))).Singleton();
 

@@ -12,17 +12,20 @@ namespace Evvovik.Business.Provisioning.CommandHandlers.Factories
     /// <summary>
     /// Creates the handler of a command: the class of this assembly that implements
     /// IAsyncCommandHandler&lt;TCommand&gt;, built through its constructor; a parameter marked
-    /// [InjectLogger] gets the logger of its logger type from the logger service, every other
-    /// parameter comes from the container.
+    /// [InjectLogger] gets the provisioning's logger of its logger type (an ILogger parameter the
+    /// default one), every other parameter comes from the container.
     /// </summary>
     public class ContainerAsyncCommandHandlerFactory : IAsyncCommandHandlerFactory
     {
         private readonly IOwsContainer _container;
+        private readonly Func<LoggerType, ILogger> _logger;
         private readonly IReadOnlyDictionary<Type, Type> _handlerTypes;
 
-        public ContainerAsyncCommandHandlerFactory(IOwsContainer container)
+        /// <param name="logger">The provisioning's logger of a logger type.</param>
+        public ContainerAsyncCommandHandlerFactory(IOwsContainer container, Func<LoggerType, ILogger> logger)
         {
             _container = container ?? throw new ArgumentNullException(nameof(container));
+            _logger = logger ?? throw new ArgumentNullException(nameof(logger));
             _handlerTypes = typeof(ContainerAsyncCommandHandlerFactory).Assembly.GetTypes()
                 .Where(type => type.IsClass && !type.IsAbstract)
                 .SelectMany(type => type.GetInterfaces()
@@ -48,8 +51,7 @@ namespace Evvovik.Business.Provisioning.CommandHandlers.Factories
             var injectLogger = parameter.GetCustomAttribute<InjectLoggerAttribute>();
             if (injectLogger != null || parameter.ParameterType == typeof(ILogger))
             {
-                var loggerType = injectLogger?.LoggerType ?? LoggerType.Default;
-                return _container.Resolve<ILoggerService>().GetLogger("Provisioning." + loggerType);
+                return _logger(injectLogger?.LoggerType ?? LoggerType.Default);
             }
 
             return _container.Resolve(parameter.ParameterType);
