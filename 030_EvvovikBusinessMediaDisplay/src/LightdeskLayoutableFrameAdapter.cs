@@ -4,7 +4,7 @@ namespace Evvovik.Business.MediaDisplay
 
 	using System;
 
-	using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
+	using Contracts;
 
 	using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 

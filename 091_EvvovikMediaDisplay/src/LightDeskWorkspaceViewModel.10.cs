@@ -11,7 +11,7 @@ using VelnoLin.Tools.Extensions.NotifyPropertyChanged;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using VelnoLin.Tools.Types;
 using Evvovik.MediaDisplay.Contracts;
-using Evvovik.Business.MediaDisplay;
+using Evvovik.MediaDisplay.Model;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaDisplay;
 using Evvovik.Sidexis.Presentation.Common.MediaWorkspace;
 

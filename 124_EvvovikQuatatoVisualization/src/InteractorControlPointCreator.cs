@@ -2,6 +2,7 @@ using System.Windows;
 using Evvovik.Quatato.Visualization.Cursors;
 using System;
 using VelnoLin.Tools;
+using VelnoLin.Visualization;
 
 namespace Evvovik.Quatato.Visualization
 {
@@ -14,7 +15,7 @@ namespace Evvovik.Quatato.Visualization
 
         private bool HoverPrecondition(MouseEvent e)
         {
-            if (e.Type == MouseEventType.Move && e.Button == MouseButtonType.None)
+            if (e.Type == MouseEventType.MouseMove && e.Button == MouseButtonType.None)
             {
                 return this.IsInClientArea(e.ToPoint());
             }
@@ -24,7 +25,7 @@ namespace Evvovik.Quatato.Visualization
 
         private bool OutsideClickPrecondition(MouseEvent e)
         {
-            if (e.Type == MouseEventType.Down && e.Button == MouseButtonType.Left)
+            if (e.Type == MouseEventType.MouseDown && e.Button == MouseButtonType.Left)
             {
                 return !this.IsInClientArea(e.ToPoint());
             }
@@ -43,7 +44,7 @@ namespace Evvovik.Quatato.Visualization
 
         private bool PointCreationPrecondition(MouseEvent e)
         {
-            if (e.Type == MouseEventType.Down && e.Button == MouseButtonType.Left)
+            if (e.Type == MouseEventType.MouseDown && e.Button == MouseButtonType.Left)
             {
                 return this.IsInClientArea(e.ToPoint());
             }
@@ -63,7 +64,7 @@ namespace Evvovik.Quatato.Visualization
 
         private bool LeftPointMovePrecondition(MouseEvent e)
         {
-            if (e.Type == MouseEventType.Move && e.Button == MouseButtonType.Left)
+            if (e.Type == MouseEventType.MouseMove && e.Button == MouseButtonType.Left)
             {
                 return this.IsInClientArea(e.ToPoint());
             }
@@ -77,7 +78,7 @@ namespace Evvovik.Quatato.Visualization
         /// </summary>
         private bool PointPositioningPrecondition(MouseEvent e)
         {
-            if (e.Type == MouseEventType.Move && e.Button == MouseButtonType.Left && this.IsInClientArea(e.ToPoint()))
+            if (e.Type == MouseEventType.MouseMove && e.Button == MouseButtonType.Left && this.IsInClientArea(e.ToPoint()))
             {
                 return !PointCreator.IsComplete;
             }

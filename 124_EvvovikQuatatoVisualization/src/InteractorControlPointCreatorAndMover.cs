@@ -239,7 +239,7 @@ namespace Evvovik.Quatato.Visualization
           MouseEvent e)
     {
       // A left double press finishes early, but only once the creator reports it can be finished.
-      if ((e.Type == MouseEventType.DoubleClick) && (e.Button == MouseButtonType.Left))
+      if ((e.Type == MouseEventType.DoubleDown) && (e.Button == MouseButtonType.Left))
       {
         return PointCreator.CanBeFinished;
       }

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Media.Media3D;
 using VelnoLin.Tools;
+using VelnoLin.Visualization;
 using Evvovik.Quatato.Visualization.Cursors;
 
 namespace Evvovik.Quatato.Visualization

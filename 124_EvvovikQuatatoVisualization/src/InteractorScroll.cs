@@ -27,13 +27,13 @@ namespace Evvovik.Quatato.Visualization
 
         private void FirstScroll(MouseEvent e)
         {
-            Scroll(e, InteractionStateEnum.Starting);
+            Scroll(e, InteractionStateEnum.FirstChange);
         }
 
         private void NonFirstScroll(MouseEvent e)
         {
             CaptureMouse();
-            Scroll(e, InteractionStateEnum.Updating);
+            Scroll(e, InteractionStateEnum.NormalChange);
         }
 
         private void Scroll(MouseEvent e, InteractionStateEnum interactionState)
@@ -88,19 +88,19 @@ namespace Evvovik.Quatato.Visualization
         /// </summary>
         private void EndScroll(MouseEvent e)
         {
-            Scroll(e, InteractionStateEnum.Ending);
+            Scroll(e, InteractionStateEnum.LastChange);
             UpdateAffectedScenes();
             ReleaseMouseCapture();
         }
 
         private void ScrollByKey(KeyEvent e)
         {
-            Scroll(e, InteractionStateEnum.Updating);
+            Scroll(e, InteractionStateEnum.NormalChange);
         }
 
         private void ContinueScrollByKey(KeyEvent e)
         {
-            Scroll(e, InteractionStateEnum.Updating);
+            Scroll(e, InteractionStateEnum.NormalChange);
         }
 
         #endregion Mouse Events
@@ -131,7 +131,7 @@ namespace Evvovik.Quatato.Visualization
                 .Else().Execute((me, next) => FirstScroll(me)).
                 On((MouseEvent e) => e.Type == MouseEventType.LeftButtonDown &&
                     e.Button == MouseButtonType.Secondary)).
-                On((MouseEvent e) => e.Type == MouseEventType.Move || e.Type == MouseEventType.MouseDrag).
+                On((MouseEvent e) => e.Type == MouseEventType.MouseMove || e.Type == MouseEventType.MouseDrag).
                     ExecuteAndMoveTo((me, next) => FinishMouseInteraction(me));
 
             scrollState.On((MouseEvent e) => e.Type == MouseEventType.LeftButtonUp && e.Button == MouseButtonType.Secondary).

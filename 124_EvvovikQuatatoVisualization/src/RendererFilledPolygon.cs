@@ -4,6 +4,7 @@ using System;
 using System.Windows;
 using System.Windows.Media.Media3D;
 using VelnoLin.Tools.CppCliLib;
+using VelnoLin.Tools.Debug;
 using VelnoLin.Tools.Domain.Core;
 using Polygon = Evvovik.Quatato.Domain.GeometricModel<VelnoLin.Tools.CppCliLib.PolygonCliFloat>;
 using Pen = Evvovik.Quatato.Utilities.Pen;

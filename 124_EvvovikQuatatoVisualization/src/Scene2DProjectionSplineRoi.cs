@@ -5,15 +5,20 @@ using System.Windows.Media.Media3D;
 
 using Evvovik.Quatato.Utilities;
 
+using VelnoLin.Domain.Core.Interfaces;
+
+using VelnoLin.Domain.Core;
+
+using VelnoLin.Domain.Core.Extensions;
 
 
 
 
 
 
+using Evvovik.Quatato.Domain.Interfaces;
 
-
-
+using Evvovik.Quatato.Utilities.Extensions;
 
 
 

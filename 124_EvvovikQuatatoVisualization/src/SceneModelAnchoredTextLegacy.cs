@@ -7,6 +7,8 @@ using VelnoLin.Infrastructure;
 using Evvovik.Quatato.Domain;
 using Evvovik.Quatato.Utilities;
 using Evvovik.Quatato.Visualization.Interactors;
+using Evvovik.Quatato.Visualization.Renderers;
+using Evvovik.Quatato.Visualization.Tools;
 
 // ReSharper disable once CheckNamespace
 namespace Evvovik.Quatato.Visualization

@@ -1,7 +1,10 @@
+using VelnoLin.Domain.Infrastructure.Attributes;
 
 using Evvovik.Quatato.Domain;
 
+using Evvovik.Quatato.Domain.Common.Extensions;
 
+using Evvovik.Quatato.Visualization.Extensions;
 
 
 using System.Windows.Media.Media3D;

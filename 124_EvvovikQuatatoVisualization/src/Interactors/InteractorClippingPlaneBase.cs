@@ -1,5 +1,6 @@
 using System.Windows.Input;
 
+using Evvovik.Quatato.Visualization.Clipping;
 namespace Evvovik.Quatato.Visualization.Interactors
 {
 	//==============================================================================================
@@ -14,10 +15,10 @@ namespace Evvovik.Quatato.Visualization.Interactors
 		{
 		   	 // Only idle passes events on (None); every active state swallows them so other
 		   	 // interactors stay quiet while the plane is hovered or held.
-		   	 InteractionState idle = CreateState(idleCursor, InteractorResponse.NoInterest);
-		   	 InteractionState hover = CreateState(hoverCursor, InteractorResponse.Responsible);
-		   	 InteractionState start = CreateState(startCursor, InteractorResponse.Responsible);
-		   	 InteractionState move = CreateState(moveCursor, InteractorResponse.Responsible);
+		   	 InteractionState idle = CreateState(idleCursor, InteractorResponse.None);
+		   	 InteractionState hover = CreateState(hoverCursor, InteractorResponse.EatAll);
+		   	 InteractionState start = CreateState(startCursor, InteractorResponse.EatAll);
+		   	 InteractionState move = CreateState(moveCursor, InteractorResponse.EatAll);
 		   	 SetInitialState(InteractionContexts.SelectContext, idle);
 		   	 // Hover toggles only on moves with no button pressed, so dragging elsewhere never
 		   	 // enters hover.
@@ -26,7 +27,7 @@ namespace Evvovik.Quatato.Visualization.Interactors
 		   	 CreateTransition<MouseEvent>(hover, start, (MouseEvent e) => (e.Type == MouseEventType.Down && e.Button == buttonType), this.HoverToStart);
 		   	 // A press released without any movement ends in start and returns to hover.
 		   	 CreateTransition<MouseEvent>(start, hover, (MouseEvent e) => (e.Button == buttonType && e.Type == MouseEventType.Up), this.FinishInteraction);
-		   	 CreateTransition<MouseEvent>(start, hover, (MouseEvent e) => (e.Type == MouseEventType.Leave && e.Button == buttonType), this.FinishInteraction);
+		   	 CreateTransition<MouseEvent>(start, hover, (MouseEvent e) => (e.Type == MouseEventType.Cancel && e.Button == buttonType), this.FinishInteraction);
 		   	 CreateTransition<MouseEvent>(move, hover, (MouseEvent e) => (e.Type == MouseEventType.Up && e.Button == buttonType && IsMouseOverClippingPlane(e)), this.FinishInteraction);
 		   	 // Releasing away from the plane runs both handlers in order: finish the drag first,
 		   	 // then leave hover.
@@ -37,7 +38,7 @@ namespace Evvovik.Quatato.Visualization.Interactors
 		   	 CreateTransition<MouseEvent>(move, move, (MouseEvent e) => (e.Type == MouseEventType.Move && e.Button == buttonType), this.MoveClipPlane);
 		   	 // Escape is handled only while dragging and goes straight to idle, with Abort instead
 		   	 // of FinishInteraction; a Cancel event is handled only in start.
-		   	 CreateTransition<KeyEvent>(move, idle, (KeyEvent e) => (e.Type == KeyEventType.KeyDown && e.Key == Key.Escape), this.Abort);
+		   	 CreateTransition<KeyEvent>(move, idle, (KeyEvent e) => (e.Type == KeyEventType.Down && e.Key == Key.Escape), this.Abort);
 		}
 		//==============================================================================================
 		protected IClippingPlane ClippingPlane { set { clippingPlane = value; } get { return clippingPlane; } }

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
+using Evvovik.Quatato.Visualization.Core.Utils;
 
 
 namespace Evvovik.Quatato.Visualization.Interactors

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Media.Media3D;
 using Evvovik.Quatato.Domain;
+using Evvovik.Quatato.Visualization.Core.Utils;
 
 namespace Evvovik.Quatato.Visualization.Interactors
 {

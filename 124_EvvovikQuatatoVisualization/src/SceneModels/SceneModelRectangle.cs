@@ -7,6 +7,7 @@ using System.Windows.Media.Media3D;
 using VelnoLin.Tools.CppCliLib;
 using Evvovik.Quatato.Domain;
 using Evvovik.Quatato.Domain.Context;
+using Evvovik.Quatato.Domain.Core;
 using Evvovik.Quatato.Utilities;
 using Evvovik.Quatato.Visualization.Cursors;
 using Evvovik.Quatato.Visualization.Interactors;
