@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using VelnoLin.Tools;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
 using Evvovik.Api.Common.V2.CoreServices;
 using ApiLockManager = Evvovik.Api.Common.V2.CoreServices.ILockManager;
@@ -38,7 +39,7 @@ namespace Evvovik.Api.Common.V2.Internal.CoreServices
                 _callbacks.Add(callback);
             }
 
-            return new Subscription(() =>
+            return new DisposableHandle(() =>
             {
                 lock (_callbacks)
                 {
@@ -96,22 +97,6 @@ namespace Evvovik.Api.Common.V2.Internal.CoreServices
             public Guid DeprivedMediaGuid { get; }
 
             public string ClientFriendlyName { get; }
-        }
-
-        private sealed class Subscription : IDisposable
-        {
-            private Action _unsubscribe;
-
-            public Subscription(Action unsubscribe)
-            {
-                _unsubscribe = unsubscribe;
-            }
-
-            public void Dispose()
-            {
-                _unsubscribe?.Invoke();
-                _unsubscribe = null;
-            }
         }
     }
 }
