@@ -210,7 +210,7 @@ namespace VelnoLin.Presentation.PatientManagement.PatientList.ViewModel
                     _refreshRequestedByBlock = true;
             }
 
-            return new Block(this, needRefresh);
+            return new VelnoLin.Tools.DisposableHandle(() => EndBlock(needRefresh));
         }
 
         /// <summary>Reports the patient the user confirmed (double click or Enter on a row).</summary>
@@ -426,23 +426,6 @@ namespace VelnoLin.Presentation.PatientManagement.PatientList.ViewModel
                 ? string.Compare(leftText, rightText, StringComparison.CurrentCultureIgnoreCase)
                 : Comparer<object>.Default.Compare(left, right));
             return _sortDirection == ListSortDirection.Descending ? patients.OrderByDescending(key, comparer) : patients.OrderBy(key, comparer);
-        }
-
-        private sealed class Block : IDisposable
-        {
-            private PatientListViewModel _owner;
-            private readonly bool? _needRefresh;
-
-            public Block(PatientListViewModel owner, bool? needRefresh)
-            {
-                _owner = owner;
-                _needRefresh = needRefresh;
-            }
-
-            public void Dispose()
-            {
-                Interlocked.Exchange(ref _owner, null)?.EndBlock(_needRefresh);
-            }
         }
     }
 }
