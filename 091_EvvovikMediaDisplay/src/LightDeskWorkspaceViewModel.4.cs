@@ -41,40 +41,26 @@ namespace Evvovik.MediaDisplay
 
         /// <summary>
         /// Updates the zindices of the elements depending on their
-        /// zindex and priority.
+        /// zindex: the maximized frames above all others.
         /// </summary>
-        private static bool IsMaximized(ILightDeskElementViewModel element)
-        {
-            return element is ILightDeskMediaFrameViewModel frame && frame.IsMaximized;
-        }
-
         private static void UpdateZIndices(IReadOnlyList<ILightDeskElementViewModel> elements)
         {
             //Sort elements that can be reordered depending on their ZIndex.
             var positiveList = elements.Where(e => !IsMaximized(e)).OrderBy(e => e.ZIndex).ToList();
 
-            // select all other elements
-            var otherElementList = elements.Where(e => !positiveList.Contains(e)).ToList();
-
-            //Sort maximized device first and overlay afterwards so that the maximized one always
-            //has greater zindex.
-            var maximizedDeviceList =
-                otherElementList.Where(IsMaximized).ToList();
-
-            // Elements with a non-default ZIndexPriority that are neither maximized nor overlay
-            // end up in no list, so their ZIndex is never reassigned here.
-            var overlayList = otherElementList.Where(e =>
-                !IsMaximized(e)).ToList();
+            //The maximized ones always have greater zindex.
+            var maximizedDeviceList = elements.Where(IsMaximized).ToList();
 
             // Numbering restarts at 1 on every call, so the resulting indices are always
-            // contiguous: for three free elements, one overlay and one maximized frame they become
-            // 1-3, 4 and 5.
+            // contiguous: for three free elements and one maximized frame they become 1-3 and 4.
             var zIndex = 0;
-            // Concatenation order fixes the stacking: free elements below overlays, overlays below
-            // maximized frames. An element that is both overlay and maximized sits only in the
-            // maximized list, which keeps it from being numbered twice.
-            foreach (var element in positiveList.Concat(overlayList).Concat(maximizedDeviceList))
+            foreach (var element in positiveList.Concat(maximizedDeviceList))
                 element.ZIndex = ++zIndex;
+        }
+
+        private static bool IsMaximized(ILightDeskElementViewModel element)
+        {
+            return element is ILightDeskMediaFrameViewModel frame && frame.IsMaximized;
         }
 
 
