@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using VelnoLin.Fundamentals.UI.Controls.Common;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,6 +10,7 @@ using System.Windows.Shapes;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Presentation.Model.Contracts.MediaFrame;
+using VelnoLin.Presentation.Model.Extensions;
 using VelnoLin.Presentation.Scenes3D.ViewportScenes.Base;
 using VelnoLin.Tools.Extensions.Rendering;
 using VelnoLin.Tools.Types;
@@ -324,7 +324,7 @@ namespace Evvovik.MediaDisplay.FrameCrop
         private void PrepareForLightdeskMediaFrameCropping(
             IMediaFrameViewModel frameViewModel)
         {
-            var target = VisualTreeTools.FindChildren<MediaFrameViewBase>(AdornedElement).FirstOrDefault(view => ReferenceEquals(view.DataContext, frameViewModel));
+            var target = frameViewModel.GetMediaFrameView<MediaFrameViewBase>(AdornedElement);
             if (target is null)
             {
                 return;
