@@ -113,7 +113,7 @@ namespace Evvovik.MediaDisplay
             // updated.
             if (queryResult == null)
             {
-                return MediaWorkspaceElementViewModels.Any(e => e == senderViewModel)
+                return MediaWorkspaceElementViewModels.Any(IsMaximized)
                        && senderViewModel.IsCloseable;
             }
 
@@ -125,7 +125,7 @@ namespace Evvovik.MediaDisplay
 
             if (senderViewModel.IsCloseable)
             {
-                return MediaWorkspaceElementViewModels.Any(e => e == senderViewModel)
+                return MediaWorkspaceElementViewModels.Any(IsMaximized)
                        && senderViewModel.IsCloseable;
             }
 
@@ -136,7 +136,7 @@ namespace Evvovik.MediaDisplay
             senderViewModel.DisabledToolTip = firstOrDefault?.Description;
             // Every path ends in the same rule: closing a frame needs some maximized element in
             // the workspace as well as a closeable frame.
-            return MediaWorkspaceElementViewModels.Any(e => e == senderViewModel)
+            return MediaWorkspaceElementViewModels.Any(IsMaximized)
                    && senderViewModel.IsCloseable;
 
         }
