@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using NHibernate;
 using NHibernate.Criterion;
 using VelnoLin.Data.Management;
@@ -21,13 +20,14 @@ namespace VelnoLin.Data.Management.NHibernate
     /// </summary>
     public class NHibernateDataRepository
     {
-        private readonly IOwsSessionFactory _sessionFactory;
-
-        private readonly ThreadLocal<ISession> _transactionSession = new ThreadLocal<ISession>();
+        private readonly ThreadTransactionContext _transactionContext;
 
         public NHibernateDataRepository(IOwsSessionFactory sessionFactory)
         {
-            _sessionFactory = sessionFactory ?? throw new ArgumentNullException(nameof(sessionFactory));
+            if (sessionFactory == null)
+                throw new ArgumentNullException(nameof(sessionFactory));
+
+            _transactionContext = new ThreadTransactionContext(sessionFactory.OpenSession);
         }
 
         public IList<T> GetAll<T>() where T : DtoBase
@@ -78,45 +78,17 @@ namespace VelnoLin.Data.Management.NHibernate
 
         public void InvokeInTransactionContext(Action action)
         {
-            if (_transactionSession.Value != null)
-            {
-                action();
-                return;
-            }
-
-            using (var session = _sessionFactory.OpenSession())
-            using (var transaction = session.BeginTransaction())
-            {
-                _transactionSession.Value = session;
-                try
-                {
-                    action();
-                    transaction.Commit();
-                }
-                finally
-                {
-                    _transactionSession.Value = null;
-                }
-            }
+            _transactionContext.Invoke(action);
         }
 
+        /// <summary>
+        /// Inside a transaction context each call's changes are flushed when it returns.
+        /// </summary>
         private TResult Run<TResult>(Func<ISession, TResult> work)
         {
-            var transactionSession = _transactionSession.Value;
-            if (transactionSession != null)
-            {
-                var result = work(transactionSession);
-                transactionSession.Flush();
-                return result;
-            }
-
-            using (var session = _sessionFactory.OpenSession())
-            using (var transaction = session.BeginTransaction())
-            {
-                var result = work(session);
-                transaction.Commit();
-                return result;
-            }
+            var result = _transactionContext.InTransaction(work);
+            _transactionContext.Session?.Flush();
+            return result;
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using NHibernate;
 using NHibernate.Criterion;
 using VelnoLin.Data.Dto.Base;
@@ -17,11 +16,12 @@ namespace VelnoLin.Data.Management
     public class DataRepository : IDataRepository
     {
         private readonly ISessionFactory _sessionFactory;
-        private readonly ThreadLocal<ISession> _transactionSession = new ThreadLocal<ISession>();
+        private readonly ThreadTransactionContext _transactionContext;
 
         public DataRepository(ISessionFactory sessionFactory)
         {
             _sessionFactory = sessionFactory ?? throw new ArgumentNullException(nameof(sessionFactory));
+            _transactionContext = new ThreadTransactionContext(sessionFactory.OpenSession);
         }
 
         public IList<T> Search<T>(IQueryList queryList) where T : DtoBase
@@ -59,7 +59,7 @@ namespace VelnoLin.Data.Management
             if (dto == null)
                 throw new ArgumentNullException(nameof(dto));
 
-            return InTransaction(session => SaveIn(session, dto));
+            return _transactionContext.InTransaction(session => SaveIn(session, dto));
         }
 
         public void SaveAll<T>(IEnumerable<T> dtos) where T : DtoBase
@@ -67,7 +67,7 @@ namespace VelnoLin.Data.Management
             if (dtos == null)
                 throw new ArgumentNullException(nameof(dtos));
 
-            InTransaction(session =>
+            _transactionContext.InTransaction(session =>
             {
                 foreach (var dto in dtos)
                     SaveIn(session, dto);
@@ -80,7 +80,7 @@ namespace VelnoLin.Data.Management
             if (dto == null)
                 throw new ArgumentNullException(nameof(dto));
 
-            InTransaction(session =>
+            _transactionContext.InTransaction(session =>
             {
                 if (dto is DtoStandardBase standard)
                 {
@@ -99,7 +99,7 @@ namespace VelnoLin.Data.Management
 
         public void UndeleteDto<T>(Guid guid) where T : DtoBase
         {
-            InTransaction(session =>
+            _transactionContext.InTransaction(session =>
             {
                 var stored = session.CreateCriteria<T>().Add(Restrictions.Eq(nameof(DtoStandardBase.Guid), guid)).UniqueResult<T>();
                 if (stored is DtoStandardBase standard)
@@ -117,27 +117,7 @@ namespace VelnoLin.Data.Management
             if (action == null)
                 throw new ArgumentNullException(nameof(action));
 
-            if (_transactionSession.Value != null)
-            {
-                action();
-                return;
-            }
-
-            using (var session = _sessionFactory.OpenSession())
-            using (var transaction = session.BeginTransaction())
-            {
-                _transactionSession.Value = session;
-                try
-                {
-                    action();
-                    session.Flush();
-                    transaction.Commit();
-                }
-                finally
-                {
-                    _transactionSession.Value = null;
-                }
-            }
+            _transactionContext.Invoke(action);
         }
 
         private static T SaveIn<T>(ISession session, T dto) where T : DtoBase
@@ -157,27 +137,13 @@ namespace VelnoLin.Data.Management
 
         private T InSession<T>(Func<ISession, T> read)
         {
-            if (_transactionSession.Value != null)
-                return read(_transactionSession.Value);
+            var transactionSession = _transactionContext.Session;
+            if (transactionSession != null)
+                return read(transactionSession);
 
             using (var session = _sessionFactory.OpenSession())
             {
                 return read(session);
-            }
-        }
-
-        private T InTransaction<T>(Func<ISession, T> write)
-        {
-            if (_transactionSession.Value != null)
-                return write(_transactionSession.Value);
-
-            using (var session = _sessionFactory.OpenSession())
-            using (var transaction = session.BeginTransaction())
-            {
-                var result = write(session);
-                session.Flush();
-                transaction.Commit();
-                return result;
             }
         }
     }
