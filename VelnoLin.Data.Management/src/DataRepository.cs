@@ -59,7 +59,7 @@ namespace VelnoLin.Data.Management
             if (dto == null)
                 throw new ArgumentNullException(nameof(dto));
 
-            return _transactionContext.InTransaction(session => SaveIn(session, dto));
+            return _transactionContext.InTransaction(session => session.Store(dto));
         }
 
         public void SaveAll<T>(IEnumerable<T> dtos) where T : DtoBase
@@ -70,7 +70,7 @@ namespace VelnoLin.Data.Management
             _transactionContext.InTransaction(session =>
             {
                 foreach (var dto in dtos)
-                    SaveIn(session, dto);
+                    session.Store(dto);
                 return true;
             });
         }
@@ -86,7 +86,7 @@ namespace VelnoLin.Data.Management
                 {
                     standard.IsDeleted = true;
                     standard.DeletionDate = DateTime.Now;
-                    SaveIn(session, dto);
+                    session.Store(dto);
                 }
                 else
                 {
@@ -118,21 +118,6 @@ namespace VelnoLin.Data.Management
                 throw new ArgumentNullException(nameof(action));
 
             _transactionContext.Invoke(action);
-        }
-
-        private static T SaveIn<T>(ISession session, T dto) where T : DtoBase
-        {
-            if (dto.Key == 0)
-            {
-                if (dto is DtoStandardBase standard && standard.Guid == Guid.Empty)
-                    standard.Guid = Guid.NewGuid();
-
-                session.Save(dto);
-                return dto;
-            }
-
-            var merged = session.Merge(dto);
-            return merged;
         }
 
         private T InSession<T>(Func<ISession, T> read)

@@ -166,7 +166,7 @@ namespace VelnoLin.Data.Management
             return Write(session =>
             {
                 Prepare(session, item);
-                var stored = item.Key == 0 ? Insert(session, item) : session.Merge(item);
+                var stored = session.Store(item);
                 session.Flush();
                 return Loaded(stored);
             });
@@ -180,19 +180,10 @@ namespace VelnoLin.Data.Management
             return WriteAsync(async session =>
             {
                 Prepare(session, item);
-                var stored = item.Key == 0 ? Insert(session, item) : await session.MergeAsync(item, cancellationToken).ConfigureAwait(false);
+                var stored = await session.StoreAsync(item, cancellationToken).ConfigureAwait(false);
                 await session.FlushAsync(cancellationToken).ConfigureAwait(false);
                 return Loaded(stored);
             }, cancellationToken);
-        }
-
-        private static TDto Insert(ISession session, TDto item)
-        {
-            if (item is DtoStandardBase standard && standard.Guid == Guid.Empty)
-                standard.Guid = Guid.NewGuid();
-
-            session.Save(item);
-            return item;
         }
 
         /// <summary>Deletes the record of the key; a key that no record has is no error.</summary>

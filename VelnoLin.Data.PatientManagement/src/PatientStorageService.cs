@@ -7,6 +7,7 @@ using NHibernate;
 using NHibernate.Criterion;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.Dto.Operation;
+using VelnoLin.Data.Management;
 using VelnoLin.Data.Management.Contracts;
 using VelnoLin.Data.Management.File;
 using VelnoLin.Data.MediaManagement.Contracts;
@@ -71,18 +72,7 @@ namespace VelnoLin.Data.PatientManagement
 
             return WriteAsync(async session =>
             {
-                PatientCompactDto stored = patientDto;
-                if (patientDto.Key == 0)
-                {
-                    if (patientDto.Guid == Guid.Empty)
-                        patientDto.Guid = Guid.NewGuid();
-                    await session.SaveAsync(patientDto, cancellationToken).ConfigureAwait(false);
-                }
-                else
-                {
-                    stored = await session.MergeAsync(patientDto, cancellationToken).ConfigureAwait(false);
-                }
-
+                var stored = await session.StoreAsync(patientDto, cancellationToken).ConfigureAwait(false);
                 await session.FlushAsync(cancellationToken).ConfigureAwait(false);
                 return Result(stored);
             }, cancellationToken);
