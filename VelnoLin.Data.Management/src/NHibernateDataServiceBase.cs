@@ -58,43 +58,13 @@ namespace VelnoLin.Data.Management
             return dtos;
         }
 
-        protected T Read<T>(Func<ISession, T> read)
-        {
-            using (var session = SessionFactory.OpenSession())
-            {
-                return read(session);
-            }
-        }
+        protected T Read<T>(Func<ISession, T> read) => SessionFactory.Read(read);
 
-        protected async Task<T> ReadAsync<T>(Func<ISession, Task<T>> read)
-        {
-            using (var session = SessionFactory.OpenSession())
-            {
-                return await read(session).ConfigureAwait(false);
-            }
-        }
+        protected Task<T> ReadAsync<T>(Func<ISession, Task<T>> read) => SessionFactory.ReadAsync(read);
 
-        protected T Write<T>(Func<ISession, T> write)
-        {
-            using (var session = SessionFactory.OpenSession())
-            using (var transaction = session.BeginTransaction())
-            {
-                var result = write(session);
-                transaction.Commit();
-                return result;
-            }
-        }
+        protected T Write<T>(Func<ISession, T> write) => SessionFactory.Write(write);
 
-        protected async Task<T> WriteAsync<T>(Func<ISession, Task<T>> write, CancellationToken cancellationToken)
-        {
-            using (var session = SessionFactory.OpenSession())
-            using (var transaction = session.BeginTransaction())
-            {
-                var result = await write(session).ConfigureAwait(false);
-                await transaction.CommitAsync(cancellationToken).ConfigureAwait(false);
-                return result;
-            }
-        }
+        protected Task<T> WriteAsync<T>(Func<ISession, Task<T>> write, CancellationToken cancellationToken) => SessionFactory.WriteAsync(write, cancellationToken);
 
         /// <summary>A criteria query over the records, in key order.</summary>
         protected static ICriteria Records(ISession session)

@@ -25,14 +25,6 @@ namespace VelnoLin.Data.PatientManagement
             _sessionFactory = sessionFactory ?? throw new ArgumentNullException(nameof(sessionFactory));
         }
 
-        private async Task<T> ReadAsync<T>(Func<ISession, Task<T>> read)
-        {
-            using (var session = _sessionFactory.OpenSession())
-            {
-                return await read(session).ConfigureAwait(false);
-            }
-        }
-
         private static ICriteria Selected(ISession session, IQueryList query)
         {
             return session.CreateCriteria<PatientCompactDto>().ApplyQueryList(query);
@@ -55,24 +47,24 @@ namespace VelnoLin.Data.PatientManagement
 
         public Task<IEnumerable<PatientCompactDto>> GetPatientsAsync(int fromIndex, int pageSize, IQueryList query, CancellationToken cancellationToken)
         {
-            return ReadAsync(async session => (IEnumerable<PatientCompactDto>)await Range(Ordered(session, query), fromIndex, pageSize).ListAsync<PatientCompactDto>(cancellationToken).ConfigureAwait(false));
+            return _sessionFactory.ReadAsync(async session => (IEnumerable<PatientCompactDto>)await Range(Ordered(session, query), fromIndex, pageSize).ListAsync<PatientCompactDto>(cancellationToken).ConfigureAwait(false));
         }
 
         public Task<IEnumerable<Guid>> GetPatientGuidsAsync(int fromIndex, int pageSize, IQueryList query, CancellationToken cancellationToken = default)
         {
-            return ReadAsync(async session => (IEnumerable<Guid>)await Range(Ordered(session, query), fromIndex, pageSize)
+            return _sessionFactory.ReadAsync(async session => (IEnumerable<Guid>)await Range(Ordered(session, query), fromIndex, pageSize)
                 .SetProjection(Projections.Property(nameof(PatientCompactDto.Guid))).ListAsync<Guid>(cancellationToken).ConfigureAwait(false));
         }
 
         public Task<int> GetPatientCountAsync(IQueryList query, CancellationToken cancellationToken)
         {
-            return ReadAsync(session => Selected(session, query).SetProjection(Projections.RowCount()).UniqueResultAsync<int>(cancellationToken));
+            return _sessionFactory.ReadAsync(session => Selected(session, query).SetProjection(Projections.RowCount()).UniqueResultAsync<int>(cancellationToken));
         }
 
         /// <summary>The position of the patient among those the query selects, or -1 when it selects no such patient.</summary>
         public Task<int> GetIndexOfPatientAsync(Guid patientGuid, IQueryList query, CancellationToken cancellationToken)
         {
-            return ReadAsync(async session =>
+            return _sessionFactory.ReadAsync(async session =>
             {
                 var guids = await Ordered(session, query).SetProjection(Projections.Property(nameof(PatientCompactDto.Guid))).ListAsync<Guid>(cancellationToken).ConfigureAwait(false);
                 return guids.IndexOf(patientGuid);
@@ -81,12 +73,12 @@ namespace VelnoLin.Data.PatientManagement
 
         public Task<PatientCompactDto> TryGetPatientAsync(int patientKey, CancellationToken cancellationToken)
         {
-            return ReadAsync(session => session.GetAsync<PatientCompactDto>(patientKey, cancellationToken));
+            return _sessionFactory.ReadAsync(session => session.GetAsync<PatientCompactDto>(patientKey, cancellationToken));
         }
 
         public Task<PatientCompactDto> TryGetPatientAsync(Guid patientGuid, CancellationToken cancellationToken)
         {
-            return ReadAsync(session => session.CreateCriteria<PatientCompactDto>()
+            return _sessionFactory.ReadAsync(session => session.CreateCriteria<PatientCompactDto>()
                 .Add(Restrictions.Eq(nameof(PatientCompactDto.Guid), patientGuid))
                 .SetMaxResults(1)
                 .UniqueResultAsync<PatientCompactDto>(cancellationToken));
@@ -94,7 +86,7 @@ namespace VelnoLin.Data.PatientManagement
 
         public Task<PatientCompactDto> TryGetPatientAtIndexAsync(int index, IQueryList query, CancellationToken cancellationToken)
         {
-            return ReadAsync(session => Range(Ordered(session, query), index, 1).UniqueResultAsync<PatientCompactDto>(cancellationToken));
+            return _sessionFactory.ReadAsync(session => Range(Ordered(session, query), index, 1).UniqueResultAsync<PatientCompactDto>(cancellationToken));
         }
 
         /// <summary>
@@ -106,7 +98,7 @@ namespace VelnoLin.Data.PatientManagement
             if (string.IsNullOrEmpty(letterGroupColumn))
                 throw new ArgumentException("The column to group by is needed.", nameof(letterGroupColumn));
 
-            return ReadAsync(async session =>
+            return _sessionFactory.ReadAsync(async session =>
             {
                 var values = await Selected(session, query).SetProjection(Projections.Property(letterGroupColumn)).ListAsync<object>(cancellationToken).ConfigureAwait(false);
                 var groups = values

@@ -39,17 +39,6 @@ namespace VelnoLin.Data.PatientManagement
             _mediaShare = mediaShare ?? throw new ArgumentNullException(nameof(mediaShare));
         }
 
-        private async Task<T> WriteAsync<T>(Func<ISession, Task<T>> write, CancellationToken cancellationToken)
-        {
-            using (var session = _sessionFactory.OpenSession())
-            using (var transaction = session.BeginTransaction())
-            {
-                var result = await write(session).ConfigureAwait(false);
-                await transaction.CommitAsync(cancellationToken).ConfigureAwait(false);
-                return result;
-            }
-        }
-
         private static async Task<PatientDto> PatientAsync(ISession session, Guid patientGuid, CancellationToken cancellationToken)
         {
             return await session.CreateCriteria<PatientDto>()
@@ -70,7 +59,7 @@ namespace VelnoLin.Data.PatientManagement
             if (patientDto == null)
                 throw new ArgumentNullException(nameof(patientDto));
 
-            return WriteAsync(async session =>
+            return _sessionFactory.WriteAsync(async session =>
             {
                 var stored = await session.StoreAsync(patientDto, cancellationToken).ConfigureAwait(false);
                 await session.FlushAsync(cancellationToken).ConfigureAwait(false);
@@ -90,7 +79,7 @@ namespace VelnoLin.Data.PatientManagement
 
         private async Task<PatientCompactOperationResultDto> TagAsync(Guid patientGuid, bool deleted, CancellationToken cancellationToken)
         {
-            var key = await WriteAsync(async session =>
+            var key = await _sessionFactory.WriteAsync(async session =>
             {
                 var patient = await PatientAsync(session, patientGuid, cancellationToken).ConfigureAwait(false);
                 patient.IsDeleted = deleted;
@@ -112,7 +101,7 @@ namespace VelnoLin.Data.PatientManagement
         /// <summary>Removes the patient, its media records and their files, and its image; a key no patient has is no error.</summary>
         public async Task DeletePatientPermanentlyAsync(int patientId, CancellationToken cancellationToken = default)
         {
-            var files = await WriteAsync(async session =>
+            var files = await _sessionFactory.WriteAsync(async session =>
             {
                 var paths = new List<string>();
                 var media = await session.CreateCriteria<MediaBaseDto>().Add(Restrictions.Eq(nameof(MediaBaseDto.PatientKey), patientId)).ListAsync<MediaBaseDto>(cancellationToken).ConfigureAwait(false);
@@ -153,7 +142,7 @@ namespace VelnoLin.Data.PatientManagement
         /// <summary>Stores the image as the patient's image; without an image (null) the patient has none afterwards.</summary>
         public async Task SavePatientImageAsync(Guid patientGuid, Stream patientImage, CancellationToken cancellationToken)
         {
-            var previous = await WriteAsync(async session =>
+            var previous = await _sessionFactory.WriteAsync(async session =>
             {
                 var patient = await PatientAsync(session, patientGuid, cancellationToken).ConfigureAwait(false);
                 var old = patient.PicturePath;
