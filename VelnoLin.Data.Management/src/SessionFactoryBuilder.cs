@@ -8,8 +8,8 @@ using NHibernate.Tool.hbm2ddl;
 namespace VelnoLin.Data.Management
 {
     /// <summary>
-    /// Builds the server's NHibernate session factory: part 071's mappings over the SQLite file in the data folder
-    /// (its schema created when the file is first made), or part 072's over SQL Server.
+    /// Builds the server's NHibernate session factory: part 071's mappings (with part 072's of the patient records) over
+    /// the SQLite file in the data folder (its schema created when the file is first made), or part 072's over SQL Server.
     /// </summary>
     public static class SessionFactoryBuilder
     {
@@ -35,7 +35,10 @@ namespace VelnoLin.Data.Management
 
             return Fluently.Configure()
                 .Database(SQLiteConfiguration.Standard.UsingFile(settings.DatabaseFilePath).Driver<SqliteDriver>().Dialect<CaseInsensitiveSQLiteDialect>())
-                .Mappings(m => m.FluentMappings.AddFromAssemblyOf<Mapping.SQLite.DeviceMapping>())
+                .Mappings(m => m.FluentMappings.AddFromAssemblyOf<Mapping.SQLite.DeviceMapping>()
+                    // Part 071's patient mappings are of another version of the records; part 072's map the DTOs.
+                    .Add<Mapping.SqlServer.PatientMapping>()
+                    .Add<Mapping.SqlServer.PatientCompactMapping>())
                 .ExposeConfiguration(c =>
                 {
                     c.AddAuxiliaryDatabaseObject(new NHibernate.Mapping.SimpleAuxiliaryDatabaseObject(QualityCheckSummaryView.Create, QualityCheckSummaryView.Drop));
