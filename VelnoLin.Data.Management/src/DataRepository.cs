@@ -123,13 +123,7 @@ namespace VelnoLin.Data.Management
         private T InSession<T>(Func<ISession, T> read)
         {
             var transactionSession = _transactionContext.Session;
-            if (transactionSession != null)
-                return read(transactionSession);
-
-            using (var session = _sessionFactory.OpenSession())
-            {
-                return read(session);
-            }
+            return transactionSession != null ? read(transactionSession) : _sessionFactory.Read(read);
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using NHibernate;
 using NHibernate.Criterion;
 using VelnoLin.Data.Dto;
+using VelnoLin.Data.Management;
 using VelnoLin.Data.Management.Contracts;
 using VelnoLin.Data.MediaManagement.Contracts;
 
@@ -90,14 +91,11 @@ namespace VelnoLin.Data.MediaManagement
             if (patientGuid == Guid.Empty)
                 return null;
 
-            using (var session = _sessionFactory.OpenSession())
-            {
-                return session.CreateCriteria<PatientDto>()
-                    .Add(Restrictions.Eq(nameof(PatientDto.Guid), patientGuid))
-                    .SetProjection(Projections.Id())
-                    .SetMaxResults(1)
-                    .UniqueResult<int?>();
-            }
+            return _sessionFactory.Read(session => session.CreateCriteria<PatientDto>()
+                .Add(Restrictions.Eq(nameof(PatientDto.Guid), patientGuid))
+                .SetProjection(Projections.Id())
+                .SetMaxResults(1)
+                .UniqueResult<int?>());
         }
     }
 }

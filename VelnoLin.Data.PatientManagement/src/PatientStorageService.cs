@@ -92,10 +92,7 @@ namespace VelnoLin.Data.PatientManagement
             else
                 await _mediaBaseDataService.RemoveDeletionTagForPatientMediaAsync(key, cancellationToken).ConfigureAwait(false);
 
-            using (var session = _sessionFactory.OpenSession())
-            {
-                return Result(await session.GetAsync<PatientCompactDto>(key, cancellationToken).ConfigureAwait(false));
-            }
+            return Result(await _sessionFactory.ReadAsync(session => session.GetAsync<PatientCompactDto>(key, cancellationToken)).ConfigureAwait(false));
         }
 
         /// <summary>Removes the patient, its media records and their files, and its image; a key no patient has is no error.</summary>
@@ -132,11 +129,8 @@ namespace VelnoLin.Data.PatientManagement
         /// <summary>The patient's folder on the media share.</summary>
         public async Task<PatientPDataPathOperationResultDto> GetPDataPathAsync(Guid patientGuid, CancellationToken cancellationToken)
         {
-            using (var session = _sessionFactory.OpenSession())
-            {
-                var patient = await PatientAsync(session, patientGuid, cancellationToken).ConfigureAwait(false);
-                return new PatientPDataPathOperationResultDto { PDataPath = Path.Combine(_mediaShare.UncPath, patient.GetPatientPath()) };
-            }
+            var patient = await _sessionFactory.ReadAsync(session => PatientAsync(session, patientGuid, cancellationToken)).ConfigureAwait(false);
+            return new PatientPDataPathOperationResultDto { PDataPath = Path.Combine(_mediaShare.UncPath, patient.GetPatientPath()) };
         }
 
         /// <summary>Stores the image as the patient's image; without an image (null) the patient has none afterwards.</summary>
@@ -163,11 +157,8 @@ namespace VelnoLin.Data.PatientManagement
 
         public async Task<PatientImagePathInfoDto> TryGetPatientImagePathAsync(Guid patientGuid, CancellationToken cancellationToken = default)
         {
-            using (var session = _sessionFactory.OpenSession())
-            {
-                var patient = await PatientAsync(session, patientGuid, cancellationToken).ConfigureAwait(false);
-                return string.IsNullOrEmpty(patient.PicturePath) ? null : new PatientImagePathInfoDto { Path = patient.PicturePath };
-            }
+            var patient = await _sessionFactory.ReadAsync(session => PatientAsync(session, patientGuid, cancellationToken)).ConfigureAwait(false);
+            return string.IsNullOrEmpty(patient.PicturePath) ? null : new PatientImagePathInfoDto { Path = patient.PicturePath };
         }
 
         public async Task<Stream> TryLoadPatientImageAsync(Guid patientGuid, CancellationToken cancellationToken)
