@@ -8,6 +8,7 @@ using Evvovik.Api.AppServicesTools.Framework;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.MediaManagement.Contracts;
 using VelnoLin.Data.PatientManagement.Contracts;
+using VelnoLin.Data.Services.Contracts.Base;
 using VelnoLin.Data.UserManagement.Contracts;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Tools.Extensions.Query.Contracts;
@@ -89,7 +90,7 @@ namespace Evvovik.Api.AppServices.V4
                 queryList.AddOrderByEntry(orderByField, descending ? QueryOrderType.Descending : QueryOrderType.Ascending);
             }
 
-            var doctors = _userDataService.GetAll(0, int.MaxValue);
+            var doctors = _userDataService.GetAll();
             return new PatientList
             {
                 OverallCount = _patientDataService.PostPatientQueryCount(queryList),
