@@ -125,12 +125,12 @@ namespace VelnoLin.Data.MediaManagement
 
         public IList<MediaBaseDto> SearchMediaBaseDtos(QueryList queryList, int pageSize, int pageIndex)
         {
-            return Read(session => Loaded(Page(Ordered(Matching(session, queryList), queryList), pageIndex, pageSize).List<MediaBaseDto>()));
+            return Read(session => Loaded(Page(Ordered(Matching(session, queryList)), pageIndex, pageSize).List<MediaBaseDto>()));
         }
 
         public Task<IList<MediaBaseDto>> SearchMediaBaseDtosAsync(QueryList queryList, int pageSize, int pageIndex, CancellationToken cancellationToken)
         {
-            return ReadAsync(async session => Loaded(await Page(Ordered(Matching(session, queryList), queryList), pageIndex, pageSize).ListAsync<MediaBaseDto>(cancellationToken).ConfigureAwait(false)));
+            return ReadAsync(async session => Loaded(await Page(Ordered(Matching(session, queryList)), pageIndex, pageSize).ListAsync<MediaBaseDto>(cancellationToken).ConfigureAwait(false)));
         }
 
         public IList<MediaBaseDto> SearchMediaByOrderIds(IList<int> orderKeys)
@@ -159,7 +159,7 @@ namespace VelnoLin.Data.MediaManagement
         }
 
         /// <summary>After the query's own order, the order of the keys, so that pages do not overlap.</summary>
-        private static ICriteria Ordered(ICriteria criteria, QueryList queryList)
+        private static ICriteria Ordered(ICriteria criteria)
         {
             return criteria.AddOrder(Order.Asc(nameof(MediaBaseDto.Key)));
         }
