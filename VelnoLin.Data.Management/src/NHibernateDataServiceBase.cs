@@ -58,43 +58,13 @@ namespace VelnoLin.Data.Management
             return dtos;
         }
 
-        protected T Read<T>(Func<ISession, T> read)
-        {
-            using (var session = SessionFactory.OpenSession())
-            {
-                return read(session);
-            }
-        }
+        protected T Read<T>(Func<ISession, T> read) => SessionFactory.Read(read);
 
-        protected async Task<T> ReadAsync<T>(Func<ISession, Task<T>> read)
-        {
-            using (var session = SessionFactory.OpenSession())
-            {
-                return await read(session).ConfigureAwait(false);
-            }
-        }
+        protected Task<T> ReadAsync<T>(Func<ISession, Task<T>> read) => SessionFactory.ReadAsync(read);
 
-        protected T Write<T>(Func<ISession, T> write)
-        {
-            using (var session = SessionFactory.OpenSession())
-            using (var transaction = session.BeginTransaction())
-            {
-                var result = write(session);
-                transaction.Commit();
-                return result;
-            }
-        }
+        protected T Write<T>(Func<ISession, T> write) => SessionFactory.Write(write);
 
-        protected async Task<T> WriteAsync<T>(Func<ISession, Task<T>> write, CancellationToken cancellationToken)
-        {
-            using (var session = SessionFactory.OpenSession())
-            using (var transaction = session.BeginTransaction())
-            {
-                var result = await write(session).ConfigureAwait(false);
-                await transaction.CommitAsync(cancellationToken).ConfigureAwait(false);
-                return result;
-            }
-        }
+        protected Task<T> WriteAsync<T>(Func<ISession, Task<T>> write, CancellationToken cancellationToken) => SessionFactory.WriteAsync(write, cancellationToken);
 
         /// <summary>A criteria query over the records, in key order.</summary>
         protected static ICriteria Records(ISession session)
@@ -166,7 +136,7 @@ namespace VelnoLin.Data.Management
             return Write(session =>
             {
                 Prepare(session, item);
-                var stored = item.Key == 0 ? Insert(session, item) : session.Merge(item);
+                var stored = session.Store(item);
                 session.Flush();
                 return Loaded(stored);
             });
@@ -180,19 +150,10 @@ namespace VelnoLin.Data.Management
             return WriteAsync(async session =>
             {
                 Prepare(session, item);
-                var stored = item.Key == 0 ? Insert(session, item) : await session.MergeAsync(item, cancellationToken).ConfigureAwait(false);
+                var stored = await session.StoreAsync(item, cancellationToken).ConfigureAwait(false);
                 await session.FlushAsync(cancellationToken).ConfigureAwait(false);
                 return Loaded(stored);
             }, cancellationToken);
-        }
-
-        private static TDto Insert(ISession session, TDto item)
-        {
-            if (item is DtoStandardBase standard && standard.Guid == Guid.Empty)
-                standard.Guid = Guid.NewGuid();
-
-            session.Save(item);
-            return item;
         }
 
         /// <summary>Deletes the record of the key; a key that no record has is no error.</summary>

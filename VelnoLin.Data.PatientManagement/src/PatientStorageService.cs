@@ -7,6 +7,7 @@ using NHibernate;
 using NHibernate.Criterion;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.Dto.Operation;
+using VelnoLin.Data.Management;
 using VelnoLin.Data.Management.Contracts;
 using VelnoLin.Data.Management.File;
 using VelnoLin.Data.MediaManagement.Contracts;
@@ -38,17 +39,6 @@ namespace VelnoLin.Data.PatientManagement
             _mediaShare = mediaShare ?? throw new ArgumentNullException(nameof(mediaShare));
         }
 
-        private async Task<T> WriteAsync<T>(Func<ISession, Task<T>> write, CancellationToken cancellationToken)
-        {
-            using (var session = _sessionFactory.OpenSession())
-            using (var transaction = session.BeginTransaction())
-            {
-                var result = await write(session).ConfigureAwait(false);
-                await transaction.CommitAsync(cancellationToken).ConfigureAwait(false);
-                return result;
-            }
-        }
-
         private static async Task<PatientDto> PatientAsync(ISession session, Guid patientGuid, CancellationToken cancellationToken)
         {
             return await session.CreateCriteria<PatientDto>()
@@ -69,20 +59,9 @@ namespace VelnoLin.Data.PatientManagement
             if (patientDto == null)
                 throw new ArgumentNullException(nameof(patientDto));
 
-            return WriteAsync(async session =>
+            return _sessionFactory.WriteAsync(async session =>
             {
-                PatientCompactDto stored = patientDto;
-                if (patientDto.Key == 0)
-                {
-                    if (patientDto.Guid == Guid.Empty)
-                        patientDto.Guid = Guid.NewGuid();
-                    await session.SaveAsync(patientDto, cancellationToken).ConfigureAwait(false);
-                }
-                else
-                {
-                    stored = await session.MergeAsync(patientDto, cancellationToken).ConfigureAwait(false);
-                }
-
+                var stored = await session.StoreAsync(patientDto, cancellationToken).ConfigureAwait(false);
                 await session.FlushAsync(cancellationToken).ConfigureAwait(false);
                 return Result(stored);
             }, cancellationToken);
@@ -100,7 +79,7 @@ namespace VelnoLin.Data.PatientManagement
 
         private async Task<PatientCompactOperationResultDto> TagAsync(Guid patientGuid, bool deleted, CancellationToken cancellationToken)
         {
-            var key = await WriteAsync(async session =>
+            var key = await _sessionFactory.WriteAsync(async session =>
             {
                 var patient = await PatientAsync(session, patientGuid, cancellationToken).ConfigureAwait(false);
                 patient.IsDeleted = deleted;
@@ -113,16 +92,13 @@ namespace VelnoLin.Data.PatientManagement
             else
                 await _mediaBaseDataService.RemoveDeletionTagForPatientMediaAsync(key, cancellationToken).ConfigureAwait(false);
 
-            using (var session = _sessionFactory.OpenSession())
-            {
-                return Result(await session.GetAsync<PatientCompactDto>(key, cancellationToken).ConfigureAwait(false));
-            }
+            return Result(await _sessionFactory.ReadAsync(session => session.GetAsync<PatientCompactDto>(key, cancellationToken)).ConfigureAwait(false));
         }
 
         /// <summary>Removes the patient, its media records and their files, and its image; a key no patient has is no error.</summary>
         public async Task DeletePatientPermanentlyAsync(int patientId, CancellationToken cancellationToken = default)
         {
-            var files = await WriteAsync(async session =>
+            var files = await _sessionFactory.WriteAsync(async session =>
             {
                 var paths = new List<string>();
                 var media = await session.CreateCriteria<MediaBaseDto>().Add(Restrictions.Eq(nameof(MediaBaseDto.PatientKey), patientId)).ListAsync<MediaBaseDto>(cancellationToken).ConfigureAwait(false);
@@ -153,17 +129,14 @@ namespace VelnoLin.Data.PatientManagement
         /// <summary>The patient's folder on the media share.</summary>
         public async Task<PatientPDataPathOperationResultDto> GetPDataPathAsync(Guid patientGuid, CancellationToken cancellationToken)
         {
-            using (var session = _sessionFactory.OpenSession())
-            {
-                var patient = await PatientAsync(session, patientGuid, cancellationToken).ConfigureAwait(false);
-                return new PatientPDataPathOperationResultDto { PDataPath = Path.Combine(_mediaShare.UncPath, patient.GetPatientPath()) };
-            }
+            var patient = await _sessionFactory.ReadAsync(session => PatientAsync(session, patientGuid, cancellationToken)).ConfigureAwait(false);
+            return new PatientPDataPathOperationResultDto { PDataPath = Path.Combine(_mediaShare.UncPath, patient.GetPatientPath()) };
         }
 
         /// <summary>Stores the image as the patient's image; without an image (null) the patient has none afterwards.</summary>
         public async Task SavePatientImageAsync(Guid patientGuid, Stream patientImage, CancellationToken cancellationToken)
         {
-            var previous = await WriteAsync(async session =>
+            var previous = await _sessionFactory.WriteAsync(async session =>
             {
                 var patient = await PatientAsync(session, patientGuid, cancellationToken).ConfigureAwait(false);
                 var old = patient.PicturePath;
@@ -184,11 +157,8 @@ namespace VelnoLin.Data.PatientManagement
 
         public async Task<PatientImagePathInfoDto> TryGetPatientImagePathAsync(Guid patientGuid, CancellationToken cancellationToken = default)
         {
-            using (var session = _sessionFactory.OpenSession())
-            {
-                var patient = await PatientAsync(session, patientGuid, cancellationToken).ConfigureAwait(false);
-                return string.IsNullOrEmpty(patient.PicturePath) ? null : new PatientImagePathInfoDto { Path = patient.PicturePath };
-            }
+            var patient = await _sessionFactory.ReadAsync(session => PatientAsync(session, patientGuid, cancellationToken)).ConfigureAwait(false);
+            return string.IsNullOrEmpty(patient.PicturePath) ? null : new PatientImagePathInfoDto { Path = patient.PicturePath };
         }
 
         public async Task<Stream> TryLoadPatientImageAsync(Guid patientGuid, CancellationToken cancellationToken)
