@@ -357,8 +357,7 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
         }
 
         /// <summary>True while the data lie in an outsourced location (moved out and not brought back).</summary>
-        public bool IsOutsourced => MediaBase.OutsourcedDate.HasValue
-                                    && (!MediaBase.InsourcedDate.HasValue || MediaBase.InsourcedDate.Value < MediaBase.OutsourcedDate.Value);
+        public bool IsOutsourced => MediaBase.IsOutsourced();
 
         public bool IsDisposed { get; private set; }
 

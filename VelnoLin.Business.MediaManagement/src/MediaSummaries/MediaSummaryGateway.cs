@@ -130,7 +130,7 @@ namespace VelnoLin.Business.MediaManagement
                 DateCreated = record.InsertionTimeStamp,
                 DateUpdated = record.MediaModified ?? record.InsertionTimeStamp,
                 AnatomicRegions = ClassicRegionCollection.SafeDeserialize(record.AnatomicRegions).ToList(),
-                IsOutsourced = IsOutsourced(record),
+                IsOutsourced = record.IsOutsourced(),
                 OutsourcingInfo = new MediaOutsourcingInfo(record.OutsourcingVolume, record.OutsourcedFile, record.FilePath, record.OutsourcedDate),
                 WasCreatedOnSite = record.WasCreatedOnSite,
                 PreviewImagePath = record.PreviewFilePath,
@@ -155,19 +155,6 @@ namespace VelnoLin.Business.MediaManagement
             }
 
             return patientGuid;
-        }
-
-        /// <summary>
-        /// Outsourced (moved out of the media storage) and not brought back since.
-        /// </summary>
-        private static bool IsOutsourced(MediaBaseDto record)
-        {
-            if (!record.OutsourcedDate.HasValue)
-            {
-                return false;
-            }
-
-            return !record.InsourcedDate.HasValue || record.InsourcedDate.Value < record.OutsourcedDate.Value;
         }
     }
 }
