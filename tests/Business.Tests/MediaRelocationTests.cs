@@ -57,7 +57,7 @@ namespace Business.Tests
         {
             Directory.CreateDirectory(_folder);
             _sessionFactory = Fluently.Configure()
-                .Database(SQLiteConfiguration.Standard.UsingFile(Path.Combine(_folder, "media.db")).Driver<MonoSqliteDriver>())
+                .Database(SQLiteConfiguration.Standard.UsingFile(Path.Combine(_folder, "media.db")).Driver<VelnoLin.Data.Management.SqliteDriver>())
                 .Mappings(m => m.FluentMappings.AddFromAssemblyOf<MediaBaseMapping>())
                 .ExposeConfiguration(c => new SchemaExport(c).Create(false, true))
                 .BuildSessionFactory();
@@ -152,25 +152,6 @@ namespace Business.Tests
             return ProxyFake<IMediaBaseDataService>.Create(
                 ("GetByGuid", args => Read(new[] { new QueryElement(nameof(MediaBaseDto.Guid), args[0], QueryOperator.Equal) }).FirstOrDefault()),
                 ("SearchMediaBaseDtos", args => Read(((QueryList)args[0]).QueryElements)));
-        }
-
-        /// <summary>
-        /// NHibernate driver for Mono's SQLite provider (Mono.Data.Sqlite).
-        /// </summary>
-        public sealed class MonoSqliteDriver : NHibernate.Driver.ReflectionBasedDriver
-        {
-            public MonoSqliteDriver()
-                : base("Mono.Data.Sqlite", "Mono.Data.Sqlite", "Mono.Data.Sqlite.SqliteConnection", "Mono.Data.Sqlite.SqliteCommand")
-            {
-            }
-
-            public override bool UseNamedPrefixInSql => true;
-
-            public override bool UseNamedPrefixInParameter => true;
-
-            public override string NamedPrefix => "@";
-
-            public override bool SupportsMultipleOpenReaders => false;
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Data.Tests
         public SqliteMappingTests()
         {
             _factory = Fluently.Configure()
-                .Database(SQLiteConfiguration.Standard.UsingFile(_file).Driver<MonoSqliteDriver>())
+                .Database(SQLiteConfiguration.Standard.UsingFile(_file).Driver<VelnoLin.Data.Management.SqliteDriver>())
                 .Mappings(m => m.FluentMappings.AddFromAssemblyOf<DeviceMapping>())
                 .ExposeConfiguration(c => new SchemaExport(c).Create(false, true))
                 .BuildSessionFactory();
@@ -72,25 +72,6 @@ namespace Data.Tests
                 Assert.Equal("HS-1", set.HardwareSetUId);
                 Assert.Equal(2, set.HardwareSetType);
             }
-        }
-
-        /// <summary>
-        /// NHibernate driver for Mono's SQLite provider (Mono.Data.Sqlite).
-        /// </summary>
-        public sealed class MonoSqliteDriver : NHibernate.Driver.ReflectionBasedDriver
-        {
-            public MonoSqliteDriver()
-                : base("Mono.Data.Sqlite", "Mono.Data.Sqlite", "Mono.Data.Sqlite.SqliteConnection", "Mono.Data.Sqlite.SqliteCommand")
-            {
-            }
-
-            public override bool UseNamedPrefixInSql => true;
-
-            public override bool UseNamedPrefixInParameter => true;
-
-            public override string NamedPrefix => "@";
-
-            public override bool SupportsMultipleOpenReaders => false;
         }
     }
 }
