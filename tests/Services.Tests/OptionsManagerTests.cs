@@ -77,17 +77,7 @@ namespace Services.Tests
 
                 using (var container = new OwsContainer())
                 {
-                    container.RegisterSingletonInstance<ILoggerService>(LoggerService.GetInstance());
-                    container.RegisterSingletonInstance<IOwsEventAggregator>(new OwsEventAggregator());
-                    foreach (var configuration in BootstrapperOptionsManagerConfigurationFactory.GetConfiguration(RestRole.Service))
-                    {
-                        configuration.ConfigureContainer(container);
-                    }
-
-                    // As the process's start: the COM server is published before COM asks its class factory for
-                    // objects (its Run, which registers the factory with ole32, runs on Windows only).
-                    SIDEXISNG.OutProcComServer.Instance = container.Resolve<SIDEXISNG.OutProcComServer>();
-                    var optionsManager = container.Resolve<IOptionsManager>();
+                    var optionsManager = CreateOptionsManager(container);
                     Assert.IsType<SIDEXISNG.OptionsManager>(optionsManager);
                     return new[]
                     {
@@ -97,6 +87,24 @@ namespace Services.Tests
                         optionsManager.GetOption("NoSuchFile.ini/Section/Key", "fallback")
                     };
                 }
+            }
+
+            /// <summary>
+            /// Builds the process's container in <paramref name="container"/> and resolves its options manager.
+            /// </summary>
+            internal static IOptionsManager CreateOptionsManager(OwsContainer container)
+            {
+                container.RegisterSingletonInstance<ILoggerService>(LoggerService.GetInstance());
+                container.RegisterSingletonInstance<IOwsEventAggregator>(new OwsEventAggregator());
+                foreach (var configuration in BootstrapperOptionsManagerConfigurationFactory.GetConfiguration(RestRole.Service))
+                {
+                    configuration.ConfigureContainer(container);
+                }
+
+                // As the process's start: the COM server is published before COM asks its class factory for
+                // objects (its Run, which registers the factory with ole32, runs on Windows only).
+                SIDEXISNG.OutProcComServer.Instance = container.Resolve<SIDEXISNG.OutProcComServer>();
+                return container.Resolve<IOptionsManager>();
             }
         }
     }

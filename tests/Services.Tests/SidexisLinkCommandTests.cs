@@ -4,14 +4,8 @@ using System.IO.Pipes;
 using System.Reflection;
 using Evvovik.OptionsManager.Contracts;
 using Newtonsoft.Json.Linq;
-using SIDEXISNG.BootstrapperConfiguration;
 using SidexisLinkServer;
-using VelnoLin.Common.Registration;
-using VelnoLin.Fundamentals.Logging;
-using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Container;
-using VelnoLin.Tools.Extensions.Events;
-using VelnoLin.Tools.Extensions.Events.Contracts;
 using Xunit;
 
 namespace Services.Tests
@@ -86,16 +80,7 @@ namespace Services.Tests
 
             public OptionsManagerObject()
             {
-                var container = new OwsContainer();
-                container.RegisterSingletonInstance<ILoggerService>(LoggerService.GetInstance());
-                container.RegisterSingletonInstance<IOwsEventAggregator>(new OwsEventAggregator());
-                foreach (var configuration in BootstrapperOptionsManagerConfigurationFactory.GetConfiguration(RestRole.Service))
-                {
-                    configuration.ConfigureContainer(container);
-                }
-
-                SIDEXISNG.OutProcComServer.Instance = container.Resolve<SIDEXISNG.OutProcComServer>();
-                _optionsManager = container.Resolve<IOptionsManager>();
+                _optionsManager = OptionsManagerTests.OptionsManagerProcess.CreateOptionsManager(new OwsContainer());
             }
 
             public string GetOption(string key, string defaultValue)
