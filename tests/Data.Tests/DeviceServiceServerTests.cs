@@ -20,59 +20,53 @@ namespace Data.Tests
         [Fact]
         public async Task ServerStart_DeviceService_FindsTheDeviceItRegistered()
         {
-            using (var server = await RunningServer.StartAsync())
-            {
-                // The quality checks' files lie on the secure media share, which installation creates.
-                Directory.CreateDirectory(Path.Combine(server.Folder, "SecureMediaShare"));
-                var client = server.CreateClientConfiguration().HttpClient;
-                var uid = "XIOS-" + Guid.NewGuid().ToString("N");
+            // The quality checks' files lie on the secure media share, which installation creates.
+            Directory.CreateDirectory(Path.Combine(_server.Folder, "SecureMediaShare"));
+            var client = _server.CreateClientConfiguration().HttpClient;
+            var uid = "XIOS-" + Guid.NewGuid().ToString("N");
 
-                var response = await client.PostAsync("v3/device", new StringContent(
-                    JsonConvert.SerializeObject(new NewDeviceInfo(uid, "IntraoralSensor", "Sensor 1", "Room 2")), Encoding.UTF8, "application/json"));
-                Assert.True(response.StatusCode == HttpStatusCode.OK, await response.Content.ReadAsStringAsync());
-                var added = JsonConvert.DeserializeObject<DeviceInfo>(await response.Content.ReadAsStringAsync());
-                Assert.NotEqual(Guid.Empty, added.Guid);
+            var response = await client.PostAsync("v3/device", new StringContent(
+                JsonConvert.SerializeObject(new NewDeviceInfo(uid, "IntraoralSensor", "Sensor 1", "Room 2")), Encoding.UTF8, "application/json"));
+            Assert.True(response.StatusCode == HttpStatusCode.OK, await response.Content.ReadAsStringAsync());
+            var added = JsonConvert.DeserializeObject<DeviceInfo>(await response.Content.ReadAsStringAsync());
+            Assert.NotEqual(Guid.Empty, added.Guid);
 
-                var found = JsonConvert.DeserializeObject<DeviceInfo>(await client.GetStringAsync($"v3/device/guid/{added.Guid}"));
-                Assert.Equal(uid, found.DeviceUid);
-                Assert.Equal("Room 2", found.Location);
-                Assert.True(found.IsActive);
-                Assert.Empty(found.HardwareSets);
+            var found = JsonConvert.DeserializeObject<DeviceInfo>(await client.GetStringAsync($"v3/device/guid/{added.Guid}"));
+            Assert.Equal(uid, found.DeviceUid);
+            Assert.Equal("Room 2", found.Location);
+            Assert.True(found.IsActive);
+            Assert.Empty(found.HardwareSets);
 
-                var listed = JsonConvert.DeserializeObject<DeviceInfo[]>(await client.GetStringAsync("v3/device?deviceTypeFilter=IntraoralSensor"));
-                Assert.Equal(added.Guid, Assert.Single(listed, device => device.DeviceUid == uid).Guid);
-            }
+            var listed = JsonConvert.DeserializeObject<DeviceInfo[]>(await client.GetStringAsync("v3/device?deviceTypeFilter=IntraoralSensor"));
+            Assert.Equal(added.Guid, Assert.Single(listed, device => device.DeviceUid == uid).Guid);
         }
 
         [Fact]
         public async Task ServerStart_DeviceService_ListsAnAcceptanceCheckWithItsConstancyCheck()
         {
-            using (var server = await RunningServer.StartAsync())
+            Directory.CreateDirectory(Path.Combine(_server.Folder, "SecureMediaShare"));
+            var client = _server.CreateClientConfiguration().HttpClient;
+            async Task<T> Post<T>(string url, object body)
             {
-                Directory.CreateDirectory(Path.Combine(server.Folder, "SecureMediaShare"));
-                var client = server.CreateClientConfiguration().HttpClient;
-                async Task<T> Post<T>(string url, object body)
-                {
-                    var response = await client.PostAsync(url, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
-                    Assert.True(response.StatusCode == HttpStatusCode.OK, await response.Content.ReadAsStringAsync());
-                    return JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
-                }
-
-                var uid = Guid.NewGuid().ToString("N");
-                var device = await Post<DeviceInfo>("v3/device", new NewDeviceInfo(uid, "Xray", "X", "Room 1"));
-                var set = await Post<HardwareSetInfo>("v3/hardwareSet", new NewHardwareSetInfo("HS-" + uid, "Set", device.Guid, 1));
-                var component = await Post<HardwareComponentInfo>("v3/hardwareComponent", new NewHardwareComponentInfo("Tube-" + uid, "SN-" + uid, "Tube"));
-                await Post<object>($"v3/hardwareSet/{set.Guid}/associate", component.Guid);
-                var acceptance = await Post<AcceptanceQualityCheckInfo>("v3/qualityCheck/acceptance", new NewAcceptanceQualityCheckInfo("Acceptance", set.Guid, null, null));
-                var constancy = await Post<ConstancyQualityCheckInfo>("v3/qualityCheck/constancy", new NewConstancyQualityCheckInfo("Constancy", acceptance.Guid, 30, null, null));
-                Assert.Equal(acceptance.Guid, constancy.Parent.Guid);
-
-                // An acceptance check is one without a parent check; the constancy check is listed as its child.
-                var listed = Assert.Single(JsonConvert.DeserializeObject<AcceptanceQualityCheckInfo[]>(await client.GetStringAsync("v3/qualityCheck/acceptance")));
-                Assert.Equal(acceptance.Guid, listed.Guid);
-                Assert.Equal(constancy.Guid, Assert.Single(listed.Children).Guid);
-                Assert.Equal(constancy.Guid, Assert.Single(JsonConvert.DeserializeObject<ConstancyQualityCheckInfo[]>(await client.GetStringAsync("v3/qualityCheck/constancy"))).Guid);
+                var response = await client.PostAsync(url, new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json"));
+                Assert.True(response.StatusCode == HttpStatusCode.OK, await response.Content.ReadAsStringAsync());
+                return JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
             }
+
+            var uid = Guid.NewGuid().ToString("N");
+            var device = await Post<DeviceInfo>("v3/device", new NewDeviceInfo(uid, "Xray", "X", "Room 1"));
+            var set = await Post<HardwareSetInfo>("v3/hardwareSet", new NewHardwareSetInfo("HS-" + uid, "Set", device.Guid, 1));
+            var component = await Post<HardwareComponentInfo>("v3/hardwareComponent", new NewHardwareComponentInfo("Tube-" + uid, "SN-" + uid, "Tube"));
+            await Post<object>($"v3/hardwareSet/{set.Guid}/associate", component.Guid);
+            var acceptance = await Post<AcceptanceQualityCheckInfo>("v3/qualityCheck/acceptance", new NewAcceptanceQualityCheckInfo("Acceptance", set.Guid, null, null));
+            var constancy = await Post<ConstancyQualityCheckInfo>("v3/qualityCheck/constancy", new NewConstancyQualityCheckInfo("Constancy", acceptance.Guid, 30, null, null));
+            Assert.Equal(acceptance.Guid, constancy.Parent.Guid);
+
+            // An acceptance check is one without a parent check; the constancy check is listed as its child.
+            var listed = Assert.Single(JsonConvert.DeserializeObject<AcceptanceQualityCheckInfo[]>(await client.GetStringAsync("v3/qualityCheck/acceptance")));
+            Assert.Equal(acceptance.Guid, listed.Guid);
+            Assert.Equal(constancy.Guid, Assert.Single(listed.Children).Guid);
+            Assert.Equal(constancy.Guid, Assert.Single(JsonConvert.DeserializeObject<ConstancyQualityCheckInfo[]>(await client.GetStringAsync("v3/qualityCheck/constancy"))).Guid);
         }
     }
 }

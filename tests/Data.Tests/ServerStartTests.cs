@@ -30,75 +30,107 @@ namespace Data.Tests
     /// The server's start (SidexisRestService.exe, its build output copied to a temporary folder and pointed at free
     /// ports of 127.0.0.1, with a server certificate installed for it) runs as its own process; the program's own
     /// clients call it: the version check in plain HTTP, the user, environment and chunk clients over TLS on the data
-    /// services' port, and the raw data eraser's WCF host that the server-role module registered.
+    /// services' port, and the raw data eraser's WCF host that the server-role module registered. The tests of this
+    /// class share one start of the server (<see cref="ServerFixture"/>); each stores under names of its own.
     /// </summary>
-    public partial class ServerStartTests
+    public partial class ServerStartTests : IClassFixture<ServerStartTests.ServerFixture>
     {
         private static readonly string ServerFolder = Path.GetFullPath(Path.Combine(
             AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "SidexisRestService", "bin", "Debug"));
 
+        private readonly RunningServer _server;
+
+        public ServerStartTests(ServerFixture fixture)
+        {
+            _server = fixture.Server;
+        }
+
         [Fact]
         public async Task ServerStart_AnswersTheProgramsClients_WithWhatTheyWereSent()
         {
-            using (var server = await RunningServer.StartAsync())
+            // The version check of the clients' start (114), before any certificate is set up: plain HTTP.
+            var version = new MaintenanceManagerLight(new Uri($"http://127.0.0.1:{_server.DataPort}/"))
+                .GetServerVersionWithRetryTimeout(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(10));
+            Assert.Equal("4.4.1.2", version);
+
+            var logger = new NullLoggerService();
+            // A user stored through the user controller's Save (108's CRUD calls, addressed by the DTO's name, in
+            // ServerStorageEndToEndTests), then found by the user client's name search.
+            var configuration = _server.CreateClientConfiguration();
+            var lastName = "Lovelace-" + Guid.NewGuid().ToString("N");
+            var user = new UserDto { Guid = Guid.NewGuid(), FirstName = "Ada", LastName = lastName, IsActive = true, IsVisible = true };
+            var response = await configuration.HttpClient.PostAsync("UserDataService/Save",
+                new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(user), Encoding.UTF8, "application/json"));
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            var users = new UserDataServiceClient(configuration, logger);
+            var found = await users.GetUsersByNameAsync("Ada", lastName);
+            Assert.Equal(user.Guid, Assert.Single(found).Guid);
+            Assert.Empty(await users.GetUsersByNameAsync("Grace", lastName));
+
+            var environment = new EnvironmentInformationServiceClient(_server.CreateClientConfiguration(), logger);
+            // The identifier the server keeps in its data folder.
+            var serverId = await environment.GetServerIdAsync();
+            Assert.Equal(File.ReadAllText(Path.Combine(_server.Folder, "Data", "ServerId")).Trim(), serverId.ToString("D"));
+
+            var chunks = new ChunkServiceClient(_server.CreateClientConfiguration(), logger);
+            var path = "ServerStartTests\\" + Guid.NewGuid().ToString("N") + ".bin";
+            var content = Encoding.UTF8.GetBytes("chunk " + lastName);
+            await chunks.SaveAsync(path, new MemoryStream(content), CancellationToken.None);
+            using (var loaded = await chunks.LoadAsync(path, CancellationToken.None))
+            using (var copy = new MemoryStream())
             {
-                // The version check of the clients' start (114), before any certificate is set up: plain HTTP.
-                var version = new MaintenanceManagerLight(new Uri($"http://127.0.0.1:{server.DataPort}/"))
-                    .GetServerVersionWithRetryTimeout(TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(10));
-                Assert.Equal("4.4.1.2", version);
+                await loaded.CopyToAsync(copy);
+                Assert.Equal(content, copy.ToArray());
+            }
 
-                var logger = new NullLoggerService();
-                // A user stored through the user controller's Save (108's CRUD calls, addressed by the DTO's name, in
-                // ServerStorageEndToEndTests), then found by the user client's name search.
-                var configuration = server.CreateClientConfiguration();
-                var lastName = "Lovelace-" + Guid.NewGuid().ToString("N");
-                var user = new UserDto { Guid = Guid.NewGuid(), FirstName = "Ada", LastName = lastName, IsActive = true, IsVisible = true };
-                var response = await configuration.HttpClient.PostAsync("UserDataService/Save",
-                    new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(user), Encoding.UTF8, "application/json"));
-                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-                var users = new UserDataServiceClient(configuration, logger);
-                var found = await users.GetUsersByNameAsync("Ada", lastName);
-                Assert.Equal(user.Guid, Assert.Single(found).Guid);
-                Assert.Empty(await users.GetUsersByNameAsync("Grace", lastName));
+            // A patient saved by the patient storage client, listed by the SIDEXIS link's client of the app services (V4).
+            var patientGuid = Guid.NewGuid();
+            var patientStorage = new PatientStorageServiceClient(_server.CreateClientConfiguration(), logger);
+            var savedPatient = await patientStorage.SavePatientAsync(
+                new PatientCompactDto { Guid = patientGuid, FirstName = "Ada", LastName = lastName, CardId = "C-1", EntryDate = DateTime.Today }, CancellationToken.None);
+            Assert.Equal(patientGuid, savedPatient.ResultValue.Guid);
+            var patients = await new PatientServiceApiV4(_server.AppServicesBaseUrl).PatientList(new PatientListParams { PageSize = "10", PageIndex = "0", LastName = lastName.Substring(0, 20) });
+            Assert.Equal(1, patients.OverallCount);
+            Assert.Equal(patientGuid, Assert.Single(patients.Patients).Id);
 
-                var environment = new EnvironmentInformationServiceClient(server.CreateClientConfiguration(), logger);
-                // The identifier the server keeps in its data folder.
-                var serverId = await environment.GetServerIdAsync();
-                Assert.Equal(File.ReadAllText(Path.Combine(server.Folder, "Data", "ServerId")).Trim(), serverId.ToString("D"));
+            // The server-role module 143 hosts the raw data eraser; its WCF host answers on 127.0.0.1.
+            var backup = Path.Combine(_server.Folder, "Backup-" + Guid.NewGuid().ToString("N"));
+            var factory = new ChannelFactory<IRawDataEraserService>(new BasicHttpBinding(), $"http://127.0.0.1:{_server.ServiceHostPort}/VelnoLin/rawDataEraser");
+            try
+            {
+                Assert.Equal(Path.GetFullPath(backup), factory.CreateChannel().CreateBackupDirectory(backup));
+                Assert.True(Directory.Exists(backup));
+            }
+            finally
+            {
+                factory.Abort();
+            }
+        }
 
-                var chunks = new ChunkServiceClient(server.CreateClientConfiguration(), logger);
-                var path = "ServerStartTests\\" + Guid.NewGuid().ToString("N") + ".bin";
-                var content = Encoding.UTF8.GetBytes("chunk " + lastName);
-                await chunks.SaveAsync(path, new MemoryStream(content), CancellationToken.None);
-                using (var loaded = await chunks.LoadAsync(path, CancellationToken.None))
-                using (var copy = new MemoryStream())
+        /// <summary>
+        /// The server started once for the tests of this class, its log at debug level (the planning facade's test reads
+        /// it).
+        /// </summary>
+        public sealed class ServerFixture : IAsyncLifetime
+        {
+            internal RunningServer Server { get; private set; }
+
+            public async Task InitializeAsync()
+            {
+                Server = await RunningServer.StartAsync(folder =>
                 {
-                    await loaded.CopyToAsync(copy);
-                    Assert.Equal(content, copy.ToArray());
-                }
+                    var configFile = Path.Combine(folder, "SidexisRestService.exe.config");
+                    File.WriteAllText(configFile, File.ReadAllText(configFile).Replace("<level value=\"INFO\" />", "<level value=\"DEBUG\" />"));
+                    // Only this server's log is read (the log folder is not built, but a run in the build folder leaves one).
+                    if (Directory.Exists(Path.Combine(folder, "Logs")))
+                        Directory.Delete(Path.Combine(folder, "Logs"), true);
+                });
+            }
 
-                // A patient saved by the patient storage client, listed by the SIDEXIS link's client of the app services (V4).
-                var patientGuid = Guid.NewGuid();
-                var patientStorage = new PatientStorageServiceClient(server.CreateClientConfiguration(), logger);
-                var savedPatient = await patientStorage.SavePatientAsync(
-                    new PatientCompactDto { Guid = patientGuid, FirstName = "Ada", LastName = lastName, CardId = "C-1", EntryDate = DateTime.Today }, CancellationToken.None);
-                Assert.Equal(patientGuid, savedPatient.ResultValue.Guid);
-                var patients = await new PatientServiceApiV4(server.AppServicesBaseUrl).PatientList(new PatientListParams { PageSize = "10", PageIndex = "0", LastName = lastName.Substring(0, 20) });
-                Assert.Equal(1, patients.OverallCount);
-                Assert.Equal(patientGuid, Assert.Single(patients.Patients).Id);
-
-                // The server-role module 143 hosts the raw data eraser; its WCF host answers on 127.0.0.1.
-                var backup = Path.Combine(server.Folder, "Backup-" + Guid.NewGuid().ToString("N"));
-                var factory = new ChannelFactory<IRawDataEraserService>(new BasicHttpBinding(), $"http://127.0.0.1:{server.ServiceHostPort}/VelnoLin/rawDataEraser");
-                try
-                {
-                    Assert.Equal(Path.GetFullPath(backup), factory.CreateChannel().CreateBackupDirectory(backup));
-                    Assert.True(Directory.Exists(backup));
-                }
-                finally
-                {
-                    factory.Abort();
-                }
+            public Task DisposeAsync()
+            {
+                Server?.Dispose();
+                return Task.CompletedTask;
             }
         }
 
