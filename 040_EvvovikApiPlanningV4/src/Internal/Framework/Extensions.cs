@@ -1,5 +1,4 @@
 using System;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.Hierarchical;
 using System.Collections.Generic;
 using System.Linq;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
@@ -121,21 +120,6 @@ namespace Evvovik.Api.Planning.V4.Internal.Framework
         /// Like the frame overload, this is materialized once so that repeated enumeration does not
         /// rebuild the infos.
         /// </summary>
-        /// <summary>
-        /// The node and all nodes below it, the node first.
-        /// </summary>
-        public static IEnumerable<ITreeNode<T>> Flatten<T>(this ITreeNode<T> treeNode)
-        {
-            yield return treeNode;
-            foreach (var child in treeNode.Children)
-            {
-                foreach (var descendant in child.Flatten())
-                {
-                    yield return descendant;
-                }
-            }
-        }
-
         public static IEnumerable<MediaInfo> ToMediaInfo(this IEnumerable<IMediaSummaryContainer> mediaSummaryContainers)
         {
             return mediaSummaryContainers.Select(ToMediaInfo).ToList();

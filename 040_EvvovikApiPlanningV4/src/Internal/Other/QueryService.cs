@@ -13,6 +13,7 @@ namespace Evvovik.Api.Planning.V4.Internal.Other
     using VelnoLin.Business.PatientManagement.Contracts;
     using VelnoLin.Tools;
     using Evvovik.Api.Planning.V4.Internal.Framework;
+    using static Evvovik.Api.Planning.V5.Internal.Framework.TreeNodeExtensions;
     using Evvovik.Api.Planning.V4.Runtime.Legacy;
     using Evvovik.Api.Planning.V4.Runtime.QueryService;
     using IQueryServiceWithLegacyData = Evvovik.Api.Planning.V4.Runtime.QueryService.IQueryServiceWithLegacyData;

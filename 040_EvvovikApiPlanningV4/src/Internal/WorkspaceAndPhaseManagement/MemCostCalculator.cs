@@ -3,6 +3,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensio
 using VelnoLin.Tools.Extensions.Memory;
 using Evvovik.Api.Planning.V4.Configuration;
 using Evvovik.Api.Planning.V4.Internal.Framework;
+using static Evvovik.Api.Planning.V5.Internal.Framework.TreeNodeExtensions;
 using Evvovik.Api.Planning.V4.Runtime.QueryService;
 using System.Collections.Generic;
 using System.Linq;

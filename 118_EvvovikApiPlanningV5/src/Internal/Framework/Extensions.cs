@@ -13,7 +13,6 @@ using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Tools;
 using Evvovik.Api.Planning.V5.MediaModelTypes;
 using Evvovik.Api.Planning.V5.Runtime;
-using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.Hierarchical;
 using ScanRegion = Evvovik.Api.Planning.V5.MediaModelTypes.ScanRegion;
 
 namespace Evvovik.Api.Planning.V5.Internal.Framework
@@ -153,21 +152,6 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
             }
 
             return mediaInfo;
-        }
-
-        /// <summary>
-        /// The node and all nodes below it, the node first.
-        /// </summary>
-        public static IEnumerable<ITreeNode<T>> Flatten<T>(this ITreeNode<T> treeNode)
-        {
-            yield return treeNode;
-            foreach (var child in treeNode.Children)
-            {
-                foreach (var descendant in child.Flatten())
-                {
-                    yield return descendant;
-                }
-            }
         }
 
         /// <summary>
