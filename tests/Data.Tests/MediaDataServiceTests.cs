@@ -5,11 +5,11 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using NHibernate;
+using VelnoLin.Business.Model.MediaBaseDescriptor;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.Management;
 using VelnoLin.Data.Management.File;
 using VelnoLin.Data.MediaManagement;
-using VelnoLin.Data.MediaManagement.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.Query;
@@ -85,7 +85,8 @@ namespace Data.Tests
             var storage = new MediaStorageDataService(_media, chunks, new VirtualStorageLocationProvider(), _factory);
             var medium = new MediaBaseDto { PatientKey = 3, Name = "pan", Descriptor = new MediaBaseDescriptorDto { LogicalName = "XRay2D.Pan" } };
 
-            var stored = await storage.SaveAsync(new StorageInfo(medium, "image", "preview"), CancellationToken.None);
+            var stored = await storage.SaveAsync(new MediaStorageInfoFactory().Create(medium, new MemoryStream(Encoding.UTF8.GetBytes("image")), ".dcm",
+                new MemoryStream(Encoding.UTF8.GetBytes("preview")), ".png"), CancellationToken.None);
 
             var listed = _media.SearchMediaBaseDtos(new QueryList().AddQueryEntry(nameof(MediaBaseDto.PatientKey), 3), 10, 0).Single();
             Assert.Equal(stored.Guid, listed.RootNode);
@@ -97,32 +98,6 @@ namespace Data.Tests
             Assert.Equal($"P_3\\{stored.Guid:D}.preview.png", previewPath);
             Assert.Equal(previewPath, _media.GetByGuid(stored.Guid).PreviewFilePath);
             Assert.Equal("png", new StreamReader(chunks.LoadChunk(previewPath)).ReadToEnd());
-        }
-
-        private sealed class StorageInfo : IMediaStorageInfo
-        {
-            private readonly MediaBaseDto _medium;
-
-            public StorageInfo(MediaBaseDto medium, string original, string preview)
-            {
-                _medium = medium;
-                OriginalMediaData = new MediaData(new MemoryStream(Encoding.UTF8.GetBytes(original)), ".dcm");
-                PreviewMediaData = new MediaData(new MemoryStream(Encoding.UTF8.GetBytes(preview)), ".png");
-            }
-
-            public IMediaData OriginalMediaData { get; }
-
-            public IMediaData PreviewMediaData { get; }
-
-            public Task<MediaBaseDto> GetMediaDtoAsync(CancellationToken cancellationToken) => Task.FromResult(_medium);
-
-            public Task<IMediaData> GetOriginalMediaAsync(CancellationToken cancellationToken) => Task.FromResult(OriginalMediaData);
-
-            public Task<IMediaData> TryGetPreviewMediaAsync(CancellationToken cancellationToken) => Task.FromResult(PreviewMediaData);
-
-            public void Dispose()
-            {
-            }
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.DependencyInjection;
 using NHibernate;
+using VelnoLin.Business.Model.MediaBaseDescriptor;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.Management;
 using VelnoLin.Data.Management.File;
@@ -63,38 +64,13 @@ namespace Data.Tests
                 var mediaClient = new MediaBaseDataServiceClient(configuration, new NullLoggerService());
                 var medium = new MediaBaseDto { PatientKey = 5, Name = "pan", Descriptor = new MediaBaseDescriptorDto { LogicalName = "XRay2D.Pan" } };
 
-                using (var info = new ClientStorageInfo(medium))
+                using (var info = new MediaStorageInfoFactory().Create(medium, new MemoryStream(Encoding.UTF8.GetBytes("image")), ".dcm", null, null))
                     await storageClient.SaveAsync(info, CancellationToken.None);
 
                 var listed = mediaClient.SearchMediaBaseDtos(new QueryList().AddQueryEntry(nameof(MediaBaseDto.PatientKey), 5), 10, 0).Single();
                 Assert.Equal("XRay2D.Pan", listed.Descriptor.LogicalName);
                 Assert.Equal("image", new StreamReader(chunks.LoadChunk(listed.FilePath)).ReadToEnd());
                 Assert.Null(listed.PreviewFilePath);
-            }
-        }
-
-        private sealed class ClientStorageInfo : IMediaStorageInfo
-        {
-            private readonly MediaBaseDto _medium;
-
-            public ClientStorageInfo(MediaBaseDto medium)
-            {
-                _medium = medium;
-                OriginalMediaData = new MediaData(new MemoryStream(Encoding.UTF8.GetBytes("image")), ".dcm");
-            }
-
-            public IMediaData OriginalMediaData { get; }
-
-            public IMediaData PreviewMediaData => null;
-
-            public Task<MediaBaseDto> GetMediaDtoAsync(CancellationToken cancellationToken) => Task.FromResult(_medium);
-
-            public Task<IMediaData> GetOriginalMediaAsync(CancellationToken cancellationToken) => Task.FromResult(OriginalMediaData);
-
-            public Task<IMediaData> TryGetPreviewMediaAsync(CancellationToken cancellationToken) => Task.FromResult<IMediaData>(null);
-
-            public void Dispose()
-            {
             }
         }
     }
