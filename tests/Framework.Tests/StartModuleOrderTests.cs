@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using VelnoLin.Tools.Extensions.Container;
@@ -47,12 +46,8 @@ namespace Framework.Tests
         [Fact]
         public void ClientStart_OrdersEveryClientModuleOfTheProgramFolder_AfterTheModulesItDependsOn()
         {
-            var map = new ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(ProgramFolder, "Sidexis3G.exe.config") };
-            var configuration = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
-            var filter = new ModuleFilter();
-            filter.ConfigureBySection((ModuleFilterSection)configuration.GetSection(ModuleFilter.SectionName));
             var inFolder = OwsModuleCatalog.FromDirectory(ProgramFolder);
-            var modules = OwsModuleCatalog.Filter(inFolder, filter, "Client");
+            var modules = OwsModuleCatalog.Filter(inFolder, StartModulesTests.ClientModuleFilter(), "Client");
 
             // The start's ordering over the catalog's modules, each as a stage of its name, load order and
             // dependencies (creating the module classes needs WPF); a dependency neither found nor loaded throws.

@@ -188,11 +188,17 @@ namespace Framework.Tests
 
         private static System.Collections.Generic.IList<OwsModuleInfo> ClientModules()
         {
+            return OwsModuleCatalog.Filter(OwsModuleCatalog.FromDirectory(ProgramFolder), ClientModuleFilter(), "Client").ToList();
+        }
+
+        /// <summary>The module filter of the program's configuration (its App.config).</summary>
+        internal static ModuleFilter ClientModuleFilter()
+        {
             var map = new ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(ProgramFolder, "Sidexis3G.exe.config") };
             var configuration = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
             var filter = new ModuleFilter();
             filter.ConfigureBySection((ModuleFilterSection)configuration.GetSection(ModuleFilter.SectionName));
-            return OwsModuleCatalog.Filter(OwsModuleCatalog.FromDirectory(ProgramFolder), filter, "Client").ToList();
+            return filter;
         }
     }
 }
