@@ -66,7 +66,7 @@ namespace Business.Tests
             container.RegisterSingletonInstance<ILoggerService>(new PatientManagementTests.NullLoggerService());
             container.RegisterSingletonInstance<IOwsEventAggregator>(_eventAggregator);
             // The WPF dispatcher does not run here: the calls are made on the calling thread.
-            container.RegisterSingletonInstance<IUIDispatcherContext>(new CallingThreadContext());
+            container.RegisterSingletonInstance<IUIDispatcherContext>(new DirectDispatcherContext());
             container.Register<IProgressSequence, ProgressSequence>();
             container.Register<INotifyPropertyChangedListener, NotifyPropertyChangedListener>();
             container.RegisterSingletonInstance<IModuleInitializationService>(new ModuleInitializationService(new PatientManagementTests.NullLoggerService()));
@@ -141,15 +141,6 @@ namespace Business.Tests
 
             Assert.True(overview.CanShowOutputOverview);
             Assert.True(workflowManager.CanPerformWorkflowStep<OutputOverviewWorkflowStep>());
-        }
-
-        private sealed class CallingThreadContext : IUIDispatcherContext
-        {
-            public bool IsDispatchRequired => false;
-
-            public void Invoke(Action action) => action();
-
-            public void BeginInvoke(Action action) => action();
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Services.Notifications.Contract;
+using VelnoLin.Tools.Extensions.Threading.Contracts;
 
 namespace Business.Tests
 {
@@ -32,6 +33,16 @@ namespace Business.Tests
         public Task<bool> ExistsGlobalConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
         public Task StoreGlobalConfigurationForAsync<T>(T configuration, CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
         public Task StoreStationSpecificConfigurationAsync<T>(T configuration, CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration => throw new NotSupportedException();
+    }
+
+    /// <summary>Test double: a UI dispatcher context that runs every call on the calling thread.</summary>
+    internal sealed class DirectDispatcherContext : IUIDispatcherContext
+    {
+        public bool IsDispatchRequired => false;
+
+        public void Invoke(Action action) => action();
+
+        public void BeginInvoke(Action action) => action();
     }
 
     /// <summary>Test double: a notification sender that records the published requests.</summary>

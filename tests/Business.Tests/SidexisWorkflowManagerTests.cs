@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using Evvovik.Sidexis.Business.Common.Workflow;
 using VelnoLin.Tools.Exceptions;
-using VelnoLin.Tools.Extensions.Threading.Contracts;
 using Xunit;
 
 namespace Business.Tests
@@ -120,15 +119,6 @@ namespace Business.Tests
 
         private sealed class UnregisteredStep : FakeStep
         {
-        }
-
-        private sealed class DirectDispatcherContext : IUIDispatcherContext
-        {
-            public bool IsDispatchRequired => false;
-
-            public void Invoke(Action action) => action();
-
-            public void BeginInvoke(Action action) => action();
         }
     }
 }
