@@ -5,18 +5,15 @@ using System.Linq;
 using System.Transactions;
 using Evvovik.Business.MediaRelocation.Contracts;
 using Evvovik.Business.MediaRelocation.Server;
-using FluentNHibernate.Cfg;
-using FluentNHibernate.Cfg.Db;
 using NHibernate;
 using NHibernate.Criterion;
-using NHibernate.Tool.hbm2ddl;
 using VelnoLin.Business.MediaManagement;
 using VelnoLin.Business.MediaManagement.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
 using VelnoLin.Business.MediaManagement.Contracts.Notifications;
 using VelnoLin.Data.ChunkManagement.Contracts;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.Dto.Media;
-using VelnoLin.Data.Management.Mapping.SQLite;
+using VelnoLin.Data.Management;
 using VelnoLin.Data.Management.NHibernate;
 using VelnoLin.Data.Management.NHibernate.Contracts;
 using VelnoLin.Data.MediaManagement.Contracts;
@@ -46,7 +43,7 @@ namespace Business.Tests
     /// Media relocation (part 039): an outsourced medium is copied back into the media storage from the folder it was
     /// moved to, the server's migration service marks its records as no longer outsourced, and the media summaries
     /// show it accessible again. The client and the server module register themselves; the server's database is
-    /// SQLite over part 071's mappings.
+    /// SQLite over part 071's mappings, as the server's SessionFactoryBuilder makes it.
     /// </summary>
     public class MediaRelocationTests : IDisposable
     {
@@ -56,11 +53,7 @@ namespace Business.Tests
         public MediaRelocationTests()
         {
             Directory.CreateDirectory(_folder);
-            _sessionFactory = Fluently.Configure()
-                .Database(SQLiteConfiguration.Standard.UsingFile(Path.Combine(_folder, "media.db")).Driver<MonoSqliteDriver>())
-                .Mappings(m => m.FluentMappings.AddFromAssemblyOf<MediaBaseMapping>())
-                .ExposeConfiguration(c => new SchemaExport(c).Create(false, true))
-                .BuildSessionFactory();
+            _sessionFactory = SessionFactoryBuilder.Build(new DatabaseSettings { DataFolder = _folder });
         }
 
         public void Dispose()
@@ -152,25 +145,6 @@ namespace Business.Tests
             return ProxyFake<IMediaBaseDataService>.Create(
                 ("GetByGuid", args => Read(new[] { new QueryElement(nameof(MediaBaseDto.Guid), args[0], QueryOperator.Equal) }).FirstOrDefault()),
                 ("SearchMediaBaseDtos", args => Read(((QueryList)args[0]).QueryElements)));
-        }
-
-        /// <summary>
-        /// NHibernate driver for Mono's SQLite provider (Mono.Data.Sqlite).
-        /// </summary>
-        public sealed class MonoSqliteDriver : NHibernate.Driver.ReflectionBasedDriver
-        {
-            public MonoSqliteDriver()
-                : base("Mono.Data.Sqlite", "Mono.Data.Sqlite", "Mono.Data.Sqlite.SqliteConnection", "Mono.Data.Sqlite.SqliteCommand")
-            {
-            }
-
-            public override bool UseNamedPrefixInSql => true;
-
-            public override bool UseNamedPrefixInParameter => true;
-
-            public override string NamedPrefix => "@";
-
-            public override bool SupportsMultipleOpenReaders => false;
         }
     }
 }
