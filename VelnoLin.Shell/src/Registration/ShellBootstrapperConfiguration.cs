@@ -41,9 +41,8 @@ namespace VelnoLin.Shell.Registration
                 config.Register<ILayoutManager>(() => new LayoutManager(container, container.Resolve<IOwsEventAggregator>(), container.Resolve<IHelpManager>()))
                     .Singleton();
 
-                // One tools area: what modules register is what the tools area controller lists.
-                config.Register<IToolsAreaRegistrar>(() => new ToolsAreaRepository()).Singleton();
-                config.Register<IToolsAreaRepository>(() => (IToolsAreaRepository)container.Resolve<IToolsAreaRegistrar>()).Singleton();
+                // One tools area under both roles: what modules register is what the tools area controller lists.
+                config.Register(() => new ToolsAreaRepository()).SetRole<IToolsAreaRegistrar>().SetRole<IToolsAreaRepository>().Singleton();
             });
         }
     }
