@@ -26,6 +26,7 @@ namespace Evvovik.MediaEraser.ServerModule
             // factory share one instance per eraser type.
             container.RegisterSingletonInstance<MediaEraser>();
             container.RegisterSingletonInstance<PatientEraser>();
+            container.Register<IMediaEraser, MediaEraser>();
 
             // The host name is taken from the contract name and is expected to match what clients
             // resolve.

@@ -11,7 +11,7 @@ namespace Evvovik.SystemHealth.Common
         /// maxTimeMilliseconds of zero or less means no timeout, the config gives the rating
         /// thresholds (none: every executed test rates red).
         /// </summary>
-        public PerformanceMeasurement(EnumMeasurementType category, string title, CancellationToken cancellationToken, long maxTimeMilliseconds, DatabaseMeasurementConfiguration config)
+        public PerformanceMeasurement(EnumMeasurementType category, string title, CancellationToken cancellationToken, long maxTimeMilliseconds, ThresholdConfiguration config)
         {
             _category = category;
             _title = title;

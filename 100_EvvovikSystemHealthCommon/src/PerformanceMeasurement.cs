@@ -17,7 +17,7 @@ namespace Evvovik.SystemHealth.Common
         private readonly EnumMeasurementType _category;
         private readonly string _title;
         private readonly Stopwatch _stopWatch;
-        private readonly DatabaseMeasurementConfiguration _config;
+        private readonly ThresholdConfiguration _config;
         private string _errorMsg;
         private bool _isTestExecuted;
 

@@ -42,6 +42,7 @@ namespace Evvovik.RawDataEraser.ServiceImplementation
             // The scheduler is registered as one shared instance. Every resolve gets the same
             // scheduler.
             container.RegisterSingletonInstance<IRawDataEraserScheduler, RawDataEraserScheduler>();
+            container.Register<IRawDataEraserService, RawDataEraserServiceHost>();
             // The service is hosted under the name "rawDataEraser".
             container.RegisterHost<IRawDataEraserService, RawDataEraserServiceHost>("rawDataEraser");
         }

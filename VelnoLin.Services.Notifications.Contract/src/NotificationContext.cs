@@ -1,7 +1,8 @@
 namespace VelnoLin.Services.Notifications.Contract
 {
     /// <summary>
-    /// The channel a notification type belongs to. Crud/CRUD and Info/Infos name the same channel.
+    /// The channel a notification type belongs to. Crud/CRUD and Info/Infos name the same channel; the system
+    /// health notifications (SystemHealth, subscribed as Production) travel on the info channel.
     /// </summary>
     public enum NotificationContext
     {
@@ -12,6 +13,8 @@ namespace VelnoLin.Services.Notifications.Contract
         Locks,
         Info,
         Infos = Info,
+        Production = Info,
+        SystemHealth = Info,
         Reliable,
         Tracking,
         Categorical,
@@ -25,8 +28,6 @@ namespace VelnoLin.Services.Notifications.Contract
         User,
         Patient,
         Ping,
-        Production,
-        SystemHealth,
         Theatre,
         LOCAL_CLIENT,
         ALL_INSTANCES,

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
@@ -7,7 +8,9 @@ using Evvovik.SystemHealth.ClientModule.Models;
 using Evvovik.SystemHealth.ClientModule.Properties;
 using Evvovik.SystemHealth.ClientModule.RestClients;
 using VelnoLin.Data.Notifications.Dto.V1.SystemHealth;
+using VelnoLin.Services.Notifications;
 using VelnoLin.Services.Notifications.Contract;
+using VelnoLin.Services.Notifications.Standalone;
 using VelnoLin.Tools.Extensions.Events;
 using Xunit;
 
@@ -90,6 +93,41 @@ namespace Business.Tests
             Assert.Equal(new[] { Resources.RamUtilizationHigh }, published[0].Messages);
             Assert.Equal(EnumSystemHealthState.Green, published[1].State);
             Assert.Empty(published[1].Messages);
+        }
+
+        [Fact]
+        public async Task Start_OnTheNotificationServices_ReceivesTheServersInfoNotification()
+        {
+            // The program's in-process notification services (its standalone start); the server module publishes the
+            // system health notification as an info notification.
+            var loggerService = new PatientManagementTests.NullLoggerService();
+            var connector = new StandaloneConnector();
+            var manager = new StandaloneNotificationManager(new NotificationRegistry(loggerService), loggerService, connector);
+            await manager.InitializeAsync();
+            var receivingManager = new StandaloneNotificationReceivingManager(loggerService, manager, connector);
+            await receivingManager.InitializeAsync();
+            var sendingManager = new StandaloneNotificationSendingManager(manager, connector);
+            sendingManager.Initialize();
+            var published = new BlockingCollection<SystemHealthEventArgument>();
+            var eventAggregator = new OwsEventAggregator();
+            eventAggregator.GetEvent<SystemHealthEvent>().Subscribe(published.Add);
+            var monitor = new ClientSystemHealthMonitor(loggerService, receivingManager, eventAggregator, () => null);
+
+            monitor.Start();
+
+            // The subscription completes in the background: the notification is sent until the monitor has one.
+            SystemHealthEventArgument argument = null;
+            for (var attempt = 0; attempt < 50 && argument == null; attempt++)
+            {
+                await sendingManager.PublishNotificationAsync(new PublishInfoNotificationRequest(
+                    new SystemHealthNotification { RamState = SystemHealthState.Red, Partitions = new List<PartitionInfo>() }), CancellationToken.None);
+                published.TryTake(out argument, TimeSpan.FromMilliseconds(100));
+            }
+
+            Assert.NotNull(argument);
+            Assert.Equal(EnumSystemHealthState.Red, argument.State);
+            Assert.Equal(new[] { Resources.RamUtilizationDangerous }, argument.Messages);
+            GC.KeepAlive(monitor);
         }
 
         private static (ClientSystemHealthMonitor, FakeReceivingManager) StartMonitor(List<SystemHealthEventArgument> published)

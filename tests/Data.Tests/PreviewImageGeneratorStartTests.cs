@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using VelnoLin.Business.MediaManagement.Media;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.MediaModels;
 using VelnoLin.Business.Model.MediaBaseDescriptor;
 using VelnoLin.Common.Registration;
@@ -77,6 +78,11 @@ namespace Data.Tests
                 var listed = Assert.Single(media);
                 Assert.Equal(medium.Guid, listed.Guid);
                 Assert.True(string.IsNullOrEmpty(listed.PreviewFilePath) && !listed.IsOutsourced());
+                // The kind of model the media factory makes for it, from the stored descriptor (the model itself holds a
+                // WPF preview, which Mono cannot load): a 2D image model.
+                var descriptor = new DescriptorManager(new MediaBaseDescriptorDataServiceClient(server.CreateClientConfiguration(), logger), () => null)
+                    .TryGetByLogicalName(listed.Descriptor.LogicalName);
+                Assert.Equal(MediaModelKind.RasterImage, MediaModelKinds.Choose(descriptor.Category, MediaModelKinds.ForModelType(typeof(IMediaBaseModel))));
             }
         }
 

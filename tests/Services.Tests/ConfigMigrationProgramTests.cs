@@ -46,13 +46,16 @@ namespace Services.Tests
             var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigMigration.exe");
             var onMono = Type.GetType("Mono.Runtime") != null;
             var arguments = $"-newsidexispath=\"{newFolder}\" -oldsidexispath=\"{oldFolder}\" -masterstation=\"no-such-station-h001\" -pdatapath=\"{Path.Combine(_root, "pdata")}\"";
-            var startInfo = new ProcessStartInfo(onMono ? "mono" : exe, onMono ? $"\"{exe}\" {arguments}" : arguments) { UseShellExecute = false };
+            var startInfo = new ProcessStartInfo(onMono ? "mono" : exe, onMono ? $"\"{exe}\" {arguments}" : arguments) { UseShellExecute = false, RedirectStandardError = true };
             startInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (var process = Process.Start(startInfo))
             {
+                var errors = process.StandardError.ReadToEndAsync();
                 Assert.True(process.WaitForExit(120000));
                 // Every step of a client station's migration ran without error.
                 Assert.Equal(0, process.ExitCode);
+                // Its log is configured (the log4net section of its configuration).
+                Assert.DoesNotContain("log4net:ERROR", errors.Result);
             }
 
             var sidexisIni = new IniDocument();

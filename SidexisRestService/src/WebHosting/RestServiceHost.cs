@@ -86,6 +86,7 @@ namespace SidexisRestService.WebHosting
                         .AddApplicationPart(typeof(FindingDataServiceController).Assembly)
                         .AddApplicationPart(typeof(ProvisioningServiceController).Assembly)
                         .AddApplicationPart(typeof(V3DeviceService).Assembly)
+                        .AddApplicationPart(typeof(Evvovik.SystemHealth.ServerModule.SystemHealthController).Assembly)
                         .AddWebApiConventions()
                         .AddExceptionHandlerWithProblemDetails();
                     // The device service (V3) at "v{version:apiVersion}/...", for callers of its link scheme.

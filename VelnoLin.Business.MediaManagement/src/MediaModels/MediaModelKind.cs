@@ -24,22 +24,31 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
     /// </summary>
     public static class MediaModelKinds
     {
-        /// <summary>The kind of model that holds media of the category; null for categories no model of the media management holds.</summary>
+        /// <summary>
+        /// The kind of model that holds media of the category (the API contract's names and the stored descriptors'
+        /// names of the same media); null for categories no model of the media management holds.
+        /// </summary>
         public static MediaModelKind? ForCategory(MediaCategory category)
         {
             switch (category)
             {
                 case MediaCategory.Scan:
+                case MediaCategory.ThreeDimensional:
                     return MediaModelKind.Scan;
                 case MediaCategory.RasterImage:
+                case MediaCategory.XRay:
+                case MediaCategory.Photo:
                     return MediaModelKind.RasterImage;
                 case MediaCategory.Volume:
+                case MediaCategory.VolumeData:
+                case MediaCategory.Dicom:
                     return MediaModelKind.Volume;
                 case MediaCategory.Mesh:
                     return MediaModelKind.Mesh;
                 case MediaCategory.Surface:
                     return MediaModelKind.Surface;
                 case MediaCategory.Extension:
+                case MediaCategory.ExternalFile:
                     return MediaModelKind.Extension;
                 case MediaCategory.TextureSequence:
                     return MediaModelKind.TextureSequence;
