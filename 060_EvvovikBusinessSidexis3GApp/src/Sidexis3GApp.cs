@@ -25,6 +25,8 @@ using Evvovik.Business.Sidexis3GApp.Contracts;
 using Evvovik.Business.Sidexis3GApp.Contracts.License;
 using Evvovik.Business.Sidexis3GApp.Contracts.Settings;
 using Evvovik.Business.Sidexis3GApp.License;
+using Evvovik.Business.Sidexis3GApp.Contracts.Registration;
+using Evvovik.Business.Sidexis3GApp.Registration;
 using Evvovik.Business.Sidexis3GApp.WorkspaceNavigation;
 using Evvovik.Presentation.Sidexis3GApp.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.CommonEvents;
@@ -224,6 +226,7 @@ public class Sidexis3GApp : OwsModuleBase, ISidexis3GAppModel
         _container.RegisterSingletonInstance<ISidexis3GAppModel>(this);
 
         _container.RegisterSingletonInstance<IRegNoLicenseModel, RegNoLicenseModel>();
+        _container.RegisterSingletonInstance<IRegistrationModel, RegistrationModel>();
         _container.RegisterSingletonInstance<IMainWorkflowPhaseModel, MainWorkflowPhaseModel>();
         _container.RegisterSingletonInstance<IMainWorkflowPhaseControl, MainWorkflowPhaseModel>();
 

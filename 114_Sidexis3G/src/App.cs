@@ -18,7 +18,9 @@ using VelnoLin.Infrastructure.Core.Processes;
 using VelnoLin.Tools.Configuration;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Events.Contracts;
+using VelnoLin.Tools.Extensions.License.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
+using VelnoLin.Tools.Extensions.Registration.Contracts;
 using VelnoLin.Tools.Extensions.WebApi;
 
 namespace Sidexis3G
@@ -27,8 +29,8 @@ namespace Sidexis3G
     /// The WPF application. <see cref="Main"/> logs the start, clears what a former run left, shows the splash screen
     /// and runs the application; at start-up the client's version is checked against the server's, then the
     /// product bootstrapper runs with the configurations of the station's role. When all modules are initialized,
-    /// the splash screen closes, the main window's close button goes through the close workflow and the command line
-    /// is executed.
+    /// the splash screen closes, the main window's close button goes through the close workflow, the licence and the
+    /// registration checks are asked for and the command line is executed.
     /// </summary>
     public class App : Application
     {
@@ -224,6 +226,12 @@ namespace Sidexis3G
             {
                 _logger.Warn("No main window after the module initialization; the close button keeps its default behavior.");
             }
+
+            // The start is finished: the licence check asks for the registration number where one is required (a
+            // refusal closes the application), and the product registration hint shows when it is due.
+            var eventAggregator = _container.Resolve<IOwsEventAggregator>();
+            eventAggregator.GetEvent<LicenseEvents.CheckLicenseEvent>().Publish("Startup");
+            eventAggregator.GetEvent<RegistrationEvents.CheckRegistrationEvent>().Publish("Startup");
 
             // The modules register their commands while they initialize, so the command line runs only now.
             _container.Resolve<ICommandLineHandler>().ExecuteAsync();

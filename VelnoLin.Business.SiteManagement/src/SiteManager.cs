@@ -56,7 +56,7 @@ namespace VelnoLin.Business.SiteManagement
         /// site configuration).
         /// </summary>
         internal static string DefaultConfigurationFilePath =>
-            Path.Combine(OwsCategorizedConfiguration.DefaultRootFolder, "Global", new SiteConfiguration().TypeIdentifier + ".config");
+            Path.Combine(OwsCategorizedConfiguration.DefaultRootFolder, "Global", new SiteConfiguration().TypeIdentifier + ".xml");
 
         public string ConfigurationFilePath { get; }
 

@@ -82,7 +82,7 @@ namespace VelnoLin.Tools.Extensions.Container
 
         public IOwsContainer RegisterSingletonInstance<T>(params OwsInjectionMember[] injectionMembers)
         {
-            _unityContainer.RegisterType(null, typeof(T), null, new ContainerControlledLifetimeManager(), Convert(injectionMembers));
+            RegisterSingleton(null, typeof(T), null, Convert(injectionMembers));
             return this;
         }
 
@@ -93,7 +93,7 @@ namespace VelnoLin.Tools.Extensions.Container
 
         public IOwsContainer RegisterSingletonInstance<TFrom, TTo>(string name, params OwsInjectionMember[] injectionMembers) where TTo : TFrom
         {
-            _unityContainer.RegisterType(typeof(TFrom), typeof(TTo), name, new ContainerControlledLifetimeManager(), Convert(injectionMembers));
+            RegisterSingleton(typeof(TFrom), typeof(TTo), name, Convert(injectionMembers));
             return this;
         }
 
@@ -104,7 +104,7 @@ namespace VelnoLin.Tools.Extensions.Container
                 throw new ArgumentNullException(nameof(implementationType));
             }
 
-            _unityContainer.RegisterType(null, implementationType, null, new ContainerControlledLifetimeManager());
+            RegisterSingleton(null, implementationType, null, new InjectionMember[0]);
             foreach (var role in roles ?? Type.EmptyTypes)
             {
                 if (role == implementationType)
@@ -218,6 +218,24 @@ namespace VelnoLin.Tools.Extensions.Container
 
             _disposed = true;
             _unityContainer.Dispose();
+        }
+
+        /// <summary>
+        /// One instance per class: <paramref name="to"/> is registered as a singleton once (a later singleton registration
+        /// of the class keeps that instance) and <paramref name="from"/> is mapped to it, so the class and its interfaces
+        /// resolve the one instance.
+        /// </summary>
+        private void RegisterSingleton(Type from, Type to, string name, InjectionMember[] injectionMembers)
+        {
+            if (!_unityContainer.Registrations.Any(r => r.RegisteredType == to && r.Name == name && r.LifetimeManager is ContainerControlledLifetimeManager))
+            {
+                _unityContainer.RegisterType(null, to, name, new ContainerControlledLifetimeManager(), injectionMembers);
+            }
+
+            if (from != null && from != to)
+            {
+                _unityContainer.RegisterType(from, to, name, new TransientLifetimeManager());
+            }
         }
 
         private static InjectionMember[] Convert(OwsInjectionMember[] injectionMembers)

@@ -40,10 +40,10 @@ namespace Framework.Tests
         public void Register_IsPerRequest_RegisterSingletonInstance_IsShared()
         {
             IOwsContainer container = new OwsContainer();
-            container.Register<IRoleA, Service>();
+            container.Register<IGreeter, Greeter>();
             container.RegisterSingletonInstance<IRoleB, Service>();
 
-            Assert.NotSame(container.Resolve<IRoleA>(), container.Resolve<IRoleA>());
+            Assert.NotSame(container.Resolve<IGreeter>(), container.Resolve<IGreeter>());
             Assert.Same(container.Resolve<IRoleB>(), container.Resolve<IRoleB>());
             Assert.Same(container, container.Resolve<IOwsContainer>());
         }

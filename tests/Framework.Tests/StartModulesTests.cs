@@ -3,8 +3,19 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Resources;
+using Evvovik.Sidexis.Business.Common;
+using Evvovik.Sidexis.Business.Common.Contracts;
 using Mono.Cecil;
 using Mono.Cecil.Cil;
+using Unity;
+using Unity.Resolution;
+using VelnoLin.Fundamentals.Logging;
+using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Tools.Extensions.Container;
+using VelnoLin.Tools.Extensions.Container.Contracts;
+using VelnoLin.Tools.Extensions.Events;
+using VelnoLin.Tools.Extensions.Events.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using Xunit;
 
@@ -184,6 +195,72 @@ namespace Framework.Tests
 
             Assert.True(roots.Count > 50, "roots: " + roots.Count);
             Assert.True(missing.Count == 0, string.Join(Environment.NewLine, missing));
+        }
+
+        /// <summary>
+        /// The start merges every loaded module's resource dictionary (its ModuleResourceDictionaryUri) before any phase;
+        /// each is compiled into the assembly its URI names (its <c>.g.resources</c>), in the program's folder. The URIs are
+        /// read from the module classes' code: creating the modules needs WPF.
+        /// </summary>
+        [Fact]
+        public void ClientStart_FindsEveryLoadedModulesResourceDictionary_InTheAssemblyItsUriNames()
+        {
+            var missing = new List<string>();
+            foreach (var module in ClientModules())
+            {
+                var type = AssemblyDefinition.ReadAssembly(module.ModuleType.Assembly.Location).MainModule.GetType(module.ModuleType.FullName);
+                var uris = type.Methods.Where(m => (m.IsConstructor || m.Name == "get_ModuleResourceDictionaryUri") && m.HasBody).SelectMany(m => m.Body.Instructions)
+                    .Select(i => i.Operand).OfType<string>().Where(s => s.StartsWith("pack://application:,,,/") && s.EndsWith(".xaml")).ToList();
+                if (uris.Count == 0 && type.Methods.Any(m => m.Name == "get_ModuleResourceDictionaryUri"))
+                    missing.Add(module.ModuleName + ": no URI read");
+                foreach (var uri in uris)
+                {
+                    var parts = uri.Substring("pack://application:,,,/".Length).Split(new[] { ";component/" }, StringSplitOptions.None);
+                    var file = Path.Combine(ProgramFolder, parts[0] + ".dll");
+                    var resource = File.Exists(file) ? AssemblyDefinition.ReadAssembly(file).MainModule.Resources.OfType<EmbeddedResource>().FirstOrDefault(r => r.Name == parts[0] + ".g.resources") : null;
+                    var compiled = new HashSet<string>();
+                    using (var reader = resource == null ? null : new ResourceReader(resource.GetResourceStream()))
+                        for (var entries = reader?.GetEnumerator(); entries != null && entries.MoveNext();)
+                            compiled.Add((string)entries.Key);
+                    if (!compiled.Contains(Path.ChangeExtension(parts[1], ".baml").ToLowerInvariant()))
+                        missing.Add(module.ModuleName + ": " + uri);
+                }
+            }
+
+            Assert.True(missing.Count == 0, string.Join(Environment.NewLine, missing));
+        }
+
+        /// <summary>
+        /// The start registers the media import listener as a singleton under its interface (its essential configuration)
+        /// and under its class (the import module), resolves it by class after its configurations and by interface in the
+        /// import wizard: one listener, so imported media are handled once. The registrations are read from the start's
+        /// code and made in its order (the configuration's method needs WPF); the listener gets its logger and event
+        /// aggregator, its other services are left empty.
+        /// </summary>
+        [Fact]
+        public void ClientStart_BuildsOneMediaImportListener_ForItsClassAndItsInterface()
+        {
+            var types = new[] { typeof(MediaImportListener), typeof(IMediaImportListener) }.ToDictionary(t => t.FullName);
+            var overrides = typeof(MediaImportListener).GetConstructors().Single().GetParameters().Select(p => (ResolverOverride)new DependencyOverride(p.ParameterType,
+                p.ParameterType == typeof(ILoggerService) ? LoggerService.GetInstance() : p.ParameterType == typeof(IOwsEventAggregator) ? new OwsEventAggregator() : null)).ToArray();
+            MediaImportListener listener = null;
+            using (var container = new OwsContainer())
+            {
+                foreach (var file in new[] { Path.Combine(ProgramFolder, "Sidexis3G.exe") }.Concat(ClientModules().Select(m => m.ModuleType.Assembly.Location)).Distinct())
+                {
+                    var calls = AssemblyDefinition.ReadAssembly(file).MainModule.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody).SelectMany(m => m.Body.Instructions)
+                        .Select(i => i.Operand).OfType<GenericInstanceMethod>().Where(c => c.DeclaringType.Name == nameof(IOwsContainer) && c.Name.StartsWith("Register")
+                            && c.GenericArguments.Any(a => a.FullName == typeof(MediaImportListener).FullName));
+                    foreach (var call in calls)
+                        typeof(IOwsContainer).GetMethods().Single(m => m.Name == call.Name && m.GetGenericArguments().Length == call.GenericArguments.Count
+                                && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(new[] { typeof(OwsInjectionMember[]) }))
+                            .MakeGenericMethod(call.GenericArguments.Select(a => types[a.FullName]).ToArray()).Invoke(container, new object[] { new OwsInjectionMember[0] });
+                    listener = listener ?? container.UnityContainer.Resolve<MediaImportListener>(overrides);
+                }
+
+                Assert.Same(listener, container.Resolve<MediaImportListener>());
+                Assert.Same(listener, container.Resolve<IMediaImportListener>());
+            }
         }
 
         private static System.Collections.Generic.IList<OwsModuleInfo> ClientModules()

@@ -30,7 +30,8 @@ namespace VelnoLin.Business.Model.Configuration
     {
         private const string GlobalFolderName = "Global";
         private const string StationsFolderName = "Stations";
-        private const string EntryExtension = ".config";
+        // As provisioning names the entries it writes into Configuration\Global (RegistrationInfo.xml, the licence key).
+        private const string EntryExtension = ".xml";
         private const string SignatureExtension = ".p7s";
 
         private static readonly ConcurrentDictionary<Type, string> TypeIdentifiers = new ConcurrentDictionary<Type, string>();

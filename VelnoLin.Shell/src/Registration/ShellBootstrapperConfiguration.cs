@@ -19,7 +19,8 @@ namespace VelnoLin.Shell.Registration
 {
     /// <summary>
     /// Registers the shell's services for the applications with the shell: one settings manager, layout manager,
-    /// help manager, dialog service, user input controller and tools area each, shared by all their users.
+    /// help manager, dialog service, user input controller and tools area each, shared by all their users; and the
+    /// handler that closes the application on a close request.
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Shell)]
     public class ShellBootstrapperConfiguration : OwsBootstrapperConfigurationBase
@@ -44,6 +45,12 @@ namespace VelnoLin.Shell.Registration
                 // One tools area under both roles: what modules register is what the tools area controller lists.
                 config.Register(() => new ToolsAreaRepository()).SetRole<IToolsAreaRegistrar>().SetRole<IToolsAreaRepository>().Singleton();
             });
+        }
+
+        public override void InitializeComponents(IOwsContainer container)
+        {
+            // The shell closes the application when asked to, from the start on.
+            container.Resolve<AppCloseRequestHandler>();
         }
     }
 }

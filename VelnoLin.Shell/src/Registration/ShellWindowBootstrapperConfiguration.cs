@@ -1,6 +1,7 @@
 using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Shell.Contracts.Layout;
+using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 
@@ -19,23 +20,25 @@ namespace VelnoLin.Shell.Registration
     }
 
     /// <summary>
-    /// Creates the <see cref="ShellWindow"/> over the shell's layout manager and the region adapter mappings of the
-    /// start's configurations.
+    /// Creates the <see cref="ShellWindow"/> over the shell's layout manager, the region adapter mappings of the
+    /// start's configurations and the shell's user input controller.
     /// </summary>
     public class ShellWindowFactory : IShellFactory
     {
         private readonly ILayoutManager _layoutManager;
         private readonly IOwsRegionAdapterMappings _regionAdapterMappings;
+        private readonly IUserInputController _userInputController;
 
-        public ShellWindowFactory(ILayoutManager layoutManager, IOwsRegionAdapterMappings regionAdapterMappings)
+        public ShellWindowFactory(ILayoutManager layoutManager, IOwsRegionAdapterMappings regionAdapterMappings, IUserInputController userInputController)
         {
             _layoutManager = layoutManager;
             _regionAdapterMappings = regionAdapterMappings;
+            _userInputController = userInputController;
         }
 
         public object CreateShell()
         {
-            return new ShellWindow(_layoutManager, _regionAdapterMappings);
+            return new ShellWindow(_layoutManager, _regionAdapterMappings, _userInputController);
         }
     }
 }

@@ -24,6 +24,14 @@ namespace Evvovik.Business.Sidexis3GApp.Registration
 
         #endregion
 
+        /// <summary>Reads the station's registration state (recording the first start) when created.</summary>
+        public RegistrationModel(IOwsCategorizedConfiguration owsConfiguration, ILoggerService loggerService)
+        {
+            _owsConfiguration = owsConfiguration;
+            _logger = loggerService.GetLogger(GetType());
+            GetConfigurationValues();
+        }
+
         #region properties
 
         /// <summary>Gets or sets the flag whether the registration hint button is shown.</summary>

@@ -26,6 +26,17 @@ namespace Evvovik.Presentation.Sidexis3GApp.MenuBar
         private IOwsCommandManager _commandManager;
         #endregion
 
+        public MenuBarViewModel(IHelpManager helpManager, IAboutDialogRegistrar aboutDialogRegistrar, IOwsEventAggregator eventAggregator,
+            IConfirmMessageController confirmMessageController, ILoggerService loggerService)
+        {
+            _helpManager = helpManager;
+            _aboutDialogRegistrar = aboutDialogRegistrar;
+            _eventAggregator = eventAggregator;
+            _confirmMessageController = confirmMessageController;
+            _loggerService = loggerService;
+            Commands = new ObservableCollection<CommandViewModel>();
+        }
+
         #region Properties
 
         public ObservableCollection<CommandViewModel> Commands { get; private set; }
@@ -61,11 +72,11 @@ namespace Evvovik.Presentation.Sidexis3GApp.MenuBar
 
         private void GenerateCommandItems()
         {
-            // Commands must already be created before Model is set, or this throws.
             Commands.Clear();
 
-            // Only application-wide commands are listed, queried with an empty context id.
-            _commandManager.GetRegisteredCommands(ContextCategory.Application, System.Guid.Empty).ForEach(cmd =>
+            // The application-wide commands and those of the bottom bar (help, window mode, close, tools area, settings),
+            // queried with an empty context id.
+            _commandManager.GetRegisteredCommands(ContextCategory.Application | ContextCategory.SelectionWorkspaceAppLaunchPadBottomBar | ContextCategory.DefaultHome | ContextCategory.SettingsWorkspace, System.Guid.Empty).ForEach(cmd =>
             {
                 // The command keyed "HelpChoice" gets the richer help view model; a key match is
                 // the only thing that selects it.

@@ -92,13 +92,13 @@ namespace Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation
         /// </summary>
         private void ActiveWorkflowPhaseRefreshed(MainWorkflowPhases phaseId)
         {
-            // Clears every selection first so exactly one phase ends up selected.
+            // Clears every selection first so at most one phase ends up selected.
             _mainPhases.ForEach(currentPhase => currentPhase.IsSelected = false);
 
-            // Single throws if the refreshed id has no phase in the list, for example PlanAndTreat
-            // when its step was never available.
-            var selectedPhase = _mainPhases.Single(currentPhase => currentPhase.PhaseId == phaseId);
-            selectedPhase.IsSelected = true;
+            // NoPhase (the media workspaces) has no phase in the list; then none is selected.
+            var selectedPhase = _mainPhases.SingleOrDefault(currentPhase => currentPhase.PhaseId == phaseId);
+            if (selectedPhase != null)
+                selectedPhase.IsSelected = true;
 
             // Selection changes can change which phases may be activated, so the bar command is
             // re-queried.
