@@ -461,6 +461,12 @@ namespace Evvovik.Export.Resources.Properties {
             }
         }
         
+        public static string SettingsProfilesTitle {
+            get {
+                return ResourceManager.GetString("SettingsProfilesTitle", resourceCulture);
+            }
+        }
+        
         public static string SettingsSectionLongTitle {
             get {
                 return ResourceManager.GetString("SettingsSectionLongTitle", resourceCulture);

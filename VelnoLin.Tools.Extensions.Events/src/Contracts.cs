@@ -41,7 +41,13 @@ namespace VelnoLin.Tools.Extensions.Events.Contracts
         MainThread = UIThread,
 
         /// <summary>Name of <see cref="BackgroundThread"/> used by some callers.</summary>
-        Async = BackgroundThread
+        Async = BackgroundThread,
+
+        /// <summary>Name of <see cref="DispatchedWait"/> used by some callers.</summary>
+        Send = DispatchedWait,
+
+        /// <summary>Name of <see cref="UIThread"/> used by some callers.</summary>
+        Normal = UIThread
     }
 
     /// <summary>

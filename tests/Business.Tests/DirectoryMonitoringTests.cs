@@ -5,13 +5,23 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Evvovik.Business.Import.Contracts;
+using Evvovik.Business.PatientManagement;
 using Evvovik.DirectoryMonitoring.Configuration;
+using Evvovik.DirectoryMonitoring.InteractiveFileImport;
 using Evvovik.DirectoryMonitoring.InteractiveFileImport.Contracts;
 using Evvovik.DirectoryMonitoring.Monitoring;
+using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.PatientManagement.Contracts;
+using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Shell.Contracts.Layout;
+using VelnoLin.Shell.Contracts.UserInput;
+using VelnoLin.Tools.Extensions.Container;
+using VelnoLin.Tools.Extensions.Events;
+using VelnoLin.Tools.Extensions.Events.Contracts;
+using Unity;
 using Xunit;
 using SidexisImport = Evvovik.Sidexis.Business.Common.Contracts.Import;
 
@@ -20,6 +30,80 @@ namespace Business.Tests
     public class DirectoryMonitoringTests
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(15);
+
+        /// <summary>
+        /// The module's start as the program runs it: the monitors of the stored configuration watch their folders, and
+        /// a file dropped into a monitored folder reaches the import interaction, which takes it for the current patient.
+        /// (The module's initialization registers the WPF import views first, which do not load under Mono; its two
+        /// registrations of the monitoring are then made here as it makes them.)
+        /// </summary>
+        [Fact]
+        public void ModuleStart_WatchesTheStoredFolders_AndImportsADroppedFileForTheCurrentPatient()
+        {
+            if (!UriParser.IsKnownScheme("pack"))
+            {
+                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
+            }
+
+            var folder = CreateFolder();
+            var store = new StationStore();
+            store.StoreStationSpecificConfigurationFor(Configuration(Monitor(folder, true, false, "*.tif")));
+            var patient = new PatientData { Guid = Guid.NewGuid() };
+            var aggregator = new OwsEventAggregator();
+            var gathered = new System.Collections.Concurrent.BlockingCollection<SidexisImport.IMediaImportItem>();
+            aggregator.GetEvent<UpdateImportItemsEvent>().Subscribe(items => items.ToList().ForEach(gathered.Add), true);
+            // The platform's services and those of the other parts (the patient manager with the current patient, the
+            // import's gathering, which takes any file here, and the shell's), as the start has them registered.
+            var container = new OwsContainer();
+            container.RegisterSingletonInstance<ILoggerService>(new PatientManagementTests.NullLoggerService());
+            container.RegisterSingletonInstance<IOwsEventAggregator>(aggregator);
+            container.RegisterSingletonInstance<IOwsCategorizedConfiguration>(store);
+            container.RegisterSingletonInstance(ProxyFake<IPatientManager>.Create(("get_CurrentPatientModel", a => patient)));
+            container.RegisterSingletonInstance(ProxyFake<ILayoutManager>.Create(("CreateLayoutableView", a => new LayoutableView(new object()))));
+            container.RegisterSingletonInstance(ProxyFake<IWorkflowManager>.Create());
+            container.RegisterSingletonInstance(ProxyFake<IUserInputController>.Create());
+            container.RegisterSingletonInstance(ProxyFake<IPatientClosable>.Create());
+            container.RegisterSingletonInstance<IImportWorkerInternal>(new RecordingImportWorker());
+            container.RegisterSingletonInstance<IImporterExporterLocator>(new Locator());
+            container.RegisterSingletonInstance(new MediaImportListener(new PatientManagementTests.NullLoggerService(), null, null, null, null, null, null,
+                ProxyFake<SidexisImport.IImportFinishedRegistrar>.Create(), null, null, null, null, null));
+            var mono = Type.GetType("Mono.Runtime") != null;
+            var module = new ImportPresentationModule();
+            try
+            {
+                try
+                {
+                    module.OnInitialization(container);
+                }
+                catch (FileNotFoundException) when (mono)
+                {
+                    container.RegisterSingletonInstance<DirectoryMonitorDeviceRegistrar>();
+                    container.RegisterSingletonInstance<DirectoryMonitoringConfigurationModel>();
+                }
+
+                module.OnPostInitialization(container);
+                try
+                {
+                    module.OnStartUp(container);
+                }
+                catch (ResolutionFailedException) when (mono)
+                {
+                    // The settings page, created last, goes into a settings section, whose WPF icon type does not
+                    // load under Mono; the settings manager is not registered here.
+                }
+
+                var scan = Path.Combine(folder, "scan.tif");
+                File.WriteAllText(scan, "x");
+                var item = Next(gathered);
+                Assert.Equal(scan, item.MediaInfo.Filepath);
+                Assert.Same(patient, item.AssignedPatient);
+            }
+            finally
+            {
+                container.Resolve<DirectoryMonitorDeviceRegistrar>().Dispose();
+                Directory.Delete(folder, true);
+            }
+        }
 
         [Fact]
         public void BackgroundMonitor_ImportsNewFilesOfItsTypesWithoutInteraction_UntilUnregistered()
@@ -185,7 +269,8 @@ namespace Business.Tests
                 Calls.Add(new WorkerCall { Files = files.ToList(), Patient = patientModel, DeleteFiles = deleteFilesAfterImport, ImportDuplicates = importDuplicates });
             }
 
-            public List<SidexisImport.IMediaImportItem> GatherAllImportItems(IList<IStreamProvider> streamProviders, bool combinePackages, CancellationToken cancellationToken) => throw new NotSupportedException();
+            public List<SidexisImport.IMediaImportItem> GatherAllImportItems(IList<IStreamProvider> streamProviders, bool combinePackages, CancellationToken cancellationToken) =>
+                streamProviders.Select(p => (SidexisImport.IMediaImportItem)new SidexisImport.MediaImportItemSlim(new MediaInfo(null, p.Filepath, "IOPA", null, 1, null, null, null))).ToList();
 
             public void QueueForStorage(IList<SidexisImport.IMediaImportItem> mediaImportItems, bool deleteFilesAfterImport, bool importDuplicates, Action<SidexisImport.IImportResult> finishedCallback) => throw new NotSupportedException();
 

@@ -128,6 +128,21 @@ namespace Business.Tests
             Assert.Equal(".bmp", model.ExportFormat.SupportedFormatExtension);
         }
 
+        /// <summary>
+        /// The module's start adds the output section's pages (2D images, e-mail, profiles), whose section and views are
+        /// WPF's and do not load here; the profiles page's view model does, over the module's profiles model as the
+        /// start gives it: the page lists the stored profiles of the chosen type.
+        /// </summary>
+        [Fact]
+        public void ProfilesPage_ListsTheStoredProfilesOfTheChosenType()
+        {
+            var viewModel = new ExportProfilesConfigViewModel(_container.Resolve<ExportProfilesConfigModel>());
+
+            viewModel.SelectedProfileType = ProfileType.Volume;
+
+            Assert.Equal(new[] { Evvovik.Export.Resources.Properties.Resources.EMailExportName }, viewModel.Profiles.Select(p => p.ProfileName));
+        }
+
         [Fact]
         public void PrintPreview_GetsPastTheOutputOverview_OnceItsViewIsRegistered()
         {

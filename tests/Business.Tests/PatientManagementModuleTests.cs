@@ -33,6 +33,7 @@ namespace Business.Tests
         private static readonly DateTime BirthDate = new DateTime(1970, 5, 17);
 
         private readonly PatientStore _patients = new PatientStore();
+        private readonly List<object> _performed = new List<object>();
         private readonly PatientManagementModel _model;
 
         public PatientManagementModuleTests()
@@ -43,7 +44,7 @@ namespace Business.Tests
                 ProxyFake<IPatientRegistrationManager>.Create(),
                 ProxyFake<IOrderManager>.Create(),
                 ProxyFake<IOrderProcessor>.Create(),
-                ProxyFake<IWorkflowManager>.Create(),
+                ProxyFake<IWorkflowManager>.Create(("CanPerformWorkflowStep", args => true), ("PerformWorkflowStep", args => { _performed.AddRange(args); return null; })),
                 ProxyFake<ILocker>.Create(("AcquireAsync", args => Task.FromResult(ProxyFake<ILockContainer>.Create()))),
                 ProxyFake<IDeviceManager>.Create(),
                 ProxyFake<IMediaBaseDescriptorManager>.Create(),
@@ -141,6 +142,27 @@ namespace Business.Tests
             Assert.Equal(new[] { BasicPatientManagementImpediments.PatientCardIdNotUnique }, ((IPatientModel)null).TryUpdate(newEditModel, true));
             Assert.Empty(((IPatientModel)null).TryUpdate(newEditModel, false));
             editorModel.Dispose(newEditModel);
+        }
+
+        [Fact]
+        public async Task NewPatient_SavedAsTheEditorSavesIt_IsTheOneTheCreatePathRegisters()
+        {
+            // The editor commits a new patient with no patient of its own and closes with what EndEdit returns; the
+            // management view model's create path registers that patient (the editor itself needs WPF).
+            var editorModel = new PatientManagementModel();
+            var newPatient = await editorModel.CreatePatientAsync();
+            var editModel = newPatient.GetEditInstance();
+            editModel.InitializeFrom(newPatient);
+            editModel.FirstName.Set("Lena");
+            editModel.LastName.Set("Kuhn");
+            editModel.BirthDate.Set(BirthDate);
+
+            var saved = ((IPatientModel)null).EndEdit(editModel);
+            _model.RegisterAndShowExposurePhase(saved);
+
+            var stored = Assert.Single(_patients.Stored);
+            Assert.Equal(stored.Guid, saved.Guid);
+            Assert.Equal(stored.Guid, Assert.IsType<RegisterPatientPayload>(_performed.First()).PatientGuid);
         }
 
         [Fact]

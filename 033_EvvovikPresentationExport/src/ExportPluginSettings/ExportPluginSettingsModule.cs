@@ -1,4 +1,5 @@
 using VelnoLin.Shell.Contracts.Settings;
+using VelnoLin.Shell.Settings;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
@@ -81,6 +82,30 @@ namespace Evvovik.Presentation.Export.ExportPluginSettings
             // Resolving the controller at startup is what registers the plug-in category, since
             // its constructor adds it.
             container.Resolve<ExportPluginSettingsController>();
+            // The 2D image export's page adds itself in its constructor; the e-mail export's and the
+            // profiles' pages are kept by their models.
+            container.Resolve<RasterImageExportConfigViewModel>();
+            AddEMailExportPage((EMailExportConfigModel)container.Resolve<IEMailExportConfigModel>());
+            AddExportProfilesPage(container.Resolve<ExportProfilesConfigModel>());
+        }
+
+        private void AddEMailExportPage(EMailExportConfigModel model)
+        {
+            var viewModel = new EMailExportConfigViewModel { Model = model };
+            model.Content = new Content(() => new EMailExportConfigView { ViewModel = viewModel },
+                settings => model.SaveConfiguration(),
+                settings => model.LoadConfiguration());
+            _outputSection.AddCategory("EMailExportCategory", Resources.EMailExportHeading, 40, model.Content);
+        }
+
+        private void AddExportProfilesPage(ExportProfilesConfigModel model)
+        {
+            var viewModel = new ExportProfilesConfigViewModel(model);
+            // The page shows the stored profiles; a reset reads them again.
+            model.Content = new Content(() => new ExportProfilesConfigView { ViewModel = viewModel },
+                null,
+                settings => model.LoadConfiguration());
+            _outputSection.AddCategory("ExportProfilesCategory", Resources.SettingsProfilesTitle, 60, model.Content);
         }
     }
 }

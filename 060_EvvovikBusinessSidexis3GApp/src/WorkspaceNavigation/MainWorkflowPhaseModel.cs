@@ -56,6 +56,13 @@ public class MainWorkflowPhaseModel : IMainWorkflowPhaseModel, IMainWorkflowPhas
             return;
         }
 
+        // The media display step shows the media workspaces, which belong to no main phase.
+        if (activeWorkflowChangedEvent.ActiveWorkflowStep is DisplayMediaWorkflowStep)
+        {
+            ActivateMainWorkflowPhase(MainWorkflowPhases.NoPhase);
+            return;
+        }
+
         // Any step implementing this interface counts, not only one concrete type.
         if (activeWorkflowChangedEvent.ActiveWorkflowStep is IPlanAndTreatWorkflowStep)
         {

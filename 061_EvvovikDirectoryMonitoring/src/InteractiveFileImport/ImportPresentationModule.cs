@@ -47,6 +47,10 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
             // import is triggered.
             container.Resolve<ImportConfiguration>();
             container.Resolve<IImportModel>();
+            // The monitors of the stored configuration start watching, and the settings page of the
+            // monitored folders is added (its constructor adds it).
+            container.Resolve<DirectoryMonitoringConfigurationModel>().RegisterDirectoryMonitoringDevices();
+            container.Resolve<DirectoryMonitoringConfigurationController>();
         }
     }
 }

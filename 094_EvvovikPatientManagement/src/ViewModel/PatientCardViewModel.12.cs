@@ -13,6 +13,7 @@ using VelnoLin.Business.UserManagement.Contracts.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
 using Evvovik.PatientManagement.Contracts;
 using Evvovik.PatientManagement.Events;
+using Evvovik.Sidexis.Business.Common.Contracts.Events;
 
 namespace Evvovik.PatientManagement.ViewModel
 {
@@ -33,13 +34,13 @@ namespace Evvovik.PatientManagement.ViewModel
             // reaches the card.
             _eventSubscriptions.Subscribe<PatientSelectionChangedEvent, PatientSelectionChangedEventArgs>(OnPatientSelectionChanged, OwsThreadOption.Send);
             await _eventSubscriptions.SubscribeAsync<ConnectionStateChangedEvent, ConnectionStateChangedEventArgument>(OnNotificationSystemConnectionChanged, default, OwsThreadOption.Send).ConfigureAwait(false);
-            await _eventSubscriptions.SubscribeAsync<HipaaConfigurationChangedEvent, HipaaConfigurationChangedEventArgs>(OnHipaaConfigurationChanged, default, OwsThreadOption.Send).ConfigureAwait(false);
+            await _eventSubscriptions.SubscribeAsync<ConfigurationSaveEvents.HipaaConfigurationChangedEvent, HipaaConfiguration>(configuration => OnHipaaConfigurationChanged(new HipaaConfigurationChangedEventArgs(configuration)), default, OwsThreadOption.Send).ConfigureAwait(false);
             await _eventSubscriptions.SubscribeAsync<PatientImageChangedEvent, PatientImageChangedEventArgs>(OnPatientImageChanged, default, OwsThreadOption.Send).ConfigureAwait(false);
-            await _eventSubscriptions.SubscribeAsync<MediaHideEvent, MediaHideEventArgument>(OnMediaHide, default, OwsThreadOption.Send).ConfigureAwait(false);
-            await _eventSubscriptions.SubscribeAsync<MediaInsourcedEvent, MediaInsourcedEventArgument>(OnMediaInsourced, default, OwsThreadOption.Send).ConfigureAwait(false);
-            await _eventSubscriptions.SubscribeAsync<MediaChangedEvent, MediaChangedEventArgument>(OnMediaChanged, default, OwsThreadOption.Send).ConfigureAwait(false);
+            await _eventSubscriptions.SubscribeAsync<MediaHideEvent, MediaEventArgument>(OnMediaHide, default, OwsThreadOption.Send).ConfigureAwait(false);
+            await _eventSubscriptions.SubscribeAsync<MediaInsourcedEvent, MediumEventArgument>(OnMediaInsourced, default, OwsThreadOption.Send).ConfigureAwait(false);
+            await _eventSubscriptions.SubscribeAsync<MediaChangedEvent, MediumEventArgument>(OnMediaChanged, default, OwsThreadOption.Send).ConfigureAwait(false);
             await _eventSubscriptions.SubscribeAsync<MediaMovedEvent, MediaMovedArgument>(OnMediaMoved, default, OwsThreadOption.Send).ConfigureAwait(false);
-            await _eventSubscriptions.SubscribeAsync<MediaAddedEvent, MediaAddedEventArgument>(OnMediaAdded, default, OwsThreadOption.Send).ConfigureAwait(false);
+            await _eventSubscriptions.SubscribeAsync<MediaAddedEvent, MediaEventArgument>(OnMediaAdded, default, OwsThreadOption.Send).ConfigureAwait(false);
             await _eventSubscriptions.SubscribeAsync<MediaDeletedEvent, MediaDeletedArgument>(OnMediaDeleted, default, OwsThreadOption.Send).ConfigureAwait(false);
             await _eventSubscriptions.SubscribeAsync<SessionEvents.MediaSessionPersistanceChangedEvent, SessionPersistanceChangedArgs>(OnMediaSessionChanged, default, OwsThreadOption.Send).ConfigureAwait(false);
             await _eventSubscriptions.SubscribeAsync<SessionEvents.MediaSessionTitleChangedEvent, SessionTitleChangedArgs>(OnMediaSessionTitleChanged, default, OwsThreadOption.Send).ConfigureAwait(false);
@@ -66,6 +67,7 @@ namespace Evvovik.PatientManagement.ViewModel
             // rather than the UI thread, so ApplyHipaaConfiguration must not depend on the
             // dispatcher context.
             ApplyHipaaConfiguration(config);
+            IsInitialized = true;
         }
     }
 }

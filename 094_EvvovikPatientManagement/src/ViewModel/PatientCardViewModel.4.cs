@@ -259,20 +259,6 @@ namespace Evvovik.PatientManagement.ViewModel
             PropertyChanged(this, new(propertyName));
         }
 
-        /// <summary>
-        ///     Perform garbage collection
-        /// </summary>
-        public void Dispose()
-        {
-            OnDispose();
-            GC.SuppressFinalize(this);
-        }
-
-        private async void OnDispose()
-        {
-            this.EnsureUiContext();
-        }
-
         #endregion
     }
 }

@@ -100,7 +100,7 @@ namespace Evvovik.PatientManagement.ViewModel
 
             // Started before AssignPatient so the first assignment with null clears every box in
             // the initial state.
-            InitializeAsync();
+            _initializationTask.RunAttached(InitializeAsync);
 
             // Null fills all boxes with their empty state; a real patient arrives later through
             // AssignPatient.
@@ -179,18 +179,6 @@ namespace Evvovik.PatientManagement.ViewModel
         #endregion
 
         #region Methods
-
-        /// <summary>
-        /// async void so it can start from the constructor; the flag is raised when the
-        /// synchronizer runs the action.
-        /// </summary>
-        private async void InitializeAsync()
-        {
-            await _initializationTask.RunAsync(() =>
-            {
-                IsInitialized = true;
-            });
-        }
 
         /// <summary>
         /// Re-applies the current patient through the same synchronizer as initialization, so

@@ -86,9 +86,11 @@ namespace Evvovik.PatientManagement.ViewModel
                 {
                     case 0:
                         // EndEdit goes through the warning executor, so the user may be warned
-                        // before the edit is committed; the editor closes right after.
-                        _uiInteractionService.TaskWithWarningExecutor(() => _patientModel.EndEdit(_patientEditModel), _patientModel);
-                        Close(null);
+                        // before the edit is committed; the editor closes right after with the
+                        // saved patient (null if it was not saved).
+                        IPatientModel savedPatient = null;
+                        _uiInteractionService.TaskWithWarningExecutor(() => savedPatient = _patientModel.EndEdit(_patientEditModel), _patientModel);
+                        Close(savedPatient);
                         break;
 
                     default:

@@ -250,6 +250,9 @@ namespace Evvovik.PatientManagement.ViewModel
 
                 PatientListViewModel.FilterChanged += OnPatientListFilterChanged;
 
+                // The patient selected in the list is the screen's selected patient (the card and the commands follow it).
+                PatientListViewModel.SelectionChanged += (sender, e) => SelectedPatient = e.NewSelection;
+
                 // When deleted patients are shown, the filter is cleared to null so that deleted
                 // and non-deleted patients both appear; otherwise only non-deleted ones (false)
                 // are listed.

@@ -10,9 +10,9 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Help
         {
             get
             {
-                // GetEntryAssembly returns null when called from unmanaged hosts, which would
-                // throw here; a null directory falls back to a relative path.
-                var directory = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+                // GetEntryAssembly returns null when called from unmanaged hosts; a null directory
+                // falls back to a relative path.
+                var directory = Path.GetDirectoryName(Assembly.GetEntryAssembly()?.Location);
                 return directory == null ? @"Help\Sidexis 4.pdf" : Path.Combine(directory, @"Help\Sidexis 4.pdf");
             }
         }

@@ -41,6 +41,8 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
         private PanoramaRegion _panoramaCurve;
         private Pose3D? _patientPoseRelativeToDevice;
         private GrayscaleAdjustment _grayscaleAdjustment;
+        private bool _adjustmentsRead;
+        private bool _adjustmentsChanged;
 
         public VolumeModel(IOwsContainer container, ILocker locker, ILoggerService loggerService, ILoaderSaverLocator loaderSaverLocator,
             IOrderManager orderManagementFacade, IMediaBaseDescriptorFactoryInternal mediaBaseDescriptorFactoryInternal, INamespaceRepository namespaceRepository,
@@ -79,37 +81,57 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
             ? new Rect3D(0, 0, 0, VoxelCountX * VoxelSizeX, VoxelCountY * VoxelSizeY, VoxelCountZ * VoxelSizeZ)
             : Rect3D.Empty;
 
-        /// <summary>The panorama curve set for the volume, else the first one the acquisition gives.</summary>
+        /// <summary>The panorama curve set for the volume (stored with it), else the first one the acquisition gives.</summary>
         public PanoramaRegion PanoramaCurve
         {
-            get => _panoramaCurve ?? AcquisitionInfo?.VolumeSpecific?.PanoramaRegions?.Values.FirstOrDefault();
+            get
+            {
+                ReadStoredAdjustments();
+                return _panoramaCurve ?? AcquisitionInfo?.VolumeSpecific?.PanoramaRegions?.Values.FirstOrDefault();
+            }
             set
             {
+                ReadStoredAdjustments();
                 _panoramaCurve = value;
+                _adjustmentsChanged = true;
                 OnPropertyChanged();
             }
         }
 
+        /// <summary>The pose set for the patient (stored with the volume).</summary>
         public Pose3D? PatientPoseRelativeToDevice
         {
-            get => _patientPoseRelativeToDevice;
+            get
+            {
+                ReadStoredAdjustments();
+                return _patientPoseRelativeToDevice;
+            }
             set
             {
+                ReadStoredAdjustments();
                 _patientPoseRelativeToDevice = value;
+                _adjustmentsChanged = true;
                 OnPropertyChanged();
                 OnPropertyChanged(nameof(VolumePoseRelativeToDevice));
             }
         }
 
         /// <summary>The pose set for the patient, else the head pose the acquisition gives.</summary>
-        public ValueWithFallback<Pose3D> VolumePoseRelativeToDevice => new ValueWithFallback<Pose3D>(_patientPoseRelativeToDevice, AcquisitionInfo?.VolumeSpecific?.HeadPose);
+        public ValueWithFallback<Pose3D> VolumePoseRelativeToDevice => new ValueWithFallback<Pose3D>(PatientPoseRelativeToDevice, AcquisitionInfo?.VolumeSpecific?.HeadPose);
 
+        /// <summary>The gray value window set for the volume (stored with it).</summary>
         public GrayscaleAdjustment EffectiveGrayscaleAdjustment
         {
-            get => _grayscaleAdjustment;
+            get
+            {
+                ReadStoredAdjustments();
+                return _grayscaleAdjustment;
+            }
             set
             {
+                ReadStoredAdjustments();
                 _grayscaleAdjustment = value;
+                _adjustmentsChanged = true;
                 OnPropertyChanged();
             }
         }
@@ -245,6 +267,19 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
             IsDataDirty = false;
         }
 
+        /// <summary>Stores the record and the adjustments (panorama curve, patient pose, gray value window) when they changed.</summary>
+        public override void Update()
+        {
+            base.Update();
+            StoreAdjustmentsIfChanged();
+        }
+
+        internal override void SaveDataAndRecord()
+        {
+            base.SaveDataAndRecord();
+            StoreAdjustmentsIfChanged();
+        }
+
         protected override ulong EstimateDataSize() => IsLoaded ? CalculatedMemorySize : (ulong)(Header?.VolumeSizeInBytes ?? 0);
 
         /// <summary>Reads the voxels through the volume loader of the file type.</summary>
@@ -295,6 +330,32 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
             IsLoaded = true;
             OnPropertyChanged(nameof(Header));
             OnPropertyChanged(nameof(ChunkCount));
+        }
+
+        /// <summary>Takes the adjustments stored for a stored volume, once, before they are read or set.</summary>
+        private void ReadStoredAdjustments()
+        {
+            if (_adjustmentsRead || Id <= 0)
+            {
+                return;
+            }
+
+            _adjustmentsRead = true;
+            var stored = MediaModelMetadata.TryLoadVolumeAdjustments(NamespaceRepository, Guid);
+            _panoramaCurve = _panoramaCurve ?? stored?.PanoramaCurve?.ToRegion();
+            _patientPoseRelativeToDevice = _patientPoseRelativeToDevice ?? stored?.PatientPoseRelativeToDevice?.ToPose();
+            _grayscaleAdjustment = _grayscaleAdjustment ?? stored?.GrayscaleAdjustment?.ToAdjustment();
+        }
+
+        private void StoreAdjustmentsIfChanged()
+        {
+            if (!_adjustmentsChanged || Id <= 0 || !IsAllowedToUpdateData)
+            {
+                return;
+            }
+
+            MediaModelMetadata.StoreVolumeAdjustments(NamespaceRepository, Guid, VolumeAdjustmentMetadata.From(_panoramaCurve, _patientPoseRelativeToDevice, _grayscaleAdjustment));
+            _adjustmentsChanged = false;
         }
 
         private void PinChunks()

@@ -1,9 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
+using System.Windows;
+using System.Windows.Media.Media3D;
+using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
 using VelnoLin.Business.MediaManagement.Contracts.CadCam;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.Model.Contracts.ExternalMetadata;
 using VelnoLin.Tools.Extensions.Media.Contracts;
+using VelnoLin.Tools.Types;
 
 namespace VelnoLin.Business.MediaManagement.MediaModels
 {
@@ -37,6 +43,17 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
         internal static void StoreVolumeHeader(INamespaceRepository namespaceRepository, Guid mediaGuid, VolumeHeader header)
         {
             namespaceRepository.GetNamespaceFor(NamespaceName).StoreMetadataFor(VolumeHeaderMetadata.From(header), typeof(IMediaBaseModel), mediaGuid);
+        }
+
+        /// <summary>The adjustments stored for the volume (panorama curve, patient pose, gray value window), or null.</summary>
+        internal static VolumeAdjustmentMetadata TryLoadVolumeAdjustments(INamespaceRepository namespaceRepository, Guid mediaGuid)
+        {
+            return namespaceRepository.GetNamespaceFor(NamespaceName).TryLoadMetadataFor(mediaGuid, typeof(IMediaBaseModel), typeof(VolumeAdjustmentMetadata)) as VolumeAdjustmentMetadata;
+        }
+
+        internal static void StoreVolumeAdjustments(INamespaceRepository namespaceRepository, Guid mediaGuid, VolumeAdjustmentMetadata adjustments)
+        {
+            namespaceRepository.GetNamespaceFor(NamespaceName).StoreMetadataFor(adjustments, typeof(IMediaBaseModel), mediaGuid);
         }
 
         /// <summary>The label stored for the mesh, or null.</summary>
@@ -98,5 +115,92 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
         };
 
         internal VolumeHeader ToHeader() => new VolumeHeader(VoxelCountX, VoxelCountY, VoxelCountZ, VoxelSizeX, VoxelSizeY, VoxelSizeZ, BitsPerVoxel, DataBitsPerVoxel);
+    }
+
+    /// <summary>
+    /// What was set for a volume in place of its acquisition's values, as stored metadata: the panorama curve, the
+    /// patient's pose relative to the device and the gray value window; null for what was not set.
+    /// </summary>
+    public class VolumeAdjustmentMetadata
+    {
+        public PanoramaCurveMetadata PanoramaCurve { get; set; }
+
+        public PoseMetadata PatientPoseRelativeToDevice { get; set; }
+
+        public GrayscaleAdjustmentMetadata GrayscaleAdjustment { get; set; }
+
+        internal static VolumeAdjustmentMetadata From(PanoramaRegion panoramaCurve, Pose3D? patientPose, GrayscaleAdjustment grayscaleAdjustment) => new VolumeAdjustmentMetadata
+        {
+            PanoramaCurve = panoramaCurve == null ? null : PanoramaCurveMetadata.From(panoramaCurve),
+            PatientPoseRelativeToDevice = patientPose.HasValue ? PoseMetadata.From(patientPose.Value) : null,
+            GrayscaleAdjustment = grayscaleAdjustment == null ? null : GrayscaleAdjustmentMetadata.From(grayscaleAdjustment)
+        };
+    }
+
+    /// <summary>A panorama curve as stored metadata; <see cref="ControlPoints"/> is null for a region without spline.</summary>
+    public class PanoramaCurveMetadata
+    {
+        public Vector3D Up { get; set; }
+
+        public double Thickness { get; set; }
+
+        public double Height { get; set; }
+
+        public List<Point3D> ControlPoints { get; set; }
+
+        public double RotationZ { get; set; }
+
+        public Vector TranslationXY { get; set; }
+
+        public double SplineRoiOffset { get; set; }
+
+        internal static PanoramaCurveMetadata From(PanoramaRegion region) => new PanoramaCurveMetadata
+        {
+            Up = region.Up,
+            Thickness = region.Thickness,
+            Height = region.Height,
+            ControlPoints = region.Spline?.ControlPoints.ToList(),
+            RotationZ = region.Spline?.RotationZ ?? 0,
+            TranslationXY = region.Spline?.TranslationXY ?? new Vector(),
+            SplineRoiOffset = region.SplineRoiOffset
+        };
+
+        internal PanoramaRegion ToRegion() =>
+            new PanoramaRegion(Up, Thickness, Height, ControlPoints == null ? null : new OwsSpline(ControlPoints, RotationZ, TranslationXY), SplineRoiOffset);
+    }
+
+    /// <summary>A pose as stored metadata.</summary>
+    public class PoseMetadata
+    {
+        public double Roll { get; set; }
+
+        public double Pitch { get; set; }
+
+        public double Yaw { get; set; }
+
+        public double X { get; set; }
+
+        public double Y { get; set; }
+
+        public double Z { get; set; }
+
+        internal static PoseMetadata From(Pose3D pose) => new PoseMetadata { Roll = pose.Roll, Pitch = pose.Pitch, Yaw = pose.Yaw, X = pose.X, Y = pose.Y, Z = pose.Z };
+
+        internal Pose3D ToPose() => new Pose3D(Roll, Pitch, Yaw, X, Y, Z);
+    }
+
+    /// <summary>A gray value window as stored metadata.</summary>
+    public class GrayscaleAdjustmentMetadata
+    {
+        public double RelativeCenter { get; set; }
+
+        public double RelativeWidth { get; set; }
+
+        public double BoneShiftValue { get; set; }
+
+        internal static GrayscaleAdjustmentMetadata From(GrayscaleAdjustment adjustment) =>
+            new GrayscaleAdjustmentMetadata { RelativeCenter = adjustment.RelativeCenter, RelativeWidth = adjustment.RelativeWidth, BoneShiftValue = adjustment.BoneShiftValue };
+
+        internal GrayscaleAdjustment ToAdjustment() => new GrayscaleAdjustment(RelativeCenter, RelativeWidth, BoneShiftValue);
     }
 }
