@@ -14,6 +14,11 @@ namespace Evvovik.PatientManagement.View
     {
         public event PropertyChangedEventHandler? PropertyChanged;
 
+        public PatientManagementView()
+        {
+            InitializeComponent();
+        }
+
         public PatientManagementViewModel? ViewModel
         {
             // Reading through DataContext means a view model assigned directly as DataContext is

@@ -59,7 +59,7 @@
        if (this._contentLoaded)
          return;
        this._contentLoaded = true;
-       Application.LoadComponent((object) this, new Uri("/Evvovik.Exposure.CommonModule;component/viewsets/viewsetview.xaml", UriKind.Relative));
+       Application.LoadComponent((object) this, new Uri("/Evvovik.Exposure.Common;component/viewsets/viewsetview.xaml", UriKind.Relative));
      }
 
      [DebuggerNonUserCode]

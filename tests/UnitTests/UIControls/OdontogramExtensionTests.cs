@@ -6,20 +6,20 @@ namespace UnitTests.UIControls
 {
     public class OdontogramExtensionTests
     {
-        [Theory]
-        [InlineData(OdontogramAnatomicRegionName.Tooth48, 4, 8)]
-        public void PermanentToothGivesItsQuadrantAndNumber(OdontogramAnatomicRegionName region, int quadrant, int number)
+        // Facts, not theories: the enum's assembly carries a WPF attribute (ThemeInfo) that Mono can't load, and xunit's
+        // discovery then drops theories with values of that enum.
+        [Fact]
+        public void PermanentToothGivesItsQuadrantAndNumber()
         {
-            Assert.Equal(quadrant, region.GetToothQuadrantNumber());
-            Assert.Equal(number, region.GetToothNumber());
+            Assert.Equal(4, OdontogramAnatomicRegionName.Tooth48.GetToothQuadrantNumber());
+            Assert.Equal(8, OdontogramAnatomicRegionName.Tooth48.GetToothNumber());
         }
 
-        [Theory]
-        [InlineData(OdontogramAnatomicRegionName.Tooth51, 1, 1)]
-        public void DeciduousToothFoldsOntoPermanentQuadrant(OdontogramAnatomicRegionName region, int quadrant, int number)
+        [Fact]
+        public void DeciduousToothFoldsOntoPermanentQuadrant()
         {
-            Assert.Equal(quadrant, region.GetToothQuadrantNumber());
-            Assert.Equal(number, region.GetToothNumber());
+            Assert.Equal(1, OdontogramAnatomicRegionName.Tooth51.GetToothQuadrantNumber());
+            Assert.Equal(1, OdontogramAnatomicRegionName.Tooth51.GetToothNumber());
         }
 
         [Fact]

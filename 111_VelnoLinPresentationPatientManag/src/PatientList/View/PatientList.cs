@@ -8,11 +8,16 @@ namespace VelnoLin.Presentation.PatientManagement.PatientList.View
     /// The patient list control; its data context is the <see cref="IPatientListViewModel"/>
     /// that the hosting view hands on.
     /// </summary>
-    public class PatientList : UserControl
+    public partial class PatientList : UserControl
     {
         public static readonly DependencyProperty ViewModelProperty = DependencyProperty.Register(
             nameof(ViewModel), typeof(IPatientListViewModel), typeof(PatientList),
             new PropertyMetadata(null, (d, e) => ((PatientList)d).DataContext = e.NewValue));
+
+        public PatientList()
+        {
+            InitializeComponent();
+        }
 
         /// <summary>
         /// The list's view model (also set as its data context).
