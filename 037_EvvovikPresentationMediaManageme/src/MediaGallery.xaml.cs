@@ -32,6 +32,8 @@ namespace Evvovik.Presentation.MediaManagement
       AssureMinWidth(500);
 
       IsVisibleChanged += MediaGallery_IsVisibleChanged;
+      // An item activated in the timeline (double click, Enter) is displayed.
+      Timeline.ItemActivated += (sender, args) => (_viewModel as MediaGalleryViewModel)?.MediaRegister(sender, args);
     }
 
     public IMediaGalleryViewModel ViewModel

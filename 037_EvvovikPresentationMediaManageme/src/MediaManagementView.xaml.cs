@@ -106,6 +106,8 @@ namespace Evvovik.Presentation.MediaManagement
             // the second.
             this.Timeline.ViewModeChangedAction += OnTimelineViewModeChangedAction;
             this.Timeline.StartChangingViewModeAction += OnTimelineStartChangeViewModeAction;
+            // An item activated in the timeline (double click, Enter) is displayed.
+            this.Timeline.ItemActivated += (sender, args) => (this.ViewModel as MediaManagementViewModel)?.MediaRegister(sender, args);
 
             this.IsVisibleChanged += OnIsVisibleChanged;
 

@@ -21,6 +21,16 @@ namespace Evvovik.Presentation.MediaManagement
 
 		public event EventHandler<RenameSessionEventArgs> OnRenameSession;
 
+      public SessionSummaryDisplay()
+      {
+         InitializeComponent();
+         // The view model is the DataContext; its rename and focus events reach this view.
+         _viewModel = new SessionSummaryDisplayViewModel();
+         _viewModel.RenameSessionEvent += OnRenameSessionEvent;
+         _viewModel.ReleaseRenameFocusEvent += OnReleaseRenameFocusEvent;
+         DataContext = _viewModel;
+      }
+
       #region [P] IMediaSessionManager MediaSessionManager
       public IMediaSessionManager MediaSessionManager
       {
