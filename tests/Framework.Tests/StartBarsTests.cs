@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Mono.Cecil;
 using Mono.Cecil.Cil;
 using VelnoLin.Tools.Context;
-using VelnoLin.Tools.Extensions.Modularity;
 using Xunit;
 
 namespace Framework.Tests
@@ -17,15 +15,12 @@ namespace Framework.Tests
     /// </summary>
     public class StartBarsTests
     {
-        private static readonly string ProgramFolder = Path.GetFullPath(Path.Combine(
-            AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "114_Sidexis3G", "bin", "Debug"));
-
         [Fact]
         public void StartModules_CreateBothBars_AndTheMenuBarListsTheirBottomBarCommands()
         {
             var resolver = new DefaultAssemblyResolver();
-            resolver.AddSearchDirectory(ProgramFolder);
-            var modules = OwsModuleCatalog.Filter(OwsModuleCatalog.FromDirectory(ProgramFolder), StartModulesTests.ClientModuleFilter(), "Client");
+            resolver.AddSearchDirectory(StartModulesTests.ProgramFolder);
+            var modules = StartModulesTests.ClientModules();
             var moduleTypes = new HashSet<string>(modules.Select(m => m.ModuleType.FullName));
             var methods = modules.Select(m => m.ModuleType.Assembly.Location).Distinct()
                 .SelectMany(file => AssemblyDefinition.ReadAssembly(file, new ReaderParameters { AssemblyResolver = resolver }).MainModule.GetTypes())

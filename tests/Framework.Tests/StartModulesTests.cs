@@ -27,7 +27,7 @@ namespace Framework.Tests
     /// </summary>
     public class StartModulesTests
     {
-        private static readonly string ProgramFolder = Path.GetFullPath(Path.Combine(
+        internal static readonly string ProgramFolder = Path.GetFullPath(Path.Combine(
             AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "114_Sidexis3G", "bin", "Debug"));
 
         [Fact]
@@ -263,7 +263,7 @@ namespace Framework.Tests
             }
         }
 
-        private static System.Collections.Generic.IList<OwsModuleInfo> ClientModules()
+        internal static System.Collections.Generic.IList<OwsModuleInfo> ClientModules()
         {
             return OwsModuleCatalog.Filter(OwsModuleCatalog.FromDirectory(ProgramFolder), ClientModuleFilter(), "Client").ToList();
         }
