@@ -114,23 +114,4 @@ namespace Business.Tests
             Assert.True((new Point3D(x, y, z) - point).Length < 1e-9, $"Expected ({x}, {y}, {z}), got {point}.");
         }
     }
-
-    /// <summary>
-    /// A test of frames and curves: they are made of WPF's 3D types (PresentationCore), which Mono
-    /// does not have, so there the test is skipped; it runs where WPF is installed.
-    /// </summary>
-    internal sealed class WpfFactAttribute : FactAttribute
-    {
-        public WpfFactAttribute()
-        {
-            try
-            {
-                Assembly.Load("PresentationCore, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35");
-            }
-            catch (Exception)
-            {
-                Skip = "Needs WPF (PresentationCore), which this runtime does not have.";
-            }
-        }
-    }
 }

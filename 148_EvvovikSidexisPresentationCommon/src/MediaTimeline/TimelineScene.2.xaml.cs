@@ -303,6 +303,8 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             CoverflowsSessionContainer.ItemMouseEnterEvent += OnItemMouseEnterEvent;
             CoverflowsMediaContainer.ItemMouseLeaveEvent += OnItemMouseLeaveEvent;
             CoverflowsSessionContainer.ItemMouseLeaveEvent += OnItemMouseLeaveEvent;
+            CoverflowsMediaContainer.ItemClickedEvent += ImageItemClicked;
+            CoverflowsSessionContainer.ItemClickedEvent += ImageItemClicked;
 
             this.IsVisibleChanged += VisibleChangedEvent;
 

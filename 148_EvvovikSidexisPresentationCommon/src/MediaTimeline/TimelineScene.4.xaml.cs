@@ -203,6 +203,19 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             }
         }
 
+        /// <summary>
+        /// A click on an image activates it (a medium is then shown through ItemActivated) and
+        /// selects it by the keyboard's rules for the click's modifier: alone it is selected alone,
+        /// Ctrl toggles it, Shift selects the range from the anchor. The scene takes the keyboard
+        /// focus, so its keys go on from the clicked item.
+        /// </summary>
+        private void ImageItemClicked(ImageItemInteractionEventArgs e)
+        {
+            ActivateElementInCoverflow(e.TimelineItemViewModel);
+            SelectActivatedItem(e.KeyKeyModifier);
+            Focus();
+        }
+
         private void SelectItem(ITimelineItemViewModelBase item, TimelineView.KeyModifiers keyKeyModifier, bool invertSelection = false)
         {
             if (item.IsNull())
@@ -253,10 +266,11 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
             if (!Equals(Mouse.Captured, this))
             {
-                // Element capture keeps mouse moves arriving here when the pointer leaves the
-                // image, so drag detection keeps working.
-                Mouse.Capture(this, CaptureMode.Element);
-                Console.WriteLine("Mouse.Capture(this, CaptureMode.Element);");
+                // Subtree capture keeps mouse moves arriving here when the pointer leaves the
+                // image, so drag detection keeps working, and still lets the button-up over an
+                // image reach that image, which raises its click.
+                Mouse.Capture(this, CaptureMode.SubTree);
+                Console.WriteLine("Mouse.Capture(this, CaptureMode.SubTree);");
             }
         }
     }

@@ -12,14 +12,16 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
     public partial class TimelineScene
     {
         /// <summary>
-        /// Wheel, touch and mouse input anywhere in a scene goes to the scene's own handlers.
+        /// Wheel, touch and mouse input anywhere in a scene goes to the scene's own handlers. The
+        /// left button-up is taken even when an image has handled it as its click, so the drag
+        /// capture is always released.
         /// </summary>
         static TimelineScene()
         {
             EventManager.RegisterClassHandler(typeof(TimelineScene), MouseWheelEvent, new MouseWheelEventHandler(ScrollingEvent));
             EventManager.RegisterClassHandler(typeof(TimelineScene), TouchDownEvent, new System.EventHandler<TouchEventArgs>(Viewport3DTouchDown));
             EventManager.RegisterClassHandler(typeof(TimelineScene), TouchUpEvent, new System.EventHandler<TouchEventArgs>(Viewport3DTouchUp));
-            EventManager.RegisterClassHandler(typeof(TimelineScene), MouseLeftButtonUpEvent, new MouseButtonEventHandler(TimelineSceneMouseLeftButtonUp));
+            EventManager.RegisterClassHandler(typeof(TimelineScene), MouseLeftButtonUpEvent, new MouseButtonEventHandler(TimelineSceneMouseLeftButtonUp), true);
             EventManager.RegisterClassHandler(typeof(TimelineScene), MouseMoveEvent, new MouseEventHandler(MouseMoveHandler));
         }
 
