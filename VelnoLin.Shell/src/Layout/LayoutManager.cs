@@ -20,8 +20,8 @@ namespace VelnoLin.Shell.Layout
     {
         /// <summary>
         /// The regions whose views are workspaces when no other set is given: the views that fill the main content
-        /// (the home view and home screen, media selection, media compare, the 3D workspace, the print preview, the
-        /// CAD/CAM editor, the export screens). The media workspace navigation is a panel beside them.
+        /// (the home view and home screen, the patient screen, media selection, media compare, the 3D workspace, the print
+        /// preview, the CAD/CAM editor, the export screens). The media workspace navigation is a panel beside them.
         /// </summary>
         public static readonly IReadOnlyCollection<ContextCategory> DefaultWorkspaceCategories = new[]
         {
@@ -41,6 +41,7 @@ namespace VelnoLin.Shell.Layout
             ContextCategory.DataAndPreview,
             ContextCategory.LightDesk,
             ContextCategory.Patient,
+            ContextCategory.WorkspacePatientManagement,
             ContextCategory.Imaging,
             ContextCategory.Workflow,
             ContextCategory.Medium
