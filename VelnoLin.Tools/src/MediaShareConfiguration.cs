@@ -6,8 +6,8 @@ namespace VelnoLin.Tools
 {
     /// <summary>
     /// Where the media shares are, as installation (provisioning) writes it into MediaShare.config in the program
-    /// folder: <c>&lt;RepositoryRoot uncPath="\\srv\PDATA" secUncPath="\\srv\SPDATA" /&gt;</c>. A client station's file
-    /// gives the media share only; the server's gives the secure media share too.
+    /// folder: <c>&lt;RepositoryRoot uncPath="\\srv\PDATA" secUncPath="\\srv\SPDATA" /&gt;</c>. The server's and a
+    /// network client's file give both shares.
     /// </summary>
     public class MediaShareConfiguration
     {

@@ -5,7 +5,7 @@ namespace VelnoLin.Tools
 {
     /// <summary>
     /// The secure media share (SPData) that MediaShare.config in the program folder names; the file is read when the
-    /// share's path is first needed. Only the server's file names it.
+    /// share's path is first needed.
     /// </summary>
     public class SecureMediaShare : ISecureMediaShare
     {

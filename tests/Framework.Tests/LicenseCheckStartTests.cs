@@ -11,7 +11,6 @@ using Evvovik.Sidexis.Business.Common.Installation;
 using Evvovik.Sidexis.Business.Common.Workflow;
 using VelnoLin.Business.Model.Configuration;
 using VelnoLin.Business.Model.Contracts.Configuration;
-using VelnoLin.Fundamentals.CachingBehavior;
 using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Core.Credentials;
@@ -22,6 +21,7 @@ using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using VelnoLin.Shell.Contracts.Cursors.MouseCursor;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Shell.Registration;
+using VelnoLin.Tools;
 using VelnoLin.Tools.Commands.Registration;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Events;
@@ -54,10 +54,11 @@ namespace Framework.Tests
         {
             Assert.Equal(new[] { (false, true) }, CheckAtTheStart(0));
 
-            // A number the check rejects (its remainder is wrong), stored by provisioning's writer where the station's store reads it.
+            // A number the check rejects (its remainder is wrong), stored by provisioning's writer where 126's factory points it:
+            // the secure media share's Configuration\Global.
             var command = new SaveLicenseKeyCommand
             {
-                LicenseKey = "4126000000", ConfigurationRoot = Directory.CreateDirectory(Path.Combine(_root, "Global")).FullName,
+                LicenseKey = "4126000000", ConfigurationRoot = Directory.CreateDirectory(Path.Combine(_root, "SPDATA", "Configuration", "Global")).FullName,
                 ImpersonationUserCredentials = new UserCredentials(Environment.UserName, null)
             };
             new SaveLicenseKeyCommandHandler(LoggerService.GetInstance().GetLogger("Provisioning")).HandleAsync(command, CancellationToken.None).GetAwaiter().GetResult();
@@ -76,7 +77,11 @@ namespace Framework.Tests
                 container.RegisterSingletonInstance<ILoggerService>(LoggerService.GetInstance());
                 container.RegisterSingletonInstance<IOwsEventAggregator>(new OwsEventAggregator());
                 container.RegisterSingletonInstance<IUIDispatcherContext>(locks);
-                container.RegisterSingletonInstance<IOwsCategorizedConfiguration>(new OwsCategorizedConfiguration(new CachingHelper<IVersionableConfiguration>(null), null, _root, "STATION-A"));
+                // The store as the program registers it, over the secure media share that MediaShare.config names (a test folder).
+                var mediaShareConfig = Path.Combine(Directory.CreateDirectory(_root).FullName, MediaShareConfiguration.FileName);
+                File.WriteAllText(mediaShareConfig, $"<RepositoryRoot secUncPath=\"{Path.Combine(_root, "SPDATA")}\" />");
+                container.RegisterSingletonInstance<ISecureMediaShare>(SecureMediaShare.FromConfiguration(MediaShareConfiguration.Load(mediaShareConfig)));
+                new CategorizedConfigurationBootstrapperConfiguration().ConfigureContainer(container);
                 // 114's essential and standalone configurations, the shell's and the commands' configurations.
                 container.RegisterSingletonInstance<IInstallationInfoProvider, InstallationInfoProvider>();
                 container.RegisterSingletonInstance<IWorkflowManager, WorkflowManager>();

@@ -1,15 +1,18 @@
+using System;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Fundamentals.CachingBehavior;
 using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 
 namespace VelnoLin.Business.Model.Configuration
 {
     /// <summary>
     /// Registers the station's categorized configuration (<see cref="OwsCategorizedConfiguration"/>), one for the
-    /// process, for every role: each process reads and writes the configurations of its station.
+    /// process, for every role: each process reads and writes the configurations of its station, and the global ones
+    /// on the registered secure media share.
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Business)]
     public class CategorizedConfigurationBootstrapperConfiguration : OwsBootstrapperConfigurationBase
@@ -23,7 +26,9 @@ namespace VelnoLin.Business.Model.Configuration
                     .Register<IOwsCategorizedConfiguration>(() =>
                     {
                         var loggerService = container.Resolve<ILoggerService>();
-                        return new OwsCategorizedConfiguration(new CachingHelper<IVersionableConfiguration>(loggerService), loggerService);
+                        // The secure media share is resolved when a global entry is first used.
+                        return new OwsCategorizedConfiguration(new CachingHelper<IVersionableConfiguration>(loggerService), loggerService,
+                            () => container.Resolve<ISecureMediaShare>(), OwsCategorizedConfiguration.DefaultRootFolder, Environment.MachineName);
                     })
                     .Singleton();
             });

@@ -12,12 +12,14 @@ using VelnoLin.Fundamentals.CachingBehavior;
 using VelnoLin.Fundamentals.Cryptography.CertificateStore;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Core.Exceptions;
+using VelnoLin.Tools;
 
 namespace VelnoLin.Business.Model.Configuration
 {
     /// <summary>
-    /// Keeps configurations as files under the program data folder: global ones (for all stations) in
-    /// "Global", station-specific ones in "Stations\&lt;station name&gt;", the station being this machine. A typed
+    /// Keeps configurations as files: global ones (for all stations) in "Configuration\Global" on the secure media
+    /// share, where provisioning writes them (RegistrationInfo.xml); station-specific ones under the program data
+    /// folder in "Stations\&lt;station name&gt;", the station being this machine. A typed
     /// configuration is kept under its <see cref="IVersionableConfiguration.TypeIdentifier"/>, as XML whose root
     /// element is that identifier, so every class with the same identifier (the versions of one configuration)
     /// reads it; members the stored data lacks keep their constructor defaults. Loading a typed configuration that
@@ -28,6 +30,8 @@ namespace VelnoLin.Business.Model.Configuration
     /// </summary>
     public class OwsCategorizedConfiguration : IOwsCategorizedConfiguration
     {
+        // The secure media share's folder of the configurations (a mandatory folder of the share, see provisioning).
+        private const string ShareFolderName = "Configuration";
         private const string GlobalFolderName = "Global";
         private const string StationsFolderName = "Stations";
         // As provisioning names the entries it writes into Configuration\Global (RegistrationInfo.xml, the licence key).
@@ -40,35 +44,63 @@ namespace VelnoLin.Business.Model.Configuration
         private readonly ILogger _logger;
         private readonly CategorizedConfigurationSerializer _serializer = new CategorizedConfigurationSerializer();
         private readonly object _fileLock = new object();
-        private readonly string _globalFolder;
+        private readonly Lazy<string> _globalFolder;
         private readonly string _stationFolder;
 
         public OwsCategorizedConfiguration(ICachingHelper<IVersionableConfiguration> cachingHelper, ILoggerService loggerService)
-            : this(cachingHelper, loggerService, DefaultRootFolder, Environment.MachineName)
+            : this(cachingHelper, loggerService, () => new SecureMediaShare(), DefaultRootFolder, Environment.MachineName)
         {
         }
 
+        /// <summary>
+        /// The secure media share is asked for its path when a global entry is first used (a station-specific one does
+        /// not need it).
+        /// </summary>
+        internal OwsCategorizedConfiguration(
+            ICachingHelper<IVersionableConfiguration> cachingHelper,
+            ILoggerService loggerService,
+            Func<ISecureMediaShare> secureMediaShare,
+            string rootFolder,
+            string stationName)
+            : this(cachingHelper, loggerService, () => Path.Combine(secureMediaShare().UncPath, ShareFolderName, GlobalFolderName), rootFolder, stationName)
+        {
+        }
+
+        /// <summary>
+        /// Both categories in one folder, the global entries in its "Global".
+        /// </summary>
         internal OwsCategorizedConfiguration(
             ICachingHelper<IVersionableConfiguration> cachingHelper,
             ILoggerService loggerService,
             string rootFolder,
             string stationName)
+            : this(cachingHelper, loggerService, () => Path.Combine(rootFolder, GlobalFolderName), rootFolder, stationName)
+        {
+        }
+
+        private OwsCategorizedConfiguration(
+            ICachingHelper<IVersionableConfiguration> cachingHelper,
+            ILoggerService loggerService,
+            Func<string> globalFolder,
+            string rootFolder,
+            string stationName)
         {
             _cachingHelper = cachingHelper ?? throw new ArgumentNullException(nameof(cachingHelper));
             _logger = loggerService?.GetLogger(typeof(OwsCategorizedConfiguration));
-            _globalFolder = Path.Combine(rootFolder, GlobalFolderName);
+            // A failed read of the share's path is not kept: it is read again on the next use.
+            _globalFolder = new Lazy<string>(globalFolder, LazyThreadSafetyMode.PublicationOnly);
             _stationFolder = Path.Combine(rootFolder, StationsFolderName, ToFileName(stationName));
         }
 
         /// <summary>
-        /// The machine-wide program data folder of the configurations.
+        /// The machine-wide program data folder of the station-specific configurations.
         /// </summary>
         public static string DefaultRootFolder =>
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Evvovik", "Sidexis4", "Configuration");
 
         public T LoadGlobalConfigurationFor<T>() where T : class, IVersionableConfiguration
         {
-            return Load<T>(_globalFolder);
+            return Load<T>(_globalFolder.Value);
         }
 
         public T LoadStationSpecificConfigurationFor<T>() where T : class, IVersionableConfiguration
@@ -78,7 +110,7 @@ namespace VelnoLin.Business.Model.Configuration
 
         public void StoreGlobalConfigurationFor<T>(T configuration) where T : class, IVersionableConfiguration
         {
-            Store(_globalFolder, configuration);
+            Store(_globalFolder.Value, configuration);
         }
 
         public void StoreStationSpecificConfigurationFor<T>(T configuration) where T : class, IVersionableConfiguration
@@ -88,7 +120,7 @@ namespace VelnoLin.Business.Model.Configuration
 
         public void StoreGlobalConfigurationFor(Stream data, string key)
         {
-            StoreData(_globalFolder, key, ReadAll(data));
+            StoreData(_globalFolder.Value, key, ReadAll(data));
         }
 
         public void StoreStationSpecificConfigurationFor(Stream data, string key)
@@ -98,7 +130,7 @@ namespace VelnoLin.Business.Model.Configuration
 
         public Stream TryLoadGlobalConfigurationFor(string key)
         {
-            return TryLoadData(_globalFolder, key);
+            return TryLoadData(_globalFolder.Value, key);
         }
 
         public Stream TryLoadStationSpecificConfigurationFor(string key)
@@ -118,7 +150,7 @@ namespace VelnoLin.Business.Model.Configuration
 
         public Task<bool> ExistsGlobalConfigurationForAsync<T>(CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration
         {
-            return Task.Run(() => File.Exists(GetEntryPath(_globalFolder, GetTypeIdentifier<T>())), cancellationToken);
+            return Task.Run(() => File.Exists(GetEntryPath(_globalFolder.Value, GetTypeIdentifier<T>())), cancellationToken);
         }
 
         public Task StoreGlobalConfigurationForAsync<T>(T configuration, CancellationToken cancellationToken = default) where T : class, IVersionableConfiguration

@@ -27,9 +27,10 @@ namespace VelnoLin.Data.Management.File.Registration
     }
 
     /// <summary>
-    /// Registers the secure media share, which only the server's MediaShare.config names.
+    /// Registers the secure media share that MediaShare.config names (installation writes it on the server and on
+    /// network clients); the stations keep their global configurations there.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Data, RestRole.Host, RestRole.Service)]
+    [BootstrapperMapping(ApplicationLayer.Data, RestRole.Client, RestRole.Host, RestRole.Service)]
     public class SecureMediaShareBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)
