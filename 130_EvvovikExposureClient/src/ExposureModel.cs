@@ -367,8 +367,9 @@ namespace Evvovik.Exposure.Client
 
         public void ShowDeviceSelection(DeviceSelectionPayload payload)
         {
-            // Blocks the calling thread until the selection view has been initialised.
-            SwitchToDeviceSelectionViewAsync(payload?.OrderSource).WaitAndUnwrapException(Timeout.Infinite, CancellationToken.None);
+            // Blocks the calling thread until the selection view has been initialised. Without a given order (the
+            // phase bar's step, the patient card's acquisition) a new order is offered, created when a device accepts it.
+            SwitchToDeviceSelectionViewAsync(payload?.OrderSource ?? new NewOrderSource(_orderManager)).WaitAndUnwrapException(Timeout.Infinite, CancellationToken.None);
         }
 
         public bool CanShowAcquisitionView(IDeviceModel selectedDeviceModel, IScheduledOrderSource selectedOrderModel)

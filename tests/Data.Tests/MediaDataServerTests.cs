@@ -1,14 +1,27 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using VelnoLin.Business.DeviceManagement.Contracts;
+using VelnoLin.Business.DeviceManagement.Registration;
+using VelnoLin.Business.MediaManagement.MediaModels;
+using VelnoLin.Business.Model.MediaBaseDescriptor;
 using VelnoLin.Data.Dto;
 using VelnoLin.Data.Dto.Viewsets;
 using VelnoLin.Data.MediaManagement.Client;
+using VelnoLin.Data.MediaManagement.Contracts;
+using VelnoLin.Tools.Extensions.Container;
+using VelnoLin.Tools.Extensions.Events;
+using VelnoLin.Tools.Extensions.Events.Contracts;
+using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.WebApi;
+using XRayDeviceStandIn;
 using Xunit;
 
 namespace Data.Tests
@@ -63,6 +76,43 @@ namespace Data.Tests
             Assert.True(descriptors.GetByLogicalName(logicalName).IsXRay);
             Assert.Single(descriptors.GetAll(), descriptor => descriptor.LogicalName == logicalName);
             Assert.Null(descriptors.GetByLogicalName(logicalName + "-none"));
+        }
+
+        [Fact]
+        public void ServerStart_XRayStandIn_StoresTheDescriptorOfItsMedia_TheIntraoralExposuresOne()
+        {
+            // A new database holds no descriptor of the media; the stand-in's module (as the start's configurations join
+            // it) stores it, so the exposure shortcut's GetByLogicalName and the device's default media find it. The
+            // descriptor client saves through 108's plain HttpClient: the server's certificate is trusted (as
+            // installation trusts it) while the test runs, and the server is addressed by its name.
+            var certificate = new Mono.Security.X509.X509Certificate(new X509Certificate2(Path.Combine(_server.Folder, "server.pfx"), "server").RawData);
+            var roots = Mono.Security.X509.X509StoreManager.NewCurrentUser.TrustedRoot;
+            roots.Import(certificate);
+            try
+            {
+                var configuration = _server.CreateClientConfiguration();
+                configuration.HttpClient.BaseAddress = new Uri($"https://localhost:{_server.DataPort}/");
+                var descriptors = new MediaBaseDescriptorDataServiceClient(configuration, new NullLoggerService());
+                Assert.Null(descriptors.GetByLogicalName("XRay2D.Intraoral"));
+                var container = new OwsContainer();
+                container.RegisterSingletonInstance<IOwsEventAggregator>(new OwsEventAggregator());
+                container.RegisterSingletonInstance<IMediaBaseDescriptorDataService>(descriptors);
+                new DescriptorManagerBootstrapperConfiguration().ConfigureContainer(container);
+                new MediaModelsBootstrapperConfiguration().ConfigureContainer(container);
+                new DeviceManagementBootstrapperConfiguration().ConfigureContainer(container);
+
+                new XRayDeviceStandInModule().OnInitialization(container);
+
+                var device = container.Resolve<IDeviceManager>().ExistingDeviceModels.Single(model => model.IsXRayDevice);
+                Assert.Equal("XRay2D.Intraoral", device.GetDefaultMedia().LogicalName);
+                var stored = descriptors.GetByLogicalName("XRay2D.Intraoral");
+                Assert.True(stored.IsXRay);
+                Assert.Equal(MediaCategory.RasterImage, stored.Category);
+            }
+            finally
+            {
+                roots.Remove(certificate);
+            }
         }
 
         [Fact]
