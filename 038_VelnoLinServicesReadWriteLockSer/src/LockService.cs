@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
+using VelnoLin.Data.Notifications.Dto.V1.Locks;
 using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Services.Notifications.Contract;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Services.ReadWriteLockService.Contracts.Exceptions;
 
@@ -13,7 +15,8 @@ namespace VelnoLin.Services.ReadWriteLockService
     /// under their name; the service keeps every held lock with its owner. Read locks of several
     /// owners may stand on one instance together; a lock above <see cref="LockLevel.Read"/>
     /// excludes every lock of other owners on that instance. Deregistering a client gives up all
-    /// of its locks.
+    /// of its locks. Every lock taken or given up is published to the stations' lock clients
+    /// (<see cref="LockInfosChangedNotification"/>).
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public sealed class LockService : LockLogic, ILockService, IDisposable
@@ -21,6 +24,7 @@ namespace VelnoLin.Services.ReadWriteLockService
         private readonly object _dataLock = new object();
         private readonly Dictionary<string, ClientInfo> _clients = new Dictionary<string, ClientInfo>();
         private readonly List<ILockInfo> _heldLocks = new List<ILockInfo>();
+        private readonly INotificationSendingManager _notificationSendingManager;
 
         /// <summary>
         /// Initializes a new service.
@@ -28,9 +32,11 @@ namespace VelnoLin.Services.ReadWriteLockService
         /// <param name="name">The name of the service; a blank name is replaced by a generated one.</param>
         /// <param name="pingPeriod">The period in seconds the service announces to its partners (0 means no pinging; negative values count as 0).</param>
         /// <param name="loggerService">The logger service to be used (may be <c>null</c> in order to run without logging).</param>
-        public LockService(string name, int pingPeriod, ILoggerService loggerService)
+        /// <param name="notificationSendingManager">The sending manager the lock changes are published through (<c>null</c> publishes none).</param>
+        public LockService(string name, int pingPeriod, ILoggerService loggerService, INotificationSendingManager notificationSendingManager = null)
             : base(name, LockPartnerType.Server, loggerService)
         {
+            _notificationSendingManager = notificationSendingManager;
             PingPeriod = pingPeriod < 0 ? 0 : pingPeriod;
             ServiceName = Name;
             IsRunning = true;
@@ -102,8 +108,9 @@ namespace VelnoLin.Services.ReadWriteLockService
             {
                 if (_clients.Remove(clientId))
                 {
-                    var released = _heldLocks.RemoveAll(lockInfo => lockInfo.Owner == clientId);
-                    Logger?.Info($"The client '{clientId}' has deregistered from the read/write lock service '{GetNameOrDefault(ServiceName)}'; {released} lock(s) were released.");
+                    var released = RemoveHeldLocks(lockInfo => lockInfo.Owner == clientId);
+                    Logger?.Info($"The client '{clientId}' has deregistered from the read/write lock service '{GetNameOrDefault(ServiceName)}'; {released.Count} lock(s) were released.");
+                    PublishLockInfosChanged(released, new List<ILockInfo>());
                 }
             }
         }
@@ -137,10 +144,12 @@ namespace VelnoLin.Services.ReadWriteLockService
                     }
                 }
 
+                var removedLocks = new List<ILockInfo>();
+                var addedLocks = new List<ILockInfo>();
                 foreach (var request in requests.Where(request => request.Level != LockLevel.None))
                 {
-                    _heldLocks.RemoveAll(lockInfo => lockInfo.Owner == clientId && lockInfo.Id == request.Id);
-                    _heldLocks.Add(new LockInfo
+                    removedLocks.AddRange(RemoveHeldLocks(lockInfo => lockInfo.Owner == clientId && lockInfo.Id == request.Id));
+                    var acquiredLock = new LockInfo
                     {
                         Id = request.Id,
                         Owner = clientId,
@@ -148,8 +157,12 @@ namespace VelnoLin.Services.ReadWriteLockService
                         Level = request.Level,
                         LockType = request.LockType,
                         PatientGuid = request.PatientGuid
-                    });
+                    };
+                    _heldLocks.Add(acquiredLock);
+                    addedLocks.Add(acquiredLock);
                 }
+
+                PublishLockInfosChanged(removedLocks, addedLocks);
             }
         }
 
@@ -163,15 +176,21 @@ namespace VelnoLin.Services.ReadWriteLockService
             {
                 ThrowIfNotRegistered(clientId);
 
+                var removedLocks = new List<ILockInfo>();
                 foreach (var request in requests)
                 {
                     // The lock granted for this request is released; a request not known by its
                     // id releases the client's locks on the instance. Nothing held is no error.
-                    if (_heldLocks.RemoveAll(lockInfo => lockInfo.Owner == clientId && lockInfo.Id == request.Id) == 0)
+                    var released = RemoveHeldLocks(lockInfo => lockInfo.Owner == clientId && lockInfo.Id == request.Id);
+                    if (released.Count == 0)
                     {
-                        _heldLocks.RemoveAll(lockInfo => lockInfo.Owner == clientId && lockInfo.InstanceId == request.InstanceId);
+                        released = RemoveHeldLocks(lockInfo => lockInfo.Owner == clientId && lockInfo.InstanceId == request.InstanceId);
                     }
+
+                    removedLocks.AddRange(released);
                 }
+
+                PublishLockInfosChanged(removedLocks, new List<ILockInfo>());
             }
         }
 
@@ -251,7 +270,8 @@ namespace VelnoLin.Services.ReadWriteLockService
 
                 if (locksToSynchronize != null)
                 {
-                    _heldLocks.RemoveAll(lockInfo => lockInfo.Owner == requester);
+                    var removedLocks = RemoveHeldLocks(lockInfo => lockInfo.Owner == requester);
+                    var addedLocks = new List<ILockInfo>();
 
                     foreach (var lockInfo in locksToSynchronize.Where(lockInfo => lockInfo != null && lockInfo.Level != LockLevel.None))
                     {
@@ -261,7 +281,7 @@ namespace VelnoLin.Services.ReadWriteLockService
                             continue;
                         }
 
-                        _heldLocks.Add(new LockInfo
+                        var synchronizedLock = new LockInfo
                         {
                             Id = lockInfo.Id,
                             Owner = requester,
@@ -269,8 +289,12 @@ namespace VelnoLin.Services.ReadWriteLockService
                             Level = lockInfo.Level,
                             LockType = lockInfo.LockType,
                             PatientGuid = lockInfo.PatientGuid
-                        });
+                        };
+                        _heldLocks.Add(synchronizedLock);
+                        addedLocks.Add(synchronizedLock);
                     }
+
+                    PublishLockInfosChanged(removedLocks, addedLocks);
                 }
 
                 return _heldLocks.ToList();
@@ -299,6 +323,8 @@ namespace VelnoLin.Services.ReadWriteLockService
                     return result;
                 }
 
+                var removedLocks = new List<ILockInfo>();
+                var addedLocks = new List<ILockInfo>();
                 foreach (var lockInfo in locksToAcquire.Where(lockInfo => lockInfo != null))
                 {
                     if (lockInfo.InstanceId == Guid.Empty || FindConflictingLock(requester, lockInfo.InstanceId, lockInfo.Level) != null)
@@ -309,7 +335,7 @@ namespace VelnoLin.Services.ReadWriteLockService
 
                     var heldLock = _heldLocks.FirstOrDefault(held => held.Owner == requester && held.InstanceId == lockInfo.InstanceId);
                     var level = heldLock != null && heldLock.Level > lockInfo.Level ? heldLock.Level : lockInfo.Level;
-                    _heldLocks.RemoveAll(held => held.Owner == requester && held.InstanceId == lockInfo.InstanceId);
+                    removedLocks.AddRange(RemoveHeldLocks(held => held.Owner == requester && held.InstanceId == lockInfo.InstanceId));
 
                     var acquiredLock = new LockInfo
                     {
@@ -324,10 +350,13 @@ namespace VelnoLin.Services.ReadWriteLockService
                     if (level != LockLevel.None)
                     {
                         _heldLocks.Add(acquiredLock);
+                        addedLocks.Add(acquiredLock);
                     }
 
                     result.Add(acquiredLock);
                 }
+
+                PublishLockInfosChanged(removedLocks, addedLocks);
             }
 
             return result;
@@ -354,6 +383,8 @@ namespace VelnoLin.Services.ReadWriteLockService
                     return result;
                 }
 
+                var removedLocks = new List<ILockInfo>();
+                var addedLocks = new List<ILockInfo>();
                 foreach (var lockInfo in locksToRelease.Where(lockInfo => lockInfo != null))
                 {
                     var heldLock = _heldLocks.FirstOrDefault(held => held.Owner == requester && held.InstanceId == lockInfo.InstanceId);
@@ -365,7 +396,7 @@ namespace VelnoLin.Services.ReadWriteLockService
                         continue;
                     }
 
-                    _heldLocks.RemoveAll(held => held.Owner == requester && held.InstanceId == lockInfo.InstanceId);
+                    removedLocks.AddRange(RemoveHeldLocks(held => held.Owner == requester && held.InstanceId == lockInfo.InstanceId));
 
                     var releasedLock = new LockInfo
                     {
@@ -380,10 +411,13 @@ namespace VelnoLin.Services.ReadWriteLockService
                     if (releasedLock.Level != LockLevel.None)
                     {
                         _heldLocks.Add(releasedLock);
+                        addedLocks.Add(releasedLock);
                     }
 
                     result.Add(releasedLock);
                 }
+
+                PublishLockInfosChanged(removedLocks, addedLocks);
             }
 
             return result;
@@ -426,6 +460,31 @@ namespace VelnoLin.Services.ReadWriteLockService
             return _heldLocks.FirstOrDefault(held => held.InstanceId == instanceId &&
                                                      held.Owner != owner &&
                                                      !AreCompatible(level, held.Level));
+        }
+
+        /// <summary>
+        /// Removes the held locks that match and returns them.
+        /// </summary>
+        private List<ILockInfo> RemoveHeldLocks(Predicate<ILockInfo> match)
+        {
+            var removed = _heldLocks.FindAll(match);
+            _heldLocks.RemoveAll(match);
+            return removed;
+        }
+
+        /// <summary>
+        /// Publishes the locks given up and taken to the stations' lock clients, one lock notification per patient.
+        /// Called under the data lock, so the notifications follow each other as the changes did.
+        /// </summary>
+        private void PublishLockInfosChanged(IEnumerable<ILockInfo> removedLocks, IEnumerable<ILockInfo> addedLocks)
+        {
+            var lockInfos = removedLocks.Select(lockInfo => Common.Convert.ToNotificationLockInfo(lockInfo, LockInfoAction.Remove))
+                .Concat(addedLocks.Select(lockInfo => Common.Convert.ToNotificationLockInfo(lockInfo, LockInfoAction.Add)));
+            foreach (var patientLockInfos in lockInfos.GroupBy(lockInfo => lockInfo.PatientGuid))
+            {
+                _notificationSendingManager?.PublishNotification(new PublishLocksNotificationRequest(
+                    new LockInfosChangedNotification { LockInfos = patientLockInfos.ToList() }, patientLockInfos.Key));
+            }
         }
 
         private bool IsRegisteredClient(string clientId)

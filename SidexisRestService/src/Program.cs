@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using Evvovik.Sidexis.Security;
 using VelnoLin.Fundamentals.Logging;
 
 namespace SidexisRestService
@@ -13,6 +14,18 @@ namespace SidexisRestService
         public static int Main(string[] args)
         {
             var logger = LoggerService.GetInstance().GetLogger(typeof(Program));
+            // Debug mode, log and data encryption and the message broker's certificate, as the stations' start does;
+            // where the certificates are not installed, the server starts without them and its notification services
+            // log that they could not connect.
+            try
+            {
+                CommonSecuritySettingsConfigurator.Configure(new[] { "OwsDefaultFileAppender" });
+            }
+            catch (Exception exception)
+            {
+                logger.Error("The security settings could not be configured.", exception);
+            }
+
             var stop = new ManualResetEventSlim();
             Console.CancelKeyPress += (sender, e) =>
             {

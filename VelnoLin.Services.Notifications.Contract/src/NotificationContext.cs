@@ -2,7 +2,8 @@ namespace VelnoLin.Services.Notifications.Contract
 {
     /// <summary>
     /// The channel a notification type belongs to. Crud/CRUD and Info/Infos name the same channel; the system
-    /// health notifications (SystemHealth, subscribed as Production) travel on the info channel.
+    /// health notifications (SystemHealth, subscribed as Production) travel on the info channel, the lock notifications
+    /// (Theatre) on the locks channel.
     /// </summary>
     public enum NotificationContext
     {
@@ -11,6 +12,7 @@ namespace VelnoLin.Services.Notifications.Contract
         Crud,
         CRUD = Crud,
         Locks,
+        Theatre = Locks,
         Info,
         Infos = Info,
         Production = Info,
@@ -28,7 +30,6 @@ namespace VelnoLin.Services.Notifications.Contract
         User,
         Patient,
         Ping,
-        Theatre,
         LOCAL_CLIENT,
         ALL_INSTANCES,
     }

@@ -26,6 +26,39 @@ namespace VelnoLin.Services.ReadWriteLockService.Common
             return LockLogic.CreateLockInfo(lockInfo.Owner, lockInfo.Id, lockInfo.InstanceId, ToLockLevel(lockInfo.Level), ToLockType(lockInfo.LockType), lockInfo.PatientGuid);
         }
 
+        /// <summary>
+        /// The lock info a lock notification reports for the given lock, taken (<see cref="LockInfoAction.Add"/>) or
+        /// given up (<see cref="LockInfoAction.Remove"/>).
+        /// </summary>
+        public static NotificationLockInfo ToNotificationLockInfo(ILockInfo lockInfo, LockInfoAction action)
+        {
+            return new NotificationLockInfo
+            {
+                Owner = lockInfo.Owner,
+                Id = lockInfo.Id,
+                InstanceId = lockInfo.InstanceId,
+                Level = ToNotificationLockLevel(lockInfo.Level),
+                LockType = Enum.TryParse(lockInfo.LockType.ToString(), out NotificationLockType lockType) ? lockType : NotificationLockType.None,
+                PatientGuid = lockInfo.PatientGuid,
+                Action = action
+            };
+        }
+
+        private static NotificationLockLevel ToNotificationLockLevel(LockLevel level)
+        {
+            switch (level)
+            {
+                case LockLevel.Read:
+                    return NotificationLockLevel.Read;
+                case LockLevel.Write:
+                    return NotificationLockLevel.Write;
+                case LockLevel.ReadWrite:
+                    return NotificationLockLevel.Exclusive;
+                default:
+                    return NotificationLockLevel.None;
+            }
+        }
+
         private static LockLevel ToLockLevel(NotificationLockLevel level)
         {
             switch (level)

@@ -109,7 +109,7 @@ namespace Data.Tests
 
         /// <summary>
         /// The server started once for the tests of this class, its log at debug level (the planning facade's test reads
-        /// it).
+        /// it), its notification services at the test message broker.
         /// </summary>
         public sealed class ServerFixture : IAsyncLifetime
         {
@@ -121,6 +121,7 @@ namespace Data.Tests
                 {
                     var configFile = Path.Combine(folder, "SidexisRestService.exe.config");
                     File.WriteAllText(configFile, File.ReadAllText(configFile).Replace("<level value=\"INFO\" />", "<level value=\"DEBUG\" />"));
+                    UseTestMessageBroker(configFile);
                     // Only this server's log is read (the log folder is not built, but a run in the build folder leaves one).
                     if (Directory.Exists(Path.Combine(folder, "Logs")))
                         Directory.Delete(Path.Combine(folder, "Logs"), true);
