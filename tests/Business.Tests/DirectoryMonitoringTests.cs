@@ -11,11 +11,17 @@ using Evvovik.DirectoryMonitoring.InteractiveFileImport;
 using Evvovik.DirectoryMonitoring.InteractiveFileImport.Contracts;
 using Evvovik.DirectoryMonitoring.Monitoring;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
+using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.Hierarchical;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryContainer;
+using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensions.MediaSummaryTypes.Types;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Presentation.PatientManagement.PatientList.Configuration;
+using VelnoLin.Presentation.PatientManagement.PatientList.ViewModel;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Tools.Extensions.Container;
@@ -34,11 +40,13 @@ namespace Business.Tests
         /// <summary>
         /// The module's start as the program runs it: the monitors of the stored configuration watch their folders, and
         /// a file dropped into a monitored folder reaches the import interaction, which takes it for the current patient.
-        /// (The module's initialization registers the WPF import views first, which do not load under Mono; its two
-        /// registrations of the monitoring are then made here as it makes them.)
+        /// The patient chosen in the import view's patient list is stored with it, and the import or its cancel ends the
+        /// interaction. (The module's initialization registers the WPF import views first, which do not load under Mono;
+        /// its two registrations of the monitoring are then made here as it makes them. The import view model's types
+        /// are WPF's too: what its commands do with the model is done here as they do it.)
         /// </summary>
         [Fact]
-        public void ModuleStart_WatchesTheStoredFolders_AndImportsADroppedFileForTheCurrentPatient()
+        public void ModuleStart_WatchesTheStoredFolders_ImportsADroppedFileForTheChosenPatient_AndEndsTheInteraction()
         {
             if (!UriParser.IsKnownScheme("pack"))
             {
@@ -49,6 +57,9 @@ namespace Business.Tests
             var store = new StationStore();
             store.StoreStationSpecificConfigurationFor(Configuration(Monitor(folder, true, false, "*.tif")));
             var patient = new PatientData { Guid = Guid.NewGuid() };
+            var chosen = new PatientData { Guid = Guid.NewGuid() };
+            var worker = new RecordingImportWorker();
+            var workflowEnabled = 0;
             var aggregator = new OwsEventAggregator();
             var gathered = new System.Collections.Concurrent.BlockingCollection<SidexisImport.IMediaImportItem>();
             aggregator.GetEvent<UpdateImportItemsEvent>().Subscribe(items => items.ToList().ForEach(gathered.Add), true);
@@ -58,14 +69,15 @@ namespace Business.Tests
             container.RegisterSingletonInstance<ILoggerService>(new PatientManagementTests.NullLoggerService());
             container.RegisterSingletonInstance<IOwsEventAggregator>(aggregator);
             container.RegisterSingletonInstance<IOwsCategorizedConfiguration>(store);
-            container.RegisterSingletonInstance(ProxyFake<IPatientManager>.Create(("get_CurrentPatientModel", a => patient)));
+            container.RegisterSingletonInstance(ProxyFake<IPatientManager>.Create(("get_CurrentPatientModel", a => patient), ("GetAllPatientModels", a => new IPatientModel[] { chosen })));
             container.RegisterSingletonInstance(ProxyFake<ILayoutManager>.Create(("CreateLayoutableView", a => new LayoutableView(new object()))));
-            container.RegisterSingletonInstance(ProxyFake<IWorkflowManager>.Create());
+            container.RegisterSingletonInstance(ProxyFake<IWorkflowManager>.Create(("EnableWorkflow", a => workflowEnabled++)));
             container.RegisterSingletonInstance(ProxyFake<IUserInputController>.Create());
             container.RegisterSingletonInstance(ProxyFake<IPatientClosable>.Create());
-            container.RegisterSingletonInstance<IImportWorkerInternal>(new RecordingImportWorker());
+            container.RegisterSingletonInstance<IImportWorkerInternal>(worker);
             container.RegisterSingletonInstance<IImporterExporterLocator>(new Locator());
-            container.RegisterSingletonInstance(new MediaImportListener(new PatientManagementTests.NullLoggerService(), null, null, null, null, null, null,
+            container.RegisterSingletonInstance(new MediaImportListener(new PatientManagementTests.NullLoggerService(), ProxyFake<IMediaSummaryGateway>.Create(),
+                ProxyFake<IMediaSummaryContainerBuilder>.Create(("BuildTypedTree", a => new IRootTreeNode<TypedMediaSummary>[0])), null, null, null, null,
                 ProxyFake<SidexisImport.IImportFinishedRegistrar>.Create(), null, null, null, null, null));
             var mono = Type.GetType("Mono.Runtime") != null;
             var module = new ImportPresentationModule();
@@ -97,6 +109,23 @@ namespace Business.Tests
                 var item = Next(gathered);
                 Assert.Equal(scan, item.MediaInfo.Filepath);
                 Assert.Same(patient, item.AssignedPatient);
+
+                // The import view model's patient list; its chosen patient is assigned (AssignImportPatientCommand),
+                // then the import command confirms the item, and the stored import ends the interaction.
+                var list = new PatientListViewModel(container.Resolve<IPatientManager>(), null, null);
+                list.InitializeAsync(PatientListConfiguration.IMPORT_VIEW_CLASS).Wait();
+                item.AssignedPatient = list.SelectedPatient;
+                var model = container.Resolve<IImportModel>();
+                model.ConfirmImport(new[] { item }, false, false);
+                Assert.Same(chosen, Assert.Single(worker.Stored).AssignedPatient);
+                Assert.Equal(1, workflowEnabled);
+                Assert.False(model.IsImportRunning);
+
+                // The next drop starts an interaction again, which the cancel command ends.
+                File.WriteAllText(Path.Combine(folder, "next.tif"), "x");
+                Next(gathered);
+                model.CancelItemSelection();
+                Assert.Equal(2, workflowEnabled);
             }
             finally
             {
@@ -272,7 +301,13 @@ namespace Business.Tests
             public List<SidexisImport.IMediaImportItem> GatherAllImportItems(IList<IStreamProvider> streamProviders, bool combinePackages, CancellationToken cancellationToken) =>
                 streamProviders.Select(p => (SidexisImport.IMediaImportItem)new SidexisImport.MediaImportItemSlim(new MediaInfo(null, p.Filepath, "IOPA", null, 1, null, null, null))).ToList();
 
-            public void QueueForStorage(IList<SidexisImport.IMediaImportItem> mediaImportItems, bool deleteFilesAfterImport, bool importDuplicates, Action<SidexisImport.IImportResult> finishedCallback) => throw new NotSupportedException();
+            public List<SidexisImport.IMediaImportItem> Stored { get; } = new List<SidexisImport.IMediaImportItem>();
+
+            public void QueueForStorage(IList<SidexisImport.IMediaImportItem> mediaImportItems, bool deleteFilesAfterImport, bool importDuplicates, Action<SidexisImport.IImportResult> finishedCallback)
+            {
+                Stored.AddRange(mediaImportItems);
+                finishedCallback(new Evvovik.Business.Import.ImportResult());
+            }
 
             public SidexisImport.StoreMTokenMediaResult StoreMTokenMedia(MediaInfo mediaInfo, IPatientModel patientModel) => throw new NotSupportedException();
         }

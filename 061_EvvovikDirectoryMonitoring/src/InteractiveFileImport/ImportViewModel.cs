@@ -12,18 +12,14 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
     using VelnoLin.Business.MediaManagement.Contracts;
     using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
     using VelnoLin.Business.Model.Contracts.Configuration;
-    using VelnoLin.Business.PatientManagement;
     using VelnoLin.Business.PatientManagement.Contracts;
     using VelnoLin.Business.UserManagement.Contracts;
-    using VelnoLin.Data.PatientManagement.Contracts;
     using VelnoLin.Presentation.Common;
     using VelnoLin.Presentation.Common.Commands;
-    using VelnoLin.Services.NotificationService.Contracts;
-    using VelnoLin.Tools.Configuration;
-    using RoleType = VelnoLin.Tools.Configuration.Contracts.OwsRestRole.OwsRestRoles;
+    using VelnoLin.Presentation.PatientManagement.Contracts.PatientList.ViewModel;
+    using VelnoLin.Presentation.PatientManagement.PatientList.Configuration;
     using VelnoLin.Tools.Extensions;
     using VelnoLin.Tools.Extensions.Events.Contracts;
-    using VelnoLin.Fundamentals.Logging.Contracts;
     using VelnoLin.Tools.Extensions.Progress.Contracts;
 
     using Evvovik.Business.Import.Contracts;
@@ -67,9 +63,9 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
         private readonly IImageRepository _imageRepository;
 
         /// <summary>
-        /// Defines the _patientListDataProvider.
+        /// Defines the _patientListViewModel.
         /// </summary>
-        private PatientListDataProvider _patientListDataProvider;
+        private IPatientListViewModel _patientListViewModel;
 
         /// <summary>
         /// Defines the _isDisposed.
@@ -115,9 +111,7 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
         /// <param name="selectFilesModel">The selectFilesModel<see cref="ISelectFilesModel"/>.</param>
         /// <param name="patientManager">The patientManager<see cref="IPatientManager"/>.</param>
         /// <param name="imageRepository">The imageRepository<see cref="IImageRepository"/>.</param>
-        /// <param name="patientDataService">The patientDataService<see cref="IPatientDataService"/>.</param>
-        /// <param name="loggerService">The loggerService<see cref="ILoggerService"/>.</param>
-        /// <param name="notificationReceiver">The notificationReceiver<see cref="INotificationReceiver"/>.</param>
+        /// <param name="patientListViewModel">The patientListViewModel<see cref="IPatientListViewModel"/>.</param>
         /// <param name="userManager">The userManager<see cref="IUserManager"/>.</param>
         /// <param name="categorizedConfiguration">The categorizedConfiguration<see cref="IOwsCategorizedConfiguration"/>.</param>
         public ImportViewModel(
@@ -127,9 +121,7 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
             ISelectFilesModel selectFilesModel,
             IPatientManager patientManager,
             IImageRepository imageRepository,
-            IPatientDataService patientDataService,
-            ILoggerService loggerService,
-            INotificationReceiver notificationReceiver,
+            IPatientListViewModel patientListViewModel,
             IUserManager userManager,
             IOwsCategorizedConfiguration categorizedConfiguration)
         {
@@ -164,15 +156,10 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
                 OwsThreadOption.UIThread,
                 false);
 
-            // The flag passed here is true whenever RestRoleProvider.Role holds anything other
-            // than its default value.
-            PatientListDataProvider = new PatientListDataProvider(
-                loggerService,
-                notificationReceiver,
-                patientDataService,
-                _patientManager,
-                RestRoleProvider.Role != default(RoleType),
-                true);
+            // The view's patient list (111's list of the import view class, one per view model);
+            // the view hands the patient chosen in it to AssignImportPatientCommand.
+            PatientListViewModel = patientListViewModel;
+            _ = PatientListViewModel.InitializeAsync(PatientListConfiguration.IMPORT_VIEW_CLASS);
 
             CategorizedConfiguration = categorizedConfiguration;
         }
@@ -188,12 +175,12 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
         public IUserManager UserManager { get; }
 
         /// <summary>
-        /// Gets the PatientListDataProvider.
+        /// Gets the PatientListViewModel.
         /// </summary>
-        public PatientListDataProvider PatientListDataProvider
+        public IPatientListViewModel PatientListViewModel
         {
-            get => _patientListDataProvider;
-            private set => CompareSetRaiseProperty(ref _patientListDataProvider, value);
+            get => _patientListViewModel;
+            private set => CompareSetRaiseProperty(ref _patientListViewModel, value);
         }
 
         /// <summary>
@@ -302,8 +289,8 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
             // the provider again.
             if (!_isDisposed)
             {
-                PatientListDataProvider?.Dispose();
-                PatientListDataProvider = null;
+                PatientListViewModel?.Dispose();
+                PatientListViewModel = null;
 
                 _eventAggregator.GetEvent<UpdateImportItemsEvent>().Unsubscribe(UpdateImportItems);
                 _eventAggregator.GetEvent<TaskRunnerStateChanged>().Unsubscribe(OnTaskRunnerStateChanged);
