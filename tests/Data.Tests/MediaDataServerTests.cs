@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Linq;
 using System.Threading.Tasks;
@@ -83,16 +81,10 @@ namespace Data.Tests
         {
             // A new database holds no descriptor of the media; the stand-in's module (as the start's configurations join
             // it) stores it, so the exposure shortcut's GetByLogicalName and the device's default media find it. The
-            // descriptor client saves through 108's plain HttpClient: the server's certificate is trusted (as
-            // installation trusts it) while the test runs, and the server is addressed by its name.
-            var certificate = new Mono.Security.X509.X509Certificate(new X509Certificate2(Path.Combine(_server.Folder, "server.pfx"), "server").RawData);
-            var roots = Mono.Security.X509.X509StoreManager.NewCurrentUser.TrustedRoot;
-            roots.Import(certificate);
-            try
+            // descriptor client saves through 108's plain HttpClient, which needs the trusted certificate and the server's name.
+            using (_server.TrustCertificate())
             {
-                var configuration = _server.CreateClientConfiguration();
-                configuration.HttpClient.BaseAddress = new Uri($"https://localhost:{_server.DataPort}/");
-                var descriptors = new MediaBaseDescriptorDataServiceClient(configuration, new NullLoggerService());
+                var descriptors = new MediaBaseDescriptorDataServiceClient(_server.CreateNamedClientConfiguration(), new NullLoggerService());
                 Assert.Null(descriptors.GetByLogicalName("XRay2D.Intraoral"));
                 var container = new OwsContainer();
                 container.RegisterSingletonInstance<IOwsEventAggregator>(new OwsEventAggregator());
@@ -108,10 +100,6 @@ namespace Data.Tests
                 var stored = descriptors.GetByLogicalName("XRay2D.Intraoral");
                 Assert.True(stored.IsXRay);
                 Assert.Equal(MediaCategory.RasterImage, stored.Category);
-            }
-            finally
-            {
-                roots.Remove(certificate);
             }
         }
 

@@ -185,6 +185,30 @@ namespace Data.Tests
                 };
             }
 
+            /// <summary>
+            /// A client configuration that addresses the server by its name ("localhost", as ServiceConsumer.config gives
+            /// it): 108's CRUD calls send with a plain HttpClient, whose TLS checks the certificate against that name
+            /// (Mono's does not match an IP address) and accepts it only while <see cref="TrustCertificate"/> holds.
+            /// </summary>
+            public ClientConfiguration CreateNamedClientConfiguration()
+            {
+                var configuration = CreateClientConfiguration();
+                configuration.HttpClient.BaseAddress = new Uri($"https://localhost:{DataPort}/");
+                return configuration;
+            }
+
+            /// <summary>
+            /// Trusts the server's certificate in the user's root store until disposed, as installation trusts the
+            /// server's root on a station.
+            /// </summary>
+            public IDisposable TrustCertificate()
+            {
+                var certificate = new Mono.Security.X509.X509Certificate(_certificate.RawData);
+                var roots = Mono.Security.X509.X509StoreManager.NewCurrentUser.TrustedRoot;
+                roots.Import(certificate);
+                return new VelnoLin.Tools.DisposableHandle(() => roots.Remove(certificate));
+            }
+
             private void Prepare()
             {
                 foreach (var file in Directory.GetFiles(ServerFolder, "*", SearchOption.AllDirectories)

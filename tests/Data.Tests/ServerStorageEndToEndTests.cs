@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -33,21 +32,10 @@ namespace Data.Tests
                 // 108's CRUD calls send with a plain HttpClient, which accepts a server certificate that the machine
                 // trusts: installation trusts the server's root; here the user's root store holds the certificate the
                 // test installed for the server while the test runs.
-                var certificate = new Mono.Security.X509.X509Certificate(new X509Certificate2(Path.Combine(server.Folder, "server.pfx"), "server").RawData);
-                var roots = Mono.Security.X509.X509StoreManager.NewCurrentUser.TrustedRoot;
-                roots.Import(certificate);
-
-                try
+                using (server.TrustCertificate())
                 {
                     var logger = new NullLoggerService();
-                    // The station's address of the server is its name ("localhost", as ServiceConsumer.config gives it); the
-                    // plain HttpClient's TLS checks the certificate against it (Mono's does not match an IP address).
-                    ClientConfiguration Configuration()
-                    {
-                        var configuration = server.CreateClientConfiguration();
-                        configuration.HttpClient.BaseAddress = new Uri($"https://localhost:{server.DataPort}/");
-                        return configuration;
-                    }
+                    ClientConfiguration Configuration() => server.CreateNamedClientConfiguration();
 
                     var roles = new RoleDataServiceClient(Configuration(), logger);
                     var users = new UserDataServiceClient(Configuration(), logger);
@@ -87,10 +75,6 @@ namespace Data.Tests
                             Assert.Equal("image " + lastName, new StreamReader(chunk).ReadToEnd());
                         }
                     }
-                }
-                finally
-                {
-                    roots.Remove(certificate);
                 }
             }
         }
