@@ -1,3 +1,5 @@
+using System.Linq;
+using VelnoLin.Business.Model.Contracts.Events;
 using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Fundamentals.Logging.Contracts;
@@ -5,13 +7,15 @@ using VelnoLin.Services.Notifications.Contract;
 using VelnoLin.Services.ReadWriteLockService.Contracts;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Container.Contracts.Extensions;
+using VelnoLin.Tools.Extensions.Events.Contracts;
 
 namespace VelnoLin.Services.ReadWriteLockService.Client.Registration
 {
     /// <summary>
     /// Registers the application's lock manager: one client of the registered <see cref="ILockService"/> that
     /// logs through the registered logger service and follows the lock notifications of the registered
-    /// notification managers (which the application's own configurations register).
+    /// notification managers (which the application's own configurations register), and publishes the changes of its
+    /// locks as <see cref="LockInfosChangedEvent"/> on the registered event aggregator.
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Data, RestRole.Client, RestRole.Host)]
     public class LockClientBootstrapperConfiguration : OwsBootstrapperConfigurationBase
@@ -23,11 +27,20 @@ namespace VelnoLin.Services.ReadWriteLockService.Client.Registration
             container.Fluent(config =>
             {
                 config
-                    .Register<ILockManager>(() => LockClientParticipantsFactory.CreateLockManager(
-                        container.Resolve<ILockService>(),
-                        container.Resolve<ILoggerService>(),
-                        container.Resolve<INotificationManager>(),
-                        container.Resolve<INotificationReceivingManager>()))
+                    .Register<ILockManager>(() =>
+                    {
+                        var lockManager = LockClientParticipantsFactory.CreateLockManager(
+                            container.Resolve<ILockService>(),
+                            container.Resolve<ILoggerService>(),
+                            container.Resolve<INotificationManager>(),
+                            container.Resolve<INotificationReceivingManager>());
+                        // The station's screens (patients, diagnosis) hear of the locks this station knows through
+                        // the application's event aggregator, each time they change here or at another station.
+                        lockManager.LocalLocksChanged += (sender, args) => container.Resolve<IOwsEventAggregator>()
+                            .GetEvent<LockInfosChangedEvent>()
+                            .Publish(new LockInfosChangedEventArgs(lockManager.TryGetHeldLocks(LockOwnerScope.All, null).ToList()));
+                        return lockManager;
+                    })
                     .Singleton();
             });
         }
