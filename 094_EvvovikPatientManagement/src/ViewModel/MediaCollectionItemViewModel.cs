@@ -25,6 +25,7 @@ using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Fundamentals.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Shell.Contracts;
 using VelnoLin.Shell.Resources;
@@ -60,6 +61,19 @@ namespace Evvovik.PatientManagement.ViewModel
 		private ObservableCollection<LastMediaConfigurationThreshold> _timespanThreshholds;
 
 		public event PropertyChangedEventHandler PropertyChanged;
+
+		public MediaCollectionItemViewModel( PatientManagementModel patientManagementModel, IFindingManager findingManager, IImageRepository imageRepository, IMediaDescriptorNameResolver mediaDescriptorNameResolver, PatientManagementUiInteractionService uiInteractionService, IOwsEventAggregator eventAggregator )
+		{
+			_patientManagementModel = patientManagementModel;
+			_findingManager = findingManager;
+			_imageRepository = imageRepository;
+			_mediaDescriptorNameResolver = mediaDescriptorNameResolver;
+			_uiInteractionService = uiInteractionService;
+			// Weak subscriptions keep the aggregator from holding this item alive.
+			_subscriptions = new VelnoLin.Tools.Extensions.Events.OwsWeakEventSubscriptionManager( this, eventAggregator );
+			_showMediaCommand = new OwsUICommand( OnShowMedia, CanShowMedia );
+			_createOrderCommand = new OwsUICommand( OnCreateOrder, CanCreateOrder );
+		}
 
 		public IOwsUICommand CreateOrderCommand => _createOrderCommand;
 
