@@ -4,15 +4,19 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using VelnoLin.Business.FindingManagement.Contracts;
+using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.Events.SessionEvents;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.Persistence;
 using VelnoLin.Business.Model.Contracts.Locking;
+using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Business.PatientManagement.Contracts.Events;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Presentation.Common;
 using VelnoLin.Resources.Properties;
+using VelnoLin.Shell.Contracts.Dialog;
 using VelnoLin.Tools;
 using VelnoLin.Tools.EventArguments;
 using VelnoLin.Tools.Extensions.Events;
@@ -46,6 +50,22 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
         private IOwsSubscriptionToken _subscription;
 
         private IOwsSubscriptionToken _subscriptionTitleChanged;
+
+        public TimelineSessionViewModel(ILoggerService loggerService, IDialogService dialogService, IImageRepository imageRepository, IUIDispatcherContext dispatcherContext, IFindingManager findingManager, IMediaDescriptorNameResolver mediaDescriptorNameResolver, IMediaSessionIconRegistrar mediaSessionIconRegistrar, IMediaSessionManager mediaSessionManager, IPatientRegistrationManager patientRegistrationManager, IOwsEventAggregator eventAggregator, RestoreSessionClientWorkflow restoreSessionClientWorkflow)
+            : base(loggerService, dialogService, imageRepository, eventAggregator, findingManager, mediaDescriptorNameResolver)
+        {
+            _logger = LoggerService.GetLogger(GetType());
+            _dispatcherContext = dispatcherContext;
+            _mediaSessionIconRegistrar = mediaSessionIconRegistrar;
+            _mediaSessionManager = mediaSessionManager;
+            _patientRegistrationManager = patientRegistrationManager;
+            _restoreSessionClientWorkflow = restoreSessionClientWorkflow;
+
+            EventAggregator.GetEvent<PatientRegistrationChangedEvent>().Subscribe(HandlePatientRegistrationChanged, OwsThreadOption.BackgroundThread, false);
+            // Subscribes to the session events of the patient that is already registered at
+            // construction time. Later patients are handled by HandlePatientRegistrationChanged.
+            RegisterForPatientRelatedNotificationsAndEventsAsync(_patientRegistrationManager.RegisteredPatient).RunObserved(false).ConfigureAwait(false);
+        }
 
         public bool IsSortByLastModified
         {
