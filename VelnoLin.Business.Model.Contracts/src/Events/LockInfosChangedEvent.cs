@@ -6,7 +6,7 @@ using VelnoLin.Tools.Extensions.Events;
 namespace VelnoLin.Business.Model.Contracts.Events
 {
     /// <summary>
-    /// The locks that changed (acquired, escalated, reduced or released) on this station.
+    /// A change of the locks (acquired, escalated, reduced or released) known on this station.
     /// </summary>
     public class LockInfosChangedEventArgs : EventArgs
     {
@@ -15,7 +15,7 @@ namespace VelnoLin.Business.Model.Contracts.Events
             LockInfos = lockInfos ?? Array.Empty<ILockInfo>();
         }
 
-        /// <summary>The changed locks; empty when the change is not itemized.</summary>
+        /// <summary>The locks the station knows after the change (its own and other stations').</summary>
         public IReadOnlyList<ILockInfo> LockInfos { get; }
     }
 
