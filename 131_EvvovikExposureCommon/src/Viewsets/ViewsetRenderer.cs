@@ -30,6 +30,24 @@ namespace Evvovik.Exposure.Common.Viewsets
         private static ILogger _logger;
 
         /// <summary>
+        /// Initializes a new instance of <see cref="ViewsetRenderer"/>. The site manager and the logger are kept for
+        /// every instance, since the rendering steps are static.
+        /// </summary>
+        /// <param name="viewboxRenderStrategy">Renders the images of the viewset's boxes.</param>
+        /// <param name="siteManager">Site manager, read for the dental chart type.</param>
+        /// <param name="loggerService">Logger service instance.</param>
+        public ViewsetRenderer(IViewboxRenderStrategy viewboxRenderStrategy, ISiteManager siteManager, ILoggerService loggerService)
+        {
+            _viewboxRenderStrategy = viewboxRenderStrategy;
+
+            lock (STATIC_LOCK)
+            {
+                _siteManager = siteManager;
+                _logger = loggerService.GetLogger(GetType());
+            }
+        }
+
+        /// <summary>
         /// Determines whether this instance targets specifically the FDI chart type.
         /// </summary>
         /// <remarks>
