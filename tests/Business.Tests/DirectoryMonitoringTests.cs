@@ -10,6 +10,8 @@ using Evvovik.DirectoryMonitoring.Configuration;
 using Evvovik.DirectoryMonitoring.InteractiveFileImport;
 using Evvovik.DirectoryMonitoring.InteractiveFileImport.Contracts;
 using Evvovik.DirectoryMonitoring.Monitoring;
+using Evvovik.DirectoryMonitoring.Tools;
+using Evvovik.SettingsExplorer.Client;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport;
@@ -23,6 +25,8 @@ using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Presentation.PatientManagement.PatientList.Configuration;
 using VelnoLin.Presentation.PatientManagement.PatientList.ViewModel;
 using VelnoLin.Shell.Contracts.Layout;
+using VelnoLin.Shell.Contracts.Settings;
+using VelnoLin.Shell.Settings;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Events;
@@ -222,6 +226,56 @@ namespace Business.Tests
                 registrar.Dispose();
                 Directory.Delete(first, true);
                 Directory.Delete(second, true);
+            }
+        }
+
+        /// <summary>
+        /// The monitored folders' settings page in the settings explorer (144): opening it resets it, its save stores
+        /// the edited monitors and re-registers them, and closing it drops its view model. (The settings controller
+        /// puts the page into a settings section, whose WPF icon type Mono cannot load, and its view is WPF's: the page
+        /// is built here with the controller's callbacks, the view factory making the view model as the controller's.)
+        /// </summary>
+        [Fact]
+        public void SettingsPage_OpenedByTheExplorer_SavesAndReregistersTheMonitors_AndDropsItsViewModelOnClose()
+        {
+            var folder = CreateFolder();
+            var store = new StationStore();
+            var worker = new RecordingImportWorker();
+            var registrar = new DirectoryMonitorDeviceRegistrar(new RecordingImportModel(), worker, new ImportConfiguration(), new PatientManagementTests.NullLoggerService());
+            var model = new DirectoryMonitoringConfigurationModel(new DirectoryMonitoringConfigurationProvider(store), registrar, new Locator());
+            DirectoryMonitoringConfigurationViewModel viewModel = null;
+            Content page = null;
+            page = new Content(
+                () => viewModel = new DirectoryMonitoringConfigurationViewModel(model, new MonitoringConfigurationValidator(), error => page.ValidationError = error, modified => page.IsModified = modified),
+                settings => viewModel.SaveConfiguration(),
+                null,
+                settings => viewModel = null);
+            var category = new CategoryViewModel(ProxyFake<ICategory>.Create(("get_StationSpecificContent", _ => page), ("get_ResetOnActivation", _ => true)));
+            try
+            {
+                category.LazyInitialize();
+                viewModel.AddMonitorCommand.Execute(null);
+                viewModel.SelectedMonitor.Directory = folder;
+                viewModel.SelectedFileExtension = "*.tif";
+                viewModel.AddFileExtensionCommand.Execute(null);
+                viewModel.AutomaticAssociation = true;
+                Assert.True(category.IsModified && category.IsValid);
+
+                category.Save();
+
+                Assert.Equal(folder, Assert.Single(store.Stored.Monitors).Directory);
+                var image = Path.Combine(folder, "scan.tif");
+                File.WriteAllText(image, "x");
+                Assert.Equal(new[] { image }, Next(worker.Calls).Files);
+
+                category.Deinitialize();
+                Assert.Null(viewModel);
+                Assert.Null(page.View);
+            }
+            finally
+            {
+                registrar.Dispose();
+                Directory.Delete(folder, true);
             }
         }
 

@@ -33,6 +33,7 @@ namespace Evvovik.DirectoryMonitoring.Configuration
             _content = new Content(
                 CreateDirectoryMonitoringConfigurationView,
                 settings => _directoryMonitoringConfigurationViewModel.SaveConfiguration(),
+                null,
                 settings => _directoryMonitoringConfigurationViewModel = null
             );
 
