@@ -16,6 +16,7 @@ using VelnoLin.Data.OrderManagement.Contracts;
 using VelnoLin.Data.Services.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Presentation.Common;
+using VelnoLin.Presentation.Common.Commands;
 using VelnoLin.Presentation.Common.Contracts;
 using VelnoLin.Presentation.Model;
 using VelnoLin.Resources;
@@ -60,6 +61,38 @@ namespace Evvovik.MediaDisplay
         private readonly IViewsetRepository _viewsetRepository;
         private readonly IConfirmMessageController _confirmMessageController;
         private ViewsetDto _viewset;
+
+        public PlaceholderViewModel(IOrderDataService orderDataService,
+            ILoggerService loggerService,
+            ILocker locker,
+            IMediaManager mediaManager,
+            INotifyPropertyChangedTalkThroughListener npcListener,
+            IOrderProcessor orderProcessor,
+            IViewsetQueryService viewsetQueryService,
+            IViewsetRepository viewsetRepository,
+            IConfirmMessageController confirmMessageController)
+        {
+            _orderDataService = orderDataService;
+            _logger = loggerService.GetLogger(GetType());
+            _locker = locker;
+            _mediaManager = mediaManager;
+            _notifyPropertyChangedListener = npcListener;
+            _orderProcessor = orderProcessor;
+            _viewsetQueryService = viewsetQueryService;
+            _viewsetRepository = viewsetRepository;
+            _confirmMessageController = confirmMessageController;
+
+            _toolTip = Resources.Properties.Resources.FrameCloseCommandTooltip;
+            // The cursor starts as the arrow's name and the double-click hint starts disabled.
+            // SetCursorAndToolbar updates both.
+            _cursorSign = Cursors.Arrow.ToString();
+            _isTooltipPlaceholderDoubleClickEnabled = false;
+            // ResumeViewset runs CanResumeViewset again itself, because that check also reloads
+            // Viewset, which the resume step reads.
+            _resumeViewsetCommand = new OwsUICommand(ResumeViewset, CanResumeViewset);
+            _setCursorAndToolbarCommand = new OwsUICommand(SetCursorAndToolbar);
+        }
+
         public IScanModel ViewsetScan
         {
             get
