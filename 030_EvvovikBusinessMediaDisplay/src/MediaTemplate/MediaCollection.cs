@@ -33,6 +33,21 @@ internal class MediaCollection
     private readonly MediaBaseAnatomicCollection _sequences;
     private readonly List<IMediaFrameModel> _exposures;
 
+    public MediaCollection()
+    {
+        _placeholdersWithLayoutConstraints = new List<IPlaceholderModel>();
+        _framesWithLayoutConstraints = new List<IMediaFrameModel>();
+        _opgs = new List<IMediaFrameModel>();
+        _ceph = new List<IMediaFrameModel>();
+        _xrays = new MediaBaseTimeCollection<OralCavityGroup>();
+        _tsa = new List<IMediaFrameModel>();
+        _photos = new MediaBaseTimeCollection<OralCavityGroup>();
+        _biteWings = new MediaBaseTimeCollection<OralCavityGroup>();
+        _volumes = new List<IMediaFrameModel>();
+        _sequences = new MediaBaseAnatomicCollection();
+        _exposures = new List<IMediaFrameModel>();
+    }
+
     /// <summary>
     /// The getters return the backing lists themselves, not copies, so changes made through them
     /// stay in the collection.
