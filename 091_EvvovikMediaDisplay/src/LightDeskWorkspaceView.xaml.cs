@@ -265,6 +265,11 @@ namespace Evvovik.MediaDisplay
             Focus();
         }
 
+        private void PlaceholderOnMouseEnter(object sender, MouseEventArgs e)
+        {
+            ((sender as FrameworkElement)?.DataContext as PlaceholderViewModel)?.SetCursorAndToolbarCommand.Execute(null);
+        }
+
         private void OnMouseDown(object sender, MouseButtonEventArgs args)
         {
             Focus();
