@@ -54,6 +54,19 @@ namespace Evvovik.Exposure.Client
         private OrderState _previousOrderState;
         private IOwsSubscriptionToken _orderStateSubscriptionToken;
 
+        public OrderProcessor(IWorkflowManager workflowManager, IConfirmMessageController confirmMessageController, IOrderManager orderManager, IMediaDescriptorNameResolver mediaDescriptorNameResolver, IDeviceManager deviceManager, ILoggerService loggerService, ILocker locker, IOwsEventAggregator eventAggregator, IPatientRegistrationManager patientRegistrationManager)
+        {
+            _workflowManager = workflowManager;
+            _confirmMessageController = confirmMessageController;
+            _orderManager = orderManager;
+            _mediaDescriptorNameResolver = mediaDescriptorNameResolver;
+            _deviceManager = deviceManager;
+            _logger = loggerService.GetLogger(GetType());
+            _locker = locker;
+            _eventAggregator = eventAggregator;
+            _patientRegistrationManager = patientRegistrationManager;
+        }
+
         /// <summary>
         /// Only CannotPerformWorkflowStepException is handled here; other exceptions propagate.
         /// Dialogs are optional, but a warning is always logged.
