@@ -33,6 +33,7 @@ namespace VelnoLin.Tools.Extensions.Container
             // Added before any registration of this wrapper, so the build plans of all later registrations report
             // the instances they create to OnInstanceCreated handlers.
             _unityContainer.AddExtension(_instanceCreatedExtension);
+            _unityContainer.AddExtension(new FuncFactoryExtension());
             _unityContainer.RegisterInstance<IOwsContainer>(this, new ExternallyControlledLifetimeManager());
         }
 

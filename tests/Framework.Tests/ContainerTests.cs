@@ -111,6 +111,19 @@ namespace Framework.Tests
         }
 
         [Fact]
+        public void FuncWithArgument_AsTheExposuresLayoutManagerResolvesIt_BuildsWithTheArgumentAndTheContainersServices()
+        {
+            IOwsContainer container = new OwsContainer();
+            container.RegisterSingletonInstance<IGreeter, Greeter>();
+            container.Register<Configured>();
+
+            var configured = container.Resolve<System.Func<string, Configured>>().Invoke("order");
+
+            Assert.Equal("order", configured.Text);
+            Assert.Same(container.Resolve<IGreeter>(), configured.Greeter);
+        }
+
+        [Fact]
         public void RegisterAndResolveSingletonInstance_SharesInstanceUnderAllRoles()
         {
             IOwsContainer container = new OwsContainer();
