@@ -12,6 +12,12 @@ namespace Evvovik.MediaStorage.Save
         private readonly AcquisitionInfoGateway _acquisitionInfoGateway;
         private readonly AcquisitionInfoToDicomConverter _acquisitionInfoToDicomConverter;
 
+        public DicomSingleFrameSaver(AcquisitionInfoGateway acquisitionInfoGateway, AcquisitionInfoToDicomConverter acquisitionInfoToDicomConverter)
+        {
+            _acquisitionInfoGateway = acquisitionInfoGateway;
+            _acquisitionInfoToDicomConverter = acquisitionInfoToDicomConverter;
+        }
+
         public string SupportedFileType => "DICOM.SingleFrame";
 
         public Stream Save(IMediaBaseModel model)
