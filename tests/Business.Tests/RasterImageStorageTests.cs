@@ -42,7 +42,7 @@ namespace Business.Tests
             var acquisitionInfo = ProxyFake<IAcquisitionInfo>.Create(("get_General", _ => new GeneralAcquisitionInfo()));
             var source = ProxyFake<IRasterImageSource>.Create(("get_RasterImage", _ => image));
             var saved = ProxyFake<IRasterImageModel>.Create(
-                ("get_MediaDescriptor", _ => ProxyFake<IMediaBaseDescriptorModel>.Create()),
+                ("get_MediaDescriptor", _ => ProxyFake<IMediaBaseDescriptorModel>.Create(("get_ClassicTakeType", a => "XP"))),
                 ("get_RootNode", _ => ProxyFake<IMediaBaseModelRoot>.Create()),
                 ("get_AcquisitionInfo", _ => acquisitionInfo),
                 ("GetDefaultSourceInstance", _ => source));
