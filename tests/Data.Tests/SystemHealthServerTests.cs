@@ -97,7 +97,8 @@ namespace Data.Tests
 
         /// <summary>
         /// Here WMI and wmic are missing (server information, last Windows update), the server's database is SQLite
-        /// (the database monitor measures SQL Server) and the server has no volume service: the server's error answers.
+        /// (the database monitor measures SQL Server) and the compression test's volume is not on the server's secure media
+        /// share (its volume service does not find the file): the server's error answers.
         /// </summary>
         [Fact]
         public async Task SystemHealth_WhatThisMachineCannotMeasure_AnswersTheServersError()

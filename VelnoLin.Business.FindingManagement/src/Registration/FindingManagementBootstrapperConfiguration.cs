@@ -14,9 +14,10 @@ namespace VelnoLin.Business.FindingManagement.Registration
     /// <summary>
     /// Registers the application's finding manager, and <see cref="FindingModel"/> as the new finding the
     /// importers create. The data services and the user manager are resolved when first used; the findings are
-    /// stored through the finding data service's client (a store of finding records).
+    /// stored through the finding data service's client (a store of finding records). The server takes the manager for
+    /// the DICOM converter of its media eraser's rescue export.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service)]
     public class FindingManagementBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)

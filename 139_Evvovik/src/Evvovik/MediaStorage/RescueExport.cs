@@ -19,6 +19,13 @@ namespace Evvovik.MediaStorage
 		private readonly DicomSingleFrameSaver _dicomSingleFrameSaver;
 		private readonly DicomMultiFrameSaver _dicomMultiFrameSaver;
 
+		public RescueExport(IMediaManager mediaManager, DicomSingleFrameSaver dicomSingleFrameSaver, DicomMultiFrameSaver dicomMultiFrameSaver)
+		{
+			_mediaManager = mediaManager;
+			_dicomSingleFrameSaver = dicomSingleFrameSaver;
+			_dicomMultiFrameSaver = dicomMultiFrameSaver;
+		}
+
 		/// <summary>
 		///     This method runs a full, ows-native-based export into the given root folder.
 		///     <param name="destinationFolder">The root export folder. On misuse, export files and folders might be overwritten!</param>

@@ -26,6 +26,18 @@ namespace Evvovik.MediaStorage.MediaService
         private readonly AcquisitionInfoToDicomConverter _acquisitionInfoToDicomConverter;
         private readonly ILogger _logger;
 
+        public VolumeServiceFacade(ISecureMediaShare secureMediaShare, IMediaShare mediaShare, IMediaManager mediaManager,
+            VelnoLin.Business.Model.Contracts.Configuration.IOwsCategorizedConfiguration configuration,
+            AcquisitionInfoToDicomConverter acquisitionInfoToDicomConverter, ILoggerService loggerService)
+        {
+            _mediaShare = secureMediaShare;
+            _xgVolumeRepository = new XGVolumeRepository(mediaShare);
+            _mediaManager = mediaManager;
+            _configuration = configuration;
+            _acquisitionInfoToDicomConverter = acquisitionInfoToDicomConverter;
+            _logger = loggerService.GetLogger(GetType());
+        }
+
         public System.IO.Stream LoadVolume(string virtualPath, int volumeID, CompressionMode compressionMode)
         {
             var fileName = CombineWithinShare(virtualPath);

@@ -1,9 +1,11 @@
+using VelnoLin.Business.MediaManagement.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
 using VelnoLin.Business.MediaManagement.Contracts.LoadSave;
 using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using Evvovik.MediaStorage.Load;
+using Evvovik.MediaStorage.MediaService;
 using Evvovik.MediaStorage.Save;
 
 namespace Evvovik.MediaStorage.Registration
@@ -12,9 +14,10 @@ namespace Evvovik.MediaStorage.Registration
     /// Registers the loader/saver locator and the loaders and savers of this assembly, so the media models
     /// load and save their data: each loader/saver under the role of its contract (the locator resolves all
     /// of a role and picks the one whose file type matches). The acquisition info gateways are registered
-    /// too, since the DICOM loaders and savers take them.
+    /// too, since the DICOM loaders and savers take them, and the volume service that the volume loaders and saver
+    /// read and write the volumes' files through. The server runs it too, for its media eraser's rescue export.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.PreviewImageGen)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.PreviewImageGen, RestRole.Service)]
     public class MediaStorageBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)
@@ -30,6 +33,7 @@ namespace Evvovik.MediaStorage.Registration
                     .SetRole<IAcquisitionInfoGateway>()
                     .Singleton();
 
+                config.RegisterType<VolumeServiceFacade>().SetRole<IVolumeService>().Singleton();
                 config.RegisterType<EvvovikVolumeLoader>().AddToRoles<IVolumeLoader>().Singleton();
                 config.RegisterType<DicomMultiFrameLoader>().AddToRoles<IVolumeLoader>().Singleton();
                 config.RegisterType<DicomMultiFrameSaver>().AddToRoles<IVolumeSaver>().Singleton();
