@@ -16,7 +16,7 @@ namespace VelnoLin.Business.MediaManagement.Registration
     /// the container, which builds the frames), the spline computation of panorama curves, and one
     /// render service that is also the registrar the modules add their renderer factories through.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.PreviewImageGen)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service, RestRole.PreviewImageGen)]
     public class MediaFrameServicesBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)

@@ -9,7 +9,7 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
     /// Registers the station's media factory (<see cref="IMediaFactory"/>); the services the models it
     /// makes work with are resolved when a model is made.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.PreviewImageGen)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service, RestRole.PreviewImageGen)]
     public class MediaModelsBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)

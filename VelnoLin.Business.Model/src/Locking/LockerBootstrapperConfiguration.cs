@@ -10,7 +10,7 @@ namespace VelnoLin.Business.Model.Locking
     /// Registers the station's locker: one <see cref="Locker"/> over the lock manager that the lock client's
     /// configuration registers.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.PreviewImageGen)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service, RestRole.PreviewImageGen)]
     public class LockerBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)

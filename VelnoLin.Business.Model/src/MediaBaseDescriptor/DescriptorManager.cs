@@ -244,7 +244,7 @@ namespace VelnoLin.Business.Model.MediaBaseDescriptor
     /// <summary>
     /// Registers the one media descriptor manager of the station.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.PreviewImageGen)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service, RestRole.PreviewImageGen)]
     public class DescriptorManagerBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)
