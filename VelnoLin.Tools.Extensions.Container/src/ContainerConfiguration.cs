@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Unity;
 using Unity.Lifetime;
 using VelnoLin.Tools.Extensions.Container.Contracts;
@@ -124,11 +125,17 @@ namespace VelnoLin.Tools.Extensions.Container
             }
 
             // With roles, the registration stands under a private name and every role resolves that one
-            // registration, so a singleton is the same instance under all roles.
-            var coreName = "ows.fluent." + Guid.NewGuid();
-            RegisterCore(container, coreName);
+            // registration, so a singleton is the same instance under all roles. A type that already stands
+            // registered under its own type keeps that registration (its constructor arguments and its one
+            // instance): its roles resolve it.
+            string coreName = null;
+            if (_source != RegistrationSource.Type || !container.Registrations.Any(r => r.RegisteredType == _type && r.Name == null))
+            {
+                coreName = "ows.fluent." + Guid.NewGuid();
+                RegisterCore(container, coreName);
+            }
 
-            foreach (var role in _roles)
+            foreach (var role in _roles.Where(role => coreName != null || role != _type))
             {
                 container.RegisterFactory(role, null, (c, t, n) => c.Resolve(_type, coreName), new TransientLifetimeManager());
             }

@@ -23,7 +23,11 @@ namespace Framework.Tests
         {
         }
 
-        public class Configured
+        public interface IConfigured
+        {
+        }
+
+        public class Configured : IConfigured
         {
             public Configured(string text, IGreeter greeter)
             {
@@ -108,6 +112,21 @@ namespace Framework.Tests
 
             Assert.Equal("section", configured.Text);
             Assert.Same(container.Resolve<IGreeter>(), configured.Greeter);
+        }
+
+        /// <summary>As the light desk's module gives its zone layout template the layout template role.</summary>
+        [Fact]
+        public void Fluent_RoleOfATypeRegisteredWithAnInjectionConstructor_ResolvesThatRegistration()
+        {
+            IOwsContainer container = new OwsContainer();
+            container.RegisterSingletonInstance<IGreeter, Greeter>();
+            container.RegisterSingletonInstance<Configured>(new OwsInjectionConstructor("zone", typeof(IGreeter)));
+            container.Fluent(c => c.RegisterType<Configured>().SetRole<IConfigured>().Singleton());
+
+            var configured = (Configured)container.Resolve<IConfigured>();
+
+            Assert.Equal("zone", configured.Text);
+            Assert.Same(container.Resolve<Configured>(), configured);
         }
 
         [Fact]
