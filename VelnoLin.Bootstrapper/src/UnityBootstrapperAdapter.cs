@@ -133,6 +133,7 @@ namespace VelnoLin.Tools.Extensions.Modularity
             Container.RegisterType<IProgressSequence, ProgressSequence>(new TransientLifetimeManager());
             Container.RegisterType<INotifyPropertyChangedListener, NotifyPropertyChangedListener>(new TransientLifetimeManager());
             Container.RegisterType<INotifyPropertyChangedTalkThroughListener, NotifyPropertyChangedTalkThroughListener>(new TransientLifetimeManager());
+            Container.RegisterType<INotifyPropertyChangedListenerFactory, NotifyPropertyChangedListenerFactory>(new TransientLifetimeManager());
             RegisterModuleInitializationService();
             Container.RegisterFactory<IModuleManager>(c => new ModuleManager(c.Resolve<IModuleCatalog>(), c.Resolve<IModuleInitializationService>()),
                 new ContainerControlledLifetimeManager());

@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using VelnoLin;
+using VelnoLin.Tools.Extensions.Container.Contracts;
+using VelnoLin.Tools.Extensions.Modularity;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged;
+using VelnoLin.Tools.Extensions.NotifyPropertyChanged.Contracts;
 using Xunit;
 
 namespace Framework.Tests
@@ -80,6 +84,28 @@ namespace Framework.Tests
             source.Value = 2;
 
             Assert.Equal(new[] { "Mirror", "Child" }, raised);
+        }
+
+        /// <summary>The toolbars' widget view factories (091's frame type widget) take the listener factory from the start's container.</summary>
+        [Fact]
+        public void TheStartsContainer_GivesTheListenerFactory_ThatMakesListeners()
+        {
+            var bootstrapper = new OwsBootstrapper(new IOwsBootstrapperConfiguration[0], OwsBootstrapper.Disabled, null, null, ModuleExecutionContext.Client);
+            bootstrapper.Run();
+            try
+            {
+                var source = new Node();
+                var calls = 0;
+                bootstrapper.Container.Resolve<INotifyPropertyChangedListenerFactory>().Create().Attach(source, () => source.Value, () => calls++);
+
+                source.Value = 1;
+
+                Assert.Equal(1, calls);
+            }
+            finally
+            {
+                bootstrapper.Shutdown();
+            }
         }
     }
 }
