@@ -62,6 +62,18 @@ namespace Shell.Tests
         }
 
         [Fact]
+        public void Catalog_builds_a_widget_that_takes_a_string_id_with_the_id_of_its_registration()
+        {
+            var container = new OwsContainer();
+            container.RegisterCommandWidget<WorkspaceWidget>(new[] { PrintPreview }, WidgetCategories.Command, "icon");
+
+            var widget = Assert.Single(container.GetWidgetCatalog().Get(new Workspace(), categories => true));
+
+            Assert.Equal(nameof(WorkspaceWidget), widget.Id);
+            Assert.Equal(WidgetCategories.Command, widget.Category.Type);
+        }
+
+        [Fact]
         public void Command_runs_only_while_the_widget_can_execute()
         {
             var widget = new FrameWidget(new WidgetCategoryModel());
@@ -165,10 +177,11 @@ namespace Shell.Tests
             }
         }
 
+        // Takes its id as the print widgets (026) take theirs.
         public class WorkspaceWidget : CommandWidgetModelBase<Workspace>
         {
-            public WorkspaceWidget(WidgetCategoryModel category)
-                : base("Workspace", category)
+            public WorkspaceWidget(string id, WidgetCategoryModel category)
+                : base(id, category)
             {
             }
 

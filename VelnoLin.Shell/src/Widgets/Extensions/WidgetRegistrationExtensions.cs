@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Shell.Widgets.Contracts.ButtonWidget;
 using VelnoLin.Shell.Widgets.Contracts.Toolbar;
+using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 
 namespace VelnoLin.Shell.Widgets.Extensions
@@ -196,16 +199,26 @@ namespace VelnoLin.Shell.Widgets.Extensions
         }
 
         /// <summary>
-        /// The widget's constructor gets the registration's category model.
+        /// The widget's constructor gets the registration's category model, and its <c>string id</c> the widget's id (the
+        /// name its registration carries).
         /// </summary>
         private static IWidgetModel CreateWidget(IOwsContainer container, WidgetRegistration registration)
         {
             lock (Sync)
             {
                 container.RegisterSingletonInstance<WidgetCategoryModel>(registration.Category);
+                var constructor = registration.WidgetType.GetConstructors().FirstOrDefault(c => c.GetParameters().Any(IsId));
+                if (constructor != null)
+                {
+                    container.RegisterType(null, registration.WidgetType, null, new OwsInjectionConstructor(constructor.GetParameters()
+                        .Select(p => IsId(p) ? registration.VisualizationInfo.Name : (object)p.ParameterType).ToArray()));
+                }
+
                 return (IWidgetModel)container.Resolve(registration.WidgetType);
             }
         }
+
+        private static bool IsId(ParameterInfo parameter) => parameter.ParameterType == typeof(string) && parameter.Name == "id";
 
         private static CommandWidgetVisualizationInfo CreateVisualizationInfo(string icon, string disclosureIcon, string toolTip, string disabledToolTip,
             bool isForeground, string preferredToolbarGroupName, bool isToggle)
