@@ -16,6 +16,8 @@ using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
+using VelnoLin.Tools.Extensions.Memory;
+using VelnoLin.Tools.Extensions.Memory.Contracts;
 using VelnoLin.Tools.Extensions.Modularity;
 using Xunit;
 
@@ -248,19 +250,41 @@ namespace Framework.Tests
             {
                 foreach (var file in new[] { Path.Combine(ProgramFolder, "Sidexis3G.exe") }.Concat(ClientModules().Select(m => m.ModuleType.Assembly.Location)).Distinct())
                 {
-                    var calls = AssemblyDefinition.ReadAssembly(file).MainModule.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody).SelectMany(m => m.Body.Instructions)
-                        .Select(i => i.Operand).OfType<GenericInstanceMethod>().Where(c => c.DeclaringType.Name == nameof(IOwsContainer) && c.Name.StartsWith("Register")
-                            && c.GenericArguments.Any(a => a.FullName == typeof(MediaImportListener).FullName));
-                    foreach (var call in calls)
-                        typeof(IOwsContainer).GetMethods().Single(m => m.Name == call.Name && m.GetGenericArguments().Length == call.GenericArguments.Count
-                                && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(new[] { typeof(OwsInjectionMember[]) }))
-                            .MakeGenericMethod(call.GenericArguments.Select(a => types[a.FullName]).ToArray()).Invoke(container, new object[] { new OwsInjectionMember[0] });
+                    MakeRegistrations(container, file, types);
                     listener = listener ?? container.UnityContainer.Resolve<MediaImportListener>(overrides);
                 }
 
                 Assert.Same(listener, container.Resolve<MediaImportListener>());
                 Assert.Same(listener, container.Resolve<IMediaImportListener>());
             }
+        }
+
+        /// <summary>
+        /// The exposure's model and dialogs take the memory info, which the start's essential configuration registers for
+        /// the stations (read from its code, made as it makes it: the configuration's method needs WPF).
+        /// </summary>
+        [Fact]
+        public void ClientStart_RegistersTheMemoryInfoTheExposureTakes()
+        {
+            using (var container = new OwsContainer())
+            {
+                container.RegisterSingletonInstance<ILoggerService>(LoggerService.GetInstance());
+                MakeRegistrations(container, Path.Combine(ProgramFolder, "Sidexis3G.exe"), new[] { typeof(IMemoryInfo), typeof(MemoryInfo) }.ToDictionary(t => t.FullName));
+
+                Assert.True(container.Resolve<IMemoryInfo>().FreeMemoryInBytes > 0);
+            }
+        }
+
+        /// <summary>Makes the container registrations of <paramref name="types"/> that the file's code makes, in its order.</summary>
+        private static void MakeRegistrations(IOwsContainer container, string file, Dictionary<string, Type> types)
+        {
+            var calls = AssemblyDefinition.ReadAssembly(file).MainModule.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody).SelectMany(m => m.Body.Instructions)
+                .Select(i => i.Operand).OfType<GenericInstanceMethod>().Where(c => c.DeclaringType.Name == nameof(IOwsContainer) && c.Name.StartsWith("Register")
+                    && c.GenericArguments.Any(a => types.ContainsKey(a.FullName)));
+            foreach (var call in calls)
+                typeof(IOwsContainer).GetMethods().Single(m => m.Name == call.Name && m.GetGenericArguments().Length == call.GenericArguments.Count
+                        && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(new[] { typeof(OwsInjectionMember[]) }))
+                    .MakeGenericMethod(call.GenericArguments.Select(a => types[a.FullName]).ToArray()).Invoke(container, new object[] { new OwsInjectionMember[0] });
         }
 
         internal static System.Collections.Generic.IList<OwsModuleInfo> ClientModules()

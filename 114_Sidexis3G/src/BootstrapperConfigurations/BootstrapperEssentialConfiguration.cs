@@ -19,6 +19,8 @@ using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Shell.Widgets.Contracts;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Tools.Extensions.Container.Contracts;
+using VelnoLin.Tools.Extensions.Memory;
+using VelnoLin.Tools.Extensions.Memory.Contracts;
 using Sidexis3G.CommandLine;
 using Evvovik.Sidexis.Business.Common;
 using Evvovik.Sidexis.Business.Common.Configuration.LegacyVoidPlugins;
@@ -186,6 +188,7 @@ namespace Sidexis3G.BootstrapperConfigurations
 
 			container.RegisterSingletonInstance<IKeyboardCommandDispatcher, KeyboardCommandDispatcher>();
 			container.RegisterSingletonInstance<TimeoutRunnerFactory>();
+			container.RegisterSingletonInstance<IMemoryInfo, MemoryInfo>();
 
 			container.RegisterSingletonInstance<AppCloseManager>();
 
