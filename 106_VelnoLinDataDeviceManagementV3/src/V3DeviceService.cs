@@ -20,6 +20,7 @@ using VelnoLin.Data.Management.Contracts;
 using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Query;
 using VelnoLin.Fundamentals.Logging.Contracts;
+using V2 = VelnoLin.Api.DeviceService.V2.Types;
 
 
 namespace VelnoLin.Data.DeviceManagement.V3
@@ -28,7 +29,7 @@ namespace VelnoLin.Data.DeviceManagement.V3
     [RequireHttps]
     [ApiVersion("3")]
     [Route("v{version:apiVersion}")]
-    public partial class V3DeviceService : System.Web.Http.ApiController, IDeviceService
+    public partial class V3DeviceService : System.Web.Http.ApiController, IDeviceService, V2.IDeviceService
     {
         private readonly IDataRepository _dataRepository;
         /// <summary>
@@ -160,6 +161,19 @@ namespace VelnoLin.Data.DeviceManagement.V3
             // Unlike the action methods, this public search takes no lock.
             return _dataRepository.Search<T>(queryList, pageSize, pageIndex).ToList();
         }
+
+        /// <summary>
+        /// The devices for version 2's callers (the app services' V2 metadata finds a device there by its Guid). Version 2
+        /// knows no inactive devices, so they are listed too.
+        /// </summary>
+        V2.DeviceInfo[] V2.IDeviceService.GetDevices(string deviceTypeFilter, bool includeDeleted)
+            => GetDevices(deviceTypeFilter, includeDeleted, includeInactive: true).Select(device => new V2.DeviceInfo { Guid = device.Guid }).ToArray();
+
+        /// <summary>
+        /// The quality checks for version 2's callers, inactive ones too.
+        /// </summary>
+        V2.QualityCheckInfo[] V2.IDeviceService.GetQualityChecks(bool includeDeleted)
+            => GetQualityChecks(includeDeleted, includeInactive: true).Select(qualityCheck => new V2.QualityCheckInfo { Guid = qualityCheck.Guid }).ToArray();
         /// <inheritdoc />
         [HttpPost]
         [ActionName("AssociateHardwareSetToComponent")]

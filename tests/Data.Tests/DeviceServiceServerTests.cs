@@ -4,16 +4,20 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using VelnoLin.Api.DeviceService.V3.Types;
+using VelnoLin.Data.Dto;
+using VelnoLin.Data.PatientManagement.Client;
 using Xunit;
 
 namespace Data.Tests
 {
     /// <summary>
     /// The device service (V3, part 106) in the server's start: a device added through the service's "v3/device" is
-    /// found again by its Guid and in the device list, from the server's storage; quality checks keep their kind.
+    /// found again by its Guid and in the device list, from the server's storage; quality checks keep their kind; the app
+    /// services' V2 metadata finds the device.
     /// </summary>
     public partial class ServerStartTests
     {
@@ -67,6 +71,29 @@ namespace Data.Tests
             Assert.Equal(acceptance.Guid, listed.Guid);
             Assert.Equal(constancy.Guid, Assert.Single(listed.Children).Guid);
             Assert.Equal(constancy.Guid, Assert.Single(JsonConvert.DeserializeObject<ConstancyQualityCheckInfo[]>(await client.GetStringAsync("v3/qualityCheck/constancy"))).Guid);
+        }
+
+        /// <summary>
+        /// The app services' V2 metadata (025) finds its anchors on the server, a device among the ones the device service
+        /// V3 keeps: metadata saved for a stored patient and for a device added through "v3/device" is found again.
+        /// </summary>
+        [Fact]
+        public async Task ServerStart_V2Metadata_IsSavedForAStoredPatientAndDevice()
+        {
+            Directory.CreateDirectory(Path.Combine(_server.Folder, "SecureMediaShare"));
+            var added = await _server.CreateClientConfiguration().HttpClient.PostAsync("v3/device", new StringContent(
+                JsonConvert.SerializeObject(new NewDeviceInfo("XIOS-" + Guid.NewGuid().ToString("N"), "IntraoralSensor", "Sensor 2", "Room 3")), Encoding.UTF8, "application/json"));
+            var device = JsonConvert.DeserializeObject<DeviceInfo>(await added.Content.ReadAsStringAsync());
+            var patient = (await new PatientStorageServiceClient(_server.CreateClientConfiguration(), new NullLoggerService()).SavePatientAsync(
+                new PatientCompactDto { Guid = Guid.NewGuid(), FirstName = "Ada", LastName = "Metadata-" + Guid.NewGuid().ToString("N"), EntryDate = DateTime.Today }, CancellationToken.None)).ResultValue;
+
+            var appServices = new HttpClient();
+            foreach (var anchor in new[] { $"Patient/{patient.Guid}", $"Device/{device.Guid}" })
+            {
+                var saved = await appServices.PutAsync($"{_server.AppServicesBaseUrl}/v2/{anchor}/metadata/plans/implant/1.json", new StringContent("{}"));
+                Assert.True(saved.StatusCode == HttpStatusCode.OK, await saved.Content.ReadAsStringAsync());
+                Assert.Equal("true", await appServices.GetStringAsync($"{_server.AppServicesBaseUrl}/v2/{anchor}/metadata/query/plans/implant/1.json"));
+            }
         }
     }
 }

@@ -13,7 +13,8 @@ namespace VelnoLin.Data.DeviceManagement.V3.Registration
     /// In the service process, which hosts the data services: the device service (V3) over the server's record
     /// repository, with the quality checks' files on the secure media share (their storage hands the paths relative to
     /// that share to its chunk repository, so the chunk repository it gets is the one of the secure share). The service
-    /// is also the controller the server serves at "v3/...".
+    /// is also the controller the server serves at "v3/...", and the device service (V2) that the app services' V2 metadata
+    /// takes.
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Data, RestRole.Service)]
     public class DeviceServiceBootstrapperConfiguration : OwsBootstrapperConfigurationBase
@@ -30,6 +31,7 @@ namespace VelnoLin.Data.DeviceManagement.V3.Registration
                 }).Singleton();
             });
             container.Register<IDeviceService, V3DeviceService>();
+            container.Register<VelnoLin.Api.DeviceService.V2.Types.IDeviceService, V3DeviceService>();
         }
 
         /// <summary>
