@@ -27,7 +27,17 @@ namespace Evvovik.MediaEraser.ServerModule
             container.RegisterSingletonInstance<MediaEraser>();
             container.RegisterSingletonInstance<PatientEraser>();
             container.Register<IMediaEraser, MediaEraser>();
+        }
 
+        /// <summary>
+        /// Called by the container after every module's <c>OnPreInitialization()</c>: the hosts open with the erasers'
+        /// instances, which take the raw data eraser's scheduler and service (registered by its module's
+        /// pre-initialization), and register their scheduled jobs from the server's start on.
+        /// </summary>
+        /// <param name="container">The <see cref="IOwsContainer"/> to use.</param>
+        public override void OnInitialization(IOwsContainer container)
+        {
+            base.OnInitialization(container);
             // The host name is taken from the contract name and is expected to match what clients
             // resolve.
             container.RegisterHost<IMediaEraser, MediaEraser>(nameof(IMediaEraser), null);

@@ -42,6 +42,14 @@ namespace VelnoLin.Services.ReadWriteLockService.Registration
                     })
                     .Singleton();
             });
+        }
+
+        /// <summary>
+        /// The host opens with the service's one instance, so once every configuration registered what it takes (the
+        /// server's notification services come after the mapped configurations).
+        /// </summary>
+        public override void InitializeComponents(IOwsContainer container)
+        {
             container.RegisterHost<ILockService, LockService>(ServiceName);
         }
     }

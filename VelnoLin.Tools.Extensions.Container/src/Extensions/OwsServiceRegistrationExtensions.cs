@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Reflection;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
@@ -56,7 +57,8 @@ namespace VelnoLin.Tools.Extensions.Container.Contracts.Extensions
         /// <summary>
         /// Serves <typeparamref name="TContract"/> under the name <paramref name="name"/>: opens a service host whose
         /// calls go to instances of <typeparamref name="TImplementation"/> resolved from the container (so the
-        /// container's registration decides whether all calls share one instance). The host listens at
+        /// container's registration decides whether all calls share one instance); a single-instance service
+        /// (<see cref="InstanceContextMode.Single"/>) is resolved once, when the host opens. The host listens at
         /// <paramref name="address"/> if given, else at the endpoints the application configuration defines for
         /// <typeparamref name="TImplementation"/>, else at <see cref="OwsServiceEndpoints.GetAddress"/>. The host is
         /// registered as a singleton under <paramref name="name"/>, so it is closed with the container.
@@ -74,14 +76,21 @@ namespace VelnoLin.Tools.Extensions.Container.Contracts.Extensions
                 throw new ArgumentException("A service needs a name.", nameof(name));
             }
 
-            var host = new ServiceHost(typeof(TImplementation));
+            // A single-instance service is hosted with its one instance from the container, as WCF hosts a singleton, so
+            // it exists from the host's opening on, not from the first call.
+            var single = typeof(TImplementation).GetCustomAttribute<ServiceBehaviorAttribute>()?.InstanceContextMode == InstanceContextMode.Single;
+            var host = single ? new ServiceHost(container.Resolve(typeof(TImplementation))) : new ServiceHost(typeof(TImplementation));
             if (address != null || !OwsServiceEndpoints.IsServiceConfigured(typeof(TImplementation)))
             {
                 var endpointAddress = address ?? OwsServiceEndpoints.GetAddress(name);
                 host.AddServiceEndpoint(typeof(TContract), OwsServiceEndpoints.CreateBinding(endpointAddress), endpointAddress);
             }
 
-            host.Description.Behaviors.Add(new ContainerInstanceBehavior(container, typeof(TImplementation)));
+            if (!single)
+            {
+                host.Description.Behaviors.Add(new ContainerInstanceBehavior(container, typeof(TImplementation)));
+            }
+
             try
             {
                 host.Open();
