@@ -6,10 +6,13 @@ using System.Linq;
 using System.Resources;
 using Evvovik.Sidexis.Business.Common;
 using Evvovik.Sidexis.Business.Common.Contracts;
+using Evvovik.Sidexis.Business.Common.Import;
 using Mono.Cecil;
 using Mono.Cecil.Cil;
 using Unity;
 using Unity.Resolution;
+using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
+using VelnoLin.Business.MediaManagement.Media;
 using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Container;
@@ -272,6 +275,23 @@ namespace Framework.Tests
                 MakeRegistrations(container, Path.Combine(ProgramFolder, "Sidexis3G.exe"), new[] { typeof(IMemoryInfo), typeof(MemoryInfo) }.ToDictionary(t => t.FullName));
 
                 Assert.True(container.Resolve<IMemoryInfo>().FreeMemoryInBytes > 0);
+            }
+        }
+
+        /// <summary>
+        /// The import's checks, which the start's essential configuration registers and each imported medium passes first,
+        /// take the memory check and reassignment log that the media manager's configuration registers for the stations.
+        /// </summary>
+        [Fact]
+        public void ClientStart_BuildsTheImportChecks_WithTheMediaManagersMemoryCheck()
+        {
+            using (var container = new OwsContainer())
+            {
+                container.RegisterSingletonInstance<ILoggerService>(LoggerService.GetInstance());
+                new MediaManagerBootstrapperConfiguration().ConfigureContainer(container);
+                MakeRegistrations(container, Path.Combine(ProgramFolder, "Sidexis3G.exe"), new[] { typeof(ImportContractsChecker) }.ToDictionary(t => t.FullName));
+
+                container.Resolve<ImportContractsChecker>().AssertMemoryIsSufficient(new MediaInfo(null, "image.png", null, null, 1024, null, null, null));
             }
         }
 

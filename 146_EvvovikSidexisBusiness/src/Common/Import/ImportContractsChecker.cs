@@ -18,6 +18,13 @@ namespace Evvovik.Sidexis.Business.Common.Import
         private readonly IMediaWorkflowMemoryChecker _memChecker;
         private readonly IMediaToPatientAssignmentLogger _assignmentLogger;
 
+        public ImportContractsChecker(IMediaWorkflowMemoryChecker memChecker,
+                                      IMediaToPatientAssignmentLogger assignmentLogger)
+        {
+            _memChecker = memChecker;
+            _assignmentLogger = assignmentLogger;
+        }
+
         public void AssertPatientIsAssigned(MediaInfo mediaInfo, IPatientModel assignedPatient)
         {
             if (assignedPatient == null)
