@@ -1,15 +1,20 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Xml.Linq;
 using CompressionStream.Strategies;
 using CompressionStream.Streams;
 using Evvovik.MediaStorage;
 using Evvovik.MediaStorage.RawConvert;
+using Evvovik.MediaStorage.Tools;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions.Media.Contracts;
 using VelnoLin.Tools.MediaFileIO;
 using VelnoLin.Tools.MediaFileIO.Tiff;
+using VelnoLin.Tools.Xml;
 using Xunit;
 
 namespace Data.Tests
@@ -85,6 +90,34 @@ namespace Data.Tests
 
             Assert.True(compressed.Length < voxels.Length);
             Assert.Equal(voxels, restored.ToArray());
+        }
+
+        /// <summary>
+        /// A medium's dose values go into its DOSEVALUES as a save writes them (by tag), each named by its DICOM tag and
+        /// written with a dot whatever the station's culture, and the dose area product reads back as a save reads it.
+        /// The medium's model carries WPF types, so the elements are put in directly.
+        /// </summary>
+        [Fact]
+        public void Dose_values_are_written_by_their_tags_with_a_dot_and_the_dose_area_product_reads_back()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
+            try
+            {
+                var elements = new NGDoseValuesElements();
+                var doseValues = new XElement("DOSEVALUES");
+                foreach (var element in new[] { elements.ProvideDapElement(1.5), elements.ProvideExposureTimeElement(120), elements.ProvideKvpElement(60.5), elements.ProvideXRayTubeCurrentElement(7) })
+                    doseValues.InsertOrUpdateValueByTag(element);
+
+                Assert.Equal(new[] { "DOSEVALUE 0018,115E 1.5", "DOSEVALUE 0018,1150 120", "DOSEVALUE 0018,0060 60.5", "DOSEVALUE 0018,1151 7" },
+                    doseValues.Elements().Select(element => element.Name + " " + (string)element.Attribute("tag") + " " + element.Value));
+                var tryGetDap = typeof(NGDoseValuesElements).Assembly.GetType("Evvovik.MediaStorage.Tools.XmlDataExtensions").GetMethod("TryGetDap");
+                Assert.Equal("1.5", tryGetDap.Invoke(null, new object[] { doseValues.ToString() }));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

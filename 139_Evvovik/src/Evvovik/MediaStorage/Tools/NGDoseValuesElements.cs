@@ -11,6 +11,18 @@ namespace Evvovik.MediaStorage.Tools
         readonly XElement _xrayTubeCurrentElement;
         readonly System.Globalization.CultureInfo _enUs;
 
+        /// <summary>
+        /// One DOSEVALUE template per DICOM attribute, named by its tag as the dose values are read
+        /// and updated by tag.
+        /// </summary>
+        public NGDoseValuesElements()
+        {
+            _dapElement = new XElement("DOSEVALUE", new XAttribute("tag", "0018,115E"));
+            _exposureTimeElement = new XElement("DOSEVALUE", new XAttribute("tag", "0018,1150"));
+            _kvpElement = new XElement("DOSEVALUE", new XAttribute("tag", "0018,0060"));
+            _xrayTubeCurrentElement = new XElement("DOSEVALUE", new XAttribute("tag", "0018,1151"));
+            _enUs = System.Globalization.CultureInfo.GetCultureInfo("en-US");
+        }
 
         public XElement ProvideDapElement(double value)
         {
