@@ -224,11 +224,13 @@ namespace VelnoLin.Tools.Extensions.Container
         /// <summary>
         /// One instance per class: <paramref name="to"/> is registered as a singleton once (a later singleton registration
         /// of the class keeps that instance) and <paramref name="from"/> is mapped to it, so the class and its interfaces
-        /// resolve the one instance.
+        /// resolve the one instance. Registered again under the same <paramref name="from"/> and name, the class is a new
+        /// singleton registration with its own instance from then on, as in Unity.
         /// </summary>
         private void RegisterSingleton(Type from, Type to, string name, InjectionMember[] injectionMembers)
         {
-            if (!_unityContainer.Registrations.Any(r => r.RegisteredType == to && r.Name == name && r.LifetimeManager is ContainerControlledLifetimeManager))
+            var again = from != null && from != to && _unityContainer.Registrations.Any(r => r.RegisteredType == from && r.MappedToType == to && r.Name == name);
+            if (again || !_unityContainer.Registrations.Any(r => r.RegisteredType == to && r.Name == name && r.LifetimeManager is ContainerControlledLifetimeManager))
             {
                 _unityContainer.RegisterType(null, to, name, new ContainerControlledLifetimeManager(), injectionMembers);
             }

@@ -1,4 +1,6 @@
 using System.Linq;
+using VelnoLin.Shell.Widgets.Contracts;
+using VelnoLin.Shell.Widgets.Toolbar;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
 using Xunit;
@@ -99,6 +101,21 @@ namespace Framework.Tests
             Assert.Equal(3, all.Count);
             Assert.Contains(first, all);
             Assert.Same(container.Resolve<IPlugin>("third"), container.Resolve<IPlugin>("third"));
+        }
+
+        /// <summary>As 148's RegisterToolbar registers and names each module's toolbar model (the light desk's, the compare's, ...).</summary>
+        [Fact]
+        public void RegisterSingletonInstance_SameInterfaceClassAndNameAgain_IsANewInstance()
+        {
+            IOwsContainer container = new OwsContainer();
+            var toolbarKey = typeof(IToolbarView).FullName;
+            container.RegisterSingletonInstance<IToolbarModel, ToolbarModel>(toolbarKey);
+            var lightDesk = container.Resolve<IToolbarModel>(toolbarKey);
+            container.RegisterSingletonInstance<IToolbarModel, ToolbarModel>(toolbarKey);
+            var compare = container.Resolve<IToolbarModel>(toolbarKey);
+
+            Assert.NotSame(lightDesk, compare);
+            Assert.Same(compare, container.Resolve<IToolbarModel>(toolbarKey));
         }
 
         [Fact]
