@@ -11,14 +11,16 @@ namespace Evvovik.MediaDisplay.Widgets.OpenMediaWidget
 
     public partial class OpenMediaWidgetView : IWidgetView
     {
-        public OpenMediaWidgetView()
+        /// <summary>
+        /// The view model the factory hands over is the data context; the control shows its OpenMediaViewModel.
+        /// </summary>
+        public OpenMediaWidgetView(OpenMediaWidgetViewModel viewModel)
         {
+            ViewModel = viewModel;
+            DataContext = viewModel;
             InitializeComponent();
         }
 
-        /// <summary>
-        /// Set from outside; the constructor leaves it null.
-        /// </summary>
         public IWidgetViewModel ViewModel { get; set; }
     }
 }
