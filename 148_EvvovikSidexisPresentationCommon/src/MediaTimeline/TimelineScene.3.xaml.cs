@@ -332,6 +332,8 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             {
                 // Both containers receive their data regardless of which view is current; only the
                 // event hooks follow the current one.
+                CoverflowsMediaContainer.ImageRepository = _viewModel.TimelineMediaViewModel.ImageRepository;
+                CoverflowsSessionContainer.ImageRepository = _viewModel.TimelineSessionViewModel.ImageRepository;
                 CoverflowsMediaContainer.Data = _viewModel.TimelineMediaViewModel.Coverflows;
                 CoverflowsSessionContainer.Data = _viewModel.TimelineSessionViewModel.Coverflows;
             }
