@@ -110,6 +110,7 @@ public partial class PatientEditorViewModel : INotifyDataErrorInfo, INotifyPrope
                 _patientManagementModel = new PatientManagementModel();
 
                 var newPatient = await _patientManagementModel.CreatePatientAsync();
+                _patientModel = newPatient;
                 _patientEditModel = newPatient.GetEditInstance();
                 _patientEditModel.InitializeFrom(newPatient);
 
@@ -119,6 +120,7 @@ public partial class PatientEditorViewModel : INotifyDataErrorInfo, INotifyPrope
             {
                 _patientManagementModel = new PatientManagementModel();
 
+                _patientModel = patient;
                 _patientEditModel = patient.GetEditInstance();
                 _patientEditModel.InitializeFrom(patient);
 
