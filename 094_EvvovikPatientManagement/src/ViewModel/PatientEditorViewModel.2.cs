@@ -104,7 +104,7 @@ public partial class PatientEditorViewModel : INotifyDataErrorInfo, INotifyPrope
         {
             // With no patient given, a new patient is created and edited. With an existing
             // patient, its edit instance is used instead. Both paths validate once so the initial
-            // error state and the save button match the data.
+            // error state and the save button match the data; cancel is open from then on.
             if (_patientEditModel == null && patient == null)
             {
                 _patientManagementModel = new PatientManagementModel();
@@ -127,6 +127,8 @@ public partial class PatientEditorViewModel : INotifyDataErrorInfo, INotifyPrope
                 await this.ValidateAsync(_patientEditModel, CancellationToken.None);
             }
 
+            this.RunValidation();
+            this.UpdateCommandHandlers(canCancel: true);
             this.UpdateCommandHandlers();
         }
         catch (Exception ex)
