@@ -104,12 +104,13 @@ public partial class PatientEditorViewModel : INotifyDataErrorInfo, INotifyPrope
         {
             // With no patient given, a new patient is created and edited. With an existing
             // patient, its edit instance is used instead. Both paths validate once so the initial
-            // error state and the save button match the data.
+            // error state and the save button match the data; cancel is open from then on.
             if (_patientEditModel == null && patient == null)
             {
                 _patientManagementModel = new PatientManagementModel();
 
                 var newPatient = await _patientManagementModel.CreatePatientAsync();
+                _patientModel = newPatient;
                 _patientEditModel = newPatient.GetEditInstance();
                 _patientEditModel.InitializeFrom(newPatient);
 
@@ -119,12 +120,15 @@ public partial class PatientEditorViewModel : INotifyDataErrorInfo, INotifyPrope
             {
                 _patientManagementModel = new PatientManagementModel();
 
+                _patientModel = patient;
                 _patientEditModel = patient.GetEditInstance();
                 _patientEditModel.InitializeFrom(patient);
 
                 await this.ValidateAsync(_patientEditModel, CancellationToken.None);
             }
 
+            this.RunValidation();
+            this.UpdateCommandHandlers(canCancel: true);
             this.UpdateCommandHandlers();
         }
         catch (Exception ex)
