@@ -72,12 +72,17 @@ namespace VelnoLin.Data.Management
             return session.CreateCriteria<TDto>().AddOrder(Order.Asc(nameof(DtoBase.Key)));
         }
 
+        /// <summary>
+        /// One page of the records; a page size of 0 gives all of them, as the clients' searches ask for all.
+        /// </summary>
         protected static ICriteria Page(ICriteria criteria, int pageIndex, int pageSize)
         {
             if (pageIndex < 0)
                 throw new ArgumentOutOfRangeException(nameof(pageIndex), "The page index counts from 0.");
-            if (pageSize <= 0)
-                throw new ArgumentOutOfRangeException(nameof(pageSize), "A page holds at least one record.");
+            if (pageSize < 0)
+                throw new ArgumentOutOfRangeException(nameof(pageSize), "A page holds at least one record; 0 gives all.");
+            if (pageSize == 0)
+                return criteria;
 
             var first = (long)pageIndex * pageSize;
             if (first > int.MaxValue)

@@ -14,7 +14,8 @@ namespace VelnoLin.Data.Management
     /// <summary>
     /// Translates the query elements of part 107 (a QueryList with its sub-lists and order) into NHibernate criteria.
     /// The elements of a list and its sub-lists are joined by "and" (an OrList by "or"; a Not list is negated); a key
-    /// "A.B" filters on property B of the referenced record A. The values go to the database as parameters.
+    /// "A.B" filters on property B of the referenced record A; "Is" with a list of values matches any of them. The
+    /// values go to the database as parameters.
     /// </summary>
     public static class QueryListCriteria
     {
@@ -66,6 +67,8 @@ namespace VelnoLin.Data.Management
 
             switch (element.Operator)
             {
+                case QueryOperator.Is when value is object[] values:
+                    return Restrictions.In(property, values);
                 case QueryOperator.Equal:
                 case QueryOperator.Is:
                 case QueryOperator.StringEquals:
@@ -138,7 +141,7 @@ namespace VelnoLin.Data.Management
                 return value;
 
             type = Nullable.GetUnderlyingType(type) ?? type;
-            if (!(value is string) && value is IEnumerable values && type != typeof(string))
+            if (!(value is string) && value is IEnumerable values)
                 return values.Cast<object>().Select(item => Converted(item, type)).ToArray();
 
             return Converted(value, type);
@@ -152,7 +155,7 @@ namespace VelnoLin.Data.Management
                 return value is string name ? Enum.Parse(type, name) : Enum.ToObject(type, value);
             if (type == typeof(Guid))
                 return Guid.Parse(Convert.ToString(value, CultureInfo.InvariantCulture));
-            if (type == typeof(string) || !(value is IConvertible))
+            if (!(value is IConvertible))
                 return value;
 
             return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
