@@ -18,6 +18,7 @@ namespace VelnoLin.Data.PatientManagement.Client.Registration
         {
             container.RegisterDataServiceClient<IPatientCompactDataService, PatientCompactDataServiceClient>();
             container.RegisterDataServiceClient<IPatientDataService, PatientDataServiceClient>();
+            container.RegisterDataServiceClient<ILegacyPatientDataService, PatientDataServiceClient>();
             container.RegisterDataServiceClient<IPatientStorageService, PatientStorageServiceClient>();
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 
 namespace Evvovik.Sidexis.SlidaCore.TokenCommon
@@ -5,6 +6,7 @@ namespace Evvovik.Sidexis.SlidaCore.TokenCommon
     using System.Collections.Generic;
 
     using VelnoLin.Business.UserManagement.Contracts;
+    using VelnoLin.Tools.Types;
 
     /// <summary>
     /// Loads the user list once and keeps it until the next save.
@@ -23,6 +25,30 @@ namespace Evvovik.Sidexis.SlidaCore.TokenCommon
         public IUserModel CreateUserModel()
         {
             return _userManager.CreateUserModel();
+        }
+
+        /// <summary>
+        /// Doctors are matched by last name, ignoring case. No match creates and saves a new user;
+        /// more than one match gives null rather than picking one.
+        /// </summary>
+        public IUserModel FindOrCreateDoctor(string lastName)
+        {
+            var doctors = GetAllUsers().Where(doctor => string.Equals(doctor.LastName, lastName, StringComparison.CurrentCultureIgnoreCase)).ToArray();
+
+            if (doctors.Any())
+            {
+                return doctors.Length == 1 ? doctors[0] : null;
+            }
+
+            var doctor = CreateUserModel();
+            doctor.LastName = lastName;
+            doctor.IsActive = true;
+            // The doctor is given a one-element role array whose single entry is the default
+            // RoleNames value.
+            doctor.Roles = new RoleNames[1];
+            Save(doctor);
+
+            return doctor;
         }
 
         public void Save(IUserModel userModel)

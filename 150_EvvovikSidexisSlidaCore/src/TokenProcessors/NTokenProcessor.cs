@@ -695,11 +695,6 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
             return patient;
         }
 
-        /// <summary>
-        /// Attending dentists are matched by last name, ignoring case. No match creates and saves a
-        /// new user; more than one match leaves the patient without a dentist rather than picking
-        /// one.
-        /// </summary>
         private int? TryGetAttendingDoctorKey(INToken token)
         {
             if (string.IsNullOrWhiteSpace(token.PermanentDentist))
@@ -707,19 +702,7 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
                 return null;
             }
 
-            var doctors = _cachedUserManager.GetAllUsers().Where(doctor => string.Equals(doctor.LastName, token.PermanentDentist, StringComparison.CurrentCultureIgnoreCase)).ToArray();
-
-            if (doctors.Any() == false)
-            {
-                var result = CreateAttendingDoctor(token).Key;
-                return result;
-            }
-            if (doctors.Count() != 1)
-            {
-                return null;
-            }
-
-            return doctors.First().Key;
+            return _cachedUserManager.FindOrCreateDoctor(token.PermanentDentist)?.Key;
         }
 
         private IEnumerable<PatientWithToken> GetExistingPatientsWithTokens(PatientWithToken[] patientsWithTokens)
@@ -818,21 +801,6 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
             var queryFilter = new AndQueryList();
             queryFilter.AddQueryEntry(nameof(PatientDto.LastName), possiblePatientLastNames, QueryOperator.Is);
             return _patientDataService.SearchPatients(queryFilter, 0, 0, true);
-        }
-
-        private IUserModel CreateAttendingDoctor(INToken token)
-        {
-            var attendingDoctor = _cachedUserManager.CreateUserModel();
-
-            attendingDoctor.LastName = token.PermanentDentist;
-            attendingDoctor.IsActive = true;
-            // The dentist is given a one-element role array whose single entry is the default
-            // RoleNames value.
-            attendingDoctor.Roles = new RoleNames[1];
-
-            _cachedUserManager.Save(attendingDoctor);
-
-            return attendingDoctor;
         }
 
         /// <summary>
