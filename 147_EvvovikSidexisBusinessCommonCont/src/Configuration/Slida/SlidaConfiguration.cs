@@ -1,11 +1,13 @@
 namespace Evvovik.Sidexis.Business.Common.Contracts.Configuration.Slida
 {
+    using Evvovik.Sidexis.SlidaCore.Contracts.TokenProcessingContracts;
     using VelnoLin.Business.Model.Contracts.Configuration;
 
     /// <summary>
-    /// This is publicly available because it is used for serialization.
+    /// This is publicly available because it is used for serialization. It gives the token
+    /// processing the station's SLIDA settings.
     /// </summary>
-    public class SlidaConfiguration : IVersionableConfiguration
+    public class SlidaConfiguration : IVersionableConfiguration, ISlidaConfiguration
     {
         /// <summary>
         /// Has the same fields as SlidaConfiguration_V1, plus IsUserEdited and IsSlidaEnabled.
@@ -31,5 +33,13 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Configuration.Slida
         /// notification.
         /// </summary>
         public bool IsRelevantForNotification => false;
+
+        string ISlidaConfiguration.GetMailboxFileName() => MailboxFile;
+
+        bool ISlidaConfiguration.GetIsAcceptOrdersAfterPatientLogin() => AcceptOrdersAfterPatientLogin;
+
+        bool ISlidaConfiguration.GetOrdersCanBeAcceptedHere() => OrdersCanBeAcceptedHere;
+
+        bool ISlidaConfiguration.GetIsSingleOrderAccept() => SingleOrderAccept;
     }
 }
