@@ -4,14 +4,20 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using VelnoLin.Business.DeviceManagement.Contracts;
 using VelnoLin.Business.DeviceManagement.Registration;
 using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
+using VelnoLin.Business.MediaManagement.Contracts.Filters;
 using VelnoLin.Business.MediaManagement.Contracts.LoadSave;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
+using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
+using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Business.MediaManagement.MediaBase;
 using VelnoLin.Business.MediaManagement.MediaModels;
+using VelnoLin.Business.MediaManagement.Registration;
+using VelnoLin.Business.MediaManagement.Renderers;
 using VelnoLin.Business.Model.Contracts.Locking;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Business.Model.ExternalMetaData.Namespace;
@@ -25,6 +31,7 @@ using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Events.Contracts;
+using VelnoLin.Tools.Extensions.Media.Contracts;
 using VelnoLin.Tools.Extensions.Rendering;
 using VelnoLin.Tools.Types;
 using XRayDeviceStandIn;
@@ -34,8 +41,9 @@ namespace Business.Tests
 {
     /// <summary>
     /// What the media models store through the start's configurations (media factory, metadata namespaces, device
-    /// manager) over a station store kept in memory: a volume's edits, and an acquisition with the X-ray stand-in as
-    /// its module registers it. The media models carry WPF types, so these run where WPF is installed.
+    /// manager) over a station store kept in memory: a volume's edits, an acquisition with the X-ray stand-in as its
+    /// module registers it, and a frame over a stored image rendered through the start's render service. The media
+    /// models carry WPF types, so these run where WPF is installed.
     /// </summary>
     public class StoredMediaTests
     {
@@ -83,6 +91,29 @@ namespace Business.Tests
             var image = Assert.IsAssignableFrom<IRasterImageModel>(Assert.Single(acquired.Task.Result).Item1);
             Assert.Equal(7, _records[image.Guid].PatientKey);
             Assert.True(_chunks.ContainsKey(_records[image.Guid].FilePath));
+        }
+
+        [WpfFact]
+        public void RasterImageFrame_RenderedThroughTheRenderService_FillsTheAskedSizeAtTheImagesResolution()
+        {
+            var container = StartContainer();
+            container.RegisterSingletonInstance(ProxyFake<IFilterLocator>.Create());
+            new MediaFrameServicesBootstrapperConfiguration().ConfigureContainer(container);
+            new MediaBaseModelRendererBootstrapperConfiguration().InitializeComponents(container);
+            var image = container.Resolve<IMediaFactory>().CreateMediaModel<IRasterImageModel>("XRay2D");
+            image.Import(new byte[200 * 100], new RasterImageHeader(200, 100, PixelFormats.Gray8, 0.1, 0.1), null);
+            image.RootNode.SetPatient(ProxyFake<IPatientModel>.Create(("get_Key", _ => 7)));
+            image.RootNode.SaveTree();
+            var frame = (IMediaFrameRasterImageModel)container.Resolve<IMediaFrameFactory>().CreateNewAndSetMedia(image, VolumeProjectionType.Planar);
+            frame.RotateMediaFrameByAngle(90);
+
+            using (var renderer = container.Resolve<IRenderService>().TryGetRenderer(frame))
+            {
+                // The turned image (100 x 200 pixels of 0.1 mm) fills 50 x 100 pixels of 0.2 mm: 127 dots per inch.
+                var bitmap = renderer.Render(new Size(50, 100), VisualScaling.None, null, out var resolution);
+                Assert.Equal(new[] { 50, 100 }, new[] { bitmap.PixelWidth, bitmap.PixelHeight });
+                Assert.Equal(127, resolution, 6);
+            }
         }
 
         /// <summary>The start's configurations of the metadata namespaces, media models and device manager, over fakes of the station's store.</summary>

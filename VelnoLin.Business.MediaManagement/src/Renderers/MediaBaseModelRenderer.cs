@@ -29,6 +29,16 @@ namespace VelnoLin.Tools.Extensions.Rendering
         /// </summary>
         public virtual BitmapSource Render(Size size)
         {
+            return Render(size, 96, out _);
+        }
+
+        /// <summary>
+        /// Renders as <see cref="Render(Size)"/> does, into a bitmap of <paramref name="dpi"/>;
+        /// <paramref name="scale"/> is the rendered pixels per pixel of the source image (0 without a bitmap).
+        /// </summary>
+        protected BitmapSource Render(Size size, double dpi, out double scale)
+        {
+            scale = 0;
             var mediaModel = _mediaModel ?? throw new ObjectDisposedException(nameof(MediaBaseModelRenderer));
 
             int width = (int)Math.Round(size.Width);
@@ -47,11 +57,13 @@ namespace VelnoLin.Tools.Extensions.Rendering
             var visual = new DrawingVisual();
             using (DrawingContext context = visual.RenderOpen())
             {
+                // Drawn in pixels, whatever the bitmap's dpi.
+                context.PushTransform(new ScaleTransform(96 / dpi, 96 / dpi));
                 context.DrawRectangle(Brushes.Black, null, new Rect(0, 0, width, height));
 
                 // The picture as shown (turned, mirrored) around its center, fitted into the target.
                 Rect shown = new RotateTransform(rotation).TransformBounds(new Rect(0, 0, source.PixelWidth, source.PixelHeight));
-                double scale = Math.Min(width / shown.Width, height / shown.Height);
+                scale = Math.Min(width / shown.Width, height / shown.Height);
 
                 var transform = new TransformGroup();
                 transform.Children.Add(new TranslateTransform(-source.PixelWidth / 2.0, -source.PixelHeight / 2.0));
@@ -65,9 +77,10 @@ namespace VelnoLin.Tools.Extensions.Rendering
                 context.PushTransform(transform);
                 context.DrawImage(source, new Rect(0, 0, source.PixelWidth, source.PixelHeight));
                 context.Pop();
+                context.Pop();
             }
 
-            var bitmap = new RenderTargetBitmap(width, height, 96, 96, PixelFormats.Pbgra32);
+            var bitmap = new RenderTargetBitmap(width, height, dpi, dpi, PixelFormats.Pbgra32);
             bitmap.Render(visual);
             bitmap.Freeze();
             return bitmap;
@@ -78,7 +91,10 @@ namespace VelnoLin.Tools.Extensions.Rendering
             _mediaModel = null;
         }
 
-        private static BitmapSource GetSourceImage(IMediaBaseModel mediaModel, out double rotation, out AxisAligned2DMirroring mirroring)
+        /// <summary>
+        /// The picture to draw with the turn and mirroring it is shown with.
+        /// </summary>
+        protected virtual BitmapSource GetSourceImage(IMediaBaseModel mediaModel, out double rotation, out AxisAligned2DMirroring mirroring)
         {
             rotation = 0;
             mirroring = AxisAligned2DMirroring.None;

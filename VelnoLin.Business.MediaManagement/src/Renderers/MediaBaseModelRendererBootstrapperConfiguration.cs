@@ -1,4 +1,6 @@
 using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
+using VelnoLin.Business.MediaManagement.Contracts.Filters;
+using VelnoLin.Business.MediaManagement.Rendering;
 using VelnoLin.Common.Registration;
 using VelnoLin.Common.Registration.BootstrapperConfigurations;
 using VelnoLin.Tools.Extensions.Container.Contracts;
@@ -7,15 +9,18 @@ using VelnoLin.Tools.Extensions.Rendering.Contracts;
 namespace VelnoLin.Business.MediaManagement.Renderers
 {
     /// <summary>
-    /// Adds the renderer of media (<see cref="MediaBaseModelRendererFactory"/>) to the render
-    /// service once the components exist, before the modules add their own factories.
+    /// Adds the renderers of media and frames (<see cref="MediaBaseModelRendererFactory"/>,
+    /// <see cref="MediaFrameModelRendererFactory"/>) to the render service once the components
+    /// exist, before the modules add their own factories.
     /// </summary>
     [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host)]
     public class MediaBaseModelRendererBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void InitializeComponents(IOwsContainer container)
         {
-            container.Resolve<IRenderServiceRegistrar>().RegisterRendererFactory(new MediaBaseModelRendererFactory());
+            var registrar = container.Resolve<IRenderServiceRegistrar>();
+            registrar.RegisterRendererFactory(new MediaBaseModelRendererFactory());
+            registrar.RegisterRendererFactory(new MediaFrameModelRendererFactory(new OwsRasterImageSoftwareRenderer(container.Resolve<IFilterLocator>())));
         }
     }
 }
