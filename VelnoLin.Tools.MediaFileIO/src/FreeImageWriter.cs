@@ -47,6 +47,8 @@ namespace VelnoLin.Tools.MediaFileIO
                 return System.Drawing.Imaging.PixelFormat.Format32bppRgb;
             if (format == PixelFormats.Bgra32)
                 return System.Drawing.Imaging.PixelFormat.Format32bppArgb;
+            if (format == PixelFormats.Pbgra32)
+                return System.Drawing.Imaging.PixelFormat.Format32bppPArgb;
             throw new NotSupportedException("Unsupported pixel format " + format);
         }
     }
