@@ -15,6 +15,7 @@ using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Media;
 using VelnoLin.Tools.Extensions.Memory;
 using Evvovik.Business.Imaging3D.Contracts;
+using CommonImaging3D = Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 
@@ -75,6 +76,10 @@ namespace Evvovik.Business.Imaging3D
         public double MinHeight => SharedProperties.MinMediaFrameHeight;
 
         public IEnumerable<IMediaFrameModel> MediaFrames => CollectMediaFrames();
+
+        CommonImaging3D.Imaging3DLayoutModus CommonImaging3D.IImaging3DLayout.Modus => (CommonImaging3D.Imaging3DLayoutModus)Modus;
+
+        IEnumerable<IMediaFrameVolProjection> CommonImaging3D.IImaging3DLayout.MediaFrames => MediaFrames.OfType<IMediaFrameVolProjection>();
         public IMediaFrameVol3DModel Perspective3DVolume { get; private set; }
         public IMediaFrameVolSliceProjection AxialSliceVolume { get; private set; }
         public IMediaFrameVolSliceProjection CephVolume { get; private set; }

@@ -10,6 +10,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
 using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Infrastructure.Core.Exceptions;
 using Evvovik.Business.Imaging3D.Contracts;
+using CommonImaging3D = Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using VelnoLin.Business.Model.Contracts.Configuration;
@@ -55,6 +56,10 @@ namespace Evvovik.Business.Imaging3D
         {
             get { return CollectMediaFrames(); }
         }
+
+        CommonImaging3D.Imaging3DLayoutModus CommonImaging3D.IImaging3DLayout.Modus => (CommonImaging3D.Imaging3DLayoutModus)Modus;
+
+        IEnumerable<IMediaFrameVolProjection> CommonImaging3D.IImaging3DLayout.MediaFrames => MediaFrames.OfType<IMediaFrameVolProjection>();
 
         #endregion
 

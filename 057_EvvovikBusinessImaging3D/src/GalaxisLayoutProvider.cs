@@ -13,6 +13,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 using VelnoLin.Infrastructure.Core.Exceptions;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using Evvovik.Business.Imaging3D.Contracts;
+using CommonImaging3D = Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 using VelnoLin.Business.Model.Contracts.Configuration;
@@ -43,6 +44,10 @@ namespace Evvovik.Business.Imaging3D
         public double MinHeight => SharedProperties.MinMediaFrameHeight;
 
         public IEnumerable<IMediaFrameModel> MediaFrames => CollectMediaFrames();
+
+        CommonImaging3D.Imaging3DLayoutModus CommonImaging3D.IImaging3DLayout.Modus => (CommonImaging3D.Imaging3DLayoutModus)Modus;
+
+        IEnumerable<IMediaFrameVolProjection> CommonImaging3D.IImaging3DLayout.MediaFrames => MediaFrames.OfType<IMediaFrameVolProjection>();
 
         public IMediaFrameVol3DModel Perspective3DVolume { get; private set; }
         public IMediaFrameVolSliceProjection AxialSliceVolume { get; private set; }

@@ -37,6 +37,7 @@ using VelnoLin.Tools.Extensions.Progress.Contracts;
 using VelnoLin.Tools.TypeMapping;
 using Evvovik.Business.Filters;
 using Evvovik.Business.Imaging3D.Contracts;
+using CommonImaging3D = Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 using Evvovik.Presentation.Imaging3D.Contracts;
 using Evvovik.Sidexis.Business.Common;
 using VelnoLin.Shell.Contracts.Layout;
@@ -234,6 +235,12 @@ namespace Evvovik.Business.Imaging3D
                 return Layout?.Modus ?? DEFAULT_MODUS;
             }
         }
+
+        CommonImaging3D.IImaging3DLayout CommonImaging3D.IImaging3DWorkspace.Layout => Layout;
+
+        CommonImaging3D.Imaging3DLayoutModus CommonImaging3D.IImaging3DWorkspace.Modus => (CommonImaging3D.Imaging3DLayoutModus)Modus;
+
+        void CommonImaging3D.IImaging3DWorkspace.ChangeModus(CommonImaging3D.Imaging3DLayoutModus imaging3DLayoutModus) => ChangeModus((Imaging3DLayoutModus)imaging3DLayoutModus);
         
         private bool _isAnnotationHidden;
         public bool IsAnnotationHidden

@@ -11,6 +11,7 @@ using VelnoLin.Tools.Extensions;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Extensions.Memory;
 using Evvovik.Business.Imaging3D.Contracts;
+using CommonImaging3D = Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 using Evvovik.Sidexis.Business.Common.Contracts;
 using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
 
@@ -42,6 +43,11 @@ namespace Evvovik.Business.Imaging3D
         /// Built fresh on every access; entries are null before Create succeeds or after it fails.
         /// </summary>
         public IEnumerable<IMediaFrameModel> MediaFrames => CollectMediaFrames();
+
+        CommonImaging3D.Imaging3DLayoutModus CommonImaging3D.IImaging3DLayout.Modus => (CommonImaging3D.Imaging3DLayoutModus)Modus;
+
+        IEnumerable<IMediaFrameVolProjection> CommonImaging3D.IImaging3DLayout.MediaFrames => MediaFrames.OfType<IMediaFrameVolProjection>();
+
         public IMediaFrameVol3DModel Perspective3DVolume => _mediaFramePerspective3DModel;
 
         public IMediaFrameVolSliceProjection AxialSliceVolume => _mediaFrameSliceAxial;

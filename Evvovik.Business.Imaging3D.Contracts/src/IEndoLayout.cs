@@ -1,19 +1,12 @@
-using Evvovik.Sidexis.Business.Common.Contracts.MediaFrame;
+using CommonImaging3D = Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 
 namespace Evvovik.Business.Imaging3D.Contracts
 {
     /// <summary>
     /// Endo layout: the three orthogonal planes as Sidexis slices.
+    /// It is also the common contracts' layout of the same name, whose members it takes.
     /// </summary>
-    public interface IEndoLayout : IImaging3DLayout
+    public interface IEndoLayout : IImaging3DLayout, CommonImaging3D.IEndoLayout
     {
-        ISidexisMediaFrameSlice CoronalSliceVolume { get; }
-
-        ISidexisMediaFrameSlice SagittalSliceVolume { get; }
-
-        /// <summary>
-        /// The axial slice as Sidexis slice (the same frame as AxialSliceVolume).
-        /// </summary>
-        ISidexisMediaFrameSlice SidexisAxialSliceVolume { get; }
     }
 }

@@ -1,26 +1,13 @@
-using VelnoLin.Business.MediaManagement.Contracts.BaseTypes;
-using VelnoLin.Business.MediaManagement.Contracts.MediaFrame;
+using CommonImaging3D = Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 
 namespace Evvovik.Business.Imaging3D.Contracts
 {
     /// <summary>
     /// Galaxis layout: panorama with its inspector and the transversal (TSA) and lateral (LSA)
     /// slice stacks along the panorama curve.
+    /// It is also the common contracts' layout of the same name, whose members it takes.
     /// </summary>
-    public interface IGalaxisLayout : IImaging3DLayout
+    public interface IGalaxisLayout : IImaging3DLayout, CommonImaging3D.IGalaxisLayout
     {
-        IMediaFrameVolSliceCurvedModel LsaVolume { get; }
-
-        IMediaFrameVolSliceCurvedModel TsaVolume { get; }
-
-        IMediaFrameVolPanoramaModel PanoramaVolume { get; }
-
-        IMediaFramePanoramaInspectorModel PanoramaInspector { get; }
-
-        /// <summary>
-        /// The spline computation along the volume's panorama curve that places the curve
-        /// annotations.
-        /// </summary>
-        ISplineComputation DefaultSplineComputation { get; set; }
     }
 }

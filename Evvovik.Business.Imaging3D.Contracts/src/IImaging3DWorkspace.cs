@@ -1,25 +1,23 @@
-using VelnoLin.Business.MediaManagement.Contracts.Interaction;
-using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
-using Evvovik.Sidexis.Business.Common.Contracts.MediaWorkspace;
+using CommonImaging3D = Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 
 namespace Evvovik.Business.Imaging3D.Contracts
 {
     /// <summary>
-    /// The workspace showing one volume in a 3D layout.
+    /// The workspace showing one volume in a 3D layout. It is also the common contracts' 3D
+    /// workspace (that the position guide toggle and the object browser look for); its layout and
+    /// modus stand under their names here.
     /// </summary>
-    public interface IImaging3DWorkspace : ISidexisMediaWorkspaceModel, IInteractionHost, IZoomableFrameHost, IPanableFrameHost, IScrollableFrameHost, IMaximizableFrameHost
+    public interface IImaging3DWorkspace : CommonImaging3D.IImaging3DWorkspace
     {
         /// <summary>
         /// The current layout; null until a volume was added.
         /// </summary>
-        IImaging3DLayout Layout { get; }
+        new IImaging3DLayout Layout { get; }
 
         /// <summary>
         /// The modus of the current layout.
         /// </summary>
-        Imaging3DLayoutModus Modus { get; }
-
-        bool IsAnnotationHidden { get; set; }
+        new Imaging3DLayoutModus Modus { get; }
 
         /// <summary>
         /// Switches to the layout of the modus.

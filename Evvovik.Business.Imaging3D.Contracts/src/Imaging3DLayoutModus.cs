@@ -3,14 +3,15 @@ namespace Evvovik.Business.Imaging3D.Contracts
     /// <summary>
     /// The layouts the 3D workspace can show. Callers use several names for the same layout
     /// (e.g. ApPa and CephApPa); those names are aliases of one value, so a layout reports the
-    /// modus it was asked for, whichever of its names was used.
+    /// modus it was asked for, whichever of its names was used. The values are those of the common
+    /// contracts' modus of the same name, so each casts to the other.
     /// </summary>
     public enum Imaging3DLayoutModus
     {
         /// <summary>
-        /// Panorama with transversal (TSA) and lateral (LSA) slices, 3D view and axial slice.
+        /// Lateral ceph projection with a coronal slice.
         /// </summary>
-        Galaxis,
+        CephLateral,
 
         /// <summary>
         /// Frontal (AP/PA) ceph projection with a sagittal slice.
@@ -18,9 +19,9 @@ namespace Evvovik.Business.Imaging3D.Contracts
         CephApPa,
 
         /// <summary>
-        /// Lateral ceph projection with a coronal slice.
+        /// Panorama with transversal (TSA) and lateral (LSA) slices, 3D view and axial slice.
         /// </summary>
-        CephLateral,
+        Galaxis,
 
         /// <summary>
         /// Multiplanar reconstruction: axial, coronal and sagittal slices with a 3D view.

@@ -7,6 +7,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaBase.MediaSummaryExtensio
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using Xunit;
+using CommonImaging3D = Evvovik.Sidexis.Presentation.Common.Contracts.Imaging3D;
 
 namespace Business.Tests
 {
@@ -32,6 +33,15 @@ namespace Business.Tests
             Assert.IsAssignableFrom(layoutType, provider.Layout);
             // The layout reports the modus it was asked for, so switching to it again is a no-op.
             Assert.Equal(modus, provider.Layout.Modus);
+        }
+
+        [Fact]
+        public void Workspace_AndItsLayouts_AreTheCommonContracts3DWorkspaceAndLayouts()
+        {
+            // The position guide toggle and the object browser's slice rotation look for these.
+            Assert.Contains(typeof(CommonImaging3D.IImaging3DWorkspace), typeof(Imaging3DWorkspace).GetInterfaces());
+            var layout = Assert.IsAssignableFrom<CommonImaging3D.IGalaxisLayout>(CreateFactory().Create(Imaging3DLayoutModus.Galaxis).Layout);
+            Assert.Equal(CommonImaging3D.Imaging3DLayoutModus.Galaxis, layout.Modus);
         }
 
         [Fact]
