@@ -32,7 +32,7 @@ namespace VelnoLin.Data.PatientManagement.Client
         public async Task<IEnumerable<PatientCompactDto>> GetPatientsAsync(int fromIndex, int pageSize, IQueryList query, CancellationToken cancellationToken)
         {
             // Both bounds are checked before any request is built; a pageSize of zero is allowed
-            // and asks the service for an empty page.
+            // and asks the service for every matching patient from fromIndex on.
             Assertion.IsTrue(fromIndex >= 0, "The fromIndex must not be negative.");
             Assertion.IsTrue(pageSize >= 0, "The pageSize must not be negative.");
 

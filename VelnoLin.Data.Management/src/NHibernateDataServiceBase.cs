@@ -72,19 +72,20 @@ namespace VelnoLin.Data.Management
             return session.CreateCriteria<TDto>().AddOrder(Order.Asc(nameof(DtoBase.Key)));
         }
 
+        /// <summary>One page of the records; a page size of 0 is every matching record (page index 0).</summary>
         protected static ICriteria Page(ICriteria criteria, int pageIndex, int pageSize)
         {
             if (pageIndex < 0)
                 throw new ArgumentOutOfRangeException(nameof(pageIndex), "The page index counts from 0.");
-            if (pageSize <= 0)
-                throw new ArgumentOutOfRangeException(nameof(pageSize), "A page holds at least one record.");
+            if (pageSize < 0)
+                throw new ArgumentOutOfRangeException(nameof(pageSize), "A page size is 0 (no limit) or more.");
 
             var first = (long)pageIndex * pageSize;
             if (first > int.MaxValue)
                 return criteria.SetFirstResult(int.MaxValue).SetMaxResults(0);
 
             criteria.SetFirstResult((int)first);
-            if (pageSize != int.MaxValue)
+            if (pageSize != 0 && pageSize != int.MaxValue)
                 criteria.SetMaxResults(pageSize);
             return criteria;
         }

@@ -39,10 +39,10 @@ namespace VelnoLin.Data.PatientManagement
         {
             if (fromIndex < 0)
                 throw new ArgumentOutOfRangeException(nameof(fromIndex), "The index counts from 0.");
-            if (pageSize <= 0)
-                throw new ArgumentOutOfRangeException(nameof(pageSize), "A page holds at least one patient.");
+            if (pageSize < 0)
+                throw new ArgumentOutOfRangeException(nameof(pageSize), "A page size is 0 (no limit) or more.");
 
-            return criteria.SetFirstResult(fromIndex).SetMaxResults(pageSize);
+            return criteria.SetFirstResult(fromIndex).SetMaxResults(pageSize > 0 ? pageSize : NHibernate.Engine.RowSelection.NoValue);
         }
 
         public Task<IEnumerable<PatientCompactDto>> GetPatientsAsync(int fromIndex, int pageSize, IQueryList query, CancellationToken cancellationToken)

@@ -75,6 +75,19 @@ namespace Data.Tests
         }
 
         [Fact]
+        public async Task ASearchWithPageSize0_ReadsEveryMatchingRecord_AndPageSize1OneRecord()
+        {
+            var patients = new PatientDataService(_factory);
+            foreach (var name in new[] { "Ames", "Alba", "Alt", "Berg" })
+                patients.Save(new PatientDto { FirstName = "X", LastName = name, EntryDate = DateTime.Now });
+            var query = new QueryList().AddQueryEntry(nameof(PatientDto.LastName), "A%", QueryOperator.Like);
+
+            Assert.Equal(new[] { "Ames", "Alba", "Alt" }, patients.SearchPatients(query, 0, 0, true).Select(p => p.LastName));
+            Assert.Equal("Ames", patients.SearchPatients(query, 1, 0, true).Single().LastName);
+            Assert.Equal(2, (await new PatientCompactDataService(_factory).GetPatientsAsync(1, 0, query, CancellationToken.None)).Count());
+        }
+
+        [Fact]
         public void OrdersShareTheirMediaTypeByLogicalName_AndDeletedOrdersAndFindingsAreFoundOnlyWhenAsked()
         {
             var orders = new OrderDataService(_factory);
