@@ -7,10 +7,15 @@ using Evvovik.Api.RawDataEraser.V3;
 using Evvovik.RawDataEraser.ServiceImplementation;
 using Evvovik.Sidexis.Business.Common.Contracts.RawDataEraser;
 using Evvovik.Sidexis.Services.Common.Contracts;
+using VelnoLin.Business.Model.ExternalMetaData.Namespace;
+using VelnoLin.Common.Registration;
+using VelnoLin.Data.Management.File;
 using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Fundamentals.Logging.Contracts;
+using VelnoLin.Tools;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Container.Contracts;
+using VelnoLin.Tools.Extensions.Modularity;
 using Xunit;
 
 namespace Business.Tests
@@ -134,6 +139,31 @@ namespace Business.Tests
 
             Assert.Equal(Path.GetFullPath(path), created);
             Assert.Empty(service.CheckBackupDirectory(created));
+        }
+
+        [Fact]
+        public void NamespaceLocatorFacade_OfTheServersRegistrations_StoresTypedMetadataForAGuid_AndLoadsItBack()
+        {
+            using (var server = new OwsContainer())
+            {
+                var factory = new BootstrapperConfigurationFactory(new[] { typeof(NamespaceRepository).Assembly, typeof(FileKeyValueStore).Assembly });
+                foreach (var configuration in factory.GetMappings(new ClientRoleRequirement(RestRole.Service), new ShellLayerRequirement()))
+                    configuration.ConfigureContainer(server);
+                server.RegisterSingletonInstance(ProxyFake<IMediaShare>.Create(("get_UncPath", args => _tempDirectory)));
+                server.RegisterSingletonInstance<ILoggerService>(LoggerService.GetInstance());
+                new OwsModuleLoader(new ModuleInitializationService()).LoadModules(server, new[] { typeof(RawDataEraserServiceHost).Assembly }, new ModuleFilter(), "Server");
+                var target = Guid.NewGuid();
+
+                server.Resolve<INamespaceLocatorFacade>().GetNamespaceFor("probe-namespace").StoreMetadataFor<IRawDataEraser, ProbeMetadata>(target, new ProbeMetadata { Note = "kept" });
+
+                Assert.Equal("kept", server.Resolve<INamespaceLocatorFacade>().GetNamespaceFor("probe-namespace").TryLoadMetadataFor<IRawDataEraser, ProbeMetadata>(target).Note);
+                Assert.True(Directory.Exists(Path.Combine(_tempDirectory, "Metadata", target.ToString("D").Substring(0, 4))));
+            }
+        }
+
+        public sealed class ProbeMetadata
+        {
+            public string Note { get; set; }
         }
 
         private sealed class FakeEraser : IRawDataEraser

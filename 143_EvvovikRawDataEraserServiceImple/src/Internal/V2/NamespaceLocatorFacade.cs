@@ -10,9 +10,13 @@ namespace Evvovik.RawDataEraser.ServiceImplementation.Internal.V2
     {
         private readonly INamespaceLocator _namespaceLocator;
 
+        public NamespaceLocatorFacade(INamespaceLocator namespaceLocator)
+        {
+            _namespaceLocator = namespaceLocator;
+        }
+
         public INamespaceFacade GetNamespaceFor(string name)
         {
-            // Fails if _namespaceLocator was never assigned, since no constructor here sets it.
             return new NamespaceFacade(_namespaceLocator.GetNamespaceFor(name));
         }
     }
