@@ -65,7 +65,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Metadata
         /// </summary>
         public IEnumerable<string> GetKeysFor(MediaInfo anchorMedia)
         {
-            return _externalMetadataRepository.FindSubPathsForTargets(anchorMedia.Guid.AsArray(), MetadataSystem.Evvovik)
+            return _externalMetadataRepository.FindSubPathsForTargets(anchorMedia.Guid.AsArray(), MetadataSystem.KeyValueStore)
                                               .Select(Path.GetFileName).ToList();
         }
     }
