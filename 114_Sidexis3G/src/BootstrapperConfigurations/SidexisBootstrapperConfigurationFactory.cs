@@ -53,6 +53,8 @@ namespace Sidexis3G.BootstrapperConfigurations
             owsBootstrapperConfigurations.Add(new BootstrapperRegionAdapterMappingConfiguration());
             // The API facades of the WPF application (the common API V2's client facade) in the program's folder.
             owsBootstrapperConfigurations.Add(new BootstrapperApiConfiguration(ModuleExecutionContext.WpfApplication));
+            // The API facades of the client application (the planning API V5's facade, the add-ons' host) in the program's folder.
+            owsBootstrapperConfigurations.Add(new BootstrapperApiConfiguration(ModuleExecutionContext.ClientApplication));
 
             return owsBootstrapperConfigurations;
         }
