@@ -26,10 +26,10 @@ namespace VelnoLin.Business.MediaManagement.MediaModels
     }
 
     /// <summary>
-    /// Registers the volume header gateway of the server, where the planning API's facade (118) reads the volumes'
-    /// headers for its add-ons.
+    /// Registers the volume header gateway of the stations and the server, where the planning API's facade (118) reads
+    /// the volumes' headers for its add-ons.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Service)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service)]
     public class VolumeHeaderDataGatewayBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)

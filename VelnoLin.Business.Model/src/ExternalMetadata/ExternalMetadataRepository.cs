@@ -66,10 +66,10 @@ namespace VelnoLin.Business.Model.ExternalMetaData.Namespace
     }
 
     /// <summary>
-    /// Registers the external metadata repository of the server, where the planning API's facade (118) lists the keys
-    /// its add-ons stored.
+    /// Registers the external metadata repository of the stations and the server, where the planning API's facade (118)
+    /// lists the keys its add-ons stored.
     /// </summary>
-    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Service)]
+    [BootstrapperMapping(ApplicationLayer.Business, RestRole.Client, RestRole.Host, RestRole.Service)]
     public class ExternalMetadataRepositoryBootstrapperConfiguration : OwsBootstrapperConfigurationBase
     {
         public override void ConfigureContainer(IOwsContainer container)
