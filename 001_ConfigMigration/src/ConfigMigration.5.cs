@@ -2,6 +2,7 @@ using ConfigMigration.Contracts;
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Xml;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Tools.Documents;
@@ -262,16 +263,18 @@ namespace ConfigMigration
             var text = string.Empty;
             const string invalidItem = "?xml:stylesheet";
             const string validItem = "?xml-stylesheet";
-            using (var reader = new StreamReader(filePathNGMGMXml))
+            var encoding = default(Encoding);
+            using (var reader = new StreamReader(filePathNGMGMXml, Encoding.GetEncoding(28591), true))
             {
                 text = reader.ReadToEnd();
+                encoding = reader.CurrentEncoding;
             }
 
             if (text.Contains(invalidItem))
             {
-                // The StreamWriter uses UTF-8 without a byte-order mark and rewrites the whole
+                // The StreamWriter uses the encoding the file was read with and rewrites the whole
                 // file. Every occurrence is replaced, not just the declaration.
-                using (var writer = new StreamWriter(filePathNGMGMXml))
+                using (var writer = new StreamWriter(filePathNGMGMXml, false, encoding))
                 {
                     var completedText = text.Replace(invalidItem, validItem);
                     writer.Write(completedText);

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using ConfigMigration;
@@ -83,6 +85,24 @@ namespace Services.Tests
             sifiledbIni.Load(Path.Combine(NewFolder, "sifiledb.ini"));
             Assert.Equal("OLDSOURCE", sifiledbIni.ReadSingleValue("Location", "ODBCSrc"));
             Assert.Empty(_configuration.StationSpecific.OfType<AutoPostprocessingConfiguration>());
+        }
+
+        [Fact]
+        public void MenuFileRepair_KeepsTheAccentedCharactersOfASingleByteMenuFile()
+        {
+            // ngmgm.xml in Latin-1 without a byte-order mark, with an umlaut and the colon form of the stylesheet
+            // instruction that the repair replaces.
+            var latin1 = Encoding.GetEncoding(28591);
+            var path = Path.Combine(_root, "ngmgm.xml");
+            const string text = "<?xml version=\"1.0\" encoding=\"ISO-8859-1\"?>\n<?xml:stylesheet type=\"text/xsl\" href=\"ngmgm.xsl\"?>\n<ITEMS><ITEM><ID>R\u00f6ntgen</ID></ITEM></ITEMS>\n";
+            File.WriteAllBytes(path, latin1.GetBytes(text));
+            var migration = new ConfigMigration.ConfigMigration(new NullLoggerService(), new BlacklistProvider(new NullLoggerService()), new FileFacade(), _configuration,
+                new UnusedSiteManager(), new UnusedHipaaWriter());
+
+            typeof(ConfigMigration.ConfigMigration).GetMethod("FixInvalidCharacterInNGMGMXml", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(migration, new object[] { path });
+
+            Assert.Equal(latin1.GetBytes(text.Replace("?xml:stylesheet", "?xml-stylesheet")), File.ReadAllBytes(path));
         }
 
         private void RunMigration()
