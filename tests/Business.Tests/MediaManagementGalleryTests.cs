@@ -24,6 +24,7 @@ using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Exceptions;
 using VelnoLin.Tools.Extensions.Container;
 using VelnoLin.Tools.Extensions.Events;
+using VelnoLin.Tools.Extensions.Modularity.Contracts;
 using VelnoLin.Tools.Extensions.Threading.Contracts;
 using Xunit;
 
@@ -43,6 +44,7 @@ namespace Business.Tests
 
         private MainWorkflowPhases? _phase = MainWorkflowPhases.EXAMINATION_PHASE;
         private bool _workflowEnabled = true;
+        private IWorkflowStep _activeStep;
         private IPatientModel _openPatient = ProxyFake<IPatientModel>.Create(("get_Guid", _ => PatientGuid));
 
         [Fact]
@@ -171,6 +173,36 @@ namespace Business.Tests
             }
         }
 
+        [Fact]
+        public void MediaGallery_ClearsTheMediaListInTheSelectionStep_AndReloadsItInTheExaminationStep()
+        {
+            var loaded = ProxyFake<IMediaSummarySet>.Create(("get_Summaries", _ => new IMediaSummary[0]));
+            var gateway = ProxyFake<IMediaSummaryGateway>.Create(("GetSummarySet", _ => loaded));
+            var notifications = new NotificationReceiverStub();
+            var model = CreateMediaGalleryModel(gateway, notifications);
+            try
+            {
+                var changed = new SemaphoreSlim(0);
+                model.MediaSummaryListChanged += () => changed.Release();
+                notifications.Send(new MediaInsourcedNotification(Guid.NewGuid(), PatientGuid));
+                Assert.True(changed.Wait(5000));
+
+                _activeStep = new MediaSelectionWorkflowStep(() => null, ProxyFake<IPatientRegistrationManager>.Create(), ProxyFake<IModuleInitializationService>.Create());
+                _eventAggregator.GetEvent<LayoutEvents.WorkspaceChangedEvent>().Publish(new LayoutableView(new object(), ContextCategory.Workspace));
+                Assert.True(changed.Wait(5000));
+                Assert.NotSame(loaded, model.MediaSummaryList);
+
+                _activeStep = new ExaminationWorkflowStep(ProxyFake<IMediaSessionManager>.Create(), ProxyFake<IWorkflowStepTerminationInterruptor<ExaminationWorkflowStep>>.Create());
+                _eventAggregator.GetEvent<LayoutEvents.WorkspaceChangedEvent>().Publish(new LayoutableView(new object(), ContextCategory.Workspace));
+                Assert.True(changed.Wait(5000));
+                Assert.Same(loaded, model.MediaSummaryList);
+            }
+            finally
+            {
+                model.Dispose();
+            }
+        }
+
         private bool IsSessionGalleryShown()
         {
             var container = new OwsContainer();
@@ -213,7 +245,7 @@ namespace Business.Tests
 
         private IPatientManager PatientManager() => ProxyFake<IPatientManager>.Create(("get_CurrentPatientModel", _ => _openPatient));
 
-        private IWorkflowManager WorkflowManager() => ProxyFake<IWorkflowManager>.Create(("get_IsWorkflowEnabled", _ => _workflowEnabled));
+        private IWorkflowManager WorkflowManager() => ProxyFake<IWorkflowManager>.Create(("get_IsWorkflowEnabled", _ => _workflowEnabled), ("get_ActiveWorkflowStep", _ => _activeStep));
 
         private static MediaSessionSummary Session(string title, DateTime lastModified)
         {
