@@ -97,11 +97,6 @@ namespace Evvovik.Business.MediaManagement
         {
             base.OnViewActivated(obj);
 
-            if (Environment.Is64BitOperatingSystem)
-            {
-                return;
-            }
-
             if (_workflowManager.ActiveWorkflowStep is ExaminationWorkflowStep)
             {
                 ClearMediaSummarySet();
