@@ -46,7 +46,7 @@ namespace Evvovik.Business.Filters
         {
             // Frames without a filter list cannot take filters, so the button is not offered for
             // them.
-            return base.IsReadyForContext(context) && Context.Filters != null;
+            return base.IsReadyForContext(context) && context.Filters != null;
         }
 
         #endregion Implementation of ICommandWidgetModel<in IMediaFrameModel>
