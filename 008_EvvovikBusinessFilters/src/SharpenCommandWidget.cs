@@ -27,7 +27,7 @@ namespace Evvovik.Business.Filters
         /// </summary>
         public override bool IsReadyForContext(IMediaFrameModel context)
         {
-            return base.IsReadyForContext(context) && Context.Filters != null;
+            return base.IsReadyForContext(context) && context.Filters != null;
         }
 
         protected override bool CanExecuteCommand()
