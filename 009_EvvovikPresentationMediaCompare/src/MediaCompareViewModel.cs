@@ -359,7 +359,7 @@ namespace Evvovik.Presentation.MediaCompare
         /// and the current one at position 1, index becomes 2 and the third frame is returned; with
         /// the current one last, index reaches 3 and is reset to 0. If the current frame is not in
         /// the collection, the loop runs to the end and also wraps to 0. With no current frame the
-        /// first frame is returned; First throws when the collection is empty.
+        /// first frame is returned; with an empty collection null is returned.
         /// </summary>
         private IMediaFrameViewModel GetNextFrame()
         {
@@ -380,11 +380,11 @@ namespace Evvovik.Presentation.MediaCompare
                     index = 0;
                 }
 
-                return MediaFrames.ElementAt(index);
+                return MediaFrames.ElementAtOrDefault(index);
             }
             else
             {
-                return MediaFrames.First();
+                return MediaFrames.FirstOrDefault();
             }
         }
     }

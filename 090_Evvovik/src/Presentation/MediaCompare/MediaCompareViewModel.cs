@@ -579,14 +579,14 @@ namespace Evvovik.Presentation.MediaCompare
             }
             else
             {
-                // No current frame: Next starts from the beginning of the list. First() throws on
-                // an empty list.
-                return MediaFrames.First();
+                // No current frame: Next starts from the beginning of the list; an empty list gives
+                // null.
+                return MediaFrames.FirstOrDefault();
             }
 
             if (indexOfCurrent >= MediaFrames.Count)
             {
-                return MediaFrames.First();
+                return MediaFrames.FirstOrDefault();
             }
 
             return MediaFrames.ElementAt(indexOfCurrent);
