@@ -25,7 +25,7 @@ namespace Evvovik.Presentation.HomeScreen
         readonly IConfirmMessageController _confirmMessage;
         readonly Func<IOrderProcessor> _orderProcessor;
         /// <summary>
-        /// This flag is set only by DeleteOrder and never cleared in this class. Once set, it
+        /// This flag is set only by DeleteOrder and cleared again only when the delete fails. Once set, it
         /// blocks both a second delete and AcceptOrder.
         /// </summary>
         private bool _deletedPending;
@@ -70,6 +70,8 @@ namespace Evvovik.Presentation.HomeScreen
             bool deleted = _orderManager.TryDeleteOrder(OrderModel);
             if (!deleted)
             {
+                _deletedPending = false;
+                DeleteOrderCommand.RaiseCanExecuteChanged();
                 _confirmMessage.Show(new ConfirmMessage(Resources.OrderStateError));
             }
         }

@@ -31,8 +31,8 @@ namespace Evvovik.HomeScreen
       private readonly ILogger _logger;
 
       /// <summary>
-      /// Once set, this flag is never cleared here, so after a delete attempt the order can neither
-      /// be deleted again nor accepted, even if deletion failed.
+      /// Set while the order is being deleted and cleared again when the deletion fails, so only a
+      /// deleted order can neither be deleted again nor accepted.
       /// </summary>
       private bool _deletedPending;
 
@@ -67,16 +67,22 @@ namespace Evvovik.HomeScreen
          try
          {
             // Set before the call so a second click during deletion is ignored and the button
-            // disables at once.
+            // disables at once; it stays set only if the order was deleted.
             _deletedPending = true;
             DeleteOrderCommand.RaiseCanExecuteChanged();
-            _orderManager.TryDeleteOrder(OrderModel);
+            _deletedPending = _orderManager.TryDeleteOrder(OrderModel);
          }
          catch (Exception exception)
          {
             _logger.Error(exception);
-            // On failure the user is told via a confirm message; the pending flag stays set.
+            // On failure the user is told via a confirm message.
+            _deletedPending = false;
             _confirmMessage.Show(new VelnoLin.Business.Model.Contracts.Events.ConfirmMessage(Resources.Properties.Resources.OrderDeleteError, null, false));
+         }
+
+         if (!_deletedPending)
+         {
+            DeleteOrderCommand.RaiseCanExecuteChanged();
          }
       }
 

@@ -73,6 +73,26 @@ namespace Business.Tests
         }
 
         [Fact]
+        public void WaitingOrder_ThatTheManagerDoesNotDelete_CanBeDeletedAgain_AndAccepted()
+        {
+            var deleteCalls = 0;
+            var accepted = 0;
+            var orderManager = ProxyFake<IOrderManager>.Create(("TryDeleteOrder", args => { deleteCalls++; return false; }));
+            var processor = ProxyFake<IOrderProcessor>.Create(("ProcessOrderSafe", args => accepted++));
+            var orderViewModel = new OrderViewModel(ProxyFake<IOrderModel>.Create(), new DeviceManager(_eventAggregator), orderManager,
+                ProxyFake<IMediaDescriptorNameResolver>.Create(), _eventAggregator, ProxyFake<IConfirmMessageController>.Create(),
+                () => processor, ProxyFake<ILoggerService>.Create());
+
+            orderViewModel.DeleteOrderCommand.Execute(null);
+
+            Assert.True(orderViewModel.DeleteOrderCommand.CanExecute(null));
+            orderViewModel.DeleteOrderCommand.Execute(null);
+            Assert.Equal(2, deleteCalls);
+            orderViewModel.AcceptOrder();
+            Assert.Equal(1, accepted);
+        }
+
+        [Fact]
         public void RegisterDevice_SameUidReplacesTheKeptDevice_SameInstanceIsAnnouncedOnce()
         {
             var deviceManager = new DeviceManager(_eventAggregator);

@@ -2,13 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading.Tasks;
+using Business.Tests;
 using Evvovik.Business.HomeScreen;
 using Evvovik.Business.HomeScreen.Contracts;
 using Evvovik.Presentation.HomeScreen;
 using Evvovik.Presentation.HomeScreen.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.ConfirmMessage;
+using Evvovik.Sidexis.Presentation.Common.Contracts;
+using VelnoLin.Business.DeviceManagement.Contracts;
+using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Business.OrderManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Services.NotificationService.Contracts;
+using VelnoLin.Tools.Extensions.Events;
+using VelnoLin.Tools.Extensions.Events.Contracts;
 using Xunit;
 
 namespace Presentation.Tests
@@ -150,6 +158,28 @@ namespace Presentation.Tests
             Assert.Equal(new[] { "not found" }, loggerService.Errors);
             Assert.False(reminder.Done);
             Assert.Empty(sender.Sent);
+        }
+
+        [Fact]
+        public void AnOrderThatCouldNotBeDeleted_CanBeDeletedAgain_AndAccepted()
+        {
+            var deleteCalls = 0;
+            var accepted = 0;
+            var messages = 0;
+            var orderManager = ProxyFake<IOrderManager>.Create(("TryDeleteOrder", args => { deleteCalls++; return false; }));
+            var processor = ProxyFake<IOrderProcessor>.Create(("ProcessOrderSafe", args => accepted++));
+            var order = new OrderViewModel(ProxyFake<IOrderModel>.Create(), ProxyFake<IDeviceManager>.Create(), orderManager,
+                ProxyFake<IMediaDescriptorNameResolver>.Create(), Task.Run(() => (IOwsEventAggregator)new OwsEventAggregator()).Result,
+                ProxyFake<IConfirmMessageController>.Create(("Show", args => messages++)), () => processor);
+
+            order.DeleteOrderCommand.Execute(null);
+
+            Assert.Equal(1, messages);
+            Assert.True(order.DeleteOrderCommand.CanExecute(null));
+            order.DeleteOrderCommand.Execute(null);
+            Assert.Equal(2, deleteCalls);
+            order.AcceptOrder();
+            Assert.Equal(1, accepted);
         }
 
         [Fact]
