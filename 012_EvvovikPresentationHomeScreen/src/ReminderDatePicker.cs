@@ -194,7 +194,7 @@ namespace Evvovik.Presentation.HomeScreen
         }
 
         s = s.Insert(4, sep);
-        s = s.Insert(6, sep);
+        s = s.Insert(6 + sep.Length, sep);
       }
       else if (yindex < sep2)
       {
