@@ -126,10 +126,12 @@ namespace Evvovik.Presentation.HomeScreen
       set
       {
         _done = value;
+        RaisePropertyChanged(nameof(Done));
         if (value)
         {
           LastExecutionDate = DateTime.Now.ToShortDateString();
           Model.SetToDone();
+          RaisePropertyChanged(nameof(LastExecutionDate));
           RaisePropertyChanged(nameof(Date));
           RaisePropertyChanged(nameof(DateColor));
           _notificationSender.Inform(new ReminderUpdatedNotification(_notificationSender.ClientGuid));

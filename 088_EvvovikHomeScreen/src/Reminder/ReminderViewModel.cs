@@ -124,6 +124,7 @@ namespace Evvovik.HomeScreen.Reminder
             set
             {
                 this._done = value;
+                this.RaisePropertyChanged("Done");
                 // Setting false only clears the flag and leaves the model untouched.
                 if (!value)
                 {
@@ -133,9 +134,10 @@ namespace Evvovik.HomeScreen.Reminder
                 // Stored through the string setter, so only today's date is kept, with the time of
                 // day dropped.
                 this.LastExecutionDate = DateTime.Now.ToShortDateString();
-                // Date and DateColor are raised afterwards so the view refreshes after the model
-                // has changed.
+                // LastExecutionDate, Date and DateColor are raised afterwards so the view refreshes
+                // after the model has changed.
                 this.Model.SetToDone();
+                this.RaisePropertyChanged("LastExecutionDate");
                 this.RaisePropertyChanged("Date");
                 this.RaisePropertyChanged("DateColor");
             }
