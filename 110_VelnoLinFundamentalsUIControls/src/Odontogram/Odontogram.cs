@@ -93,6 +93,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
         {
             // All selection synchronization in this class is skipped unless the mode is Multiple.
             SelectionMode = SelectionMode.Multiple;
+            SetCurrentValue(SelectedRegionsProperty, new ObservableCollection<OdontogramAnatomicRegion>());
             // Called before any region collections are set, so ItemsSource starts as null and
             // nothing is selected yet.
             UpdateAnatomicRegionsData(true);

@@ -108,6 +108,7 @@ namespace Evvovik.Sidexis.UIControls.Odontogram
         public Odontogram()
         {
             this.SelectionMode = SelectionMode.Multiple;
+            this.SetCurrentValue(SelectedRegionsProperty, new ObservableCollection<OdontogramAnatomicRegion>());
             this.UpdateAnatomicRegionsData(true);
         }
 
