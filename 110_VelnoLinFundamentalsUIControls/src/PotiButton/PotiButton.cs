@@ -153,7 +153,9 @@ namespace VelnoLin.Fundamentals.UI.Controls.PotiButton
             // instead.
             _valueDisplay.AcceptsReturn = false;
 
+            _changeIsInternal = true;
             UpdateDisplayValue();
+            _changeIsInternal = false;
         }
 
         public Brush IconBrush

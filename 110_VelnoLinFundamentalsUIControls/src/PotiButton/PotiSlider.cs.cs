@@ -256,7 +256,9 @@ public class PotiSlider : RangeBase
         _popup.Opened += HandlePopupOpened;
         _popup.Closed += HandlePopupClosed;
 
+        _changeIsInternal = true;
         UpdateDisplayValue();
+        _changeIsInternal = false;
     }
 
     private static void HandleDefaultValueChanged(object d, DependencyPropertyChangedEventArgs e)

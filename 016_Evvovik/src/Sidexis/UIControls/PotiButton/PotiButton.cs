@@ -72,7 +72,7 @@ namespace Evvovik.Sidexis.UIControls.PotiButton
         /// </summary>
         private Point? _clickPoint;
         /// <summary>
-        /// True while OnValueChanged rewrites DisplayValue, so OnHandleDisplayValueChange does not
+        /// True while the control rewrites DisplayValue itself, so OnHandleDisplayValueChange does not
         /// parse the formatted text back into Value.
         /// </summary>
         private bool _changeIsInternal;
@@ -205,7 +205,9 @@ namespace Evvovik.Sidexis.UIControls.PotiButton
             _valueDisplay.AcceptsReturn = false;
             // Properties may have been set before the template existed, so the text is refreshed
             // from the current Value.
+            _changeIsInternal = true;
             UpdateDisplayValue();
+            _changeIsInternal = false;
         }
 
         protected virtual void OnDragInteractionStarted()

@@ -374,7 +374,9 @@ namespace Evvovik.Sidexis.UIControls.PotiButton
       this._popup.Closed += this.HandlePopupClosed;
       this._resetButton = this.GetTemplateChild("PART_ResetButton") as Button ?? new Button();
 
+      this._changeIsInternal = true;
       this.UpdateDisplayValue();
+      this._changeIsInternal = false;
     }
 
     protected override void OnValueChanged(double oldValue, double newValue)
