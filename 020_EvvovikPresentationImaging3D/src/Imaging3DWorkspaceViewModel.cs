@@ -47,10 +47,10 @@ namespace Evvovik.Presentation.Imaging3D
             }
             private set
             {
-                // The frame only changes when the layout's current frame differs from the model's;
-                // on a change, every annotation in every frame is deselected before the model is
+                // The frame only changes when the layout has a current frame that differs from the
+                // model's; on a change, every annotation in every frame is deselected before the model is
                 // updated, so no selection carries over to the new frame.
-                if (Model.CurrentMediaFrame == Layout.CurrentMediaFrame.Model)
+                if (Layout.CurrentMediaFrame == null || Model.CurrentMediaFrame == Layout.CurrentMediaFrame.Model)
                     return;
 
                 Model.MediaFrames
@@ -99,6 +99,8 @@ namespace Evvovik.Presentation.Imaging3D
 
         public void RequestMaximizeFrame()
         {
+            if (CurrentMediaFrame == null)
+                return;
             Model.MaximizeFrame(CurrentMediaFrame.Model);
         }
 
@@ -154,6 +156,8 @@ namespace Evvovik.Presentation.Imaging3D
         {
             // Toggles against the model's maximized frame: a second press on the same frame
             // restores the layout.
+            if (CurrentMediaFrame == null)
+                return;
             if (Model.MaximizedFrame == CurrentMediaFrame.Model)
             {
                 RequestDemaximizeFrame();
