@@ -74,12 +74,12 @@ namespace Evvovik.Presentation.Imaging3D
         }
 
         /// <summary>
-        /// This changes Visibility without raising IsInspectorVisible, so bindings to that property
-        /// are not told of the toggle.
+        /// This changes Visibility through IsInspectorVisible, so bindings to that property
+        /// are told of the toggle.
         /// </summary>
         private void ToggleInspectionWindow()
         {
-            PanoramaInspector.Visibility = IsInspectorVisible ? System.Windows.Visibility.Hidden : System.Windows.Visibility.Visible;
+            IsInspectorVisible = !IsInspectorVisible;
         }
 
         private void SyncPanoramaProperties()

@@ -75,9 +75,8 @@ namespace Evvovik.Imaging3D
 
 		private void ToggleInspectionWindow()
 		{
-			// This sets Visibility directly and does not go through the setter, so no change is
-			// raised for IsInspectorVisible and bindings to it may fall out of step.
-			PanoramaInspector.Visibility = IsInspectorVisible ? Visibility.Hidden : Visibility.Visible;
+			// This goes through the setter, so bindings to IsInspectorVisible are told of the toggle.
+			IsInspectorVisible = !IsInspectorVisible;
 		}
 
 		private void SyncPanoramaProperties()
