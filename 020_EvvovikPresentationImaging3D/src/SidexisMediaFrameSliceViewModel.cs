@@ -30,7 +30,7 @@ namespace Evvovik.Presentation.Imaging3D
         {
             get
             {
-                if (_sidexisMediaFrameSlice != null) return _sidexisMediaFrameSlice;
+                if (_sidexisMediaFrameSlice != null && ReferenceEquals(_sidexisMediaFrameSlice, Model)) return _sidexisMediaFrameSlice;
 
                 try
                 {
@@ -38,6 +38,7 @@ namespace Evvovik.Presentation.Imaging3D
                 }
                 catch (InvalidCastException e)
                 {
+                    _sidexisMediaFrameSlice = null;
                     Logger.Error("SidexisMediaFrameSliceViewModel: attached model has an incorrect type: SidexisMediaFrameSlice expected!");
                     Logger.Error(e.Message);
                 }
