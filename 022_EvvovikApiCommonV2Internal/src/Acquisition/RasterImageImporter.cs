@@ -165,8 +165,8 @@ namespace Evvovik.Api.Common.V2.Internal.Acquisition
 
             var pixelData = new byte[bitmapSource.PixelHeight * stride];
             bitmapSource.CopyPixels(pixelData, stride, 0);
-            // The header always declares Bgr24, whatever the source format is. Callers convert
-            // Bgra32 to Bgr24 first, and other formats pass through unchanged.
+            // The header always declares Bgr24. Callers convert every other source format to
+            // Bgr24 first.
             return new Tuple<RasterImageHeader, byte[]>(new
                 RasterImageHeader(bitmapSource.PixelWidth,
                     bitmapSource.PixelHeight,
@@ -273,7 +273,7 @@ namespace Evvovik.Api.Common.V2.Internal.Acquisition
             ref BitmapSource bitmap)
         {
             // Tiff based formats doesnt support bgra32.
-            if (bitmap.Format == PixelFormats.Bgra32)
+            if (bitmap.Format != PixelFormats.Bgr24)
             {
                 FormatConvertedBitmap fBitmap = new FormatConvertedBitmap();
                 fBitmap.BeginInit();
