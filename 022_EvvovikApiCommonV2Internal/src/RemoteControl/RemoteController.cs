@@ -522,11 +522,11 @@ namespace Evvovik.Api.Common.V2.Internal.RemoteControl
                 return false;
             }
 
-            // May still be null if the session has no current workspace, even though true is
+            // May still be null if the session has no current workspace, in which case false is
             // returned.
             currentMediaWorkspace = this._mediaSessionManager.CurrentMediaSession.CurrentMediaWorkspace;
 
-            return true;
+            return currentMediaWorkspace != null;
         }
 
         /// <summary>
