@@ -50,6 +50,8 @@ namespace Evvovik.Api.Common.V2.Internal.Rendering
             // other overload never carries over to this one.
             IMediaFrameModel owsFrame = this._mediaFrameSnapshotConverter.ToOws(frame);
 
+            DisableForeignFrameRotationIndicator(owsFrame);
+
             // The snapshot is passed on as well, because the pixel size is read from it rather
             // than from the converted frame.
             return this.RenderOwsFrame(frame, owsFrame);
