@@ -25,7 +25,13 @@ namespace Evvovik.Api.Common.V2.Internal.Runtime
 
         private void OnRemoteControlWindowEvent(Evvovik.Sidexis.Business.Common.Contracts.Events.RemoteControlWindowMessage remoteControlWindowMessage)
         {
-            foreach (var eventRegistration in _eventRegistrations)
+            EventRegistration[] eventRegistrations;
+            lock (this)
+            {
+                eventRegistrations = _eventRegistrations.ToArray();
+            }
+
+            foreach (var eventRegistration in eventRegistrations)
             {
                 eventRegistration.Invoke(remoteControlWindowMessage);
             }
@@ -59,7 +65,11 @@ namespace Evvovik.Api.Common.V2.Internal.Runtime
             public void Invoke(Evvovik.Sidexis.Business.Common.Contracts.Events.RemoteControlWindowMessage message)
             {
                 // Copies Msg, WParam and LParam into a new API message for each callback.
-                _callback(new RemoteControlWindowMessage(message.Msg, message.WParam, message.LParam));
+                var callback = _callback;
+                if (callback != null)
+                {
+                    callback(new RemoteControlWindowMessage(message.Msg, message.WParam, message.LParam));
+                }
             }
 
             public void Dispose()
