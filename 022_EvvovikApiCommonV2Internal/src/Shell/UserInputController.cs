@@ -50,8 +50,12 @@ namespace Evvovik.Api.Common.V2.Internal.Shell
             // the same id replaces the stored entry without disposing it.
             if (SupportedTools.BackwardToolMapper.TryGetValue(tempTypeName, out var widgetId))
             {
-                _disposablesByWidgetId[widgetId] = _owsUserInputControllerFactory().Lock(viewFactory);
-                return _disposablesByWidgetId[widgetId];
+                var disposable = _owsUserInputControllerFactory().Lock(viewFactory);
+                lock (_externalDisposableLock)
+                {
+                    _disposablesByWidgetId[widgetId] = disposable;
+                }
+                return disposable;
             }
             else
             {
