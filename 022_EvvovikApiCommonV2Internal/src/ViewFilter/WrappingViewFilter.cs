@@ -106,10 +106,11 @@ namespace Evvovik.Api.Common.V2.Internal.ViewFilter
         {
             try
             {
-                // Only same-size, same-format processing is supported; otherwise the output is
-                // left untouched.
+                // Only same-size, same-format, same-stride processing is supported; otherwise the
+                // output is left untouched.
                 if (InputModel.Width != OutputModel.Width ||
                     InputModel.Height != OutputModel.Height ||
+                    InputModel.Stride != OutputModel.Stride ||
                     InputModel.Format != OutputModel.Format)
                 {
                     _logger.Warn("Input and output models differ. This is not supported by the WrappingViewFilter.");
