@@ -167,11 +167,12 @@ namespace Evvovik.Presentation.MediaDisplay.FrameCrop
             _cropBoxBorder.Margin = new Thickness(Math.Min(0, leftOffset), Math.Min(0, topOffset), Math.Min(0, -maximumWidthOffset), Math.Min(0, -maximumHeightOffset));
             _cropBoxBorder.Padding = new Thickness(Math.Max(0, -leftOffset), Math.Max(0, -topOffset), Math.Max(0, maximumWidthOffset), Math.Max(0, maximumHeightOffset));
 
-            // Infinite MaxPadding means only the zero floor in SanitizePadding limits a
-            // placeholder drag.
+            // MaxPadding is the full span of the border, the placeholder size plus both paddings,
+            // so MinimumSize holds during a placeholder drag.
             _currentOperation = new DragOperationInfo(null, null,
                 _cropBoxBorder.Padding,
-                new Size(double.PositiveInfinity, double.PositiveInfinity),
+                new Size(placeholderViewModel.Width + _cropBoxBorder.Padding.Left + _cropBoxBorder.Padding.Right,
+                    placeholderViewModel.Height + _cropBoxBorder.Padding.Top + _cropBoxBorder.Padding.Bottom),
                 placeholderViewModel);
 
             FullSizeCroppingPanel.Children.Clear();
@@ -307,6 +308,7 @@ namespace Evvovik.Presentation.MediaDisplay.FrameCrop
             {
                 // Fallback in case of there being no image source, so the UI part stays responsive
                 frameAreaPadding = new Thickness(50, 50, 50, 50);
+                _cropBoxBorder.Padding = frameAreaPadding;
                 canvasMaximumResizedSize = new Size(1000, 1000);
             }
 
@@ -335,6 +337,9 @@ namespace Evvovik.Presentation.MediaDisplay.FrameCrop
                 draggedThumb != _cropLeftThumb &&
                 draggedThumb != _cropBottomThumb &&
                 draggedThumb != _cropTopThumb)
+                return;
+
+            if (_currentOperation == null)
                 return;
 
             double paddingLeft = _cropBoxBorder.Padding.Left;
@@ -406,6 +411,9 @@ namespace Evvovik.Presentation.MediaDisplay.FrameCrop
                 draggedThumb != _cropTopThumb)
                 return;
 
+
+            if (_currentOperation == null)
+                return;
 
             // Crops are padding changes since the drag began. Left and top are positive when the
             // edge moved inward. Right and bottom are negated, so they are negative when moved

@@ -260,8 +260,11 @@ namespace Evvovik.MediaDisplay.FrameCrop
                 Math.Max(0, extendRight),
                 Math.Max(0, extendBottom));
 
-            // cast a super high area, we are only interested in the max width and the max height
-            var maxImageSize = new Size(double.PositiveInfinity, double.PositiveInfinity);
+            // The full span of the border, the placeholder size plus both paddings, so MinimumSize
+            // holds during a placeholder drag.
+            var maxImageSize = new Size(
+                placeholderViewModel.Width + _cropBoxBorder.Padding.Left + _cropBoxBorder.Padding.Right,
+                placeholderViewModel.Height + _cropBoxBorder.Padding.Top + _cropBoxBorder.Padding.Bottom);
 
             _currentOperation = new DragOperationInfo(null, null, _cropBoxBorder.Padding, maxImageSize,
                 placeholderViewModel);
@@ -407,6 +410,7 @@ namespace Evvovik.MediaDisplay.FrameCrop
             catch (Exception)
             {
                 currentPadding = new Thickness(50);
+                _cropBoxBorder.Padding = currentPadding;
                 maxImageSize = new Size(1000, 1000);
             }
 
