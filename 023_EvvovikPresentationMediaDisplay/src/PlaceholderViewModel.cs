@@ -153,9 +153,13 @@ namespace Evvovik.Presentation.MediaDisplay
 
             // The host medium is looked up by ViewsetHostModelGuid. If it exists but is not a scan
             // model, the cast sets ViewsetScan to null.
-            if (MediaManager.DoesMediumExist(Model.ViewsetHostModelGuid))
+            if (Model != null && MediaManager.DoesMediumExist(Model.ViewsetHostModelGuid))
             {
                 ViewsetScan = MediaManager.GetMediaModel<IMediaBaseModel>(Model.ViewsetHostModelGuid) as IScanModel;
+            }
+            else
+            {
+                ViewsetScan = null;
             }
 
             #endregion
