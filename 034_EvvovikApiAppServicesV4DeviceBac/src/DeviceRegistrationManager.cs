@@ -57,9 +57,9 @@ namespace Evvovik.Api.AppServices.V4.Device.Backend
         /// Returns a snapshot copy, so callers can enumerate it while the list is cleared and
         /// reloaded.
         /// </summary>
-        public IEnumerable<DeviceRegistrationDtoInternal> Devices => _devices.ToList();
+        public IEnumerable<DeviceRegistrationDtoInternal> Devices { get { lock (_devices) { return _devices.ToList(); } } }
 
-        public IEnumerable<V3DeviceRegistrationDtoInternal> V3Devices => _v3devices.ToList();
+        public IEnumerable<V3DeviceRegistrationDtoInternal> V3Devices { get { lock (_v3devices) { return _v3devices.ToList(); } } }
 
         /// <summary>
         /// Matches on Uid, so a second registration with the same Uid replaces the first. An empty
@@ -68,31 +68,34 @@ namespace Evvovik.Api.AppServices.V4.Device.Backend
         /// </summary>
         public void RegisterOrUpdate(DeviceRegistrationDtoInternal device)
         {
-            // Set device image
-            var existingDevice = _devices.SingleOrDefault(deviceRegistrationDtoInternal =>
-                deviceRegistrationDtoInternal.Uid == device.Uid);
-            if (existingDevice != null)
+            lock (_devices)
             {
-                _devices.Remove(existingDevice);
-                if (device.DeviceImage.Length == 0)
+                // Set device image
+                var existingDevice = _devices.SingleOrDefault(deviceRegistrationDtoInternal =>
+                    deviceRegistrationDtoInternal.Uid == device.Uid);
+                if (existingDevice != null)
                 {
-                    device.DeviceImage = existingDevice.DeviceImage;
+                    _devices.Remove(existingDevice);
+                    if (device.DeviceImage.Length == 0)
+                    {
+                        device.DeviceImage = existingDevice.DeviceImage;
+                    }
                 }
-            }
-            else
-            {
-                if (device.DeviceImage.Length == 0)
+                else
                 {
-                    // This stream is only read for devices without a picture, so every new device
-                    // without one gets its own copy of the icon bytes.
-                    device.DeviceImage = GetType().Assembly
-                        .GetManifestResourceStream("Evvovik.Api.AppServices.V4.Device.Resources.Icon_NetworkDevice.png").ToArray();
+                    if (device.DeviceImage.Length == 0)
+                    {
+                        // This stream is only read for devices without a picture, so every new device
+                        // without one gets its own copy of the icon bytes.
+                        device.DeviceImage = GetType().Assembly
+                            .GetManifestResourceStream("Evvovik.Api.AppServices.V4.Device.Resources.Icon_NetworkDevice.png").ToArray();
+                    }
                 }
-            }
-            _devices.Add(device);
+                _devices.Add(device);
 
 
-            _devicePersistenceGateway.PersistDevice(device);
+                _devicePersistenceGateway.PersistDevice(device);
+            }
             // Raising the list-changed event makes this same instance's handler clear and reload
             // the list from storage, so the persisted state replaces the in-memory list; the
             // persist call must come first.
@@ -105,28 +108,34 @@ namespace Evvovik.Api.AppServices.V4.Device.Backend
         /// </summary>
         public void Remove(string deviceUId)
         {
-            var device = _devices.SingleOrDefault(deviceRegistrationDtoInternal =>
-                deviceRegistrationDtoInternal.Uid == deviceUId);
-            if (device == null)
+            lock (_devices)
             {
-                return;
+                var device = _devices.SingleOrDefault(deviceRegistrationDtoInternal =>
+                    deviceRegistrationDtoInternal.Uid == deviceUId);
+                if (device == null)
+                {
+                    return;
+                }
+                _devices.Remove(device);
+                _devicePersistenceGateway.Delete(device);
             }
-            _devices.Remove(device);
-            _devicePersistenceGateway.Delete(device);
             DeviceRelatedEventRaiser.TriggerV4DeviceListChangedEvent();
             _notificationSender.Inform(new DeviceListUpdatedNotification());
         }
 
         public void RemoveV3(string deviceUId)
         {
-            var device = _v3devices.SingleOrDefault(deviceRegistrationDtoInternal =>
-                deviceRegistrationDtoInternal.Uid == deviceUId);
-            if (device == null)
+            lock (_v3devices)
             {
-                return;
+                var device = _v3devices.SingleOrDefault(deviceRegistrationDtoInternal =>
+                    deviceRegistrationDtoInternal.Uid == deviceUId);
+                if (device == null)
+                {
+                    return;
+                }
+                _v3devices.Remove(device);
+                _devicePersistenceGateway.DeleteV3(device);
             }
-            _v3devices.Remove(device);
-            _devicePersistenceGateway.DeleteV3(device);
             DeviceRelatedEventRaiser.TriggerV3DeviceListChangedEvent();
             _notificationSender.Inform(new Evvovik.Api.AppServices.V3.Types.Device.DeviceListUpdatedNotification());
         }

@@ -92,8 +92,8 @@ namespace Evvovik.Api.AppServices.V3.Device.Backend
 
         private void OnV3DeviceListChanged(object sender, EventArgs eventArgs)
         {
-            // Only this reload locks the list; RegisterOrUpdate, Remove and Devices read and write
-            // it without the lock.
+            // RegisterOrUpdate, Remove and Devices take this same lock when they read or write the
+            // list.
             lock (_devices)
             {
                 _devices.Clear();
@@ -104,10 +104,12 @@ namespace Evvovik.Api.AppServices.V3.Device.Backend
         /// <summary>
         /// Returns a snapshot so callers can enumerate while the list is cleared and refilled.
         /// </summary>
-        public IEnumerable<DeviceRegistrationDtoInternal> Devices => _devices.ToList();
+        public IEnumerable<DeviceRegistrationDtoInternal> Devices { get { lock (_devices) { return _devices.ToList(); } } }
 
         public void RegisterOrUpdate(DeviceRegistrationDtoInternal device)
         {
+            lock (_devices)
+            {
             // SingleOrDefault throws if two entries share a Uid, so the list must hold at most one
             // device per Uid.
             var existingItem = _devices.SingleOrDefault(deviceRegistrationDtoInternal => deviceRegistrationDtoInternal.Uid == device.Uid);
@@ -132,6 +134,7 @@ namespace Evvovik.Api.AppServices.V3.Device.Backend
             // Persist before raising the event, because the event handler reloads the list from
             // persistence and would otherwise drop this device.
             _devicePersistenceGateway.PersistDevice(device);
+            }
 
             DeviceRelatedEventRaiser.TriggerV3DeviceListChangedEvent();
             _notificationSender.Inform(new DeviceListUpdatedNotification());
@@ -142,6 +145,8 @@ namespace Evvovik.Api.AppServices.V3.Device.Backend
         /// </summary>
         public void Remove(string deviceId)
         {
+            lock (_devices)
+            {
             var existingDevice = _devices.SingleOrDefault(deviceRegistrationDtoInternal => deviceRegistrationDtoInternal.Uid == deviceId);
 
             if (existingDevice == null)
@@ -151,6 +156,7 @@ namespace Evvovik.Api.AppServices.V3.Device.Backend
 
            _devices.Remove(existingDevice);
            _devicePersistenceGateway.Delete(existingDevice);
+            }
 
            DeviceRelatedEventRaiser.TriggerV3DeviceListChangedEvent();
             _notificationSender.Inform(new DeviceListUpdatedNotification());
