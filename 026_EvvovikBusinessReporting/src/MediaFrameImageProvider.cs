@@ -109,11 +109,11 @@ namespace Evvovik.Business.Reporting
             }
             else
             {
-                // At physical size the image cannot shrink, so both flags are set from one strict
-                // check; equal size counts as not enough space.
-                bool enoughSpaceInBothDirections = (_availableSize.Width > finalSize.Width) && (_availableSize.Height > finalSize.Height);
-                IsEnoughSpaceInXDirection = enoughSpaceInBothDirections;
-                IsEnoughSpaceInYDirection = enoughSpaceInBothDirections;
+                // At physical size the image cannot shrink, so each flag is set from its own axis.
+                // The layout clips a size that does not fit to the available size, so equal size
+                // counts as not enough space.
+                IsEnoughSpaceInXDirection = _availableSize.Width > finalSize.Width;
+                IsEnoughSpaceInYDirection = _availableSize.Height > finalSize.Height;
             }
                 
 

@@ -92,11 +92,9 @@ namespace Evvovik.Reporting
             else
             {
                 // The comparison is strict, so a frame exactly as large as the available space
-                // counts as not fitting. Both directions get the same result.
-                var isEnoughSpace = _availableSize.Width > finalSize.Width
-                                    && _availableSize.Height > finalSize.Height;
-                IsEnoughSpaceInXDirection = isEnoughSpace;
-                IsEnoughSpaceInYDirection = isEnoughSpace;
+                // counts as not fitting. Each direction gets its own result.
+                IsEnoughSpaceInXDirection = _availableSize.Width > finalSize.Width;
+                IsEnoughSpaceInYDirection = _availableSize.Height > finalSize.Height;
             }
 
             // finalSize is in 96-dpi units, so it is scaled to device pixels. For example, 100
