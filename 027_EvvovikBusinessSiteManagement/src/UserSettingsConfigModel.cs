@@ -181,6 +181,7 @@ namespace Evvovik.Business.SiteManagement
         public void LoadConfiguration()
         {
             UserConfigurationOptions = new UserConfiguration();
+            _deletedUsers.Clear();
             _siteModel = _siteManager.LoadConfiguration();
 
             foreach (var user in _userManager.GetAllVisibleUsers())

@@ -161,6 +161,7 @@ namespace Evvovik.SiteManagement
         private void LoadConfiguration()
         {
             UserConfigurationOptions = new UserConfiguration();
+            _deletedUsers.Clear();
             _siteModel = _siteManager.LoadConfiguration();
             foreach (var user in _userManager.GetAllVisibleUsers())
             {
