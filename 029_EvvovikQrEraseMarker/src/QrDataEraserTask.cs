@@ -54,7 +54,7 @@ namespace Evvovik.QrEraseMarker
 
 		/// <summary>
 		/// Loads the emigration settings into fields and returns false when erasure must not run:
-		/// no stored configuration, unreadable or zero keep days, bad start date, non-positive max
+		/// no stored configuration, unreadable or non-positive keep days, bad start date, non-positive max
 		/// count, or no selected media types.
 		/// </summary>
 		private bool GetEmigrationConfiguration()
@@ -75,9 +75,9 @@ namespace Evvovik.QrEraseMarker
 				_logger.Debug("Can not read keepDays");
 				return false;
 			}
-			if (_forgetKeepDays == 0)
+			if (_forgetKeepDays <= 0)
 			{
-				_logger.Debug("Emigration configuration is off (keepDays = 0)");
+				_logger.Debug("Emigration configuration is off (keepDays <= 0)");
 				return false;
 			}
 			// ForgetStart must be exactly day.month.year with two-digit day and month, e.g.
@@ -258,10 +258,10 @@ namespace Evvovik.QrEraseMarker
 				{
 					break;
 				}
-				IMediaBaseModel mediaBaseModelToMarkForErase = _mediaManager.GetMediaModel<IMediaBaseModel>(erasureDataset.MediaSummary.Guid);
 				// A failure on one medium is logged and the next one is tried.
 				try
 				{
+					IMediaBaseModel mediaBaseModelToMarkForErase = _mediaManager.GetMediaModel<IMediaBaseModel>(erasureDataset.MediaSummary.Guid);
 					if (!mediaBaseModelToMarkForErase.IsDeleted)
 					{
 						IList<Guid> deletedGuids = _eraserMarker.DeleteMedia(mediaBaseModelToMarkForErase);
