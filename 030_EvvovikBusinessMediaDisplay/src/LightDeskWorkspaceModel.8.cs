@@ -740,18 +740,15 @@ namespace Evvovik.Business.MediaDisplay
                     SelectElementOnRemove(itemsToRemove, currentElement);
                 }
 
-                Guid viewsetGuid = Guid.Empty;
-                TreeNode<LightDeskMediaData> viewsetTreeNode = null;
-                // The traversal records the parent of a matching node as the viewset. When several
-                // nodes match, the last one visited wins, and all new placeholders go under that
-                // parent.
+                Dictionary<IIdentifyable, TreeNode<LightDeskMediaData>> viewsetParents = new Dictionary<IIdentifyable, TreeNode<LightDeskMediaData>>();
+                // The traversal records the parent of each matching node as its viewset, so each
+                // new placeholder goes under the parent of the frame it replaces.
                 RepresentationTree.Traverse<IList<IMediaFrameModel>, IList<IMediaFrameModel>>((treeNode, input, output) =>
                 {
                     IIdentifyable element = treeNode.Data.RepresentsPlaceholder() ? (IIdentifyable)treeNode.Data.Placeholder : treeNode.Data.Frame;
                     if (itemsToRemove.Contains<IIdentifyable>(element))
                     {
-                        viewsetGuid = treeNode.Parent.Data.Guid;
-                        viewsetTreeNode = treeNode.Parent;
+                        viewsetParents[element] = treeNode.Parent;
                     }
                 }, itemsToRemove, itemsToRemove);
 
@@ -766,10 +763,13 @@ namespace Evvovik.Business.MediaDisplay
 
                     // A frame node with no matching viewset parent cannot get a placeholder, so
                     // the removal fails. The catch block below logs this failure.
+                    viewsetParents.TryGetValue(removedNode.Data.Frame, out TreeNode<LightDeskMediaData> viewsetTreeNode);
                     if (viewsetTreeNode == null)
                     {
                         throw new OwsDeleteException("removed tree node does not have a parent node");
                     }
+
+                    Guid viewsetGuid = viewsetTreeNode.Data.Guid;
 
                     // The placeholder takes the removed frame's order position, bounds and
                     // constraint, so the gap in the series keeps the frame's place and size.
