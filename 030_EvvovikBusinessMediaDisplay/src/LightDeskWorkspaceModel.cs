@@ -237,14 +237,14 @@ namespace Evvovik.Business.MediaDisplay
         var restorationFactor = viewsetData.TotalSize.Width;
 
         // Fallback when no slot matches exactly, treating the saved constraint as scaled by the
-        // viewset's total width. Location is multiplied by the factor twice but size only once, so
-        // with a factor of 2 a saved X of 0.1 matches a slot at 0.4 while a saved width of 0.1
+        // viewset's total width. Location and size are each multiplied by the factor once, so
+        // with a factor of 2 a saved X of 0.1 matches a slot at 0.2 and a saved width of 0.1
         // matches 0.2.
         matchingConstraintsInformation.AddRange(expandedConstraints.Where(item =>
           treeNode.Data.Constraint != null &&
-          (treeNode.Data.Constraint.BoundingBox.Location.X * restorationFactor * restorationFactor)
+          (treeNode.Data.Constraint.BoundingBox.Location.X * restorationFactor)
             .AlmostEqual(item.Value.BoundingBox.Location.X) &&
-          (treeNode.Data.Constraint.BoundingBox.Location.Y * restorationFactor * restorationFactor)
+          (treeNode.Data.Constraint.BoundingBox.Location.Y * restorationFactor)
             .AlmostEqual(item.Value.BoundingBox.Location.Y) &&
           (treeNode.Data.Constraint.BoundingBox.Size.Width * restorationFactor)
             .AlmostEqual(item.Value.BoundingBox.Size.Width) &&
