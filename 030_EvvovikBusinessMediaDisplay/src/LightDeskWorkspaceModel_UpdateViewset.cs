@@ -300,8 +300,8 @@ namespace Evvovik.Business.MediaDisplay
                     frame.Height = frameHeight;
 
                     // Be sure the bounds are not left
-                    frame.X = Math.Min(Math.Max(0, frame.X), visibleSize.Width - frame.Width);
-                    frame.Y = Math.Min(Math.Max(0, frame.Y), visibleSize.Height - frame.Height);
+                    frame.X = visibleSize.Width > 0 ? Math.Min(Math.Max(0, frame.X), visibleSize.Width - frame.Width) : Math.Max(0, frame.X);
+                    frame.Y = visibleSize.Height > 0 ? Math.Min(Math.Max(0, frame.Y), visibleSize.Height - frame.Height) : Math.Max(0, frame.Y);
 
                     frame.Adapt(adaptMode);
                 }
@@ -344,8 +344,8 @@ namespace Evvovik.Business.MediaDisplay
                         placeholder.Width = frameWidth;
                         placeholder.Height = frameHeight;
 
-                        placeholder.X = Math.Min(Math.Max(0, placeholder.X), visibleSize.Width - placeholder.Width);
-                        placeholder.Y = Math.Min(Math.Max(0, placeholder.Y), visibleSize.Height - placeholder.Height);
+                        placeholder.X = visibleSize.Width > 0 ? Math.Min(Math.Max(0, placeholder.X), visibleSize.Width - placeholder.Width) : Math.Max(0, placeholder.X);
+                        placeholder.Y = visibleSize.Height > 0 ? Math.Min(Math.Max(0, placeholder.Y), visibleSize.Height - placeholder.Height) : Math.Max(0, placeholder.Y);
                     }
                 }
             }

@@ -87,11 +87,10 @@ namespace Evvovik.MediaDisplay.Model
                 frame.Width = frameWidth;
                 frame.Height = frameHeight;
 
-                // Clamp so the frame stays inside the visible area. If the visible size is smaller
-                // than the frame, the upper bound goes negative and wins over the zero lower
-                // bound, so the frame starts left of or above the origin.
-                frame.X = Math.Min(Math.Max(0, frame.X), addMediaData.VisibleSize.Width - frame.Width);
-                frame.Y = Math.Min(Math.Max(0, frame.Y), addMediaData.VisibleSize.Height - frame.Height);
+                // Clamp so the frame stays inside the visible area. An unknown (zero) visible size
+                // only keeps the frame off negative coordinates.
+                frame.X = addMediaData.VisibleSize.Width > 0 ? Math.Min(Math.Max(0, frame.X), addMediaData.VisibleSize.Width - frame.Width) : Math.Max(0, frame.X);
+                frame.Y = addMediaData.VisibleSize.Height > 0 ? Math.Min(Math.Max(0, frame.Y), addMediaData.VisibleSize.Height - frame.Height) : Math.Max(0, frame.Y);
 
                 // Fill is used when the anchor is the frame's top-left corner, Fit when the frame
                 // is centred on the anchor.
@@ -143,8 +142,8 @@ namespace Evvovik.MediaDisplay.Model
 
             // Same clamping as for frames: the placeholder stays within the visible area as long
             // as it fits.
-            placeholder.X = Math.Min(Math.Max(0, placeholder.X), addMediaData.VisibleSize.Width - placeholder.Width);
-            placeholder.Y = Math.Min(Math.Max(0, placeholder.Y), addMediaData.VisibleSize.Height - placeholder.Height);
+            placeholder.X = addMediaData.VisibleSize.Width > 0 ? Math.Min(Math.Max(0, placeholder.X), addMediaData.VisibleSize.Width - placeholder.Width) : Math.Max(0, placeholder.X);
+            placeholder.Y = addMediaData.VisibleSize.Height > 0 ? Math.Min(Math.Max(0, placeholder.Y), addMediaData.VisibleSize.Height - placeholder.Height) : Math.Max(0, placeholder.Y);
         }
 
         private IList<TreeNode<LightDeskMediaData>> RemoveEmptyViewsetNodes(TreeNode<LightDeskMediaData> rootNode)
