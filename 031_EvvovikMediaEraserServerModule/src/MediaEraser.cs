@@ -304,10 +304,10 @@ internal sealed class MediaEraser : Eraser, IMediaEraser
             {
                 if (deletionInformation.IsRescueExportEnabled)
                 {
-                    // Despite its name this is true only when no medium of the tree has an
-                    // outsourced date; then the backup copy of the tree is written before
+                    // This is true when at least one medium of the tree has no outsourced
+                    // date; then the backup copy of the tree is written before
                     // deletion.
-                    var isAnyMediumToDeleteHasNotBeOutsourcedYet = mediaOfRootGuid.All(medium => !medium.OutsourcedDate.HasValue);
+                    var isAnyMediumToDeleteHasNotBeOutsourcedYet = mediaOfRootGuid.Any(medium => !medium.OutsourcedDate.HasValue);
                     if (isAnyMediumToDeleteHasNotBeOutsourcedYet)
                         RescueExport.RunRescueExport(deletionInformation.RescueExportPath, rootGuid);
                 }
