@@ -438,8 +438,7 @@ namespace Evvovik.MediaEraser.ServerModule
         private bool DeletePatient(DocumentDeletionInformation deletionInformation)
         {
             // Order matters: sessions first, then findings, then orders, then the patient record
-            // and folder. A failing step stops everything after it, except the orders result,
-            // which does not block the record delete.
+            // and folder. A failing step stops everything after it.
             bool isOperationSuccessful = this.DeleteSessions(deletionInformation);
             if (isOperationSuccessful)
             {
@@ -447,15 +446,17 @@ namespace Evvovik.MediaEraser.ServerModule
                 if (isOperationSuccessful)
                 {
                     isOperationSuccessful = this.DeleteOpenOrders(deletionInformation.Patient);
-                    // The patient record is deleted even if DeleteOpenOrders returned false; that
-                    // false is still returned and reported as a failed deletion.
-                    this.PatientManager.Delete(deletionInformation.Patient.Key);
-                    this.DeleteDocumentItem(
-                        deletionInformation.Patient,
-                        deletionInformation.PDataPath,
-                        deletionInformation.Patient.GetPatientPath(),
-                        true,
-                        false);
+                    // The patient record is deleted only if all open orders were deleted.
+                    if (isOperationSuccessful)
+                    {
+                        this.PatientManager.Delete(deletionInformation.Patient.Key);
+                        this.DeleteDocumentItem(
+                            deletionInformation.Patient,
+                            deletionInformation.PDataPath,
+                            deletionInformation.Patient.GetPatientPath(),
+                            true,
+                            false);
+                    }
                 }
             }
 

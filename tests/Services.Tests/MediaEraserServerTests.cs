@@ -36,6 +36,7 @@ namespace Services.Tests
         private readonly FakePatientDataService _patients = new FakePatientDataService();
         private readonly FakeLockManager _locks = new FakeLockManager("MediaEraser.Server");
         private readonly RecordingNotificationSender _notifications = new RecordingNotificationSender();
+        private readonly List<OrderDto> _orders = new List<OrderDto>();
 
         public MediaEraserServerTests()
         {
@@ -77,10 +78,24 @@ namespace Services.Tests
             Assert.Equal("Client.Workstation", Assert.Single(_locks.Held).Owner);
         }
 
+        [Fact]
+        public void RunNow_KeepsPatientWhoseOpenOrderIsLockedByAnotherOwner()
+        {
+            var order = new OrderDto { Key = 3, Guid = Guid.NewGuid(), PatientId = 7 };
+            _orders.Add(order);
+            _locks.Held.Add(new LockInfo { Id = Guid.NewGuid(), Owner = "Client.Workstation", InstanceId = order.Guid, Level = LockLevel.Read, LockType = LockType.Read });
+
+            RunPatientEraser();
+
+            Assert.Empty(_patients.DeletedKeys);
+            Assert.True(Directory.Exists(Path.Combine(_pdataPath, "P_7")));
+            Assert.Empty(_notifications.Sent);
+        }
+
         private void RunPatientEraser()
         {
             var scheduler = new ImmediateScheduler();
-            var emptyStores = new EmptyDataServices();
+            var emptyStores = new EmptyDataServices { Orders = _orders };
             Func<ILockManager> lockManagerFactory = () => _locks;
             Func<INotificationSender> notificationSenderFactory = () => _notifications;
             Func<IMediaShare> mediaShareFactory = () => new FakeMediaShare(_pdataPath);
@@ -214,7 +229,7 @@ namespace Services.Tests
             public void Dispose() { }
         }
 
-        /// <summary>Data stores holding nothing for the patient: no media, sessions, findings, orders or metadata.</summary>
+        /// <summary>Data stores holding nothing for the patient but the given orders: no media, sessions, findings or metadata.</summary>
         private sealed class EmptyDataServices : IMediaBaseDataService, IMediaSessionDataService, IFindingDataService, IOrderDataService,
             IMediaFrameDataService, INamespaceRepository
         {
@@ -222,7 +237,8 @@ namespace Services.Tests
             public IList<MediaSessionDto> GetAllByPatientGuid(Guid patientGuid, int pageIndex, int pageSize, bool includeDeleted) => new List<MediaSessionDto>();
             public IList<FindingDto> GetAllFindingsByPatientId(int patientId, int pageSize, int pageIndex, bool includeDeleted) => new List<FindingDto>();
             public IList<FindingDto> GetAllFindingsByMediaId(int mediaId, int pageSize, int pageIndex, bool includeDeleted) => new List<FindingDto>();
-            public IList<OrderDto> SearchOrders(QueryList query, int pageSize, int pageIndex, bool includeDeleted) => new List<OrderDto>();
+            public List<OrderDto> Orders { get; set; } = new List<OrderDto>();
+            public IList<OrderDto> SearchOrders(QueryList query, int pageSize, int pageIndex, bool includeDeleted) => Orders.ToList();
             public IList<MediaFrameDto> GetMediaFramesByMediaBaseGuid(Guid mediaBaseGuid) => new List<MediaFrameDto>();
             public INamespace GetNamespaceFor(string name) => null;
             public IEnumerable<string> DeleteMetadata(Guid targetGuid, string pdataPath) => Enumerable.Empty<string>();
