@@ -148,6 +148,21 @@ namespace Business.Tests
         }
 
         [Fact]
+        public void EMailConfig_StoredDefaultNoLongerListed_FallsBackToTheVolumeProfile()
+        {
+            var volumeProfile = new OutputProfile { Key = 7, ProfileType = ProfileType.Volume, ExportFormatGuid = Jpeg.Key };
+            StoreProfiles(new OutputProfile { Key = 3, ProfileType = ProfileType.DataTransfer, ExportFormatGuid = Png.Key }, volumeProfile);
+            _configuration.StationSpecific[typeof(EMailExportConfiguration)] = new EMailExportConfiguration
+            {
+                DefaultOutputProfile = new OutputProfile { Key = 5, ProfileName = "Deleted" }
+            };
+
+            var configModel = new EMailExportConfigModel(_configuration, CreateProfilesModel());
+
+            Assert.Same(volumeProfile, configModel.EMailExportConfigOptions.DefaultOutputProfile);
+        }
+
+        [Fact]
         public void EMailExportModel_WithADefaultProfileOfUnknownFormat_IsRejected()
         {
             StoreProfiles(new OutputProfile { Key = 7, ProfileType = ProfileType.Volume, ExportFormatGuid = Guid.NewGuid() });

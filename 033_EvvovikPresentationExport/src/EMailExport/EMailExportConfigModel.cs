@@ -83,8 +83,8 @@ namespace Evvovik.Presentation.Export.EMailExport
                 // With no profiles at all, the default stays null and nothing is saved.
                 if ( ExportProfilesConfigOptions.OutputProfiles.Any() )
                 {
-                    // Single throws unless exactly one profile has ProfileType.Volume.
-                    EMailExportConfigOptions.DefaultOutputProfile = ExportProfilesConfigOptions.OutputProfiles.Single( p => p.ProfileType == ProfileType.Volume );
+                    // The first profile with ProfileType.Volume is taken; without one the default stays null.
+                    EMailExportConfigOptions.DefaultOutputProfile = ExportProfilesConfigOptions.OutputProfiles.FirstOrDefault( p => p.ProfileType == ProfileType.Volume );
                     // The chosen default is stored at once, so later loads take the else branch.
                     SaveConfiguration();
                 }
@@ -92,9 +92,10 @@ namespace Evvovik.Presentation.Export.EMailExport
             else
             {
                 // The stored profile is swapped for the instance with the same Key from the
-                // current list, picking up its latest values; Single throws if that key is missing
-                // or occurs twice.
-                EMailExportConfigOptions.DefaultOutputProfile = ExportProfilesConfigOptions.OutputProfiles.Single( p => p.Key == EMailExportConfigOptions.DefaultOutputProfile.Key );
+                // current list, picking up its latest values; if that key is missing, the first
+                // volume profile is taken instead.
+                EMailExportConfigOptions.DefaultOutputProfile = ExportProfilesConfigOptions.OutputProfiles.FirstOrDefault( p => p.Key == EMailExportConfigOptions.DefaultOutputProfile.Key )
+                    ?? ExportProfilesConfigOptions.OutputProfiles.FirstOrDefault( p => p.ProfileType == ProfileType.Volume );
             }
             // An empty property name tells listeners that all properties may have changed.
             RaisePropertyChanged( string.Empty );
