@@ -67,13 +67,15 @@ namespace Evvovik.Presentation.Export.RasterImageExport
             var availableOutputProfiles =
                 _owsConfiguration.LoadGlobalConfigurationFor<ExportProfilesConfiguration>().OutputProfiles;
 
-            // Single throws when the stored key matches no profile, or more than one. First throws
+            // SingleOrDefault throws when the stored key matches more than one profile; a key that
+            // matches no profile falls back to the DataTransfer profile. First throws
             // when there is no DataTransfer profile.
             return
-                _rasterImageExportConfiguration.DefaultOutputProfile != null
-                    ? availableOutputProfiles.Single(
+                (_rasterImageExportConfiguration.DefaultOutputProfile != null
+                    ? availableOutputProfiles.SingleOrDefault(
                         p => p.Key == _rasterImageExportConfiguration.DefaultOutputProfile.Key)
-                    : availableOutputProfiles.First(p => p.ProfileType == ProfileType.DataTransfer);
+                    : null)
+                ?? availableOutputProfiles.First(p => p.ProfileType == ProfileType.DataTransfer);
         }
     }
 }
