@@ -240,8 +240,8 @@ namespace Evvovik.Presentation.MediaWorkspaceNavigation
                     _notifyPropertyChangedListener.Detach(_currentSessionModel);
                 }
 
-                // Clears the list on every session change; it is refilled only when the new
-                // session raises a change of OpenMediaWorkspaces.
+                // Clears the list on every session change and refills it from the new session's
+                // open workspaces.
                 _items.Clear();
 
                 _currentSessionModel = newValue;
@@ -249,7 +249,12 @@ namespace Evvovik.Presentation.MediaWorkspaceNavigation
                 if (_currentSessionModel != null)
                 {
                     _notifyPropertyChangedListener.Attach(_currentSessionModel, mediaSessionModel => mediaSessionModel.OpenMediaWorkspaces, UpdateItems);
+                    _items.AddRangeUnique(_currentSessionModel.OpenMediaWorkspaces
+                        .Where(mediaWorkspaceModel => mediaWorkspaceModel.LogicalCategoryName == "Evvovik")
+                        .Select(CreateMediaWorkspaceNavigationItemViewModel));
                 }
+
+                RaisePropertyChanged("Title");
             });
         }
 
