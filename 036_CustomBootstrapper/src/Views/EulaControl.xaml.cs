@@ -3,6 +3,7 @@ namespace CustomBootstrapper.Views
     using System.IO;
     using System.Text;
     using System.Windows.Controls;
+    using System.Windows.Documents;
     using CustomBootstrapper.Strings;
     using DataFormats = System.Windows.DataFormats;
 
@@ -23,10 +24,10 @@ namespace CustomBootstrapper.Views
         public void Update()
         {
             // The RTF resource is turned into bytes with the system ANSI code page, which RTF
-            // loading expects; Selection.Load replaces the current selection, not necessarily the
-            // whole document.
+            // loading expects; loading into a range spanning the whole document replaces all of its
+            // contents.
             var eulaStream = new MemoryStream(Encoding.Default.GetBytes(Strings.Resources.EULA));
-            EulaTextBox.Selection.Load(eulaStream, DataFormats.Rtf);
+            new TextRange(EulaTextBox.Document.ContentStart, EulaTextBox.Document.ContentEnd).Load(eulaStream, DataFormats.Rtf);
         }
     }
 }
