@@ -401,7 +401,10 @@ namespace Evvovik.Presentation.MediaManagement
         private void HandleSessionsChanged(object sender, NotifyCollectionChangedEventArgs eventArgs)
         {
             Sessions.Clear();
-            Sessions.AddRange(Model.Sessions.Select(sessionSummary => new SessionSummaryDisplayViewModel(sessionSummary, _mediaSessionIconRegistrar, _sessionManager)));
+            if (Model != null)
+            {
+                Sessions.AddRange(Model.Sessions.Select(sessionSummary => new SessionSummaryDisplayViewModel(sessionSummary, _mediaSessionIconRegistrar, _sessionManager)));
+            }
 
             foreach (var sessionGalleryModel in Sessions)
             {
