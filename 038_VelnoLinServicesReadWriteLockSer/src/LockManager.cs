@@ -275,7 +275,7 @@ namespace VelnoLin.Services.ReadWriteLockService
             // This guard makes repeated Dispose calls do nothing after the first one.
             if (!_isDisposed)
             {
-                _client.Dispose();
+                _client?.Dispose();
                 _isDisposed = true;
             }
         }
