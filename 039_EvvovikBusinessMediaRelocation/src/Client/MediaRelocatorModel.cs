@@ -202,9 +202,9 @@ namespace Evvovik.Business.MediaRelocation.Client
                     using (var progressSequence = _progressSequenceFactory())
                     {
                         progressSequence.PublishStart(Resources.RelocationProgressMessage, string.Format(Resources.RelocatingFileMessage, filename), 0);
-                        // The stream is not disposed here, so it stays open after SaveChunk
+                        // The stream is disposed when this block ends, after SaveChunk
                         // returns.
-                        var fileStream = File.OpenRead(filename);
+                        using var fileStream = File.OpenRead(filename);
                         _chunkService.Save(mediaBaseModel.MediaSummary.GetOutsourcingInfo().MediaFilePath!, fileStream);
                     }
 
