@@ -31,6 +31,7 @@ namespace Evvovik.Business.MediaRelocation.Server
         /// <param name="boolResult">Response result boolean.</param>
         public EmendResponseData(Guid scansWithoutVolume, bool boolResult)
         {
+            _boolResult = true;
             ScanWithoutVolume = scansWithoutVolume;
             // Goes through the setter, which can only lower the initial true, so a false argument
             // gives false and true keeps true.
