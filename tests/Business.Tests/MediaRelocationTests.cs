@@ -21,6 +21,7 @@ using VelnoLin.Data.PatientManagement.Contracts;
 using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Services.NotificationService.Contracts;
+using VelnoLin.Services.Core;
 using VelnoLin.Shell.Contracts.UserInput;
 using VelnoLin.Shell.UserInput;
 using VelnoLin.Tools;
@@ -145,6 +146,75 @@ namespace Business.Tests
             return ProxyFake<IMediaBaseDataService>.Create(
                 ("GetByGuid", args => Read(new[] { new QueryElement(nameof(MediaBaseDto.Guid), args[0], QueryOperator.Equal) }).FirstOrDefault()),
                 ("SearchMediaBaseDtos", args => Read(((QueryList)args[0]).QueryElements)));
+        }
+    }
+
+    /// <summary>
+    /// The server's migration of outsourced scans (part 039) repairing a scan tree's GUIDs, on the same SQLite database.
+    /// Under Mono, earlier tests can leave an ambient transaction behind on the test thread; these tests run without one.
+    /// </summary>
+    public class OutsourcedMediaMigrationTests : IDisposable
+    {
+        private readonly TransactionScope _noAmbientTransaction = new TransactionScope(TransactionScopeOption.Suppress);
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "OutsourcedMediaMigrationTests_" + Guid.NewGuid().ToString("N"));
+        private readonly ISessionFactory _sessionFactory;
+
+        public OutsourcedMediaMigrationTests()
+        {
+            Directory.CreateDirectory(_folder);
+            _sessionFactory = SessionFactoryBuilder.Build(new DatabaseSettings { DataFolder = _folder });
+        }
+
+        public void Dispose()
+        {
+            _sessionFactory.Dispose();
+            Directory.Delete(_folder, true);
+            _noAmbientTransaction.Dispose();
+        }
+
+        [Fact]
+        public void A_scan_without_a_file_path_is_reported_as_a_warning()
+        {
+            var migration = new OutsourcedMediaMigration(new OwsSessionFactory(_sessionFactory), _folder, LoggerService.GetInstance());
+            var scan = new MediaBaseDto { Key = 4, PatientKey = 2, Guid = Guid.NewGuid(), Descriptor = new MediaBaseDescriptorDto { LogicalName = "XRay3D.Scan", Category = MediaCategory.Folder } };
+
+            var response = migration.EmendVolumeScanTreeGuids(new List<MediaBaseDto> { scan });
+
+            Assert.Contains("Patient: 2 - Scan: id 4 filepath not found", response.Hints.GetMessagesOfType(HintCategory.Warning).Single());
+        }
+
+        [Fact]
+        public void A_scan_whose_folder_names_no_id_keeps_its_images_under_its_new_guid()
+        {
+            var repository = new NHibernateDataRepository(new OwsSessionFactory(_sessionFactory));
+            var pdata = Path.Combine(_folder, "pdata");
+            // The share's path as the server keeps it, with Windows separators; the 3D scan's folder is empty.
+            Directory.CreateDirectory(pdata + "\\x3d");
+            var scanGuid = Guid.NewGuid();
+            var x3dGuid = Guid.NewGuid();
+            var scan = Insert(repository, scanGuid, scanGuid, null, "Scan", MediaCategory.Folder, "scan.xg1");
+            var x3d = Insert(repository, x3dGuid, scanGuid, scanGuid, "XRay3D.Scan", MediaCategory.Folder, "x3d.xg1");
+            var image = Insert(repository, Guid.NewGuid(), scanGuid, x3dGuid, "XRay3D.Projection", MediaCategory.RasterImage, "p.img");
+
+            new OutsourcedMediaMigration(new OwsSessionFactory(_sessionFactory), pdata + "\\", LoggerService.GetInstance()).Migrate(scanGuid);
+
+            using (var session = _sessionFactory.OpenSession())
+            {
+                Assert.NotNull(session.Get<MediaBaseDto>(scan.Key));
+                var storedX3d = session.Get<MediaBaseDto>(x3d.Key);
+                Assert.NotNull(storedX3d);
+                Assert.Equal(storedX3d.Guid, session.Get<MediaBaseDto>(image.Key).Parent);
+            }
+        }
+
+        private static MediaBaseDto Insert(NHibernateDataRepository repository, Guid guid, Guid rootNode, Guid? parent, string logicalName, MediaCategory category, string filePath)
+        {
+            var descriptor = repository.Insert(new MediaBaseDescriptorDto { LogicalName = logicalName, Category = category });
+            return repository.Insert(new MediaBaseDto
+            {
+                Guid = guid, RootNode = rootNode, Parent = parent, PatientKey = 1, Name = logicalName, Descriptor = descriptor, State = MediaState.ActiveAndComplete,
+                FilePath = filePath, CreationTimeStamp = DateTime.Today, InsertionTimeStamp = DateTime.Today
+            });
         }
     }
 }

@@ -296,7 +296,7 @@ namespace Evvovik.Business.MediaRelocation.Server
             var pathOfXgScanNode = GetDirectoryWithoutExtension(GetAbsoluteMediaFolderPath(rootScanDto));
             if (pathOfXgScanNode.IsNullOrEmpty())
             {
-                emendResult.AppendWarning("EmendVolumeScanTreeGuids - Patient: {0} - Scan: id {1} filepath not found", rootScanDto.Key);
+                emendResult.AppendWarning("EmendVolumeScanTreeGuids - Patient: {0} - Scan: id {1} filepath not found", rootScanDto.PatientKey, rootScanDto.Key);
                 return emendResult;
             }
 
@@ -316,6 +316,13 @@ namespace Evvovik.Business.MediaRelocation.Server
             {
                 // Facescan and 3D-XRay no longer use xg1 - so this can be a valid case
                 rootScanDto.Guid = Guid.NewGuid();
+                _sidexisRepository.Update(rootScanDto);
+                foreach (var child in volumeScanTree.Where(node => node.Parent.Equals(tempScanGuid)).ToList())
+                {
+                    child.Parent = rootScanDto.Guid;
+                    _sidexisRepository.Update(child);
+                }
+
                 var message = $"Patient: {rootScanDto.PatientKey} - Media: {rootScanDto.Key} - New GUID for xg scan created: {rootScanDto.Guid}";
                 emendResult.AppendInfo(message);
                 if (!InMigrationMode)
