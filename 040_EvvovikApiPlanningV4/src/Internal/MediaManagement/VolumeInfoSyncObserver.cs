@@ -45,8 +45,8 @@ namespace Evvovik.Api.Planning.V4.Internal.MediaManagement
                 if (!currentData.ValuesEquals(_lastData) && !_volumeInfoSyncService.IsSetInProgress)
                 {
                     // The callback field is read when the UI thread runs this, so a change
-                    // dispatched just before Dispose may find the field null.
-                    _uiDispatcherContext.Invoke(() => _dataChangedCallback(currentData));
+                    // dispatched just before Dispose may find the field null and is then dropped.
+                    _uiDispatcherContext.Invoke(() => _dataChangedCallback?.Invoke(currentData));
                 }
 
                 _lastData = currentData;

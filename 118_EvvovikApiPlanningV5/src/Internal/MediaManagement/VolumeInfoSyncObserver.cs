@@ -52,10 +52,10 @@ namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
                 if (currentData.ValuesEquals((VolumeInfoSyncDataComplete)_lastData) == false)
                 {
                     // The data is read on the raising thread and only the callback runs on the UI
-                    // thread; after Dispose the callback is null and this invoke would throw.
+                    // thread; after Dispose the callback is null and the change is dropped.
                     _uiDispatcherContext.Invoke(() =>
                     {
-                        _dataChangedCallback(currentData);
+                        _dataChangedCallback?.Invoke(currentData);
                     });
                 }
 
