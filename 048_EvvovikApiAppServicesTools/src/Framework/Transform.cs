@@ -117,9 +117,9 @@ namespace Evvovik.Api.AppServicesTools.Framework
             }
 
             TEnum value;
-            // Lower-casing first means only lower-case enum member names or numeric strings can
-            // match, since this Enum.TryParse overload is case-sensitive.
-            if (!Enum.TryParse(parameterValue.ToLowerInvariant(), out value))
+            // Lower-cased first; this Enum.TryParse overload ignores case, so enum member names in
+            // any casing or numeric strings can match.
+            if (!Enum.TryParse(parameterValue.ToLowerInvariant(), true, out value))
             {
                 return Transformed<TEnum>.Failed(parameterName);
             }
