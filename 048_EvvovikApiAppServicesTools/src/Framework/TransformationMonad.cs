@@ -13,8 +13,8 @@ namespace Evvovik.Api.AppServicesTools.Framework
         [Obsolete("Refactoring candidate")]
         public static Transformed<C> SelectMany<A, B, C>(this Transformed<A> a, Func<A, Transformed<B>> func, Func<A, B, C> select)
         {
-            // func runs before a.Success is checked, and a.Value throws a 400 if a already failed.
-            var b = func(a.Value);
+            // func runs before a.Success is checked; a failed a passes its default value so names from both sides are gathered.
+            var b = func(a.Success ? a.Value : default(A));
             if (!b.Success || !a.Success)
             {
                 return Transformed<C>.Failed(a.FailedParameterNames.Concat(b.FailedParameterNames).ToArray());
