@@ -38,6 +38,7 @@ namespace Evvovik.Business.VolumeAdjustment
         private bool _toolbarLayoutableViewRegistred;
         private LayoutableView _restoreView;
         private IOwsSubscriptionToken _onViewActivatedToken;
+        private IOwsSubscriptionToken _onViewRegisteredToken;
         private IWorkflowManager _workflowManager;
         private LayoutableView _bottomDockView;
 
@@ -50,9 +51,8 @@ namespace Evvovik.Business.VolumeAdjustment
             _workflowManager = workflowManager;
             _restoreView = _layoutManager?.CurrentWorkspace;
             _onViewActivatedToken = _eventAggregator.GetEvent<LayoutEvents.WorkspaceChangedEvent>().Subscribe(OnViewActivated, OwsThreadOption.UIThread);
-            // The second subscription overwrites the first token, so only the ViewRegisteredEvent
-            // token survives for later unsubscribing.
-            _onViewActivatedToken = _eventAggregator.GetEvent<LayoutEvents.ViewRegisteredEvent>().Subscribe(OnViewActivated, OwsThreadOption.UIThread);
+            // Each subscription keeps its own token so both can be unsubscribed later.
+            _onViewRegisteredToken = _eventAggregator.GetEvent<LayoutEvents.ViewRegisteredEvent>().Subscribe(OnViewActivated, OwsThreadOption.UIThread);
             var highPerformance = PresentationConfiguration.HighPerformance;
             PanoramaCurveEditorModel = new PanoramaCurveEditorModel(mediaFrameFactory, volume, configuration, loggerService.GetLogger(typeof(PanoramaCurveEditorModel)), highPerformance);
             TiltHeadModel = new TiltHeadModel(mediaFrameFactory, volume, highPerformance);
@@ -142,6 +142,8 @@ namespace Evvovik.Business.VolumeAdjustment
             
             _eventAggregator.GetEvent<LayoutEvents.WorkspaceChangedEvent>().Unsubscribe(_onViewActivatedToken as OwsSubscriptionToken);
             _onViewActivatedToken = null;
+            _eventAggregator.GetEvent<LayoutEvents.ViewRegisteredEvent>().Unsubscribe(_onViewRegisteredToken as OwsSubscriptionToken);
+            _onViewRegisteredToken = null;
             _restoreView.InvokeOnInstanceIfNotNull(layoutableView => _layoutManager.RegisterView(layoutableView));
             _restoreView = null;
             _volume = null;
