@@ -60,7 +60,8 @@ namespace Evvovik.Business.Import.Utils
             {
                 // The finished callback runs on the WPF UI thread. If the job threw, reading
                 // t.Result throws and the catch path runs.
-                Application.Current.Dispatcher.BeginInvoke(new Action(() => action.Value.Invoke(t.Result)));
+                var result = t.Result;
+                Application.Current.Dispatcher.BeginInvoke(new Action(() => action.Value.Invoke(result)));
             }
             catch (Exception ex)
             {

@@ -75,7 +75,8 @@ namespace Evvovik.Sidexis.Business.Common.Import.Utils
             {
                 // For a failed job, t.Result rethrows its exception as an AggregateException into
                 // the catch. The callback itself runs later on the UI dispatcher.
-                Application.Current.Dispatcher.BeginInvoke((Action)(() => action.Value(t.Result)));
+                var result = t.Result;
+                Application.Current.Dispatcher.BeginInvoke((Action)(() => action.Value(result)));
             }
             catch (Exception e)
             {
