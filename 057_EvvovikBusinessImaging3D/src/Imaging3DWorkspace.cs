@@ -631,7 +631,7 @@ namespace Evvovik.Business.Imaging3D
             // Reads the first frame's root before the frame list is cleared, because the closed
             // event needs its guid.
             var mediaBase = MediaFramesInternal.FirstOrDefault()?.MediaRoot;
-            var parentGuid = mediaBase.Guid;
+            var parentGuid = mediaBase?.Guid ?? Guid.Empty;
             // clear the data and the media frames
             MediaFramesInternal.Clear();
             CurrentMediaFrame = null;
@@ -641,14 +641,17 @@ namespace Evvovik.Business.Imaging3D
 
             // When the root has a parent node, the guids cover the parent and all its children.
             // Otherwise they cover the root and its children.
-            List<IMediaBaseModel> allChildModels = mediaBase.ParentNode?.GetSelfAndAllChildrenModels().ToList() ?? mediaBase.GetSelfAndAllChildrenModels().ToList();
-            List<Guid> allChildGuids = new List<Guid>();
-            foreach (var childModel in allChildModels)
+            if (mediaBase != null)
             {
-                allChildGuids.Add(childModel.Guid);
-            }
+                List<IMediaBaseModel> allChildModels = mediaBase.ParentNode?.GetSelfAndAllChildrenModels().ToList() ?? mediaBase.GetSelfAndAllChildrenModels().ToList();
+                List<Guid> allChildGuids = new List<Guid>();
+                foreach (var childModel in allChildModels)
+                {
+                    allChildGuids.Add(childModel.Guid);
+                }
 
-            _eventAggregator.GetEvent<MediaFrameClosedEvent>().Publish(new MediaFrameClosedEventArgs(parentGuid, allChildGuids));
+                _eventAggregator.GetEvent<MediaFrameClosedEvent>().Publish(new MediaFrameClosedEventArgs(parentGuid, allChildGuids));
+            }
             // Cleared last, so Modus falls back to the default after closing.
             Layout = null;
         }
