@@ -209,8 +209,10 @@ namespace Evvovik.Business.Sidexis3GApp
 
         private void LoadConfiguration()
         {
-            // Configs load only while null, so a later load keeps in-memory edits instead of
-            // rereading storage.
+            // Configs are reread from storage on every load, so in-memory edits not yet saved
+            // are discarded.
+            _cephConfig = null;
+            _sidexisPresentationConfig = null;
             if (_cephConfig == null)
             {
                 // Station-specific settings take precedence, then global ones, then defaults.
@@ -230,8 +232,7 @@ namespace Evvovik.Business.Sidexis3GApp
                 _sidexisPresentationConfig = _configuration.LoadStationSpecificConfigurationFor<Cfg>() ?? new Cfg();
             }
 
-            // Clearing the flags without reloading means edits not yet saved stay in the objects
-            // but no longer trigger a store.
+            // The reloaded objects hold no unsaved edits, so the change flags are cleared.
             _apPaChanged = false;
             _graphicsSettingsChanged = false;
         }
