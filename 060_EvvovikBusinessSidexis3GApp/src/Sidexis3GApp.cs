@@ -331,11 +331,12 @@ public class Sidexis3GApp : OwsModuleBase, ISidexis3GAppModel
                 HandleKeyEvent,
                 (isInModalContext, isInputFieldFocussed) => !isInModalContext && !isInputFieldFocussed,
                 KeyboardEventPriority.High));
+        // Alt+F4 reaches the dispatcher as Key.System (F4 is its SystemKey), which is the key it matches.
         dispatcher.RegisterKeyboardCommand(
             new KeyboardCommandBindingItem(
                 typeof(Sidexis3GApp),
-                Key.F4,
-                ModifierKeys.Control,
+                Key.System,
+                ModifierKeys.Alt,
                 HandleKeyEvent,
                 (isInModalContext, isInputFieldFocussed) => !isInModalContext && !isInputFieldFocussed,
                 KeyboardEventPriority.High));
@@ -434,10 +435,10 @@ public class Sidexis3GApp : OwsModuleBase, ISidexis3GAppModel
         helpChoiceCommand.Tooltip = Resources.HelpTitle;
         commandManager.RegisterCommand(helpChoiceCommand, Guid.Empty);
 
-        _isInWindowMode = !_isInWindowMode;
         IOwsCommand windowModeToggle = commandManager.CreateCommand("Sidexis3GWindowModeToggle", ContextCategory.SelectionWorkspaceAppLaunchPadBottomBar,
             o =>
             {
+                _isInWindowMode = !_isInWindowMode;
                 _eventAggregator.GetEvent<ShellEvents.WindowModeChangeEvent>().Publish(_isInWindowMode);
             }, o => true);
         windowModeToggle.Title = string.Empty;

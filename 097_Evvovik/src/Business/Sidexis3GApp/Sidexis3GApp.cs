@@ -232,10 +232,6 @@ namespace Evvovik.Business.Sidexis3GApp
             helpCommand.Tooltip = Evvovik.Sidexis3GApp.Resources.Properties.Resources.HelpTitle;
             commandManager.RegisterCommand(helpCommand);
 
-            // The flag is flipped once here, during registration, and the toggle handler publishes
-            // its current value without changing it. Every toggle click therefore publishes the
-            // same value; after this line it is always true.
-            _isInWindowMode = !_isInWindowMode;
             IOwsCommand windowCommand = commandManager.CreateCommand("Sidexis3GWindowModeToggle", ContextCategory.BottomLeft, OnToggleWindowModeCommand, _ => true);
             windowCommand.Title = Evvovik.Sidexis3GApp.Resources.Properties.Resources.WindowModeToggleTitle;
             windowCommand.ImageUri = new Uri(@"pack://application:,,,/Evvovik.Sidexis.Common.Resources;component/Resources/IconExit.png");
@@ -466,10 +462,11 @@ namespace Evvovik.Business.Sidexis3GApp
                 (isInModalContext, isInputFieldFocussed) => !isInModalContext && !isInputFieldFocussed,
                 KeyboardEventPriority.High));
 
+            // Alt+F4 reaches the dispatcher as Key.System (F4 is its SystemKey), which is the key it matches.
             dispatcher.RegisterKeyboardCommand(new KeyboardCommandBindingItem(
                 typeof(Sidexis3GApp),
-                Key.F4,
-                ModifierKeys.Control,
+                Key.System,
+                ModifierKeys.Alt,
                 HandleKeyEvent,
                 (isInModalContext, isInputFieldFocussed) => !isInModalContext && !isInputFieldFocussed,
                 KeyboardEventPriority.High));
@@ -544,10 +541,11 @@ namespace Evvovik.Business.Sidexis3GApp
             }
         }
 
-        // Publishes the stored flag unchanged; subscribers of WindowModeChangeEvent decide what
+        // Flips the stored flag and publishes it; subscribers of WindowModeChangeEvent decide what
         // the window does.
         private void OnToggleWindowModeCommand(object o)
         {
+            _isInWindowMode = !_isInWindowMode;
             _eventAggregator.GetEvent<WindowModeChangeEvent>().Publish(_isInWindowMode);
         }
 
