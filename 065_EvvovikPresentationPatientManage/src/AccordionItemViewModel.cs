@@ -35,6 +35,7 @@ namespace Evvovik.Presentation.PatientManagement
         private readonly IOwsEventAggregator _eventAggregator;
         private readonly INotificationReceiver _notificationReceiver;
         private readonly IOwsSubscriptionToken _subscriptionToken;
+        private readonly IDisposable _findingRegistration;
 
         private bool _isDisposed;
         private bool _hasDiagnosis;
@@ -72,9 +73,8 @@ namespace Evvovik.Presentation.PatientManagement
                  .GetEvent<FindingEvents.FindingsChangedEvent>()
                  .Subscribe(mediaId => UpdateHasFinding(), OwsThreadOption.UIThread);
 
-            // Only the aggregator subscription is released in Dispose; this registration is not
-            // undone there.
-            _notificationReceiver.RegisterFor<FindingNotification>(x => UpdateHasFinding());
+            // Released in Dispose together with the aggregator subscription.
+            _findingRegistration = _notificationReceiver.RegisterFor<FindingNotification>(x => UpdateHasFinding());
 
             // Sets the initial state so the flag is correct before any change event arrives.
             UpdateHasFinding();
@@ -230,6 +230,7 @@ namespace Evvovik.Presentation.PatientManagement
                     // Unsubscribing only when disposing explicitly, since the aggregator may not
                     // be usable during finalization.
                     _eventAggregator.GetEvent<FindingEvents.FindingsChangedEvent>().Unsubscribe(_subscriptionToken);
+                    _findingRegistration?.Dispose();
                 }
                 _isDisposed = true;
             }
