@@ -67,9 +67,9 @@ namespace Evvovik.Presentation.PatientManagement
             var lastname_binding = new Binding("FirstNameSearchText") { Source = this, Mode = BindingMode.TwoWay };
             txtFirstNameSearch.SetBinding(TextBox.TextProperty, lastname_binding);
             var birthdate_binding = new Binding("BirthDateForSearch") { Source = this, Mode = BindingMode.TwoWay };
-            // The date picker is bound through TextBox.TextProperty, so the DateTime value travels
-            // through that text property's conversion.
-            BirthDateForSearchDatePicker.SetBinding(TextBox.TextProperty, birthdate_binding);
+            // The date picker is bound through DatePicker.SelectedDateProperty, so the DateTime value
+            // travels through the picker's selected date.
+            BirthDateForSearchDatePicker.SetBinding(DatePicker.SelectedDateProperty, birthdate_binding);
             var cardid_binding = new Binding("CardIdSearchText") { Source = this, Mode = BindingMode.TwoWay };
             txtCardIdSearch.SetBinding(TextBox.TextProperty, cardid_binding);
             // Two-way so the control property and the combo selection stay in step in both
