@@ -15,8 +15,14 @@ namespace Evvovik.Presentation.PatientManagement
         { }
         protected override List<AutomationPeer> GetChildrenCore()
         {
-            var collection = base.GetChildrenCore();
-            collection.AddRange(GetChildPeers(Owner));
+            var collection = base.GetChildrenCore() ?? new List<AutomationPeer>();
+            foreach (var peer in GetChildPeers(Owner))
+            {
+                if (!collection.Contains(peer))
+                {
+                    collection.Add(peer);
+                }
+            }
             return collection;
         }
 
