@@ -726,7 +726,7 @@ namespace Evvovik.Presentation.PatientManagement
                 this.GlobalErrorString = Resources.PatientWithSameDataAlreadyExists;
             }
             else if (!string.IsNullOrEmpty(this.CardId) && !string.IsNullOrEmpty(existing?.CardId) &&
-                     this.Model.EditPatient != null && !existing.CardId.Trim().Equals(this.Model.EditPatient.CardId.Trim()) &&
+                     this.Model.EditPatient != null && !existing.CardId.Trim().Equals(this.Model.EditPatient.CardId?.Trim()) &&
                      existing.CardId.Trim().Equals(this.CardId.Trim()))
             {
                 this.GlobalErrorString = Resources.PatientWithSameDataAlreadyExists;
