@@ -215,8 +215,8 @@ namespace Evvovik.Presentation.PatientManagement
 
                 // These are copied into own properties so bindings get their own change
                 // notification when the model is replaced.
-                OpenMediaSelectionPhaseCommand = Model.OpenMediaSelectionPhaseCommand; 
-                OpenAcquisitionPhaseCommand = Model.OpenAcquisitionPhaseCommand;
+                OpenMediaSelectionPhaseCommand = Model?.OpenMediaSelectionPhaseCommand;
+                OpenAcquisitionPhaseCommand = Model?.OpenAcquisitionPhaseCommand;
                 RaisePropertyChanged(nameof(Model));
             }
         }
@@ -397,7 +397,16 @@ namespace Evvovik.Presentation.PatientManagement
         /// </summary>
         private async void LoadHipaaConfigurationAsync()
         {
-            HipaaConfig = await _hipaaConfigurationGateway.GetHipaaConfigurationAsync();
+            try
+            {
+                HipaaConfig = await _hipaaConfigurationGateway.GetHipaaConfigurationAsync();
+            }
+            catch (Exception e)
+            {
+                _logger.Error(
+                    $"An exception occurred in an instance of the type {GetType().FullName}" +
+                    " while loading the HIPAA configuration", e);
+            }
         }
 
         #endregion Private Methods

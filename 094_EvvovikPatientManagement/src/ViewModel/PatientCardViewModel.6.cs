@@ -33,7 +33,14 @@ namespace Evvovik.PatientManagement.ViewModel
 
          await _initializationTask.ConfigureAwait(false);
 
-         configuration = await _hipaaConfigurationGateway.GetHipaaConfigurationAsync().ConfigureAwait(false);
+         try
+         {
+            configuration = await _hipaaConfigurationGateway.GetHipaaConfigurationAsync().ConfigureAwait(false);
+         }
+         catch (Exception e)
+         {
+            _logger.Error("Could not load the HIPAA configuration", e);
+         }
          // A missing threshold list becomes an empty collection, so later readers never see null.
          _timespanThresholds = new ObservableCollection<LastMediaConfigurationThreshold>((await _lastMediaConfigModel.LoadLastMediaConfigOptionsAsync().ConfigureAwait(false)).ThresholdList?.ToArray() ?? new LastMediaConfigurationThreshold[0]);
 

@@ -612,8 +612,15 @@ namespace Evvovik.PatientManagement.ViewModel
                 await _subscriptions.SubscribeAsync<PatientRegistrationUpdatedEvent, PatientRegistrationUpdatedEventArgs>(OnPatientRegistrationUpdated, CancellationToken.None, OwsThreadOption.BackgroundThread).ConfigureAwait(false);
                 await _subscriptions.SubscribeAsync<PatientDisplayFlashEvent, PatientDisplayFlashEventArgs>(OnPatientDisplayFlashEvent, CancellationToken.None, OwsThreadOption.BackgroundThread).ConfigureAwait(false);
                 await _subscriptions.SubscribeAsync<Evvovik.Sidexis.Business.Common.Contracts.Events.ConfigurationSaveEvents.HipaaConfigurationChangedEvent, HipaaConfiguration>(configuration => OnHipaaConfigurationChanged(new HipaaConfigurationChangedEventArgs(configuration)), CancellationToken.None, OwsThreadOption.BackgroundThread).ConfigureAwait(false);
-                var hipaaConfiguration = await _hipaaConfigurationGateway.GetHipaaConfigurationAsync().ConfigureAwait(false);
-                ApplyHipaaConfiguration(hipaaConfiguration);
+                try
+                {
+                    var hipaaConfiguration = await _hipaaConfigurationGateway.GetHipaaConfigurationAsync().ConfigureAwait(false);
+                    ApplyHipaaConfiguration(hipaaConfiguration);
+                }
+                catch (Exception e)
+                {
+                    _logger.Error("Could not load the HIPAA configuration", e);
+                }
             });
 
             await _initializationTask.ConfigureAwait(false);
