@@ -134,7 +134,7 @@ namespace VelnoLin.Fundamentals.CachingBehavior
 					// Null results are stored as the NullValue sentinel, because MemoryCache
 					// rejects null values, so a cached empty result comes back as default without
 					// calling retrieveMethod again.
-					if (!typeof(TResult).IsValueType && NullValue.Equals(cacheItem))
+					if (NullValue.Equals(cacheItem))
 					{
 						return default;
 					}

@@ -51,6 +51,18 @@ namespace Logging.Tests
         }
 
         [Fact]
+        public void NullResultOfANullableValueTypeIsCachedToo()
+        {
+            var key = NewKey();
+            var calls = 0;
+            Func<int?> retrieve = () => { calls++; return null; };
+
+            Assert.Null(CachingHelper.EnforceCacheItem(key, retrieve));
+            Assert.Null(CachingHelper.EnforceCacheItem(key, retrieve));
+            Assert.Equal(1, calls);
+        }
+
+        [Fact]
         public void ExpiredValueIsNotReturned()
         {
             // A duration is a number of seconds from the time of the store, e.g. OneMinute is 60.
