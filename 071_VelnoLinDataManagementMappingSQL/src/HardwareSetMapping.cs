@@ -21,9 +21,9 @@ namespace VelnoLin.Data.Management.Mapping.SQLite
             // Device is loaded in the same query by join, and saving or updating a set also saves
             // its device; deleting a set never deletes the device.
             References<DeviceDto>(x => x.Device, "DeviceId").Cascade.SaveUpdate().Fetch.Join();
-            // Cascade.All on a many-to-many means deleting a set also deletes linked components,
-            // even ones other sets share.
-            HasManyToMany<HardwareComponentDto>(x => x.Components).Table("HardwareSetHardwareComponent").ParentKeyColumn("HardwareSetId").ChildKeyColumn("HardwareComponentId").Cascade.All();
+            // Saving or updating a set also saves its linked components; deleting a set removes only
+            // its links, since other sets may share the components.
+            HasManyToMany<HardwareComponentDto>(x => x.Components).Table("HardwareSetHardwareComponent").ParentKeyColumn("HardwareSetId").ChildKeyColumn("HardwareComponentId").Cascade.SaveUpdate();
             HasMany<QualityCheckDto>(x => x.QualityChecks).KeyColumn("HardwareSetId").Cascade.All().Fetch.Select();
         }
     }

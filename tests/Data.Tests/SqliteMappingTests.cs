@@ -73,5 +73,34 @@ namespace Data.Tests
                 Assert.Equal(2, set.HardwareSetType);
             }
         }
+
+        [Fact]
+        public void Deleting_a_hardware_set_keeps_the_components_another_set_shares()
+        {
+            var component = new HardwareComponentDto { Guid = Guid.NewGuid(), Name = "Sensor", IsActive = true };
+            var first = new HardwareSetDto { Guid = Guid.NewGuid(), HardwareSetUId = "HS-1", IsActive = true, Components = new List<HardwareComponentDto> { component } };
+            var second = new HardwareSetDto { Guid = Guid.NewGuid(), HardwareSetUId = "HS-2", IsActive = true, Components = new List<HardwareComponentDto> { component } };
+
+            using (ISession session = _factory.OpenSession())
+            using (ITransaction transaction = session.BeginTransaction())
+            {
+                session.Save(first);
+                session.Save(second);
+                transaction.Commit();
+            }
+
+            using (ISession session = _factory.OpenSession())
+            using (ITransaction transaction = session.BeginTransaction())
+            {
+                session.Delete(session.Get<HardwareSetDto>(first.Key));
+                transaction.Commit();
+            }
+
+            using (ISession session = _factory.OpenSession())
+            {
+                Assert.NotNull(session.Get<HardwareComponentDto>(component.Key));
+                Assert.Equal(component.Key, Assert.Single(session.Get<HardwareSetDto>(second.Key).Components).Key);
+            }
+        }
     }
 }
