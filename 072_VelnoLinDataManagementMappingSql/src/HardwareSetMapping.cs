@@ -25,9 +25,9 @@ namespace VelnoLin.Data.Management.Mapping.SqlServer
             // changed device with the set, but deleting a set leaves the device in place.
             References(x => x.Device).Cascade.SaveUpdate().Fetch.Join().Column("DeviceId");
       
-            // Cascade.All on the many-to-many means saving or deleting a hardware set also saves
-            // or deletes its linked components, not just the rows in HardwareSetHardwareComponent.
-            HasManyToMany(x => x.Components).Cascade.All()
+            // Cascade.SaveUpdate on the many-to-many means saving a hardware set also saves its linked
+            // components; deleting a set removes only its rows in HardwareSetHardwareComponent.
+            HasManyToMany(x => x.Components).Cascade.SaveUpdate()
                 .Table("HardwareSetHardwareComponent")
                 .ParentKeyColumn("HardwareSetId")
                 .ChildKeyColumn("HardwareComponentId");
