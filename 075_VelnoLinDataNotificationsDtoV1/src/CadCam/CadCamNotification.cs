@@ -33,6 +33,6 @@ namespace VelnoLin.Data.Notifications.Dto.V1.CadCam
         public int Version => 1;
         
         /// <inheritdoc/>
-        public DateTime? CreationTimeStamp { get; } = DateTime.Now;
+        public DateTime? CreationTimeStamp { get; set; } = DateTime.Now;
     }
 }
