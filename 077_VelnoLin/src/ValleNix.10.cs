@@ -428,6 +428,8 @@ public sealed partial class ValleNix : TypeModel
         // absent value.
         foreach (ushort? nullable in values)
         {
+            if (!nullable.HasValue)
+                continue;
             ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
             ProtoWriter.WriteUInt16(nullable.Value, writer);
         }
