@@ -255,7 +255,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
 			return result;
 		}
         /// <summary>
-        /// Same layout as the int-list form. Each element is written as an Int32 on field 3, so the
+        /// Same layout as the int-list form. Each non-null element is written as an Int32 on field 3, so the
         /// wire bytes match those of List&lt;int&gt;.
         /// </summary>
         private static void Write(global::VelnoLin.Data.Dto.Protobuf.Contracts.QueryElementSurrogate<global::System.Collections.Generic.List<global::System.Nullable<int>>> o, object @as)
@@ -327,6 +327,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                     {
                         while (enumerator.MoveNext())
 					    {
+						    if (enumerator.Current == null) continue;
 						    global::System.Int32 item = (global::System.Int32)enumerator.Current;
 						    {
 							    global::ProtoBuf.ProtoWriter.WriteFieldHeader(3, global::ProtoBuf.WireType.Variant, writer);
