@@ -321,7 +321,7 @@ namespace VelnoLin.Fundamentals.ApplicationManagement.Debug
                 lock (_LogLocker)
                 {
                     File.AppendAllText(resolvedPath, (string)prefix);
-                    using (var reader = new StringReader((string)text))
+                    using (var reader = new StringReader(Convert.ToString(text)))
                     {
                         // The first line goes on the same line as the prefix written above; an
                         // empty text yields a null line, which AppendAllLines writes as an empty

@@ -21,9 +21,9 @@ namespace VelnoLin.Fundamentals.ApplicationManagement.Debug
 					Console.ForegroundColor = prefixColor;
 					Console.Write((string)prefix);
 					Console.ForegroundColor = textColor;
-					// Both arguments are cast to string, so passing a non-string object throws
-					// InvalidCastException.
-					using (StringReader stringReader = new StringReader((string)text))
+					// The prefix is cast to string, so a non-string prefix throws
+					// InvalidCastException; the text is converted, so any object is accepted.
+					using (StringReader stringReader = new StringReader(Convert.ToString(text)))
 					{
 						Console.WriteLine(stringReader.ReadLine());
 						string line;
