@@ -194,7 +194,7 @@ namespace VelnoLin.Fundamentals.ApplicationManagement
 
                 if (string.IsNullOrEmpty(assemblyName.CultureName) is false
                     && assemblyName.Name.EndsWith(".resources")
-                    && assemblyName.IsCultureMatching(file.Directory?.Name))
+                    && assemblyName.IsCultureMatching(file.Directory?.Name) is false)
                     continue;
 
                 var available = AssemblyName.GetAssemblyName(path);
