@@ -138,10 +138,13 @@ namespace VelnoLin.Fundamentals.Logging.Log4net.Extensions
                 throw new InvalidOperationException(
                     "Asynchronous flushing is already started!");
 
-            _asyncFlushWaiter = new AutoResetEvent(false);
-            _asyncFlushLocker = new object();
-            _currentCollection = new List<LoggingEvent>();
-            _flushingCollection = new List<LoggingEvent>();
+            if (_asyncFlushLocker == null)
+            {
+                _asyncFlushWaiter = new AutoResetEvent(false);
+                _asyncFlushLocker = new object();
+                _currentCollection = new List<LoggingEvent>();
+                _flushingCollection = new List<LoggingEvent>();
+            }
             var thread = new Thread(FlushThreadMethod);
             thread.Name = Name;
             thread.IsBackground = true;
@@ -168,10 +171,8 @@ namespace VelnoLin.Fundamentals.Logging.Log4net.Extensions
             _asyncFlushThread.Join();
 
             _asyncFlushThread = null;
-            _currentCollection = null;
-            _flushingCollection = null;
-            _asyncFlushWaiter = null;
-            _asyncFlushLocker = null;
+            // Queues, lock and waiter are kept so appends from other threads keep queueing and
+            // the next start delivers them.
             _flushingStarted = false;
             _overflowError = false;
         }
@@ -201,13 +202,22 @@ namespace VelnoLin.Fundamentals.Logging.Log4net.Extensions
                 foreach (var evt in _flushingCollection)
                 {
                     // A null entry is the stop marker queued by StopFlushing; events queued after
-                    // it in the same batch are cleared undelivered and the thread exits.
+                    // it in the same batch are put back in the queue and the thread exits.
                     if (evt == null)
                     {
                         flushComplete = true;
                         break;
                     }
                     base.Append(evt);
+                }
+
+                if (flushComplete)
+                {
+                    // Events queued behind the stop marker go back to the front of the queue so
+                    // the next start delivers them.
+                    _flushingCollection.RemoveRange(0, _flushingCollection.IndexOf(null) + 1);
+                    lock (locker)
+                        _currentCollection.InsertRange(0, _flushingCollection);
                 }
 
                 _flushingCollection.Clear();
