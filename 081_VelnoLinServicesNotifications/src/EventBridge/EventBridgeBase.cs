@@ -65,7 +65,16 @@ public abstract class EventBridgeBase : IEventBridge, IDisposable
         {
             // The factory must be registered before the handler is added, because the handler
             // looks it up by this key when the first listener appears.
-            _notificationSubscriptionRequestFactories[(typeof(TNotification), typeof(TEvent))] = notificationSubscriptionRequestFactory;
+            await _mutex.WaitAsync().ConfigureAwait(false);
+
+            try
+            {
+                _notificationSubscriptionRequestFactories[(typeof(TNotification), typeof(TEvent))] = notificationSubscriptionRequestFactory;
+            }
+            finally
+            {
+                _mutex.Release();
+            }
 
             await OwsEventSubscriptionTracker<TPayload>.AddSubscriptionHandlerAsync(this,
                 SubscriptionHandlerAsync<TEvent, TNotification, TCategory>,
