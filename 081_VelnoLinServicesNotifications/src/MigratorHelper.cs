@@ -14,8 +14,8 @@ public static class MigratorHelper
         foreach (var loadedAssembly in AppDomain.CurrentDomain.GetAssemblies())
         {
             // The IsInterface test cancels out, so this keeps only non-interface INotification
-            // types; abstract types still pass and would make CreateInstance throw.
-            var loadedTypes = loadedAssembly.GetTypes().Where((Type type) => (typeof(INotification).IsAssignableFrom(type) || type.IsInterface) && !type.IsInterface);
+            // types; abstract types are skipped as CreateInstance cannot build them.
+            var loadedTypes = loadedAssembly.GetTypes().Where((Type type) => (typeof(INotification).IsAssignableFrom(type) || type.IsInterface) && !type.IsInterface && !type.IsAbstract);
             if (loadedTypes.Any())
             {
                 notificationTypes.AddRange(loadedTypes);
@@ -36,7 +36,7 @@ public static class MigratorHelper
         foreach (var loadedAssembly in appDomain.GetAssemblies())
         {
             // Materialised once so the any-check and the loop do not each re-run the filter.
-            var loadedTypes = loadedAssembly.GetTypes().Where(type => (typeof(INotification).IsAssignableFrom(type) || type.IsInterface) && !type.IsInterface).ToList();
+            var loadedTypes = loadedAssembly.GetTypes().Where(type => (typeof(INotification).IsAssignableFrom(type) || type.IsInterface) && !type.IsInterface && !type.IsAbstract).ToList();
             if (loadedTypes.Any())
             {
 				foreach (var ltype in loadedTypes)
