@@ -375,11 +375,19 @@ namespace VelnoLin.Services.Notifications
         {
             // Delivery only matches the exact runtime type; subscriptions on base types or
             // interfaces are not reached.
-            if (_subscriptions.ContainsKey(messageType))
+            List<NotificationSubscription>? subscriptionsCopy = null;
+            lock (_lock)
+            {
+                if (_subscriptions.ContainsKey(messageType))
+                {
+                    subscriptionsCopy = _subscriptions[messageType].ToList();
+                }
+            }
+            if (subscriptionsCopy != null)
             {
                 // Iterates a copy so a subscriber can subscribe or unsubscribe during delivery
-                // without breaking the loop. This read of the dictionary is not under the lock.
-                foreach (var subconstract in _subscriptions[messageType].ToList())
+                // without breaking the loop. The copy is taken under the lock.
+                foreach (var subconstract in subscriptionsCopy)
                 {
                     try
                     {
