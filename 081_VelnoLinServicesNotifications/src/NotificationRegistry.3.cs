@@ -46,7 +46,12 @@ namespace VelnoLin.Services.Notifications
         }
 
         public IEnumerable<NotificationRegistryItem> GetRegistryItems(Type notificationType)
-            => _registeredNotificationTypes.Where(item => item.NotificationType == notificationType).Select(item => item);
+        {
+            lock (_lock)
+            {
+                return _registeredNotificationTypes.Where(item => item.NotificationType == notificationType).Select(item => item).ToList();
+            }
+        }
 
         public void ClearRegistrations()
         {
