@@ -154,20 +154,21 @@ namespace VelnoLin.Services.Notifications
         /// whose target is the current source. If that migrator's source equals the new migrator's
         /// target, adding the new one would close a loop. Example: with A-&gt;B registered, adding
         /// B-&gt;A starts at source B and finds A-&gt;B, whose source A equals the new target A, so
-        /// this returns true. Only the first match is followed at each step.
+        /// this returns true. Every match is followed at each step.
         /// </summary>
         private bool SearchForCircularMigrator(IMigrator baseMigrator, IMigrator? currentMigrator)
         {
             // The new migrator is passed as the starting point, so the first step is never null.
-            var item = _registeredMigrators.FirstOrDefault(x => x.TargetType == currentMigrator!.SourceType);
-
-            if (item == null)
-                return false;
-
-            if (item.SourceType == baseMigrator.TargetType)
+            if (currentMigrator!.SourceType == baseMigrator.TargetType)
                 return true;
 
-            return SearchForCircularMigrator(baseMigrator, item);
+            foreach (var item in _registeredMigrators.Where(x => x.TargetType == currentMigrator.SourceType))
+            {
+                if (SearchForCircularMigrator(baseMigrator, item))
+                    return true;
+            }
+
+            return false;
         }
 
         /// <summary>

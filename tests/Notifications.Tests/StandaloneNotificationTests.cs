@@ -98,6 +98,24 @@ namespace Notifications.Tests
         }
 
         [Fact]
+        public void MigratorFromATypeToItselfIsRefused()
+        {
+            var registry = new NotificationRegistry(_loggerService);
+            registry.RegisterNotificationType(typeof(StudyChangedNotification));
+
+            Assert.Throws<InvalidOperationException>(() => registry.RegisterMigrator(new StudyChangedToItselfMigrator()));
+        }
+
+        private sealed class StudyChangedToItselfMigrator : IMigrator
+        {
+            public Type SourceType => typeof(StudyChangedNotification);
+
+            public Type TargetType => typeof(StudyChangedNotification);
+
+            public INotification Convert(INotification source) => source;
+        }
+
+        [Fact]
         public void SubscriptionForUnregisteredCategoryIsRefused()
         {
             EventHandler<NotificationEventArgs<StudyChangedNotification, string>> handler = (sender, args) => { };
