@@ -48,11 +48,11 @@ namespace VelnoLin.Services.Notifications
         {
             _publisher = GetConnector();
 
-            // Queued requests go out through the synchronous Publish and skip the scope and
-            // registration checks applied to requests made after initialization.
+            // Queued requests go out through the synchronous PublishNotification and get the same
+            // scope and registration checks applied to requests made after initialization.
             foreach (var publishRequest in _publishRequests)
             {
-                _publisher.Publish(publishRequest);
+                PublishNotification(publishRequest);
             }
 
             // Clearing after the loop means a throw from Publish leaves every queued request in
