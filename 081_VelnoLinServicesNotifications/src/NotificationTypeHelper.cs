@@ -73,7 +73,21 @@ namespace VelnoLin.Services.Notifications
             // yield null without opening anything.
             if (File.Exists(filePath))
             {
-                if (filePath.IsDotNetAssembly())
+                bool isAssembly;
+                try
+                {
+                    isAssembly = filePath.IsDotNetAssembly();
+                }
+                catch (EndOfStreamException)
+                {
+                    isAssembly = false;
+                }
+                catch (OverflowException)
+                {
+                    isAssembly = false;
+                }
+
+                if (isAssembly)
                 {
                     // LoadFrom loads into the load-from context; the returned assembly stays
                     // loaded for the life of the domain.
@@ -129,7 +143,8 @@ namespace VelnoLin.Services.Notifications
             // The target offset must fit in a ushort: Convert.ToUInt16 throws OverflowException
             // above 65535. For example, a header offset of 128 leaves the stream at 152 after the
             // 24 bytes read above, so the target is 248.
-            machineUint = Convert.ToUInt16(stream.Position + 96);
+            var optionalHeaderStart = stream.Position;
+            machineUint = Convert.ToUInt16(optionalHeaderStart + (reader.ReadUInt16() == 0x20b ? 112 : 96));
             stream.Position = machineUint;
             // Each pass reads two uints, 120 bytes in all; slot 15 of both arrays is never written
             // and stays zero.
