@@ -137,26 +137,26 @@ internal sealed class RabbitMqLogProvider : EasyNetQ.Logging.ILogProvider, IRegi
             if (!(args.Length < 2))
             {
                 Values.Add(
-                    new KeyValuePair<string, object?>((string)args[0],
+                    new KeyValuePair<string, object?>(Convert.ToString(args[0]) ?? string.Empty,
                             args[1]));
             }
 
             if (!(args.Length < 4))
             {
                 Values.Add(
-                    new KeyValuePair<string, object?>((string)args[2], args[3]));
+                    new KeyValuePair<string, object?>(Convert.ToString(args[2]) ?? string.Empty, args[3]));
             }
 
             if (!(args.Length < 6))
             {
                 Values.Add(
-                    new KeyValuePair<string, object?>((string)args[4], args[5]));
+                    new KeyValuePair<string, object?>(Convert.ToString(args[4]) ?? string.Empty, args[5]));
             }
 
             if (!(args.Length < 8))
             {
                 Values.Add(
-                    new KeyValuePair<string, object?>((string)args[6], args[7]));
+                    new KeyValuePair<string, object?>(Convert.ToString(args[6]) ?? string.Empty, args[7]));
             }
         }
 
