@@ -211,7 +211,7 @@ public class RabbitMqConnector : InternalContracts.IConnector, IDisposable
 
             hostConfiguration.Ssl.Certs = certificateCollection;
 
-            hostConfiguration.Ssl.Version = SslProtocols.Tls13 | SslProtocols.Tls11 | SslProtocols.Tls;
+            hostConfiguration.Ssl.Version = SslProtocols.Tls13 | SslProtocols.Tls12 | SslProtocols.Tls11 | SslProtocols.Tls;
             hostConfiguration.Ssl.CertificateValidationCallback = new RemoteCertificateValidationCallback(CertificateValidationCallback);
 
             connectionConfiguration.AuthMechanisms = new List<IAuthMechanismFactory>();
@@ -372,9 +372,16 @@ public class RabbitMqConnector : InternalContracts.IConnector, IDisposable
 
     private async void _reliableBus_Connected(object? sender, EventArgs args)
     {
-        await CreateExchanges().ConfigureAwait(false);
+        try
+        {
+            await CreateExchanges().ConfigureAwait(false);
 
-        ChangeConnectionState(ConnectionState.Connected);
+            ChangeConnectionState(ConnectionState.Connected);
+        }
+        catch (Exception e)
+        {
+            ChangeConnectionStateToError($"Declaring the exchanges after reconnect failed with error message: {e}");
+        }
     }
 
     private async Task CreateExchanges()
@@ -637,9 +644,16 @@ public class RabbitMqConnector : InternalContracts.IConnector, IDisposable
 
     private async void _bus_Connected(object? sender, EventArgs args)
     {
-        await CreateExchanges().ConfigureAwait(false);
+        try
+        {
+            await CreateExchanges().ConfigureAwait(false);
 
-        ChangeConnectionState(ConnectionState.Connected);
+            ChangeConnectionState(ConnectionState.Connected);
+        }
+        catch (Exception e)
+        {
+            ChangeConnectionStateToError($"Declaring the exchanges after reconnect failed with error message: {e}");
+        }
     }
 
     internal static void ResetInTests()
