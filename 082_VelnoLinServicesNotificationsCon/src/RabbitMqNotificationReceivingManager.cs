@@ -23,6 +23,8 @@ public partial class RabbitMqNotificationReceivingManager : NotificationReceivin
 
     public override void Dispose()
     {
+        _notificationManager.ConnectionStateChanged -= NotificationManager_ConnectionStateChanged;
+
         // The connector is disposed only while connected; otherwise it is left alone.
         if (_connectionState == ConnectionState.Connected)
             _connector.Dispose();
