@@ -14,7 +14,7 @@ namespace VelnoLin.Services.Notifications.Connector.RabbitMq.Serialization
         {
             var serializerSettings = new JsonSerializerSettings
             {
-                TypeNameHandling = TypeNameHandling.Auto, ReferenceLoopHandling = ReferenceLoopHandling.Ignore
+                TypeNameHandling = TypeNameHandling.None, ReferenceLoopHandling = ReferenceLoopHandling.Ignore
             };
 
             _serializerSettings = serializerSettings;
