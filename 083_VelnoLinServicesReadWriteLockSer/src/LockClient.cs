@@ -294,11 +294,12 @@ namespace VelnoLin.Services.ReadWriteLockService.Client
         /// <inheritdoc cref="ILockClient.ReleaseLocks(IEnumerable{LockRequest})"/>
         public void ReleaseLocks(IEnumerable<LockRequest> locksToRelease)
         {
-            // Releasing while unregistered is a silent no-op. A later Connect resynchronizes the
-            // state with the service anyway.
+            // Releasing while unregistered only updates the local list. A later Connect
+            // resynchronizes the state with the service anyway.
             if (!_isRegistered)
             {
                 Logger.Warn("ReleaseLocks: The client ist not registered at the locking service.");
+                ProcessLockOperationLocalUpdate(LockOperation.Release, locksToRelease.ToList());
                 return;
             }
 
@@ -358,32 +359,13 @@ namespace VelnoLin.Services.ReadWriteLockService.Client
                 _subscriptionMutex.Release();
             }
 
-            // The full list is loaded only for the first global subscriber. It is loaded while
-            // _dataMutex is held for the whole refresh.
+            // The full list is loaded only for the first global subscriber. The service calls run
+            // before _dataMutex is taken, because Connect takes it itself.
+            var heldLocks = TryGetAllHeldLocks();
+
             _dataMutex.Wait();
             try
             {
-                if (!_isRegistered)
-                {
-                    // null tells SynchronizeInternal that the caller already holds _dataMutex.
-                    // Passing the mutex here would deadlock, because SemaphoreSlim is not
-                    // reentrant.
-                    Connect(null);
-                }
-
-                IList<ILockInfo> heldLocks;
-                try
-                {
-                    heldLocks = Service.TryGetHeldLocks(Name, LockOwnerScope.All, null, null);
-                }
-                catch (FaultException<ClientIdInvalidFault>)
-                {
-                    // If the lock service is restarted, all locks are lost and the clients are not registered anymore.
-                    // Connect and retry the service call.
-                    Connect(null);
-                    heldLocks = Service.TryGetHeldLocks(Name, LockOwnerScope.All, null, null);
-                }
-
                 // Clear and refill so that locks known before, but no longer held at the service,
                 // disappear.
                 _localLocks.Clear();
@@ -1043,7 +1025,7 @@ namespace VelnoLin.Services.ReadWriteLockService.Client
                 {
                     Logger?.Info(LockRequestHelper.Dump(localLocksToSync, "Synchronize locks: "));
 
-                    // Synchronize locks. The service returns the locks stored for the given owner.
+                    // Synchronize locks. The service returns every held lock, this client's included.
                     localLocksToSync = Service.Synchronize(Name, localLocksToSync);
                 }
 
@@ -1191,7 +1173,7 @@ namespace VelnoLin.Services.ReadWriteLockService.Client
                 // If the lock service is restarted, all locks are lost and the clients are not registered anymore.
                 // Reconnect and retry service call.
                 Connect(_dataMutex);
-                return Service.TryGetHeldLocks(Name, LockOwnerScope.All, null, null);
+                return Service.TryGetHeldLocks(Name, LockOwnerScope.All, null, _patientGuid);
             }
         }
 

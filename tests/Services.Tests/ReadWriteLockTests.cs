@@ -84,5 +84,38 @@ namespace Services.Tests
                 Assert.All(held, lockInfo => Assert.Equal("client", lockInfo.Owner));
             }
         }
+
+        [Fact]
+        public void LockReleasedWhileTheConnectionIsLostStaysReleasedAfterReconnecting()
+        {
+            using (var service = new LockService("LockServiceUnderTest", 0, null))
+            using (var client = CreateManager(service, "client"))
+            {
+                var request = new LockRequest(Guid.NewGuid(), LockLevel.Write, LockType.Write);
+                client.AcquireLock(request);
+                client.HandleServerConnectionStateChanged(true);
+                client.HandleServerConnectionStateChanged(false);
+
+                client.ReleaseLock(request);
+                client.HandleServerConnectionStateChanged(true);
+
+                service.Register("probe");
+                Assert.Empty(service.TryGetHeldLocks("probe", LockOwnerScope.All, null, null));
+            }
+        }
+
+        [Fact]
+        public void FirstSubscriptionWhileUnregisteredLetsALocksChangedHandlerReadTheLocks()
+        {
+            using (var service = new LockService("LockServiceUnderTest", 0, null))
+            using (var client = CreateManager(service, "client"))
+            {
+                client.LocalLocksChanged += (sender, args) => client.TryGetHeldLocks(LockOwnerScope.All, null);
+
+                var subscribe = System.Threading.Tasks.Task.Run(() => client.SubscribeToLockNotifications(null));
+
+                Assert.True(subscribe.Wait(TimeSpan.FromSeconds(10)), "The subscription did not return.");
+            }
+        }
     }
 }
