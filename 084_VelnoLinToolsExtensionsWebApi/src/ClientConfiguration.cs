@@ -103,9 +103,12 @@ namespace VelnoLin.Tools.Extensions.WebApi
 
                                                                                                           // A thumbprint seen before is accepted without
                                                                                                           // checking the chain or policy errors again.
-                                                                                                          if (knownServerCertificates.Contains(serverCertificate.Thumbprint))
+                                                                                                          lock (knownServerCertificates)
                                                                                                           {
-                                                                                                              return true;
+                                                                                                              if (knownServerCertificates.Contains(serverCertificate.Thumbprint))
+                                                                                                              {
+                                                                                                                  return true;
+                                                                                                              }
                                                                                                           }
 
                                                                                                           // The standard policy errors are not consulted;
@@ -117,7 +120,10 @@ namespace VelnoLin.Tools.Extensions.WebApi
                                                                                                               return false;
                                                                                                           }
 
-                                                                                                          knownServerCertificates.Add(serverCertificate.Thumbprint);
+                                                                                                          lock (knownServerCertificates)
+                                                                                                          {
+                                                                                                              knownServerCertificates.Add(serverCertificate.Thumbprint);
+                                                                                                          }
 
                                                                                                           return true;
                                                                                                       },
