@@ -20,6 +20,7 @@ namespace Evvovik.Api.Planning.Progress
     public class LoadNorvalinProgressController
     {
         private static AppDomain _loadNorvalinAppDomain;
+        private static System.Windows.Threading.Dispatcher _progressDispatcher;
         
         private readonly ILogger _logger;
         private LoadNorvalinProgressView _loadNorvalinProgressView;
@@ -125,7 +126,8 @@ namespace Evvovik.Api.Planning.Progress
             // stays responsive while the main UI thread is blocked.
             Thread loadNorvalinThread = new Thread(delegate()
                 {
-                    var app = new Application();
+                    var app = Application.Current == null ? new Application() : null;
+                    _progressDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
 
                     //use the ui culture of the main thread, so the culture will be available in all resources of the ui
                     CultureInfo.CurrentUICulture = data.appCulture;
@@ -173,12 +175,22 @@ namespace Evvovik.Api.Planning.Progress
 
                    loadNorvalinProgressView.Show();
 
-                   app.MainWindow = loadNorvalinProgressView;
+                   if (app != null)
+                   {
+                       app.MainWindow = loadNorvalinProgressView;
+                   }
                }
 
                 // Blocks this thread until the dispatcher is shut down, either from Closed or from
                 // CloseLoadNorvalinAppDomain.
-                app.Run();
+                if (app != null)
+                {
+                    app.Run();
+                }
+                else
+                {
+                    System.Windows.Threading.Dispatcher.Run();
+                }
             });
             loadNorvalinThread.SetApartmentState(ApartmentState.STA);
             loadNorvalinThread.Start();
@@ -202,9 +214,9 @@ namespace Evvovik.Api.Planning.Progress
 
         private static void CloseLoadNorvalinAppDomain()
         {
-            // Runs in the secondary domain, where Application.Current is the application created
-            // on the progress thread.
-            Application.Current.Dispatcher.InvokeShutdown();
+            // Runs in the secondary domain, where the stored dispatcher belongs to the latest
+            // progress thread.
+            _progressDispatcher?.InvokeShutdown();
         }
         
         /// <summary>
