@@ -22,7 +22,7 @@ namespace Evvovik.Business.Filters
 		protected FilterCommandWidget(string id, WidgetCategoryModel category, IOwsEventAggregator eventAggregator) : base(id, category) => _eventAggregator = eventAggregator;
 
 		/// <inheritdoc />
-		public override bool IsReadyForContext(IMediaFrameModel? context) => base.IsReadyForContext(context) && Context?.Filters != null;
+		public override bool IsReadyForContext(IMediaFrameModel? context) => base.IsReadyForContext(context) && context?.Filters != null;
 
 		/// <inheritdoc />
 		protected override bool CanExecuteCommand() => Context!.CanAdd(new List<IOwsViewFilter> { CreateFilter() });
