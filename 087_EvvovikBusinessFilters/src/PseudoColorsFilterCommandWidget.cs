@@ -23,7 +23,7 @@ namespace Evvovik.Business.Filters
 		public override bool IsChecked => Context?.ApplyPseudoColors ?? false;
 
 		/// <inheritdoc />
-		public override bool IsReadyForContext(IMediaFrameModel? context) => base.IsReadyForContext(context) && Context?.Filters != null;
+		public override bool IsReadyForContext(IMediaFrameModel? context) => base.IsReadyForContext(context) && context?.Filters != null;
 
 		/// <inheritdoc />
 		protected override void ContextChanged(IMediaFrameModel oldValue, IMediaFrameModel newValue)
