@@ -127,13 +127,13 @@ namespace Evvovik.Imaging3D
             }
 
             // The setter ignores the assigned value and always takes the frame from Layout. It
-            // therefore requires Layout and Layout.CurrentMediaFrame to be non-null.
+            // therefore requires Layout to be non-null, and does nothing while Layout.CurrentMediaFrame is null.
             private set
             {
-                // When the model already points at the layout's frame, this returns early. That
-                // way annotation selection is not cleared and no change notification is raised for
-                // a no-op.
-                if (this.Model.CurrentMediaFrame == this.Layout.CurrentMediaFrame.Model)
+                // When the layout has no current frame or the model already points at the layout's
+                // frame, this returns early. That way annotation selection is not cleared and no
+                // change notification is raised for a no-op.
+                if (this.Layout.CurrentMediaFrame == null || this.Model.CurrentMediaFrame == this.Layout.CurrentMediaFrame.Model)
                 {
                     return;
                 }
@@ -261,7 +261,12 @@ namespace Evvovik.Imaging3D
         /// </remarks>
         private void RequestMaximizeFrame()
         {
-            // Requires a current frame, since its Model is dereferenced without a check.
+            // Does nothing without a current frame.
+            if (this.CurrentMediaFrame == null)
+            {
+                return;
+            }
+
             this.Model.MaximizeFrame(this.CurrentMediaFrame.Model);
         }
 
@@ -271,6 +276,12 @@ namespace Evvovik.Imaging3D
         /// </summary>
         private void ExecuteToggleCurrentFrameMaximizeCommand()
         {
+            // Does nothing without a current frame.
+            if (this.CurrentMediaFrame == null)
+            {
+                return;
+            }
+
             // Compares model frames rather than view models, so the toggle follows the model's
             // maximized state.
             if (this.Model.MaximizedFrame == this.CurrentMediaFrame.Model)
