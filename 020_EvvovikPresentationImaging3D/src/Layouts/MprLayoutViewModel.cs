@@ -84,8 +84,9 @@ namespace Evvovik.Presentation.Imaging3D.Layouts
             // The 3D view is the source of rectangle annotations, and the three slice views each
             // receive them.
             SynchronizeRectangleAnnotations(Perspective3DVolume.Model, new IMediaFrameVolSliceProjection[] { AxialSliceVolume.Model, CoronalSliceVolume.Model, SagittalSliceVolume.Model });
-            // Only the sagittal view gets its focus marker repositioned by these listeners; the
-            // other views are not attached here.
+            // Each slice view gets its focus marker repositioned by these listeners.
+            SynchronizeFocusPointInCanvas(AxialSliceVolume);
+            SynchronizeFocusPointInCanvas(CoronalSliceVolume);
             SynchronizeFocusPointInCanvas(SagittalSliceVolume);
             SynchronizeFilters();
             // The axial and 3D views start at the coronal view's focus position, so all four views

@@ -92,7 +92,9 @@ namespace Evvovik.Imaging3D.Layouts
 
             SynchronizeRectangleAnnotations(Perspective3DVolume.Model, AxialSliceVolume.Model, CoronalSliceVolume.Model, SagittalSliceVolume.Model);
 
-            // Only the sagittal view gets its canvas marker placed here.
+            // Each slice view gets its canvas marker placed here.
+            SynchronizeFocusPointInCanvas(AxialSliceVolume);
+            SynchronizeFocusPointInCanvas(CoronalSliceVolume);
             SynchronizeFocusPointInCanvas(SagittalSliceVolume);
             SynchronizeFilters();
 
