@@ -382,6 +382,7 @@ namespace Evvovik.Business.MediaCompare
                     return true;
                 }
 
+                _framesBeingRegistered.Clear();
                 _framesBeingRegistered.AddRange(mediaFrames);
             }
 
