@@ -5,8 +5,7 @@ using System.Windows.Data;
 namespace Evvovik.Presentation.MediaCompare
 {
     /// <summary>
-    /// Shows an element only when the first two bound values are the same reference; there is no
-    /// Equals call, so equal but distinct values stay hidden.
+    /// Shows an element only when the first two bound values are equal.
     /// </summary>
     public class DataEqualityToVisibilityConverter : IMultiValueConverter
     {
@@ -19,7 +18,7 @@ namespace Evvovik.Presentation.MediaCompare
             }
 
             // Hidden keeps the layout slot so siblings do not shift.
-            return values[0] == values[1] ? Visibility.Visible : Visibility.Hidden;
+            return Equals(values[0], values[1]) ? Visibility.Visible : Visibility.Hidden;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)

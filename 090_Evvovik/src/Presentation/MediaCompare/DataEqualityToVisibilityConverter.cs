@@ -13,9 +13,9 @@ namespace Evvovik.Presentation.MediaCompare
             if(values == null || values.Length < 2)
                 return Binding.DoNothing;
 
-            // Compares references, so two equal boxed values such as 1 and 1 count as different
-            // and give Hidden.
-            return (values[0] == values[1]) ? Visibility.Visible : Visibility.Hidden;
+            // Compares by value equality, so two equal boxed values such as 1 and 1 count as equal
+            // and give Visible.
+            return Equals(values[0], values[1]) ? Visibility.Visible : Visibility.Hidden;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
