@@ -42,8 +42,8 @@ namespace Evvovik.MediaDisplay.Base
             if (uiElement == null)
                 return;
 
-            // A null new value still reaches AddOrRemoveInputBindings, and AddRange will then fail
-            // while the element is visible.
+            // A null new value still reaches AddOrRemoveInputBindings, which then only clears
+            // the bindings.
             InputBindingCollection inputBindingCollection = (InputBindingCollection)args.NewValue;
             AddOrRemoveInputBindings(uiElement, inputBindingCollection);
 
@@ -67,7 +67,7 @@ namespace Evvovik.MediaDisplay.Base
             uiElement.InputBindings.Clear();
             // Bindings are present only while the element is visible, so shortcuts for a hidden
             // element do not fire.
-            if (uiElement.IsVisible)
+            if (uiElement.IsVisible && inputBindings != null)
             {
                 uiElement.InputBindings.AddRange(inputBindings);
             }
