@@ -434,6 +434,11 @@ namespace Evvovik.MediaDisplay.FrameCrop
         private void OnDragChanged(object sender, DragDeltaEventArgs e)
         {
             var originatingThumb = e.OriginalSource as Thumb;
+            if (_currentOperation is null)
+            {
+                return;
+            }
+
             Size maximumPadding;
             var padding = _cropBoxBorder.Padding;
             var leftPadding = padding.Left;
@@ -513,8 +518,13 @@ namespace Evvovik.MediaDisplay.FrameCrop
                 return;
             }
 
-            // _currentOperation must have been set in OnDragStarted; if the start returned early,
-            // for example because no target was found, this dereference throws.
+            // _currentOperation is set in OnDragStarted; if the start returned early, for example
+            // because no target was found, there is nothing to apply.
+            if (_currentOperation is null)
+            {
+                return;
+            }
+
             double left = _cropBoxBorder.Padding.Left - _currentOperation.InitialPadding.Left;
             double right = -(_cropBoxBorder.Padding.Right - _currentOperation.InitialPadding.Right);
             // Left and top grow inward with positive padding, right and bottom are negated so that
