@@ -43,8 +43,8 @@ namespace Evvovik.MediaDisplay
             base.OnAttached();
 
             // Returns null when the element has no adorner decorator above it yet, for example
-            // before it joins the visual tree. In that case no handles are ever created for this
-            // attachment.
+            // before it joins the visual tree. In that case the handles are created once the
+            // element has loaded.
             var adornerLayer = AdornerLayer.GetAdornerLayer(AssociatedObject);
 
             if (adornerLayer != null)
@@ -59,18 +59,30 @@ namespace Evvovik.MediaDisplay
                 BindToIsEditable(_cropAdorner);
                 adornerLayer.Add(_cropAdorner);
             }
+            else
+                AssociatedObject.Loaded += OnAssociatedObjectLoaded;
+        }
+
+        private void OnAssociatedObjectLoaded(object sender, RoutedEventArgs e)
+        {
+            AssociatedObject.Loaded -= OnAssociatedObjectLoaded;
+            if (_scaleAdorner == null)
+                OnAttached();
         }
 
         protected override void OnDetaching()
         {
             base.OnDetaching();
 
+            AssociatedObject.Loaded -= OnAssociatedObjectLoaded;
             var adornerLayer = (AdornerLayer)AdornerLayer.GetAdornerLayer(AssociatedObject);
 
             if (adornerLayer != null)
             {
-                adornerLayer.Remove(_cropAdorner);
-                adornerLayer.Remove(_scaleAdorner);
+                if (_cropAdorner != null)
+                    adornerLayer.Remove(_cropAdorner);
+                if (_scaleAdorner != null)
+                    adornerLayer.Remove(_scaleAdorner);
             }
 
             // Clearing the bindings drops their link to the frame, so the detached adorners stop
