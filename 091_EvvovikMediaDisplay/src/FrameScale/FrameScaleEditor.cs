@@ -218,10 +218,14 @@ namespace Evvovik.MediaDisplay.FrameScale
             double aspectRatio;
             double height;
 
-            // Aspect ratio comes from the control size captured at drag start, so rounding in
+            // The requested width is in control space; it is taken into canvas space here, and the
+            // border is added back on below.
+            width -= _currentDragOp.InitialControlSize.Width - _currentDragOp.InitialCanvasSize.Width;
+
+            // Aspect ratio comes from the canvas size captured at drag start, so rounding in
             // earlier steps does not make the shape drift. A zero initial height gives an infinite
             // ratio.
-            aspectRatio = _currentDragOp.InitialControlSize.Width / _currentDragOp.InitialControlSize.Height;
+            aspectRatio = _currentDragOp.InitialCanvasSize.Width / _currentDragOp.InitialCanvasSize.Height;
             height = width / aspectRatio;
 
             // Don't let the size get too small.
