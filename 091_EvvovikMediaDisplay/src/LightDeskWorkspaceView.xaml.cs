@@ -237,7 +237,7 @@ namespace Evvovik.MediaDisplay
             for (var index = 0; isOverNoFrame && index < MediaFrameList.Items.Count; ++index)
             {
                 var frame = (ListBoxItem) MediaFrameList.ItemContainerGenerator.ContainerFromIndex(index);
-                if (!frame.IsMouseOver)
+                if (frame == null || !frame.IsMouseOver)
                     continue;
 
                 if (MediaFrameList.SelectedItem != frame.DataContext)
@@ -296,7 +296,7 @@ namespace Evvovik.MediaDisplay
 
             for (var index = 0; index < MediaFrameList.Items.Count; ++index)
             {
-                var viewModel = ((ListBoxItem) MediaFrameList.ItemContainerGenerator.ContainerFromIndex(index)).DataContext as LightDeskMediaFrameViewModel;
+                var viewModel = MediaFrameList.Items[index] as LightDeskMediaFrameViewModel;
                 if (viewModel != null)
                     viewModel.IsMultiSelected = false;
             }
