@@ -95,9 +95,8 @@ namespace Evvovik.MediaDisplay
                 // the caller.
                 var strategy = exisitng != null ? exisitng : TryGetStrategyForProposedWorkspace("Lightdesk");
 
-                // Every group receives frames for all items in the input list, not only the frames
-                // of the current examination's items.
-                var addFrameContext = new AddFramesContext(convertedDdToDorriRos.Select(data => data.MediaFrameModel).ToList(), (IMediaWorkspaceBase)null, true);
+                // Each group receives only the frames of the current examination's items.
+                var addFrameContext = new AddFramesContext(convertedDdToDorriRos.Where(data => data.ExamGuid == examGuid).Select(data => data.MediaFrameModel).ToList(), (IMediaWorkspaceBase)null, true);
 
                 var payload = new DisplayFramePayload(_baseToSummaryHelper, addFrameContext, strategy);
 
