@@ -114,11 +114,15 @@ namespace Evvovik.Business.MediaDisplay.MediaTemplate
 
         internal void Remove(IMediaFrameModel item)
         {
-            foreach (var keyValuePair in _dict)
+            foreach (var keyValuePair in _dict.ToList())
             {
                 if (keyValuePair.Value.Contains(item))
                 {
                     keyValuePair.Value.Remove(item);
+                    if (!keyValuePair.Value.Items.Any())
+                    {
+                        _dict.Remove(keyValuePair.Key);
+                    }
                 }
             }
 
@@ -127,11 +131,16 @@ namespace Evvovik.Business.MediaDisplay.MediaTemplate
 
         internal void Remove(IMediaBaseModel item)
         {
-            foreach (var keyValuePair in _dict)
+            foreach (var keyValuePair in _dict.ToList())
             {
-                if (keyValuePair.Value.Contains(item))
+                while (keyValuePair.Value.Contains(item))
                 {
                     keyValuePair.Value.Remove(item);
+                }
+
+                if (!keyValuePair.Value.Items.Any())
+                {
+                    _dict.Remove(keyValuePair.Key);
                 }
             }
 

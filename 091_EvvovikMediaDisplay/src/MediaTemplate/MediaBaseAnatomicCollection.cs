@@ -112,11 +112,15 @@ namespace Evvovik.MediaDisplay.MediaTemplate
 
         internal void Remove(IMediaFrameModel item)
         {
-            foreach (var keyValuePair in _dict)
+            foreach (var keyValuePair in _dict.ToList())
             {
                 if (keyValuePair.Value.Contains(item))
                 {
                     keyValuePair.Value.Remove(item);
+                    if (!keyValuePair.Value.Items.Any())
+                    {
+                        _dict.Remove(keyValuePair.Key);
+                    }
                 }
             }
 
@@ -125,11 +129,16 @@ namespace Evvovik.MediaDisplay.MediaTemplate
 
         internal void Remove(IMediaBaseModel item)
         {
-            foreach (var keyValuePair in _dict)
+            foreach (var keyValuePair in _dict.ToList())
             {
-                if (keyValuePair.Value.Contains(item))
+                while (keyValuePair.Value.Contains(item))
                 {
                     keyValuePair.Value.Remove(item);
+                }
+
+                if (!keyValuePair.Value.Items.Any())
+                {
+                    _dict.Remove(keyValuePair.Key);
                 }
             }
 
