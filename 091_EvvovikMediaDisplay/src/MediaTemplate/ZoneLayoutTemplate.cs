@@ -641,7 +641,7 @@ var constraints = layoutConstraints as IList<LayoutConstraint> ?? layoutConstrai
             if (mediaCollection.Xrays.Count > 0)
             {
                 List<OralCavityGroup> timeGroups = mediaCollection.Xrays.GenerateTimeGroups();
-                bool twoRows = false;
+                int xrayRows = 0;
                 foreach (OralCavityGroup timeGroup in timeGroups)
                 {
                     var itemsInTopCavity = timeGroup.GetTopItems(true);
@@ -649,15 +649,14 @@ var constraints = layoutConstraints as IList<LayoutConstraint> ?? layoutConstrai
                     foreach (var topItem in itemsInTopCavity)
                         if (itemsInBottomCavity.Contains(topItem))
                             itemsInBottomCavity.Remove(topItem);
+                    if (itemsInTopCavity.Any(mediaFrame => mediaFrame != null))
+                        xrayRows++;
                     if (itemsInBottomCavity.Any(mediaFrame => mediaFrame != null))
-                    {
-                        twoRows = true;
-                        break;
-                    }
+                        xrayRows++;
                 }
-                // This adds two zones if any time group has a bottom-row item left after removing
-                // duplicates of top items, and one zone otherwise.
-                zoneCount = twoRows == true ? zoneCount + 2 : zoneCount + 1;
+                // This adds one zone per filled top row and per filled bottom row of each time
+                // group, after removing duplicates of top items, and at least one zone.
+                zoneCount += Math.Max(xrayRows, 1);
             }
             // Each element of these collections counts as its own zone.
             zoneCount += mediaCollection.Photos.Count;
