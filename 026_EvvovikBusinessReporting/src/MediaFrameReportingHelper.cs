@@ -25,6 +25,7 @@ namespace Evvovik.Business.Reporting
             mediaFrameModel.Annotations.Where(annotationModel => annotationModel is IColoredLineAnnotationModel
                                                                  || annotationModel is IFocusPointAnnotationModel
                                                                  || annotationModel is IOrientationIndicator3DAnnotationModel)
+                           .ToList()
                            .ForEach(overlay => mediaFrameModel.RemoveAnnotation(overlay));
         }
     }

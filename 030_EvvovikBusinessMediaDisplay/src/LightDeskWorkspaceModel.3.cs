@@ -352,7 +352,7 @@ namespace Evvovik.Business.MediaDisplay
             {
                 // Only user-defined annotations survive the copy. The defaults are then added
                 // freshly, so the copy does not keep the source frame's default annotations.
-                frameCopy.Annotations.Where(annotation => !annotation.IsUserDefinedAnnotation())
+                frameCopy.Annotations.Where(annotation => !annotation.IsUserDefinedAnnotation()).ToList()
                                      .ForEach(annotation => frameCopy.RemoveAnnotation(annotation));
 
                 MediaFrameFactory.AddDefaultAnnotations(frameCopy);

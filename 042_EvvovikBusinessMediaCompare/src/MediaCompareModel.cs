@@ -323,7 +323,7 @@ namespace Evvovik.Business.MediaCompare
                     // kept. The default annotations are then added to the copy so the compare
                     // workspace has its own set.
                     var frameCopy = MediaFrameFactory.Copy(mediaFrameModel);
-                    frameCopy.Annotations.Where(annotationModel => !annotationModel.IsUserDefinedAnnotation()).ForEach(annotationModel => frameCopy.RemoveAnnotation(annotationModel));
+                    frameCopy.Annotations.Where(annotationModel => !annotationModel.IsUserDefinedAnnotation()).ToList().ForEach(annotationModel => frameCopy.RemoveAnnotation(annotationModel));
                     MediaFrameFactory.AddDefaultAnnotations(frameCopy);
                     copiedFrames.Add(frameCopy);
                 }

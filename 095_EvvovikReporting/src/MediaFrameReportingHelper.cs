@@ -36,13 +36,14 @@ namespace Evvovik.Reporting
         {
             var frameAnnotationHost = (IAnnotationHost)mediaFrameModel;
 
-            // RemoveAnnotation runs once for each item the Where filter yields, while that filter
-            // is still reading the Annotations collection.
+            // The filtered annotations are collected first, so RemoveAnnotation does not change the
+            // collection the filter is still reading.
             frameAnnotationHost.Annotations
                                .Where(
                                    annotationModel => !(annotationModel is IColoredLineAnnotationModel) &&
                                                       !(annotationModel is IOrientationIndicator3DAnnotationModel) &&
                                                       !(annotationModel is IFocusPointAnnotationModel))
+                               .ToList()
                                .ForEach(overlay => frameAnnotationHost.RemoveAnnotation(overlay));
         }
 

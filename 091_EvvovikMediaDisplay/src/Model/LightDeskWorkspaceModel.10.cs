@@ -40,7 +40,7 @@ namespace Evvovik.MediaDisplay.Model
                 .ForEach(frameCopy =>
                 {
                     // Remove all annotations that were present when creating MediaFrame.
-                    frameCopy.Annotations.Where(x => x.AnnotationDescriptor.Category != AnnotationCategory.SidexisImageString).ForEach(a => frameCopy.Annotations.Remove(a));
+                    frameCopy.Annotations.Where(x => x.AnnotationDescriptor.Category != AnnotationCategory.SidexisImageString).ToList().ForEach(a => frameCopy.Annotations.Remove(a));
 
                     // Defaults are added after the removal so they are not stripped again.
                     MediaFrameFactory.AddDefaultAnnotations(frameCopy);
