@@ -62,9 +62,9 @@ namespace Evvovik.MediaDisplay.Model
                 // frame.
                 addedFrames.Add(leaf.Key, newFrames.SingleOrDefault(frame => frame.BaseGuid == leaf.Value.Data.Model.Guid));
                 leaf.Value.Data.Frame = addedFrames[leaf.Key];
-                // The constraint is matched by frame guid; a leaf whose frame has no constraint in
+                // The constraint is matched by base guid; a leaf whose frame has no constraint in
                 // the viewset gets a null constraint stored under its order.
-                constraints.Add(leaf.Key, newConstraints.SingleOrDefault(constraint => constraint.Frame.Guid == addedFrames[leaf.Key].Guid));
+                constraints.Add(leaf.Key, newConstraints.SingleOrDefault(constraint => constraint.Frame.BaseGuid == addedFrames[leaf.Key].BaseGuid));
                 leaf.Value.Data.Constraint = constraints[leaf.Key];
             }
 
