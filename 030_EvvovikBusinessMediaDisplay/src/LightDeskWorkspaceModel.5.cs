@@ -72,11 +72,11 @@ namespace Evvovik.Business.MediaDisplay
             }
 
             // The first remaining index at or after the old selection wins, so the item that
-            // slides into the removed one's place is selected; otherwise the first remaining item
+            // slides into the removed one's place is selected; otherwise the nearest remaining item
             // before it; null when nothing remains. Example: items 0..4, current 2, removing 2 and
             // 3 leaves {0,1,4}, so index 4 is chosen.
             var newElement = indexOfItemsAfterItemToRemove.Any() ? allItems[indexOfItemsAfterItemToRemove.First()]
-                : indexOfItemsBeforeItemToRemove.Any() ? allItems[indexOfItemsBeforeItemToRemove.First()] : null;
+                : indexOfItemsBeforeItemToRemove.Any() ? allItems[indexOfItemsBeforeItemToRemove.Last()] : null;
 
             // Both selections are assigned together so that a placeholder result clears the frame
             // selection and a frame result clears the placeholder selection.

@@ -117,14 +117,14 @@ namespace Evvovik.MediaDisplay.Model
                     indicesAfterCurrent.Add(index);
             }
 
-            // Prefers the nearest remaining item at or after the current position, then the first
+            // Prefers the nearest remaining item at or after the current position, then the nearest
             // remaining item before it. Example: with items 0..4, current 2, and 2 and 3 removed,
             // the after-set is {4} and 4 is selected. If nothing remains, null clears both
             // selections.
             var newCurrentElement = indicesAfterCurrent.Any()
                 ? identifiableItems[indicesAfterCurrent.First()]
                 : indicesBeforeCurrent.Any()
-                    ? identifiableItems[indicesBeforeCurrent.First()]
+                    ? identifiableItems[indicesBeforeCurrent.Last()]
                     : null;
 
             // Exactly one of these two becomes non-null, or both become null, depending on the
@@ -135,7 +135,7 @@ namespace Evvovik.MediaDisplay.Model
 
         /// <summary>
         /// Chooses the selection after a viewset update. A leaf bound to the selected order
-        /// position wins; otherwise the first leaf is used if any leaf has an unbound frame (-1);
+        /// position wins; otherwise the first leaf with an unbound frame (-1) is used;
         /// otherwise the previous frame is kept or the first frame or placeholder is used.
         /// </summary>
         private void SetSelectedElementForViewsetUpdate(IEnumerable<TreeNode<LightDeskMediaData>> viewsetContainers, ViewsetChangedPayload payload)
@@ -207,9 +207,9 @@ namespace Evvovik.MediaDisplay.Model
                 }
                 else
                 {
-                    // This is reached only when some leaf has a frame at position -1, yet it takes
-                    // the first leaf, not necessarily that one.
-                    var unboundLeaf = currentViewsetLeaves.FirstOrDefault();
+                    // This is reached only when some leaf has a frame at position -1, and it takes
+                    // the first such leaf.
+                    var unboundLeaf = currentViewsetLeaves.FirstOrDefault(l => l.Data.Frame != null && l.Data.Frame.GetSelectedOrderPosition() == -1);
                     if (unboundLeaf == null)
                         return;
 
