@@ -82,12 +82,12 @@ namespace Evvovik.MediaDisplay.Model
         }
 
         /// <summary>
-        /// This is true when the lock owner matches this locker's name, the same test as
-        /// IsOwnedByLocker.
+        /// This is true when the lock owner differs from this locker's name, the opposite test
+        /// to IsOwnedByLocker.
         /// </summary>
         private bool IsLockedByOtherWorkspace(ILockInfo lockHandle)
         {
-            return lockHandle.Owner == Locker.Name;
+            return lockHandle.Owner != Locker.Name;
         }
 
         private void OnExportableWorkspaceViewsChanged()
