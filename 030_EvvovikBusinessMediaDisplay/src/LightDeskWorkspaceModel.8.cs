@@ -83,6 +83,7 @@ namespace Evvovik.Business.MediaDisplay
 
             bool isRegistrationCleanupRequired = false;
             bool isModelCleanupRequired = false;
+            bool isFlagCleanupRequired = false;
 
             LayoutableView layoutableView = null;
             try
@@ -104,6 +105,7 @@ namespace Evvovik.Business.MediaDisplay
                     }
 
                     IsLayoutTableViewInRegistration = true;
+                    isFlagCleanupRequired = true;
                 }
 
                 if (isNewServiceInstance)
@@ -152,6 +154,14 @@ namespace Evvovik.Business.MediaDisplay
             {
                 // On failure, each step that already took effect is rolled back before the
                 // exception is rethrown.
+                if (isFlagCleanupRequired && !isModelCleanupRequired && !isRegistered)
+                {
+                    lock (Lock)
+                    {
+                        IsLayoutTableViewInRegistration = false;
+                    }
+                }
+
                 if (isModelCleanupRequired)
                 {
                     lock (Lock)

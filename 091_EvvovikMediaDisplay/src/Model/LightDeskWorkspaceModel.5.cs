@@ -124,6 +124,7 @@ namespace Evvovik.MediaDisplay.Model
       bool registrationCancelled = false;
       bool viewAssigned = false;
       bool viewRegistered = false;
+      bool registrationStarted = false;
       LayoutableView layoutableView = null;
 
       try
@@ -140,6 +141,7 @@ namespace Evvovik.MediaDisplay.Model
             viewCreationRequired = true;
 
           IsLayoutTableViewInRegistration = true;
+          registrationStarted = true;
         }
 
         if (viewCreationRequired)
@@ -182,6 +184,12 @@ namespace Evvovik.MediaDisplay.Model
       }
       catch
       {
+        if (registrationStarted && !viewAssigned && !registrationCancelled)
+        {
+          lock (ExclusiveAccessWithProcessLock)
+            IsLayoutTableViewInRegistration = false;
+        }
+
         if (viewAssigned)
         {
           lock (ExclusiveAccessWithProcessLock)
