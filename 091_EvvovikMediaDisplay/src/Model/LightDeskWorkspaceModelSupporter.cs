@@ -71,13 +71,13 @@ namespace Evvovik.MediaDisplay.Model
             if (!constraintsList.Any())
             {
                 // Second pass: the stored constraints are compared against coordinates scaled by
-                // the viewset's total width. Location is scaled by the square of the factor and
-                // size only once. Example: with width 2, X 0.25 is compared against 1.0, and Width
+                // the viewset's total width. Location and size are both scaled once by the
+                // factor. Example: with width 2, X 0.25 is compared against 0.5, and Width
                 // 0.5 against 1.0.
                 var restorationFactor = viewsetData.TotalSize.Width;
-                constraintsList.AddRange(expandedConstraints.Where(item => (treeNode.Data.Constraint.BoundingBox.Location.X * restorationFactor * restorationFactor)
+                constraintsList.AddRange(expandedConstraints.Where(item => (treeNode.Data.Constraint.BoundingBox.Location.X * restorationFactor)
                                                                                       .AlmostEqual(item.Value.BoundingBox.Location.X) &&
-                                                                           (treeNode.Data.Constraint.BoundingBox.Location.Y * restorationFactor * restorationFactor)
+                                                                           (treeNode.Data.Constraint.BoundingBox.Location.Y * restorationFactor)
                                                                                       .AlmostEqual(item.Value.BoundingBox.Location.Y) &&
                                                                            (treeNode.Data.Constraint.BoundingBox.Size.Width * restorationFactor)
                                                                                       .AlmostEqual(item.Value.BoundingBox.Size.Width) &&
