@@ -195,13 +195,12 @@ namespace Evvovik.Business.MediaDisplay
                 return true;
             }
 
-            // Looks only at this node and its direct children, so a node three or more levels
-            // below returns false.
+            // Searches each child's subtree recursively, so a node at any depth below is found.
             bool result = false;
             int i = 0;
             while (!result && Children.Count > i)
             {
-                result = Children[i].IsParentOf(node);
+                result = Children[i].IsAncestorOf(node);
                 ++i;
             }
 
@@ -225,13 +224,12 @@ namespace Evvovik.Business.MediaDisplay
                 return true;
             }
 
-            // Checks only two levels below the given node: a grandchild of it is found, a deeper
-            // descendant is not.
+            // Searches each child subtree of the given node recursively, so any depth is found.
             bool result = false;
             int i = 0;
             while (!result && node.Children.Count > i)
             {
-                result = IsChildOf(node.Children[i]);
+                result = IsDescendantOf(node.Children[i]);
                 ++i;
             }
 
