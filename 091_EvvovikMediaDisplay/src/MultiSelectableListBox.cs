@@ -29,6 +29,14 @@ namespace Evvovik.MediaDisplay
 		private bool _isSynchronizingSelection;
 
 		/// <summary>
+		/// Gives each list box its own collection of selected media frame view models.
+		/// </summary>
+		public MultiSelectableListBox()
+		{
+			SelectedMediaFrameViewModels = new ObservableCollection<IMediaFrameViewModel>();
+		}
+
+		/// <summary>
 		/// Gets or sets the media frame view models that are currently selected in the sequence of their selection.
 		/// </summary>
 		public ObservableCollection<IMediaFrameViewModel> SelectedMediaFrameViewModels
@@ -61,9 +69,10 @@ namespace Evvovik.MediaDisplay
 		/// <param name="selectionChangedEventArgs"> The event arguments describing the changes in the selection. </param>
 		protected override void OnSelectionChanged(SelectionChangedEventArgs selectionChangedEventArgs)
 		{
-			// Outside Extended mode neither the base handler runs nor the collection is updated.
+			// Outside Extended mode only the base handler runs; the collection is not updated.
 			if (SelectionMode != SelectionMode.Extended)
 			{
+				base.OnSelectionChanged(selectionChangedEventArgs);
 				// Only the multi-select mode is synchronized with the selected media frame view models.
 				return;
 			}
