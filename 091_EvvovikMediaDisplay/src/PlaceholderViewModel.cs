@@ -354,7 +354,10 @@ namespace Evvovik.MediaDisplay
 
             // The scan is only looked up when the host medium exists.
             if (!MediaManager.DoesMediumExist(base.Model.ViewsetHostModelGuid))
+            {
+                ViewsetScan = null;
                 return;
+            }
 
             // The cast yields null when the medium is not a scan, which makes CanResumeViewset
             // return false.
