@@ -191,9 +191,9 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Annotations
                 _annotationSelected();
             }
 
-            // DetailsViewVisibility is not raised on this path, so the details view may keep its
-            // old visibility until it is read again.
+            // DetailsViewVisibility depends on IsSelected, so its change is raised on this path too.
             RaisePropertyChanged(nameof(IsSelected));
+            RaisePropertyChanged(nameof(DetailsViewVisibility));
         }
         #endregion
 
