@@ -170,6 +170,7 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.CadCam
                     break;
                 case "IsSelected":
                     RaisePropertyChanged(nameof(IsSelected));
+                    RaisePropertyChanged(() => DetailsViewVisibility);
                     break;
             }
         }
