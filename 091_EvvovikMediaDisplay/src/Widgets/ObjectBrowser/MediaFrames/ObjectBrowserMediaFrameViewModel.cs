@@ -38,6 +38,7 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.MediaFrames
 
 		private readonly AnnotationViewModelFactory _annotationViewModelFactory;
 		private readonly FilterViewModelFactory _filterViewModelFactory;
+		private readonly List<IAnnotationModel> _shownAnnotationModels = new List<IAnnotationModel>();
 		private bool _isSelected;
 		public ObjectBrowserMediaFrameViewModel(
 			IMediaFrameModel mediaFrameModel,
@@ -216,12 +217,13 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.MediaFrames
 		private void RefreshAnnotations()
 		{
 			List<IAnnotationModel> allAnnotationModels = _mediaFrameModel.Annotations.Where(AnnotationViewModelCanBeCreatedFor).ToList();
-			// Rebuilds only when the count of displayable annotations changes, so a change that
-			// keeps the count (one removed and one added) leaves the list as it was.
-			if (_annotations.Count == allAnnotationModels.Count)
+			// Rebuilds only when the displayable annotations or their order change.
+			if (_shownAnnotationModels.SequenceEqual(allAnnotationModels))
 				return;
 
 			_annotations.Clear();
+			_shownAnnotationModels.Clear();
+			_shownAnnotationModels.AddRange(allAnnotationModels);
 			var annotationViewModels = 
 				allAnnotationModels
 				.Select(AnnotationPairFor)
