@@ -255,7 +255,12 @@ namespace Evvovik.Business.MediaManagement
 			// A copy of the list is taken so the query enumerates a stable set. Example: with 2
 			// incoming guids, 1 of them already loaded, 1 guid is returned. Empty input returns an
 			// empty list.
-			var currentList = this._mediaGuidList.ToList();
+			List<IMediaSummary> currentList;
+			lock (this._mediaGuidListLock)
+			{
+				currentList = this._mediaGuidList.ToList();
+			}
+
 			return mediaGuids.Where(m => !currentList.Any(cl => cl.Guid == m)).ToList();
 		}
 
