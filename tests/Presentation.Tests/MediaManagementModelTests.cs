@@ -8,11 +8,13 @@ using Evvovik.MediaManagement;
 using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
 using VelnoLin.Business.MediaManagement;
 using VelnoLin.Business.MediaManagement.Contracts;
+using VelnoLin.Business.MediaManagement.Contracts.Events.MediaEvents;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.WorkspaceSelection;
 using VelnoLin.Business.PatientManagement.Contracts;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Shell.Contracts.Layout;
+using VelnoLin.Tools.Context;
 using VelnoLin.Tools.Extensions.Events;
 using VelnoLin.Tools.Extensions.Modularity.Contracts;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
@@ -31,6 +33,8 @@ namespace Presentation.Tests
         private readonly List<NotifyListChangedEventArgs<IMediaSummary>> _changes = new List<NotifyListChangedEventArgs<IMediaSummary>>();
         private readonly ManualResetEventSlim _added = new ManualResetEventSlim();
         private readonly ManualResetEventSlim _progressEnded = new ManualResetEventSlim();
+        private readonly OwsEventAggregator _eventAggregator = new OwsEventAggregator();
+        private readonly List<Guid> _purgedMedia = new List<Guid>();
 
         [Fact]
         public void TryUpdateItems_ListsTheCompleteMediaOfThePatient_NewestFirst_WithoutDeletedOnes()
@@ -64,12 +68,31 @@ namespace Presentation.Tests
             Assert.Empty(model.MediaGuidList);
         }
 
+        [Fact]
+        public void MediaDeleted_RemovesOnlyTheDeletedMediaFromTheList()
+        {
+            var kept = Summary(new DateTime(2020, 1, 1), isDeleted: false);
+            var deleted = Summary(new DateTime(2021, 1, 1), isDeleted: false);
+            var model = NewGalleryModel(activeStep: MediaSelectionStep(), summaries: new[] { kept, deleted });
+
+            // Activated in the media selection step, the catalog loads the patient's media and subscribes to their events.
+            _eventAggregator.GetEvent<LayoutEvents.WorkspaceChangedEvent>().PublishAsync(new LayoutableView(new object(), ContextCategory.Workspace)).Wait();
+            Assert.True(_added.Wait(TimeSpan.FromSeconds(10)));
+
+            _purgedMedia.Add(deleted.Guid);
+            _eventAggregator.GetEvent<MediaDeletedEvent>().Publish(new MediaDeletedArgument { MediaGuids = new[] { deleted.Guid }, PatientGuid = PatientGuid }, PatientGuid);
+
+            Assert.Equal(new[] { kept.Guid }, model.MediaGuidList.Select(summary => summary.Guid).ToArray());
+        }
+
         private MediaGalleryModel NewGalleryModel(IWorkflowStep activeStep, IMediaSummary[] summaries)
         {
             var patient = ProxyFake<IPatientModel>.Create(("get_Guid", _ => PatientGuid));
             var registration = ProxyFake<IPatientRegistrationManager>.Create(("get_RegisteredPatient", _ => patient));
             var gateway = ProxyFake<IMediaSummaryGateway>.Create(("GetSummarySetByPatientGuid", args =>
-                (Guid)args[0] == PatientGuid ? ProxyFake<IMediaSummarySet>.Create(("get_Summaries", _ => summaries.ToList())) : null));
+                (Guid)args[0] == PatientGuid ? ProxyFake<IMediaSummarySet>.Create(("get_Summaries", _ => summaries.ToList())) : null),
+                ("GetSummarySet", args => ProxyFake<IMediaSummarySet>.Create(("get_Summaries", _ =>
+                    summaries.Where(summary => ((IEnumerable<Guid>)args[0]).Contains(summary.Guid) && !_purgedMedia.Contains(summary.Guid)).ToList()))));
             var workflowManager = ProxyFake<IWorkflowManager>.Create(("get_ActiveWorkflowStep", _ => activeStep));
             var logger = ProxyFake<ILogger>.Create();
             var loggerService = ProxyFake<ILoggerService>.Create(("GetLogger", _ => logger));
@@ -84,7 +107,7 @@ namespace Presentation.Tests
                 ProxyFake<IPatientManager>.Create(),
                 ProxyFake<IMediaManager>.Create(),
                 gateway,
-                new OwsEventAggregator(),
+                _eventAggregator,
                 ProxyFake<IMediaWorkspaceSelectionStrategies>.Create(),
                 workflowManager,
                 ProxyFake<ILayoutManager>.Create(),

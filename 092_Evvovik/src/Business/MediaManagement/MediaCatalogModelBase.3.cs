@@ -52,23 +52,24 @@ namespace Evvovik.Business.MediaManagement
                 var summaryForward = Task.Factory.StartNew(
                     () => _mediaSummaryGateway.GetSummarySet(guids),
                     TaskCreationOptions.None);
-                // The fault handler is chained after the success continuation rather than the load
-                // task. If the load faults, the success step is cancelled, so the fault step does
-                // not run and the error is not logged here.
-                summaryForward
+                // The success and fault handlers are both attached to the load task, and the
+                // progress cleanup runs once both have finished.
+                var addStep = summaryForward
                     .ContinueWith(
                         t =>
                         {
                             AddMediaGuids(t.Result, patientGuid);
                         },
-                        TaskContinuationOptions.OnlyOnRanToCompletion)
+                        TaskContinuationOptions.OnlyOnRanToCompletion);
+                var faultStep = summaryForward
                     .ContinueWith(
                         t =>
                         {
                             _logger.ErrorFormat("Could not load mediasummary set. Exception: {0}",
                                 t.Exception.Flatten().Message);
                         },
-                        TaskContinuationOptions.OnlyOnFaulted)
+                        TaskContinuationOptions.OnlyOnFaulted);
+                Task.WhenAll(addStep, faultStep)
                     .ContinueWith(
                         t =>
                         {
@@ -128,20 +129,22 @@ namespace Evvovik.Business.MediaManagement
                 var summaryForward = Task.Factory.StartNew(
                     () => _mediaSummaryGateway.GetSummaryChunk(patientGuid, Preferences.Instance.UnlimitedItemsShown ? null : Preferences.Instance.MaxItemsShown,  ShowDeletedData),
                     TaskCreationOptions.None);
-                summaryForward
+                var addStep = summaryForward
                     .ContinueWith(
                         t =>
                         {
                             AddMediaGuids(t.Result, patientGuid);
                         },
-                        TaskContinuationOptions.OnlyOnRanToCompletion)
+                        TaskContinuationOptions.OnlyOnRanToCompletion);
+                var faultStep = summaryForward
                     .ContinueWith(
                         t =>
                         {
                             _logger.ErrorFormat("Could not load mediasummary set. Exception: {0}",
                                 t.Exception.Flatten().Message);
                         },
-                        TaskContinuationOptions.OnlyOnFaulted)
+                        TaskContinuationOptions.OnlyOnFaulted);
+                Task.WhenAll(addStep, faultStep)
                     .ContinueWith(
                         t =>
                         {
@@ -175,13 +178,12 @@ namespace Evvovik.Business.MediaManagement
             }
 
             // Keeps only the summaries the store still returns for the given guids. Every listed
-            // entry missing from that result is removed, including entries not named in
-            // summaryGuids.
+            // entry named in summaryGuids and missing from that result is removed.
             var allGuids = _mediaSummaryGateway.GetSummarySet(summaryGuids).Summaries.Select(p => p.Guid).ToList();
 
             // The candidates are read through MediaGuidList outside the lock, so entries added
             // before the lock is taken are not considered.
-            var toRemove = MediaGuidList.Where(x => !allGuids.Contains(x.Guid)).Distinct().ToList();
+            var toRemove = MediaGuidList.Where(x => summaryGuids.Contains(x.Guid) && !allGuids.Contains(x.Guid)).Distinct().ToList();
 
              lock (_mediaGuidListLock)
             {
