@@ -39,7 +39,7 @@ public abstract partial class MediaCatalogModelBase : NotifyPropertyChangedBase
     private readonly IWorkflowManager _workflowManager;
     private OwsWeakEventSubscriptionManager _globalEventSubscriptions;
     private OwsWeakEventSubscriptionManager _patientRelatedEventSubscriptions;
-    private readonly SemaphoreSlim _eventregistrationSemaphore = new(0, 1);
+    private readonly SemaphoreSlim _eventregistrationSemaphore = new(1, 1);
     private readonly List<IMediaSummary> _mediaGuidList = new();
     private object _mediaGuidListLock = new();
     private ILogger _logger;
