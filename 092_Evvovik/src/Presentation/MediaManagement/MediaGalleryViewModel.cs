@@ -383,8 +383,8 @@ public class MediaGalleryViewModel
     /// </summary>
     private void HandleSelectAllCommand()
     {
-        // Select all acts only outside the timeline view mode.
-        if (IsTimelineViewMode)
+        // Select all acts only in the timeline view mode.
+        if (!IsTimelineViewMode)
         {
             return;
         }
