@@ -29,13 +29,13 @@ namespace Evvovik.Presentation.MediaManagement
 			{
 				_mediaSummary = value;
 				// Every derived property below reads _mediaSummary, so one change notifies them
-				// all; AnatomicRegionVisibility is not raised here, so a binding to it keeps its
-				// old value.
+				// all.
 				RaisePropertyChanged(nameof(MediaName));
 				RaisePropertyChanged(nameof(CreationTimeText));
 				RaisePropertyChanged(nameof(WarningVisibility));
 				RaisePropertyChanged(nameof(WarningTexts));
 				RaisePropertyChanged(nameof(AnatomicRegions));
+				RaisePropertyChanged(nameof(AnatomicRegionVisibility));
 				RaisePropertyChanged(nameof(ExternalMediaType));
 			}
 		}
