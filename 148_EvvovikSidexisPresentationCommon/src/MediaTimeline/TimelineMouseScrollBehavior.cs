@@ -38,6 +38,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             AssociatedObject.MouseMove += OnMouseMove;
             AssociatedObject.MouseDown += MouseDown;
             AssociatedObject.MouseUp += AssociatedObjectOnMouseUp;
+            RelativeElementChanged(this, RelativeElement, RelativeElement);
         }
         protected override void OnDetaching() {
             base.OnDetaching();
@@ -45,6 +46,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             AssociatedObject.PreviewMouseWheel -= MouseWheel;
             AssociatedObject.MouseDown -= MouseDown;
             AssociatedObject.MouseUp -= AssociatedObjectOnMouseUp;
+            RelativeElementChanged(this, RelativeElement, null);
         }
 
 

@@ -53,6 +53,7 @@ namespace Evvovik.Presentation.MediaManagement
             AssociatedObject.MouseDown += MouseDown;
             AssociatedObject.MouseMove += OnMouseMove;
             AssociatedObject.MouseUp += AssociatedObjectOnMouseUp;
+            RelativeElementChanged(this, RelativeElement, RelativeElement);
         }
 
         /// <summary>
@@ -68,6 +69,7 @@ namespace Evvovik.Presentation.MediaManagement
             AssociatedObject.MouseDown -= MouseDown;
             AssociatedObject.MouseMove -= OnMouseMove;
             AssociatedObject.MouseUp -= AssociatedObjectOnMouseUp;
+            RelativeElementChanged(this, RelativeElement, null);
         }
         #endregion
         #region Property changes
