@@ -13,13 +13,13 @@ namespace Evvovik.Presentation.MediaWorkspaceNavigation
     public partial class MediaWorkspaceNavigationView
     {
         private readonly IOwsCategorizedConfiguration _categorizedConfiguration;
-        private readonly string _viewTitle;
+        private string _viewTitle;
 
         public MediaWorkspaceNavigationView(MediaWorkspaceNavigationViewModel viewModel, IOwsCategorizedConfiguration categorizedConfiguration)
         {
             DataContext = viewModel;
-            // The title is captured once; later changes reach the dock only through the ViewTitle
-            // notification below.
+            // The title is captured here and refreshed on later changes, which reach the dock
+            // through the ViewTitle notification below.
             _viewTitle = viewModel.Title;
             viewModel.PropertyChanged += OnViewModelPropertyChanged;
             _categorizedConfiguration = categorizedConfiguration;
@@ -40,6 +40,7 @@ namespace Evvovik.Presentation.MediaWorkspaceNavigation
             // Relays the view model's title change as ViewTitle, the property the dock host reads.
             if (e.PropertyName == nameof(MediaWorkspaceNavigationViewModel.Title))
             {
+                _viewTitle = ((MediaWorkspaceNavigationViewModel)sender).Title;
                 NotifyPropertyChanged(nameof(ViewTitle));
             }
         }
