@@ -82,6 +82,9 @@ namespace Evvovik.Presentation.PatientManagement.Converter
                 catch (NotSupportedException)
                 {
                 }
+                catch (FormatException)
+                {
+                }
             }
 
             if (lastMatchingThreshold != null && _brushCache.TryGetValue(lastMatchingThreshold, out var cachedBrush))

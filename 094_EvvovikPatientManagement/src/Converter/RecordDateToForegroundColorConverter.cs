@@ -104,6 +104,10 @@ namespace Evvovik.PatientManagement.Converter
                     //Got Null
                     return System.Windows.Data.Binding.DoNothing;
                 }
+                catch (FormatException)
+                {
+                    return System.Windows.Data.Binding.DoNothing;
+                }
             }
 
             return _brushCache[lastMediaConfigurationThreshold];
