@@ -131,10 +131,9 @@ namespace Evvovik.PatientManagement.Model
         {
             string message;
             string title;
-            // SingleOrDefault throws when more than one impediment is present; that throw is not
-            // caught here and escapes to the caller of ShowException. With none, the generic error
-            // text is used.
-            var impediment = exception.Impediments.SingleOrDefault();
+            // Only a single impediment is looked at; with more than one, or with none, the generic
+            // error text is used.
+            var impediment = exception.Impediments.Skip(1).Any() ? default : exception.Impediments.SingleOrDefault();
 
             if (impediment != null)
             {
