@@ -49,8 +49,8 @@ namespace Evvovik.PatientManagement.View
         }
 
         /// <summary>
-        /// Bindings are rebuilt only when ValuePath changes. With the default empty string no
-        /// callback fires, so no binding is set until a path is assigned.
+        /// Bindings are rebuilt when ValuePath changes. With the default empty string no
+        /// callback fires, so the constructor sets the initial bindings.
         /// </summary>
         private static void OnValuePathChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
@@ -74,6 +74,7 @@ namespace Evvovik.PatientManagement.View
         public LabeledValueBox()
         {
             InitializeComponent();
+            SetValuePathBindings(ValuePath);
         }
     }
 }
