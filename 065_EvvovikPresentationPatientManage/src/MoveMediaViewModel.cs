@@ -273,14 +273,16 @@ namespace Evvovik.Presentation.PatientManagement
         {
             // The roots are read before the move. The lock failure message and the moved
             // notification then list the media as they were before the move.
-            IList<IMediaBaseModelRoot> mediaModels = _mediaManager.GetAllRelevantViewsetRoots(_mediaRoot);
+            IList<IMediaBaseModelRoot> mediaModels = _mediaSelectionStep.IsSingleImageSelected
+                ? new List<IMediaBaseModelRoot> { _mediaRoot }
+                : _mediaManager.GetAllRelevantViewsetRoots(_mediaRoot);
 
             bool isSuccessful;
             string resultMessage;
             bool handleLockFailure = false;
             try
             {
-                isSuccessful = _mediaManager.MoveMedia(_mediaRoot, _patientInfo);
+                isSuccessful = _mediaManager.MoveMedia(_mediaRoot, _patientInfo, mediaModels);
                 resultMessage = isSuccessful ? Manager.Instance.GetString(RESOURCE_KEY_MOVE_MEDIA_RESULT_MESSAGE_SUCCESS) : Manager.Instance.GetString(RESOURCE_KEY_MOVE_MEDIA_RESULT_MESSAGE_FAILURE);
             }
             catch (LockException lockException)

@@ -288,7 +288,9 @@ namespace Evvovik.PatientManagement.ViewModel
 
 				if (Step == _mediaSelectionStep)
 				{
-					ConfirmMediaSelectionStep(mediaBaseModelRoots);
+					ConfirmMediaSelectionStep(_mediaSelectionStep.IsSingleImageSelected
+						? new List<IMediaBaseModelRoot> { _mediaRoot }
+						: mediaBaseModelRoots);
 					return;
 				}
 
