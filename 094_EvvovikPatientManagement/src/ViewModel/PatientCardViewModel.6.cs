@@ -58,8 +58,8 @@ namespace Evvovik.PatientManagement.ViewModel
                {
                   var patientModel = _patientManager.TryGetPatient(_patient!.Guid, true);
 
-                  // Same record as stored: only the privacy settings need applying.
-                  if (Equals(_patient, patientModel))
+                  // Same record as stored, or no stored record found: only the privacy settings need applying.
+                  if (patientModel == null || Equals(_patient, patientModel))
                   {
                      ApplyHipaaConfiguration(configuration);
                   }
