@@ -59,7 +59,7 @@ namespace Evvovik.PatientManagement.ViewModel
             var result = new MediaCollectionData();
             result.Patient = patient;
             result.TimespanThresholds = _timespanThresholds;
-            result.Items = new ObservableCollection<MediaCollectionItemViewModel>();
+            result.Items = new ObservableCollection<MediaCollectionItemViewModel>(mediaViewModels.Select(pair => pair.Item2));
             result.SelectedItem = null;
 
             return result;
