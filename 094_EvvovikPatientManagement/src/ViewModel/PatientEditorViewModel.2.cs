@@ -114,6 +114,7 @@ public partial class PatientEditorViewModel : INotifyDataErrorInfo, INotifyPrope
                 _patientEditModel = newPatient.GetEditInstance();
                 _patientEditModel.InitializeFrom(newPatient);
 
+                this._validateOperation.Cancel();
                 await this.ValidateAsync(_patientEditModel, CancellationToken.None);
             }
             else if (patient != null)
@@ -124,6 +125,7 @@ public partial class PatientEditorViewModel : INotifyDataErrorInfo, INotifyPrope
                 _patientEditModel = patient.GetEditInstance();
                 _patientEditModel.InitializeFrom(patient);
 
+                this._validateOperation.Cancel();
                 await this.ValidateAsync(_patientEditModel, CancellationToken.None);
             }
 
@@ -278,16 +280,21 @@ public partial class PatientEditorViewModel : INotifyDataErrorInfo, INotifyPrope
     }
 
     /// <summary>
-    /// Cancels the previous validation operation, then asks the business model for the impediments
-    /// of the patient built from the edit values. Returns true only when no errors remain.
+    /// Asks the business model for the impediments of the patient built from the edit values.
+    /// Returns true only when no errors remain.
     /// </summary>
     private async Task<bool> ValidateAsync(IPatientEditModel editModel, CancellationToken cancellationToken)
     {
-        this._validateOperation.Cancel();
-
         IPatientModel patientModel = await this._patientManagementModel.GetPatientAsync(editModel);
 
-        this.ApplyImpediments(editModel, await patientModel.GetImpedimentsAsync());
+        ImpedimentSet impediments = await patientModel.GetImpedimentsAsync();
+
+        if (cancellationToken.IsCancellationRequested)
+        {
+            return false;
+        }
+
+        this.ApplyImpediments(editModel, impediments);
 
         return !this.HasErrors;
     }
