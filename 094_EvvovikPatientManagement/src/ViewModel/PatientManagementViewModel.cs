@@ -153,9 +153,9 @@ namespace Evvovik.PatientManagement.ViewModel
                     if (Equals(_selectedPatient, value))
                         return;
 
-                    // oldValue captures the incoming value, not the previous selection, so the
-                    // published event carries the same patient as both new and old.
-                    var oldValue = value;
+                    // oldValue captures the previous selection, so the published event carries
+                    // both the new and the old patient.
+                    var oldValue = _selectedPatient;
                     _selectedPatient = value;
 
                     // The media check starts for every new selection, including null. The timeline
@@ -502,6 +502,8 @@ namespace Evvovik.PatientManagement.ViewModel
             RegisterAndContinueCommand.RaiseCanExecuteChangedEvent();
             RegisterAndShowTimelineCommand.RaiseCanExecuteChangedEvent();
             RegisterAndShowAcquisitionPhaseCommand.RaiseCanExecuteChangedEvent();
+
+            RegisterAndUseShortcutCommand.RaiseCanExecuteChangedEvent();
         }
 
         #region Commands
@@ -698,7 +700,7 @@ namespace Evvovik.PatientManagement.ViewModel
         private bool CanRegisterAndUseShortcutCommand(object param)
         {
             // The shortcut command follows the current selection, not the command parameter, and
-            // it is not refreshed by UpdateCommandStates.
+            // it is refreshed by UpdateCommandStates.
             if (_selectedPatient == null)
                 return false;
             if (_selectedPatient.IsDeleted)
