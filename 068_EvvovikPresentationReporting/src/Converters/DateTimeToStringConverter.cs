@@ -56,7 +56,7 @@ namespace Evvovik.Presentation.Reporting.Converters
         /// Converts a <see cref="string"/> to a <see cref="DateTime"/> value.
         /// </summary>
         /// <param name="value">The value to convert to a <see cref="DateTime"/>.</param>
-        /// <param name="targetType">Has to be a <see cref="DateTime"/>.</param>
+        /// <param name="targetType">Has to be a <see cref="DateTime"/> or a nullable <see cref="DateTime"/>.</param>
         /// <param name="parameter"></param>
         /// <param name="culture"></param>
         /// <returns>DateTime value of string</returns>
@@ -66,7 +66,7 @@ namespace Evvovik.Presentation.Reporting.Converters
             // rather than writing a value.
             if (value == null
                 || typeof(string) != value.GetType()
-                || typeof(DateTime) != targetType)
+                || (typeof(DateTime) != targetType && typeof(DateTime?) != targetType))
             {
                 return null;
             }

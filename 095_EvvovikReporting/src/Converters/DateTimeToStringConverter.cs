@@ -87,7 +87,7 @@ namespace Evvovik.Reporting.Converters
                 return null;
             }
 
-            if (typeof (DateTime) != targetType)
+            if (typeof (DateTime) != targetType && typeof (DateTime?) != targetType)
             {
                 return null;
             }
