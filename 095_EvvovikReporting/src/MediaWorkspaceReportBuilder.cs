@@ -131,7 +131,7 @@ namespace Evvovik.Reporting
 				// An explicit ROI from the settings takes precedence. With no frames left, a 1 by
 				// 1 rectangle at the origin keeps the later divisions by roi.Width and roi.Height
 				// away from zero.
-				Rect roi = settings.ROI ?? (itemsToReport.Any() ? new Rect(itemsToReport.Min(mediaFrame => mediaFrame.X), itemsToReport.Min(mediaFrame => mediaFrame.Y), itemsToReport.Max(mediaFrame => mediaFrame.X + mediaFrame.Width), itemsToReport.Max(mediaFrame => mediaFrame.Y + mediaFrame.Height)) : new Rect(0d, 0d, 1d, 1d));
+				Rect roi = settings.ROI ?? (itemsToReport.Any() ? new Rect(new Point(itemsToReport.Min(mediaFrame => mediaFrame.X), itemsToReport.Min(mediaFrame => mediaFrame.Y)), new Point(itemsToReport.Max(mediaFrame => mediaFrame.X + mediaFrame.Width), itemsToReport.Max(mediaFrame => mediaFrame.Y + mediaFrame.Height))) : new Rect(0d, 0d, 1d, 1d));
 				if (settings.LayoutFormat == ReportLayoutFormats.Auto)
 				{
 					// This writes the chosen orientation back into the caller's settings object. A
