@@ -46,6 +46,7 @@ namespace Evvovik.Business.Reporting
         private bool _isPatientInfoAnonymized;
         private FixedDocumentSequence _printDocument;
         private bool _isProcessing;
+        private IDisposable _printOverlay;
         private IInteractionContext<PrintPreviewAction> _interactionContext;
         private readonly IEnumerable<PageOrientation> _availablePageOrientations = new List<PageOrientation>();
 
@@ -435,7 +436,13 @@ namespace Evvovik.Business.Reporting
                 builder.BuildReport(settings,
                     ReportStyles.Default,
                     reportResult => documentHandler(reportResult.Document),
-                    exception => OnReportPreviewFailed(builder, exception));
+                    exception =>
+                    {
+                        OnReportPreviewFailed(builder, exception);
+                        var overlay = _printOverlay;
+                        _printOverlay = null;
+                        Finish(overlay);
+                    });
             });
         }
 
@@ -561,16 +568,18 @@ namespace Evvovik.Business.Reporting
 
         /// <summary>
         /// Runs on the dispatcher behind the overlay. _isProcessing stays true until
-        /// Finish(overlay) clears it, so the overlay and the flag are released only once the
-        /// printable document has been built and printed.
+        /// Finish(overlay) clears it, so the overlay and the flag are released once the printable
+        /// document has been printed, or when there is no preview or the document cannot be built.
         /// </summary>
         private void RenderPrintDocument(IDisposable overlay)
         {
             var previewPrintWorkflowResult = _currentPreviewPrintWorkflowResult;
             if (previewPrintWorkflowResult == null)
             {
+                Finish(overlay);
                 return;
             }
+            _printOverlay = overlay;
             // Print settings use the printer's own resolution, while the preview is always built
             // at 192 DPI.
             var settings = GetSettings(false);
