@@ -48,6 +48,8 @@ namespace Evvovik.Reporting
 					_listener.Attach(_model, model => model.PrintDocument, PrintActionToAttach);
 				}
 				RaisePropertyChanged(nameof(Model));
+				PrintActionToAttach();
+				BackCommand.Cast<OwsUICommand>().RaiseCanExecuteChanged();
 			}
 		}
 
