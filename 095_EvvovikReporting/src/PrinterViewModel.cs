@@ -65,9 +65,9 @@ namespace Evvovik.Reporting
                 return false;
             }
 
-            // This throws when this instance's printer is null, because DisplayName is then null
-            // and is dereferenced; ordinal, case-sensitive comparison.
-            return p.DisplayName.Equals(DisplayName);
+            // A null display name equals only another null display name;
+            // ordinal, case-sensitive comparison.
+            return string.Equals(p.DisplayName, DisplayName);
         }
 
         /// <summary>
