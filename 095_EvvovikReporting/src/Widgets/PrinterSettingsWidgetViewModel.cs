@@ -165,9 +165,9 @@ namespace Evvovik.Reporting.Widgets
 
         private void UpdateSupportedPaperSizes()
         {
-            // The list is rebuilt only when it is empty or the printer offers a size missing from
-            // it. For example, with the list {A4, Letter} and the printer offering {A4}, nothing
-            // is rebuilt and Letter stays listed.
+            // The list is rebuilt when it is empty or differs from the sizes the printer offers.
+            // For example, with the list {A4, Letter} and the printer offering {A4}, the list is
+            // rebuilt and Letter is dropped.
             if (IsSupportedPaperSizesUpdateRequired())
             {
                 // Sorted by display name for the UI. Each element must be a PaperSize, or the cast
@@ -186,7 +186,9 @@ namespace Evvovik.Reporting.Widgets
             // True when the list is null or has no entries, which is always the case on the first
             // call from the constructor.
             return (SupportedPaperSizes.IsNullOrEmpty()) || (!_printerSettingsWidget.SupportedPaperSizes.All(paperSize =>
-                    SupportedPaperSizes.Any(supportedPaperSize => Equals(supportedPaperSize.Model, paperSize))));
+                    SupportedPaperSizes.Any(supportedPaperSize => Equals(supportedPaperSize.Model, paperSize))))
+                || (!SupportedPaperSizes.All(supportedPaperSize =>
+                    _printerSettingsWidget.SupportedPaperSizes.Any(paperSize => Equals(supportedPaperSize.Model, paperSize))));
         }
 
         private void UpdateIfPrinterChanged()
