@@ -145,7 +145,8 @@ namespace Evvovik.Sidexis.Security.NetworkDevices
                 // A new handler is created for every request so each one goes through the pinning
                 // callback bound to this instance's thumbprint.
                 handler = new HttpClientHandler();
-                handler.ClientCertificates.Add(_clientCertificate);
+                if (_clientCertificate != null)
+                    handler.ClientCertificates.Add(_clientCertificate);
                 handler.ServerCertificateCustomValidationCallback = OnServerCertificateValidation;
                 httpClient = new HttpClient(handler);
 
