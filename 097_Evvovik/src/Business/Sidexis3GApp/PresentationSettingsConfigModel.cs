@@ -171,8 +171,11 @@ namespace Evvovik.Business.Sidexis3GApp
       //----------------------------------------------------------------------
       private void LoadConfiguration()
       {
-         // Configuration objects are read only once; later calls through the content's load
-         // callback keep the in-memory objects and only clear the change flags.
+         // Configuration objects are read again on every call, so the content's load callback
+         // discards unsaved in-memory edits and clears the change flags.
+         _cephConfig = null;
+         _sidexisPresentationConfig = null;
+
          if(_cephConfig == null)
          {
             _cephConfig = _configuration.LoadStationSpecificConfigurationFor<PresentationConfiguration>();
@@ -184,7 +187,7 @@ namespace Evvovik.Business.Sidexis3GApp
                _cephConfig = _configuration.LoadGlobalConfigurationFor<PresentationConfiguration>() ?? new PresentationConfiguration();
             }
 
-            // Baseline for detecting thickness changes on save, set only when the object is first
+            // Baseline for detecting thickness changes on save, set whenever the object is
             // loaded.
             _initialFocusPointLineThickness = _cephConfig.FocusPointLineThickness;
          }
