@@ -60,8 +60,13 @@ namespace Evvovik.Presentation.Sidexis3GApp.Behavior
                                                                                                             // Checked or Unchecked event.
                                                                                                             if (newValue)
                                                                                                             {
-                                                                                                                // Assumes the behavior is attached; AssociatedObject
-                                                                                                                // is null before OnAttached.
+                                                                                                                // AssociatedObject is null before OnAttached, so there
+                                                                                                                // is no button to apply a level to yet.
+                                                                                                                if (odontogramChangeSaturationBehavior.AssociatedObject == null)
+                                                                                                                {
+                                                                                                                    return;
+                                                                                                                }
+
                                                                                                                 var value = odontogramChangeSaturationBehavior.AssociatedObject.IsChecked;
                                                                                                                 // An indeterminate (null) check state leaves the
                                                                                                                 // effect as it is; the same rule holds in every
