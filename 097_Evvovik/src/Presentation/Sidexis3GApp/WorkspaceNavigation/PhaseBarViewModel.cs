@@ -106,15 +106,15 @@ namespace Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation
         }
 
         /// <summary>
-        /// Runs at model setup and again on every WorkflowStepAdded event; each successful lookup
-        /// appends another PlanAndTreat phase, and ActivatePhase and ActiveWorkflowPhaseRefreshed
-        /// use Single on PhaseId, which throws once two phases share an id.
+        /// Runs at model setup and again on every WorkflowStepAdded event; a successful lookup
+        /// appends a PlanAndTreat phase only while none is present, since ActivatePhase and
+        /// ActiveWorkflowPhaseRefreshed use Single on PhaseId, which throws once two phases share an id.
         /// </summary>
         private void AddPlanAndTreatPhaseIfPossible()
         {
             var planPhaseStep = _workflowManager.TryRetrieveWorkflowStep<IPlanAndTreatWorkflowStep>();
 
-            if (planPhaseStep != null)
+            if (planPhaseStep != null && !_mainPhases.Any(currentPhase => currentPhase.PhaseId == MainWorkflowPhases.PLAN_AND_TREAT_PHASE))
             {
                 var uiCommand = new OwsCommand(PerformWorkflowStep<IPlanAndTreatWorkflowStep>, CanPerformWorkflowStep<IPlanAndTreatWorkflowStep>);
                 uiCommand.ImageUri = planPhaseStep.IconUri;
