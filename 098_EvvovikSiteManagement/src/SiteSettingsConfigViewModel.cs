@@ -149,7 +149,7 @@ namespace Evvovik.SiteManagement
             // an empty segment for row 1 and keeps EMAIL in row 2 instead of moving it up.
             string[] templates = this.Format.Split(new[] { "[CRLF]" }, StringSplitOptions.None);
 
-            string FormatedRow = templates[rowId];
+            string FormatedRow = rowId < templates.Length ? templates[rowId] : string.Empty;
             if (FormatedRow == null)
             {
                 return componentTemplates;
