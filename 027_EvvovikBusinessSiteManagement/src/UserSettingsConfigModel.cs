@@ -156,7 +156,7 @@ namespace Evvovik.Business.SiteManagement
                 }
 
                 // Trimming happens on the model before saving, so names with only leading or
-                // trailing spaces are stored without them; a null part would throw here.
+                // trailing spaces are stored without them; a null part stays null.
                 TrimPartsOfName(userConfiguration.OwsUser);
                 _userManager.Save(userConfiguration.OwsUser);
             }
@@ -212,9 +212,9 @@ namespace Evvovik.Business.SiteManagement
 
         private void TrimPartsOfName(IUserModel userModel)
         {
-            userModel.Degree = userModel.Degree.Trim();
-            userModel.FirstName = userModel.FirstName.Trim();
-            userModel.LastName = userModel.LastName.Trim();
+            userModel.Degree = userModel.Degree?.Trim();
+            userModel.FirstName = userModel.FirstName?.Trim();
+            userModel.LastName = userModel.LastName?.Trim();
         }
 
         #endregion

@@ -126,10 +126,10 @@ namespace Evvovik.SiteManagement
                             _eventAggregator.GetEvent<ConfirmMessageEvent>().Publish(message);
                         }
                     }
-                    // Trim throws if Degree, FirstName or LastName is null.
-                    userConfigurationItem.OwsUser.Degree = userConfigurationItem.OwsUser.Degree.Trim();
-                    userConfigurationItem.OwsUser.FirstName = userConfigurationItem.OwsUser.FirstName.Trim();
-                    userConfigurationItem.OwsUser.LastName = userConfigurationItem.OwsUser.LastName.Trim();
+                    // Trim is skipped when Degree, FirstName or LastName is null.
+                    userConfigurationItem.OwsUser.Degree = userConfigurationItem.OwsUser.Degree?.Trim();
+                    userConfigurationItem.OwsUser.FirstName = userConfigurationItem.OwsUser.FirstName?.Trim();
+                    userConfigurationItem.OwsUser.LastName = userConfigurationItem.OwsUser.LastName?.Trim();
                     _userManager.Save(userConfigurationItem.OwsUser);
                 }
                 foreach (var deletedUser in _deletedUsers)
