@@ -439,7 +439,7 @@ namespace Evvovik.Presentation.SiteManagement
                 }
             }
 
-            SetViewFilterToViewActiveUsers(true);
+            SetViewFilterToViewActiveUsers(ShowOnlyActiveUsers);
         }
 
         /// <summary>

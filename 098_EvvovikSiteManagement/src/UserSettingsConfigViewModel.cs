@@ -436,7 +436,7 @@ namespace Evvovik.SiteManagement
                 }
             }
 
-            SetViewFilterToViewActiveUsers(true);
+            SetViewFilterToViewActiveUsers(ShowOnlyActiveUsers);
         }
 
         /// <summary>
