@@ -71,6 +71,7 @@ namespace Evvovik.SystemHealth.ClientModule.Notifications
         {
             // Dispose and OnCancellationRequested share the lock and null each field after
             // releasing it, so whichever runs second skips what the first already released.
+            CancellationTokenRegistration? registration;
             lock (_lockObject)
             {
                 if (_subscription != null)
@@ -85,12 +86,12 @@ namespace Evvovik.SystemHealth.ClientModule.Notifications
                     _timer = null;
                 }
 
-                if (_cancellationTokenRegistration.HasValue)
-                {
-                    _cancellationTokenRegistration.Value.Dispose();
-                    _cancellationTokenRegistration = null;
-                }
+                registration = _cancellationTokenRegistration;
+                _cancellationTokenRegistration = null;
             }
+
+            // Disposed outside the lock, because it waits for a running cancellation callback.
+            registration?.Dispose();
         }
 
         /// <summary>
@@ -198,18 +199,23 @@ namespace Evvovik.SystemHealth.ClientModule.Notifications
                     return;
                 }
 
+                int remaining;
                 lock (_lockObject)
                 {
                     // Only pings carrying the current tracking id count, so a late echo of an
                     // earlier ping in the chain, or an unrelated ping, never lowers the remaining
                     // count.
-                    if (args.TrackingId.HasValue && _trackingId == args.TrackingId)
+                    if (!args.TrackingId.HasValue || _trackingId != args.TrackingId)
                     {
-                        _numberOfRemainingNotifications--;
+                        return;
                     }
+
+                    _trackingId = null;
+                    _numberOfRemainingNotifications--;
+                    remaining = _numberOfRemainingNotifications;
                 }
 
-                if (_numberOfRemainingNotifications == 0 && _started.HasValue)
+                if (remaining == 0 && _started.HasValue)
                 {
                     if (_timer != null)
                     {
