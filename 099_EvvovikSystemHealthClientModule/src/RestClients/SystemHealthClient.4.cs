@@ -32,7 +32,7 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
             // ResponseContentRead makes GetAsync return only after the whole body is buffered, so
             // the download time is spent inside this call; the empty block just disposes the
             // stream.
-            using (var response = await HttpClient.GetAsync(url + $"?{nameof(buffertKey)}={buffertKey}", HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false))
+            using (var response = await HttpClient.GetAsync(url + $"?bufferKey={buffertKey}", HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false))
             using (var downloadStream = await response.GetContentStreamAsync(Serializer).ConfigureAwait(false))
             {
                 // Empty, the measurement of the time should be enough
