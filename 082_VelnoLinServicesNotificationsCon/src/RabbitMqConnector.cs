@@ -370,18 +370,9 @@ public class RabbitMqConnector : InternalContracts.IConnector, IDisposable
         ChangeConnectionState(ConnectionState.Error);
     }
 
-    private async void _reliableBus_Connected(object? sender, EventArgs args)
+    private void _reliableBus_Connected(object? sender, EventArgs args)
     {
-        try
-        {
-            await CreateExchanges().ConfigureAwait(false);
-
-            ChangeConnectionState(ConnectionState.Connected);
-        }
-        catch (Exception e)
-        {
-            ChangeConnectionStateToError($"Declaring the exchanges after reconnect failed with error message: {e}");
-        }
+        _bus_Connected(sender, args);
     }
 
     private async Task CreateExchanges()
