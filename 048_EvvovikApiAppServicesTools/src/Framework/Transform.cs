@@ -117,9 +117,9 @@ namespace Evvovik.Api.AppServicesTools.Framework
             }
 
             TEnum value;
-            // Lower-cased first; this Enum.TryParse overload ignores case, so enum member names in
-            // any casing or numeric strings can match.
-            if (!Enum.TryParse(parameterValue.ToLowerInvariant(), true, out value))
+            // This Enum.TryParse overload ignores case, so enum member names in any casing or
+            // numeric strings can match.
+            if (!Enum.TryParse(parameterValue, true, out value))
             {
                 return Transformed<TEnum>.Failed(parameterName);
             }
