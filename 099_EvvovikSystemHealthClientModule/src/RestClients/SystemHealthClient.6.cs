@@ -54,7 +54,7 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
         /// <returns></returns>
         public async Task<PerformanceInfo> DiskReadTest(TestConfiguration testConfig, CancellationToken cancellationToken)
         {
-            var url = $"{this.ServiceName}/RunDiskWriteSpeedTest"
+            var url = $"{this.ServiceName}/RunDiskReadSpeedTest"
                 .AddQueryString("bufferKey", testConfig.BytesWithShortPostfix);
 
             using var httpResult = await this.HttpClient.GetAsync(url, HttpCompletionOption.ResponseContentRead, cancellationToken);
