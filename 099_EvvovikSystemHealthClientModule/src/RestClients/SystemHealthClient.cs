@@ -202,7 +202,7 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
                 // If the token is cancelled, the server is told to stop the running speed test;
                 // the request uses CancellationToken.None because the caller's token is already
                 // cancelled and would abort the call at once.
-                cancellationToken.Register(async () =>
+                using var cancellationRegistration = cancellationToken.Register(async () =>
                 {
                     HttpResponseMessage cancellationResponse = null; ;
 
@@ -210,6 +210,10 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
                     {
                         cancellationResponse = await HttpClient.GetAsync($"{ServiceName}/CancelNetworkSpeedTest", HttpCompletionOption.ResponseContentRead, CancellationToken.None).ConfigureAwait(false);
                         await cancellationResponse.ThrowOnErrorStatusCodeAsync(Serializer).ConfigureAwait(false);
+                    }
+                    catch (Exception)
+                    {
+                        // The cancel request is best effort; its failure must not leave the callback.
                     }
                     finally
                     {
@@ -242,7 +246,7 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
                 // On cancellation the same CancelNetworkSpeedTest endpoint is called as for the
                 // plain network test, since the server is told to stop the network part of this
                 // combined test.
-                cancellationToken.Register(async () =>
+                using var cancellationRegistration = cancellationToken.Register(async () =>
                 {
                     HttpResponseMessage cancellationResponse = null; ;
 
@@ -250,6 +254,10 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
                     {
                         cancellationResponse = await HttpClient.GetAsync($"{ServiceName}/CancelNetworkSpeedTest", HttpCompletionOption.ResponseContentRead, CancellationToken.None).ConfigureAwait(false);
                         await cancellationResponse.ThrowOnErrorStatusCodeAsync(Serializer).ConfigureAwait(false);
+                    }
+                    catch (Exception)
+                    {
+                        // The cancel request is best effort; its failure must not leave the callback.
                     }
                     finally
                     {
@@ -280,7 +288,7 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
                 // The cancel request posts the same test configuration as the test itself, so the
                 // server can tell which disk test to stop; it runs with CancellationToken.None
                 // because the caller's token is already cancelled when this runs.
-                cancellationToken.Register(async () =>
+                using var cancellationRegistration = cancellationToken.Register(async () =>
                 {
                     HttpResponseMessage cancellationResponse = null; ;
 
@@ -288,6 +296,10 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
                     {
                         cancellationResponse = await HttpClient.PostAsJsonAsync($"{ServiceName}/CancelDiskTest", testConfig, CancellationToken.None).ConfigureAwait(false);
                         await cancellationResponse.ThrowOnErrorStatusCodeAsync(Serializer).ConfigureAwait(false);
+                    }
+                    catch (Exception)
+                    {
+                        // The cancel request is best effort; its failure must not leave the callback.
                     }
                     finally
                     {
@@ -317,7 +329,7 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
             {
                 // Same cancellation scheme as the disk read test: the original test configuration
                 // is posted to CancelDiskTest.
-                cancellationToken.Register(async () =>
+                using var cancellationRegistration = cancellationToken.Register(async () =>
                 {
                     HttpResponseMessage cancellationResponse = null; ;
 
@@ -325,6 +337,10 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
                     {
                         cancellationResponse = await HttpClient.PostAsJsonAsync($"{ServiceName}/CancelDiskTest", testConfig, CancellationToken.None).ConfigureAwait(false);
                         await cancellationResponse.ThrowOnErrorStatusCodeAsync(Serializer).ConfigureAwait(false);
+                    }
+                    catch (Exception)
+                    {
+                        // The cancel request is best effort; its failure must not leave the callback.
                     }
                     finally
                     {
