@@ -41,7 +41,7 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels
 
         private string _headerText;
 
-        private ObservableCollection<TestResultViewModel> _performanceItems;
+        private ObservableCollection<TestResultViewModel> _performanceItems = new();
 
         private OwsCommand _startCommand;
 
@@ -80,7 +80,7 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels
 
         public string StartCancelButtonText
         {
-            get => _startCancelButtonText;
+            get => _startCancelButtonText ??= GetStartText();
             set
             {
                 if (_startCancelButtonText != value)
