@@ -457,8 +457,8 @@ namespace Evvovik.SystemHealth.Common
             foreach (var disk in searcher.Get().Cast<ManagementObject>())
             {
                 // Only fixed disks are listed, so removable and external media entries are
-                // skipped. This line throws a NullReferenceException if MediaType is null.
-                if (disk["MediaType"].ToString() != "Fixed hard disk media") continue;
+                // skipped. A disk without a MediaType value is skipped as well.
+                if (disk["MediaType"]?.ToString() != "Fixed hard disk media") continue;
                 var model = disk["Model"] as string;
                 var size = disk["Size"] as ulong?;
                 // Spaces are removed from the WMI status text so it can be matched to the
