@@ -37,6 +37,7 @@ namespace Evvovik.SystemHealth.ServerModule.Database
         {
             List<PerformanceMeasurement> list = new List<PerformanceMeasurement>();
             DBWrapper db = null;
+            Guid handle = Guid.Empty;
 
             try
             {
@@ -49,7 +50,7 @@ namespace Evvovik.SystemHealth.ServerModule.Database
 
                 // One handle tags every row written in this run, so ClearTable at the end removes
                 // exactly these rows.
-                Guid handle = Guid.NewGuid();
+                handle = Guid.NewGuid();
 
                 // Shared by all tests. The commit tests fill it and the read test consumes it, so
                 // commits must run before reads.
@@ -89,7 +90,11 @@ namespace Evvovik.SystemHealth.ServerModule.Database
             catch (Exception ex)
             {
                 _logger?.Error(ex);
-                db = null; //We have an error --> we can't rollback the transaction
+                //We have an error --> we can't rollback the transaction, but the rows of this run are removed
+                if (db != null && handle != Guid.Empty)
+                {
+                    db.ClearTable(handle);
+                }
                 throw;
             }
             finally
