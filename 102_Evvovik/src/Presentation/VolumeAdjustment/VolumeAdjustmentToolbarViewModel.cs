@@ -85,11 +85,15 @@ namespace Evvovik.Presentation.VolumeAdjustment
 
     private void OnTiltCorrectionChanged()
     {
-      // Each setter writes the whole pose back, so these three assignments can push up to three
-      // intermediate poses into the model.
-      CoronalAngle = -Model.TiltCorrection.Pitch;
-      SagittalAngle = -Model.TiltCorrection.Roll;
-      AxialAngle = Model.TiltCorrection.Yaw;
+      // Fields are set directly, not through the setters, so an external change is shown without
+      // writing a pose back into the model.
+      var tiltCorrection = Model.TiltCorrection;
+      _pitch = -tiltCorrection.Pitch;
+      _roll = -tiltCorrection.Roll;
+      _yaw = tiltCorrection.Yaw;
+      RaisePropertyChanged("CoronalAngle");
+      RaisePropertyChanged("SagittalAngle");
+      RaisePropertyChanged("AxialAngle");
     }
 
     private void UpdateTiltProperty()
