@@ -124,21 +124,22 @@ namespace SIDEXISNG
         }
 
         /// <summary>
-        /// The file is opened with FileMode.Create, so it is truncated before the input is parsed.
+        /// The input is parsed before the file is opened with FileMode.Create and truncated.
         /// </summary>
         public void SetPrinterXML(string inputXml)
         {
+            var printers = string.IsNullOrEmpty(inputXml)
+                               ? null
+                               : (Printer[])_serializer.Deserialize(new StringReader(inputXml));
             using (var fileStream = (FileStream)File.Open(_dicomFile, FileMode.Create))
             {
                 // Null or empty input writes an empty PRINTERS document to the file.
                 if (string.IsNullOrEmpty(inputXml))
                 {
                     _serializer.Serialize(fileStream, new Printer[0], _xmlNamespaces);
+                    _dicomNodesCache = new Printer[0];
                     return;
                 }
-
-                var reader = new StringReader(inputXml);
-                var printers = (Printer[])_serializer.Deserialize(reader);
                 // Only entries whose PrinterClass is exactly "DICOM" (case-sensitive) are kept.
                 // Local printers in the input are dropped, because they are rebuilt from the print
                 // queues on every read.
@@ -192,8 +193,8 @@ namespace SIDEXISNG
                            PrintableArea = new PrintableArea
                                                {
                                                    Location = new System.Windows.Point(
-                                                       ExtractSize(pageImageableArea.OriginHeight),
-                                                       ExtractSize(pageImageableArea.OriginWidth))
+                                                       ExtractSize(pageImageableArea.OriginWidth),
+                                                       ExtractSize(pageImageableArea.OriginHeight))
                                                }
                        };
         }
