@@ -423,7 +423,7 @@ namespace SIDEXISNG
                             var xmlDocument = new System.Xml.XmlDocument();
 
                             // Exceptions from loading, writing or saving the XML are logged here
-                            // and not rethrown. In that case SetOption still returns 0.
+                            // and rethrown. In that case SetOption returns -1.
                             try
                             {
                                 _logger.Debug("Attempt to load xml document...");
@@ -446,6 +446,7 @@ namespace SIDEXISNG
                             catch (Exception e)
                             {
                                 _logger.Info("Failed to access xml document!", e);
+                                throw;
                             }
 
                             return;
