@@ -73,7 +73,7 @@ namespace SIDEXISNG
                 {"ToothScheme", value => specialNameRepository.ToothScheme = value},
                 {"AvailablePrinters", value => availablePrinters.SetPrinterXML(value)},
                 {"SiteCurrent", value => specialNameRepository.SiteCurrent = value},
-                {"CentralLicSrv", value => specialNameHandler.SetOption(specialNameHandler.GetCentralLicServer(), value)},
+                {"CentralLicSrv", value => specialNameHandler.SetOption("xab.ini/NGServer/" + specialNameHandler.GetOption("xab.ini/NGServer/CentralLicSrv", "INVALID"), value)},
                 {
 					"SiMoConFile", value => specialNameRepository.SiMoConFile = value
 				},
