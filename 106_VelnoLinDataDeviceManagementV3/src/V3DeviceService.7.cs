@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Web.Http;
-using Microsoft.AspNetCore.Mvc;
+using Mvc = Microsoft.AspNetCore.Mvc;
 using VelnoLin.Api.DeviceService.V3.Types;
 using VelnoLin.Data.Dto;
 using VelnoLin.Tools.Extensions.Query;
@@ -30,12 +30,14 @@ namespace VelnoLin.Data.DeviceManagement.V3
         public DeviceInfo[] GetDevices(bool includeDeleted = false, bool includeInactive = false)
         {
             var filter = new AndQueryList();
-            // With includeDeleted false only non-deleted devices match; with true only deleted
-            // ones match, because the flag is compared for equality.
-            filter.AddPropertyQuery<DeviceSlimDto>(dto => dto.Deleted, includeDeleted);
-            // With includeInactive false only activated devices match; with true only
-            // non-activated ones match.
-            filter.AddPropertyQuery<DeviceSlimDto>(dto => dto.Activated, !includeInactive);
+            // With includeDeleted false only non-deleted devices match; with true deleted
+            // ones are included as well.
+            if (!includeDeleted)
+                filter.AddPropertyQuery<DeviceSlimDto>(dto => dto.Deleted, false);
+            // With includeInactive false only activated devices match; with true
+            // non-activated ones are included as well.
+            if (!includeInactive)
+                filter.AddPropertyQuery<DeviceSlimDto>(dto => dto.Activated, true);
 
             return _dataRepository.Search<DeviceSlimDto>(filter)
                                   .Select(deviceDto => deviceDto.Map(MapContext.Start(_specializedRepository), includeDeleted, includeInactive))
@@ -64,6 +66,8 @@ namespace VelnoLin.Data.DeviceManagement.V3
         public void PutDevice([FromUri] string deviceUid, [FromBody] UpdateDeviceInfo updateDeviceInfo)
         {
             var oldDeviceDto = TryGetDeviceByUid(deviceUid);
+            if (oldDeviceDto == null)
+                throw this.HttpException(HttpStatusCode.NotFound, "A device with UID " + deviceUid + " does not exist.");
 
             // A differing UID in the body is treated as a rename and is checked against existing
             // devices before it is applied.
@@ -88,6 +92,8 @@ namespace VelnoLin.Data.DeviceManagement.V3
         public void PutDeviceActiveState([FromUri] string deviceUid, [FromBody] UpdateDeviceActiveStateRequest updateDeviceInfo)
         {
             var oldDeviceDto = TryGetDeviceByUid(deviceUid);
+            if (oldDeviceDto == null)
+                throw this.HttpException(HttpStatusCode.NotFound, $"A device with UID {deviceUid} does not exist.");
 
             // The UID in the body may differ from the route UID; a differing body UID renames the
             // device, but only when no other device already holds it.
