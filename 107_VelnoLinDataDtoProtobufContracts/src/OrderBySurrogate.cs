@@ -15,7 +15,7 @@ namespace VelnoLin.Data.Dto.Protobuf.Contracts
         [ProtoMember(1)]
         public List<OrderByElement> OrderByElements { get; set; } = new List<OrderByElement>();
 
-        [DataMember]
+        [ProtoMember(2)]
         public bool IsCoalesce { get; set; }
 
         /// <summary>
