@@ -174,7 +174,7 @@ namespace VelnoLin.Data.Dto.Protobuf.Contracts
                 {
                     result = currItemType;
                 }
-                else if (result != null && result != currItemType)
+                else if (result != null && currItemType != null && result != currItemType)
                 {
                     throw new ArgumentException($"Sequence contains elements of different types e.g. '{result.Name}', '{currItemType}'");
                 }

@@ -35,6 +35,15 @@ namespace Data.Tests
         }
 
         [Fact]
+        public void Null_after_an_item_is_skipped_when_finding_the_item_type()
+        {
+            QueryElementSurrogate surrogate = new QueryElement("Key", new List<object> { "a", null }, QueryOperator.InList);
+
+            var typed = Assert.IsType<QueryElementSurrogate<List<string>>>(surrogate);
+            Assert.Equal(new List<string> { "a", null }, typed.Value);
+        }
+
+        [Fact]
         public void Value_type_without_a_surrogate_throws()
         {
             var element = new QueryElement("Price", 2.5m, QueryOperator.Equal);
