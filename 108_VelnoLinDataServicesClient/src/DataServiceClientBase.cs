@@ -36,12 +36,13 @@ namespace VelnoLin.Data.Services.Client
 
             // ConfigureAwait(false) keeps the continuation off the caller's context, which the
             // blocking wrappers below rely on.
-            var response = await new HttpClient()
+            using var response = await HttpClient
                 .SendAsync(requestMessage, cancellationToken)
                 .ConfigureAwait(false);
 
-            // The status code is not checked before reading, so an error response body is
-            // deserialized as if it were the requested list.
+            // The status code is checked before reading, so an error response raises an
+            // exception instead of being deserialized as the requested list.
+            response.EnsureSuccessStatusCode();
             return await response.Content.ReadFromJsonAsync<List<TDto>>()
                 .ConfigureAwait(false);
         }
@@ -53,7 +54,7 @@ namespace VelnoLin.Data.Services.Client
                 .WithHeader(ClientRequestKeys.ClientRequestKey, this.Id.ToString())
                 .WithHeader(ClientRequestKeys.ApiKey, this.ApiKey);
 
-            var response = await new HttpClient()
+            using var response = await HttpClient
                 .SendAsync(requestMessage, cancellationToken)
                 .ConfigureAwait(false);
 
@@ -68,7 +69,7 @@ namespace VelnoLin.Data.Services.Client
                 .WithHeader(ClientRequestKeys.ClientRequestKey, this.Id.ToString())
                 .WithHeader(ClientRequestKeys.ApiKey, this.ApiKey);
 
-            var response = await new HttpClient()
+            using var response = await HttpClient
                 .SendAsync(requestMessage, cancellationToken)
                 .ConfigureAwait(false);
 
@@ -90,10 +91,11 @@ namespace VelnoLin.Data.Services.Client
 
             // The service's reply is returned as the saved record, so fields set on the server are
             // read from the response and not from the item passed in.
-            var response = await new HttpClient()
+            using var response = await HttpClient
                 .SendAsync(requestMessage, cancellationToken)
                 .ConfigureAwait(false);
 
+            response.EnsureSuccessStatusCode();
             return await response.Content.ReadFromJsonAsync<TDto>()
                 .ConfigureAwait(false);
         }
@@ -105,11 +107,12 @@ namespace VelnoLin.Data.Services.Client
                 .WithHeader(ClientRequestKeys.ClientRequestKey, this.Id.ToString())
                 .WithHeader(ClientRequestKeys.ApiKey, this.ApiKey);
 
-            // The response is neither read nor checked, so a failed delete status reaches the
-            // caller as a normal completion.
-            var response = await new HttpClient()
+            // The response status is checked, so a failed delete reaches the caller as an
+            // exception.
+            using var response = await HttpClient
                 .SendAsync(requestMessage, cancellationToken)
                 .ConfigureAwait(false);
+            response.EnsureSuccessStatusCode();
 
             // Completes the method without a result; the deletion itself is done by the send
             // above.

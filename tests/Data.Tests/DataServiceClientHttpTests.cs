@@ -21,7 +21,7 @@ namespace Data.Tests
 {
     /// <summary>
     /// Request building and response handling of the data service clients: 108's base class over a real
-    /// HTTP listener on 127.0.0.1 (it opens its own HttpClient), and 076's image download over an in-process
+    /// HTTP listener on 127.0.0.1 (through its configuration's HttpClient), and 076's image download over an in-process
     /// handler that answers as the patient storage service would.
     /// </summary>
     public class DataServiceClientHttpTests
@@ -75,6 +75,31 @@ namespace Data.Tests
                 await deletion;
                 Assert.Equal("DELETE", next.Request.HttpMethod);
                 Assert.Equal("/data/UserDtoService/Delete/5", next.Request.Url.AbsolutePath);
+            }
+        }
+
+        [Fact]
+        public async Task DataServiceClientBase_SaveThatTheServiceRejects_Throws()
+        {
+            var prefix = $"http://127.0.0.1:{FreePort()}/data/";
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+
+                var configuration = new ClientConfiguration { HttpClient = new HttpClient { BaseAddress = new Uri(prefix) }, Serializer = new JsonSerializer() };
+                var client = new UserDataServiceClient(configuration, new NullLoggerService());
+
+                var save = client.SaveAsync(new UserDto { Guid = Guid.NewGuid(), LastName = "Lovelace", Roles = new[] { new RoleDto() } }, CancellationToken.None);
+
+                var context = await listener.GetContextAsync();
+                var body = Encoding.UTF8.GetBytes("{\"Message\":\"An error has occurred.\"}");
+                context.Response.StatusCode = 500;
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+
+                await Assert.ThrowsAsync<HttpRequestException>(() => save);
             }
         }
 
