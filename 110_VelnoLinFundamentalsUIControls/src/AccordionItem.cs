@@ -348,8 +348,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
             if (contentHostChrome == null)
                 return;
 
-            if (IsSelected)
-                UpdateContentVisibility(contentHostChrome, IsSelected);
+            UpdateContentVisibility(contentHostChrome, IsSelected);
         }
     }
 }
