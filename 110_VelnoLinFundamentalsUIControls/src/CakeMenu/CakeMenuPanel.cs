@@ -67,8 +67,12 @@ namespace VelnoLin.Fundamentals.UI.Controls.CakeMenu
             }
 
             // Takes all available space; an infinite available size here would make the centre
-            // infinite.
-            return availablesize;
+            // infinite, so an unbounded side takes the other side's length, or 0 if both are unbounded.
+            double width = Double.IsInfinity(availablesize.Width) ? availablesize.Height : availablesize.Width;
+            double height = Double.IsInfinity(availablesize.Height) ? availablesize.Width : availablesize.Height;
+            if (Double.IsInfinity(width)) width = 0;
+            if (Double.IsInfinity(height)) height = 0;
+            return new Size(width, height);
         }
 
         /// <summary>
