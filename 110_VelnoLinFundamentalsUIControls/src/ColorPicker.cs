@@ -337,6 +337,8 @@ namespace VelnoLin.Fundamentals.UI.Controls
             // When the template image is used, no bitmap is generated and _colorImage stays unset.
             if (!_useColorWheelImage)
                 FillCanvas();
+
+            OnSelectedColorChanged(this, new DependencyPropertyChangedEventArgs());
         }
 
         /// <summary>
@@ -895,6 +897,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
             // is therefore re-placed from the picked color.
             ReactOnMoveEvent(mouseCords);
             PickerIsClicked = true;
+            CaptureMouse();
             // Marking the preview event handled stops the bubbling button-down from reaching the
             // elements under the pointer.
             e.Handled = true;
@@ -910,6 +913,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
             // Any left-button release delivered to the picker ends the drag, wherever the press
             // started.
             PickerIsClicked = false;
+            ReleaseMouseCapture();
         }
 
         #endregion
