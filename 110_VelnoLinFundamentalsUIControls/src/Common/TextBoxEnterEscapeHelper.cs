@@ -118,7 +118,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Common
 
             WeakEventManager<TextBox, KeyboardFocusChangedEventArgs>.RemoveHandler(textBox, "GotKeyboardFocus", HandleGotFocus);
 
-            if ((bool)e.NewValue)
+            if ((bool)e.NewValue || GetCancelOnEscapeEnabled(textBox))
             {
                 WeakEventManager<TextBox, KeyEventArgs>.AddHandler(textBox, "KeyDown", HandleKeyDown);
 
@@ -197,7 +197,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Common
 
             WeakEventManager<TextBox, KeyboardFocusChangedEventArgs>.RemoveHandler(textBox, "GotKeyboardFocus", HandleGotFocus);
 
-            if ((bool)e.NewValue)
+            if ((bool)e.NewValue || GetCatchEnterEnabled(textBox))
             {
                 WeakEventManager<TextBox, KeyEventArgs>.AddHandler(textBox, "KeyDown", HandleKeyDown);
 
