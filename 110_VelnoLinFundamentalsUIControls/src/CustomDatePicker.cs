@@ -184,7 +184,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
             if (indexOfFirst < indexOfSecond)
             {
                 input = input.Insert(4, seperator);
-                input = input.Insert(6, seperator);
+                input = input.Insert(7, seperator);
                 return DateTime.TryParse(input, out result);
             }
 
