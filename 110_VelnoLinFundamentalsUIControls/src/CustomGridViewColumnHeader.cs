@@ -43,10 +43,11 @@ namespace VelnoLin.Fundamentals.UI.Controls
             double targetWidth = Column != null ? Column.Width : Width;
             targetWidth = System.Math.Max(targetWidth, MinWidth);
 
-            // Returns after writing Column.Width so the header's own Width is left alone.
-            if (Column != null && Column.Width != targetWidth)
+            // Returns for a bound header so the header's own Width is left alone.
+            if (Column != null)
             {
-                Column.Width = targetWidth;
+                if (Column.Width != targetWidth)
+                    Column.Width = targetWidth;
                 return;
             }
 
