@@ -546,6 +546,11 @@ namespace VelnoLin.Fundamentals.UI.Controls
 
         private void HandleCanExecuteChanged(object sender, EventArgs args)
         {
+            if (AddButton is null || RemoveButton is null || SaveButton is null)
+            {
+                return;
+            }
+
             UpdateButtonStates();
         }
 
