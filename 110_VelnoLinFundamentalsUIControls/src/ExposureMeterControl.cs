@@ -124,9 +124,9 @@ namespace VelnoLin.Fundamentals.UI.Controls
             ScaledMinimumProperty = ScaledMinimumPropertyKey.DependencyProperty;
             ScaledMaximumPropertyKey = DependencyProperty.RegisterReadOnly("ScaledMaximum", typeof(double), typeof(ExposureMeterControl), new PropertyMetadata(0.0));
             ScaledMaximumProperty = ScaledMaximumPropertyKey.DependencyProperty;
-            MinimumColorProperty = DependencyProperty.Register("MinimumColor", typeof(Color), typeof(ExposureMeterControl), new PropertyMetadata(null));
-            MaximumColorProperty = DependencyProperty.Register("MaximumColor", typeof(Color), typeof(ExposureMeterControl), new PropertyMetadata(null));
-            OptimumColorProperty = DependencyProperty.Register("OptimumColor", typeof(Color), typeof(ExposureMeterControl), new PropertyMetadata(null));
+            MinimumColorProperty = DependencyProperty.Register("MinimumColor", typeof(Color), typeof(ExposureMeterControl), new PropertyMetadata(default(Color)));
+            MaximumColorProperty = DependencyProperty.Register("MaximumColor", typeof(Color), typeof(ExposureMeterControl), new PropertyMetadata(default(Color)));
+            OptimumColorProperty = DependencyProperty.Register("OptimumColor", typeof(Color), typeof(ExposureMeterControl), new PropertyMetadata(default(Color)));
             HighlightBrushProperty = DependencyProperty.Register("HighlightBrush", typeof(Brush), typeof(ExposureMeterControl), new PropertyMetadata(null));
             OptimumProperty = DependencyProperty.Register("Optimum", typeof(double), typeof(ExposureMeterControl), new PropertyMetadata(0.0, OnOptimumChanged));
             OptimumLowProperty = DependencyProperty.Register("OptimumLow", typeof(double), typeof(ExposureMeterControl), new PropertyMetadata(0.0, OnOptimumChanged));
@@ -164,6 +164,21 @@ namespace VelnoLin.Fundamentals.UI.Controls
         {
             base.OnValueChanged(oldValue, newValue);
             ArrangeThumb();
+        }
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+
+            if (e.Property == MinimumProperty || e.Property == MaximumProperty || e.Property == TickFrequencyProperty)
+            {
+                SetBackgroundMask();
+                SetBackgroundBrush();
+                ArrangeThumb();
+
+                ScaledMinimum = ScaleValue(Minimum);
+                ScaledMaximum = ScaleValue(Maximum);
+            }
         }
 
         private static void OnOptimumChanged(object sender, DependencyPropertyChangedEventArgs args)
