@@ -199,11 +199,11 @@ namespace VelnoLin.Fundamentals.UI.Controls.Extensions
         /// </summary>
         public static T First<T>(this IEnumerable<T> instance, string errorHint)
         {
-            // A null element is indistinguishable from no element here. A sequence whose first
-            // item is null also throws, and value types never throw.
-            T result = instance.FirstOrDefault();
+            // A null first element is returned as is; only an empty sequence throws.
+            var list = instance.Take(1).ToList();
+            T result = list.FirstOrDefault();
 
-            if (result == null)
+            if (list.Count == 0)
             {
                 throw new InvalidOperationException(errorHint + " - Sequence contains no elements.");
             }
@@ -218,10 +218,11 @@ namespace VelnoLin.Fundamentals.UI.Controls.Extensions
         public static T Single<T>(this IEnumerable<T> instance, string errorHint)
         {
             // A sequence with more than one element throws from SingleOrDefault with the same
-            // hint. Here, a single null element is reported as empty.
-            T result = instance.SingleOrDefault(errorHint);
+            // hint. Here, a single null element is returned as is.
+            var list = instance.ToList();
+            T result = list.SingleOrDefault(errorHint);
 
-            if (result == null)
+            if (list.Count == 0)
             {
                 throw new InvalidOperationException(errorHint + " - Sequence contains no elements.");
             }
