@@ -222,9 +222,9 @@ namespace VelnoLin.Fundamentals.UI.Controls
 
             if (frame != null)
             {
-                // A BitmapFrame gives its location only through its string form, which must be a
-                // valid absolute URI, or the Uri constructor throws.
-                imageUri = new Uri(frame.ToString());
+                // A BitmapFrame gives its location only through its string form, which is used
+                // only when it is a valid absolute URI.
+                Uri.TryCreate(frame.ToString(), UriKind.Absolute, out imageUri);
             }
 
             if (wrapper != null)
@@ -234,7 +234,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
 
             if (imageUri != null)
             {
-                var path = imageUri.LocalPath;
+                var path = imageUri.IsAbsoluteUri ? imageUri.LocalPath : imageUri.OriginalString;
 
                 foreach (var prefix in PrefixDictionary)
                 {
