@@ -94,11 +94,11 @@ namespace VelnoLin.Fundamentals.UI.Controls.Helper
                 new CustomPopupPlacement(new Point(0.0, -popupsize.Height), PopupPrimaryAxis.None)
                   };
             // ActualWidth is in device-independent units while the offset is scaled, e.g. width
-            // 100 at 150% scaling gives x = 150. The height also uses the X scale.
+            // 100 at 150% scaling gives x = 150. The popup height is already in device pixels.
             DpiScale dpi = VisualTreeHelper.GetDpi(frameworkElement);
             return new[]
               {
-            new CustomPopupPlacement(new Point((frameworkElement.ActualWidth * dpi.DpiScaleX), -popupsize.Height * dpi.DpiScaleX), PopupPrimaryAxis.None)
+            new CustomPopupPlacement(new Point((frameworkElement.ActualWidth * dpi.DpiScaleX), -popupsize.Height), PopupPrimaryAxis.None)
               };
         }
     }
