@@ -174,7 +174,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
             // A press without real movement is a plain click and always flips the state.
             if(!_movementWasBigEnough)
             {
-                IsChecked = !IsChecked;
+                SetCurrentValue(IsCheckedProperty, !IsChecked);
                 return;
             }
 
@@ -185,7 +185,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
                 // past |X| = 50.
                 if(Math.Abs(_transform.X) > ActualWidth / 4)
                 {
-                    IsChecked = !IsChecked;
+                    SetCurrentValue(IsCheckedProperty, !IsChecked);
                     return;
                 }
 
@@ -202,7 +202,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
                 return;
             }
 
-            IsChecked = !IsChecked;
+            SetCurrentValue(IsCheckedProperty, !IsChecked);
         }
 
         /// <inheritdoc />
@@ -336,7 +336,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
                 // Once movement passes 2 pixels the press stays a drag, even if the knob returns
                 // near its start.
                 if (!_movementWasBigEnough)
-                    _movementWasBigEnough = Math.Abs(dblVal) > 2;
+                    _movementWasBigEnough = Math.Abs(dblVal - (IsChecked ? 0 : -1 * _togglePanel.ActualWidth / 3)) > 2;
             }
         }
 
