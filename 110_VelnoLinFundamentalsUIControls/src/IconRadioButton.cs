@@ -93,7 +93,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
             if (IconSource is BitmapImage bitmapImage)
                 uri = bitmapImage.UriSource;
             else if (IconSource is BitmapFrame bitmapFrame)
-                uri = new Uri(bitmapFrame.ToString());
+                Uri.TryCreate(bitmapFrame.ToString(), UriKind.Absolute, out uri);
             else
                 uri = null;
 
@@ -105,13 +105,14 @@ namespace VelnoLin.Fundamentals.UI.Controls
             // Entries are tried in insertion order and the first key that both prefixes the path
             // and resolves to an ImageBrush wins. The empty key matches every path, so it acts as
             // a last fallback that looks up the bare file name.
+            var path = uri.IsAbsoluteUri ? uri.LocalPath : uri.OriginalString;
             foreach (var prefixPair in PrefixDictionary)
             {
-                if (uri.LocalPath.StartsWith(prefixPair.Key))
+                if (path.StartsWith(prefixPair.Key))
                 {
                     // For a path "/VelnoLin/Icons/save.png" the key is "Ows_save", the prefix value
                     // followed by the file name without its extension.
-                    var brushKey = $"{prefixPair.Value}{Path.GetFileNameWithoutExtension(uri.LocalPath)}";
+                    var brushKey = $"{prefixPair.Value}{Path.GetFileNameWithoutExtension(path)}";
 
                     // Sometimes a brush for an icon is set as a static resource within the calling application.
                     if (TryFindResource(brushKey) is ImageBrush staticImageBrush)

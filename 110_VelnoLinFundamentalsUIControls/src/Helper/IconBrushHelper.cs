@@ -35,18 +35,19 @@ namespace VelnoLin.Fundamentals.UI.Controls.Helper
             if (iconSource is BitmapImage bitmapImage)
                 uri = bitmapImage.UriSource;
             else if (iconSource is BitmapFrame bitmapFrame)
-                uri = new Uri(bitmapFrame.ToString());
+                Uri.TryCreate(bitmapFrame.ToString(), UriKind.Absolute, out uri);
             else
                 uri = null;
 
             if (uri is null)
                 return false;
 
+            var path = uri.IsAbsoluteUri ? uri.LocalPath : uri.OriginalString;
             foreach (var prefixPair in PrefixDictionary)
             {
-                if (uri.LocalPath.StartsWith(prefixPair.Key))
+                if (path.StartsWith(prefixPair.Key))
                 {
-                    var brushKey = $"{prefixPair.Value}{Path.GetFileNameWithoutExtension(uri.LocalPath)}";
+                    var brushKey = $"{prefixPair.Value}{Path.GetFileNameWithoutExtension(path)}";
 
                     if (element.TryFindResource(brushKey) is ImageBrush staticImageBrush)
                     {
