@@ -149,6 +149,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
 			// so coercing it only re-evaluates its current value.
 			d.CoerceValue(ValueProperty);
 			d.CoerceValue(MaxValueProperty);
+			UpdateDisplayValue(d);
 		}
 
 		/// <summary>
@@ -157,6 +158,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
 		static void OnMaxValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
 		{
 			d.CoerceValue(ValueProperty);
+			UpdateDisplayValue(d);
 		}
 
 		static void OnStringFormatChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
