@@ -578,15 +578,16 @@ namespace VelnoLin.Fundamentals.UI.Controls
                 return;
             }
 
-            // When IsNativeUse is true, a keystroke that would leave the range is rejected
-            // outright instead of being clamped afterwards.
+            // When IsNativeUse is true, a keystroke that goes above Maximum, or below Minimum with a
+            // negative number, is rejected outright instead of being clamped afterwards. A positive
+            // number below Minimum is let through, since more digits can still bring it into range.
             if (this.IsSmallerThan(this.Maximum, newValue))
             {
                 compositionArgs.Handled = true;
                 return;
             }
 
-            if (this.IsGreaterThan(this.Minimum, newValue))
+            if (this.IsGreaterThan(this.Minimum, newValue) && this.IsSmallerThan(newValue, default(T)))
             {
                 compositionArgs.Handled = true;
                 return;
