@@ -73,7 +73,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
                 toothNumber
             );
 
-            // With no matching case, key stays null and the lookup below has no resource to find.
+            // With no matching case, key stays null and no brush is returned.
             ResourceKey key = default;
             switch (resourceKey)
             {
@@ -127,7 +127,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
                     break;
             }
 
-            return element.TryFindResource(key) as Brush;
+            return key is null ? null : element.TryFindResource(key) as Brush;
         }
 
         /// <inheritdoc/>
