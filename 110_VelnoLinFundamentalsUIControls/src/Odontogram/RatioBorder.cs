@@ -41,6 +41,10 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
 			// Width first: with the defaults 25:72 and 100 wide it asks 288 high; if only 144 is
 			// available it shrinks to 50 by 144.
 			width = constraint.Width;
+			if (Double.IsInfinity(width))
+				width = constraint.Height * RatioX / RatioY;
+			if (Double.IsInfinity(width))
+				return base.MeasureOverride(constraint);
 			height = width * RatioY / RatioX;
 			if (height > constraint.Height)
 			{
