@@ -26,6 +26,9 @@ public partial class OpenDialogView
 
         // The window is built anew on each show, with a fixed 800 by 600 size, no border and no
         // taskbar entry.
+        if (_window is not null)
+            _window.Content = null;
+
         _window = new Window
                   {
                       Content = this,

@@ -28,6 +28,9 @@ namespace Evvovik.Sidexis.UIControls.OpenDialog
     {
       // Borderless, topmost, fixed 800x600 window hosting this view. ShowDialog blocks until
       // OnClose closes it.
+      if (_window != null)
+        _window.Content = null;
+
       _window = new Window
       {
 
