@@ -479,7 +479,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog
         public List<FileItem> SelectedFiles
         {
             get { return _selectedFiles; }
-            // A null or empty list leaves SelectedFilePaths holding the previous paths. The
+            // A null or empty list leaves SelectedFilePaths empty. The
             // dependent getters read _selectedFiles.Count, so it must not be null by the time they
             // are evaluated.
             set
@@ -489,6 +489,10 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog
                 if (_selectedFiles != null && _selectedFiles.Any())
                 {
                     SelectedFilePaths = _selectedFiles.Select(x => x.Path).ToList();
+                }
+                else
+                {
+                    SelectedFilePaths = new List<string>();
                 }
 
                 OnPropertyChanged("FilesSelected");

@@ -727,11 +727,15 @@ namespace Evvovik.Galdedor.UIControls.OpenDialog
       set
       {
         this._selectedFiles = value;
-        // Assigning an empty or null list keeps the previous SelectedFilePaths unchanged. Only a
-        // non-empty selection replaces them.
+        // Assigning an empty or null list leaves SelectedFilePaths empty. A non-empty selection
+        // replaces them.
         if (this._selectedFiles != null && this._selectedFiles.Any())
           {
             this.SelectedFilePaths = this._selectedFiles.Select(x => x.Path).ToList();
+          }
+        else
+          {
+            this.SelectedFilePaths = new List<string>();
           }
 
         // The derived properties are notified because they have no setters of their own.
