@@ -33,7 +33,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
         internal struct Shfileinfo
         {
             public IntPtr hIcon;
-            public IntPtr iIcon;
+            public int iIcon;
             public uint dwAttributes;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
             public string szDisplayName;
@@ -162,7 +162,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             // (FILE_ATTRIBUTE_NORMAL), so the shell chooses the icon from the name and attributes.
             IntPtr hImgSmall = Win32.SHGetFileInfo((string)filename, 128u, ref shinfo, (uint)Marshal.SizeOf(shinfo), 273u);
             imageSource = GetImage(shinfo.hIcon);
-            Win32.DestroyIcon(hImgSmall);
+            Win32.DestroyIcon(shinfo.hIcon);
             if (useCache)
             {
                 // Programs, icon files, names without an extension and shortcuts are keyed by full
@@ -212,7 +212,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             // icon is returned.
             IntPtr hImgLarge = Win32.SHGetFileInfo((string)filename, 128u, ref shinfo, (uint)Marshal.SizeOf((object)shinfo), 272u);
             imageSource = GetImage(shinfo.hIcon);
-            Win32.DestroyIcon(hImgLarge);
+            Win32.DestroyIcon(shinfo.hIcon);
             if (useCache)
             {
                 if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut((string)filename))
@@ -276,7 +276,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             // 16401 asks for the system image list and the small-icon index instead of an icon
             // handle. The icon is then taken from that list with flag 1 (ILD_TRANSPARENT).
             IntPtr imageList = Win32.SHGetFileInfo((string)filename, 128u, ref shinfo, (uint)Marshal.SizeOf(shinfo), 16401u);
-            IntPtr icon = Win32.ImageList_GetIcon(imageList, shinfo.iIcon.ToInt32(), 1);
+            IntPtr icon = Win32.ImageList_GetIcon(imageList, shinfo.iIcon, 1);
             imageSource = GetImage(icon);
             Win32.DestroyIcon(icon);
             Win32.DestroyIcon(imageList);
