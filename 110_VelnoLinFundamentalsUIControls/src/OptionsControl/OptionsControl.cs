@@ -94,7 +94,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OptionsControl
             DependencyProperty.Register("LeftOverTime",
                 typeof(int),
                 typeof(OptionsControl),
-                new UIPropertyMetadata(HandleLeftOverTimeChanged));
+                new UIPropertyMetadata(0));
 
         /// <summary>
         ///     DependencyProperty for the CheckboxVisibility.
@@ -388,20 +388,9 @@ namespace VelnoLin.Fundamentals.UI.Controls.OptionsControl
             optionsControl.OnTimerPropertyChanged();
         }
 
-        private static void HandleLeftOverTimeChanged(DependencyObject depObject,
-                                                      DependencyPropertyChangedEventArgs args)
-        {
-            var optionsControl = depObject as OptionsControl;
-            if (optionsControl == null)
-            {
-                return;
-            }
-            optionsControl.OnTimerPropertyChanged();
-        }
-
         /// <summary>
-        /// Rebuilds the countdown from scratch on any change to TimeOut, HasTimer, IsTimerEnabled
-        /// or LeftOverTime. A new timer only starts when HasTimer and IsTimerEnabled are both true
+        /// Rebuilds the countdown from scratch on any change to TimeOut, HasTimer or IsTimerEnabled.
+        /// A new timer only starts when HasTimer and IsTimerEnabled are both true
         /// and TimeOut is at least 1; otherwise the old timer stays stopped and none replaces it.
         /// </summary>
         private void OnTimerPropertyChanged()
@@ -413,10 +402,8 @@ namespace VelnoLin.Fundamentals.UI.Controls.OptionsControl
                 _timer = null;
             }
             // The reset happens before the HasTimer and TimeOut checks, so LeftOverTime mirrors
-            // TimeOut even when no countdown runs. This assignment re-enters
-            // OnTimerPropertyChanged through the LeftOverTime callback, but since _timer is
-            // already null and the value then matches, the nested call only repeats the same
-            // checks.
+            // TimeOut even when no countdown runs. LeftOverTime has no change callback, so this
+            // assignment does not re-enter OnTimerPropertyChanged.
             LeftOverTime = TimeOut;
             if (!HasTimer)
             {
@@ -443,10 +430,8 @@ namespace VelnoLin.Fundamentals.UI.Controls.OptionsControl
 
         private void HandleTimerTick(object sender, EventArgs args)
         {
-            // Each tick also changes LeftOverTime and so raises its property-changed callback,
-            // which calls OnTimerPropertyChanged. That method stops this timer and resets
-            // LeftOverTime to TimeOut, so after any tick the countdown starts over from TimeOut
-            // under a fresh timer.
+            // Each tick changes LeftOverTime only; the timer keeps running until the countdown
+            // ends or another timer property changes.
             LeftOverTime--;
             // The check is against -1 rather than 0, so the value shown counts down through 0 and
             // the action would fire one tick after reaching 0. With TimeOut 5 that gives six
