@@ -539,6 +539,7 @@ public class PotiSlider : RangeBase
         {
             if (!VirtualValue.AlmostEqual(num))
                 VirtualValue = num;
+            IsDefaultValue = Value.AlmostEqual(DefaultValue);
             return;
         }
 
