@@ -143,7 +143,6 @@ public class TextBoxWithTrimming : TextBox
     protected override void OnLostKeyboardFocus(System.Windows.Input.KeyboardFocusChangedEventArgs e)
     {
         _internalEnabled = true;
-        IsEllipsisEnabled = true;
 
         base.OnLostKeyboardFocus(e);
         ArrangeText();
@@ -240,8 +239,8 @@ public class TextBoxWithTrimming : TextBox
         {
             _externalChange = false;
             SetCurrentValue(TextProperty, text);
-            _externalChange = true;
         }
+        _externalChange = true;
     }
 
     /// <summary>
