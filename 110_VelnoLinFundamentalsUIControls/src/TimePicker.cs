@@ -194,16 +194,25 @@ namespace VelnoLin.Fundamentals.UI.Controls
             {
                 if (Time.HasValue)
                 {
-                    Hour = Time.Value.Hours;
+                    if (IsTwentyFourHours)
+                    {
+                        Hour = Time.Value.Hours;
+                    }
+                    else
+                    {
+                        IsAmDesignator = Time.Value.Hours < 12;
+                        IsPmDesignator = !IsAmDesignator;
+                        Hour = Time.Value.Hours % 12 == 0 ? 12 : Time.Value.Hours % 12;
+                    }
                     Minute = Time.Value.Minutes;
                     BuildDisplayTime();
                 }
                 else
                 {
-                    // DisplayTime is not cleared here, so the old text stays in the box while
-                    // Time, Hour and Minute are null.
+                    // DisplayTime is cleared together with Time, Hour and Minute.
                     Hour = null;
                     Minute = null;
+                    DisplayTime = null;
                 }
             }
             finally
@@ -374,10 +383,8 @@ namespace VelnoLin.Fundamentals.UI.Controls
                     Hour = parsedResult.Hour;
                     Minute = parsedResult.Minute;
 
-                    // In 24-hour mode hour 12 counts as AM here, while the 12-hour branch below
-                    // treats 12 as PM (Hour < 12). For 12:30, IsAmDesignator is true in this
-                    // branch and false in the other.
-                    IsAmDesignator = parsedResult.Hour <= 12;
+                    // Hour 12 counts as PM here, as in the 12-hour branch below (Hour < 12).
+                    IsAmDesignator = parsedResult.Hour < 12;
                     IsPmDesignator = !IsAmDesignator;
                 }
                 else
