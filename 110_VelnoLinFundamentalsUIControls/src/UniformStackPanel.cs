@@ -38,13 +38,13 @@ namespace VelnoLin.Fundamentals.UI.Controls
 
         protected override Size MeasureOverride(Size availableSize)
         {
-            // Clearing the Visibility set during the last arrange lets children hidden there be
+            // Dropping the Visibility set during the last arrange lets children hidden there be
             // measured again and reappear when more space becomes available.
             if (this.ShowOnlyFullChild)
             {
                 foreach (var child in this.Children)
                 {
-                    ((UIElement)child).ClearValue(VisibilityProperty);
+                    ((UIElement)child).InvalidateProperty(VisibilityProperty);
                 }
             }
 
@@ -124,7 +124,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
                 // Only a slot that lies entirely inside the arranged area counts as fully shown,
                 // so a partly clipped child is hidden. Hidden keeps the child's slot, so the
                 // stacking does not shift.
-                var visibility = !finalRect.Contains(childLayoutSlot) ? Visibility.Hidden : Visibility.Visible;
+                var visibility = child.Visibility == Visibility.Collapsed ? Visibility.Collapsed : !finalRect.Contains(childLayoutSlot) ? Visibility.Hidden : Visibility.Visible;
 
                 child.SetCurrentValue(VisibilityProperty, visibility);
 
@@ -152,10 +152,21 @@ namespace VelnoLin.Fundamentals.UI.Controls
 
         private static void ShowOnlyFullChildPropertyChanged(object d, DependencyPropertyChangedEventArgs e)
         {
-            // Only switching the option on requests a redraw.
+            // Switching the option on requests a redraw; switching it off restores the children's
+            // own Visibility.
+            var panel = (UniformStackPanel)d;
             if ((bool)e.NewValue)
             {
-                ((UniformStackPanel)d).InvalidateVisual();
+                panel.InvalidateVisual();
+            }
+            else
+            {
+                foreach (var child in panel.Children)
+                {
+                    ((UIElement)child).InvalidateProperty(VisibilityProperty);
+                }
+
+                panel.InvalidateMeasure();
             }
         }
 
