@@ -73,6 +73,7 @@ namespace Sidexis3G.Maintenance.CheckEnvironment
 
                 if (!ApplicationMode.IsSilent)
                     System.Windows.MessageBox.Show(BasicResources.AutoUpdateError, ApplicationInfo.Title, MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
             }
 
             // In silent mode a version mismatch never shows the update prompt; TerminateSidexis
