@@ -11,7 +11,7 @@ namespace Sidexis3G.Maintenance.Configuration
         public static readonly ClientMaintenanceSettingsSection Settings =
             (ClientMaintenanceSettingsSection)ConfigurationManager.GetSection("clientMaintenanceSettings");
 
-        [ConfigurationProperty("maxRetryPeriodServerVersionCheckInSeconds")]
+        [ConfigurationProperty("maxRetryPeriodServerVersionCheckInSeconds", DefaultValue = 90)]
         public int MaxRetryPeriodServerVersionCheckInSeconds
         {
             get
@@ -28,7 +28,7 @@ namespace Sidexis3G.Maintenance.Configuration
             }
         }
 
-        [ConfigurationProperty("autoUpdateCountDownTimeInSeconds")]
+        [ConfigurationProperty("autoUpdateCountDownTimeInSeconds", DefaultValue = 10)]
         public int AutoUpdateCountDownTimeInSeconds
         {
             get
