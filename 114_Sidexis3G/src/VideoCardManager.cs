@@ -107,9 +107,9 @@ namespace Sidexis3G {
             // Integer division truncates: 1,073,741,823 bytes is reported as 1023 MB.
             var gpuRam = availableMemoryInBytes / 1024 / 1024;
             statusList.AppendLine($"Found Graphic system with {availableMemoryInBytes / 1024 / 1024}MB RAM, minimum requirement is {minimumRequestedRamAmountInBytes / 1024 / 1024}MB.");
-            // Strictly greater, so a card with exactly the minimum, such as 512 MB against 512 MB,
-            // fails.
-            if (availableMemoryInBytes > minimumRequestedRamAmountInBytes) {
+            // Greater or equal, so a card with exactly the minimum, such as 512 MB against 512 MB,
+            // passes.
+            if (availableMemoryInBytes >= minimumRequestedRamAmountInBytes) {
               isGraphicsCardSufficient = true;
               statusList.AppendLine($"Found a suitable graphics card: {availableCard.Name}");
             }
