@@ -154,6 +154,11 @@ namespace SidexisLink
 
         return true;
       }
+      catch (AbandonedMutexException)
+      {
+        // the previous owner ended without releasing; ownership now belongs to this thread
+        return true;
+      }
       catch (Exception)
       {
         return false;
@@ -220,7 +225,7 @@ namespace SidexisLink
       // The path is made absolute because the server process resolves it and may run with a
       // different working directory. Index 1 is the first user argument, since index 0 is the
       // executable.
-      string commandPath = Path.GetFullPath((string)Environment.GetCommandLineArgs().GetValue(1));
+      string commandPath = Path.GetFullPath(string.Join(" ", Environment.GetCommandLineArgs().Skip(1).Where(item => !item.Contains("passthroughcall"))));
       try
       {
         NamedPipeClientStream pipeClient = new NamedPipeClientStream(
