@@ -91,7 +91,9 @@ namespace SidexisLink {
                 this.MoveLogfileToArchive();
 
                 // throw out existing and start with new file
-                this.CreateNewLogFile();
+                if (!File.Exists(this._filePathLogFile)) {
+                    this.CreateNewLogFile();
+                }
             }
         }
 
@@ -113,7 +115,9 @@ namespace SidexisLink {
 
                 // The pattern also matches the live file, so a count of one means no archive
                 // exists yet.
-                var archives = Directory.GetFiles(this._pathToLogFolder, archiveExpression);
+                var archives = Directory.GetFiles(this._pathToLogFolder, archiveExpression)
+                    .Where(a => Path.GetFileNameWithoutExtension(a).Substring(filename.Length).All(c => c >= '0' && c <= '9'))
+                    .ToArray();
 
                 string archiveName;
                 if (archives.Length == 1) {
@@ -123,7 +127,7 @@ namespace SidexisLink {
                     var maxArchive = Path.GetFileNameWithoutExtension(archives.OrderBy(a => a.Length).ThenBy(a => a, StringComparer.OrdinalIgnoreCase).Last());
 
                     if (maxArchive != null && filename != null) {
-                        // Throws if the suffix is not a number, and the catch then leaves the file
+                        // Only numeric suffixes are kept above; any failure leaves the file
                         // in place.
                         var nextNumber = Convert.ToInt32(maxArchive.Substring(filename.Length)) + 1;
                         archiveName = string.Format("{0}{1}.log", filename, nextNumber);
