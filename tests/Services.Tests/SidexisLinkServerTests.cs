@@ -89,6 +89,17 @@ namespace Services.Tests
         }
 
         [Fact]
+        public void Logged_request_masks_patient_fields_without_a_name()
+        {
+            dynamic request = JsonConvert.DeserializeObject("{ \"CmdClass\": \"GetPatientList\", \"CardId\": \"4711\", \"InsuranceNumber\": \"X123\" }");
+
+            string logged = ApiHelpers.AnonymizerRequest(request);
+
+            Assert.DoesNotContain("4711", logged);
+            Assert.DoesNotContain("X123", logged);
+        }
+
+        [Fact]
         public void Image_status_codes_map_to_bad_request_ok_or_not_found()
         {
             Assert.Equal(HttpStatusCode.BadRequest, SidexisApiV4Mapper.MapGetImageResponse(HttpStatusCode.UnsupportedMediaType));

@@ -77,9 +77,9 @@ namespace SidexisLinkServer.API
             string firstName = jsonRequest.FirstName;
             string lastName = jsonRequest.LastName;
             var anonymization = jsonRequest.ToString();
-            // Masking runs only when a first or last name is present; otherwise card id, birth
-            // date and insurance number are logged as they are.
-            if (!string.IsNullOrEmpty(firstName) || !string.IsNullOrEmpty(lastName))
+            // Masking runs whether or not a first or last name is present, so card id, birth
+            // date and insurance number are masked as well.
+            if (anonymization != null)
             {
                 //Perform replacements
                 var re = Regex.Split(anonymization, "\r\n");
