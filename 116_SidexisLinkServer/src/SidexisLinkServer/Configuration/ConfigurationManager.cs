@@ -49,7 +49,15 @@ namespace SidexisLinkServer.Configuration
                 return IsValid;
             }
 
-            SidexisVersion = ReadSidexis4Version(optMan.GetOption("SidexisInfo", string.Empty));
+            try
+            {
+                SidexisVersion = ReadSidexis4Version(optMan.GetOption("SidexisInfo", string.Empty));
+            }
+            catch (Exception ex)
+            {
+                LogLastError($"SidexisLink failed, because Sidexis 4 version could not be read ({ex.Message})");
+                return IsValid;
+            }
             // Versions below 4.3 are rejected; the value comes from the prettyversion attribute of
             // the SidexisInfo XML.
             if (SidexisVersion < 4.3)
@@ -114,7 +122,7 @@ namespace SidexisLinkServer.Configuration
 
         private double ReadSidexis4Version(string sidexisInfo)
         {
-            // Malformed or empty XML makes Deserialize throw, and the exception is not caught
+            // Malformed or empty XML makes Deserialize throw, and the exception is caught
             // inside LoadConfiguration.
             var xs = new XmlSerializer(typeof(SIDEXISINFO));
             using (var sr = new StringReader(sidexisInfo))
