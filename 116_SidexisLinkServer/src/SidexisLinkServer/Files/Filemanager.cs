@@ -118,13 +118,13 @@ namespace SidexisLinkServer.Files
             // Expects timestamp_patient_media.PNG-style names; the result is parts 2 and 3 joined,
             // so the timestamp is dropped and the cache keeps one file per patient and media.
             var fileNameParts = fileName.Split('_');
-            if (fileNameParts.Length < 4)
+            if (fileNameParts.Length < 3)
             {
                 return fileName;
             }
 
-            var patientId = fileNameParts[2];
-            var mediaId = fileNameParts[3];
+            var patientId = fileNameParts[1];
+            var mediaId = fileNameParts[2];
 
             return patientId + "_" + mediaId;
         }
