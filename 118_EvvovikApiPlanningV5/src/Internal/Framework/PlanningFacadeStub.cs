@@ -267,7 +267,15 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
 
                 // Probe runs while the lock is held, so user input stays blocked during assembly
                 // loading. controlLock is null when nothing is installed.
-                runtimeRegistrar.Probe();
+                try
+                {
+                    runtimeRegistrar.Probe();
+                }
+                catch
+                {
+                    controlLock?.Dispose();
+                    throw;
+                }
                 return controlLock;
             }, CancellationToken.None, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.Current);
         }
