@@ -78,9 +78,9 @@ namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
 
                 if (dataToSet.HasPatientPoseData())
                 {
-                    // The stored pose is the inverse, so its X, Y and Z are reused as the
-                    // translation, and only roll, pitch and yaw come from the input.
-                    var currentInverseDevicePose = (Pose3D)target.OwsVolumeModel.PatientPoseRelativeToDevice;
+                    // The stored pose is the inverse, so it is inverted back and its X, Y and Z are
+                    // reused as the translation, and only roll, pitch and yaw come from the input.
+                    var currentInverseDevicePose = (Pose3D)((Pose3D)target.OwsVolumeModel.PatientPoseRelativeToDevice).Inverse();
 
                     // The pose is rebuilt from the new angles and inverted again so it is stored
                     // in the same inverted form.
