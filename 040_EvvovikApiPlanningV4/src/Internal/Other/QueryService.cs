@@ -142,10 +142,13 @@ namespace Evvovik.Api.Planning.V4.Internal.Other
             {
                 return null;
             }
-            // First throws when no node in the first tree carries the requested id. Parent is
-            // dereferenced below without a null check, so a root node passed in here ends in an
-            // exception rather than null.
+            // First throws when no node in the first tree carries the requested id. A root node
+            // passed in here has no parent and gives null.
             ITreeNode<TypedMediaSummary> parentSummary = nodeTree.First().Flatten().First(treeNode => treeNode.MediaSummary.Guid == extensionMediaGuid).Parent;
+            if (parentSummary == null)
+            {
+                return null;
+            }
 
             // Note: This is not optimal because it builds the container and thus loads all 3D.
             V4.MediaModelTypes.VolumeMediaInfo parent = _mediaSummaryContainerBuilder.BuildContainer(nodeTree.First()).OfType<IVolumeContainer>().FirstOrDefault(container => container.Info.Guid == parentSummary.MediaSummary.Guid)?.ToMediaInfo();

@@ -144,9 +144,11 @@ namespace Evvovik.Api.Planning.V5.Internal.Other
                 return null;
 
             // Finds the node for the requested id in the first tree and takes its parent; First
-            // throws when the id is absent from that tree, and Parent is read without a null
-            // check.
+            // throws when the id is absent from that tree, and a root node without a parent
+            // gives null.
             var parentSummary = summaryTree.First().Flatten().First(treeNode => treeNode.MediaSummary.Guid == extensionMediaGuid).Parent;
+            if (parentSummary == null)
+                return null;
 
             // Containers are built from the first tree only, the same one the parent node was
             // taken from.
