@@ -22,6 +22,9 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
             // The view model becomes the data context here, and IsModified and IsRestartRequired
             // read from it right after, so this assignment must come first.
             DataContext = (ViewModel = vm);
+            // The settings host watches this page, so the view model's IsModified and
+            // IsRestartRequired notifications are passed on.
+            vm.PropertyChanged += (sender, e) => PropertyChanged?.Invoke(this, e);
             IsRestartRequired = false;
             // Validity is fixed at true, so the settings host never blocks saving this page.
             _isValid = true;

@@ -65,7 +65,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
 
 				_isApiV5Enabled = value;
 
-				// These two flags change silently. Only IsApiV5Enabled raises PropertyChanged.
+				// These two flags raise their own PropertyChanged notifications.
 				IsModified = true;
 				IsRestartRequired = true;
 				OnPropertyChanged();
@@ -82,6 +82,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
 			private set
 			{
 				_isModified = value;
+				OnPropertyChanged();
 			}
 		}
 
@@ -92,6 +93,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
 			set
 			{
 				_isRestartRequired = value;
+				OnPropertyChanged();
 			}
 		}
 
