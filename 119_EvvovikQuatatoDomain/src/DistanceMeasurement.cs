@@ -83,6 +83,8 @@ namespace Evvovik.Quatato.Domain
         {
             _mappingFactor = 1;
             _unitText = string.Empty;
+
+            ControlPoints.ForEach(RegisterControlPointChanged);
         }
 
         /// <summary>
