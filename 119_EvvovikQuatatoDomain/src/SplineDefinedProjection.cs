@@ -69,9 +69,10 @@ namespace Evvovik.Quatato.Domain
         /// <returns>A cloned object.</returns>
         public SplineDefinedProjection<SplineDefinedRoi> Clone()
         {
-            // The cast only succeeds when TRoiType is exactly SplineDefinedRoi; for any other
-            // generic argument it throws InvalidCastException.
-            var clone = (SplineDefinedProjection<SplineDefinedRoi>)MemberwiseClone();
+            // A memberwise copy is used when TRoiType is exactly SplineDefinedRoi; for any other
+            // generic argument a new projection is built around the ROI with the same settings.
+            var clone = MemberwiseClone() as SplineDefinedProjection<SplineDefinedRoi>
+                ?? new SplineDefinedProjection<SplineDefinedRoi>(Roi) { Thickness = Thickness, SamplingU = SamplingU, SamplingV = SamplingV, SamplingW = SamplingW };
 
             // The ROI gets its own clone so the copy's ROI is separate from this one's.
             clone.Roi = Roi.Clone();
