@@ -62,9 +62,8 @@ namespace Evvovik.Quatato.Domain
                 var samplingPoint = m_Roi.Spline.SampledPoints[x + m_startIndex];
                 var normal = m_Roi.Spline.SampledNormals[x + m_startIndex];
                 var halfThickness = m_Roi.Thickness * 0.5;
-                // This single-ray path always uses a zero normal offset, unlike GetAllRays, which
-                // applies RoiOffsetNormal.
-                var offset = 0.0;
+                // This single-ray path applies RoiOffsetNormal, like GetAllRays.
+                var offset = m_Roi.RoiOffsetNormal;
                 var splinePoint = samplingPoint + verticalOffset + normal * offset;
                 var lengthVector = normal * halfThickness;
                 ray.Start = m_ModelToWorld.Transform(splinePoint - lengthVector);
