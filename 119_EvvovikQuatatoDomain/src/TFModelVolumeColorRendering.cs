@@ -151,18 +151,21 @@ namespace Evvovik.Quatato.Domain
     {
       Assertion.Assert(this.FunctionMode == TFModelVolumeColorRendering.Mode.Custom, "UpdateOnSingleControlPointChanged is only meant to be used for custom transfer functions!");
       // Relies on segment i starting at control point i, the layout FillWithCustomFunction builds;
-      // the index must be in range of the existing list, since no element is added here.
-      TransferFuncElementColorLinear elementColorLinear1 = this.TransferFunctionLUTElements[controlPointIndex] as TransferFuncElementColorLinear;
-      Assertion.Assert(elementColorLinear1 != null, "UpdateOnSingleControlPointChanged called on control point which is not of type TransferFuncElementColorLinear!");
-      // The edited point becomes the start of its own segment: new MinInput is the point's
-      // position, MaxInput and EndColor are kept, so only the left end moves.
-      this.TransferFunctionLUTElements[controlPointIndex] = (TransferFuncElementColor) new TransferFuncElementColorLinear(changedControlPoint.PosX, elementColorLinear1.MaxInput)
+      // the last control point starts no segment, so for it only the previous segment is updated.
+      if (controlPointIndex < this.TransferFunctionLUTElements.Count)
       {
-        StartColor = changedControlPoint.Color,
-        EndColor = elementColorLinear1.EndColor,
-        OutOfRangeValue = new ArgbColor((byte) 0, (byte) 0, (byte) 0, (byte) 0),
-        AggregatorFunc = TransferFuncAggregators.AggregateLinear
-      };
+        TransferFuncElementColorLinear elementColorLinear1 = this.TransferFunctionLUTElements[controlPointIndex] as TransferFuncElementColorLinear;
+        Assertion.Assert(elementColorLinear1 != null, "UpdateOnSingleControlPointChanged called on control point which is not of type TransferFuncElementColorLinear!");
+        // The edited point becomes the start of its own segment: new MinInput is the point's
+        // position, MaxInput and EndColor are kept, so only the left end moves.
+        this.TransferFunctionLUTElements[controlPointIndex] = (TransferFuncElementColor) new TransferFuncElementColorLinear(changedControlPoint.PosX, elementColorLinear1.MaxInput)
+        {
+          StartColor = changedControlPoint.Color,
+          EndColor = elementColorLinear1.EndColor,
+          OutOfRangeValue = new ArgbColor((byte) 0, (byte) 0, (byte) 0, (byte) 0),
+          AggregatorFunc = TransferFuncAggregators.AggregateLinear
+        };
+      }
       // Point 0 has no segment ending at it; for any other index the previous segment ends at this
       // point and must move its MaxInput and EndColor too, or a gap or overlap opens between the
       // two segments.
