@@ -39,7 +39,7 @@ namespace Evvovik.Quatato.Domain
         protected override ArgbColor GetValueInternal(double value)
         {
             // linearly approximate values
-            var normed = (value) / (MaxInput - MinInput);
+            var normed = (value - MinInput) / (MaxInput - MinInput);
 
             // normalize value
             normed = _bcgi.ApplyToNormalizedValue(normed);
