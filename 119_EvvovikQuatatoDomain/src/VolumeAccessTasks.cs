@@ -9,7 +9,7 @@ namespace Evvovik.Quatato.Domain
     {
         private static readonly VolumeAccessTasks instance = new VolumeAccessTasks();
         /// <summary>
-        /// A plain list, read and changed by callers and by task continuations with no lock.
+        /// A plain list, read and changed by callers and by task continuations under a lock on the list itself.
         /// </summary>
         private readonly List<Task> _mCurrentTask;
 
@@ -23,13 +23,15 @@ namespace Evvovik.Quatato.Domain
         public void AddTask(Task t)
         {
             Trace.WriteLine("Adding task");
-            _mCurrentTask.Add(t);
+            lock (_mCurrentTask)
+                _mCurrentTask.Add(t);
             // The task removes itself from the list once it completes, whether it ran to
             // completion, faulted or was cancelled.
             t.ContinueWith((previousTask) =>
             {
                 Trace.WriteLine("Removing Task");
-                _mCurrentTask.Remove(t);
+                lock (_mCurrentTask)
+                    _mCurrentTask.Remove(t);
             });
         }
 
@@ -37,7 +39,10 @@ namespace Evvovik.Quatato.Domain
         {
             // With no running tasks the action runs at once on the caller's thread and receives
             // null instead of an array.
-            if (_mCurrentTask.Count == 0)
+            Task[] pending;
+            lock (_mCurrentTask)
+                pending = _mCurrentTask.ToArray();
+            if (pending.Length == 0)
                 action(null);
             else
             {
@@ -45,7 +50,7 @@ namespace Evvovik.Quatato.Domain
                 // dispatcher; the action then runs there once every task in this snapshot has
                 // finished.
                 var scheduler = TaskScheduler.FromCurrentSynchronizationContext();
-                Task.Factory.ContinueWhenAll(_mCurrentTask.ToArray(),
+                Task.Factory.ContinueWhenAll(pending,
                     action, CancellationToken.None, TaskContinuationOptions.None, scheduler);
             }
         }
