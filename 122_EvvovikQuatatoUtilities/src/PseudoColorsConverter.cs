@@ -763,6 +763,7 @@ namespace Evvovik.Quatato.Utilities
 
                 // The stride of 1024 is 256 pixels * 4 bytes. The bitmap is 256 × 1 at 96 DPI.
                 bitmapSource = BitmapSource.Create(256, 1, 96.0, 96.0, PixelFormats.Bgra32, null, imageData, 1024);
+                bitmapSource.Freeze();
 
                 // The key was checked as absent inside this same lock, so Add cannot hit a
                 // duplicate key here.
@@ -1077,11 +1078,13 @@ namespace Evvovik.Quatato.Utilities
                     // fourth byte is not used for the gray value.
                     var pseudoColor = DefaultPseudoColors[ConvertRgbToGray8(source[sourcePixelIndex + 2], source[sourcePixelIndex + 1], source[sourcePixelIndex])];
 
-                    destination[sourcePixelIndex] = pseudoColor.B;
-                    destination[sourcePixelIndex + 1] = pseudoColor.G;
-                    destination[sourcePixelIndex + 2] = pseudoColor.R;
+                    var destinationPixelIndex = (row * destinationStride) + (column * (PixelFormats.Bgra32.BitsPerPixel / 8));
+
+                    destination[destinationPixelIndex] = pseudoColor.B;
+                    destination[destinationPixelIndex + 1] = pseudoColor.G;
+                    destination[destinationPixelIndex + 2] = pseudoColor.R;
                     // Copies the source pixel's alpha only when the input has an alpha channel.
-                    destination[sourcePixelIndex + 3] = hasAlpha ? source[sourcePixelIndex + 3] : pseudoColor.A;
+                    destination[destinationPixelIndex + 3] = hasAlpha ? source[sourcePixelIndex + 3] : pseudoColor.A;
                 }
             }
 
