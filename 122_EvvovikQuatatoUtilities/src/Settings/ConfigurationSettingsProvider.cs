@@ -258,7 +258,8 @@ namespace Evvovik.Quatato.Utilities.Settings
                 {
                     // A value equal to its default is stored as null to remove the entry, so the
                     // file only keeps values that differ from defaults.
-                    if (propValue.SerializedValue.Equals(propValue.Property.DefaultValue))
+                    if (propValue.SerializedValue == null
+                        || propValue.SerializedValue.Equals(propValue.Property.DefaultValue))
                     {
                         // default value, clear the stored setting
                         this.SettingsManager.SetSettingValue(
@@ -314,29 +315,33 @@ namespace Evvovik.Quatato.Utilities.Settings
             string directoryPath =
                 Path.GetDirectoryName(filePath);
             // directory parent path
+            DirectoryInfo parentDir = new DirectoryInfo(directoryPath).Parent;
+            if (parentDir == null || !parentDir.Exists)
+                return;
             DirectoryInfo[] parentDirs =
-                new DirectoryInfo(directoryPath).Parent.GetDirectories();
+                parentDir.GetDirectories();
 
             // check if no parent dir found
             if (parentDirs.Length == 0)
                 return;
 
             // get parent dir
-            DirectoryInfo dir = parentDirs[0];
+            DirectoryInfo dir = null;
 
-            // get the latest directory other than the current one
+            // get the latest directory older than the current one
             for (int i = 0; i < parentDirs.Length; i++)
             {
                 DirectoryInfo candidateDir = parentDirs[i];
-                if (candidateDir.Name.CompareTo(dir.Name) > 0
-                    && !candidateDir.FullName.Equals(directoryPath))
+                if (!candidateDir.FullName.Equals(directoryPath)
+                    && CompareVersionNames(candidateDir.Name, Path.GetFileName(directoryPath)) < 0
+                    && (dir == null || CompareVersionNames(candidateDir.Name, dir.Name) > 0))
                 {
                     dir = candidateDir;
                 }
             }
 
-            // check if directory is current directory
-            if (dir.FullName.Equals(directoryPath))
+            // check if there is no directory other than the current one
+            if (dir == null)
                 return;
 
             // load previous version settings
@@ -378,6 +383,21 @@ namespace Evvovik.Quatato.Utilities.Settings
                 }
             }
             this.SettingsManager.Save();
+        }
+
+        private static int CompareVersionNames(string x, string y)
+        {
+            string[] xs = x.Split('.');
+            string[] ys = y.Split('.');
+            for (int i = 0; i < Math.Min(xs.Length, ys.Length); i++)
+            {
+                long a, b;
+                int c = long.TryParse(xs[i], out a) && long.TryParse(ys[i], out b)
+                    ? a.CompareTo(b)
+                    : string.Compare(xs[i], ys[i], StringComparison.Ordinal);
+                if (c != 0) return c;
+            }
+            return xs.Length.CompareTo(ys.Length);
         }
 
         private Configuration GetUserConfiguration(bool isRoaming)
