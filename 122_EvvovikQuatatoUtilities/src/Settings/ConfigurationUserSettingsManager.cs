@@ -80,7 +80,7 @@ namespace Evvovik.Quatato.Utilities.Settings
             }
 
             string filePath = Path.GetDirectoryName(this.configFilePath);
-            if (!Directory.Exists(filePath))
+            if (!string.IsNullOrEmpty(filePath) && !Directory.Exists(filePath))
                 Directory.CreateDirectory(filePath);
 
             // Creating an empty file first is only a placeholder; doc.Save overwrites it with the
