@@ -163,8 +163,8 @@ namespace Evvovik.Quatato.Utilities.Settings
 				if (SettingsPropertyUtil.IsRoamingSettings(propertyValue.Property) == isRoaming)
 				{
 					// A value equal to the default is stored as null and not as a copy of the
-					// default. A null SerializedValue would throw here.
-					if (!propertyValue.SerializedValue.Equals(propertyValue.Property.DefaultValue))
+					// default. A null SerializedValue is also stored as null.
+					if (propertyValue.SerializedValue != null && !propertyValue.SerializedValue.Equals(propertyValue.Property.DefaultValue))
 					{
 						SettingsManager.SetSettingValue(propertyValue.Name, propertyValue.SerializedValue.ToString());
 					}
@@ -202,29 +202,39 @@ namespace Evvovik.Quatato.Utilities.Settings
 		private void Upgrade(string filePath, SettingsContext context, SettingsPropertyCollection properties)
 		{
 			string text = Path.GetDirectoryName(filePath);
-			DirectoryInfo[] directories = new DirectoryInfo(text).Parent.GetDirectories();
+			DirectoryInfo parentDirectory = new DirectoryInfo(text).Parent;
+			if (!parentDirectory.Exists)
+			{
+				return;
+			}
+			DirectoryInfo[] directories = parentDirectory.GetDirectories();
 			if (directories.Length == 0)
 			{
 				return;
 			}
-			// Starts from the first sibling, which may be the current folder itself. If no other
-			// folder sorts higher, the check below stops the upgrade.
-			DirectoryInfo previousDirectory = directories[0];
+			// Picks the sibling folder with the highest version below the current one. If there
+			// is none, the check below stops the upgrade.
+			Version currentVersion;
+			Version.TryParse(new DirectoryInfo(text).Name, out currentVersion);
+			Version previousVersion = null;
+			DirectoryInfo previousDirectory = null;
 			for (int i = 0; i < directories.Length; i++)
 			{
 				DirectoryInfo directory = directories[i];
-				if (directory.Name.CompareTo(previousDirectory.Name) > 0 && !directory.FullName.Equals(text))
+				Version version;
+				if (Version.TryParse(directory.Name, out version) && !directory.FullName.Equals(text) && (currentVersion == null || version < currentVersion) && (previousVersion == null || version > previousVersion))
 				{
 					previousDirectory = directory;
+					previousVersion = version;
 				}
 			}
-			if (previousDirectory.FullName.Equals(text))
+			if (previousDirectory == null)
 			{
 				return;
 			}
-			// Values are read only from a file named user.config in the chosen folder. A module
-			// file name from the mapping section is not used for that folder.
-			SettingsManager.Load(previousDirectory.FullName + "\\user.config", context["GroupName"].ToString());
+			// Values are read from the file in the chosen folder that has the same name as the
+			// current settings file.
+			SettingsManager.Load(Path.Combine(previousDirectory.FullName, Path.GetFileName(filePath)), context["GroupName"].ToString());
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
 			foreach (string settingName in SettingsManager.GetAllSettingNames())
 			{
