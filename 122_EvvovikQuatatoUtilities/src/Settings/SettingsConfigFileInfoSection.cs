@@ -8,7 +8,7 @@ namespace Evvovik.Quatato.Utilities.Settings
     /// </summary>
     public class SettingsConfigFileInfoSection : ConfigurationSection
     {
-        [ConfigurationProperty("fileName", IsRequired=true, DefaultValue="Evvovik.Settings.config")]
+        [ConfigurationProperty("fileName", IsRequired=false, DefaultValue="Evvovik.Settings.config")]
         public string FileName
         {
             get
