@@ -244,6 +244,7 @@ namespace Evvovik.Quatato.Visualization
         private Matrix3D m_finalRotationMatrix;
         private Matrix3D m_CurrentRotationMatrix;
         private ICadCamRenderingController m_CadCamRenderingController;
+        private RendererCadCamMesh m_MeshRenderer;
         #endregion
 
         public SceneModelCadCamMesh(SceneModelConfig<Scene3DVolumetric> config, GeometricModel<VelnoLin.Tools.CppCliLib.ITriangleMeshCli> model, BitmapSource texture, int identifier)
@@ -368,13 +369,13 @@ namespace Evvovik.Quatato.Visualization
         }
 
         /// <summary>
-        /// Hit testing uses only the model transform and ignores the rotation matrices that
-        /// Transform adds, so a rotated mesh is picked at its unrotated place.
+        /// Hit testing uses the full Transform, including the rotation matrices, so a rotated
+        /// mesh is picked where it is drawn.
         /// </summary>
         public virtual bool HitTest(Point point, double tolerance)
         {
             VelnoLin.Tools.CppCliLib.Ray loc_GlobalRay = Scene.GetRayFromCanvasPixel(point);
-            Matrix3D loc_inverseFinalMatrix = m_Model.CurrentTransform.GetFinalMatrix();
+            Matrix3D loc_inverseFinalMatrix = Transform;
             loc_inverseFinalMatrix.Invert();  // transforms the rays to the local mesh coordinate system
 
             // We need to use the local, untransformed ray here
@@ -395,7 +396,7 @@ namespace Evvovik.Quatato.Visualization
 
         public virtual void DoXray(Point point)
         {
-            RendererCadCamMesh rdr = m_Renderers[0] as RendererCadCamMesh;
+            RendererCadCamMesh rdr = m_MeshRenderer;
             Point cp2 = Scene.CanvasPixelToFramebuffer(point);
 
             m_currentPoint = cp2;
@@ -526,6 +527,7 @@ namespace Evvovik.Quatato.Visualization
             }
 
             var renderer = new RendererCadCamMesh(RendererPriority, Scene, this, m_Texture, m_MeshID);
+            m_MeshRenderer = renderer;
             // The renderer goes to the controller, not to m_Renderers; the controller must be set
             // before activation or this throws.
             m_CadCamRenderingController.AddMeshRenderer(renderer);
