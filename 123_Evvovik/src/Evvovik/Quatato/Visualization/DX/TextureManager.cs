@@ -25,9 +25,9 @@ namespace Evvovik.Quatato.Visualization.DX
         /// </summary>
         private TextureManager()
         {
-            // m_lockObject guards registering, removing and disposing. m_derivedVolumeLock
-            // serializes only the creation of derived volumes, so ComputeVolumes and RemoveVolume
-            // do not wait on the same lock.
+            // m_lockObject guards registering, removing and disposing, as well as texture requests
+            // and the creation of derived volumes, so RemoveVolume waits for ComputeVolumes to
+            // finish.
             m_lockObject = new object();
             m_derivedVolumeLock = new object();
             m_rescaledVolumeLock = new object();
@@ -369,6 +369,8 @@ namespace Evvovik.Quatato.Visualization.DX
 
             // The scan must be registered first, because GetTexture indexes m_VolumeScans without
             // checking.
+            lock (m_lockObject)
+            {
             if (m_VolumeScans.ContainsKey(volumeID))
             {
                 // if a volume is destroyed, its associated entry must be removed from m_volumeTextureMaps !!!
@@ -407,6 +409,7 @@ namespace Evvovik.Quatato.Visualization.DX
             {
                 s_Logger.Warn("[TextureManager] Tried to create a Texture without the necessary Volume data!");
             }
+            }
 
             return resultTexture;
         }
@@ -428,7 +431,7 @@ namespace Evvovik.Quatato.Visualization.DX
             }
             else
             {
-                lock (m_derivedVolumeLock)
+                lock (m_lockObject)
                 {
                     // Checked again under the lock, so concurrent first requests compute the
                     // derived volumes only once.
