@@ -214,6 +214,11 @@ namespace Evvovik.Quatato.Visualization
                 m_currentTechnique = (DepthMapTechnique*)0;
                 // The depth-map effect is tied to this device; assigning a new device builds a new
                 // effect.
+                if (m_Effect != null)
+                {
+                    m_Effect.Dispose();
+                    m_Effect = null;
+                }
                 Effect effect = new Effect(pDeviceRaw, "DephtMap.fx");
                 m_Effect = effect;
                 pTechnique = effect.eux();
