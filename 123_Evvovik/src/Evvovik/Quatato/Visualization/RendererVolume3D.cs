@@ -143,12 +143,13 @@ namespace Evvovik.Quatato.Visualization
 
         /// <summary>
         /// Rebuilds the technique for the current volume and invalidates the transfer function;
-        /// m_pDXRenderer is used here without a null check.
+        /// the technique is skipped until the DX renderer exists.
         /// </summary>
         private void ActivateRenderSettings(bool isSurfaceEnabled)
         {
             Guid volID = m_SceneModel.VolumeID;
-            m_pDXRenderer.SetupTechnique(ref volID);
+            if (m_pDXRenderer != null)
+                m_pDXRenderer.SetupTechnique(ref volID);
             m_SceneModel.VRSettings.InvalidateTransferFunction();
         }
 
