@@ -71,7 +71,7 @@ namespace Evvovik.Quatato.Visualization
         /// <summary>
         /// Disposing here means GetImage throws until OnActivate runs again.
         /// </summary>
-        public override void OnDeactivate()
+        protected override void OnDeactivate()
         {
             RendererBase renderer = m_renderer;
             if (renderer != null)
