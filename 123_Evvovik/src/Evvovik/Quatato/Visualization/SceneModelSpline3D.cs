@@ -34,7 +34,7 @@ namespace Evvovik.Quatato.Visualization
             m_splineMesh = CreateSplineMesh(spline, slices, thickness);
             // Assumes the spline renderer is the first one added; any other type there means the
             // GPU mesh is not refreshed.
-            RendererSpline3D renderer = this.m_Renderers[0] as RendererSpline3D;
+            RendererSpline3D renderer = this.m_Renderers.Count > 0 ? this.m_Renderers[0] as RendererSpline3D : null;
             if (renderer != null)
             {
                 renderer.InvalidateSplineMesh();
