@@ -129,8 +129,8 @@ namespace Evvovik.Quatato.Visualization
         }
 
         /// <summary>
-        /// Disposes whatever renderer the group currently holds, which may differ from r, and then
-        /// clears the slot so the group skips the volume step.
+        /// Disposes r, and clears the group's slot only when it still holds r so the group skips
+        /// the volume step.
         /// </summary>
         protected internal override void RemoveRenderer(RendererBase r)
         {
@@ -143,9 +143,9 @@ namespace Evvovik.Quatato.Visualization
             m_Renderers.Remove(vr);
             
             RendererVolume3D old = Scene.RendererGroup.VolumeRenderer;
-            if (old != null)
-                old.Dispose();
-            Scene.RendererGroup.VolumeRenderer = null;
+            if (old == vr)
+                Scene.RendererGroup.VolumeRenderer = null;
+            vr.Dispose();
         }
 
         /// <summary>
