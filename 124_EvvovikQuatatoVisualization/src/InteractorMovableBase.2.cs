@@ -10,7 +10,7 @@ namespace Evvovik.Quatato.Visualization
     /// Interactor class for (left-mouse) dragging of rectangles on a <see cref="Scene2DSlice"/>.
     /// Additionally on hovering (without drag), the rectangle changes its look by further state dependent decorators (see <see cref="SceneModelKeyPoints2DSlice"/>.
     /// </summary>
-    public abstract class InteractorMovableBase : Interactor<Scene>
+    public abstract partial class InteractorMovableBase : Interactor<Scene>
     {
         #region Variables
 
