@@ -84,6 +84,7 @@ namespace Evvovik.Quatato.Visualization
 
         protected virtual void PanningPrepareToIdle(MouseEvent mouseEvent)
         {
+            ReleaseMouseCapture();
             _currentPositionIsDirty = true;
         }
 
@@ -122,7 +123,7 @@ namespace Evvovik.Quatato.Visualization
 
         protected virtual void PanningToIdle(MouseEvent mouseEvent)
         {
-            // Capture taken on the press is released only here, when the right button is let go.
+            // Capture taken on the press is released when the right button is let go.
             ReleaseMouseCapture();
             // Marks the button-up as handled for the WPF routing that follows.
             mouseEvent.EventArgs.Handled = true;
