@@ -78,9 +78,9 @@ namespace Evvovik.Quatato.Visualization
             // maps to 180 degrees.
             double y = 180*((me.X - _lastPos.X)/(0.5*range.Width));
             this.MyScene.Rotation += new Vector3D(x, 0, y);
-            // The stored X is truncated to an integer while Y is kept as is, so each step measures
+            // The stored position is kept as is, so each step measures
             // from that position.
-            _lastPos = new Point(((int)me.X), me.Y);
+            _lastPos = new Point(me.X, me.Y);
         }
 
         private void Start(MouseEvent me)
