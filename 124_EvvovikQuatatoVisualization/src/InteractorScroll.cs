@@ -132,7 +132,7 @@ namespace Evvovik.Quatato.Visualization
                 On((MouseEvent e) => e.Type == MouseEventType.LeftButtonDown &&
                     e.Button == MouseButtonType.Secondary)).
                 On((MouseEvent e) => e.Type == MouseEventType.MouseMove || e.Type == MouseEventType.MouseDrag).
-                    ExecuteAndMoveTo((me, next) => FinishMouseInteraction(me));
+                    Execute((me, next) => NonFirstScroll(me));
 
             scrollState.On((MouseEvent e) => e.Type == MouseEventType.LeftButtonUp && e.Button == MouseButtonType.Secondary).
                 Execute((me, next) => EndScroll(me)).MoveTo(InteractionStateIdentifiers.InitialState);
@@ -140,7 +140,7 @@ namespace Evvovik.Quatato.Visualization
             // Arrow keys act on key release, not key press. After a successful step the state
             // returns to the initial state.
             scrollState.On((KeyEvent k) => k.Type == KeyEventType.KeyUp && (k.Key == Key.Up || k.Key == Key.Down)).
-                Execute((me, next) => ScrollByKey(me)).ExecuteAndMoveTo(ExecutionStatus.Success, (me, next) => ContinueScrollByKey(me), InteractionStateIdentifiers.InitialState);
+                Execute((me, next) => ScrollByKey(me)).ExecuteAndMoveTo(ExecutionStatus.Success, (me, next) => UpdateAffectedScenes(), InteractionStateIdentifiers.InitialState);
         }
     }
 }
