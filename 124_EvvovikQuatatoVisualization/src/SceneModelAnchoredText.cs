@@ -228,6 +228,8 @@ namespace Evvovik.Quatato.Visualization
               _textSizeInPixelIsDirty = true; // TextSize in Pixel is only dirty if there is a difference in width and height
           }
         }
+        else if (_rectangleSize.HasValue)
+          _textSizeInPixelIsDirty = true;
 
         _rectangleSize = value;
       }
