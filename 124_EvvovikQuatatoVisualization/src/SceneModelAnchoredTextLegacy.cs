@@ -281,13 +281,13 @@ namespace Evvovik.Quatato.Visualization
             if (Text == null)
                 return new Rect(0, 0, 0, 0);
 
-            Scene.PatientToFramebuffer(Position);
+            var fbPos = Scene.PatientToFramebuffer(Position);
 
             // finally compute rect
             var textSize = GetTextSizeInPixel();
 
             // return rect
-            return new Rect(0, 0, textSize.Width, textSize.Height);
+            return new Rect(fbPos.X, fbPos.Y, textSize.Width, textSize.Height);
         }
 
         public Size GetTextSizeInPixel()
