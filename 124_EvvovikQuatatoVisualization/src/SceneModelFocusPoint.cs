@@ -218,8 +218,8 @@ namespace Evvovik.Quatato.Visualization
         private Line2D[] GetHorizontalLines()
         {
             if (Visibility == SceneModelFocusPointVisibility.None) return new Line2D[] { };
-            // In compact style an interactive horizontal axis is drawn with no segments.
-            if (ShowSmallFocusPointIndication && _isHorizontalAxisInteractionEnabled) return new Line2D[] { };
+            // In Hidden style an interactive horizontal axis is drawn with no segments.
+            if (Visibility == SceneModelFocusPointVisibility.Hidden && _isHorizontalAxisInteractionEnabled) return new Line2D[] { };
             var centerPoint = Scene.ProjectionToFramebuffer(Position);
             var smallFocusPointIndicationOffset = new Vector(_focusPointLineCenterOffset, 0.0);
             var leftHorizontalLineEndPointX = 0.0;
@@ -267,7 +267,7 @@ namespace Evvovik.Quatato.Visualization
         {
             if (Visibility == SceneModelFocusPointVisibility.None) return new Line2D[] { };
             // Same rules as the horizontal axis, applied to y and the framebuffer height.
-            if (ShowSmallFocusPointIndication && _isVerticalAxisInteractionEnabled) return new Line2D[] { };
+            if (Visibility == SceneModelFocusPointVisibility.Hidden && _isVerticalAxisInteractionEnabled) return new Line2D[] { };
             var centerPoint = Scene.ProjectionToFramebuffer(Position);
             var smallFocusPointIndicationOffset = new Vector(0.0, _focusPointLineCenterOffset);
             var topVerticalLineEndPointY = 0.0;
