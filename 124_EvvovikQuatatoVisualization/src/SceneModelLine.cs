@@ -94,6 +94,9 @@ namespace Evvovik.Quatato.Visualization
 
         private IList<Point3D> GetRendererPoints()
         {
+            if (_pointList.Points == null)
+                return new List<Point3D>();
+
             if (PointListIsInPatientSpace)
                 return _pointList.Points.Select(point => Scene.PatientToProjection(point)).ToList();
 
