@@ -48,6 +48,9 @@ namespace Evvovik.Quatato.Visualization
 
 		public bool HitTest(Point point, double tolerance)
 		{
+			if (!IsVisible || !IsLineVisible())
+				return false;
+
 			return HitTestWithPoint(point, Measurement.Points, tolerance, true);
 		}
 
