@@ -143,6 +143,8 @@ namespace Evvovik.Quatato.Visualization
             base.Dispose(disposing);
             if (disposing)
             {
+                Measurement.ControlPointAddedEvent -= MeasurementControlPointAddedEvent;
+                Measurement.ControlPointRemovedEvent -= MeasurementControlPointRemovedEvent;
                 Line.Dispose();
                 _sceneModelAnchoredText.Dispose();
                 foreach (var p in PointList)
