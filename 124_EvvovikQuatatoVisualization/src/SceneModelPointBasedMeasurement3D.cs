@@ -59,6 +59,8 @@ namespace Evvovik.Quatato.Visualization {
 		protected override void Dispose(bool disposing) {
 			base.Dispose(disposing);
 			if (disposing) {
+				Measurement.ControlPointAddedEvent -= Measurement_ControlPointAddedEvent;
+				Measurement.ControlPointRemovedEvent -= Measurement_ControlPointRemovedEvent;
 				Line.Dispose();
 				_anchoredText.Dispose();
 				foreach (SceneModelPoint point in PointList) {
@@ -141,6 +143,7 @@ namespace Evvovik.Quatato.Visualization {
 			// interactor groups.
 			if (IsActive) {
 				newPoint.TargetRendererGroup = m_Renderers[0] as RendererGroupList;
+				newPoint.TargetInteractorGroup = Line.TargetInteractorGroup;
 				newPoint.Activate();
 			}
 		}
