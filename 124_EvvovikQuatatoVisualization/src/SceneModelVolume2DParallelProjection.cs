@@ -304,19 +304,25 @@ namespace Evvovik.Quatato.Visualization
                 // and comparison keys are set.
                 _finishRunningComputation = shiftAndScaleTask.ContinueWith((previousTask) =>
                     {
+                        var completed = previousTask.Status == TaskStatus.RanToCompletion;
                         lock (this)
                         {
-                            Resume(taskData, previousTask.Result);
-                            // The field is only reset when the whole chain runs to completion; on
-                            // cancellation or a fault this continuation does not run, so the field
-                            // keeps pointing at a canceled task.
+                            if (completed)
+                            {
+                                Resume(taskData, previousTask.Result);
+                            }
+                            // The field is reset whether the chain completed, was canceled or
+                            // faulted, so a later call can start a new chain.
                             _finishRunningComputation = null;
                         }
-                        this.Scene.RenderScene();
-                        ImageCalculationCompleted = true;
+                        if (completed)
+                        {
+                            this.Scene.RenderScene();
+                            ImageCalculationCompleted = true;
+                        }
                     },
-                    cancellationToken,
-                    TaskContinuationOptions.OnlyOnRanToCompletion,
+                    CancellationToken.None,
+                    TaskContinuationOptions.None,
                     TaskScheduler.Default);
 
                 // Set before the chain finishes, so RenderRectangle already matches the new plane
