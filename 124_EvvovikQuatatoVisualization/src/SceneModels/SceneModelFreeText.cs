@@ -241,9 +241,9 @@ namespace Evvovik.Quatato.Visualization.SceneModels
             bool CheckBoundsForTextModeDiffusion(bool verticallyOnly)
             {
                 var boxWasShrunk = false;
-                // Each pass scales the box by 0.99, so the loop ends only once all four corners
-                // fall inside the ROI. For example, 20 passes leave about 0.99^20, or 82%, of the
-                // starting size.
+                // Each pass scales the box by 0.99 toward its anchor, so the loop ends once all four
+                // corners fall inside the ROI, or at once when the anchor itself lies outside it.
+                // For example, 20 passes leave about 0.99^20, or 82%, of the starting size.
                 while (true)
                 {
                     bool ru = Scene.IsPointInsideROI(Scene.ProjectionToCanvas(Context.RightUpperControlPoint.Position));
@@ -251,6 +251,11 @@ namespace Evvovik.Quatato.Visualization.SceneModels
                     bool rl = Scene.IsPointInsideROI(Scene.ProjectionToCanvas(Context.RightLowerControlPoint.Position));
                     bool ll = Scene.IsPointInsideROI(Scene.ProjectionToCanvas(Context.LeftLowerControlPoint.Position));
                     if (ru && lu && rl && ll)
+                    {
+                        return boxWasShrunk;
+                    }
+
+                    if (!Scene.IsPointInsideROI(Scene.ProjectionToCanvas(Scene.PatientToProjection(Context.Rectangle.P))))
                     {
                         return boxWasShrunk;
                     }
