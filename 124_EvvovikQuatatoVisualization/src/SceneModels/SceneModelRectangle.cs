@@ -24,6 +24,7 @@ namespace Evvovik.Quatato.Visualization.SceneModels {
         private Pen _linePen;
         private SceneModelPoint _rotationPoint;
         private readonly List<SceneModelPoint> _cornerPoints = new List<SceneModelPoint>();
+        private SceneModelPoint _upperRightCornerPoint;
         private Pen _controlPointPen;
         private bool _sceneModelIsInPatientSpace;
 
@@ -195,6 +196,7 @@ namespace Evvovik.Quatato.Visualization.SceneModels {
                 // The upper-right corner is still created, so it keeps its place in CornerPoints,
                 // but it is hidden and cannot be dragged.
                 if (corner == RectangleCorner.UpperRight) {
+                    _upperRightCornerPoint = cornerPoint;
                     cornerPoint.IsVisible = false;
                     cornerPoint.EnableInteracting = false;
                 }
@@ -400,10 +402,16 @@ namespace Evvovik.Quatato.Visualization.SceneModels {
             Line.IsVisible = visibilityRectanglePolicy;
             Line.LinePen = LinePen;
 
-            // Each frame this reactivates and shows every corner, including the upper-right one
-            // that was hidden at creation.
+            // Each frame this reactivates and shows every corner except the upper-right one,
+            // which stays hidden as at creation.
             foreach(SceneModelPoint corner in CornerPoints)
             {
+                if (corner == _upperRightCornerPoint)
+                {
+                    corner.Deactivate();
+                    corner.IsVisible = false;
+                    continue;
+                }
                 if (visibilityRectanglePolicy)
                 {
                     corner.Pen = ControlPointPen;
