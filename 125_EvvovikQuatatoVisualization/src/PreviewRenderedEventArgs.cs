@@ -9,6 +9,15 @@ namespace Evvovik.Quatato.Visualization
     public class PreviewRenderedEventArgs : EventArgs
     {
         private readonly BitmapSource _preview;
+
+        public PreviewRenderedEventArgs()
+        {
+        }
+
+        public PreviewRenderedEventArgs(BitmapSource preview)
+        {
+            _preview = preview;
+        }
         
         public BitmapSource Preview
         {
