@@ -1,6 +1,7 @@
 using log4net;
 using System;
 using System.Diagnostics;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows;
 using System.Windows.Media;
@@ -494,17 +495,27 @@ namespace Evvovik.Quatato.Visualization
 
                     _uiJobDone.WaitOne();
 
-                    T res;
+                    T res = default(T);
+                    ExceptionDispatchInfo error;
 
                     // The result is read and the slot cleared under the same lock the UI thread
                     // reads it under; only then is _uiJobCleared set so the UI thread can loop.
                     lock (_coordinationLock)
                     {
-                        res = (T) _jobForUiThread.Result;
+                        error = _jobForUiThread.Error;
+                        if (error == null)
+                        {
+                            res = (T) _jobForUiThread.Result;
+                        }
                         _jobForUiThread = null;
                     }
 
                     _uiJobCleared.Set();
+
+                    if (error != null)
+                    {
+                        error.Throw();
+                    }
                     
                     return res;
                 }
@@ -807,6 +818,8 @@ namespace Evvovik.Quatato.Visualization
 
             public object Result { get; private set; }
 
+            public ExceptionDispatchInfo Error { get; private set; }
+
             public Job(Func<object> del)
             {
                 this.del = del;
@@ -814,7 +827,14 @@ namespace Evvovik.Quatato.Visualization
 
             public void Execute()
             {
-                Result = del();
+                try
+                {
+                    Result = del();
+                }
+                catch (Exception ex)
+                {
+                    Error = ExceptionDispatchInfo.Capture(ex);
+                }
             }
         }
 
