@@ -348,11 +348,12 @@ namespace Evvovik.Quatato.Visualization
         }
 
         /// <summary>
-        /// Unlike its siblings, this has no disposed or missing-device guard, so with no render
-        /// device it throws instead of returning NaN.
+        /// Like its siblings, this returns NaN when the scene is disposed or has no render device.
         /// </summary>
         public virtual Point3D FramebufferToProjection(Point framebufferPixel, double depth)
         {
+            if (IsInValidInitialCondition())
+                return new Point3D(double.NaN, double.NaN, double.NaN);
             return  _renderDevice.Engine.FramebufferToWorld(new Point3D(framebufferPixel.X, framebufferPixel.Y, depth));
         }
 
@@ -365,8 +366,10 @@ namespace Evvovik.Quatato.Visualization
         public Point ProjectionToCanvas(Point3D projectionCoord)
         {
             double depth;
-            // Reads _renderDevice directly before the guard in the overload it calls, so a null
-            // device throws here rather than producing NaN.
+            // Reads _renderDevice directly, so the guard runs here first to produce NaN for a
+            // missing device.
+            if (IsInValidInitialCondition())
+                return new Point(double.NaN, double.NaN);
             return ProjectionToCanvas(projectionCoord, this._renderDevice.CurrentDimensions, out depth);
         }
 
@@ -391,7 +394,12 @@ namespace Evvovik.Quatato.Visualization
         /// <returns>view coordinates and output depth</returns>
         public virtual Point ProjectionToCanvas(Point3D projectionCoord, out double depth)
         {
-            // Same as above: CurrentDimensions is read before the NaN guard runs.
+            // Same as above: the guard runs before CurrentDimensions is read.
+            if (IsInValidInitialCondition())
+            {
+                depth = Double.NaN;
+                return new Point(double.NaN, double.NaN);
+            }
             return ProjectionToCanvas(projectionCoord, _renderDevice.CurrentDimensions, out depth);
         }
 
