@@ -181,6 +181,7 @@ namespace Evvovik.Quatato.Visualization
 				Scene.Rendering.BeginRenderingEvent -= OnBeginRendering;
 				RemoveAllInteractors();
 				RemoveAllRenderers();
+				Scene.SceneModels.Remove(this);
 			}
 		}
 	}
