@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using Evvovik.Business.Provisioning.CommandHandlers.ServerProvisioning;
 using Evvovik.Business.Provisioning.Commands.Progress;
 using Evvovik.Business.Provisioning.Commands.ServerProvisioning;
 using Evvovik.Business.Provisioning.Contracts;
@@ -17,8 +18,11 @@ using VelnoLin.Fundamentals.Contracts.CommandProcessing;
 using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Advanced.WindowsUserManagement;
+using VelnoLin.Infrastructure.Core.Credentials;
 using VelnoLin.Tools.Extensions.Container;
 using MediaShareFactory = VelnoLin.Business.Provisioning.Model.MediaShareFactory;
+using OperationType = VelnoLin.Business.Provisioning.Model.OperationType;
+using ResourceType = VelnoLin.Business.Provisioning.Model.ResourceType;
 using Xunit;
 
 namespace Business.Tests
@@ -67,6 +71,65 @@ namespace Business.Tests
                 Assert.Equal(ProvisioningEngineExecutionProgressType.SuccessfullyDone, progress.Last().Type);
                 Assert.Equal(100, progress.Last().Progress);
             }
+        }
+
+        [Fact]
+        public async Task ServerCleanup_MovesTheFactorysFileMoves()
+        {
+            var source = Path.Combine(_installLocation, "MovedMedia.log");
+            var destination = Path.Combine(_installLocation, "secure", "Log", "MovedMedia.log");
+            Directory.CreateDirectory(_installLocation);
+            File.WriteAllText(source, "log");
+
+            await ExecuteServerCleanupAsync(new CleanupDescriptor(source, destination));
+
+            Assert.False(File.Exists(source));
+            Assert.Equal("log", File.ReadAllText(destination));
+        }
+
+        [Fact]
+        public async Task ServerCleanup_FailsWhenAMoveFails()
+        {
+            var source = Path.Combine(_installLocation, "MovedMedia.log");
+            Directory.CreateDirectory(_installLocation);
+            File.WriteAllText(source, "log");
+            // The destination's folder cannot be made: a file holds its name.
+            var blocker = Path.Combine(_installLocation, "secure");
+            File.WriteAllText(blocker, "");
+
+            await Assert.ThrowsAnyAsync<Exception>(() => ExecuteServerCleanupAsync(new CleanupDescriptor(source, Path.Combine(blocker, "Log", "MovedMedia.log"))));
+            Assert.True(File.Exists(source));
+        }
+
+        private static async Task ExecuteServerCleanupAsync(IServerCleanupDescriptor descriptor)
+        {
+            using (var container = new OwsContainer())
+            {
+                container.RegisterSingletonInstance<ILoggerService>(LoggerService.GetInstance());
+                new ProvisioningCommandsBootstrapperConfiguration().ConfigureContainer(container);
+
+                await container.Resolve<IAsyncCommandService>().ExecuteAsync(
+                    new ServerCleanupCommand(new UserCredentials("h126svc", "Provision#2026"), new List<IServerCleanupDescriptor> { descriptor }),
+                    CancellationToken.None);
+            }
+        }
+
+        /// <summary>A file move as the server provisioning command factory emits it (OperationType.MoveFile).</summary>
+        private sealed class CleanupDescriptor : IServerCleanupDescriptor
+        {
+            public CleanupDescriptor(string sourcePath, string destinationPath)
+            {
+                SourcePath = sourcePath;
+                DestinationPath = destinationPath;
+            }
+
+            public OperationType OperationType => OperationType.MoveFile;
+
+            public ResourceType ResourceType => ResourceType.File;
+
+            public string SourcePath { get; }
+
+            public string DestinationPath { get; }
         }
 
         private sealed class ProgressObserver : IObserver<ProvisioningEngineProgressInfo>

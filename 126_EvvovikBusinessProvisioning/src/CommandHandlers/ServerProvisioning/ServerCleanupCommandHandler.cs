@@ -52,13 +52,18 @@ namespace Evvovik.Business.Provisioning.CommandHandlers.ServerProvisioning
 
             System.Func<bool> func = () => { return ProcessCleanupRequest(logger, descriptor, cancellationToken); };
 
-            await ImpersonationManager.RunImpersonatedAsync(
+            bool succeeded = await ImpersonationManager.RunImpersonatedAsync(
                     credentials,
                     func,
                     LogonType.Interactive,
                     LogonProvider.Default,
                     cancellationToken)
                 .ConfigureAwait(false);
+
+            if (!succeeded)
+            {
+                throw new System.InvalidOperationException("Server cleanup failed for " + descriptor.SourcePath);
+            }
         }
 
         /// <summary>
@@ -82,7 +87,8 @@ namespace Evvovik.Business.Provisioning.CommandHandlers.ServerProvisioning
                 }
             }
 
-            if (descriptor.OperationType == VelnoLin.Business.Provisioning.Model.OperationType.Move)
+            if (descriptor.OperationType == VelnoLin.Business.Provisioning.Model.OperationType.Move
+                || descriptor.OperationType == VelnoLin.Business.Provisioning.Model.OperationType.MoveFile)
             {
                 // A missing source also counts as done for a move, since there is nothing left to
                 // move.
@@ -96,7 +102,8 @@ namespace Evvovik.Business.Provisioning.CommandHandlers.ServerProvisioning
                 }
             }
 
-            // Only Delete and Move are handled; anything else is logged and reported as false.
+            // Only Delete and Move (MoveFile, the file moves the factory emits) are handled; anything else
+            // is logged and reported as false.
             logger.Error("Unknown OperationType " + descriptor.OperationType);
             return false;
         }
