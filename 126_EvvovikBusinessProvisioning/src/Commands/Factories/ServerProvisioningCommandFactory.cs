@@ -1105,7 +1105,7 @@ namespace Evvovik.Business.Provisioning.Commands.Factories
             {
                 return new ServerCleanupCommand
                 (
-                    new UserCredentials("sidexis4service", serverModel.WindowsServicePassword),
+                    new UserCredentials(serverModel.WindowsServiceUserName, serverModel.WindowsServicePassword),
                     GetServerCleanupDescriptors(serverModel.InstallLocation, serverModel.MediaShareFastPath, serverModel.SecureMediaShareFastPath)
                 );
             }
