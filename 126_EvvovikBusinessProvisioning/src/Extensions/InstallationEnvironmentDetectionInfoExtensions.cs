@@ -50,7 +50,7 @@ using VelnoLin.Tools.IntegrationTesting;
       environmentDetectionInfo.SqlServerInstanceAdminPassword = serverJobDescriptor.DbSqlServerAdminPassword;
       environmentDetectionInfo.SqlServerInstanceDetectionSucceeded = true;
       environmentDetectionInfo.SqlServerInstanceName = serverJobDescriptor.DbSqlServerInstance ?? "SIDEXIS_SQL";
-      environmentDetectionInfo.SqlServerInstancePort = serverJobDescriptor.DbPort ?? 42916;
+      environmentDetectionInfo.SqlServerInstancePort = serverJobDescriptor.DbPort.HasValue && serverJobDescriptor.DbPort.Value != 0 ? serverJobDescriptor.DbPort.Value : 42916;
       // No port is passed for a local server. A remote one gets the instance port, which defaults
       // to 42916.
       int? port = NetworkHostHandler.IsOnLocalHost(environmentDetectionInfo.SqlServer) ? new int?() : new int?(environmentDetectionInfo.SqlServerInstancePort);
