@@ -134,7 +134,7 @@ namespace Evvovik.Business.Provisioning.Model
                 ? "x64"
                 : "x86";
 
-            return new ComRegistrationRequest(Path.Combine(xgFolderPath, "unregister3G.bat"), xgFolderPath + " " + bitNumber, xgFolderPath);
+            return new ComRegistrationRequest(Path.Combine(xgFolderPath, "unregister3G.bat"), "\"" + xgFolderPath + "\" " + bitNumber, xgFolderPath);
         }
     }
 }
