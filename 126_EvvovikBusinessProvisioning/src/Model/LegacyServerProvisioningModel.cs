@@ -698,7 +698,7 @@ namespace Evvovik.Business.Provisioning.Model
             InstalledS4 = responseData.InstalledS4;
             InstalledXg = responseData.InstalledXg;
 
-            ServiceUriHostName = responseData.ServerProvisioningJobDescriptor.ServiceUriHostName;
+            ServiceUriHostName = responseData.ServerProvisioningJobDescriptor.ServiceUriHostName ?? DefaultServiceHostName;
             ServiceUriPort = responseData.ServerProvisioningJobDescriptor.ServiceUriPort ?? 42927;
             ServiceUriSslPort = responseData.ServerProvisioningJobDescriptor.ServiceUriSslPort ?? 42928;
             AppServiceUriSslPort = responseData.ServerProvisioningJobDescriptor.AppServiceUriSslPort ?? 42929;
@@ -1269,7 +1269,7 @@ namespace Evvovik.Business.Provisioning.Model
         public MediaShareRequest GetMediaShareRequest()
         {
             return new MediaShareRequest(
-                 new UserCredentials("sidexis4service", WindowsServicePassword),
+                 new UserCredentials(WindowsServiceUserName, WindowsServicePassword),
                  new SetupMediaShareItem(MediaShare,
                      new List<ShareCredentialDescriptor>
                      {
