@@ -119,8 +119,8 @@ namespace Evvovik.Business.Provisioning.Validators
 
             if (rabbitMqVersion == RabbitMqVersion_3_9_13)
             {
-                if (config[0] == RabbitMQServerConfigurationOperations.AdvancedConfigHeader) return (true, string.Empty);
-                if (config[0] == EmptyAdvancedConfig) return (true, string.Empty);
+                if (config.FirstOrDefault() == RabbitMQServerConfigurationOperations.AdvancedConfigHeader) return (true, string.Empty);
+                if (config.FirstOrDefault() == EmptyAdvancedConfig) return (true, string.Empty);
                 return (false, Resources.Txt_CannotOverwriteAdvancedConfig);
             }
             return (false, string.Format(Resources.Txt_Wrong_RabbitMq_Version_Installed, rabbitMqVersion));
