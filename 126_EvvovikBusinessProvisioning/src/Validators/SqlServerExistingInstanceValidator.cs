@@ -182,7 +182,7 @@ namespace Evvovik.Business.Provisioning.Validators
                     masterDatabaseDescriptor,
                     SqlServerRoleDescriptor.SysAdmin, cancellationToken).ConfigureAwait(false);
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is OperationCanceledException && cancellationToken.IsCancellationRequested))
             {
                 _logger.Error(ex);
                 return null;
