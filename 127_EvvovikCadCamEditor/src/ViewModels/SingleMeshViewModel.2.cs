@@ -19,7 +19,7 @@ namespace Evvovik.CadCamEditor.ViewModels
     {
         #region Fields
 
-        private static readonly string _lowerJawText = Resources.MeshDescriptor_UpperJaw_Text;
+        private static readonly string _lowerJawText = Resources.MeshDescriptor_LowerJaw_Text;
         private static readonly string _upperJawText = Resources.MeshDescriptor_UpperJaw_Text;
         private static readonly string _buccalText = Resources.MeshDescriptor_Buccal_Text;
         private static readonly string _otherText = Resources.MeshDescriptor_Other_Text;
@@ -40,6 +40,7 @@ namespace Evvovik.CadCamEditor.ViewModels
 
             // Fill all specified types
             _title = meshAnnotationModel.Description;
+            _cadCamMeshDescriptor = meshAnnotationModel.ModelType;
             _name = meshAnnotationModel.Name ?? string.Empty;
             // Initial validity depends only on the model type, since the mesh starts out accepted
             // for import.
@@ -82,12 +83,12 @@ namespace Evvovik.CadCamEditor.ViewModels
             get { return _meshAnnotationModel.IsVisible; }
             set
             {
-                RaisePropertyChanged("IsVisible");
-
                 if (_meshAnnotationModel.IsVisible != value)
                 {
                     _meshAnnotationModel.IsVisible = value;
                 }
+
+                RaisePropertyChanged("IsVisible");
             }
         }
 
