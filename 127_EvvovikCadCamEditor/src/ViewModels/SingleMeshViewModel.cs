@@ -26,8 +26,7 @@ namespace Evvovik.CadCamEditor.ViewModels
         //
         public delegate void MeshPropertySyncHandler(SingleMeshViewModel sender, MeshChangeType changeType, CadCamMeshDescriptor previousLabel);
         /// <summary>
-        /// The third argument carries a label, but the CadCamModelType setter passes the new value
-        /// rather than the previous one.
+        /// The third argument carries the previous label.
         /// </summary>
         public event MeshPropertySyncHandler MeshPropertyChanged;
 
@@ -232,10 +231,11 @@ namespace Evvovik.CadCamEditor.ViewModels
 
             set
             {
+                var previousModelType = _cadCamModelType;
                 _cadCamModelType = value;
                 // The mesh event is raised before the WPF notification, so editor validation runs
                 // before bindings refresh.
-                RaisePropertyChangedEvent(_cadCamModelType);
+                RaisePropertyChangedEvent(previousModelType);
                 RaisePropertyChanged(nameof(CadCamModelType));
             }
         }
