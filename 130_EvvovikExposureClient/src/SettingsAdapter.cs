@@ -305,10 +305,10 @@ namespace Evvovik.Exposure.Client
             _staticLock.EnterWriteLock();
             try
             {
-               if (_showSensorGuidance)
+               if (value == _showSensorGuidance)
                   return;
 
-               _showSensorGuidance = true;
+               _showSensorGuidance = value;
 
                if (_configContent != null)
                   _configContent.IsModified = true;
@@ -494,7 +494,7 @@ namespace Evvovik.Exposure.Client
             // The stored countdown is clamped into range. For example, 0 becomes 1 and 1500
             // becomes 999.
             _exposureCountdownInSeconds = configuration.ExposureCountdownInSeconds < MinimumExposureCountdownInSeconds ? MinimumExposureCountdownInSeconds : configuration.ExposureCountdownInSeconds <= MaximumExposureCountdownInSeconds ? configuration.ExposureCountdownInSeconds : MaximumExposureCountdownInSeconds;
-            _showSensorGuidance = true;
+            _showSensorGuidance = configuration.ShowGuidanceImage;
             // A valid value now exists, so the fallback starts from the loaded value.
             _lastValidExposureCountdownInSeconds = _exposureCountdownInSeconds.Value;
             _isInitialized = true;
