@@ -298,6 +298,7 @@ namespace Evvovik.Exposure.Client.Viewsets.Editor.ViewModels
         /// </summary>
         private void HandleTemplatesLoaded(object sender, RunWorkerCompletedEventArgs eventArgs)
         {
+            IsDataLoading = false;
             Descriptors.AddRange(((IEnumerable<ITemplateViewModel>)eventArgs.Result).Select(item =>
                 new ItemDescriptor<ITemplateViewModel>(item, null, "Name", "Description", "Icon")));
 
@@ -450,8 +451,8 @@ namespace Evvovik.Exposure.Client.Viewsets.Editor.ViewModels
                 // refreshed for nothing.
                 if (value == _isModified)
                     return;
-                ApplyShortcutCommand?.RaiseCanExecuteChanged();
                 _isModified = value;
+                ApplyShortcutCommand?.RaiseCanExecuteChanged();
                 RaisePropertyChanged();
             }
         }
