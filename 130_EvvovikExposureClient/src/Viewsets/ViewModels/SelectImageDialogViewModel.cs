@@ -87,10 +87,9 @@ namespace Evvovik.Exposure.Client.Viewsets.ViewModels
                 secondImage = _imageA;
             }
 
-            // BeginInvoke runs the update on a thread-pool thread, so the dialog closes without
-            // waiting for it, and any exception it throws is not seen here because EndInvoke is
-            // never called.
-            _updateCallback.BeginInvoke(_currentItem, firstImage, secondImage, null, null);
+            // The update runs on the calling thread, so the dialog closes only after it has
+            // finished, and any exception it throws reaches the caller.
+            _updateCallback(_currentItem, firstImage, secondImage);
 
             // Closing passes whatever Disposable was set by the caller, which may be null if it
             // was never assigned.
