@@ -16,6 +16,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 using Rect = System.Windows.Rect;
 
 namespace Evvovik.Exposure.Common.Viewsets
@@ -129,7 +130,18 @@ namespace Evvovik.Exposure.Common.Viewsets
                 {
                     // Background thread, so a render that never finishes cannot keep the process
                     // alive.
-                    var renderingThread = new Thread(RenderAndAssign)
+                    var renderingThread = new Thread(state =>
+                    {
+                        try
+                        {
+                            RenderAndAssign(state);
+                        }
+                        finally
+                        {
+                            // Release the dispatcher and WPF resources owned by this rendering thread.
+                            Dispatcher.FromThread(Thread.CurrentThread)?.InvokeShutdown();
+                        }
+                    })
                     {
                         IsBackground = true
                     };
