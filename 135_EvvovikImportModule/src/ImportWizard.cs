@@ -111,8 +111,7 @@ namespace Evvovik.ImportModule
             _stlCadCamCaseImporter = container.Resolve<IStlToCadCamCaseImporter>();
 
             // The third-party importer is optional and stays null when not registered;
-            // HandleFileImport calls it without a null check, so a container without it must not
-            // reach that path.
+            // HandleFileImport then skips third-party gathering.
             if (container.IsTypeRegistered<IThirdPartyImporter>())
             {
                 _thirdPartyImporter = container.Resolve<IThirdPartyImporter>();
@@ -265,7 +264,11 @@ namespace Evvovik.ImportModule
 
                 // Third-party gathering also returns allFiles, the list the regular importer works
                 // from, so it must run first.
-                var thirdPartyItems = _thirdPartyImporter.GatherThirdPartyVolumes(filteredFiles, false, out var allFiles)
+                IEnumerable<IMediaImportItem> thirdPartyItems = Enumerable.Empty<IMediaImportItem>();
+                IEnumerable<string> allFiles = filteredFiles;
+                if (_thirdPartyImporter != null)
+                {
+                    thirdPartyItems = _thirdPartyImporter.GatherThirdPartyVolumes(filteredFiles, false, out var gatheredFiles)
                                                          .Select(mediaInfo =>
                                                           {
                                                               var mediaImportItem = new MediaImportItemSlim(mediaInfo);
@@ -273,6 +276,8 @@ namespace Evvovik.ImportModule
                                                               return mediaImportItem;
                                                           })
                                                          .Cast<IMediaImportItem>();
+                    allFiles = gatheredFiles;
+                }
                 // Unsupported files become fail items only when they were among the paths given
                 // directly; unsupported files found inside a dropped folder are dropped without a
                 // message.
@@ -339,7 +344,7 @@ namespace Evvovik.ImportModule
                 return filepaths;
             }
 
-            var singleFilters = ((string)combinedFileFilters).Replace(" ", "").Split(new char[] { ';' });
+            var singleFilters = ((string)combinedFileFilters).Replace(" ", "").Replace("*", "").Split(new char[] { ';' });
             var result = filepaths.Where(filepath => PassesFilefilter(filepath, singleFilters));
 
             return result;
