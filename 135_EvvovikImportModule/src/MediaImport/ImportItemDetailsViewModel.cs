@@ -652,6 +652,15 @@ namespace Evvovik.ImportModule.MediaImport
                     });
                 });
             }
+            catch (Exception)
+            {
+                _dispatcherContext.BeginInvoke(delegate
+                {
+                    _cadCamEditorCapability.IsEditorInImportMode = false;
+                    _stlDataEdited = false;
+                    UpdateImportItemIssueState();
+                });
+            }
             finally
             {
                 lockHandle.Dispose();
