@@ -381,8 +381,8 @@ namespace Evvovik.ImportModule.PatientAssignment
 		private void SetImportItemStatusList(IList<ImportItemStatus> importItemStatus)
 		{
 			// Reset runs before the new list is stored, so a new list never inherits a selection,
-			// open editor or search provider from the previous import. The old provider is only
-			// dropped here, not disposed.
+			// open editor or search provider from the previous import. The old provider is
+			// disposed here.
 			ResetAllInternalStates();
 
 			// A fresh provider is created for every list, so a search text set below always
@@ -438,7 +438,9 @@ namespace Evvovik.ImportModule.PatientAssignment
 			InEditMode = false;
 			PatientEditorViewModel.ClearPatientData();
 			SelectedPatient = null;
+			var listDataProvider = PatientListDataProvider;
 			PatientListDataProvider = null;
+			listDataProvider?.Dispose();
 		}
 
 		private void HandleHipaaConfigurationChangedEvent(HipaaConfiguration hipaaConfiguration)
