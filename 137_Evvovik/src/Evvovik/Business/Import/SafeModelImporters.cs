@@ -515,7 +515,8 @@ namespace Evvovik.Business.Import
                     var saveDto = (MediaBaseDto)_mediaBaseDataService.Save(mediaDto);
 
                     // The stored file keeps the original file's extension. The preview below gets
-                    // the same virtual path with its own extension.
+                    // the same virtual path with its own extension, plus a suffix if that would
+                    // match the main file's path.
                     saveDto.FilePath = _chunkService.GetVirtualPath(saveDto) + Path.GetExtension(extensionMediaInfo.OriginalFilePath);
 
                     // second save the chunks
@@ -528,6 +529,10 @@ namespace Evvovik.Business.Import
                     if (!string.IsNullOrEmpty(extensionMediaInfo.OriginalPreviewFilePath))
                     {
                         saveDto.PreviewFilePath = _chunkService.GetVirtualPath(saveDto) + Path.GetExtension(extensionMediaInfo.OriginalPreviewFilePath);
+                        if (string.Equals(saveDto.PreviewFilePath, saveDto.FilePath, StringComparison.OrdinalIgnoreCase))
+                        {
+                            saveDto.PreviewFilePath = _chunkService.GetVirtualPath(saveDto) + "_preview" + Path.GetExtension(extensionMediaInfo.OriginalPreviewFilePath);
+                        }
                         _chunkService.Save(saveDto.PreviewFilePath, extensionMediaInfo.PreviewFileContent);
                     }
 
