@@ -306,7 +306,7 @@ namespace Evvovik.MediaImExport.FileImport.DicomDir
 
             // The grandparent of the component must be named exactly "Volume_000", while the
             // component's own name is matched case-insensitively below.
-            if (volumeBlock.Attribute("name").Value.CompareTo("Volume_000") != 0)
+            if (GetXElementAttribute(volumeBlock, "name").CompareTo("Volume_000") != 0)
                 return false;
 
             var name = ((string)volumeElement.Attribute("name").Value).ToLower();
