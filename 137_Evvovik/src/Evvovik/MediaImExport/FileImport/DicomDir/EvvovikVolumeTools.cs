@@ -129,7 +129,7 @@ namespace Evvovik.MediaImExport.FileImport.DicomDir
 
             if (properties != null && properties.Any())
             {
-                var descriptionData = properties.First(p => p.Attribute("name")?.Value == "NGDataDescription").Attribute("value")?.Value;
+                var descriptionData = properties.FirstOrDefault(p => p.Attribute("name")?.Value == "NGDataDescription")?.Attribute("value")?.Value;
                 if (descriptionData != null)
                 {
                     // The description attribute holds a nested XML document that is parsed
