@@ -160,7 +160,10 @@ namespace Evvovik.MediaImExport.FileImport
                 else
                 {
                     // in factory method raster category descriptors will be verified wat real raster category media...
-                    descriptorFromDescriptorImport = FilterNonRasterImage(importDataSource.GetDescriptorImportInfo(mbmImExport.DescriptorLogicalName))
+                    var descriptorImportInfo = importDataSource.GetDescriptorImportInfo(mbmImExport.DescriptorLogicalName);
+                    if (FilterNonRasterImage(descriptorImportInfo) != null)
+                        mediaDescriptorImportInfo = descriptorImportInfo;
+                    descriptorFromDescriptorImport = FilterNonRasterImage(descriptorImportInfo)
                                                      ?? FilterNonRasterImage(TryGetDescriptorFromLogicalNameHierarchy(mbmImExport.DescriptorLogicalName));
 
                     if (mbmImExport.Parent.HasValue)
