@@ -188,7 +188,7 @@ namespace Evvovik.MediaStorage
 
 		private static bool IsOjpeg(List<FreeImageTiffTag> tiffTags)
 		{
-			return new XGSoftwareString(tiffTags.Find(t => t.TagKey == "Software").TagValue).GetIsJpegCompressed();
+			return new XGSoftwareString(tiffTags.Find(t => t.TagKey == "Software")?.TagValue).GetIsJpegCompressed();
 		}
 
 		public static ushort? ToShort(this FreeImageTiffTag tag)

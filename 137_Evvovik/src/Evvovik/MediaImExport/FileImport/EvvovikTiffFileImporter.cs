@@ -42,6 +42,8 @@ public class EvvovikTiffFileImporter : IMediaFileImporter
             return ImageOrientation.TopLeft;
 
         var software = tags.Find(t => t.TagKey == "Software");
+        if (software == null)
+            return ImageOrientation.TopLeft;
         var softwareString = new XGSoftwareString(software.TagValue);
 
         // JPEG-compressed and internal images are stored rotated by 180 degrees. Any other
