@@ -110,15 +110,15 @@ namespace Evvovik.MediaImExport.FileImport
 
             foreach (var vol in xDoc.Root.Elements("COMPOSITE"))
             {
-                // This throws if a direct COMPOSITE child has no name attribute.
-                // ParseXMLToMetadataScan skips such nodes instead.
-                var compositeAttribute = vol.Attribute("name").Value;
+                // A direct COMPOSITE child without a name attribute is skipped,
+                // as ParseXMLToMetadataScan does.
+                var compositeAttribute = vol.Attribute("name")?.Value;
 
                 if (!compositeAttribute.IsNullOrEmpty() && compositeAttribute.Equals("Volume_000"))
                 {
                     foreach (var x in vol.XPathSelectElements("COMPOSITES/COMPOSITE"))
                     {
-                        compositeAttribute = x.Attribute("name").Value;
+                        compositeAttribute = x.Attribute("name")?.Value;
                         if (!compositeAttribute.IsNullOrEmpty())
                         {
                             var comp = new LegacyMetadataComposite();
@@ -133,7 +133,7 @@ namespace Evvovik.MediaImExport.FileImport
                     // CnProps, flattened, without creating component objects.
                     foreach (var x in vol.XPathSelectElements("COMPONENTS/COMPONENT"))
                     {
-                        compositeAttribute = x.Attribute("name").Value;
+                        compositeAttribute = x.Attribute("name")?.Value;
                         if (!compositeAttribute.IsNullOrEmpty() && compositeAttribute.Equals("Volume"))
                         {
                             var volumeProperties = x.XPathSelectElements("PROPERTY");
