@@ -250,9 +250,12 @@ namespace Evvovik.MediaImExport.FileImport
             using (var reader = new StreamReader(workStream))
             {
                 var line = reader.ReadLine();
-                // A first line beginning with "solid " selects the ASCII parser. Everything else
-                // is read as binary.
-                if (line.StartsWith("solid "))
+                var bytes = workStream.ToArray();
+                var isBinary = bytes.Length >= 84 && 84 + 50L * BitConverter.ToUInt32(bytes, 80) == bytes.Length;
+                // A first line that is "solid" or begins with "solid " selects the ASCII parser,
+                // unless the stream length matches the binary layout. Everything else is read as
+                // binary.
+                if (!isBinary && (line == "solid" || line.StartsWith("solid ")))
                 {
                     meshExtent = FillMeshDataFromASCIIFile(transformation, normalMatrix, reader, vertices, normals, triangles);
                 }
