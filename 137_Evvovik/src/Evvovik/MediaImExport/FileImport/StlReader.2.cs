@@ -288,16 +288,21 @@ namespace Evvovik.MediaImExport.FileImport
         private static MeshExtent FillMeshData(Matrix3D transformation, Stream workStream, List<Point3D> vertices, List<Vector3D> normals, List<Triangle> triangles)
         {
             // The stream is rewound so the first line is read from the start; a header starting
-            // with "solid " selects the ASCII parser, anything else the binary one.
+            // whose first word is "solid" selects the ASCII parser, anything else the binary one.
             workStream.Seek(0L, SeekOrigin.Begin);
             // Normals are transformed by the inverse transpose of the vertex matrix so they stay
             // perpendicular to the surface under non-uniform scaling.
             Matrix3D normalMatrix = StlReaderUtil.TransposeMatrix(transformation);
             normalMatrix.Invert();
             MeshExtent extent;
+            // A binary file whose header also begins with "solid" is told apart by its length.
+            var header = new byte[84];
+            bool isBinary = workStream.Read(header, 0, 84) == 84 && 84 + 50L * BitConverter.ToUInt32(header, 80) == workStream.Length;
+            workStream.Seek(0L, SeekOrigin.Begin);
             using (var reader = new StreamReader(workStream))
             {
-                if (reader.ReadLine().StartsWith("solid "))
+                string firstLine = reader.ReadLine().Trim();
+                if (!isBinary && (firstLine == "solid" || firstLine.StartsWith("solid ")))
                 {
                     extent = FillMeshDataFromASCIIFile(transformation, normalMatrix, reader, vertices, normals, triangles);
                 }
