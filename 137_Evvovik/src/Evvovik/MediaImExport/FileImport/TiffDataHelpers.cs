@@ -125,10 +125,10 @@ namespace Evvovik.MediaImExport.FileImport
                 && int.TryParse(tagParts[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out int day)
                 && year > 1900)
             {
-                // Years from the current year onward are rejected, as are years of 1900 or
+                // Years after the current year are rejected, as are years of 1900 or
                 // earlier. The month is checked before DaysInMonth, which would throw for an
                 // out-of-range month.
-                if (year >= DateTime.Now.Year || month <= 0 || month > 12 || day <= 0 || day > DateTime.DaysInMonth(year, month))
+                if (year > DateTime.Now.Year || month <= 0 || month > 12 || day <= 0 || day > DateTime.DaysInMonth(year, month))
                     return null;
 
                 return new DateTime(year, month, day);
