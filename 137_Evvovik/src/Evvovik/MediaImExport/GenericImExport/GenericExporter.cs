@@ -332,9 +332,9 @@ namespace Evvovik.MediaImExport.GenericImExport
 
         private IEnumerable<IScanModel> CollectFmxScans(ICollection<IOrderModel> directOrders)
         {
-            // Parent orders without media are dropped; each parent is resolved once per child
-            // order, so siblings sharing a parent yield repeated scans.
-            return directOrders.Select(order => order.Parent).Where(guid => guid.HasValue)
+            // Parent orders without media are dropped; each parent is resolved once, so siblings
+            // sharing a parent yield a single scan.
+            return directOrders.Select(order => order.Parent).Where(guid => guid.HasValue).Distinct()
                 .Select(guid => _orderManager.GetOrderModel(guid.Value)).Select(orderModel => _mediaManager
                     .GetMediaModelFromOrder(orderModel)).OfType<IScanModel>();
         }
