@@ -74,9 +74,8 @@ namespace Evvovik.MediaImExport
             foreach (var chunk in relevantChunks)
             {
                 // Cancellation is checked before each chunk, and in-flight saves also receive the
-                // token. OperationCanceledException is not a TimeoutException, so here it is
-                // caught and logged as a failed chunk rather than stopping the loop.
-                // CommunicationException is also logged here, unlike in the synchronous path.
+                // token. OperationCanceledException and CommunicationException propagate and end
+                // the import, as timeouts do.
                 cancellationToken.ThrowIfCancellationRequested();
                 string effectivePath = GetEffectiveChunkPath(chunk.Key, mbmsByOldGuid, extensionMedia);
 
@@ -89,6 +88,14 @@ namespace Evvovik.MediaImExport
                     }
                 }
                 catch (TimeoutException)
+                {
+                    throw;
+                }
+                catch (CommunicationException)
+                {
+                    throw;
+                }
+                catch (OperationCanceledException)
                 {
                     throw;
                 }
