@@ -38,12 +38,16 @@ namespace CompressionStream.Strategies
 
             encoder.Frames.Add(BitmapFrame.Create(bitmapToCompress));
 
-            // The sink's existing buffer must already be large enough for the prefix and the
-            // encoded slice. The wrapper stream is fixed-size and cannot grow.
-            var buffer = compressionSink.GetBuffer();
-            var bufferMemoryStream = new MemoryStream(buffer, 8, buffer.Length - 8);
+            // The slice is encoded into an expandable stream first, then the sink's buffer is grown
+            // if needed to hold the prefix and the encoded slice.
+            var bufferMemoryStream = new MemoryStream();
 
             encoder.Save(bufferMemoryStream);
+
+            if (compressionSink.Capacity < bufferMemoryStream.Position + 8)
+                compressionSink.Capacity = (int)(bufferMemoryStream.Position + 8);
+            var buffer = compressionSink.GetBuffer();
+            Array.Copy(bufferMemoryStream.GetBuffer(), 0, buffer, 8, bufferMemoryStream.Position);
 
             // Position is a long, so the prefix takes exactly the 8 bytes reserved at the start of
             // the buffer.
