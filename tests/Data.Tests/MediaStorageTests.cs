@@ -92,6 +92,33 @@ namespace Data.Tests
             Assert.Equal(voxels, restored.ToArray());
         }
 
+        private sealed class ShortReadStream : MemoryStream
+        {
+            public ShortReadStream(byte[] data) : base(data) { }
+            public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 100));
+        }
+
+        [Fact]
+        public void Volume_read_from_a_stream_that_returns_short_reads_is_compressed_slice_by_slice()
+        {
+            var header = new VolumeHeader(16, 16, 3, 1, 1, 1, 16, 12);
+            var voxels = new byte[header.VolumeSizeInBytes];
+            for (int i = 0; i < voxels.Length; i += 2)
+            {
+                voxels[i] = (byte)(i * 7);
+                voxels[i + 1] = (byte)(i % 16);
+            }
+
+            var compressed = new MemoryStream();
+            using (var compress = new CompressVolumeStream(header, new ShortReadStream(voxels), new ShiftEraseZeroesCompressionStrategy(), new CompressVolumeStreamParameters()))
+                compress.CopyTo(compressed);
+            compressed.Position = 0;
+            var restored = new MemoryStream();
+            new DecompressVolumeStream(new ShiftEraseZeroesDecompressionStrategy(compressed)).CopyTo(restored);
+
+            Assert.Equal(voxels, restored.ToArray());
+        }
+
         /// <summary>
         /// A medium's dose values go into its DOSEVALUES as a save writes them (by tag), each named by its DICOM tag and
         /// written with a dot whatever the station's culture, and the dose area product reads back as a save reads it.

@@ -77,7 +77,13 @@ public partial class CompressVolumeStream : ReadOnlyStreamBase
             var uncompressedFrameData = _readBuffersPool.Take();
             var memoryStream = _writeBuffersPool.Take();
 
-            var bytesRead = _uncompressedVolume.Read(uncompressedFrameData, 0, uncompressedFrameData.Length);
+            var bytesRead = 0;
+            int chunkRead;
+            while (bytesRead < uncompressedFrameData.Length &&
+                   (chunkRead = _uncompressedVolume.Read(uncompressedFrameData, bytesRead, uncompressedFrameData.Length - bytesRead)) > 0)
+            {
+                bytesRead += chunkRead;
+            }
 
             // A zero-byte read ends the volume; CompleteAdding lets every compression thread's
             // consuming loop finish.
@@ -174,7 +180,7 @@ public partial class CompressVolumeStream : ReadOnlyStreamBase
 
             // With no compression threads left and the next index absent, every slice has been
             // delivered.
-            if(_runningCompressionThreads == 0)
+            if(_runningCompressionThreads == 0 && !_preloadedFrames.ContainsKey(_currentCompressedFrameIndex))
             {
                 return null;
             }
