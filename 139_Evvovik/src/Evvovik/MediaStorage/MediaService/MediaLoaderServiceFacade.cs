@@ -55,7 +55,7 @@ namespace Evvovik.MediaStorage.MediaService
         {
             // A JFCI blocking header and an uncompressed file cannot exist in the same volume.
             // Therefore we can assume that, whenever found, a JFCC blocking header will be the first one in the list 
-            IList<string> volFilePaths = ServerSideXGVolumeProcessing.ParseDescXml(volumePath);
+            IList<string> volFilePaths = ServerSideXGVolumeProcessing.ParseDescXml(CombineWithinShare(_mediaShare.UncPath, volumePath));
             bool isCompressed = ServerSideXGVolumeProcessing.IsCompressed(volFilePaths.First());
             Stream stream = new MultiFileStream(volFilePaths,isCompressed);
 
