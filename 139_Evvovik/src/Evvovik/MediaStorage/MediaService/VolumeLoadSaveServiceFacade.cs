@@ -49,7 +49,7 @@ namespace Evvovik.MediaStorage.MediaService
             {
                 if (voxelData is MemoryStream)
                 {
-                    var byteRawData = (voxelData as MemoryStream).GetBuffer();
+                    var byteRawData = (voxelData as MemoryStream).ToArray();
 
                     dcmWriter.ByteRawData = byteRawData;
                 }
@@ -131,7 +131,7 @@ namespace Evvovik.MediaStorage.MediaService
 
         public Stream LoadXGVolume(string volumePath, bool compress)
         {
-            var files = ServerSideXGVolumeProcessing.ParseDescXml(volumePath);
+            var files = ServerSideXGVolumeProcessing.ParseDescXml(CombineWithSharePath(volumePath));
             var isCompressed = ServerSideXGVolumeProcessing.IsCompressed(files.First());
             var mfs = new MultiFileStream(files, isCompressed);
             if (!compress)
