@@ -108,7 +108,10 @@ namespace Evvovik.MediaStorage.MediaService
                 else
                 {
                     var volumeStream = (MemoryStream) serverStream;
-                    dicomWriter.ByteRawData = volumeStream.GetBuffer();
+                    if (isVoxelSizeNotGreaterThan8Bits)
+                        dicomWriter.UInt16RawData = volumeStream.GetBuffer();
+                    else
+                        dicomWriter.ByteRawData = volumeStream.GetBuffer();
                 }
 
                 var saveToFileResult = dicomWriter.SaveToFile(fullFileName);
