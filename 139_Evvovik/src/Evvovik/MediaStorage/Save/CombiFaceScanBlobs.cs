@@ -101,8 +101,11 @@ namespace Evvovik.MediaStorage.Save
 						throw new InvalidDataException("Ambiguous NGTypeID " + guid + ", name filter was: " + nameFilter);
 					}
 
-					// If no element has the filter name, Single throws InvalidOperationException,
-					// not InvalidDataException.
+					// If no element has the filter name, the node counts as absent.
+					if (results.Length == 0) {
+						return null;
+					}
+
 					match = results.Single();
 				}
 				else {
