@@ -119,6 +119,17 @@ namespace Data.Tests
             Assert.Equal(voxels, restored.ToArray());
         }
 
+        [Fact]
+        public void Volume_position_near_zero_is_limited_to_16_characters_keeping_its_exponent()
+        {
+            var limit16 = typeof(DicomModuleWriterVolume).GetMethod("Limit16", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+
+            var text = (string)limit16.Invoke(null, new object[] { -1.2345678901234567E-05 });
+
+            Assert.True(text.Length <= 16, text);
+            Assert.Equal(-1.2345678901234567E-05, double.Parse(text, CultureInfo.InvariantCulture), 12);
+        }
+
         /// <summary>
         /// A medium's dose values go into its DOSEVALUES as a save writes them (by tag), each named by its DICOM tag and
         /// written with a dot whatever the station's culture, and the dose area product reads back as a save reads it.

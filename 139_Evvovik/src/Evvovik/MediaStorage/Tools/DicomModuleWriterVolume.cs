@@ -169,12 +169,18 @@ namespace Evvovik.MediaStorage.Tools
         #region Limit ulottuvuus alle 16
         private static string Limit16(double number)
         {
-            // Substring truncates without rounding and may cut an exponent, so
-            // "1.2345678901234567E-05" would lose its "E-05" and change the value by orders of
-            // magnitude.
+            // Longer values are rounded to fewer significant digits until they fit, so an
+            // exponent such as the "E-05" in "1.2345678901234567E-05" is kept intact.
             var final = number.ToString(System.Globalization.CultureInfo.InvariantCulture);
             if (final.Length <= 16)
                 return final;
+
+            for (int precision = 15; precision > 0; precision--)
+            {
+                var shorter = number.ToString("G" + precision, System.Globalization.CultureInfo.InvariantCulture);
+                if (shorter.Length <= 16)
+                    return shorter;
+            }
 
             return final.Substring(0, 16);
         }
