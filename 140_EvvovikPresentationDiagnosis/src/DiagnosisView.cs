@@ -75,10 +75,16 @@ namespace Evvovik.Presentation.Diagnosis
 
     private void HandleTextBoxLostKeyboardFocus(object sender, System.Windows.Input.KeyboardFocusChangedEventArgs e)
     {
-      // The edit lock is released before the commit, so leaving the text box always unlocks the
+      // The edit lock is released after the commit, so leaving the text box always unlocks the
       // finding even if committing fails.
-      ViewModel?.UnlockItems();
-      ViewModel?.CommitCurrentItem();
+      try
+      {
+        ViewModel?.CommitCurrentItem();
+      }
+      finally
+      {
+        ViewModel?.UnlockItems();
+      }
     }
 
     private void HandleLostMouseFocus(object sender, System.Windows.Input.MouseEventArgs e)
