@@ -165,8 +165,8 @@ namespace Evvovik.Presentation.Diagnosis
         private void UpdateAfterChangeOfDoctor(IUserModel newDoctor)
         {
             // Only the last finding can be the unsaved one, so only it takes the new doctor.
-            // Last() throws on an empty list, so at least one finding must be present here.
-            IFindingViewModel lastFinding = Findings.Last();
+            // LastOrDefault() yields null on an empty list, which the check below handles.
+            IFindingViewModel lastFinding = Findings.LastOrDefault();
 
             if ((lastFinding != null) && IsFindingTransient(lastFinding.Finding))
             {
