@@ -189,10 +189,9 @@ namespace Evvovik.Presentation.Diagnosis
 				finding.IsReadOnlyActive = true;
 			}
 
-			// The view is only told to re-evaluate modification rights when the selected finding
-			// has just become read-only; a selected finding that became editable again raises no
-			// notification here.
-			if (!(_selectedFinding is null) && _selectedFinding.IsReadOnlyActive)
+			// The view is told to re-evaluate modification rights whenever a finding is selected,
+			// so it follows the selected finding becoming read-only as well as editable again.
+			if (!(_selectedFinding is null))
 			{
 				RaisePropertyChanged("IsFindingModificationEnabled");
 			}
