@@ -100,7 +100,7 @@ namespace Evvovik.RawDataEraser.Client
             // so the dialog never shows a stale error next to a new modified state.
             if (args.PropertyName == nameof(IDeleteRawDataViewModel.IsModified))
             {
-                Content.ValidationError = _viewModel.Error;
+                Content.ValidationError = _viewModel.IsModified ? _viewModel.Error : string.Empty;
                 Content.IsModified = _viewModel.IsModified;
             }
             else if (args.PropertyName == "Error")
