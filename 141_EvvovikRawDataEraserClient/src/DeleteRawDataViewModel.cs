@@ -920,9 +920,9 @@ namespace Evvovik.RawDataEraser.Client
                 return;
             }
 
-            // ConfigureAwait(false) lets the rest of this method resume off the UI thread. The
-            // dialogs and the IsEditEnabled change below then run on that thread.
-            var currentUser = await _userManager.FetchAdministratorUserAsync().ConfigureAwait(false);
+            // The rest of this method resumes on the calling UI thread. The dialogs and the
+            // IsEditEnabled change below then run on that thread.
+            var currentUser = await _userManager.FetchAdministratorUserAsync();
 
             // Without an administrator or an administrator password, editing cannot be unlocked.
             // The user is only warned.
