@@ -19,6 +19,7 @@ namespace Evvovik.SettingsExplorer.Client
 
         public static void OrderByExample<T1, T2>(this System.Collections.ObjectModel.ObservableCollection<T1> observableCollection, IReadOnlyList<T2> example, Func<T1, T2, bool> match)
         {
+            var target = 0;
             for (var i = 0; i < example.Count; i++)
             {
                 // Throws if more than one displayed item matches one example entry; entries with
@@ -28,9 +29,9 @@ namespace Evvovik.SettingsExplorer.Client
                 if (setting != null)
                 {
                     var oldIndex = observableCollection.IndexOf(setting);
-                    // Moving to i keeps positions before i in example order; items matching no
+                    // Moving to the next target keeps positions before it in example order; items matching no
                     // entry end up after them.
-                    observableCollection.Move(oldIndex, i);
+                    observableCollection.Move(oldIndex, target++);
                 }
             }
         }

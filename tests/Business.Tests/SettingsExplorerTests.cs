@@ -36,5 +36,15 @@ namespace Business.Tests
             Synchronize(shown, new[] { ("UiWorkspaceSelect_Output", 4), ("UiWorkspaceSelect_Patient", 2) });
             Assert.Equal(new[] { "UiWorkspaceSelect_Patient", "UiWorkspaceSelect_Output" }, shown);
         }
+
+        [Fact]
+        public void Ordering_by_an_example_with_entries_that_no_shown_item_matches_keeps_the_example_order()
+        {
+            var shown = new ObservableCollection<string> { "B", "A" };
+
+            shown.OrderByExample(new[] { "X", "A", "B" }, (a, b) => a == b);
+
+            Assert.Equal(new[] { "A", "B" }, shown);
+        }
     }
 }
