@@ -37,6 +37,15 @@ namespace Evvovik.SettingsExplorer.Client
                 .AddValueChanged(_contentPresenter, ContentPropertyChanged);
             DependencyPropertyDescriptor.FromProperty(ContentProperty, typeof(UserControl))
                 .AddValueChanged(_contentPresenter2, ContentPropertyChanged2);
+            Unloaded += (s, e) => RemoveContentHandlers();
+            Loaded += (s, e) =>
+            {
+                RemoveContentHandlers();
+                DependencyPropertyDescriptor.FromProperty(ContentProperty, typeof(UserControl))
+                    .AddValueChanged(_contentPresenter, ContentPropertyChanged);
+                DependencyPropertyDescriptor.FromProperty(ContentProperty, typeof(UserControl))
+                    .AddValueChanged(_contentPresenter2, ContentPropertyChanged2);
+            };
 
             _logger = loggerService.GetLogger(this.GetType());
         }
@@ -59,9 +68,8 @@ namespace Evvovik.SettingsExplorer.Client
             // parts after the type name do not matter.
             if (viewModel?.StartsWith(@"Evvovik.Api.Planning.V5.Internal.Settings.SidexisStartupSettingsView") == true)
             {
-                // Major and Minor are tested one by one, so 3.9 fails because 9 > 5, while 4.5 and
-                // 2.0 pass.
-                if (version.Major <= 4 && version.Minor <= 5)
+                // Major is compared first, so 3.9, 4.5 and 2.0 pass, while 4.6 does not.
+                if (version.Major < 4 || (version.Major == 4 && version.Minor <= 5))
                 {
                     // Depends on the page tree being UserControl, then Grid, then a Border as the
                     // first child. Each cast gives null on another shape, but Children[0] throws
@@ -235,6 +243,14 @@ namespace Evvovik.SettingsExplorer.Client
                     }
                 }
             }
+        }
+
+        private void RemoveContentHandlers()
+        {
+            DependencyPropertyDescriptor.FromProperty(ContentProperty, typeof(UserControl))
+                .RemoveValueChanged(_contentPresenter, ContentPropertyChanged);
+            DependencyPropertyDescriptor.FromProperty(ContentProperty, typeof(UserControl))
+                .RemoveValueChanged(_contentPresenter2, ContentPropertyChanged2);
         }
 
         public Guid GetContentId()
