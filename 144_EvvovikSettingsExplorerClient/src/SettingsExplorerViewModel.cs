@@ -213,7 +213,7 @@ namespace Evvovik.SettingsExplorer.Client
     {
       // During resync the category change comes from code, not the user, so pending edits are not
       // saved here.
-      if (!_isSynchronizing)
+      if (!_isSynchronizing && IsValidToSave())
       {
         SaveUnmodifiedContent();
       }
@@ -260,7 +260,7 @@ namespace Evvovik.SettingsExplorer.Client
 
         var previousSelectedSection = SelectedSection != null ? ((ISection) SelectedSection.GetSectionInternal()).Key : string.Empty;
 
-        var previouseSelectedCategory = SelectedSection != null && !(SelectedSection.SelectedCategory.GetCategoryInternal() is EmptyCategory)
+        var previouseSelectedCategory = SelectedSection?.SelectedCategory != null && !(SelectedSection.SelectedCategory.GetCategoryInternal() is EmptyCategory)
           ? SelectedSection.SelectedCategory.DisplayName
           : string.Empty;
 
@@ -301,7 +301,7 @@ namespace Evvovik.SettingsExplorer.Client
 
         // Matched by key, not by instance, so a section that was replaced keeps the user's
         // selection.
-        SelectedSection = _sections.FirstOrDefault(
+        _selectedSection = _sections.FirstOrDefault(
           section => ((ISection) section.GetSectionInternal()).Key == previousSelectedSection);
 
         // Prefer the first section that has categories; only if none has any is the first section
@@ -310,7 +310,12 @@ namespace Evvovik.SettingsExplorer.Client
         {
           SectionViewModel sectionViewModel = _sections.FirstOrDefault(viewModel => viewModel.Categories.Any());
 
-          SelectedSection = sectionViewModel ?? _sections.FirstOrDefault();
+          _selectedSection = sectionViewModel ?? _sections.FirstOrDefault();
+
+          if (_selectedSection != null)
+          {
+            _selectedSection.SelectedCategory = _selectedSection.Categories.FirstOrDefault();
+          }
         }
         else
         {
@@ -322,6 +327,10 @@ namespace Evvovik.SettingsExplorer.Client
             SelectedSection.Categories.First();
           selectedSection.SelectedCategory = category;
         }
+
+        RaisePropertyChanged(nameof(SelectedSection));
+        RaisePropertyChanged(nameof(IsDefaultCancelButton));
+        RaisePropertyChanged(nameof(IsDefaultSaveButton));
       }
       finally
       {
