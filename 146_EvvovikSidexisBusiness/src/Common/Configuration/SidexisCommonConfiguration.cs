@@ -193,7 +193,7 @@ namespace Evvovik.Sidexis.Business.Common.Configuration
     {
       // GetValues returns null for a key that is absent, and only the first value is used when the
       // key repeats.
-      var value = commonConfig.GetValues(key);
+      var value = commonConfig != null ? commonConfig.GetValues(key) : null;
       double result = defaultValue;
 
 
