@@ -25,8 +25,8 @@ namespace Evvovik.Sidexis.Business.Common.Configuration.SidexisStartup
       // The logger may be null, so every log call uses "?.".
       var logger = loggerService.GetLogger(typeof(ServerConnectionChecker));
 
-      // Only an exception uses up a retry. If the service is null, or IsAvailable returns false
-      // without throwing, maxRetries never changes and the loop spins with no wait.
+      // Every failed attempt uses up a retry, whether IsAvailable throws, returns false or the
+      // service is null. Between attempts the calling thread waits retryTimeout ms.
       do
       {
         try
@@ -42,6 +42,16 @@ namespace Evvovik.Sidexis.Business.Common.Configuration.SidexisStartup
             }
           }
 
+          maxRetries--;
+          if (maxRetries > 0)
+          {
+            logger?.Warn("Can't reach server, waiting for retry in " + retryTimeout + " ms");
+            Thread.Sleep(retryTimeout);
+          }
+          else
+          {
+            logger?.Warn("Can't reach server, giving up");
+          }
         }
         catch (Exception)
         {
