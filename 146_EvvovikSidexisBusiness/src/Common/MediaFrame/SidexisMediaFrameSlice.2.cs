@@ -304,7 +304,8 @@ namespace Evvovik.Sidexis.Business.Common.MediaFrame
                 {
                     DeregisterEndoInteractionCallbacks(oldEndoLayoutInteraction);
                 }
-                else if (newInteraction is NoSpecificInteraction)
+
+                if (newInteraction is NoSpecificInteraction)
                 {
                     // A neutral interaction is replaced by a default endo interaction, which
                     // re-enters this method and attaches the callbacks.

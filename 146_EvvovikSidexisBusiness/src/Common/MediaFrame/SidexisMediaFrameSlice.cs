@@ -260,7 +260,6 @@ namespace Evvovik.Sidexis.Business.Common.MediaFrame
             if (oldInteraction is EndoLayoutInteraction endoLayoutInteraction)
             {
                 DeregisterEndoInteractionCallbacks(endoLayoutInteraction);
-                return;
             }
 
             // When no specific interaction is set, the endo interaction is installed again, so the
@@ -289,7 +288,7 @@ namespace Evvovik.Sidexis.Business.Common.MediaFrame
             // A zero angle means no turn in progress: the slice keeps its committed transform and
             // only the origin is projected onto the focus plane. Any nonzero angle, including a
             // negative one, takes the rotating branch.
-            if (Math.Abs(AxisRotationRequest.Angle) > 0.0)
+            if (AxisRotationRequest != null && Math.Abs(AxisRotationRequest.Angle) > 0.0)
             {
                 var axis = AxisRotationRequest.RotationAxis;
                 // The angle accumulates over the whole gesture, so each request carries only the
