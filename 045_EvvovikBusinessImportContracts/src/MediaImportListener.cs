@@ -281,17 +281,22 @@ namespace Evvovik.Business.Import.Contracts
 
                 // This call blocks until the user answers, and containers added meanwhile are
                 // included in what is displayed.
-                if (_dialogService.ShowOptionsDialog(yesNoOptionsData) == yesOption)
+                try
                 {
-                    DisplayNewMedia(_containersToDisplay, showUserMessageIfFail: true);
+                    if (_dialogService.ShowOptionsDialog(yesNoOptionsData) == yesOption)
+                    {
+                        DisplayNewMedia(_containersToDisplay, showUserMessageIfFail: true);
+                    }
                 }
-
-                // The shared list is cleared after the answer, so media queued during a declined
-                // dialog are discarded as well.
-                lock (_lock)
+                finally
                 {
-                    _isDialogOpen = false;
-                    _containersToDisplay.Clear();
+                    // The shared list is cleared after the answer, so media queued during a declined
+                    // dialog are discarded as well.
+                    lock (_lock)
+                    {
+                        _isDialogOpen = false;
+                        _containersToDisplay.Clear();
+                    }
                 }
             }
             else

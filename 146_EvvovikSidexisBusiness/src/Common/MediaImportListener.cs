@@ -386,21 +386,26 @@ public class MediaImportListener : IMediaImportListener
 
                 // This blocks the current pool thread until the user answers. Later arrivals keep
                 // adding to _containersToDisplay in the meantime.
-                var selected = _dialogService.ShowOptionsDialog(data);
-
-                // Reference equality with the created option identifies Yes. Any other result,
-                // including closing the dialog, shows nothing.
-                if (selected == option)
+                try
                 {
-                    DisplayNewMedia(_containersToDisplay, showUserMessageIfFail: true);
+                    var selected = _dialogService.ShowOptionsDialog(data);
+
+                    // Reference equality with the created option identifies Yes. Any other result,
+                    // including closing the dialog, shows nothing.
+                    if (selected == option)
+                    {
+                        DisplayNewMedia(_containersToDisplay, showUserMessageIfFail: true);
+                    }
                 }
-
-                // The flag and the list are reset together under the lock. The next arrival then
-                // opens a fresh dialog with only its own media.
-                lock (_lock)
+                finally
                 {
-                    _isDialogOpen = false;
-                    _containersToDisplay.Clear();
+                    // The flag and the list are reset together under the lock. The next arrival then
+                    // opens a fresh dialog with only its own media.
+                    lock (_lock)
+                    {
+                        _isDialogOpen = false;
+                        _containersToDisplay.Clear();
+                    }
                 }
                 return;
             }
