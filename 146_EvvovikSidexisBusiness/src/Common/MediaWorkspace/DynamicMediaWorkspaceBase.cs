@@ -266,7 +266,7 @@ namespace Evvovik.Sidexis.Business.Common.MediaWorkspace
             // Another open view whose scan shares this medium's root node keeps the medium in use,
             // so nothing is announced. The view being closed is skipped by comparing media roots,
             // so two views of the same medium do not block each other.
-            if (MediaFrames.Any(mediaFrame => mediaFrame.MediaRoot != mediumToRemove && mediaFrame.MediaRoot.RootNode == mediumToRemove.RootNode))
+            if (mediumToRemove.RootNode != null && MediaFrames.Any(mediaFrame => mediaFrame.MediaRoot != mediumToRemove && mediaFrame.MediaRoot.RootNode == mediumToRemove.RootNode))
             {
                 return;
             }
