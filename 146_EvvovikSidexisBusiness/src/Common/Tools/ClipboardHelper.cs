@@ -48,20 +48,19 @@ namespace Evvovik.Sidexis.Business.Common.Tools
             // to 24-bit BGR to match the header's bit count.
             var convertedBmp = new FormatConvertedBitmap(new TransformedBitmap(source, new ScaleTransform(1.0d, -1.0d)),
                 System.Windows.Media.PixelFormats.Bgr24, null, 0.0d);
-            // The width is padded to a multiple of 4 pixels so each row has a 4-byte-aligned
-            // length. Width 10 becomes 12, and width 12 becomes 16.
-            var adjustedPixelWidth = convertedBmp.PixelWidth + (4 - convertedBmp.PixelWidth % 4);
+            // Each row is padded to a 4-byte-aligned length. Width 10 needs 30 bytes and is
+            // stored in 32, and width 12 needs exactly 36.
+            var width = convertedBmp.PixelWidth;
             var height = convertedBmp.PixelHeight;
-            var rowBytes = adjustedPixelWidth * ((convertedBmp.Format.BitsPerPixel + 7) / 8);
+            var rowBytes = ((width * convertedBmp.Format.BitsPerPixel + 31) / 32) * 4;
             var pixelValues = new byte[height * rowBytes];
             convertedBmp.CopyPixels(pixelValues, rowBytes, 0);
             // The 40-byte block is a BITMAPINFOHEADER: size, width, height, planes = 1, bits = 24,
             // no compression, and image size. The fields not written stay zero.
             var result = new byte[40 + pixelValues.Length];
             WriteIntToByteArray(result, 0, 4, 40);
-            // The padded width is recorded, so the pasted image may have extra pixels on the
-            // right.
-            WriteIntToByteArray(result, 4, 4, (uint)adjustedPixelWidth);
+            // The real width is recorded; the row padding follows from it.
+            WriteIntToByteArray(result, 4, 4, (uint)width);
             WriteIntToByteArray(result, 8, 4, (uint)height);
             WriteIntToByteArray(result, 12, 2, 1);
             WriteIntToByteArray(result, 14, 2, 24);
