@@ -59,6 +59,22 @@ namespace Business.Tests
         }
 
         [Fact]
+        public void NoStepIsPerformed_WhileTheActiveStepRefusesToTerminateOrTheWorkflowIsDisabled()
+        {
+            _manager.PerformWorkflowStep<ExaminationStep>();
+
+            _examination.CanTerminateResult = false;
+            _manager.PerformWorkflowStep<ExportStep>();
+            Assert.Same(_examination, _manager.ActiveWorkflowStep);
+
+            _examination.CanTerminateResult = true;
+            _manager.DisableWorkflow();
+            _manager.PerformWorkflowStep<ExportStep, string>("report");
+            Assert.Same(_examination, _manager.ActiveWorkflowStep);
+            Assert.Equal(0, _export.PerformCount);
+        }
+
+        [Fact]
         public void AStepThatCannotPerform_IsNotActivated()
         {
             _export.CanPerformResult = false;

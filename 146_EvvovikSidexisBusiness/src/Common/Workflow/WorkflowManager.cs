@@ -253,11 +253,10 @@ namespace Evvovik.Sidexis.Business.Common.Workflow
             // Perform workflow step
             _dispatcherContext.Invoke(() =>
             {
-                if (!canPerform())
+                if (!_workflowEnabled || (_activeWorkflowStep != null && !_activeWorkflowStep.CanTerminate()) || !canPerform())
                 {
-                    // Only the step's own CanPerform is consulted here; the enabled flag and the
-                    // active step's CanTerminate are checked in DoCanPerformWorkflowStep, not on
-                    // this path.
+                    // The enabled flag, the active step's CanTerminate and the step's own
+                    // CanPerform are all consulted here, as in DoCanPerformWorkflowStep.
                     _logger.Warn("Cannot perform workflow step " + step + ". Active workflow step: " + (_activeWorkflowStep != null ? _activeWorkflowStep.ToString() : "-"));
                     return;
                 }
