@@ -40,7 +40,7 @@ namespace Evvovik.Presentation.Export.Configuration
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Key.GetHashCode();
         }
 
         /// <summary>
