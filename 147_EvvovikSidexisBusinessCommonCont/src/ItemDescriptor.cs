@@ -46,7 +46,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts
             // otherwise null; null or blank names also give null, and Name then reads as empty.
             this._nameProperty = string.IsNullOrWhiteSpace(namePropertyName) ? null : item.GetType().GetProperty(namePropertyName, typeof(string));
             this._descriptionProperty = string.IsNullOrWhiteSpace(descriptionPropertyName) ? null : item.GetType().GetProperty(descriptionPropertyName, typeof(string));
-            this._iconProperty = string.IsNullOrWhiteSpace(iconPropertyName) ? null : item.GetType().GetProperty(iconPropertyName, typeof(ImageSource));
+            this._iconProperty = string.IsNullOrWhiteSpace(iconPropertyName) ? null : item.GetType().GetProperty(iconPropertyName);
             SupportsNotification = true;
 
             // The item's events are relayed under this descriptor's own property names.
@@ -71,7 +71,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts
         /// With no icon property found this returns null, unlike Name and Description, which fall
         /// back to empty.
         /// </summary>
-        public BitmapImage Icon => SupportsNotification ? (BitmapImage)this._iconProperty?.GetValue(Item) : this._icon;
+        public BitmapImage Icon => SupportsNotification ? this._iconProperty?.GetValue(Item) as BitmapImage : this._icon;
 
         [NotifyPropertyChangedInvocator]
         private void RaisePropertyChanged([CallerMemberName] string propertyName = null)
