@@ -82,6 +82,26 @@ namespace Business.Tests
             Assert.Null(_patientManager.CurrentPatientModel);
         }
 
+        [Fact]
+        public void LoggingOut_ClosesTheOpenSession_AlsoWhenItIsSaved()
+        {
+            var session = ProxyFake<IMediaSessionModel>.Create();
+            var closed = 0;
+            var sessions = ProxyFake<IMediaSessionManager>.Create(
+                ("get_CurrentMediaSession", args => closed == 0 ? session : null),
+                ("get_IsCurrentSessionSaved", args => true),
+                ("CloseCurrentMediaSession", args => closed++));
+            var step = new PatientRegistrationWorkflowStep(_registration, _patientManager, sessions, null,
+                _closable, _modules, new PatientManagementTests.NullLoggerService(), null);
+            _modules.RaiseReady(PatientSelectionWorkflowStep.PatientModuleName);
+            _registration.RegisterPatient(new PatientData { Guid = Guid.NewGuid() });
+
+            step.Perform((RegisterPatientPayloadBase)new RegisterPatientModelPayload(null));
+
+            Assert.Equal(1, closed);
+            Assert.Null(_registration.RegisteredPatient);
+        }
+
         private sealed class FakeRegistrationManager : IPatientRegistrationManager
         {
             public List<IPatientModel> Registered { get; } = new List<IPatientModel>();

@@ -262,6 +262,10 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
                         return;
                     }
                     input.Cancel = false;
+                }
+
+                if (_mediaSessionManager.CurrentMediaSession!=null)
+                {
                     // The session closes even when the user declined to save, so unsaved changes
                     // are discarded.
                     _mediaSessionManager.CloseCurrentMediaSession();
