@@ -119,7 +119,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             var clickType = e.ClickedElement.ClickBehavior;
 			
 			//When pressing a sidebarItem then ImageItemViewModelType this effect should NOT occur.
-			var clickedSeries = _currentCoverflowsContainer.IfIsCurrentCoversFromSeries() && Equals(coverflowOfClickedElement, e.ClickedElement);
+			var clickedSeries = _currentCoverflowsContainer.IfIsCurrentCoversFromSeries() && Equals(coverflowOfClickedElement?.ViewModel, e.ClickedElement);
 			if (clickedSeries)
 			{
 				//Get the media.
@@ -181,7 +181,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 			}
 
 			//Sidebars only on lmb click.
-			if ( coverflowOfClickedElement != _currentCoverflowsContainer.CurrentCoverflow && ImageItemViewModel.ViewModelType == e.ClickedElement.ImagePresenterControl.ViewModel.ViewModelType)
+			if ( coverflowOfClickedElement?.ViewModel != _currentCoverflowsContainer.CurrentCoverflow && ImageItemViewModel.ViewModelType == e.ClickedElement.ImagePresenterControl.ViewModel.ViewModelType)
 			{
 				return;
 			}
