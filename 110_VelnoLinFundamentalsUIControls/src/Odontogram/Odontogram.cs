@@ -207,7 +207,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
 
             // Synchronization only applies in multiple selection mode; the constructor sets it,
             // but a style or caller could change it.
-            if (SelectionMode.Multiple != SelectionMode)
+            if (SelectionMode.Multiple != SelectionMode || SelectedRegions == null)
             {
                 return;
             }
@@ -334,7 +334,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
             var isMixedDention = IsMixedDention;
 
             // use the mixed dentition in case all selected anatomic regions are part of it
-            IsMixedDention = SelectedRegions.Any()
+            IsMixedDention = SelectedRegions != null && SelectedRegions.Any()
                          && SelectedRegions.All(anatomicRegion =>
                              _mixedDentitionAnatomicRegionNames.Contains(anatomicRegion.LogicalName));
 

@@ -208,7 +208,7 @@ namespace Evvovik.Sidexis.UIControls.Odontogram
             // Only multiple selection is mirrored into SelectedRegions. The flag stops the
             // re-entry caused when SelectedAnatomicRegionsCollectionChanged rebuilds
             // SelectedItems.
-            if (SelectionMode.Multiple != this.SelectionMode || this._isSynchronizingSelection)
+            if (SelectionMode.Multiple != this.SelectionMode || this._isSynchronizingSelection || this.SelectedRegions == null)
             {
                 return;
             }
@@ -301,7 +301,7 @@ namespace Evvovik.Sidexis.UIControls.Odontogram
             if (this.AutoSelectDentitionEnabled)
             {
                 bool isMixedDention = this.IsMixedDention;
-                this.IsMixedDention = this.SelectedRegions.Any()
+                this.IsMixedDention = this.SelectedRegions != null && this.SelectedRegions.Any()
                                       && this.SelectedRegions.All(
                                           anatomicRegion => _mixedDentitionAnatomicRegionNames.Contains(anatomicRegion
                                               .LogicalName));
