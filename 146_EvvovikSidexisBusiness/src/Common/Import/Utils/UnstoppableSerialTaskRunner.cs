@@ -84,7 +84,7 @@ namespace Evvovik.Sidexis.Business.Common.Import.Utils
                     .Publish(new ConfirmMessage(Resources.ImportObservedException, null, false));
                 _logger.Error(e.Message, e);
                 // Exit code 2 marks this shutdown.
-                Application.Current.Dispatcher.BeginInvoke((Action)(() => Application.Current.Shutdown(2)), new object[1]);
+                Application.Current.Dispatcher.BeginInvoke((Action)(() => Application.Current.Shutdown(2)));
             }
             // The job is dequeued only after it finishes. Re-entering the lock in
             // ExecuteNextAction is allowed because Monitor locks are reentrant.
