@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Transactions;
 using Evvovik.Business.MediaRelocation.Contracts;
 using Evvovik.Business.MediaRelocation.Server;
@@ -54,7 +56,9 @@ namespace Business.Tests
         public MediaRelocationTests()
         {
             Directory.CreateDirectory(_folder);
-            _sessionFactory = SessionFactoryBuilder.Build(new DatabaseSettings { DataFolder = _folder });
+            // The schema is made without an ambient transaction that an earlier test may have left on the thread.
+            using (new TransactionScope(TransactionScopeOption.Suppress))
+                _sessionFactory = SessionFactoryBuilder.Build(new DatabaseSettings { DataFolder = _folder });
         }
 
         public void Dispose()
@@ -65,6 +69,13 @@ namespace Business.Tests
 
         [Fact]
         public void An_outsourced_medium_is_relocated_from_its_folder_and_is_accessible_again()
+        {
+            // The relocation runs on a thread of its own, which no earlier test has left an ambient transaction on, and
+            // whose ambient transaction left by WCF (see MediaData) ends with it.
+            Task.Factory.StartNew(Relocate, CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default).GetAwaiter().GetResult();
+        }
+
+        private void Relocate()
         {
             var repository = new NHibernateDataRepository(new OwsSessionFactory(_sessionFactory));
             var outsourcedDate = new DateTime(2020, 1, 31, 14, 25, 0);
