@@ -314,33 +314,10 @@ namespace Evvovik.Quatato.Utilities.Settings
             // get directory path
             string directoryPath =
                 Path.GetDirectoryName(filePath);
-            // directory parent path
-            DirectoryInfo parentDir = new DirectoryInfo(directoryPath).Parent;
-            if (parentDir == null || !parentDir.Exists)
-                return;
-            DirectoryInfo[] parentDirs =
-                parentDir.GetDirectories();
-
-            // check if no parent dir found
-            if (parentDirs.Length == 0)
-                return;
-
-            // get parent dir
-            DirectoryInfo dir = null;
-
             // get the latest directory older than the current one
-            for (int i = 0; i < parentDirs.Length; i++)
-            {
-                DirectoryInfo candidateDir = parentDirs[i];
-                if (!candidateDir.FullName.Equals(directoryPath)
-                    && CompareVersionNames(candidateDir.Name, Path.GetFileName(directoryPath)) < 0
-                    && (dir == null || CompareVersionNames(candidateDir.Name, dir.Name) > 0))
-                {
-                    dir = candidateDir;
-                }
-            }
+            DirectoryInfo dir = SettingsPropertyUtil.GetPreviousVersionDirectory(directoryPath);
 
-            // check if there is no directory other than the current one
+            // check if there is no such directory
             if (dir == null)
                 return;
 
@@ -383,21 +360,6 @@ namespace Evvovik.Quatato.Utilities.Settings
                 }
             }
             this.SettingsManager.Save();
-        }
-
-        private static int CompareVersionNames(string x, string y)
-        {
-            string[] xs = x.Split('.');
-            string[] ys = y.Split('.');
-            for (int i = 0; i < Math.Min(xs.Length, ys.Length); i++)
-            {
-                long a, b;
-                int c = long.TryParse(xs[i], out a) && long.TryParse(ys[i], out b)
-                    ? a.CompareTo(b)
-                    : string.Compare(xs[i], ys[i], StringComparison.Ordinal);
-                if (c != 0) return c;
-            }
-            return xs.Length.CompareTo(ys.Length);
         }
 
         private Configuration GetUserConfiguration(bool isRoaming)

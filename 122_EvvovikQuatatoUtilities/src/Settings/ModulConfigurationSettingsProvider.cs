@@ -202,32 +202,9 @@ namespace Evvovik.Quatato.Utilities.Settings
 		private void Upgrade(string filePath, SettingsContext context, SettingsPropertyCollection properties)
 		{
 			string text = Path.GetDirectoryName(filePath);
-			DirectoryInfo parentDirectory = new DirectoryInfo(text).Parent;
-			if (!parentDirectory.Exists)
-			{
-				return;
-			}
-			DirectoryInfo[] directories = parentDirectory.GetDirectories();
-			if (directories.Length == 0)
-			{
-				return;
-			}
 			// Picks the sibling folder with the highest version below the current one. If there
 			// is none, the check below stops the upgrade.
-			Version currentVersion;
-			Version.TryParse(new DirectoryInfo(text).Name, out currentVersion);
-			Version previousVersion = null;
-			DirectoryInfo previousDirectory = null;
-			for (int i = 0; i < directories.Length; i++)
-			{
-				DirectoryInfo directory = directories[i];
-				Version version;
-				if (Version.TryParse(directory.Name, out version) && !directory.FullName.Equals(text) && (currentVersion == null || version < currentVersion) && (previousVersion == null || version > previousVersion))
-				{
-					previousDirectory = directory;
-					previousVersion = version;
-				}
-			}
+			DirectoryInfo previousDirectory = SettingsPropertyUtil.GetPreviousVersionDirectory(text);
 			if (previousDirectory == null)
 			{
 				return;

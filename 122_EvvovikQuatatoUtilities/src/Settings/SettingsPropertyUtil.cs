@@ -3,9 +3,37 @@ namespace Evvovik.Quatato.Utilities.Settings
     using System;
     using System.Collections;
     using System.Configuration;
+    using System.IO;
 
     public abstract class SettingsPropertyUtil
     {
+        /// <summary>
+        /// The sibling of a settings folder whose version name is the highest below the folder's own, or null when there
+        /// is none (also when the parent folder does not exist yet). Both settings providers upgrade from it.
+        /// </summary>
+        public static DirectoryInfo GetPreviousVersionDirectory(string directoryPath)
+        {
+            DirectoryInfo parentDirectory = new DirectoryInfo(directoryPath).Parent;
+            if (parentDirectory == null || !parentDirectory.Exists)
+            {
+                return null;
+            }
+            Version currentVersion;
+            Version.TryParse(Path.GetFileName(directoryPath), out currentVersion);
+            Version previousVersion = null;
+            DirectoryInfo previousDirectory = null;
+            foreach (DirectoryInfo directory in parentDirectory.GetDirectories())
+            {
+                Version version;
+                if (Version.TryParse(directory.Name, out version) && !directory.FullName.Equals(directoryPath) && (currentVersion == null || version < currentVersion) && (previousVersion == null || version > previousVersion))
+                {
+                    previousDirectory = directory;
+                    previousVersion = version;
+                }
+            }
+            return previousDirectory;
+        }
+
         public static bool AttributeExists(SettingsProperty property, Type type)
         {
             IDictionaryEnumerator enumerator = property.Attributes.GetEnumerator();
