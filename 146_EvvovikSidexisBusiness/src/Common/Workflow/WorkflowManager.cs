@@ -215,19 +215,21 @@ namespace Evvovik.Sidexis.Business.Common.Workflow
             RaiseCanPerformWorkflowStepChanged(step);
         }
 
+        /// <summary>
+        /// Workflow steps may only perform (change) while the workflow is enabled and the active step allows it.
+        /// </summary>
+        private bool AllowsStepChange()
+        {
+            return _workflowEnabled && (_activeWorkflowStep == null || _activeWorkflowStep.CanTerminate());
+        }
+
         private bool DoCanPerformWorkflowStep(IWorkflowStep step, Func<bool> canPerform)
         {
             // The result stays false unless every check inside the dispatched block passes.
             bool result = false;
             _dispatcherContext.Invoke(() =>
             {
-                if (!_workflowEnabled)
-                {
-                    return;
-                }
-
-                // Workflow steps may only perform (change), if the active step allows it.
-                if (_activeWorkflowStep != null && !_activeWorkflowStep.CanTerminate())
+                if (!AllowsStepChange())
                 {
                     return;
                 }
@@ -253,7 +255,7 @@ namespace Evvovik.Sidexis.Business.Common.Workflow
             // Perform workflow step
             _dispatcherContext.Invoke(() =>
             {
-                if (!_workflowEnabled || (_activeWorkflowStep != null && !_activeWorkflowStep.CanTerminate()) || !canPerform())
+                if (!AllowsStepChange() || !canPerform())
                 {
                     // The enabled flag, the active step's CanTerminate and the step's own
                     // CanPerform are all consulted here, as in DoCanPerformWorkflowStep.
