@@ -26,7 +26,27 @@ namespace Evvovik.Sidexis.Business.Common.Configuration.SidexisStartup
       var logger = loggerService.GetLogger(typeof(ServerConnectionChecker));
 
       // Every failed attempt uses up a retry, whether IsAvailable throws, returns false or the
-      // service is null. Between attempts the calling thread waits retryTimeout ms.
+      // service is null. Between attempts the calling thread waits retryTimeout ms; false means
+      // no attempt is left.
+      bool WaitForRetry()
+      {
+        // maxRetries counts total attempts, not retries after the first. With maxRetries = 3,
+        // the third failure gives up after two sleeps.
+        maxRetries--;
+
+        if (maxRetries <= 0)
+        {
+          logger?.Warn("Can't reach server, giving up");
+          return false;
+        }
+
+        // Retry after some time
+        logger?.Warn("Can't reach server, waiting for retry in " + retryTimeout + " ms");
+        // retryTimeout is in milliseconds and blocks the calling thread.
+        Thread.Sleep(retryTimeout);
+        return true;
+      }
+
       do
       {
         try
@@ -42,35 +62,16 @@ namespace Evvovik.Sidexis.Business.Common.Configuration.SidexisStartup
             }
           }
 
-          maxRetries--;
-          if (maxRetries > 0)
-          {
-            logger?.Warn("Can't reach server, waiting for retry in " + retryTimeout + " ms");
-            Thread.Sleep(retryTimeout);
-          }
-          else
-          {
-            logger?.Warn("Can't reach server, giving up");
-          }
+          WaitForRetry();
         }
         catch (Exception)
         {
-          // maxRetries counts total attempts, not retries after the first. With maxRetries = 3,
-          // the third failure rethrows after two sleeps.
-          maxRetries--;
-
-          if (maxRetries <= 0)
+          // The final failure rethrows the original exception with its stack trace, so the
+          // caller sees why the connection failed.
+          if (!WaitForRetry())
           {
-            logger?.Warn("Can't reach server, giving up");
-            // The final failure rethrows the original exception with its stack trace, so the
-            // caller sees why the connection failed.
             throw;
           }
-
-          // Retry after some time
-          logger?.Warn("Can't reach server, waiting for retry in " + retryTimeout + " ms");
-          // retryTimeout is in milliseconds and blocks the calling thread.
-          Thread.Sleep(retryTimeout);
         }
       }
       while (maxRetries > 0);
