@@ -9,7 +9,7 @@ using VelnoLin.Fundamentals.UI.Controls.Converter;
 namespace VelnoLin.Fundamentals.UI.Controls.Helper
 {
     /// <summary>
-    /// Finds the brush an icon control paints for its IconSource, the way IconRadioButton does:
+    /// Finds the brush an icon control (IconRadioButton, IconButton, IconToggleButton) paints for its IconSource:
     /// an ImageBrush from the resources keyed by prefix and file name wins, else the image itself.
     /// </summary>
     internal static class IconBrushHelper
