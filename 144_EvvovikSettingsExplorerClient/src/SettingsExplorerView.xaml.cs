@@ -33,18 +33,12 @@ namespace Evvovik.SettingsExplorer.Client
             // Watches the Content of the two presenters, so hosted pages are only restyled after
             // they are set. _contentPresenter3 is not watched, so a page shown there is neither
             // logged nor restyled.
-            DependencyPropertyDescriptor.FromProperty(ContentProperty, typeof(UserControl))
-                .AddValueChanged(_contentPresenter, ContentPropertyChanged);
-            DependencyPropertyDescriptor.FromProperty(ContentProperty, typeof(UserControl))
-                .AddValueChanged(_contentPresenter2, ContentPropertyChanged2);
+            AddContentHandlers();
             Unloaded += (s, e) => RemoveContentHandlers();
             Loaded += (s, e) =>
             {
                 RemoveContentHandlers();
-                DependencyPropertyDescriptor.FromProperty(ContentProperty, typeof(UserControl))
-                    .AddValueChanged(_contentPresenter, ContentPropertyChanged);
-                DependencyPropertyDescriptor.FromProperty(ContentProperty, typeof(UserControl))
-                    .AddValueChanged(_contentPresenter2, ContentPropertyChanged2);
+                AddContentHandlers();
             };
 
             _logger = loggerService.GetLogger(this.GetType());
@@ -243,6 +237,14 @@ namespace Evvovik.SettingsExplorer.Client
                     }
                 }
             }
+        }
+
+        private void AddContentHandlers()
+        {
+            DependencyPropertyDescriptor.FromProperty(ContentProperty, typeof(UserControl))
+                .AddValueChanged(_contentPresenter, ContentPropertyChanged);
+            DependencyPropertyDescriptor.FromProperty(ContentProperty, typeof(UserControl))
+                .AddValueChanged(_contentPresenter2, ContentPropertyChanged2);
         }
 
         private void RemoveContentHandlers()

@@ -74,8 +74,6 @@ namespace SidexisLinkServer.API
         /// </summary>
         public static string AnonymizerRequest(dynamic jsonRequest)
         {
-            string firstName = jsonRequest.FirstName;
-            string lastName = jsonRequest.LastName;
             var anonymization = jsonRequest.ToString();
             // Masking runs whether or not a first or last name is present, so card id, birth
             // date and insurance number are masked as well.

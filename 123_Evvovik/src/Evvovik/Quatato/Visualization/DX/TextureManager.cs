@@ -29,7 +29,6 @@ namespace Evvovik.Quatato.Visualization.DX
             // and the creation of derived volumes, so RemoveVolume waits for ComputeVolumes to
             // finish.
             m_lockObject = new object();
-            m_derivedVolumeLock = new object();
             m_rescaledVolumeLock = new object();
 
             m_volumeTextureMaps = new Dictionary<Guid, UniqueVolumeTextureMaps>();
@@ -295,7 +294,6 @@ namespace Evvovik.Quatato.Visualization.DX
         private static TextureManager m_textureManagerInstance = null;
 
         private Object m_lockObject = null;
-        private Object m_derivedVolumeLock = null;
         private Object m_rescaledVolumeLock = null;
 
         private Dictionary<Guid, UniqueVolumeTextureMaps> m_volumeTextureMaps = null;
