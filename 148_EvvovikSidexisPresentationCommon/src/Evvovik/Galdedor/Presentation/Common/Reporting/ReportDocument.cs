@@ -155,16 +155,16 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
         }
 
         /// <summary>
-        /// Content, Header and Footer must all be set before DataContext is assigned, since each is
-        /// dereferenced here.
+        /// Content must be set before DataContext is assigned, since it is dereferenced here;
+        /// Header and Footer are skipped while not yet set (the paginators still need both).
         /// </summary>
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // Only the content sees the data wrapped in ReportContentData; header and footer bind
             // to the raw DataContext.
             Content.DataContext = new ReportContentData { Context = DataContext };
-            Header.DataContext = DataContext;
-            Footer.DataContext = DataContext;
+            if (Header != null) Header.DataContext = DataContext;
+            if (Footer != null) Footer.DataContext = DataContext;
             // Flushed last so pending bindings resolve against all three new contexts.
             ReportHelper.FlushPendingBindingOperations();
         }
