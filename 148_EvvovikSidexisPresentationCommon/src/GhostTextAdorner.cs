@@ -23,6 +23,8 @@ namespace Evvovik.Sidexis.Presentation.Common
 
             _contentPresenter.Opacity = 0.5;
 
+            AddVisualChild(_contentPresenter);
+
             // Margin plus padding of the text box places the hint where typed text would start,
             // e.g. margin 2 and padding 3 give an offset of 5.
             _contentPresenter.Margin = new Thickness(
