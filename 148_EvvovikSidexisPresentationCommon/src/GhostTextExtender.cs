@@ -73,8 +73,8 @@ namespace Evvovik.Sidexis.Presentation.Common
                 return;
 
             // Handlers are attached on every change of GhostText and never detached, so each new
-            // value adds another subscription. A second show call then adds a second adorner on
-            // top of the first.
+            // value adds another subscription. A second show call then replaces the adorner
+            // already shown.
             textBox.Loaded += HandleShowing;
             textBox.LostFocus += HandleShowing;
             textBox.TextChanged += HandleShowing;
@@ -121,8 +121,9 @@ namespace Evvovik.Sidexis.Presentation.Common
             if (adornerLayer == null)
                 return;
 
-            // A new adorner is added on every show without checking for an existing one. Hiding
-            // removes all of them, which keeps repeated show/hide pairs balanced.
+            // Any existing ghost adorner is removed before a new one is added, so at most one is
+            // shown and it always carries the current hint.
+            HideGhostText(textBox);
             adornerLayer.Add(new GhostTextAdorner(textBox as UIElement, GetGhostText(textBox as TextBox)));
         }
 
