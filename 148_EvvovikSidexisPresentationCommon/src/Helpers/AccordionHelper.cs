@@ -45,9 +45,9 @@ namespace Evvovik.Sidexis.Presentation.Common.Helpers
                 return;
 
             // Runs only when a keeper was already attached before this change.
-            if (eventArgs.OldValue is IAccordionStateKeeper)
+            if (eventArgs.OldValue is IAccordionStateKeeper oldKeeper)
             {
-                TryPersistState(accordion);
+                TryPersistState(accordion, oldKeeper);
             }
 
             // Restores only when a keeper is attached; clearing the property restores nothing.
@@ -68,7 +68,8 @@ namespace Evvovik.Sidexis.Presentation.Common.Helpers
             // more than once. The weak manager lets the accordion be collected without detaching.
             WeakEventManager<Accordion, SelectionChangedEventArgs>.RemoveHandler(accordion, nameof(Accordion.SelectionChanged), HandleSelectionChanged);
 
-            WeakEventManager<Accordion, SelectionChangedEventArgs>.AddHandler(accordion, nameof(Accordion.SelectionChanged), HandleSelectionChanged);
+            if ((bool)eventArgs.NewValue)
+                WeakEventManager<Accordion, SelectionChangedEventArgs>.AddHandler(accordion, nameof(Accordion.SelectionChanged), HandleSelectionChanged);
         }
 
         /// <summary>
@@ -80,6 +81,11 @@ namespace Evvovik.Sidexis.Presentation.Common.Helpers
             if (GetAccordionStateKeeper((DependencyObject)accordion) is not { } keeper) 
                 return;
 
+            TryPersistState(accordion, keeper);
+        }
+
+        private static void TryPersistState(object accordion, IAccordionStateKeeper keeper)
+        {
             var config = keeper.GetNewConfiguration();
 
             foreach (var element in ((Accordion)accordion).Items)
