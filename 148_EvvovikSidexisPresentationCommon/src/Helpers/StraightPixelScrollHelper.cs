@@ -31,15 +31,18 @@ namespace Evvovik.Sidexis.Presentation.Common.Helpers
             if (d is ScrollViewer scrollViewer)
             {
                 // Removing before adding keeps one subscription even when the property changes
-                // repeatedly. The handler stays attached whether the new value is true or false.
+                // repeatedly. The handler is attached again only when the new value is true.
                 WeakEventManager<ScrollViewer, ScrollChangedEventArgs>.RemoveHandler(
                     source: scrollViewer,
                     eventName: nameof(ScrollViewer.ScrollChanged),
                     handler: HandleScrollChanged);
-                WeakEventManager<ScrollViewer, ScrollChangedEventArgs>.AddHandler(
-                    source: scrollViewer,
-                    eventName: nameof(ScrollViewer.ScrollChanged),
-                    handler: HandleScrollChanged);
+                if (e.NewValue is bool enabled && enabled)
+                {
+                    WeakEventManager<ScrollViewer, ScrollChangedEventArgs>.AddHandler(
+                        source: scrollViewer,
+                        eventName: nameof(ScrollViewer.ScrollChanged),
+                        handler: HandleScrollChanged);
+                }
             }
         }
 
