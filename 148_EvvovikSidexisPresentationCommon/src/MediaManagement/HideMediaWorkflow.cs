@@ -186,7 +186,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaManagement
                 if (!affectedFrames.Any())
                 {
                     _logger.Warn("Media that was contained in the media list of a workspace (type " + workspace.LogicalTypeName + ") didn't have any frames in that workspace.");
-                    return;
+                    continue;
                 }
 
                 // Removing only the affected frames is tried first so the rest of the workspace

@@ -426,8 +426,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaManagement
         if (mediaFrames.Any() == false)
         {
           _logger.Warn("Media that was contained in the media list of a workspace (type " + workspace.LogicalTypeName + ") didn't have any frames in that workspace.");
-          // This leaves the whole method, so workspaces after this one are not handled.
-          return;
+          continue;
         }
 
         // check if closing of the frames is possible
