@@ -380,7 +380,6 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             if (IsPreviewed)
                 return;
             IsPreviewed = true;
-            DoImagePreviewEvent(this, new ImageItemInteractionEventArgs(this, _data, KeyModifiers.None));
         }
 
         /// <summary>
@@ -393,7 +392,6 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 return;
 
             IsPreviewed = false;
-            UndoImagePreviewEvent(this, new ImageItemInteractionEventArgs(this, _data, KeyModifiers.None));
         }
 
         private void OnFlowStackIfNeededEvent()
