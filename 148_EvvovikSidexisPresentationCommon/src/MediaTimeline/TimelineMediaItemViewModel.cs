@@ -74,7 +74,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
         public string ExternalMediaType => MediaSummaryContainer == null
             ? string.Empty
-            : this.MediaSummaryContainer.Info.MediaDescriptor.ClassicTakeType;
+            : this.MediaSummaryContainer.Info.MediaDescriptor?.ClassicTakeType ?? string.Empty;
 
         public override string PreviewImagePath => MediaSummaryContainer.Info.PreviewImagePath;
 
