@@ -42,6 +42,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
         private readonly object _mediaUpdateLock;
         private readonly ISiteManager _siteManager;
         private readonly TimeoutRunner _mediaUpdateRunner;
+        private Task _mediaUpdateTask = Task.CompletedTask;
         private readonly HashSet<Guid> _mediaGuidsToUpdate;
         private readonly HashSet<Guid> _mediaGuidsToRemove;
         private readonly HashSet<int> _mediaIdToUpdate;
@@ -610,32 +611,47 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             _logger.Debug("UpdateMediaItemStateByGuids: media to add/update " + string.Join(", ", guidListToAddOrUpdate) +
                 ", remove " + string.Join(", ", guidListToRemove));
 
-            var timelineItemViewModels = ItemsDataStructure.Values.SelectMany(timelineItemViewModelBases => timelineItemViewModelBases).ToList();
-
-            var intersectedGuidsToAddOrUpdate = timelineItemViewModels.Select(timelineItemViewModelBase => timelineItemViewModelBase.AttachedDataGuid).Intersect(guidListToAddOrUpdate).ToList();
-            var intersectedGuidsToRemove = timelineItemViewModels.Select(timelineItemViewModelBase => timelineItemViewModelBase.AttachedDataGuid).Intersect(guidListToRemove).ToList();
-
-            var performAddOrUpdate = intersectedGuidsToAddOrUpdate.Any();
-            var performRemove = intersectedGuidsToRemove.Any();
-
-            // Returns without a dispatcher round-trip when nothing intersects. For example,
-            // finding events for media that this view does not show end here.
-            if (!performAddOrUpdate && !performRemove) return;
-
-            IList<IMediaSummaryContainer> addOrUpdateContainer = null;
-            if (performAddOrUpdate)
-            {
-                // Summaries are fetched and containers built on the calling background thread.
-                // Only the cheap mutation of the view models is marshalled to the UI thread.
-                var mediaSummarySet = _mediaSummaryGateway.GetSummarySet(intersectedGuidsToAddOrUpdate);
-                addOrUpdateContainer = _mediaSummaryContainerBuilder.BuildContainer(mediaSummarySet, true).ToList();
-            }
-
-            // Posted asynchronously, so ItemsDataStructure may have changed before this runs. The
-            // captured view model list is a snapshot taken before the post.
             _dispatcherContext.BeginInvoke(() =>
             {
-                PerformDispatchedUpdate(timelineItemViewModels, performAddOrUpdate, addOrUpdateContainer, performRemove, intersectedGuidsToRemove);
+                var timelineItemViewModels = ItemsDataStructure.Values.SelectMany(timelineItemViewModelBases => timelineItemViewModelBases).ToList();
+
+                var intersectedGuidsToAddOrUpdate = timelineItemViewModels.Select(timelineItemViewModelBase => timelineItemViewModelBase.AttachedDataGuid).Intersect(guidListToAddOrUpdate).ToList();
+                var intersectedGuidsToRemove = timelineItemViewModels.Select(timelineItemViewModelBase => timelineItemViewModelBase.AttachedDataGuid).Intersect(guidListToRemove).ToList();
+
+                var performAddOrUpdate = intersectedGuidsToAddOrUpdate.Any();
+                var performRemove = intersectedGuidsToRemove.Any();
+
+                // Returns without fetching anything when nothing intersects. For example,
+                // finding events for media that this view does not show end here.
+                if (!performAddOrUpdate && !performRemove) return;
+
+                // Chained after the previous batch's fetch (only set on the UI thread), so batches still
+                // run one at a time and are applied in order, as they were on the timeout runner.
+                _mediaUpdateTask = _mediaUpdateTask.ContinueWith(_ =>
+                {
+                    try
+                    {
+                        IList<IMediaSummaryContainer> addOrUpdateContainer = null;
+                        if (performAddOrUpdate)
+                        {
+                            // Summaries are fetched and containers built on a background thread.
+                            // Only the cheap mutation of the view models is marshalled to the UI thread.
+                            var mediaSummarySet = _mediaSummaryGateway.GetSummarySet(intersectedGuidsToAddOrUpdate);
+                            addOrUpdateContainer = _mediaSummaryContainerBuilder.BuildContainer(mediaSummarySet, true).ToList();
+                        }
+
+                        // Posted asynchronously, so ItemsDataStructure may have changed before this runs. The
+                        // captured view model list is a snapshot taken before the post.
+                        _dispatcherContext.BeginInvoke(() =>
+                        {
+                            PerformDispatchedUpdate(timelineItemViewModels, performAddOrUpdate, addOrUpdateContainer, performRemove, intersectedGuidsToRemove);
+                        });
+                    }
+                    catch (Exception ex)
+                    {
+                        TraceExecutionException(_logger, ex, "UpdateMediaItemStateByGuids");
+                    }
+                }, TaskScheduler.Default);
             });
         }
 
