@@ -197,9 +197,9 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline.TimelineView
                 return;
 
             _renderPreviewsThreadCts = new CancellationTokenSource();
-            // InitializeImages reads this field, not a captured token, and checks it between
-            // items.
+            // Each pass hands its own token to InitializeImages, which checks it between items.
             _processCoverflowPreviewImagesCancellationToken = _renderPreviewsThreadCts.Token;
+            var passCancellationToken = _processCoverflowPreviewImagesCancellationToken;
 
             var vm = DataContext as TimelineViewModelBase;
             if (vm == null)
@@ -213,7 +213,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline.TimelineView
             // the snapshot are refreshed once more, including items that needed no new brush.
             Task.Factory
 
-                .StartNew(() => InitializeImages(coverflows, vm.ImageRepository), _processCoverflowPreviewImagesCancellationToken)
+                .StartNew(() => InitializeImages(coverflows, vm.ImageRepository, passCancellationToken), passCancellationToken)
                 .ContinueWith(x => RefreshUI(x.Result));
         }
 
@@ -226,7 +226,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline.TimelineView
             }), result);
         }
 
-        private List<ITimelineItemViewModelBase> InitializeImages(List<ITimelineItemViewModelBase> timelineItems, IImageRepository imageRepository)
+        private List<ITimelineItemViewModelBase> InitializeImages(List<ITimelineItemViewModelBase> timelineItems, IImageRepository imageRepository, CancellationToken cancellationToken)
         {
             foreach (var item in timelineItems)
             {
@@ -234,7 +234,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline.TimelineView
                 {
                     // Cancellation is checked only before an item's preview is fetched. An item
                     // whose brush has already been dispatched still gets it.
-                    if (_processCoverflowPreviewImagesCancellationToken.IsCancellationRequested)
+                    if (cancellationToken.IsCancellationRequested)
                         break;
 
                     var previewImage = imageRepository.GetPreviewImage(item.PreviewImagePath, false);
