@@ -79,11 +79,11 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaWorkspace
             _currentFrameZoomCommand = new OwsUICommand<double>(ZoomCurrentMediaFrame, CanZoomCurrentFrame);
             // Pan and scroll cast the model to host interfaces, so TModel implementations must
             // also implement IPanableFrameHost and IScrollableFrameHost.
-            _currentFramePanCommand = new OwsUICommand<Vector>(frameDelta => ((IPanableFrameHost) Model).PanCurrentMediaFrame(frameDelta), frameDelta => Model.CurrentMediaFrame != null);
+            _currentFramePanCommand = new OwsUICommand<Vector>(frameDelta => ((IPanableFrameHost) Model).PanCurrentMediaFrame(frameDelta), frameDelta => Model?.CurrentMediaFrame != null);
             _currentFrameScrollCommand =
                 new OwsUICommand<double>(
                     delta => ((IScrollableFrameHost) Model).ScrollCurrentMediaFrame(delta),
-                    _ => Model.CurrentMediaFrame is IMediaFrameVolSliceProjection);
+                    _ => Model?.CurrentMediaFrame is IMediaFrameVolSliceProjection);
         }
 
         #endregion
@@ -131,7 +131,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaWorkspace
         {
             // Requires at least one selected widget annotation on the current frame; a null model
             // yields false.
-            return Model?.CurrentMediaFrame.Annotations.OfType<IWidgetAnnotationModel>().Any(item => item.IsSelected) == true;
+            return Model?.CurrentMediaFrame?.Annotations.OfType<IWidgetAnnotationModel>().Any(item => item.IsSelected) == true;
         }
 
         protected void CreateMoveMediaContextMenu(IMoveMediaWorkflow workflow, IMediaFrameViewModel frame)
