@@ -89,6 +89,8 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
 
     private void OnProgress(IProgressToken progress)
     {
+      if (progress == null)
+        return;
       lock ((object) this._progressMessages)
         this._progressMessages.Add(new ProgressMessageData(progress, ProgressMessageType.ProgressChanged));
     }
