@@ -130,13 +130,14 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
                     var landscapeSpace = PageSizeToContentSize(landscape);
                     var content = _reportDocument.Content;
                     // The context must be set before each Measure, because the content lays out
-                    // from the format and font size in its data context. After this branch the
-                    // context holds the landscape values.
-                    SetContentContext(portraitSpace, newPageDataContext);
+                    // from the format and font size in its data context. The font is scaled by the
+                    // page size, as when the page is rendered, and the content is measured in its
+                    // own space. After this branch the context holds the values of the chosen format.
+                    SetContentContext(portrait, newPageDataContext);
 
                     content.Measure(portraitSpace);
                     var verticalSpace = content.DesiredSize;
-                    SetContentContext(landscapeSpace, newPageDataContext);
+                    SetContentContext(landscape, newPageDataContext);
 
                     content.Measure(landscapeSpace);
 
@@ -145,7 +146,13 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
                     // Portrait wins only when its measured desired area is strictly larger; a tie
                     // goes to landscape. For example, 500x700 (350000) against 700x480 (336000)
                     // picks portrait.
-                    PageSize = (verticalSpace.Width * verticalSpace.Height > horizontalSpace.Width * horizontalSpace.Height) ? portrait : landscape;
+                    var portraitChosen = verticalSpace.Width * verticalSpace.Height > horizontalSpace.Width * horizontalSpace.Height;
+                    PageSize = portraitChosen ? portrait : landscape;
+                    if (portraitChosen)
+                    {
+                        SetContentContext(portrait, newPageDataContext);
+                    }
+
                     break;
                 }
             }
