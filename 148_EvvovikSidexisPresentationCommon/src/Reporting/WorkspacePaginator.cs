@@ -119,14 +119,14 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
 				{
 					FrameworkElement content = this.ReportDocument.Content;
 					//Temporarily switch portrait/landscape orientation and check if the text layout changes...
-					//Assign data context for portrait size content
-					this.SetContentContext(size);
+					//Assign data context for portrait size content (font scaled by the page size, as when rendered)
+					this.SetContentContext(pageSize);
 					// Measure runs right after each context swap so DesiredSize reflects the font
 					// scale of that orientation.
 					content.Measure(size);
 					Size desiredSize = content.DesiredSize;
 					//Assign data context for landscape size content
-					this.SetContentContext(size2);
+					this.SetContentContext(pageSize2);
 					content.Measure(size2);
 					Size desiredSize2 = content.DesiredSize;
 					//If portrait size yields larger text surface: Use that. Otherwise use landscape.
