@@ -32,6 +32,7 @@ namespace Evvovik.Sidexis.Presentation.Common.Traybar
     /// </summary>
     public BalloonIndicatorView()
     {
+      InitializeComponent();
     }
 
     #endregion

@@ -17,6 +17,14 @@ namespace Evvovik.Sidexis.Presentation.Common.Traybar
         /// </summary>
         private readonly IOwsCategorizedConfiguration _categorizedConfiguration;
 
+        /// <summary>
+        /// Ctor.
+        /// </summary>
+        public WindowIndicatorView()
+        {
+            InitializeComponent();
+        }
+
         #region Overrides of IndicatorControl
 
         /// <summary>
