@@ -5,11 +5,13 @@ using System.Text;
 using Evvovik.Sidexis.SlidaCore.Contracts.ProcessingCommon;
 using Evvovik.Sidexis.SlidaCore.Contracts.TokenProcessingContracts;
 using Evvovik.Sidexis.SlidaCore.Contracts.Tokens;
+using Evvovik.Sidexis.SlidaCore.Extensions;
 using Evvovik.Sidexis.SlidaCore.Serializer;
 using Evvovik.Sidexis.SlidaCore.TokenProcessors;
 using Evvovik.Sidexis.SlidaCore.TokenProducers;
 using Evvovik.Sidexis.SlidaCore.Tokens;
 using Evvovik.Sidexis.SlidaCore.TokenValidation;
+using VelnoLin.Tools.Extensions.Patient;
 using Xunit;
 
 namespace Services.Tests
@@ -171,6 +173,14 @@ namespace Services.Tests
             Assert.Contains("token", results[0].Message);
             Assert.True(results[1].Success);
             Assert.Equal(new[] { "Medium 99 does not exist." }, logger.Errors);
+        }
+
+        [Fact]
+        public void Stored_patient_without_first_name_may_get_one()
+        {
+            var stored = new PatientInfo(null, "Doe", new DateTime(1980, 1, 1), "4711", false);
+
+            Assert.True(stored.CombinationOfChangesIsAllowed(new PatientInfo("John", "Doe", new DateTime(1980, 1, 1), "4711", false), false));
         }
 
         private sealed class FakeMedia : ISlidaMediaService

@@ -60,7 +60,7 @@ namespace Evvovik.Sidexis.SlidaCore.Extensions
                         return false;
                     }
 
-                    if (!existingPatientInfo.LastName.Equals(newPatientInfo.LastName))
+                    if (!string.Equals(existingPatientInfo.LastName, newPatientInfo.LastName))
                     {
                         return false;
                     }
@@ -80,8 +80,8 @@ namespace Evvovik.Sidexis.SlidaCore.Extensions
                 // birth date and last name.
                 if (newPatientInfo.HasValidExternalCardId() &&
                     existingPatientInfo.BirthDate.Equals(newPatientInfo.BirthDate) &&
-                    existingPatientInfo.LastName.Equals(newPatientInfo.LastName) &&
-                    !existingPatientInfo.FirstName.Equals(newPatientInfo.FirstName))
+                    string.Equals(existingPatientInfo.LastName, newPatientInfo.LastName) &&
+                    !string.Equals(existingPatientInfo.FirstName, newPatientInfo.FirstName))
                 {
                     return true;
                 }
@@ -93,12 +93,12 @@ namespace Evvovik.Sidexis.SlidaCore.Extensions
                 otherPropertyChanges++;
             }
 
-            if (!existingPatientInfo.LastName.Equals(newPatientInfo.LastName))
+            if (!string.Equals(existingPatientInfo.LastName, newPatientInfo.LastName))
             {
                 otherPropertyChanges++;
             }
 
-            if (!existingPatientInfo.FirstName.Equals(newPatientInfo.FirstName))
+            if (!string.Equals(existingPatientInfo.FirstName, newPatientInfo.FirstName))
             {
                 otherPropertyChanges++;
             }
