@@ -92,7 +92,8 @@ namespace Evvovik.Sidexis.SlidaCore.SerializationProtocols
                 Value = v,
                 Length = v == null ? 0 : v.Length,
             })
-            .Where(x => x.Length > 0 && token.LessImportantFieldIndexes.Contains(x.Index));
+            .Where(x => x.Length > 0 && token.LessImportantFieldIndexes.Contains(x.Index))
+            .ToList();
 
             // Bytes past the 65535 limit; fields are shortened or removed in index order until
             // this reaches zero, and only fields listed in LessImportantFieldIndexes with a length
