@@ -37,14 +37,14 @@ namespace Evvovik.Sidexis.SlidaCore.TokenCommon
             "d-M-yyyy HH:mm:ss",
             "dd-MM-yy HH:mm:ss",
             "d-M-yy HH:mm:ss",
-            "dd/MM/yyyy",
-            "d/M/yyyy",
-            "dd/MM/yy",
-            "d/M/yy",
-            "dd/MM/yyyy HH:mm:ss",
-            "d/M/yyyy HH:mm:ss",
-            "dd/MM/yy HH:mm:ss",
-            "d/M/yy HH:mm:ss"
+            "dd'/'MM'/'yyyy",
+            "d'/'M'/'yyyy",
+            "dd'/'MM'/'yy",
+            "d'/'M'/'yy",
+            "dd'/'MM'/'yyyy HH:mm:ss",
+            "d'/'M'/'yyyy HH:mm:ss",
+            "dd'/'MM'/'yy HH:mm:ss",
+            "d'/'M'/'yy HH:mm:ss"
         };
 
         /// <summary>
