@@ -34,7 +34,11 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
                 try
                 {
                     // we should have exactly 1 XToken and no A-Tokens since they are skipped
-                    _slidaTokenProcessor.Process(new[] { analyzedXTokens[0].Token });
+                    var xTokenProcessResult = _slidaTokenProcessor.Process(new[] { analyzedXTokens[0].Token });
+                    if (!xTokenProcessResult.Any() || !xTokenProcessResult.First().Success)
+                    {
+                        remainingMailslotData.Add(analyzedXTokens[0]);
+                    }
                     _processingContext.Logger.LogInfo($"SLIDA IN: Token processed, token is: {analyzedXTokens[0].Token}");
                 }
                 catch (Exception ex)
