@@ -128,7 +128,7 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
 
         /// <summary>
         /// Returns empty lists for an empty input without querying the database; on any failure
-        /// every patient found in the database is reported as not updated with the exception
+        /// every incoming patient is reported as not updated with the exception
         /// message.
         /// </summary>
         private PatientsUpdateResult UpdatePatientsByNTokens(PatientWithToken[] newPatientsWithTokens)
@@ -176,7 +176,7 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
                 result = new PatientsUpdateResult
                 {
                     UpdatedPatients = new (),
-                    NotUpdatedPatientResults = patientsInDb.Select(patient => new PatientSaveResult(patient, new (){Violations = { exception.Message } })).ToList(),
+                    NotUpdatedPatientResults = newPatientsWithTokens.Select(patientWithToken => new PatientSaveResult(patientWithToken.Patient, new (){Violations = { exception.Message } })).ToList(),
                 };
             }
 
@@ -294,7 +294,7 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
             catch (Exception exception)
             {
                 _logger.Error("An exception occurred during bulk save of patients to update.", exception);
-                // Rethrown so that UpdatePatientsByNTokens reports every found patient as not
+                // Rethrown so that UpdatePatientsByNTokens reports every incoming patient as not
                 // updated; the finally block still releases the locks first.
                 throw;
             }
