@@ -183,6 +183,24 @@ namespace Services.Tests
             Assert.True(stored.CombinationOfChangesIsAllowed(new PatientInfo("John", "Doe", new DateTime(1980, 1, 1), "4711", false), false));
         }
 
+        [Fact]
+        public void Failing_order_gives_a_failed_X_token_result()
+        {
+            var processor = new XTokenProcessor(new TokenProcessingContext { Order = new FailingOrders(), Logger = new FakeLogger() });
+
+            var result = Assert.Single(processor.Process(new[] { new XToken { OrderNumber = "5" } }));
+
+            Assert.False(result.Success);
+        }
+
+        private sealed class FailingOrders : ISlidaOrderService
+        {
+            public IEnumerable<long> GetAlreadyExistingExternalOrders(IEnumerable<long> orderNumbers) => throw new InvalidOperationException();
+            public void ShowOrderInHomeScreenIfAlreadyProcessed(long orderNumber) => throw new InvalidOperationException();
+            public Guid FindOrCreateOrderByXtoken(Guid patientId, IXToken token) => throw new InvalidOperationException();
+            public void ProcessXRayOrder(Guid orderId, IXToken token) => throw new InvalidOperationException();
+        }
+
         private sealed class FakeMedia : ISlidaMediaService
         {
             public readonly Dictionary<string, Guid> Known = new Dictionary<string, Guid>();

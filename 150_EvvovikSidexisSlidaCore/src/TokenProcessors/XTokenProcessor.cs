@@ -55,6 +55,7 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
             catch (Exception ex)
             {
                 _processingContext.Logger.LogError($"Slida XToken Parsing error: {ex.Message}");
+                throw;
             }
         }
     }
