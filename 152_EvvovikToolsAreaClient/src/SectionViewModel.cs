@@ -63,9 +63,8 @@ namespace Evvovik.ToolsArea.Client
         /// </summary>
         public string Title
         {
-            // Throws a NullReferenceException if no tool is selected, so bindings must not read
-            // Title before SelectedTool is set.
-            get { return DisplayName + "  -  " + SelectedTool.DisplayName; }
+            // Yields only the section name if no tool is selected.
+            get { return SelectedTool == null ? DisplayName : DisplayName + "  -  " + SelectedTool.DisplayName; }
         }
 
         /// <summary>
