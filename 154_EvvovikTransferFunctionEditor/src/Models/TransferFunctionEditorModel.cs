@@ -226,7 +226,7 @@ namespace Evvovik.TransferFunctionEditor.Models
 
             // Moving towards the front needs no correction, because the removal only shifts
             // entries after insertIndex.
-            if (insertIndex < removeIndex)
+            if (insertIndex <= removeIndex)
             {
                 _transferFunctionEditorConfig.TransferFunctionEditorPresets.RemoveAt(removeIndex);
                 _transferFunctionEditorConfig.TransferFunctionEditorPresets.Insert(insertIndex, presetToInsert);
