@@ -178,7 +178,7 @@ namespace Evvovik.TransferFunctionEditor.Views
                 byte c = (byte)(255 * value);
                 pickedColor = Color.FromArgb(255, c, c, c);
                 positionOutOfBounds = false;
-                return col;
+                return pickedColor;
             }
 
             //Angle between the x-axis and the delta vector.
