@@ -423,6 +423,10 @@ namespace Evvovik.TransferFunctionEditor.Views
             // Only TransferFunctionPresetViewModel data is handled. For any other data sourceItem
             // is null.
             TransferFunctionPresetViewModel sourceItem = eventArgs.Data.GetData(typeof(TransferFunctionPresetViewModel)) as TransferFunctionPresetViewModel;
+            if (sourceItem == null)
+            {
+                return;
+            }
 
             double listElementWidth = sourceItem.PreviewWidth;
 
@@ -439,6 +443,10 @@ namespace Evvovik.TransferFunctionEditor.Views
         private void PresetListBox_OnDrop(object sender, DragEventArgs eventArgs)
         {
             TransferFunctionPresetViewModel sourceItem = eventArgs.Data.GetData(typeof(TransferFunctionPresetViewModel)) as TransferFunctionPresetViewModel;
+            if (sourceItem == null)
+            {
+                return;
+            }
 
             int removeIndex = lbxPresets.Items.IndexOf(sourceItem);
 
