@@ -31,22 +31,8 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
             // ignored entirely for this batch.
             if (analyzedXTokens.Count == 1 && analyzedXTokens.First().Token is XToken { IsAutoAccept: true })
             {
-                try
-                {
-                    // we should have exactly 1 XToken and no A-Tokens since they are skipped
-                    var xTokenProcessResult = _slidaTokenProcessor.Process(new[] { analyzedXTokens[0].Token });
-                    if (!xTokenProcessResult.Any() || !xTokenProcessResult.First().Success)
-                    {
-                        remainingMailslotData.Add(analyzedXTokens[0]);
-                    }
-                    _processingContext.Logger.LogInfo($"SLIDA IN: Token processed, token is: {analyzedXTokens[0].Token}");
-                }
-                catch (Exception ex)
-                {
-                    var defectToken = new DefectToken(analyzedXTokens[0].Token, "Exception while trying to perform token action, Message='" + ex.Message + "'");
-                    unprocessableMailslotData.Add(new TokenEntry(defectToken, analyzedXTokens[0].Data, false));
-                }
-
+                // we should have exactly 1 XToken and no A-Tokens since they are skipped
+                ProcessTokenEntry(analyzedXTokens[0], remainingMailslotData, unprocessableMailslotData);
                 return;
             }
 
@@ -54,22 +40,27 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
             var analyzedATokens = AnalyzeATokensWhenXTokensAreNotRelevant(entryList, unprocessableMailslotData);
             foreach (var tokenEntry in analyzedATokens)
             {
-                try
+                ProcessTokenEntry(tokenEntry, remainingMailslotData, unprocessableMailslotData);
+            }
+        }
+
+        private void ProcessTokenEntry(TokenEntry tokenEntry, List<TokenEntry> remainingMailslotData, List<TokenEntry> unprocessableMailslotData)
+        {
+            try
+            {
+                var tokenProcessResult = _slidaTokenProcessor.Process(new[] { tokenEntry.Token });
+                // An empty or failed result keeps the token in the remaining data so it can be
+                // retried later. Exceptions, by contrast, turn it into a defect.
+                if (!tokenProcessResult.Any() || !tokenProcessResult.First().Success)
                 {
-                    var tokenProcessResult = _slidaTokenProcessor.Process(new[] { tokenEntry.Token });
-                    // An empty or failed result keeps the token in the remaining data so it can be
-                    // retried later. Exceptions, by contrast, turn it into a defect.
-                    if (!tokenProcessResult.Any() || !tokenProcessResult.First().Success)
-                    {
-                        remainingMailslotData.Add(tokenEntry);
-                    }
-                    _processingContext.Logger.LogInfo($"SLIDA IN: Token processed, token is: {tokenEntry.Token}");
+                    remainingMailslotData.Add(tokenEntry);
                 }
-                catch (Exception ex)
-                {
-                    var defectToken = new DefectToken(tokenEntry.Token, "Exception while trying to perform token action, Message='" + ex.Message + "'");
-                    unprocessableMailslotData.Add(new TokenEntry(defectToken, tokenEntry.Data, false));
-                }
+                _processingContext.Logger.LogInfo($"SLIDA IN: Token processed, token is: {tokenEntry.Token}");
+            }
+            catch (Exception ex)
+            {
+                var defectToken = new DefectToken(tokenEntry.Token, "Exception while trying to perform token action, Message='" + ex.Message + "'");
+                unprocessableMailslotData.Add(new TokenEntry(defectToken, tokenEntry.Data, false));
             }
         }
 
