@@ -146,12 +146,8 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
                     // Portrait wins only when its measured desired area is strictly larger; a tie
                     // goes to landscape. For example, 500x700 (350000) against 700x480 (336000)
                     // picks portrait.
-                    var portraitChosen = verticalSpace.Width * verticalSpace.Height > horizontalSpace.Width * horizontalSpace.Height;
-                    PageSize = portraitChosen ? portrait : landscape;
-                    if (portraitChosen)
-                    {
-                        SetContentContext(portrait, newPageDataContext);
-                    }
+                    PageSize = (verticalSpace.Width * verticalSpace.Height > horizontalSpace.Width * horizontalSpace.Height) ? portrait : landscape;
+                    SetContentContext(PageSize, newPageDataContext);
 
                     break;
                 }
