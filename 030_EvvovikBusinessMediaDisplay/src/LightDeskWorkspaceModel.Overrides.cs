@@ -178,7 +178,7 @@ namespace Evvovik.Business.MediaDisplay
         {
             base.CurrentMediaFrameChanged(oldCurrentMediaFrameModel, newCurrentMediaFrameModel);
 
-            //fix LD-3047: if a frame is maximized, the CurrentMediaFrame must remain the frame shown - otherwise 
+            //if a frame is maximized, the CurrentMediaFrame must remain the frame shown - otherwise 
             // the WindowLevelPreset of the CT slices may change in the maximized frame
             if (this.ProtectedMaximizedFrame != null)
             {
@@ -399,7 +399,7 @@ namespace Evvovik.Business.MediaDisplay
                 return false;
             }
 
-            // IHE-66155 Cannot transfer MIP/MPR to ORT (although general transfer ST to ORP possible):
+            // Cannot transfer MIP/MPR to ORT (although general transfer ST to ORP possible):
             if (!this.MediaFrameTypeConfiguration.TryDetermineMFType(frameToChange.MediaRoot, newMediaFrameType, out MFType finalMediaFrameType))
             {
                 return false;
