@@ -71,33 +71,33 @@ namespace ConfigMigration
         /// including "0", empty or null, maps to false or to the default enum value. Text fields
         /// are copied over as they are.
         /// </summary>
-        private static OrderProductionConfigurationItem GetOrderProductionConfigurationItemFromPartnerSettings(object partnerSettings)
+        private static OrderProductionConfigurationItem GetOrderProductionConfigurationItemFromPartnerSettings(SiFileDbPartnerSettings partnerSettings)
         {
             var result = new OrderProductionConfigurationItem();
             
-            result.PartnerName = ((SiFileDbPartnerSettings)partnerSettings).PartnerName;
-            result.ExportFileFormatFacescanObj = ((SiFileDbPartnerSettings)partnerSettings).FaceScan == "1";
-            result.AutomaticallyReceivesCopy = ((SiFileDbPartnerSettings)partnerSettings).AutoMailNew == "1";
+            result.PartnerName = partnerSettings.PartnerName;
+            result.ExportFileFormatFacescanObj = partnerSettings.FaceScan == "1";
+            result.AutomaticallyReceivesCopy = partnerSettings.AutoMailNew == "1";
             // Unlike the other flags, this one calls Equals on the value itself rather than using
             // ==.
-            result.CanBeAccessedByProgramChange = ((string)((SiFileDbPartnerSettings)partnerSettings).TaskSwitch).Equals("1");
-            result.IsAccounting = ((SiFileDbPartnerSettings)partnerSettings).MakesMoney == "1";
-            result.IsPatientDataBase = ((SiFileDbPartnerSettings)partnerSettings).HasPatient == "1";
-            result.NameAndPathOfSoftware = ((SiFileDbPartnerSettings)partnerSettings).TaskPath;
-            result.ReportInternalIdIfExternalIsMissing = ((SiFileDbPartnerSettings)partnerSettings).UseAlsoManualId == "1";
-            result.IntegratePatientNameInImageFileName = ((SiFileDbPartnerSettings)partnerSettings).PatientInFilename == "1";
-            result.MailboxFilename = ((SiFileDbPartnerSettings)partnerSettings).MailboxFilename;
+            result.CanBeAccessedByProgramChange = partnerSettings.TaskSwitch.Equals("1");
+            result.IsAccounting = partnerSettings.MakesMoney == "1";
+            result.IsPatientDataBase = partnerSettings.HasPatient == "1";
+            result.NameAndPathOfSoftware = partnerSettings.TaskPath;
+            result.ReportInternalIdIfExternalIsMissing = partnerSettings.UseAlsoManualId == "1";
+            result.IntegratePatientNameInImageFileName = partnerSettings.PatientInFilename == "1";
+            result.MailboxFilename = partnerSettings.MailboxFilename;
             // ReceiveVolume holds three states, so it maps to an enum rather than a bool.
-            result.SlidaExportOption = GetSlidaExportOptionFromSifileDbValue(((SiFileDbPartnerSettings)partnerSettings).ReceiveVolume);
-            result.Slida3DExportFileFormatOption = GetSlida3DExportFileFormatOptionFromSifileDbValue(((SiFileDbPartnerSettings)partnerSettings).DicomDir);
+            result.SlidaExportOption = GetSlidaExportOptionFromSifileDbValue(partnerSettings.ReceiveVolume);
+            result.Slida3DExportFileFormatOption = GetSlida3DExportFileFormatOptionFromSifileDbValue(partnerSettings.DicomDir);
             // The five 16-bit flags are joined into one string and searched for "1", so any single
             // flag set is enough. For example, "0","0","1","0","0" gives "00100", which is true. A
             // null flag is joined as empty.
-            result.UseBitDepthOfOriginalImage = string.Concat(new[] {((SiFileDbPartnerSettings)partnerSettings).Support16BitXI, ((SiFileDbPartnerSettings)partnerSettings).Support16BitXP, ((SiFileDbPartnerSettings)partnerSettings).Support16BitXC, ((SiFileDbPartnerSettings)partnerSettings).Support16BitXS, ((SiFileDbPartnerSettings)partnerSettings).Support16BitV}).Contains("1");
-            result.EnableThirdPartyVolumeExport = ((SiFileDbPartnerSettings)partnerSettings).ExternalManufacturer == "1";
-            result.ThirdPartyVolumeExportProfileName = ((SiFileDbPartnerSettings)partnerSettings).ExternalManufacturerProfile;
-            result.IsImageExchange = ((SiFileDbPartnerSettings)partnerSettings).Analyst == "1";
-            result.WindowClassName = ((SiFileDbPartnerSettings)partnerSettings).WndClass;
+            result.UseBitDepthOfOriginalImage = string.Concat(new[] {partnerSettings.Support16BitXI, partnerSettings.Support16BitXP, partnerSettings.Support16BitXC, partnerSettings.Support16BitXS, partnerSettings.Support16BitV}).Contains("1");
+            result.EnableThirdPartyVolumeExport = partnerSettings.ExternalManufacturer == "1";
+            result.ThirdPartyVolumeExportProfileName = partnerSettings.ExternalManufacturerProfile;
+            result.IsImageExchange = partnerSettings.Analyst == "1";
+            result.WindowClassName = partnerSettings.WndClass;
 
             return result;
         }

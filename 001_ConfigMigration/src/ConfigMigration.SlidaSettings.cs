@@ -236,7 +236,7 @@ namespace ConfigMigration
                 var keyValuePairsList          = GetKeyValuePairsFromPartnerSection(documentSifileDbIni, offManNumberEntry); // get all k=v pairs from sifiledb.ini section [Partner<x>]
                 // Defaults are built first, then overwritten by any keys found in the partner
                 // section. Keys missing from the section keep their default values.
-                var slidaOutputPartnerSettings = (SiFileDbPartnerSettings) GetPartnerSettingsWithDefaultValues(offManNumberEntry, mailboxFileName);
+                var slidaOutputPartnerSettings = GetPartnerSettingsWithDefaultValues(offManNumberEntry, mailboxFileName);
 
                 // fill settings 
                 slidaOutputPartnerSettings = FillPartnerSettingsFromKeyValuePairs(keyValuePairsList, slidaOutputPartnerSettings);
@@ -266,9 +266,9 @@ namespace ConfigMigration
             return retVal;
         }
         
-        private static SiFileDbPartnerSettings GetPartnerSettingsWithDefaultValues(object partnerName, object mailboxFileName)
+        private static SiFileDbPartnerSettings GetPartnerSettingsWithDefaultValues(string partnerName, string mailboxFileName)
         {
-            return new SiFileDbPartnerSettings((string)partnerName, (string)mailboxFileName);
+            return new SiFileDbPartnerSettings(partnerName, mailboxFileName);
         }
     }
 }

@@ -266,22 +266,22 @@ namespace ConfigMigration
             sidexisIni.Save(filePathSidexisIni);
         }
 
-        private static VelnoLin.Tools.Documents.IniDocument LoadSidexisIni(object filePathSidexisIni)
+        private static VelnoLin.Tools.Documents.IniDocument LoadSidexisIni(string filePathSidexisIni)
         {
             var sidexisIni = new VelnoLin.Tools.Documents.IniDocument();
-            sidexisIni.Load((string)filePathSidexisIni);
+            sidexisIni.Load(filePathSidexisIni);
             return sidexisIni;
         }
 
-        private static VelnoLin.Tools.Documents.IniSection GetOrCreateDebugSection(object sidexisIni)
+        private static VelnoLin.Tools.Documents.IniSection GetOrCreateDebugSection(VelnoLin.Tools.Documents.IniDocument sidexisIni)
         {
-            var sectionDebug = ((VelnoLin.Tools.Documents.IniDocument)sidexisIni).Sections["DEBUG"];
+            var sectionDebug = sidexisIni.Sections["DEBUG"];
             // If the ini has no DEBUG section, one is added and then looked up again, so the
             // caller always gets back a section that belongs to the document.
             if (sectionDebug == null)
             {
-                ((VelnoLin.Tools.Documents.IniDocument)sidexisIni).Sections.Add(new VelnoLin.Tools.Documents.IniSection("DEBUG"));
-                sectionDebug = ((VelnoLin.Tools.Documents.IniDocument)sidexisIni).Sections["DEBUG"];
+                sidexisIni.Sections.Add(new VelnoLin.Tools.Documents.IniSection("DEBUG"));
+                sectionDebug = sidexisIni.Sections["DEBUG"];
             }
 
             return sectionDebug;
