@@ -216,7 +216,6 @@ namespace Evvovik.Api.Common.V2.Internal.Shell
         private static IMediaBaseModel GetEffectiveRoot(IMediaFrameModel frame)
         {
             // Beschreibung: Ausnahme für den FF.Scan die dazu führt das man die FF.Image nicht mehr bearbeiten könnte
-            // Ticket: 45143 (V3) / 45164 (V4)
 
             if (frame.MediaRoot.ParentNode?.MediaDescriptor.LogicalName == "FF.Scan")
             {
