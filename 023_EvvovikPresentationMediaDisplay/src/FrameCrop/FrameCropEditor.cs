@@ -153,8 +153,8 @@ namespace Evvovik.Presentation.MediaDisplay.FrameCrop
         {
             // A placeholder may grow to 800 in each dimension. These hold the remaining room to
             // grow, which is zero once it is 800 or larger.
-            double maximumWidthOffset = Math.Max(800 - placeholderViewModel.Width, 0);
-            double maximumHeightOffset = Math.Max(800 - placeholderViewModel.Height, 0);
+            double maximumWidthOffset = Math.Max(MAX_PLACEHOLDER_WIDTH - placeholderViewModel.Width, 0);
+            double maximumHeightOffset = Math.Max(MAX_PLACEHOLDER_HEIGHT - placeholderViewModel.Height, 0);
 
             // Growth to the left or top is capped by X or Y, so the placeholder never moves past
             // the origin. Example: Width 500 and X 100 give maximumWidthOffset 300 and leftOffset
