@@ -7,7 +7,7 @@ namespace ConfigMigration
         /// <summary>
         /// The value of <paramref name="keyName"/> in <paramref name="sectionName"/>; throws when it is missing.
         /// </summary>
-        private static object ReadIniSingleValue(IniDocument iniDocument, string sectionName, string keyName)
+        private static string ReadIniSingleValue(IniDocument iniDocument, string sectionName, string keyName)
         {
             return iniDocument.ReadSingleValue(sectionName, keyName);
         }
@@ -15,7 +15,7 @@ namespace ConfigMigration
         /// <summary>
         /// The "key=value" lines of <paramref name="sectionName"/>, one per line; throws when the section is missing.
         /// </summary>
-        private static object ReadIniCompleteSection(IniDocument iniDocument, string sectionName)
+        private static string ReadIniCompleteSection(IniDocument iniDocument, string sectionName)
         {
             return iniDocument.ReadCompleteSection(sectionName);
         }

@@ -70,7 +70,7 @@ public partial class ConfigMigration : IConfigMigration
         {
             // Any exception from the read, not only a missing key, is turned into the default
             // value, so a corrupt entry is logged as "not found".
-            value = (string)ReadIniSingleValue(iniDocument, sectionName, keyName);
+            value = ReadIniSingleValue(iniDocument, sectionName, keyName);
         }
         catch (Exception)
         {
@@ -89,7 +89,7 @@ public partial class ConfigMigration : IConfigMigration
         try
         {
             // As with single values, any failure reading the section yields the default value.
-            value = (string)ReadIniCompleteSection(iniDocument, sectionName);
+            value = ReadIniCompleteSection(iniDocument, sectionName);
         }
         catch (Exception)
         {
