@@ -182,7 +182,7 @@ namespace Evvovik.Presentation.MediaDisplay
 
                 var archiveOrderModel = scan.TryGetOrderFromTree();
                 if (archiveOrderModel != null
-                    && (OrderState.ViewsetCanceled == archiveOrderModel.State || ((int)archiveOrderModel.State) == 128)
+                    && (OrderState.ViewsetCanceled == archiveOrderModel.State || OrderState.Completed == archiveOrderModel.State)
                 )
                 {
                     // This stores the loaded metadata in Viewset as a side effect. ResumeViewset
