@@ -56,7 +56,7 @@ namespace Evvovik.Business.Filters
                 var tempFilter = new FilterData2D
                 {
                     Data = pinnedData.AddrOfPinnedObject(),
-                    Format = (PixelColorFormat)103,
+                    Format = PixelColorFormat.Gray8,
                     Height = 1,
                     MaxGrayValue = byte.MaxValue,
                     Stride = 4,
