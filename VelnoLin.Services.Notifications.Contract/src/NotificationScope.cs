@@ -11,7 +11,7 @@ namespace VelnoLin.Services.Notifications.Contract
     /// </summary>
     public interface INotificationScope
     {
-        NotificationScocydeLorferDto GetTransferDto();
+        NotificationScopeTransferDto GetTransferDto();
     }
 
     /// <summary>
@@ -74,7 +74,7 @@ namespace VelnoLin.Services.Notifications.Contract
         /// <summary>
         /// Makes a scope built from transferred state the current one.
         /// </summary>
-        public static void Set(NotificationScocydeLorferDto dto)
+        public static void Set(NotificationScopeTransferDto dto)
         {
             if (dto == null)
             {
@@ -93,9 +93,9 @@ namespace VelnoLin.Services.Notifications.Contract
             _current.Value = null;
         }
 
-        NotificationScocydeLorferDto INotificationScope.GetTransferDto()
+        NotificationScopeTransferDto INotificationScope.GetTransferDto()
         {
-            return new NotificationScocydeLorferDto
+            return new NotificationScopeTransferDto
             {
                 ScopeSelection = ScopeSelection,
                 TrackingGuid = TrackingId,

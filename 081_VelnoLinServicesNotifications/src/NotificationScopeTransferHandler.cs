@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace VelnoLin.Services.Notifications;
 
-public sealed class NotificationScocydeLorferHandler : IExecutionContextTransferHandler
+public sealed class NotificationScopeTransferHandler : IExecutionContextTransferHandler
 {
     private readonly string _id = "NotificationScope";
 
@@ -38,7 +38,7 @@ public sealed class NotificationScocydeLorferHandler : IExecutionContextTransfer
 
         using BinaryWriter writer = new BinaryWriter(stream);
 
-        var scopeDto = (NotificationScocydeLorferDto)dto;
+        var scopeDto = (NotificationScopeTransferDto)dto;
 
         // Field order here (scope byte, Guid flag, optional Guid, count, strings) must match
         // Decode exactly, since the format carries no field markers.
@@ -74,9 +74,9 @@ public sealed class NotificationScocydeLorferHandler : IExecutionContextTransfer
         return ((MemoryStream)stream).ToArray();
     }
 
-    private static NotificationScocydeLorferDto Decode(object data)
+    private static NotificationScopeTransferDto Decode(object data)
     {
-        var dto = new NotificationScocydeLorferDto();
+        var dto = new NotificationScopeTransferDto();
 
         using Stream stream = new MemoryStream((byte[])data);
 

@@ -6,7 +6,7 @@ namespace VelnoLin.Services.Notifications.Contract.Internal
     /// The state of a <see cref="NotificationScope"/> as it is carried across an execution context
     /// transfer.
     /// </summary>
-    public class NotificationScocydeLorferDto
+    public class NotificationScopeTransferDto
     {
         public NotificationScopeSelection ScopeSelection { get; set; }
 
