@@ -32,13 +32,11 @@ public sealed class NotificationScopeTransferHandler : IExecutionContextTransfer
 
     void IExecutionContextTransferHandler.Clear() => NotificationScope.Clear();
 
-    private static byte[] Encode(object dto)
+    private static byte[] Encode(NotificationScopeTransferDto scopeDto)
     {
-        using Stream stream = new MemoryStream();
+        using MemoryStream stream = new MemoryStream();
 
         using BinaryWriter writer = new BinaryWriter(stream);
-
-        var scopeDto = (NotificationScopeTransferDto)dto;
 
         // Field order here (scope byte, Guid flag, optional Guid, count, strings) must match
         // Decode exactly, since the format carries no field markers.
@@ -71,14 +69,14 @@ public sealed class NotificationScopeTransferHandler : IExecutionContextTransfer
         // Flush pushes any buffered bytes into the stream before ToArray copies it.
         writer.Flush();
 
-        return ((MemoryStream)stream).ToArray();
+        return stream.ToArray();
     }
 
-    private static NotificationScopeTransferDto Decode(object data)
+    private static NotificationScopeTransferDto Decode(byte[] data)
     {
         var dto = new NotificationScopeTransferDto();
 
-        using Stream stream = new MemoryStream((byte[])data);
+        using Stream stream = new MemoryStream(data);
 
         using BinaryReader reader = new BinaryReader(stream);
 
