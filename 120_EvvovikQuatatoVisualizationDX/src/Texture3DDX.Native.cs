@@ -8,27 +8,27 @@ namespace Evvovik.Quatato.Visualization.DX
 {
     public partial class Texture3DDX
     {
-        private unsafe void SetData(oa* volume)
+        private unsafe void SetData(SliceImage3DUShort* volume)
         {
             NotUploaded();
         }
 
-        private unsafe void SetData(oc* volume)
+        private unsafe void SetData(SliceImage3DUChar* volume)
         {
             NotUploaded();
         }
 
-        private unsafe void SetData(oc* volume, oe* gradientVolume)
+        private unsafe void SetData(SliceImage3DUChar* volume, SliceImage3DUInt* gradientVolume)
         {
             NotUploaded();
         }
 
-        private unsafe void SetData(oc* volume, oe* gradientVolume, int bricks, int* paddedSize)
+        private unsafe void SetData(SliceImage3DUChar* volume, SliceImage3DUInt* gradientVolume, int bricks, int* paddedSize)
         {
             NotUploaded();
         }
 
-        private unsafe void SetData(oc* volume, oe* gradientVolume, int bricksPerAxis, int slicesCount, int* paddedSize)
+        private unsafe void SetData(SliceImage3DUChar* volume, SliceImage3DUInt* gradientVolume, int bricksPerAxis, int slicesCount, int* paddedSize)
         {
             NotUploaded();
         }

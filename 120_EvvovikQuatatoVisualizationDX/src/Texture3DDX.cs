@@ -88,7 +88,7 @@ namespace Evvovik.Quatato.Visualization.DX
 
             unsafe
             {
-                var nativeObject = (oa*)volume.NativeObject;
+                var nativeObject = (SliceImage3DUShort*)volume.NativeObject;
                 SetData(nativeObject);
             }
         }
@@ -103,7 +103,7 @@ namespace Evvovik.Quatato.Visualization.DX
 
             unsafe
             {
-                var nativeObject = (oc*)volume.NativeObject;
+                var nativeObject = (SliceImage3DUChar*)volume.NativeObject;
                 SetData(nativeObject);
             }
         }
@@ -112,8 +112,8 @@ namespace Evvovik.Quatato.Visualization.DX
         {
             unsafe
             {
-                var nativeObject = (oc*)volume.NativeObject;
-                var nativeObject1 = (oe*)gradientVolume.NativeObject;
+                var nativeObject = (SliceImage3DUChar*)volume.NativeObject;
+                var nativeObject1 = (SliceImage3DUInt*)gradientVolume.NativeObject;
                 SetData(nativeObject, nativeObject1);
             }
         }
@@ -126,8 +126,8 @@ namespace Evvovik.Quatato.Visualization.DX
             if (m_format != TextureFormatType.ColorAlpha)
             { throw new ArgumentException("Texture format mismatch: SliceImage3DUCharCli should use TextureFormatType.ColorAlpha format"); }
 
-            var nativeObject = (oc*)volume.NativeObject;
-            var nativeObject1 = (oe*)gradientVolume.NativeObject;
+            var nativeObject = (SliceImage3DUChar*)volume.NativeObject;
+            var nativeObject1 = (SliceImage3DUInt*)gradientVolume.NativeObject;
             SetData(nativeObject, nativeObject1, bricks, paddedSize);
         }
 
@@ -143,8 +143,8 @@ namespace Evvovik.Quatato.Visualization.DX
             if (m_format != TextureFormatType.ColorAlpha)
             { throw new ArgumentException("Texture format mismatch: SliceImage3DUCharCli should use TextureFormatType.ColorAlpha format"); }
 
-            var nativeObject = (oc*)volume.NativeObject;
-            var nativeObject1 = (oe*)gradientVolume.NativeObject;
+            var nativeObject = (SliceImage3DUChar*)volume.NativeObject;
+            var nativeObject1 = (SliceImage3DUInt*)gradientVolume.NativeObject;
             SetData(nativeObject, nativeObject1, bricksPerAxis, slicesCount, paddedSize);
         }
 
