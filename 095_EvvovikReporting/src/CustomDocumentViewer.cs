@@ -20,18 +20,18 @@ namespace Evvovik.Reporting
     public ICommand PrintCommand
     {
       get => (ICommand) this.GetValue(CustomDocumentViewer.PrintCommandProperty);
-      set => this.SetValue(CustomDocumentViewer.PrintCommandProperty, (object) value);
+      set => this.SetValue(CustomDocumentViewer.PrintCommandProperty, value);
     }
 
     public bool ShowSearchBar
     {
       get => (bool) this.GetValue(CustomDocumentViewer.ShowSearchBarProperty);
-      set => this.SetValue(CustomDocumentViewer.ShowSearchBarProperty, (object) value);
+      set => this.SetValue(CustomDocumentViewer.ShowSearchBarProperty, value);
     }
 
     static CustomDocumentViewer()
     {
-      CustomDocumentViewer.ShowSearchBarProperty = DependencyProperty.Register(nameof (ShowSearchBar), typeof (bool), typeof (CustomDocumentViewer), new PropertyMetadata((object) true, new PropertyChangedCallback(CustomDocumentViewer.HandleShowSearchBarChanged)));
+      CustomDocumentViewer.ShowSearchBarProperty = DependencyProperty.Register(nameof (ShowSearchBar), typeof (bool), typeof (CustomDocumentViewer), new PropertyMetadata(true, new PropertyChangedCallback(CustomDocumentViewer.HandleShowSearchBarChanged)));
       CustomDocumentViewer.PrintCommandProperty = DependencyProperty.Register(nameof (PrintCommand), typeof (ICommand), typeof (CustomDocumentViewer));
     }
 
@@ -42,11 +42,11 @@ namespace Evvovik.Reporting
       {
         // Reads the non-public ScrollViewer property of DocumentViewer by reflection. Any failure
         // gives null, which callers treat as no position or no scrolling.
-        scrollViewer = typeof (DocumentViewer).GetProperty("ScrollViewer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue((object) this, (object[]) null) as ScrollViewer;
+        scrollViewer = typeof (DocumentViewer).GetProperty("ScrollViewer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this, null) as ScrollViewer;
       }
       catch (Exception)
       {
-        scrollViewer = (ScrollViewer) null;
+        scrollViewer = null;
       }
       return scrollViewer;
     }
@@ -68,9 +68,9 @@ namespace Evvovik.Reporting
     protected override void OnPrintCommand()
     {
       // Printing does nothing when no command is bound or it cannot execute.
-      if (this.PrintCommand == null || !this.PrintCommand.CanExecute((object) null))
+      if (this.PrintCommand == null || !this.PrintCommand.CanExecute(null))
         return;
-      this.PrintCommand.Execute((object) null);
+      this.PrintCommand.Execute(null);
     }
 
     protected override void OnContextMenuOpening(ContextMenuEventArgs contextMenuEventArgs)
@@ -113,7 +113,7 @@ namespace Evvovik.Reporting
     private Point? GetMousePosition()
     {
       ScrollViewer scrollViewer = this.GetScrollViewer();
-      return scrollViewer != null ? new Point?(Mouse.GetPosition((IInputElement) scrollViewer)) : new Point?();
+      return scrollViewer != null ? new Point?(Mouse.GetPosition(scrollViewer)) : new Point?();
     }
 
     private void HandleContextMenuClosing(object sender, EventArgs e)
