@@ -4,7 +4,7 @@ using VelnoLin.Business.MediaManagement.Contracts.MediaFrame.Base;
 
 namespace Evvovik.Sidexis.Business.Common.Contracts.Media
 {
-    public interface IConvertedDdToDorriRo
+    public interface IConvertedDdToOwsDto
     {
         /// <summary>
         /// ExamGuid and MediaBaseModel are read-only; the frame model and frame data can be
