@@ -45,7 +45,7 @@ public static class EvvovikTiffRawInfoConverter
         if (string.IsNullOrEmpty(acquisitionDateTag.TagValue))
             return null;
 
-        // [#21250]_Evvovik: Bestrahlungsdatum und Zeit haben falsche Format
+        // Evvovik: Bestrahlungsdatum und Zeit haben falsche Format
         if (DateTime.TryParseExact(acquisitionDateTag.TagValue, "yyyy:MM:dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out var acquisitionDateTime))
             return acquisitionDateTime;
 
