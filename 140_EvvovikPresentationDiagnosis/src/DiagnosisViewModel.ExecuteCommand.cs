@@ -47,8 +47,8 @@ namespace Evvovik.Presentation.Diagnosis
 		/// </summary>
 		private void TraceExecutionException(string caption, string message, Exception exception, [System.Runtime.CompilerServices.CallerMemberName] string commandMethodName = null)
 		{
-			((ILogger)_logger).Warn($"An exception occurred upon execution of the method {commandMethodName}.", exception);
-			((IDialogService)_dialogService).ShowUserMessage(caption, message, OptionsControl.OptionsIcon.Warning);
+			_logger.Warn($"An exception occurred upon execution of the method {commandMethodName}.", exception);
+			_dialogService.ShowUserMessage(caption, message, OptionsControl.OptionsIcon.Warning);
 		}
 
 		private void TraceExecutionException(Exception exception, [System.Runtime.CompilerServices.CallerMemberName] string commandMethodName = null) => TraceExecutionException(BasicResources.WarningMessageTitle, string.Format(BasicResources.WarningMessageOnError, exception.Message), exception, commandMethodName);
@@ -109,8 +109,8 @@ namespace Evvovik.Presentation.Diagnosis
 		private FindingViewModel CreateFindingViewModel(IFindingModel finding) => new FindingViewModel(
 			this,
 			finding,
-			(ISiteManager)_siteManager,
-			(IUIDispatcherContext)_uiDispatcher);
+			_siteManager,
+			_uiDispatcher);
 
 		/// <summary>
 		/// Notifies that a finding should be added.

@@ -30,7 +30,7 @@ namespace Evvovik.Presentation.Diagnosis
             get
             {
                 lock (_lock)
-                    return (IFindingViewModel)_selectedFinding;
+                    return _selectedFinding;
             }
             set
             {
@@ -69,7 +69,7 @@ namespace Evvovik.Presentation.Diagnosis
                         // The shared collection is emptied first so the new helper starts from the
                         // new finding's regions alone.
                         _selectedRegions.Clear();
-                        _odontogramHelper = new OdontogramHelper(_selectedRegions, value.AnatomicRegions, (IUIDispatcherContext)_uiDispatcher);
+                        _odontogramHelper = new OdontogramHelper(_selectedRegions, value.AnatomicRegions, _uiDispatcher);
                         ((OdontogramHelper)_odontogramHelper).StartSync();
                         RaiseOdontogramResetNotification(_odontogramHelper, value.AnatomicRegions);
                     }
@@ -104,7 +104,7 @@ namespace Evvovik.Presentation.Diagnosis
             get
             {
                 lock (_lock)
-                    return (IDiagnosisModel)_model;
+                    return _model;
             }
             set
             {
@@ -220,12 +220,12 @@ namespace Evvovik.Presentation.Diagnosis
         /// </summary>
         public async void RegisterForNotificationsAndEventsAsync()
         {
-            var uiThread = await ((IUIDispatcherContext)_uiDispatcher).SynchronizeWithUIThreadOrAsync();
+            var uiThread = await _uiDispatcher.SynchronizeWithUIThreadOrAsync();
         }
 
         public async void DeregisterFromNotificationsAndEventsAsync()
         {
-            var uiThread = await ((IUIDispatcherContext)_uiDispatcher).SynchronizeWithUIThreadOrAsync();
+            var uiThread = await _uiDispatcher.SynchronizeWithUIThreadOrAsync();
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace Evvovik.Presentation.Diagnosis
                 {
                     if (findingViewModel.IsUserModified)
                     {
-                        ((ILogger)_logger).Warn("Finding with modification detected by dispose. Guid: " + ((IIdentifyable)findingViewModel.Finding).Guid);
+                        _logger.Warn("Finding with modification detected by dispose. Guid: " + ((IIdentifyable)findingViewModel.Finding).Guid);
                     }
                 }
 
@@ -255,7 +255,7 @@ namespace Evvovik.Presentation.Diagnosis
                     _readLocksHeld.Clear();
                     if (locks.Any())
                     {
-                        ((IFindingManager)_findingManager).ReleaseFindings(locks);
+                        _findingManager.ReleaseFindings(locks);
                     }
                 }
                 catch

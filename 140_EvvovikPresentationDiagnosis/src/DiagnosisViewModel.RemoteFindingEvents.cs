@@ -151,13 +151,13 @@ namespace Evvovik.Presentation.Diagnosis
         /// </summary>
         private void DeregisterFromNotificationsAndEvents()
         {
-            ((OwsEventBase)((IOwsEventAggregator)_eventAggregator).GetEvent<LockInfosChangedEvent>()).Unsubscribe((IOwsSubscriptionToken)_localLocksChangedSubscriptionToken);
+            ((OwsEventBase)_eventAggregator.GetEvent<LockInfosChangedEvent>()).Unsubscribe((IOwsSubscriptionToken)_localLocksChangedSubscriptionToken);
             _localLocksChangedSubscriptionToken = null;
 
-            ((OwsEventBase)((IOwsEventAggregator)_eventAggregator).GetEvent<PatientRegistrationChangedEvent>()).Unsubscribe((IOwsSubscriptionToken)_patientRegistrationChangedSubscriptionToken);
+            ((OwsEventBase)_eventAggregator.GetEvent<PatientRegistrationChangedEvent>()).Unsubscribe((IOwsSubscriptionToken)_patientRegistrationChangedSubscriptionToken);
             _patientRegistrationChangedSubscriptionToken = null;
 
-            ((OwsEventBase)((IOwsEventAggregator)_eventAggregator).GetEvent<UserIdleStateChangedEvent>()).Unsubscribe((IOwsSubscriptionToken)_userIdleStateChangedSubscriptionToken);
+            ((OwsEventBase)_eventAggregator.GetEvent<UserIdleStateChangedEvent>()).Unsubscribe((IOwsSubscriptionToken)_userIdleStateChangedSubscriptionToken);
 
             DisposeSubscriptionManager(_patientRelatedSubscriptions);
         }
@@ -235,7 +235,7 @@ namespace Evvovik.Presentation.Diagnosis
         {
             // The finding is read back from the manager rather than taken from the event. If it
             // cannot be found for this medium, the event is ignored.
-            IFindingModel createdFinding = ((IFindingManager)_findingManager).GetFindingsOfMedia(medium).SingleOrDefault(finding => ((IIdentifyable)finding).Guid == findingEventArgument.FindingGuid);
+            IFindingModel createdFinding = _findingManager.GetFindingsOfMedia(medium).SingleOrDefault(finding => ((IIdentifyable)finding).Guid == findingEventArgument.FindingGuid);
 
             if (createdFinding == null)
             {
@@ -280,13 +280,13 @@ namespace Evvovik.Presentation.Diagnosis
 
         private void HandleFindingModifiedOnOtherStation(IFindingViewModel localFinding)
         {
-            IFindingModel modifiedFinding = ((IFindingManager)_findingManager).GetFindingsOfMedia(Model?.CurrentMediaBaseModel).FirstOrDefault(finding => finding.Guid == ((IIdentifyable)localFinding.Finding).Guid);
+            IFindingModel modifiedFinding = _findingManager.GetFindingsOfMedia(Model?.CurrentMediaBaseModel).FirstOrDefault(finding => finding.Guid == ((IIdentifyable)localFinding.Finding).Guid);
 
             // A missing finding or a null description is logged as an error and the update is
             // skipped. This leaves the local copy unchanged.
             if ((modifiedFinding == null) || (GetFindingDescription(modifiedFinding) == null))
             {
-                ((ILogger)_logger).Error("Database Finding is corrupt (null values)!");
+                _logger.Error("Database Finding is corrupt (null values)!");
 
                 return;
             }
