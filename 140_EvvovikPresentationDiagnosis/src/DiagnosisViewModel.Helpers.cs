@@ -58,11 +58,11 @@ namespace Evvovik.Presentation.Diagnosis
 
         private static IMediaSessionModel GetCurrentMediaSession(IMediaSessionManager mediaSessionManager) => mediaSessionManager.CurrentMediaSession;
 
-        private static IMediaSessionModel GetOrCreateCurrentMediaSession2(IMediaSessionManager mediaSessionManager) => mediaSessionManager.GetOrCreateCurrentMediaSession();
+        private static IMediaSessionModel GetOrCreateCurrentMediaSession(IMediaSessionManager mediaSessionManager) => mediaSessionManager.GetOrCreateCurrentMediaSession();
 
         private static IMediaWorkspaceModel GetCurrentMediaWorkspace(IMediaSessionModel mediaSession) => mediaSession?.CurrentMediaWorkspace;
 
-        private static bool CanSetViewFocus2(IViewFocusStateProvider viewFocusStateProvider, ViewFocusState viewFocusState) => viewFocusStateProvider.CanSetViewFocus(viewFocusState);
+        private static bool CanSetViewFocus(IViewFocusStateProvider viewFocusStateProvider, ViewFocusState viewFocusState) => viewFocusStateProvider.CanSetViewFocus(viewFocusState);
 
         private static ViewFocusState GetViewFocusFromProvider(IViewFocusStateProvider viewFocusStateProvider) => viewFocusStateProvider.GetViewFocus();
 
@@ -79,7 +79,7 @@ namespace Evvovik.Presentation.Diagnosis
 
         private static string GetUnknownText() => BasicResources.Unknown;
 
-        private static void ReadLockFinding2(IFindingManager findingManager, IFindingModel finding) => findingManager.ReadLockFinding(finding);
+        private static void ReadLockFinding(IFindingManager findingManager, IFindingModel finding) => findingManager.ReadLockFinding(finding);
 
         private static void InvokeOnUIDispatcher(IUIDispatcherContext uiDispatcher, Action action) => uiDispatcher.Invoke(action);
 

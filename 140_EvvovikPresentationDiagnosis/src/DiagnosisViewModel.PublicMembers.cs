@@ -149,13 +149,13 @@ namespace Evvovik.Presentation.Diagnosis
 
             // The view is restored only when the current workspace can take a view focus and
             // accepts this one; otherwise the call does nothing.
-            var viewFocusStateProvider = GetCurrentMediaWorkspace(GetOrCreateCurrentMediaSession2(_mediaSessionManager)) as IViewFocusStateProvider;
+            var viewFocusStateProvider = GetCurrentMediaWorkspace(GetOrCreateCurrentMediaSession(_mediaSessionManager)) as IViewFocusStateProvider;
             if (viewFocusStateProvider == null)
             {
                 return;
             }
 
-            if (!CanSetViewFocus2(viewFocusStateProvider, GetFindingViewFocus(GetFinding(SelectedFinding))))
+            if (!CanSetViewFocus(viewFocusStateProvider, GetFindingViewFocus(GetFinding(SelectedFinding))))
             {
                 return;
             }

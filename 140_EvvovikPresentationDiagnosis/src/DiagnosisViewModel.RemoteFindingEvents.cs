@@ -255,7 +255,7 @@ namespace Evvovik.Presentation.Diagnosis
             // find it. The list is then changed on the UI thread, because Findings is bound to the
             // view.
             _readLocksHeld.Add(createdFinding);
-            ReadLockFinding2(_findingManager, createdFinding);
+            ReadLockFinding(_findingManager, createdFinding);
 
             InvokeOnUIDispatcher(_uiDispatcher, new Action(() => AddFindingCreatedOnOtherStation(createdFinding)));
         }
