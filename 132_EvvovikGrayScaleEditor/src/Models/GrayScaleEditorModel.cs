@@ -31,9 +31,9 @@ namespace Evvovik.GrayScaleEditor.Models
         private string _middleContextMenuItemIconUri;
         private string _middleContextMenuItemIconBrushResourceKey;
         private EventHandler<SelectedFrameChangedArgs> _selectedFramesChanged;
-        private IMediaFrameModel _viewState0;
-        private IMediaFrameModel _viewState1;
-        private readonly IMediaFrameVol3DModel _viewState2;
+        private IMediaFrameModel _mediaFrameModelLeft;
+        private IMediaFrameModel _mediaFrameModelMiddle;
+        private readonly IMediaFrameVol3DModel _mediaFrameModelRight;
         private bool _showCutAreas;
 
         public GrayScaleEditorModel(ISidexisMediaFrameFactory sidexisMediaFrameFactory, ChangeViewContextMenuHelper changeViewContextMenuHelper, IVolumeModel volume, ProcessingToken<IVolumeModel> processingToken, CallbackWrapper callback)
@@ -51,7 +51,7 @@ namespace Evvovik.GrayScaleEditor.Models
             // The 3D frame is the only one never replaced; the cast gives null if the factory
             // returns another kind, which is why the right frame is null-checked below and
             // elsewhere.
-            _viewState2 = _sidexisMediaFrameFactory.CreateFrame(_grayScaleEditorVolume, (MFType)MFTypes.Perspective3D) as IMediaFrameVol3DModel;
+            _mediaFrameModelRight = _sidexisMediaFrameFactory.CreateFrame(_grayScaleEditorVolume, (MFType)MFTypes.Perspective3D) as IMediaFrameVol3DModel;
             if (MediaFrameModelRight != null)
                 MediaFrameModelRight.Mesh = null;
 
@@ -66,17 +66,17 @@ namespace Evvovik.GrayScaleEditor.Models
 
         public IMediaFrameModel MediaFrameModelLeft
         {
-            get { return _viewState0; }
-            private set { _viewState0 = value; }
+            get { return _mediaFrameModelLeft; }
+            private set { _mediaFrameModelLeft = value; }
         }
 
         public IMediaFrameModel MediaFrameModelMiddle
         {
-            get { return _viewState1; }
-            private set { _viewState1 = value; }
+            get { return _mediaFrameModelMiddle; }
+            private set { _mediaFrameModelMiddle = value; }
         }
 
-        public IMediaFrameVol3DModel MediaFrameModelRight => _viewState2;
+        public IMediaFrameVol3DModel MediaFrameModelRight => _mediaFrameModelRight;
 
         public bool ShowCutAreas
         {
