@@ -11,7 +11,7 @@ namespace Evvovik.Presentation.MediaDisplay.Widgets.ObjectBrowser.Filter
 {
     public class DataFilterViewModel : ViewModelBase
     {
-        public DataFilterViewModel(IDorriRoFilter dataFilter)
+        public DataFilterViewModel(IOwsDtoFilter dataFilter)
         {
             Name = dataFilter.FilterParameters.Name();
             MetaType = dataFilter.FilterParameters;

@@ -35,7 +35,7 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Filter
         /// Ctor. 
         /// </summary>
         /// <param name="dataFilter"></param>
-        public DataFilterViewModel(IDorriRoFilter dataFilter)
+        public DataFilterViewModel(IOwsDtoFilter dataFilter)
         {
             // The commands capture the filter itself, so each click calls into the current filter
             // object rather than a copy of its state.

@@ -270,7 +270,7 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.MediaFrames
 			// Frames that are not raster images, or that have no data filter, get an empty data
 			// filter list. An identity source is also left out.
 			if (rasterMediaFrame?.DataFilter is null) return;
-			if (!(rasterMediaFrame.DataFilter is VelnoLin.Business.MediaManagement.Filters.IdentityRasterImageSource) && rasterMediaFrame.DataFilter is IDorriRoFilter dataFilter)
+			if (!(rasterMediaFrame.DataFilter is VelnoLin.Business.MediaManagement.Filters.IdentityRasterImageSource) && rasterMediaFrame.DataFilter is IOwsDtoFilter dataFilter)
 				_dataFilters.Add(new DataFilterViewModel(dataFilter));
 		}
 

@@ -7,7 +7,7 @@ namespace VelnoLin.Business.MediaManagement.Contracts.Filters
     /// applied again with its current parameters and, where it has its own dialog, configured
     /// there.
     /// </summary>
-    public interface IDorriRoFilter
+    public interface IOwsDtoFilter
     {
         /// <summary>
         /// The filter's parameters (its display name and runtime parameters).
