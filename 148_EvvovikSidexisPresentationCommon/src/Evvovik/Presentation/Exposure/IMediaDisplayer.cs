@@ -13,5 +13,5 @@ public interface IMediaDisplayer
     /// </summary>
     void AddMediaToWorkspace(IList<Tuple<IMediaBaseModel, Guid>> models, string proposedWorkspaceType = null);
 
-    void AddMediaToWorkspace(IList<IConvertedDdToOwsDto> convertedDdToDorriRo);
+    void AddMediaToWorkspace(IList<IConvertedDdToOwsDto> convertedDdToOwsDto);
 }
