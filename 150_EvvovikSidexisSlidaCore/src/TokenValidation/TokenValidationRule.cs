@@ -8,8 +8,8 @@ namespace Evvovik.Sidexis.SlidaCore.TokenValidation
     /// </summary>
     public class TokenValidationRule
     {        
-        public delegate bool IsApplicablePredicate(ISlidaToken clidaToken);
-        public delegate TokenValidationResult ValidatationRule(ISlidaToken clidaToken);
+        public delegate bool IsApplicablePredicate(ISlidaToken slidaToken);
+        public delegate TokenValidationResult ValidatationRule(ISlidaToken slidaToken);
 
         private readonly IsApplicablePredicate _isApplicablePredicate; 
         private readonly ValidatationRule _validatationRule; 
