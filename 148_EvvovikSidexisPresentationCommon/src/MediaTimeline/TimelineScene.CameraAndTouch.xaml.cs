@@ -75,7 +75,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             // it. The fade-out position is then copied from the camera so both start at z = -11.
             Camera.BeginAnimation(ProjectionCamera.PositionProperty, null);
             _fadeOutAnimatable.BeginAnimation(FadeOutAnimatable.PositionProperty, null);
-            Camera.Position = new Point3D(Camera.Position.X, Camera.Position.Y, -11.0);
+            Camera.Position = new Point3D(Camera.Position.X, Camera.Position.Y, CAMERA_BORDER_CARPET_START_UP);
             _fadeOutAnimatable.Position = Camera.Position;
         }
 
@@ -88,8 +88,8 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
         {
             // With no groups the carpet ends at -11; otherwise it ends at CoverflowsCount - 2. The
             // carpet always starts at -50, so positions map onto gradient offsets along that span.
-            double lastPosition = (ViewModel.Current.CoverflowsCount <= 0) ? (-11.0) : (ViewModel.Current.CoverflowsCount - 2);
-            double itemPosition = (double)position;
+            double lastPosition = (ViewModel.Current.CoverflowsCount <= 0) ? CAMERA_BORDER_CARPET_START_UP : (ViewModel.Current.CoverflowsCount - 2);
+            double itemPosition = position;
             double carpetLength = lastPosition - -50.0;
             // Worked numbers: with 12 groups lastPosition is 10 and carpetLength is 60; position 4
             // gives a begin offset of 54/60 = 0.9 and an end offset of 0.9 + 16/60, about 1.167.
