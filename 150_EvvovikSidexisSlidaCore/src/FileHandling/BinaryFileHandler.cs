@@ -72,8 +72,7 @@ namespace Evvovik.Sidexis.SlidaCore.FileHandling
             {
                 try
                 {
-                    var res = OpenFileExclusive();
-                    return res;
+                    return OpenFileExclusive();
                 }
                 catch (Exception)
                 {
