@@ -18,14 +18,14 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaManagement
 			// window.
 			var onCancelDialogHelper = onApplyDialogHelper;
 
-			Action acy = () => WrapAction(onApplyDialogHelper, onApply);
-			Action acz = () => WrapAction(onCancelDialogHelper, onCancel);
+			Action applyAndClose = () => WrapAction(onApplyDialogHelper, onApply);
+			Action cancelAndClose = () => WrapAction(onCancelDialogHelper, onCancel);
 
 			IPreviewImageData previewImageData = null;
             if (data != null && data.Any())
                 previewImageData = data[0] as IPreviewImageData;
 
-			var dialog = new MirroringConfirmationDialogView { ViewModel = new MirroringConfirmationDialogViewModel(acy, acz, previewImageData) };
+			var dialog = new MirroringConfirmationDialogView { ViewModel = new MirroringConfirmationDialogViewModel(applyAndClose, cancelAndClose, previewImageData) };
 
 			onApplyDialogHelper.ShowModalWindow(dialog, false);
 		}
