@@ -75,7 +75,7 @@ namespace Evvovik.MediaDisplay
             }
         }
 
-        public void AddMediaToWorkspace(IList<IConvertedDdToOwsDto> convertedDdToDorriRos)
+        public void AddMediaToWorkspace(IList<IConvertedDdToOwsDto> convertedDdToOwsDtos)
         {
             var session = _mediaSessionManager.GetOrCreateCurrentMediaSession();
             if (session == null)
@@ -83,7 +83,7 @@ namespace Evvovik.MediaDisplay
                 return;
             }
 
-            var myDictionary = BuildDictionary(convertedDdToDorriRos);
+            var myDictionary = BuildDictionary(convertedDdToOwsDtos);
 
             foreach (var examGuid in myDictionary.Keys)
             {
@@ -96,7 +96,7 @@ namespace Evvovik.MediaDisplay
                 var strategy = exisitng != null ? exisitng : TryGetStrategyForProposedWorkspace("Lightdesk");
 
                 // Each group receives only the frames of the current examination's items.
-                var addFrameContext = new AddFramesContext(convertedDdToDorriRos.Where(data => data.ExamGuid == examGuid).Select(data => data.MediaFrameModel).ToList(), (IMediaWorkspaceBase)null, true);
+                var addFrameContext = new AddFramesContext(convertedDdToOwsDtos.Where(data => data.ExamGuid == examGuid).Select(data => data.MediaFrameModel).ToList(), (IMediaWorkspaceBase)null, true);
 
                 var payload = new DisplayFramePayload(_baseToSummaryHelper, addFrameContext, strategy);
 
@@ -123,9 +123,9 @@ namespace Evvovik.MediaDisplay
                                 .ToDictionary(key => key.Key, value => value.ToList());
         }
         
-        private static Dictionary<Guid, List<IMediaBaseModel>> BuildDictionary(IEnumerable<IConvertedDdToOwsDto> convertedDdToDorriRos)
+        private static Dictionary<Guid, List<IMediaBaseModel>> BuildDictionary(IEnumerable<IConvertedDdToOwsDto> convertedDdToOwsDtos)
         {
-            return convertedDdToDorriRos.GroupBy(data => data.ExamGuid, value => value.MediaBaseModel)
+            return convertedDdToOwsDtos.GroupBy(data => data.ExamGuid, value => value.MediaBaseModel)
                                 .ToDictionary(key => key.Key, value => value.ToList());
         }
 
