@@ -48,8 +48,7 @@ namespace Evvovik.MediaDisplay.MediaTemplate
 		internal void Add(IMediaFrameModel item)
 		{
 			this._items.Add(item);
-			bool flag4 = this._items.Count > 1;
-			if (flag4)
+			if (this._items.Count > 1)
 			{
 				// Keeps the list ascending by creation time, so the newest frame is always last.
 				// List.Sort is not stable, so frames with equal timestamps may change order.
