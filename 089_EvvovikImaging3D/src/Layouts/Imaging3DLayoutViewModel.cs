@@ -88,8 +88,7 @@ namespace Evvovik.Imaging3D.Layouts
 			var count2 = oldModel.Filters.Count;
 			// Equal counts are taken as no change, so a filter replaced in place or reordered is
 			// not copied to the other model.
-			var flag = count == count2;
-			if (flag)
+			if (count == count2)
 			{
 				return;
 			}
@@ -113,8 +112,7 @@ namespace Evvovik.Imaging3D.Layouts
 			{
 				var filterChainElement = changedmodel.Filters[i];
 				var other = oldModel.Filters[i];
-				var flag3 = !filterChainElement.Equals(other);
-				if (flag3)
+				if (!filterChainElement.Equals(other))
 				{
 					var list = new List<IOwsViewFilter>(1);
 					list.Add(other.Filter);
@@ -124,8 +122,7 @@ namespace Evvovik.Imaging3D.Layouts
 				}
 			}
 
-			var flag4 = flag2;
-			if (flag4)
+			if (flag2)
 			{
 				return;
 			}
