@@ -59,19 +59,8 @@ namespace Evvovik.Business.MediaCompare
                 progressObserver.PublishStart(Evvovik.MediaCompare.Resources.Properties.Resources.ProgressLoadingMedia, 0, 0, mediaList.Count);
                 foreach (var mediaFile in mediaList)
                 {
-                    var currentIndex = currentFrameIndex;
-                    var media1 = mediaFile;
-                    var progressSequence = progressObserver;
-                    var progressSequence2 = progressObserver;
-                    const string progressStrFormat = "{0} {1} / {2} : {3}";
-                    var strArray4 = new object[4]
-                    {
-                        progressSequence.Description,
-                        currentIndex,
-                       mediaList.Count,
-                       media1.Name ?? media1.Guid.ToString()
-                    };
-                    progressSequence2.LongDescription = string.Format(progressStrFormat, strArray4);
+                    progressObserver.LongDescription = string.Format("{0} {1} / {2} : {3}",
+                        progressObserver.Description, currentFrameIndex, mediaList.Count, mediaFile.Name ?? mediaFile.Guid.ToString());
                     // Progress is published before the frame is built and counts from 1, so with 3
                     // media the values are 1, 2, 3 against a maximum of 3.
                     progressObserver.PublishProgress(currentFrameIndex++);
@@ -88,7 +77,7 @@ namespace Evvovik.Business.MediaCompare
                                 "Couldn't construct media frame for media with Guid={0}.", mediaFile.Guid), e);
                         EventAggregator.GetEvent<ConfirmMessageEvent>().Publish(new ConfirmMessage(
                             string.Format(CultureInfo.InvariantCulture, Evvovik.MediaCompare.Resources.Properties.Resources.ErrDisplayingMedia,
-                                media1.Name, media1.MediaDescriptor.Category,
+                                mediaFile.Name, mediaFile.MediaDescriptor.Category,
                                 e.Message)));
                     }
                 }
