@@ -25,13 +25,10 @@ public partial class MediaWorkspaceNavigationVisibilityController : DockableView
 	protected override bool IsVisible(LayoutableView layoutableView)
 	{
 		MainWorkflowPhases? mainWorkflowPhases = _mainWorkflowPhaseModel.ActiveMainWorkflowPhase;
-		MainWorkflowPhases? mainWorkflowPhases2 = MainWorkflowPhases.EXAMINATION_PHASE;
 		// Snapshot the commands registered under the empty scope, so registering below cannot
 		// register a command twice.
-		IOwsCommand[] array = (from c in _owsCommandManager.GetRegisteredCommands(Guid.Empty)
-			select c).ToArray();
-		bool flag = mainWorkflowPhases == mainWorkflowPhases2;
-		if (flag)
+		IOwsCommand[] array = _owsCommandManager.GetRegisteredCommands(Guid.Empty).ToArray();
+		if (mainWorkflowPhases == MainWorkflowPhases.EXAMINATION_PHASE)
 		{
 			if (array.All((IOwsCommand c) => c != _saveMediaSessionAsCommand))
 			{
@@ -41,7 +38,7 @@ public partial class MediaWorkspaceNavigationVisibilityController : DockableView
 			{
 				_owsCommandManager.RegisterCommand(_saveMediaSessionCommand, Guid.Empty);
 			}
-			return flag;
+			return true;
 		}
 		// Outside Examination, unregister by key only those commands found registered, leaving
 		// absent ones untouched.
@@ -53,6 +50,6 @@ public partial class MediaWorkspaceNavigationVisibilityController : DockableView
 		{
 			_owsCommandManager.UnregisterCommand(_saveMediaSessionCommand.Key, Guid.Empty);
 		}
-		return flag;
+		return false;
 	}
 }
