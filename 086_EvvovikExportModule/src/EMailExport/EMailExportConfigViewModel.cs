@@ -30,13 +30,12 @@ namespace Evvovik.ExportModule.EMailExport
 
 			set
 			{
-				var value1 = value;
 				var exportFormats = _export2DLocator.ExportFormats;
 
-				Anonymize = value1.Anonymize;
+				Anonymize = value.Anonymize;
 				// A stored format no longer available falls back to the first one; an empty format
 				// list throws here.
-				SelectedExportFormat = exportFormats.SingleOrDefault(format => format.Key == value1.ExportFormatGuid) ??
+				SelectedExportFormat = exportFormats.SingleOrDefault(format => format.Key == value.ExportFormatGuid) ??
 				                       exportFormats.First();
 			}
 		}
