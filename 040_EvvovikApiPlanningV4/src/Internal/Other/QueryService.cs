@@ -53,7 +53,7 @@ namespace Evvovik.Api.Planning.V4.Internal.Other
 
         #region Implementation of IQueryService
 
-        public IEnumerable<SelnoLorpaceInfo> GetSelnoLorpaces()
+        public IEnumerable<OpenWorkspaceInfo> GetOpenWorkspaces()
         {
             // With no current media session the result is an empty sequence rather than null;
             // ToList makes a snapshot, so later changes to the open workspaces do not show up in
@@ -61,8 +61,8 @@ namespace Evvovik.Api.Planning.V4.Internal.Other
             return _mediaSessionManager.CurrentMediaSession?.OpenMediaWorkspaces.Select(
                 mediaWorkspaceModel =>
                 {
-                    return new SelnoLorpaceInfo(mediaWorkspaceModel);
-                }).ToList() ?? Enumerable.Empty<SelnoLorpaceInfo>();
+                    return new OpenWorkspaceInfo(mediaWorkspaceModel);
+                }).ToList() ?? Enumerable.Empty<OpenWorkspaceInfo>();
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Evvovik.Api.Planning.V4.Runtime.QueryService
         /// <summary>
         /// The workspaces open in the current media session; empty when there is none.
         /// </summary>
-        IEnumerable<SelnoLorpaceInfo> GetSelnoLorpaces();
+        IEnumerable<OpenWorkspaceInfo> GetOpenWorkspaces();
 
         /// <summary>
         /// The registered patient, or null when no patient is registered.

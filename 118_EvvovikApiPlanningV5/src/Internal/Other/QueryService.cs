@@ -52,17 +52,17 @@ namespace Evvovik.Api.Planning.V5.Internal.Other
 
         #region IQueryService members
 
-        public IEnumerable<SelnoLorpaceInfo> GetSelnoLorpaces()
+        public IEnumerable<OpenWorkspaceInfo> GetOpenWorkspaces()
         {
             var mediaSession = _mediaSessionManager.CurrentMediaSession;
             // A null session makes the whole chain null; ToList is evaluated here so callers get a
             // snapshot, not a live view of the session's workspaces.
             var result = mediaSession?.OpenMediaWorkspaces.Select(workspaceModel => new 
-                SelnoLorpaceInfo(workspaceModel))
+                OpenWorkspaceInfo(workspaceModel))
                 .ToList();
 
             // With no current media session, callers get an empty sequence, never null.
-            return result ?? Enumerable.Empty<SelnoLorpaceInfo>();
+            return result ?? Enumerable.Empty<OpenWorkspaceInfo>();
         }
 
         public PatientInfo TryGetCurrentPatient()

@@ -12,7 +12,7 @@ namespace Evvovik.Api.Planning.V5.Runtime.QueryService
     /// <summary>
     /// new information of open plan
     /// </summary>
-    public sealed class SelnoLorpaceInfo
+    public sealed class OpenWorkspaceInfo
     {
         /// <summary>
         /// Held weakly so this info object does not keep a closed workspace model alive; the view
@@ -26,7 +26,7 @@ namespace Evvovik.Api.Planning.V5.Runtime.QueryService
         /// <summary>
         /// For internal use only
         /// </summary>
-        internal SelnoLorpaceInfo(IMediaWorkspaceModel workspaceModel)
+        internal OpenWorkspaceInfo(IMediaWorkspaceModel workspaceModel)
         {
             _workspaceModel = new WeakReference<IMediaWorkspaceModel>(workspaceModel);
             _logicalTypeName = ((IMediaWorkspaceBase)workspaceModel).LogicalTypeName;

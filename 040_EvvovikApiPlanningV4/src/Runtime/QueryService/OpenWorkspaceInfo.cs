@@ -12,7 +12,7 @@ namespace Evvovik.Api.Planning.V4.Runtime.QueryService
     /// Describes an open workspace by its logical type and the GUIDs of its media, without keeping
     /// the workspace alive.
     /// </summary>
-    public sealed class SelnoLorpaceInfo
+    public sealed class OpenWorkspaceInfo
     {
         /// <summary>
         /// Held weakly so this info object never keeps a closed workspace and its view from being
@@ -20,7 +20,7 @@ namespace Evvovik.Api.Planning.V4.Runtime.QueryService
         /// </summary>
         private readonly WeakReference<IMediaWorkspaceModel> _workspaceModel;
 
-        internal SelnoLorpaceInfo(IMediaWorkspaceModel workspaceModel)
+        internal OpenWorkspaceInfo(IMediaWorkspaceModel workspaceModel)
         {
             _workspaceModel = new WeakReference<IMediaWorkspaceModel>(workspaceModel);
             LogicalTypeName = workspaceModel.LogicalTypeName;
