@@ -2,7 +2,9 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
 {
     using System;
     using VelnoLin.Business.Model.Contracts.Events;
+    using VelnoLin.Tools.Extensions.Events;
     using VelnoLin.Tools.Extensions.Events.Contracts;
+    using Evvovik.Sidexis.Business.Common.Contracts.Events;
     using Runtime.Settings;
     
     /// <summary>
@@ -11,15 +13,15 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
     /// </summary>
     internal sealed class SystemSettingsObserver : IDisposable
     {
-        private readonly global::System.Action<global::Evvovik.Api.Planning.V5.Runtime.Settings.ISystemSettings> _callback;
-        private readonly global::System.Func<global::Evvovik.Api.Planning.V5.Runtime.Settings.ISystemSettings> _systemSettingsFactory;
-        private readonly global::System.Action<SystemSettingsObserver> _onDisposed;
-        private readonly global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsEventAggregator _eventAggregator;
-        private readonly global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsSubscriptionToken _siteConfigSubscriptionToken;
-        private readonly global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsSubscriptionToken _hipaaConfigSubscriptionToken;
+        private readonly Action<ISystemSettings> _callback;
+        private readonly Func<ISystemSettings> _systemSettingsFactory;
+        private readonly Action<SystemSettingsObserver> _onDisposed;
+        private readonly IOwsEventAggregator _eventAggregator;
+        private readonly IOwsSubscriptionToken _siteConfigSubscriptionToken;
+        private readonly IOwsSubscriptionToken _hipaaConfigSubscriptionToken;
         private bool _isDisposed;
         
-        public SystemSettingsObserver(global::System.Action<global::Evvovik.Api.Planning.V5.Runtime.Settings.ISystemSettings> callback, global::System.Func<global::Evvovik.Api.Planning.V5.Runtime.Settings.ISystemSettings> systemSettingsFactory, global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsEventAggregator eventAggregator, global::System.Action<SystemSettingsObserver> onDisposed)
+        public SystemSettingsObserver(Action<ISystemSettings> callback, Func<ISystemSettings> systemSettingsFactory, IOwsEventAggregator eventAggregator, Action<SystemSettingsObserver> onDisposed)
         {
             _callback = callback;
             _systemSettingsFactory = systemSettingsFactory;
@@ -28,14 +30,14 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
             // Both subscriptions are made in the constructor, so a handler can run as soon as the
             // constructor returns. Their tokens are kept so that Dispose can remove exactly these
             // subscriptions.
-            _siteConfigSubscriptionToken = ((global::VelnoLin.Tools.Extensions.Events.OwsCompositePresentationEvent<global::VelnoLin.Business.Model.Contracts.Events.ConfigurationChangedArgs>)((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsEventAggregator)_eventAggregator).GetEvent<global::VelnoLin.Business.Model.Contracts.Events.SiteConfigurationChangedEvent>()).Subscribe(new global::System.Action<global::VelnoLin.Business.Model.Contracts.Events.ConfigurationChangedArgs>(OnSiteConfigurationChanged), (global::VelnoLin.Tools.Extensions.Events.Contracts.OwsThreadOption)0);
-            _hipaaConfigSubscriptionToken = ((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsEventAggregator)_eventAggregator).GetEvent<global::Evvovik.Sidexis.Business.Common.Contracts.Events.ConfigurationSaveEvents.HipaaConfigurationChangedEvent>().Subscribe(configuration => OnHipaaConfigurationChanged(new global::VelnoLin.Business.Model.Contracts.Events.HipaaConfigurationChangedEventArgs(configuration)), (global::VelnoLin.Tools.Extensions.Events.Contracts.OwsThreadOption)0);
+            _siteConfigSubscriptionToken = ((OwsCompositePresentationEvent<ConfigurationChangedArgs>)_eventAggregator.GetEvent<SiteConfigurationChangedEvent>()).Subscribe(new Action<ConfigurationChangedArgs>(OnSiteConfigurationChanged), OwsThreadOption.PublisherThread);
+            _hipaaConfigSubscriptionToken = _eventAggregator.GetEvent<ConfigurationSaveEvents.HipaaConfigurationChangedEvent>().Subscribe(configuration => OnHipaaConfigurationChanged(new HipaaConfigurationChangedEventArgs(configuration)), OwsThreadOption.PublisherThread);
         }
         
         public void Dispose()
         {
             Dispose(true);
-            global::System.GC.SuppressFinalize((object)this);
+            GC.SuppressFinalize(this);
         }
         
         private void Dispose(bool disposing)
@@ -43,8 +45,8 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
             // Repeated Dispose calls return here and never unsubscribe or notify twice.
             if (_isDisposed)
                 return;
-            ((global::VelnoLin.Tools.Extensions.Events.OwsEventBase)((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsEventAggregator)_eventAggregator).GetEvent<global::VelnoLin.Business.Model.Contracts.Events.SiteConfigurationChangedEvent>()).Unsubscribe((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsSubscriptionToken)_siteConfigSubscriptionToken);
-            ((global::VelnoLin.Tools.Extensions.Events.OwsEventBase)((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsEventAggregator)_eventAggregator).GetEvent<global::Evvovik.Sidexis.Business.Common.Contracts.Events.ConfigurationSaveEvents.HipaaConfigurationChangedEvent>()).Unsubscribe((global::VelnoLin.Tools.Extensions.Events.Contracts.IOwsSubscriptionToken)_hipaaConfigSubscriptionToken);
+            ((OwsEventBase)_eventAggregator.GetEvent<SiteConfigurationChangedEvent>()).Unsubscribe(_siteConfigSubscriptionToken);
+            ((OwsEventBase)_eventAggregator.GetEvent<ConfigurationSaveEvents.HipaaConfigurationChangedEvent>()).Unsubscribe(_hipaaConfigSubscriptionToken);
             // Exceptions from the disposal listener are swallowed, so disposal still completes and
             // the observer is marked disposed.
             try
@@ -63,18 +65,18 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
         /// The event arguments are ignored. Each change hands the callback a new settings object,
         /// not the one it had before.
         /// </summary>
-        private void OnHipaaConfigurationChanged(global::VelnoLin.Business.Model.Contracts.Events.HipaaConfigurationChangedEventArgs obj)
+        private void OnHipaaConfigurationChanged(HipaaConfigurationChangedEventArgs obj)
         {
-            _callback((global::Evvovik.Api.Planning.V5.Runtime.Settings.ISystemSettings)_systemSettingsFactory());
+            _callback(_systemSettingsFactory());
         }
         
         /// <summary>
         /// Same as the privacy handler. A site change also rebuilds the whole settings object
         /// through the factory.
         /// </summary>
-        private void OnSiteConfigurationChanged(global::VelnoLin.Business.Model.Contracts.Events.ConfigurationChangedArgs obj)
+        private void OnSiteConfigurationChanged(ConfigurationChangedArgs obj)
         {
-            _callback((global::Evvovik.Api.Planning.V5.Runtime.Settings.ISystemSettings)_systemSettingsFactory());
+            _callback(_systemSettingsFactory());
         }
     }
 }
