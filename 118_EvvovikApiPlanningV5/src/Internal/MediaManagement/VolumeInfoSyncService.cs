@@ -129,7 +129,7 @@ namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
         {
             var volumeBaseModel = _mediaManager.GetMediaModel<IVolumeModel>(source.Info.Guid);
             // A model that exists but is not loaded is treated the same as a missing one.
-            if (volumeBaseModel == null || !((IMediaBaseModel)volumeBaseModel).IsLoaded)
+            if (volumeBaseModel == null || !volumeBaseModel.IsLoaded)
                 throw new Exception(string.Format("Volume with GUID {0} not found or not loaded.", source.Info.Guid));
             return volumeBaseModel;
         }

@@ -20,13 +20,13 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
 {
     internal class PrototypeWorkspaceModel : IMediaWorkspacePrototype, IWorkspaceScope
     {
-        private readonly object _container;
-        private readonly object _workspaceConfiguration;
+        private readonly IOwsContainer _container;
+        private readonly WorkspaceConfiguration _workspaceConfiguration;
         private readonly Func<IQueryService> _queryServiceFactory;
         private readonly Func<MemCostCalculator> _calcAddMemCostHelperFactory;
         private readonly Func<IQueryServiceWithLegacyData> _queryServiceFactoryWithLegacyData;
 
-        private object _currentScope;
+        private IOwsContainer _currentScope;
 
         public event PropertyChangedEventHandler? PropertyChanged;
         private readonly string? logicalTypeName;
@@ -55,7 +55,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
         public bool IsWorkspaceInstanceOpen => WorkspaceInstance is not null;
 
         public WrappingWorkspaceModel? WorkspaceInstance { get; private set; }
-        public WorkspaceConfiguration WorkspaceConfiguration => (WorkspaceConfiguration)_workspaceConfiguration;
+        public WorkspaceConfiguration WorkspaceConfiguration => _workspaceConfiguration;
 
         /// <summary>
         /// Frames are checked against the legacy-data query service, together with their source
@@ -63,10 +63,10 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
         /// service.
         /// </summary>
         public bool CanAdd(AddFramesContext addFramesContext) =>
-            ((WorkspaceConfiguration)_workspaceConfiguration).CanAddMedia(_queryServiceFactoryWithLegacyData(), addFramesContext.Frames.ToMediaInfo(sourceWorkspace: addFramesContext.TryGetSourceWorkspace()));
+            _workspaceConfiguration.CanAddMedia(_queryServiceFactoryWithLegacyData(), addFramesContext.Frames.ToMediaInfo(sourceWorkspace: addFramesContext.TryGetSourceWorkspace()));
 
         public bool CanAdd(IEnumerable<IMediaSummaryContainer> media) =>
-            ((WorkspaceConfiguration)_workspaceConfiguration).CanAddMedia(_queryServiceFactory(), media.ToMediaInfo());
+            _workspaceConfiguration.CanAddMedia(_queryServiceFactory(), media.ToMediaInfo());
 
         public bool DoesWorkspaceContainViewsetScan(Guid viewsetGuid) => false; // Not relevant for planning
 
@@ -75,7 +75,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
         /// enumerates the caller's sequence itself.
         /// </summary>
         public IEnumerable<MemCostToken> CalcAddMemCost(IEnumerable<IMediaSummaryContainer> media) =>
-            _calcAddMemCostHelperFactory().CalcMemCost((WorkspaceConfiguration)_workspaceConfiguration, media.ToList());
+            _calcAddMemCostHelperFactory().CalcMemCost(_workspaceConfiguration, media.ToList());
 
         /// <summary>
         /// At most one instance is open at a time: repeated calls return the same instance until it
@@ -91,8 +91,8 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
             // The instance is resolved from a fresh child scope so that everything it depends on
             // can be disposed together when it closes; resolving from _container directly would
             // leave those services alive after close.
-            _currentScope = ((IOwsContainer)_container).BeginScope();
-            WorkspaceInstance = ((IOwsContainer)_currentScope).Resolve<WrappingWorkspaceModel>();
+            _currentScope = _container.BeginScope();
+            WorkspaceInstance = _currentScope.Resolve<WrappingWorkspaceModel>();
             // The close callback is what releases the scope and clears the instance; without it a
             // later GetInstance would keep returning the closed instance.
             WorkspaceInstance.OnWorkspaceClosed = OnWorkspaceInstanceClosed;
@@ -113,7 +113,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
                 throw new Exception("Inconsistency detected: _currentScope is null.");
             }
 
-            ((IDisposable)_currentScope).Dispose();
+            _currentScope.Dispose();
             WorkspaceInstance = null;
             _currentScope = null;
         }

@@ -29,7 +29,7 @@ namespace Evvovik.Api.Planning.V5.Runtime.QueryService
         internal OpenWorkspaceInfo(IMediaWorkspaceModel workspaceModel)
         {
             _workspaceModel = new WeakReference<IMediaWorkspaceModel>(workspaceModel);
-            _logicalTypeName = ((IMediaWorkspaceBase)workspaceModel).LogicalTypeName;
+            _logicalTypeName = workspaceModel.LogicalTypeName;
             // Media ids are copied into a list at construction, so later changes to the
             // workspace's media are not reflected here.
             _media = workspaceModel.Media.Select(m => m.Guid).ToList();
