@@ -20,7 +20,7 @@ namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
         private readonly VolumeInfoSyncService _volumeInfoSyncService; //Referenz muss für Lock-Mechanismus gehalten werden!
 
         private Action<VolumeInfoSyncDataComplete> _dataChangedCallback;
-        private object _lastData;
+        private VolumeInfoSyncDataComplete _lastData;
 
         public VolumeInfoSyncObserver(IUIDispatcherContext uiDispatcherContext, IVolumeModel source, Action<VolumeInfoSyncDataComplete> dataChangedCallback, VolumeInfoSyncService volumeInfoSyncService)
         {
@@ -49,7 +49,7 @@ namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
             {
                 VolumeInfoSyncDataComplete currentData = VolumeInfoSyncService.GetData(_source);
 
-                if (currentData.ValuesEquals((VolumeInfoSyncDataComplete)_lastData) == false)
+                if (currentData.ValuesEquals(_lastData) == false)
                 {
                     // The data is read on the raising thread and only the callback runs on the UI
                     // thread; after Dispose the callback is null and the change is dropped.

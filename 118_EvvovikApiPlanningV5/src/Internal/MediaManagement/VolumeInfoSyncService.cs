@@ -106,21 +106,21 @@ namespace Evvovik.Api.Planning.V5.Internal.MediaManagement
             }
         }
         
-        internal static VolumeInfoSyncDataComplete GetData(object volumeModel)
+        internal static VolumeInfoSyncDataComplete GetData(IVolumeModel volumeModel)
         {
             Assertion.NotNull(volumeModel, () => volumeModel);
 
             // Both stored poses are inverted before they are returned, which mirrors the inversion
             // done in SetData.
-            var patientPose = ((IVolumeModel)volumeModel).VolumePoseRelativeToDevice.Value.Inverse();
+            var patientPose = volumeModel.VolumePoseRelativeToDevice.Value.Inverse();
             // Only the rotation of the device pose is reported; its translation is returned as
             // zero.
-            Pose3D devicePose = ((IVolumeModel)volumeModel).PatientPoseRelativeToDevice.Value.Inverse();
+            Pose3D devicePose = volumeModel.PatientPoseRelativeToDevice.Value.Inverse();
             return new VolumeInfoSyncDataComplete(
-                ((IVolumeModel)volumeModel).PanoramaCurve.Spline.ControlPoints.Select(controlPoint => new System.Windows.Media.Media3D.Point3D(controlPoint.X, controlPoint.Y, controlPoint.Z)).ToList(),
-                ((IVolumeModel)volumeModel).PanoramaCurve.Thickness,
-                ((IVolumeModel)volumeModel).PanoramaCurve.Spline.RotationZ,
-                ((IVolumeModel)volumeModel).PanoramaCurve.Spline.TranslationXY,
+                volumeModel.PanoramaCurve.Spline.ControlPoints.Select(controlPoint => new System.Windows.Media.Media3D.Point3D(controlPoint.X, controlPoint.Y, controlPoint.Z)).ToList(),
+                volumeModel.PanoramaCurve.Thickness,
+                volumeModel.PanoramaCurve.Spline.RotationZ,
+                volumeModel.PanoramaCurve.Spline.TranslationXY,
                 new Api.Planning.V5.MediaModelTypes.Pose3D(devicePose.Roll, devicePose.Pitch, devicePose.Yaw, 0, 0, 0),
                 new Api.Planning.V5.MediaModelTypes.Pose3D(patientPose.Roll, patientPose.Pitch, patientPose.Yaw, patientPose.X, patientPose.Y, patientPose.Z));
         }
