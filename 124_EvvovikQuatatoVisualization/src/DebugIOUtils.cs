@@ -26,7 +26,7 @@ namespace Evvovik.Quatato.Visualization
             {
                 string path = string.Format("{0}_spline.txt", titlePrefix);
                 Console.WriteLine("Dumping image: " + path);
-                StreamWriter streamWriter = new StreamWriter((Stream)new FileStream(path, FileMode.Create));
+                StreamWriter streamWriter = new StreamWriter(new FileStream(path, FileMode.Create));
                 streamWriter.WriteLine("Control Points");
                 // Each section is a header line, a count line, then one ToString line per element,
                 // which lets a reader split the sections.
@@ -34,21 +34,21 @@ namespace Evvovik.Quatato.Visualization
                 using (IEnumerator<System.Windows.Media.Media3D.Point3D> enumerator = spline.ControlPoints.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
-                        streamWriter.WriteLine((object)enumerator.Current);
+                        streamWriter.WriteLine(enumerator.Current);
                 }
                 streamWriter.WriteLine("SampledPoints");
                 streamWriter.WriteLine(((ICollection<System.Windows.Media.Media3D.Point3D>)spline.SampledPoints).Count.ToString());
                 using (IEnumerator<System.Windows.Media.Media3D.Point3D> enumerator = spline.SampledPoints.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
-                        streamWriter.WriteLine((object)enumerator.Current);
+                        streamWriter.WriteLine(enumerator.Current);
                 }
                 streamWriter.WriteLine("SampledNormals");
                 streamWriter.WriteLine(((ICollection<System.Windows.Media.Media3D.Vector3D>)spline.SampledNormals).Count.ToString());
                 using (IEnumerator<System.Windows.Media.Media3D.Vector3D> enumerator = spline.SampledNormals.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
-                        streamWriter.WriteLine((object)enumerator.Current);
+                        streamWriter.WriteLine(enumerator.Current);
                 }
                 streamWriter.Flush();
                 streamWriter.Close();
@@ -61,7 +61,7 @@ namespace Evvovik.Quatato.Visualization
             {
                 // The file name carries the dimensions, e.g. prefix "a" with 512x256 gives
                 // "a_512_256.bin".
-                string path = string.Format("{0}_{1}_{2}.bin", (object)titlePrefix, (object)image.Width, (object)image.Height);
+                string path = string.Format("{0}_{1}_{2}.bin", titlePrefix, image.Width, image.Height);
                 Console.WriteLine("Dumping image: " + path);
                 FileStream fileStream = new FileStream(path, FileMode.Create);
                 // Header is two Int32 values, width then height, in machine byte order, followed
@@ -73,7 +73,7 @@ namespace Evvovik.Quatato.Visualization
                 // Two bytes per pixel; the source is read as a packed Width*Height ushort array.
                 byte[] buffer = new byte[image.Width * image.Height * 2];
                 IntPtr imageDataPtr = image.ImageDataPtr;
-                ushort* numPtr = (ushort*)((IntPtr)imageDataPtr).ToPointer();
+                ushort* numPtr = (ushort*)imageDataPtr.ToPointer();
                 int index1 = 0;
                 for (; index1 < image.Width * image.Height; ++index1)
                 {
@@ -96,7 +96,7 @@ namespace Evvovik.Quatato.Visualization
             byte[] pixels = new byte[image.Stride * image.Height];
 
             IntPtr imageDataPtr = image.ImageDataPtr;
-            float* numPtr = (float*)((IntPtr)imageDataPtr).ToPointer();
+            float* numPtr = (float*)imageDataPtr.ToPointer();
             for (int index = 0; index < image.Width * image.Height; ++index)
             {
                 // Reads the source from its last pixel backwards, so the written image is rotated
@@ -122,10 +122,10 @@ namespace Evvovik.Quatato.Visualization
                     {
                         Compression = TiffCompressOption.None,
                         Frames = {
-              BitmapFrame.Create((BitmapSource) writeableBitmap)
+              BitmapFrame.Create(writeableBitmap)
             }
                     };
-                    tiffBitmapEncoder.Save((Stream)fileStream);
+                    tiffBitmapEncoder.Save(fileStream);
                 }
             }
         }
@@ -145,14 +145,14 @@ namespace Evvovik.Quatato.Visualization
               BitmapFrame.Create(DebugIOUtils.ToBitmap(image))
             }
                     };
-                    tiffBitmapEncoder.Save((Stream)fileStream);
+                    tiffBitmapEncoder.Save(fileStream);
                 }
             }
         }
 
         public static Image2DUShortCli RestoreFromTiff(string name)
         {
-            string str = string.Format("{0}.tif", (object)name);
+            string str = string.Format("{0}.tif", name);
             Image2DUShortCli image2Ds;
             lock (DebugIOUtils._fileLock)
             {
@@ -161,10 +161,10 @@ namespace Evvovik.Quatato.Visualization
                 {
                     // OnLoad decodes all pixels before the stream is disposed, so the frame stays
                     // usable after the using block. Only the first frame is read.
-                    BitmapFrame first = Enumerable.First<BitmapFrame>((IEnumerable<BitmapFrame>)new TiffBitmapDecoder((Stream)fileStream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad).Frames);
-                    image2Ds = new Image2DUShortCli(((BitmapSource)first).PixelWidth, ((BitmapSource)first).PixelHeight);
+                    BitmapFrame first = Enumerable.First<BitmapFrame>(new TiffBitmapDecoder(fileStream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad).Frames);
+                    image2Ds = new Image2DUShortCli(first.PixelWidth, first.PixelHeight);
                     byte[] pixels = new byte[image2Ds.Stride * image2Ds.Height];
-                    first.CopyPixels((Array)pixels, image2Ds.Stride, 0);
+                    first.CopyPixels(pixels, image2Ds.Stride, 0);
                     // Copies Stride*Height bytes into the new image's buffer. This assumes the
                     // decoded frame is 16-bit and its row layout matches the image's Stride, since
                     // PreservePixelFormat keeps whatever format the file holds.
@@ -186,29 +186,29 @@ namespace Evvovik.Quatato.Visualization
                 // A dimension mismatch counts as one difference and returns null, so callers must
                 // check for null before using the mask.
                 differences = 1;
-                return (Image2DUShortCli)null;
+                return null;
             }
             Image2DUShortCli image2Ds = new Image2DUShortCli(candidate.Width, candidate.Height);
             IntPtr imageDataPtr1 = image2Ds.ImageDataPtr;
-            ushort* numPtr1 = (ushort*)((IntPtr)imageDataPtr1).ToPointer();
+            ushort* numPtr1 = (ushort*)imageDataPtr1.ToPointer();
             IntPtr imageDataPtr2 = candidate.ImageDataPtr;
-            ushort* numPtr2 = (ushort*)((IntPtr)imageDataPtr2).ToPointer();
+            ushort* numPtr2 = (ushort*)imageDataPtr2.ToPointer();
             IntPtr imageDataPtr3 = correctResult.ImageDataPtr;
-            ushort* numPtr3 = (ushort*)((IntPtr)imageDataPtr3).ToPointer();
+            ushort* numPtr3 = (ushort*)imageDataPtr3.ToPointer();
             int num = candidate.Width * candidate.Height;
             differences = 0;
             for (int index = 0; index < num; ++index)
             {
                 // Every mask pixel is written, so the mask holds 0 where the images match and
                 // 65535 where they differ.
-                numPtr1[index] = (ushort)0;
+                numPtr1[index] = 0;
                 ushort* numPtr5 = numPtr2 + index;
                 ushort* numPtr6 = numPtr3 + index;
-                if ((int)*numPtr5 != (int)*numPtr6)
+                if (*numPtr5 != *numPtr6)
                 {
                     // Logs one line per differing pixel, so output grows with the number of
                     // differences.
-                    Console.WriteLine("!Difference at {0}: Candidate val {1}, true val {2}", (object)index, (object)*numPtr5, (object)*numPtr6);
+                    Console.WriteLine("!Difference at {0}: Candidate val {1}, true val {2}", index, *numPtr5, *numPtr6);
                     numPtr1[index] = ushort.MaxValue;
                     ++differences;
                 }
@@ -224,7 +224,7 @@ namespace Evvovik.Quatato.Visualization
             Marshal.Copy(image.ImageDataPtr, pixels, 0, pixels.Length);
             WriteableBitmap writeableBitmap = new WriteableBitmap(image.Width, image.Height, 96.0, 96.0, PixelFormats.Gray16, (BitmapPalette)null);
             writeableBitmap.WritePixels(new Int32Rect(0, 0, image.Width, image.Height), pixels, image.Stride, 0);
-            return (BitmapSource)writeableBitmap;
+            return writeableBitmap;
         }
     }
 }
