@@ -27,8 +27,8 @@ using VelnoLin.Tools.IntegrationTesting;
     public static ClientProvisioningModel CopyTo(
       this ClientProvisioningRestartDto sourceDto,
       ClientProvisioningModel targetModel) {
-      Assert.AssertNotNull((object) sourceDto, nameof (sourceDto));
-      Assert.AssertNotNull((object) targetModel, nameof (targetModel));
+      Assert.AssertNotNull(sourceDto, nameof (sourceDto));
+      Assert.AssertNotNull(targetModel, nameof (targetModel));
       targetModel.AppServiceUriSslPort = sourceDto.AppServiceUriSslPort;
       targetModel.ClientJobId = sourceDto.ClientJobId;
       targetModel.DataServicesRootUrl = sourceDto.DataServicesRootUrl;
@@ -68,8 +68,8 @@ using VelnoLin.Tools.IntegrationTesting;
     public static ClientProvisioningModel PopulateBy(
       this ClientProvisioningModel clientModel,
       InstallationEnvironmentDetectionInfo environmentDetectionInfo) {
-      Assert.AssertNotNull((object) clientModel, nameof (clientModel));
-      Assert.AssertNotNull((object) environmentDetectionInfo, nameof (environmentDetectionInfo));
+      Assert.AssertNotNull(clientModel, nameof (clientModel));
+      Assert.AssertNotNull(environmentDetectionInfo, nameof (environmentDetectionInfo));
       clientModel.InstallLocation = environmentDetectionInfo.InstallLocation;
       clientModel.PublicMediaShare = environmentDetectionInfo.MediaShare;
       clientModel.SecureMediaShare = environmentDetectionInfo.SecureMediaShare;
@@ -108,8 +108,8 @@ using VelnoLin.Tools.IntegrationTesting;
     public static ClientProvisioningModel PopulateBy(
       this ClientProvisioningModel clientModel,
       ServerProvisioningModel serverModel) {
-      Assert.AssertNotNull((object) clientModel, nameof (clientModel));
-      Assert.AssertNotNull((object) serverModel, nameof (serverModel));
+      Assert.AssertNotNull(clientModel, nameof (clientModel));
+      Assert.AssertNotNull(serverModel, nameof (serverModel));
       clientModel.PublicMediaShare = serverModel.MediaShare;
       clientModel.SecureMediaShare = serverModel.SecureMediaShare;
       clientModel.ServiceUriHostName = serverModel.ServiceUriHostName;
@@ -140,7 +140,7 @@ using VelnoLin.Tools.IntegrationTesting;
     /// </summary>
     public static ClientProvisioningModel InitWithDefaultValues(
       this ClientProvisioningModel targetModel) {
-      Assert.AssertNotNull((object) targetModel, nameof (targetModel));
+      Assert.AssertNotNull(targetModel, nameof (targetModel));
       ClientProvisioningModelSettings settings = new ClientProvisioningModelSettingsProvider().GetSettings();
       VersionInfo versionInfo = new VersionInfo();
       versionInfo.Configure(settings.VersionInfoSettings);
@@ -181,7 +181,7 @@ using VelnoLin.Tools.IntegrationTesting;
     /// </summary>
     public static ClientProvisioningRestartDto ToClientProvisioningRestartDto(
       this ClientProvisioningModel sourceModel) {
-      Assert.AssertNotNull((object) sourceModel, nameof (sourceModel));
+      Assert.AssertNotNull(sourceModel, nameof (sourceModel));
       return new ClientProvisioningRestartDto() {
         AppServiceUriSslPort = sourceModel.AppServiceUriSslPort,
         ClientJobId = sourceModel.ClientJobId,

@@ -19,8 +19,8 @@ using VelnoLin.Tools.IntegrationTesting;
     public static InstallationEnvironmentDetectionInfo PopulateByServerJob(
       this InstallationEnvironmentDetectionInfo environmentDetectionInfo,
       ProvisioningJobDescriptor serverJobDescriptor) {
-      Assert.AssertNotNull((object) environmentDetectionInfo, nameof (environmentDetectionInfo));
-      Assert.AssertNotNull((object) serverJobDescriptor, nameof (serverJobDescriptor));
+      Assert.AssertNotNull(environmentDetectionInfo, nameof (environmentDetectionInfo));
+      Assert.AssertNotNull(serverJobDescriptor, nameof (serverJobDescriptor));
       // A null or zero port falls back to 42929. The same rule applies to the other nullable ports
       // below.
       environmentDetectionInfo.AppServiceUriSslPort = serverJobDescriptor.AppServiceUriSslPort.HasValue && serverJobDescriptor.AppServiceUriSslPort.Value != 0 ? serverJobDescriptor.AppServiceUriSslPort.Value : 42929;

@@ -7,14 +7,14 @@ using VelnoLin.Tools.IntegrationTesting;
 
   public static class MediaShareExtensions {
     public static MediaShare ToMediaShare(this MediaShareDto source) {
-      Assert.AssertNotNull((object) source, nameof (source));
+      Assert.AssertNotNull(source, nameof (source));
       // A non-empty local path wins and takes the share name with it. Otherwise the share is built
       // from the UNC path alone.
       return source.LocalPath.IsNotNullOrEmpty() ? MediaShare.FromLocalPath(source.LocalPath, source.ShareName) : MediaShare.FromUncPath(source.UncPath);
     }
 
     public static MediaShareDto ToMediaShareDto(this MediaShare mediaShare) {
-      Assert.AssertNotNull((object) mediaShare, nameof (mediaShare));
+      Assert.AssertNotNull(mediaShare, nameof (mediaShare));
       // Both paths are written so ToMediaShare can rebuild from either. ShareName is taken from
       // the UNC path.
       return new MediaShareDto() {

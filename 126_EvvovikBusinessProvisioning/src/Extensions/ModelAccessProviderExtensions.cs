@@ -17,8 +17,8 @@ using VelnoLin.Tools.IntegrationTesting;
     }
 
     public static void ModifyModel<TModel>(this IModelAccessProvider<TModel> modelAccessor, Action<TModel> writeAccessDelegate) where TModel : class {
-      Assert.AssertNotNull((object) modelAccessor, nameof (modelAccessor));
-      Assert.AssertNotNull((object) writeAccessDelegate, nameof (writeAccessDelegate));
+      Assert.AssertNotNull(modelAccessor, nameof (modelAccessor));
+      Assert.AssertNotNull(writeAccessDelegate, nameof (writeAccessDelegate));
       // Same scoping for write access: changes made after the delegate returns fall outside the
       // write handle.
       using (modelAccessor.AccessForWrite(out TModel model))

@@ -33,8 +33,8 @@ using VelnoLin.Tools.IntegrationTesting;
     public static RabbitMqProvisioningModel PopulateBy(
       this RabbitMqProvisioningModel rabbitMqModel,
       InstallationEnvironmentDetectionInfo environmentDetectionInfo) {
-      Assert.AssertNotNull((object) rabbitMqModel, nameof (rabbitMqModel));
-      Assert.AssertNotNull((object) environmentDetectionInfo, nameof (environmentDetectionInfo));
+      Assert.AssertNotNull(rabbitMqModel, nameof (rabbitMqModel));
+      Assert.AssertNotNull(environmentDetectionInfo, nameof (environmentDetectionInfo));
       rabbitMqModel.SidexisInstallLocation = environmentDetectionInfo.InstallLocation;
       rabbitMqModel.ServerHostName = environmentDetectionInfo.RabbitMqServerName;
       rabbitMqModel.ServicePort = environmentDetectionInfo.RabbitMqServicePort;
