@@ -13,11 +13,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
     /// </summary>
     internal class WrappingSettingsContent : IContent, INotifyPropertyChanged, ISettingsHostStub
     {
-        /// <summary>
-        /// Typed as object, so Save and Reset cast it back to SettingsCategoryConfiguration before
-        /// use.
-        /// </summary>
-        private readonly object _settingsCategoryConfiguration;
+        private readonly SettingsCategoryConfiguration _settingsCategoryConfiguration;
         private readonly Lazy<UIElement> _view;
         private bool _isModified;
         private bool _isValid;
@@ -72,7 +68,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
         /// </summary>
         public void Save()
         {
-            ((SettingsCategoryConfiguration)_settingsCategoryConfiguration).GetSettingsForStorage(_view.Value);
+            _settingsCategoryConfiguration.GetSettingsForStorage(_view.Value);
             UpdateState(false, true);
         }
 
@@ -81,7 +77,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
         /// </summary>
         public void Reset()
         {
-            ((SettingsCategoryConfiguration)_settingsCategoryConfiguration).OnSettingsLoaded(_view.Value);
+            _settingsCategoryConfiguration.OnSettingsLoaded(_view.Value);
             UpdateState(false, true);
         }
 
