@@ -20,7 +20,7 @@ namespace Evvovik.Quatato.Visualization.PostProcessing
 
             // The max comes from the central band only, so brighter pixels outside it are clamped
             // to maxVal by the LUT.
-            var maxVal   = (ushort) FindAreaMax(managedImage, areaWidth, areaHeight, (image.Width - areaWidth), image.Height - areaHeight);
+            var maxVal   = FindAreaMax(managedImage, areaWidth, areaHeight, (image.Width - areaWidth), image.Height - areaHeight);
             var histo    = ComputeHistogram(managedImage, maxVal);
 
             // Leave out the brightest 10% of the data
@@ -84,7 +84,7 @@ namespace Evvovik.Quatato.Visualization.PostProcessing
 
         private class ManagedImage
         {
-            public readonly object Data;
+            public readonly ushort[] Data;
             public readonly int Width;
             public readonly int Height;
 
@@ -99,7 +99,7 @@ namespace Evvovik.Quatato.Visualization.PostProcessing
                 // above 32767 keep their 16-bit pattern.
                 System.Runtime.InteropServices.Marshal.Copy(source.ImageDataPtr, tmp, 0, Width * Height);
                 Data = new ushort[tmp.Length];
-                Buffer.BlockCopy(tmp, 0, (ushort[]) Data, 0, ((ushort[]) Data).Length * 2);
+                Buffer.BlockCopy(tmp, 0, Data, 0, Data.Length * 2);
             }
 
             public void CopyIntoCli(Image2DUShortCli target)
@@ -107,74 +107,74 @@ namespace Evvovik.Quatato.Visualization.PostProcessing
                 var tmp = new short[Width * Height];
                 // Reverse of the constructor: ushort bits are copied unchanged into a short buffer
                 // before marshalling back to the native image.
-                Buffer.BlockCopy((ushort[])Data, 0, (short[])tmp, 0, tmp.Length * 2);
+                Buffer.BlockCopy(Data, 0, tmp, 0, tmp.Length * 2);
                 System.Runtime.InteropServices.Marshal.Copy(tmp, 0, target.ImageDataPtr, (target.Width * target.Height));
             }
         }
 
         #region Private methods
 
-        private static ushort FindAreaMin(object image, int iLeft, int iTop, int iRight, int iBottom)
+        private static ushort FindAreaMin(ManagedImage image, int iLeft, int iTop, int iRight, int iBottom)
         {
             ushort vMin;
 
             iLeft   = Math.Max(iLeft, 0);
-            iRight  = Math.Min(iRight,  ((ManagedImage)image).Width );
+            iRight  = Math.Min(iRight,  image.Width );
             iTop    = Math.Max(iTop, 0);
-            iBottom = Math.Min(iBottom, ((ManagedImage)image).Height);
+            iBottom = Math.Min(iBottom, image.Height);
             vMin = 65535;
             for (var iRow = iTop; iRow < iBottom; iRow++)
             {
                 for (var iCol = iLeft; iCol < iRight; iCol++)
                 {
-                    vMin = Math.Min(((ushort[])((ManagedImage) image).Data)[iCol + iRow * ((ManagedImage) image).Width], vMin);
+                    vMin = Math.Min(image.Data[iCol + iRow * image.Width], vMin);
                 }
             }
 
             return vMin;
         }
 
-        private static ushort FindAreaMax(object image, int iLeft, int iTop, int iRight, int iBottom)
+        private static ushort FindAreaMax(ManagedImage image, int iLeft, int iTop, int iRight, int iBottom)
         {
             ushort vMax;
             int iRow, iCol;
 
             iLeft = Math.Max(iLeft, 0);
-            iRight = Math.Min(iRight, ((ManagedImage) image).Width);
+            iRight = Math.Min(iRight, image.Width);
             iTop = Math.Max(iTop, 0);
-            iBottom = Math.Min(iBottom, ((ManagedImage) image).Height);
+            iBottom = Math.Min(iBottom, image.Height);
             vMax = 0;
 
             for (iRow = iTop; iRow < iBottom; iRow++)
             {
                 for (iCol = iLeft; iCol < iRight; iCol++)
                 {
-                    vMax = Math.Max(((ushort[])((ManagedImage)image).Data)[iCol + iRow * ((ManagedImage)image).Width], vMax);
+                    vMax = Math.Max(image.Data[iCol + iRow * image.Width], vMax);
                 }
             }
 
             return vMax;
         }
 
-        private static long GetAccumulatedQuantity(object histo, int iMinVal, int iMaxVal)
+        private static long GetAccumulatedQuantity(int[] histo, int iMinVal, int iMaxVal)
         {
             long quantity;
             int vMax;
             int iCnt;
 
             iMinVal = Math.Max(0, iMinVal);
-            vMax = Math.Min(((int[])histo).Length, iMaxVal + 1);
+            vMax = Math.Min(histo.Length, iMaxVal + 1);
             quantity = 0;
 
             for (iCnt = iMinVal; iCnt < vMax; iCnt++)
             {
-                quantity += ((int[]) histo)[iCnt];
+                quantity += histo[iCnt];
             }
 
             return quantity;
         }
 
-        private static void ApplyGammaLut(object image, ushort maxInputValue, double gamma, ushort maxOutputValue)
+        private static void ApplyGammaLut(ManagedImage image, ushort maxInputValue, double gamma, ushort maxOutputValue)
         {
             // The table covers 0..maxInputValue; larger inputs are clamped to the last entry.
             var iRange = maxInputValue + 1;
@@ -202,22 +202,22 @@ namespace Evvovik.Quatato.Visualization.PostProcessing
                     LUT[val] = (ushort)(tmp * y);
                 }
             }
-            iCnt = ((ManagedImage) image).Width * ((ManagedImage) image).Height;
+            iCnt = image.Width * image.Height;
             for (lCnt = 0; lCnt < iCnt; lCnt++)
             {
-                longSum = ((ushort[])((ManagedImage)image).Data)[lCnt];
+                longSum = image.Data[lCnt];
                 val = (ushort)Math.Min(x, longSum);
-                ((ushort[])((ManagedImage) image).Data)[lCnt] = LUT[val];
+                image.Data[lCnt] = LUT[val];
             }
         }
 
-        private static int[] ComputeHistogram(object image, int maxValue)
+        private static int[] ComputeHistogram(ManagedImage image, int maxValue)
         {
             var histo = new int[maxValue + 1];
             int n1 = histo.Length;
-            int count = ((ManagedImage) image).Width * ((ManagedImage) image).Height;
+            int count = image.Width * image.Height;
             ushort val;
-            var im = (ushort[]) ((ManagedImage) image).Data;
+            var im = image.Data;
             uint iCnt;
 
             for (iCnt = 0; iCnt < count; iCnt++)
