@@ -635,11 +635,11 @@ namespace Evvovik.Quatato.Domain.Context
     /// <summary>
     /// Determines wether a controlPoint changed its position to a valid value.
     /// </summary>
-    private static bool ControlPointChanged(object controlPoint, Point3D value)
+    private static bool ControlPointChanged(ControlPoint controlPoint, Point3D value)
     {
       // Each handle is moved with its own handler detached, so repositioning it does not recurse
       // into another rectangle update.
-      Point3D old = (controlPoint as ControlPoint).Position;
+      Point3D old = controlPoint.Position;
 
       // A position that is only almost equal, or that is NaN or infinite, counts as unchanged.
       // This keeps degenerate rectangles from moving the handles.
@@ -654,18 +654,18 @@ namespace Evvovik.Quatato.Domain.Context
     /// <summary>
     /// Updates a control point silently
     /// </summary>
-    private static void UpdateControlPointSilently(object controlPoint, Point3D value, object eventHandler)
+    private static void UpdateControlPointSilently(ControlPoint controlPoint, Point3D value, PropertyChangedEventHandler eventHandler)
     {
-      (controlPoint as ControlPoint).PropertyChanged -= eventHandler as PropertyChangedEventHandler;
-      (controlPoint as ControlPoint).Position = value;
-      (controlPoint as ControlPoint).PropertyChanged += eventHandler as PropertyChangedEventHandler;
+      controlPoint.PropertyChanged -= eventHandler;
+      controlPoint.Position = value;
+      controlPoint.PropertyChanged += eventHandler;
     }
 
     /// <summary>
     /// Updates a control point silently, if necessary.
     /// </summary>
     /// <param name="eventHandler">The eventhandlerMethod to refresh.</param>
-    private static bool UpdateControlPointIfNecessary(object controlPoint, Point3D value, object eventHandler)
+    private static bool UpdateControlPointIfNecessary(ControlPoint controlPoint, Point3D value, PropertyChangedEventHandler eventHandler)
     {
       if (ControlPointChanged(controlPoint, value))
       {
