@@ -971,7 +971,7 @@ namespace Evvovik.Quatato.Utilities
         /// <returns>
         /// The <see cref="PixelFormats.Bgra32"/> pixel data for pseudocolored image.
         /// </returns>
-        private static byte[] PseudoColorizeGray16(object source, int width, int height, int sourceStride, int sourceBytesPerPixel, int destinationStride, int destinationBytesPerPixel, ushort maxChannelValue)
+        private static byte[] PseudoColorizeGray16(byte[] source, int width, int height, int sourceStride, int sourceBytesPerPixel, int destinationStride, int destinationBytesPerPixel, ushort maxChannelValue)
         {
             var destination = new byte[destinationStride * height];
 
@@ -982,7 +982,7 @@ namespace Evvovik.Quatato.Utilities
                     var sourcePixelIndex = (row * sourceStride) + (column * sourceBytesPerPixel);
                     // Reads two bytes in the machine's byte order, starting at the pixel's first
                     // byte.
-                    var pixelValue = BitConverter.ToUInt16((byte[])source, sourcePixelIndex);
+                    var pixelValue = BitConverter.ToUInt16(source, sourcePixelIndex);
                     // Scales the 16-bit value into the 0..255 table index, and the cast drops the
                     // fraction. For example, with maxChannelValue 4095 a pixel of 2048 gives (2048
                     // / 4095) * 255 ≈ 127.5, which becomes index 127.
