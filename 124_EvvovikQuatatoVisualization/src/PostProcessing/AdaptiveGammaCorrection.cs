@@ -100,46 +100,46 @@ namespace Evvovik.Quatato.Visualization.PostProcessing
             return gamma;
         }
 
-	    private static unsafe ushort FindAreaMin(object image, int iLeft, int iTop, int iRight, int iBottom)
+	    private static unsafe ushort FindAreaMin(Image2DUShortCli image, int iLeft, int iTop, int iRight, int iBottom)
 		{
             // The pixels are read as a row-major buffer whose stride equals Width.
-            ushort* pSourceData = (ushort*)((Image2DUShortCli)image).ImageDataPtr.ToPointer();
+            ushort* pSourceData = (ushort*)image.ImageDataPtr.ToPointer();
             ushort fMinVal = (ushort) UInt16.MaxValue;
 
             iLeft = Math.Max(iLeft, 0);
-            iRight = Math.Min(iRight, ((Image2DUShortCli)image).Width);
+            iRight = Math.Min(iRight, image.Width);
 
             iTop = Math.Max(iTop, 0);
-            iBottom = Math.Min(iBottom, ((Image2DUShortCli)image).Height);
+            iBottom = Math.Min(iBottom, image.Height);
 
             for (int y = iTop; y < iBottom; y++)
             {
                 for (int x = iLeft; x < iRight; x++)
                 {
-                    fMinVal = (ushort)Math.Min(pSourceData[x + y * ((Image2DUShortCli)image).Width], fMinVal);
+                    fMinVal = (ushort)Math.Min(pSourceData[x + y * image.Width], fMinVal);
                 }
             }
 
             return fMinVal;
 		}
 
-        private static unsafe ushort FindAreaMax(object image, int iLeft, int iTop, int iRight, int iBottom)
+        private static unsafe ushort FindAreaMax(Image2DUShortCli image, int iLeft, int iTop, int iRight, int iBottom)
         {
-            ushort* pSourceData = (ushort*)((Image2DUShortCli)image).ImageDataPtr.ToPointer();
+            ushort* pSourceData = (ushort*)image.ImageDataPtr.ToPointer();
             ushort fMaxVal = 0;
 
             iLeft = Math.Max(iLeft, 0);
-            iRight = Math.Min(iRight, ((Image2DUShortCli)image).Width);
+            iRight = Math.Min(iRight, image.Width);
 
             iTop = Math.Max(iTop, 0);
-            iBottom = Math.Min(iBottom, ((Image2DUShortCli)image).Height);
+            iBottom = Math.Min(iBottom, image.Height);
 
             for (int y = iTop; y < iBottom; y++)
             {
                 for (int x = iLeft; x < iRight; x++)
                 {
-                    fMaxVal = pSourceData[x + y * ((Image2DUShortCli)image).Width] > fMaxVal
-                        ? pSourceData[x + y * ((Image2DUShortCli)image).Width]
+                    fMaxVal = pSourceData[x + y * image.Width] > fMaxVal
+                        ? pSourceData[x + y * image.Width]
                         : fMaxVal;
                 }
             }
@@ -147,18 +147,18 @@ namespace Evvovik.Quatato.Visualization.PostProcessing
             return fMaxVal;
         }
         
-        private static long GetAccumulatedQuantity(object histo, int iMinVal, int iMaxVal)
+        private static long GetAccumulatedQuantity(int[] histo, int iMinVal, int iMaxVal)
         {
             long iResult = 0;
-            int iMax = Math.Min(((int[])histo).Length, iMaxVal + 1);
+            int iMax = Math.Min(histo.Length, iMaxVal + 1);
             for (int i = Math.Max(0, iMinVal); i < iMax; i++)
             {
-                iResult += ((int[])histo)[i];
+                iResult += histo[i];
             }
             return iResult;
         }
 
-        private static unsafe void ApplyGammaLut(object image, ushort maxInputValue, double gamma, ushort maxOutputValue)
+        private static unsafe void ApplyGammaLut(Image2DUShortCli image, ushort maxInputValue, double gamma, ushort maxOutputValue)
         {
             //change gamma lut to size of input
             int gammaLutSize = maxInputValue + 1;
@@ -184,10 +184,10 @@ namespace Evvovik.Quatato.Visualization.PostProcessing
             }
 
             //calc image size
-            int imgSize = ((Image2DUShortCli)image).Width * ((Image2DUShortCli)image).Height;
+            int imgSize = image.Width * image.Height;
 
             //convert pointer
-            ushort* img = (ushort*)((Image2DUShortCli)image).ImageDataPtr.ToPointer();
+            ushort* img = (ushort*)image.ImageDataPtr.ToPointer();
 
             for (int i = 0; i < imgSize; ++i)
             {
@@ -203,15 +203,15 @@ namespace Evvovik.Quatato.Visualization.PostProcessing
             }
         }
 
-        private static unsafe int[] ComputeHistogram(object image, int maxValue)
+        private static unsafe int[] ComputeHistogram(Image2DUShortCli image, int maxValue)
         {
             //compute histogram depending on input, so the input cannot be bigger than maxVal
 
             int[] histogramLut = new int[maxValue + 1];
 
-            int imgSize = ((Image2DUShortCli)image).Width * ((Image2DUShortCli)image).Height;
+            int imgSize = image.Width * image.Height;
 
-            ushort* img = (ushort*)((Image2DUShortCli)image).ImageDataPtr.ToPointer();
+            ushort* img = (ushort*)image.ImageDataPtr.ToPointer();
 
             int iterSize = histogramLut.Length;
             for (int i = 0; i < imgSize; ++i)
