@@ -182,12 +182,12 @@ namespace Evvovik.Quatato.Visualization
             }
         }
 
-        private static void NotifyRenderingStateChanging(object e)
+        private static void NotifyRenderingStateChanging(RenderingStateChangingEventArgs e)
         {
             EventHandler<RenderingStateChangingEventArgs> eventHandler = s_RenderingStateChanging;
             if (eventHandler != null)
             {
-                eventHandler(null, (RenderingStateChangingEventArgs) e);
+                eventHandler(null, e);
             }
         }
 

@@ -91,7 +91,7 @@ namespace Evvovik.Quatato.Visualization.Cursors
         /// </summary>
         /// <param name="location">The location.</param>
         /// <returns></returns>
-        private static Cursor LoadCursor(object location)
+        private static Cursor LoadCursor(string location)
         {
             Cursor cursor = null;
             try
