@@ -55,14 +55,14 @@ namespace Evvovik.PatientManagement
 
             // Only workspaces showing at least one model of the selected tree count. With no
             // current session the list is empty, so the move is refused.
-            var selnoLorpaces = _sessionManager.CurrentMediaSession?.OpenMediaWorkspaces.Where(workspaceModel => workspaceModel.Media.Intersect(completeMediaList).Any())
+            var openWorkspaces = _sessionManager.CurrentMediaSession?.OpenMediaWorkspaces.Where(workspaceModel => workspaceModel.Media.Intersect(completeMediaList).Any())
                                                 .ToList() ?? new List<IMediaWorkspaceModel>();
             
             // Zero workspaces or more than one showing the media both refuse the move; only a
             // single owner can approve it.
-            if (selnoLorpaces.Count == 1)
+            if (openWorkspaces.Count == 1)
             {
-                var workspace = selnoLorpaces.Single();
+                var workspace = openWorkspaces.Single();
                 // A 3D examination is accepted without asking the workspace whether removal is
                 // allowed.
                 if (workspace.LogicalTypeName == "Examination3D")
