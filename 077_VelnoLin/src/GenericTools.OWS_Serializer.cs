@@ -17,7 +17,7 @@ namespace VelnoLin.Data.Serialization.Protobuf;
 /// <summary>
 /// Precompiled Protobuf type model for the DTOs and query types.
 /// </summary>
-public sealed partial class ValleNix : TypeModel
+public sealed partial class OwsTypeModel : TypeModel
 {
     #region Instance
 
@@ -25,7 +25,7 @@ public sealed partial class ValleNix : TypeModel
     /// Shared model instance. It stays null until something assigns it, so callers check
     /// IsInstanceNull before relying on GetInstance.
     /// </summary>
-    internal static ValleNix Instance;
+    internal static OwsTypeModel Instance;
 
     /// <summary>
     /// Lets callers test for a missing instance without holding a reference that may still be null.
@@ -39,7 +39,7 @@ public sealed partial class ValleNix : TypeModel
     /// Returns the shared instance as it stands, which may be null. Nothing here creates it on
     /// first use.
     /// </summary>
-    internal static ValleNix GetInstance()
+    internal static OwsTypeModel GetInstance()
     {
         return Instance;
     }

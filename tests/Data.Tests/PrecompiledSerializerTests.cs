@@ -18,7 +18,7 @@ namespace Data.Tests
     {
         private static T RoundTrip<T>(T value)
         {
-            var model = new ValleNix();
+            var model = new OwsTypeModel();
             using (var stream = new MemoryStream())
             {
                 model.Serialize(stream, value);

@@ -31,9 +31,9 @@ public class PrivateEssentialBootstrapperConfiguration : OwsBootstrapperConfigur
 
     public override void ConfigureContainer(IOwsContainer container)
     {
-        // Resolving a protobuf-net TypeModel yields ValleNix, so every serializer
+        // Resolving a protobuf-net TypeModel yields OwsTypeModel, so every serializer
         // taken from this container shares that model.
-        container.Register<ProtoBuf.Meta.TypeModel, ValleNix>();
+        container.Register<ProtoBuf.Meta.TypeModel, OwsTypeModel>();
         // The container registers itself as a singleton, so components that take IOwsContainer
         // receive this same instance rather than a new one.
         container.RegisterSingletonInstance<IOwsContainer>(container);

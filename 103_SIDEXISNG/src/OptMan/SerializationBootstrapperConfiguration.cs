@@ -13,8 +13,8 @@ namespace SIDEXISNG.OptMan
     {
         public void ConfigureContainer(IOwsContainer container)
         {
-            // Components that ask for TypeModel get ValleNix.
-            container.Register<TypeModel, ValleNix>();
+            // Components that ask for TypeModel get OwsTypeModel.
+            container.Register<TypeModel, OwsTypeModel>();
         }
 
         public void ConfigureRegionAdapterMappings(IOwsContainer container, IOwsRegionAdapterMappings mappings)

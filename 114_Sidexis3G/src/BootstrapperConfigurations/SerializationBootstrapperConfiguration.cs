@@ -15,9 +15,9 @@ namespace Sidexis3G.BootstrapperConfigurations
         /// <inheritdoc/>
         public void ConfigureContainer(VelnoLin.Tools.Extensions.Container.Contracts.IOwsContainer container)
         {
-            // Resolving TypeModel yields ValleNix, so protobuf-net serialization goes
+            // Resolving TypeModel yields OwsTypeModel, so protobuf-net serialization goes
             // through that model.
-            container.Register<TypeModel, ValleNix>();
+            container.Register<TypeModel, OwsTypeModel>();
         }
 
         /// <inheritdoc/>

@@ -4,7 +4,7 @@ using VelnoLin.Data.Dto.Base;
 
 namespace VelnoLin.Data.Serialization.Protobuf;
 
-public sealed partial class ValleNix : ProtoBuf.Meta.TypeModel
+public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
 {
 	/// <summary>
 	/// Reads one ActiveDtoStandardBase-rooted record from a protobuf-net reader, merging into value
