@@ -568,7 +568,7 @@ public sealed partial class OwsTypeModel : TypeModel
 
     internal static void ApplyMediaState(object value, object writer)
     {
-        WriteDto3(value, writer);
+        WriteUserDto(value, writer);
     }
 
     internal static void ApplyMediaFlags(object value, object writer)
@@ -628,7 +628,7 @@ public sealed partial class OwsTypeModel : TypeModel
 
     internal static object ResolveFindingGroup(object value, object reader)
     {
-        return ReadDto3(value, reader);
+        return ReadUserDto(value, reader);
     }
 
     internal static object ResolveDeviceFilter(object value, object reader)
@@ -804,7 +804,7 @@ public sealed partial class OwsTypeModel : TypeModel
 
     internal static void ApplyMediaBaseValue(object value, object writer)
     {
-        WriteDto2(value, writer);
+        WriteDtoBase(value, writer);
     }
 
     internal static object GetMediaPreviewFilePath(object dto)
@@ -884,7 +884,7 @@ public sealed partial class OwsTypeModel : TypeModel
 
     internal static object ResolveMediaDescriptor(object value, object reader)
     {
-        return ReadDto2(value, reader);
+        return ReadDtoBase(value, reader);
     }
 
     internal static void SetMediaDescriptor(object dto, object value)

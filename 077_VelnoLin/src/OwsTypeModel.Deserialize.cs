@@ -130,7 +130,7 @@ public sealed partial class OwsTypeModel : TypeModel
             case 89: return ResolveFindingFilter((MediaSessionDto)value, reader);
             case 90: return ResolveFindingSort((MediaWorkspaceDto)value, reader);
             case 91: return ResolveDeviceFilter((OrderDto)value, reader);
-            case 92: return ReadDto3((UserDto)value, reader);
+            case 92: return ReadUserDto((UserDto)value, reader);
             case 93: return ReadFieldSix((QualityCheckDto)value, reader);
             case 94: return ReadFieldSeven((QualityCheckStandardDto)value, reader);
             case 95: return ReadQualityCheckSummary((QualityCheckSummaryDto)value, reader);

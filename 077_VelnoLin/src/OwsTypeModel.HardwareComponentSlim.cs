@@ -161,7 +161,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
                     QualityCheckDto qualityCheck = qualityCheckEnumerator.Current;
                     WriteFieldHeader(4, WireType.String, writer);
                     SubItemToken qualityCheckToken = StartWriterSubItem((object)qualityCheck, writer);
-                    WriteDto2((object)qualityCheck, writer);
+                    WriteDtoBase((object)qualityCheck, writer);
                     EndWriterSubItem(qualityCheckToken, writer);
                 }
             }

@@ -159,7 +159,7 @@ public sealed partial class OwsTypeModel : TypeModel
             // The technician is written as a nested message with the same start/end token pairing
             // as the doctor in field 7.
             var techToken = StartWriterSubItem(radiologyTech, writer);
-            WriteDto2(radiologyTech, writer);
+            WriteDtoBase(radiologyTech, writer);
             ProtoWriter.EndSubItem(techToken, (ProtoWriter)writer);
         }
 

@@ -49,7 +49,7 @@ public sealed partial class OwsTypeModel : TypeModel
             {
                 WriteFieldHeader(4, WireType.String, writer);
                 serviceProviderWritten = StartWriterSubItem(listItem, writer);
-                WriteDto2(listItem, writer);
+                WriteDtoBase(listItem, writer);
                 EndWriterSubItem(serviceProviderWritten, writer);
             }
         }

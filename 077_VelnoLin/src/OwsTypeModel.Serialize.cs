@@ -419,7 +419,7 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 92:
-                WriteDto3((UserDto)value, dest);
+                WriteUserDto((UserDto)value, dest);
                 break;
 
             case 93:
@@ -520,7 +520,7 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 114:
-                WriteDto2((DtoBase)value, dest);
+                WriteDtoBase((DtoBase)value, dest);
                 break;
 
             case 115:

@@ -14,7 +14,7 @@ public sealed partial class OwsTypeModel : TypeModel {
     /// when null, while the flags, guid, deleted flag and key are always written, so a reader
     /// cannot tell a default value from one that was set.
     /// </summary>
-    private static void WriteDto3(object o, object writer) {
+    private static void WriteUserDto(object o, object writer) {
         // Only the exact type is accepted. A subclass would carry fields this writer does not
         // know, so it is rejected rather than silently truncated.
         if (o.GetType() != GetTypeFromHandle(typeof(VelnoLin.Data.Dto.UserDto).TypeHandle)) {
@@ -108,7 +108,7 @@ public sealed partial class OwsTypeModel : TypeModel {
     /// enclosing sub-item. Fields may arrive in any order and repeat, and a later value overwrites
     /// an earlier one, except roles, which accumulate.
     /// </summary>
-    private static VelnoLin.Data.Dto.UserDto ReadDto3(object o, object reader) {
+    private static VelnoLin.Data.Dto.UserDto ReadUserDto(object o, object reader) {
         int fieldNumber;
         while ((fieldNumber = ReadFieldHeader2(reader)) > 0) {
             switch (fieldNumber) {

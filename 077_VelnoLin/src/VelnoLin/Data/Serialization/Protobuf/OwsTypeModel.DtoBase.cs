@@ -14,14 +14,14 @@ namespace VelnoLin.Data.Serialization.Protobuf
         /// subtype, so a type deriving from two listed subtypes would take the first matching
         /// branch.
         /// </summary>
-        private static void WriteDto2(object value, object writer)
+        private static void WriteDtoBase(object value, object writer)
         {
             ProtoBuf.SubItemToken token;
             if (value is global::VelnoLin.Data.Dto.Base.DtoStandardBase)
             {
                 VelnoLin.Data.Dto.Base.DtoStandardBase dtoStandardBase = (VelnoLin.Data.Dto.Base.DtoStandardBase)value;
                 // Field numbers 501–505 pick the subtype on the wire and must match the case
-                // labels in ReadDto2; renumbering either side breaks data already written.
+                // labels in ReadDtoBase; renumbering either side breaks data already written.
                 WriteFieldHeader(501, WireType.String, writer);
                 // The sub-item token brackets the nested payload; every start must be paired with
                 // the end call on the same token or the enclosing message length is wrong.
@@ -78,7 +78,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
         /// value may be null or already partly built, and each step either reuses it or swaps in a
         /// new instance of the needed type.
         /// </summary>
-        private static VelnoLin.Data.Dto.Base.DtoBase ReadDto2(object value, object reader)
+        private static VelnoLin.Data.Dto.Base.DtoBase ReadDtoBase(object value, object reader)
         {
             int fieldNumber;
             // Loops until the header read returns zero or less, which marks the end of the current

@@ -45,7 +45,7 @@ public sealed partial class OwsTypeModel : TypeModel
                     // same device instead of discarding what was read before.
                     object existingDevice = GetHardwareSetDevice(o);
                     SubItemToken deviceToken = ProtoReader.StartSubItem((ProtoReader)reader);
-                    DeviceDto device = (DeviceDto)ReadDto2(existingDevice, reader);
+                    DeviceDto device = (DeviceDto)ReadDtoBase(existingDevice, reader);
                     EndReaderSubItem(deviceToken, reader);
                     // A null result leaves any existing device untouched.
                     if (device != null)
