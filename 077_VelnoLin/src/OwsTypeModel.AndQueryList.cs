@@ -215,7 +215,7 @@ public sealed partial class OwsTypeModel : TypeModel
                 WriteFieldHeader(3, WireType.String, state);
                 SubItemToken token = ProtoWriter.StartSubItem(subQueryList, writer);
                 // Sub-lists recurse through field 3, so nesting depth follows the data.
-                ProcessQueryList(subQueryList, state);
+                ForwardWriteQueryList2(subQueryList, state);
                 EndWriterSubItem(token, state);
             }
         }

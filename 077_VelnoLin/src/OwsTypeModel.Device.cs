@@ -71,7 +71,7 @@ public sealed partial class OwsTypeModel : TypeModel
                     do
                     {
                         SubItemToken token = ProtoReader.StartSubItem(source);
-                        HardwareSetDto item = (HardwareSetDto)ResolveMediaDescriptor(null, s);
+                        HardwareSetDto item = (HardwareSetDto)ForwardReadDtoBase(null, s);
                         ProtoReader.EndSubItem(token, source);
                         list.Add(item);
                     }

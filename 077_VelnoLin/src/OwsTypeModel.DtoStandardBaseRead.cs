@@ -86,7 +86,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel {
                         // read. If the pair is broken, the reader's position stops matching the
                         // sub-message length and later fields are misread.
                         token = StartReaderSubItem(@as);
-                        object result = ResolvePatientFilter(((object)(dto)), @as);
+                        object result = ForwardDeserializePatient(((object)(dto)), @as);
                         EndReaderSubItem(token, @as);
                         // The nested reader may return a different instance from the one passed
                         // in, so o takes its result rather than keeping dto.
@@ -118,7 +118,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel {
                         }
                         global::VelnoLin.Data.Dto.MediaBaseDto dto = ((global::VelnoLin.Data.Dto.MediaBaseDto)(o));
                         token = global::ProtoBuf.ProtoReader.StartSubItem(((global::ProtoBuf.ProtoReader)(@as)));
-                        object result = ResolvePatientSort(((object)(dto)), @as);
+                        object result = ForwardDeserializeMediaBase(((object)(dto)), @as);
                         EndReaderSubItem(token, @as);
                         o = result;
                         break;
@@ -134,7 +134,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel {
                         }
                         global::VelnoLin.Data.Dto.ActiveDtoStandardBase dto = ((global::VelnoLin.Data.Dto.ActiveDtoStandardBase)(o));
                         token = StartReaderSubItem(@as);
-                        object result = ResolvePatientGroup(((object)(dto)), @as);
+                        object result = ForwardReadActiveDto(((object)(dto)), @as);
                         EndReaderSubItem(token, @as);
                         o = result;
                         break;
@@ -149,7 +149,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel {
                         }
                         global::VelnoLin.Data.Dto.MediaBaseSlimDto dto = ((global::VelnoLin.Data.Dto.MediaBaseSlimDto)(o));
                         token = StartReaderSubItem(@as);
-                        object result = ResolveMediaFilter(((object)(dto)), @as);
+                        object result = ForwardReadMediaBaseSlimDto(((object)(dto)), @as);
                         EndReaderSubItem(token, @as);
                         o = result;
                         break;
@@ -164,7 +164,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel {
                         }
                         global::VelnoLin.Data.Dto.PatientCompactDto dto = ((global::VelnoLin.Data.Dto.PatientCompactDto)(o));
                         token = global::ProtoBuf.ProtoReader.StartSubItem(((global::ProtoBuf.ProtoReader)(@as)));
-                        object result = ResolveMediaSort(((object)(dto)), @as);
+                        object result = ForwardReadPatientCompactDto(((object)(dto)), @as);
                         EndReaderSubItem(token, @as);
                         o = result;
                         break;
@@ -179,7 +179,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel {
                         }
                         global::VelnoLin.Data.Dto.MediaFrameDto dto = ((global::VelnoLin.Data.Dto.MediaFrameDto)(o));
                         token = StartReaderSubItem(@as);
-                        object result = ResolveMediaGroup(((object)(dto)), @as);
+                        object result = ForwardDeserializeMediaFrameDto(((object)(dto)), @as);
                         global::ProtoBuf.ProtoReader.EndSubItem(token, ((global::ProtoBuf.ProtoReader)(@as)));
                         o = result;
                         break;
@@ -194,7 +194,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel {
                         }
                         global::VelnoLin.Data.Dto.MediaSessionDto dto = ((global::VelnoLin.Data.Dto.MediaSessionDto)(o));
                         token = StartReaderSubItem(@as);
-                        object result = ResolveFindingFilter(((object)(dto)), @as);
+                        object result = ForwardReadMediaSession(((object)(dto)), @as);
                         EndReaderSubItem(token, @as);
                         o = result;
                         break;
@@ -209,7 +209,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel {
                         }
                         global::VelnoLin.Data.Dto.MediaWorkspaceDto dto = ((global::VelnoLin.Data.Dto.MediaWorkspaceDto)(o));
                         token = StartReaderSubItem(@as);
-                        object result = ResolveFindingSort(((object)(dto)), @as);
+                        object result = ForwardReadMediaWorkspace(((object)(dto)), @as);
                         EndReaderSubItem(token, @as);
                         o = result;
                         break;
@@ -224,7 +224,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel {
                         }
                         global::VelnoLin.Data.Dto.UserDto dto = ((global::VelnoLin.Data.Dto.UserDto)(o));
                         token = StartReaderSubItem(@as);
-                        object result = ResolveFindingGroup(((object)(dto)), @as);
+                        object result = ForwardReadUserDto(((object)(dto)), @as);
                         global::ProtoBuf.ProtoReader.EndSubItem(token, ((global::ProtoBuf.ProtoReader)(@as)));
                         o = result;
                         break;
@@ -239,7 +239,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel {
                         }
                         global::VelnoLin.Data.Dto.OrderDto dto = ((global::VelnoLin.Data.Dto.OrderDto)(o));
                         token = StartReaderSubItem(@as);
-                        object result = ResolveDeviceFilter(((object)(dto)), @as);
+                        object result = ForwardReadOrderDto(((object)(dto)), @as);
                         EndReaderSubItem(token, @as);
                         o = result;
                         break;

@@ -57,7 +57,7 @@ public sealed partial class OwsTypeModel : TypeModel
                     // empty or null list writes nothing for field 4.
                     WriteFieldHeader(4, WireType.String, @as);
                     SubItemToken token = StartWriterSubItem((object)hardwareSet, @as);
-                    ApplyMediaBaseValue((object)hardwareSet, @as);
+                    ForwardWriteDtoBase((object)hardwareSet, @as);
                     ProtoWriter.EndSubItem(token, (ProtoWriter)@as);
                 }
             }
@@ -178,7 +178,7 @@ public sealed partial class OwsTypeModel : TypeModel
                             SubItemToken token = StartReaderSubItem(@as);
                             // Each hardware set is read into a fresh instance (null passed in), so
                             // existing elements of the list are never merged with incoming data.
-                            HardwareSetDto hardwareSet = (HardwareSetDto)ResolveMediaDescriptor((object)null, @as);
+                            HardwareSetDto hardwareSet = (HardwareSetDto)ForwardReadDtoBase((object)null, @as);
                             EndReaderSubItem(token, @as);
                             target.Add(hardwareSet);
                         }

@@ -119,7 +119,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
         {
             WriteFieldHeader(2, WireType.String, writer);
             SubItemToken deviceToken = StartWriterSubItem(device, writer);
-            ApplyMediaBaseValue(device, writer);
+            ForwardWriteDtoBase(device, writer);
             ProtoBuf.ProtoWriter.EndSubItem(deviceToken, (ProtoBuf.ProtoWriter)writer);
         }
 
@@ -137,7 +137,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
                     // nothing; a reader rebuilds the list by appending per occurrence.
                     WriteFieldHeader(3, WireType.String, writer);
                     SubItemToken componentToken = StartWriterSubItem((object)component, writer);
-                    ApplyMediaBaseValue((object)component, writer);
+                    ForwardWriteDtoBase((object)component, writer);
                     EndWriterSubItem(componentToken, writer);
                 }
             }

@@ -266,7 +266,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel
         {
             WriteFieldHeader(1, WireType.String, writer);
             SubItemToken token = StartWriterSubItem(value, writer);
-            ApplyMediaBaseValue(value, writer);
+            ForwardWriteDtoBase(value, writer);
             EndWriterSubItem(token, writer);
         }
 

@@ -229,7 +229,7 @@ public sealed partial class OwsTypeModel : TypeModel
         return (QueryListSurrogate)(QueryList)queryList;
     }
 
-    internal static void ProcessQueryList(object value, object writer)
+    internal static void ForwardWriteQueryList2(object value, object writer)
     {
         WriteQueryList2(value, writer);
     }
@@ -252,7 +252,7 @@ public sealed partial class OwsTypeModel : TypeModel
         return ((ProtoReader)reader).FieldNumber;
     }
 
-    internal static object ResolveQueryOrder(object value, object reader)
+    internal static object ForwardReadQueryElementSurrogate(object value, object reader)
     {
         return ReadQueryElementSurrogate(value, reader);
     }
@@ -281,7 +281,7 @@ public sealed partial class OwsTypeModel : TypeModel
         ((QueryListSurrogate)surrogate).Guid = value;
     }
 
-    internal static object ResolveQueryListValue(object value, object reader)
+    internal static object ForwardReadQueryListSurrogate(object value, object reader)
     {
         return ReadQueryListSurrogate(value, reader);
     }
@@ -308,7 +308,7 @@ public sealed partial class OwsTypeModel : TypeModel
         return (OrderBySurrogate)(OrderBy)orderBy;
     }
 
-    internal static void ApplyOrderByValue(object value, object writer)
+    internal static void ForwardWriteOrderByElement(object value, object writer)
     {
         WriteOrderByElement(value, writer);
     }
@@ -323,7 +323,7 @@ public sealed partial class OwsTypeModel : TypeModel
         ProtoWriter.WriteBoolean(value, (ProtoWriter)writer);
     }
 
-    internal static object ResolveOrderByValue(object value, object reader)
+    internal static object ForwardReadOrderByElement(object value, object reader)
     {
         return ReadOrderByElement(value, reader);
     }
@@ -346,7 +346,7 @@ public sealed partial class OwsTypeModel : TypeModel
         return (OrderBy)(OrderBySurrogate)surrogate;
     }
 
-    internal static void ApplyOrderByTarget(object value, object writer)
+    internal static void ForwardWriteOrderBySurrogate(object value, object writer)
     {
         WriteOrderBySurrogate(value, writer);
     }
@@ -360,7 +360,7 @@ public sealed partial class OwsTypeModel : TypeModel
         BclHelpers.WriteGuid(value, (ProtoWriter)writer);
     }
 
-    internal static object ResolveOrderByElement(object value, object reader)
+    internal static object ForwardReadOrderBySurrogate(object value, object reader)
     {
         return ReadOrderBySurrogate(value, reader);
     }
@@ -420,37 +420,37 @@ public sealed partial class OwsTypeModel : TypeModel
     /// serializers. Each one passes its arguments through unchanged, so the value must be of the
     /// type the target method expects.
     /// </summary>
-    internal static void ApplyPatientSnapshot(object value, object writer)
+    internal static void ForwardWriteHardwareComponent(object value, object writer)
     {
         WriteHardwareComponent(value, writer);
     }
 
-    internal static void ApplyPatientRecord(object value, object writer)
+    internal static void ForwardWriteHardwareComponentSlim(object value, object writer)
     {
         WriteHardwareComponentSlim(value, writer);
     }
 
-    internal static void ApplyPatientDetails(object value, object writer)
+    internal static void ForwardWriteDevice(object value, object writer)
     {
         WriteDevice(value, writer);
     }
 
-    internal static void ApplyPatientIdentity(object value, object writer)
+    internal static void ForwardSerializeHardwareSetDto(object value, object writer)
     {
         SerializeHardwareSetDto(value, writer);
     }
 
-    internal static void ApplyPatientContact(object value, object writer)
+    internal static void ForwardSerializeHardwareSetSlimDto(object value, object writer)
     {
         SerializeHardwareSetSlimDto(value, writer);
     }
 
-    internal static void ApplyPatientInsurance(object value, object writer)
+    internal static void ForwardWriteQualityCheckSlimDto(object value, object writer)
     {
         WriteQualityCheckSlimDto(value, writer);
     }
 
-    internal static void ApplyPatientSchedule(object value, object writer)
+    internal static void ForwardWriteQualityCheck(object value, object writer)
     {
         WriteQualityCheck(value, writer);
     }
@@ -511,72 +511,72 @@ public sealed partial class OwsTypeModel : TypeModel
     /// These readers take the existing instance, or null, and return the resulting object. Callers
     /// must store the return value, because it can be a different instance from the one passed in.
     /// </summary>
-    internal static object ApplyDtoHierarchyA(object value, object reader)
+    internal static object ForwardDeserializeHardwareComponentSlimDto(object value, object reader)
     {
         return DeserializeHardwareComponentSlimDto(value, reader);
     }
 
-    internal static object ApplyDtoHierarchyB(object value, object reader)
+    internal static object ForwardReadDeviceDto(object value, object reader)
     {
         return ReadDeviceDto(value, reader);
     }
 
-    internal static object ApplyDtoHierarchyC(object value, object reader)
+    internal static object ForwardReadHardwareSet(object value, object reader)
     {
         return ReadHardwareSet(value, reader);
     }
 
-    internal static object ApplyDtoHierarchyD(object value, object reader)
+    internal static object ForwardDeserializeDeviceSlimDto(object value, object reader)
     {
         return DeserializeDeviceSlimDto(value, reader);
     }
 
-    internal static object ApplyDtoHierarchyE(object value, object reader)
+    internal static object ForwardReadHardwareSetSlimDto(object value, object reader)
     {
         return ReadHardwareSetSlimDto(value, reader);
     }
 
-    internal static void ApplyMediaFile(object value, object writer)
+    internal static void ForwardWritePatientFields(object value, object writer)
     {
         WritePatientFields(value, writer);
     }
 
-    internal static void ApplyMediaPreview(object value, object writer)
+    internal static void ForwardWriteMediaBaseDto(object value, object writer)
     {
         WriteMediaBaseDto(value, writer);
     }
 
-    internal static void ApplyMediaOutsourcing(object value, object writer)
+    internal static void ForwardWriteDtoStandardFields(object value, object writer)
     {
         WriteDtoStandardFields(value, writer);
     }
 
-    internal static void ApplyMediaCategory(object value, object writer)
+    internal static void ForwardSerializeMediaFrame(object value, object writer)
     {
         SerializeMediaFrame(value, writer);
     }
 
-    internal static void ApplyMediaClassification(object value, object writer)
+    internal static void ForwardSerializeMediaSessionDto(object value, object writer)
     {
         SerializeMediaSessionDto(value, writer);
     }
 
-    internal static void ApplyMediaDescriptor(object value, object writer)
+    internal static void ForwardWriteMediaWorkspace(object value, object writer)
     {
         WriteMediaWorkspace(value, writer);
     }
 
-    internal static void ApplyMediaState(object value, object writer)
+    internal static void ForwardWriteUserDto(object value, object writer)
     {
         WriteUserDto(value, writer);
     }
 
-    internal static void ApplyMediaFlags(object value, object writer)
+    internal static void ForwardWriteOrderDto(object value, object writer)
     {
         WriteOrderDto(value, writer);
     }
 
-    internal static void ApplyMediaHardware(object value, object writer)
+    internal static void ForwardSerializeQualityCheckSummary(object value, object writer)
     {
         SerializeQualityCheckSummary(value, writer);
     }
@@ -586,87 +586,87 @@ public sealed partial class OwsTypeModel : TypeModel
         return ((DtoStandardBase)dto).IsDeleted;
     }
 
-    internal static object ResolvePatientFilter(object value, object reader)
+    internal static object ForwardDeserializePatient(object value, object reader)
     {
         return DeserializePatient(value, reader);
     }
 
-    internal static object ResolvePatientSort(object value, object reader)
+    internal static object ForwardDeserializeMediaBase(object value, object reader)
     {
         return DeserializeMediaBase(value, reader);
     }
 
-    internal static object ResolvePatientGroup(object value, object reader)
+    internal static object ForwardReadActiveDto(object value, object reader)
     {
         return ReadActiveDto(value, reader);
     }
 
-    internal static object ResolveMediaFilter(object value, object reader)
+    internal static object ForwardReadMediaBaseSlimDto(object value, object reader)
     {
         return ReadMediaBaseSlimDto(value, reader);
     }
 
-    internal static object ResolveMediaSort(object value, object reader)
+    internal static object ForwardReadPatientCompactDto(object value, object reader)
     {
         return ReadPatientCompactDto(value, reader);
     }
 
-    internal static object ResolveMediaGroup(object value, object reader)
+    internal static object ForwardDeserializeMediaFrameDto(object value, object reader)
     {
         return DeserializeMediaFrameDto(value, reader);
     }
 
-    internal static object ResolveFindingFilter(object value, object reader)
+    internal static object ForwardReadMediaSession(object value, object reader)
     {
         return ReadMediaSession(value, reader);
     }
 
-    internal static object ResolveFindingSort(object value, object reader)
+    internal static object ForwardReadMediaWorkspace(object value, object reader)
     {
         return ReadMediaWorkspace(value, reader);
     }
 
-    internal static object ResolveFindingGroup(object value, object reader)
+    internal static object ForwardReadUserDto(object value, object reader)
     {
         return ReadUserDto(value, reader);
     }
 
-    internal static object ResolveDeviceFilter(object value, object reader)
+    internal static object ForwardReadOrderDto(object value, object reader)
     {
         return ReadOrderDto(value, reader);
     }
 
-    internal static void ApplyDeviceFilter(object value, object writer)
+    internal static void ForwardWriteMediaDescriptor(object value, object writer)
     {
         WriteMediaDescriptor(value, writer);
     }
 
-    internal static void ApplyDeviceSort(object value, object writer)
+    internal static void ForwardSerializeHardwareSetHardwareComponentRelationship(object value, object writer)
     {
         SerializeHardwareSetHardwareComponentRelationship(value, writer);
     }
 
-    internal static void ApplyDeviceGroup(object value, object writer)
+    internal static void ForwardSerializeMediaBaseDescriptorLocalization(object value, object writer)
     {
         SerializeMediaBaseDescriptorLocalization(value, writer);
     }
 
-    internal static void ApplyDeviceLimit(object value, object writer)
+    internal static void ForwardSerializeMediaBaseQualityCheckRelationship(object value, object writer)
     {
         SerializeMediaBaseQualityCheckRelationship(value, writer);
     }
 
-    internal static object ResolveHardwareFilter(object value, object reader)
+    internal static object ForwardDeserializeMediaBaseDescriptor(object value, object reader)
     {
         return DeserializeMediaBaseDescriptor(value, reader);
     }
 
-    internal static object ResolveHardwareSort(object value, object reader)
+    internal static object ForwardDeserializeHardwareSetHardwareComponentRelationship(object value, object reader)
     {
         return DeserializeHardwareSetHardwareComponentRelationship(value, reader);
     }
 
-    internal static object ResolveHardwareGroup(object value, object reader)
+    internal static object ForwardDeserializeMediaBaseDescriptorLocalization(object value, object reader)
     {
         return DeserializeMediaBaseDescriptorLocalization(value, reader);
     }
@@ -802,7 +802,7 @@ public sealed partial class OwsTypeModel : TypeModel
         return ((MediaBaseDto)dto).Descriptor;
     }
 
-    internal static void ApplyMediaBaseValue(object value, object writer)
+    internal static void ForwardWriteDtoBase(object value, object writer)
     {
         WriteDtoBase(value, writer);
     }
@@ -882,7 +882,7 @@ public sealed partial class OwsTypeModel : TypeModel
         ((MediaBaseDto)dto).Name = (string)value;
     }
 
-    internal static object ResolveMediaDescriptor(object value, object reader)
+    internal static object ForwardReadDtoBase(object value, object reader)
     {
         return ReadDtoBase(value, reader);
     }

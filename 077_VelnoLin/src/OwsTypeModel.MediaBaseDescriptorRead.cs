@@ -104,7 +104,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
                     do
                     {
                         ProtoBuf.SubItemToken token = StartReaderSubItem(source);
-                        VelnoLin.Data.Dto.MediaBaseDescriptorLocalizationDto item = (VelnoLin.Data.Dto.MediaBaseDescriptorLocalizationDto)ResolveMediaDescriptor(null, source);
+                        VelnoLin.Data.Dto.MediaBaseDescriptorLocalizationDto item = (VelnoLin.Data.Dto.MediaBaseDescriptorLocalizationDto)ForwardReadDtoBase(null, source);
                         EndReaderSubItem(token, source);
                         localizations.Add(item);
                     }

@@ -207,7 +207,7 @@ public sealed partial class OwsTypeModel : TypeModel
 					// The token from StartWriterSubItem must be passed back to EndWriterSubItem so
 					// the nested length prefix is closed.
 					SubItemToken token = StartWriterSubItem((object)current, output);
-					ApplyMediaBaseValue((object)current, output);
+					ForwardWriteDtoBase((object)current, output);
 					EndWriterSubItem(token, output);
 				}
 			}

@@ -86,7 +86,7 @@ public sealed partial class OwsTypeModel : TypeModel
                         SubItemToken token = StartReaderSubItem(reader);
                         // Each workspace is read inside its own sub-item so the reader stays
                         // bounded to that element's length.
-                        MediaWorkspaceDto workspace = (MediaWorkspaceDto)ResolveMediaDescriptor(null, reader);
+                        MediaWorkspaceDto workspace = (MediaWorkspaceDto)ForwardReadDtoBase(null, reader);
                         EndReaderSubItem(token, reader);
                         workspaces.Add(workspace);
                     }
@@ -184,7 +184,7 @@ public sealed partial class OwsTypeModel : TypeModel
                     MediaFrameDto frame = enumerator.Current;
                     WriteFieldHeader(6, WireType.String, writer);
                     SubItemToken token = ProtoWriter.StartSubItem(frame, (ProtoWriter)writer);
-                    ApplyMediaBaseValue(frame, writer);
+                    ForwardWriteDtoBase(frame, writer);
                     EndWriterSubItem(token, writer);
                 }
             }

@@ -75,7 +75,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
                     do
                     {
                         ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem((ProtoBuf.ProtoReader)reader);
-                        VelnoLin.Data.Dto.MediaFrameDto frame = (VelnoLin.Data.Dto.MediaFrameDto)ResolveMediaDescriptor((object)null, reader);
+                        VelnoLin.Data.Dto.MediaFrameDto frame = (VelnoLin.Data.Dto.MediaFrameDto)ForwardReadDtoBase((object)null, reader);
                         ProtoBuf.ProtoReader.EndSubItem(token, (ProtoBuf.ProtoReader)reader);
                         frames.Add(frame);
                     }

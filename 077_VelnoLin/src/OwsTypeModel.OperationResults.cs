@@ -32,7 +32,7 @@ public sealed partial class OwsTypeModel : TypeModel {
                 // returns non-null.
                 PatientCompactDto patientCompactDto = ((PatientCompactOperationResultDto)o).ResultValue;
                 SubItemToken token = ProtoReader.StartSubItem((ProtoReader)@as);
-                PatientCompactDto value = (PatientCompactDto)ResolveMediaDescriptor(patientCompactDto, @as);
+                PatientCompactDto value = (PatientCompactDto)ForwardReadDtoBase(patientCompactDto, @as);
                 ProtoReader.EndSubItem(token, (ProtoReader)@as);
                 if (value != null)
                 {

@@ -59,7 +59,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel
                         // Each element is a length-delimited sub-message, so it is read between
                         // StartReaderSubItem and EndReaderSubItem; skipping either call would
                         // desynchronise the reader for every field that follows.
-                        object element = ResolveQueryOrder(null, reader);
+                        object element = ForwardReadQueryElementSurrogate(null, reader);
                         EndReaderSubItem(token, reader);
                         elements.Add((QueryElementSurrogate)element);
                     }
@@ -108,7 +108,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel
                         token = StartReaderSubItem(reader);
                         // Sub-lists use this same surrogate format, so nesting depth is bounded
                         // only by the input and reader limits.
-                        object subList = ResolveQueryListValue(null, reader);
+                        object subList = ForwardReadQueryListSurrogate(null, reader);
                         EndReaderSubItem(token, reader);
                         subLists.Add((QueryListSurrogate)subList);
                     }
@@ -167,7 +167,7 @@ public sealed partial class OwsTypeModel : global::ProtoBuf.Meta.TypeModel
                     // instead of replacing it.
                     object currentOrderBy = GetQueryOrderBy(value);
                     token = StartReaderSubItem(reader);
-                    object orderByValue = ResolveOrderByElement(currentOrderBy, reader);
+                    object orderByValue = ForwardReadOrderBySurrogate(currentOrderBy, reader);
                     EndReaderSubItem(token, reader);
                     OrderBySurrogate orderBy = (OrderBySurrogate)orderByValue;
                     // A null result leaves any current QueryOrderBy untouched.

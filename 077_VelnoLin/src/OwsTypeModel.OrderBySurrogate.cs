@@ -46,7 +46,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
                 do
                 {
                     ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem((ProtoBuf.ProtoReader)reader);
-                    object element = ResolveOrderByValue(null, reader);
+                    object element = ForwardReadOrderByElement(null, reader);
                     EndReaderSubItem(token, reader);
                     elements.Add((VelnoLin.Tools.Extensions.Query.OrderByElement)element);
                 }
@@ -114,7 +114,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
             {
                 global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.String, (ProtoBuf.ProtoWriter)writer);
                 ProtoBuf.SubItemToken token = StartWriterSubItem(elem, writer);
-                ApplyOrderByValue(elem, writer);
+                ForwardWriteOrderByElement(elem, writer);
                 EndWriterSubItem(token, writer);
             }
         }
@@ -223,7 +223,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
             {
                 WriteFieldHeader(1, global::ProtoBuf.WireType.String, writer);
                 ProtoBuf.SubItemToken token = StartWriterSubItem(elem, writer);
-                ApplyOrderByTarget(elem, writer);
+                ForwardWriteOrderBySurrogate(elem, writer);
                 global::ProtoBuf.ProtoWriter.EndSubItem(token, (ProtoBuf.ProtoWriter)writer);
             }
         }

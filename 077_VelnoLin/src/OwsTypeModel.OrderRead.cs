@@ -96,7 +96,7 @@ public sealed partial class OwsTypeModel : TypeModel {
           // The doctor is nested inside its own length-delimited sub-message. The token from
           // StartReaderSubItem must be handed back to EndReaderSubItem, or the reader loses its
           // place for every field after this one.
-          global::VelnoLin.Data.Dto.UserDto indicatingDoctor = (global::VelnoLin.Data.Dto.UserDto) ResolveMediaDescriptor(currentDoctor, reader);
+          global::VelnoLin.Data.Dto.UserDto indicatingDoctor = (global::VelnoLin.Data.Dto.UserDto) ForwardReadDtoBase(currentDoctor, reader);
           EndReaderSubItem(token, reader);
           if ((object) indicatingDoctor != null) {
             SetOrderIndicatingDoctor(value, (object) indicatingDoctor);
@@ -156,7 +156,7 @@ public sealed partial class OwsTypeModel : TypeModel {
           // the start and end calls.
           object currentTech = GetOrderRadiologyTech(value);
           SubItemToken token = StartReaderSubItem(reader);
-          global::VelnoLin.Data.Dto.UserDto radiologyTech = (global::VelnoLin.Data.Dto.UserDto) ResolveMediaDescriptor(currentTech, reader);
+          global::VelnoLin.Data.Dto.UserDto radiologyTech = (global::VelnoLin.Data.Dto.UserDto) ForwardReadDtoBase(currentTech, reader);
           EndReaderSubItem(token, reader);
           if ((object) radiologyTech != null) {
             SetOrderRadiologyTech(value, (object) radiologyTech);

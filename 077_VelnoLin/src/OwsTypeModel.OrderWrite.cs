@@ -102,7 +102,7 @@ public sealed partial class OwsTypeModel : TypeModel
             // StartWriterSubItem must be passed to EndWriterSubItem so the length is patched in.
             // Skipping EndWriterSubItem leaves the stream corrupt.
             var doctorToken = StartWriterSubItem(indicatingDoctor, writer);
-            ApplyMediaBaseValue(indicatingDoctor, writer);
+            ForwardWriteDtoBase(indicatingDoctor, writer);
             EndWriterSubItem(doctorToken, writer);
         }
 

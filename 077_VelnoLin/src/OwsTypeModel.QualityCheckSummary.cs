@@ -79,7 +79,7 @@ public sealed partial class OwsTypeModel : TypeModel
                         // handed back to EndReaderSubItem to return the reader to this message's
                         // bounds.
                         SubItemToken token = StartReaderSubItem(reader);
-                        MediaBaseDto item = (MediaBaseDto) ResolveMediaDescriptor(null, reader);
+                        MediaBaseDto item = (MediaBaseDto) ForwardReadDtoBase(null, reader);
                         EndReaderSubItem(token, reader);
                         media.Add(item);
                     }

@@ -69,7 +69,7 @@ public sealed partial class OwsTypeModel : TypeModel
                 // Children are written inline as sub-items, one field 6 entry per child.
                 ProtoWriter.WriteFieldHeader(6, WireType.String, (ProtoWriter)writer);
                 serviceProviderWritten = StartWriterSubItem(listItem2, writer);
-                ApplyMediaBaseValue(listItem2, writer);
+                ForwardWriteDtoBase(listItem2, writer);
                 EndWriterSubItem(serviceProviderWritten, writer);
             }
         }
@@ -85,7 +85,7 @@ public sealed partial class OwsTypeModel : TypeModel
         {
             WriteFieldHeader(8, WireType.String, writer);
             serviceProviderWritten = StartWriterSubItem(__standard, writer);
-            ApplyMediaBaseValue(__standard, writer);
+            ForwardWriteDtoBase(__standard, writer);
             EndWriterSubItem(serviceProviderWritten, writer);
         }
         object __comment = GetQualityCheckComment(obj);

@@ -161,7 +161,7 @@ public sealed partial class OwsTypeModel : TypeModel
 
                 WriteFieldHeader(11, WireType.String, writer);
                 SubItemToken token = StartWriterSubItem(localization, writer);
-                ApplyMediaBaseValue(localization, writer);
+                ForwardWriteDtoBase(localization, writer);
                 EndWriterSubItem(token, writer);
             }
         }
@@ -225,7 +225,7 @@ public sealed partial class OwsTypeModel : TypeModel
                 case 12:
                 {
                     SubItemToken token = StartReaderSubItem(reader);
-                    object descriptor = ResolveMediaDescriptor(dto.Descriptor, reader);
+                    object descriptor = ForwardReadDtoBase(dto.Descriptor, reader);
                     EndReaderSubItem(token, reader);
                     dto.Descriptor = (MediaBaseDescriptorDto)descriptor;
                     break;

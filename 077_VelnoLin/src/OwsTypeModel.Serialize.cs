@@ -320,22 +320,22 @@ public sealed partial class OwsTypeModel : TypeModel
             // From 68 on, each key maps to one concrete record type rather than to a generic
             // wrapper family.
             case 68:
-                WriteFieldOne((AndQueryList)value, dest);
+                ForwardWriteAndQueryList((AndQueryList)value, dest);
                 break;
 
             case 69:
-                WriteFieldTwo((OrQueryList)value, dest);
+                ForwardThrowUnexpectedOrQueryListSubtype((OrQueryList)value, dest);
                 break;
 
             // The base record types have their own keys (70 and 71 here, 114 for DtoBase), so a
             // value whose own type is the base is written through the base writer; the writer is
             // chosen by key alone, not by the runtime type of the value.
             case 70:
-                WriteFieldThree((ActiveDtoStandardBase)value, dest);
+                ForwardWriteDtoPolymorphic((ActiveDtoStandardBase)value, dest);
                 break;
 
             case 71:
-                WriteFieldFour((DtoStandardBase)value, dest);
+                ForwardWriteDto((DtoStandardBase)value, dest);
                 break;
 
             case 72:
@@ -347,19 +347,19 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 74:
-                ApplyDeviceFilter((MediaBaseDescriptorDto)value, dest);
+                ForwardWriteMediaDescriptor((MediaBaseDescriptorDto)value, dest);
                 break;
 
             case 75:
-                WriteFieldFive((FindingDto)value, dest);
+                ForwardWriteFindingDto((FindingDto)value, dest);
                 break;
 
             case 76:
-                ApplyPatientSnapshot((HardwareComponentDto)value, dest);
+                ForwardWriteHardwareComponent((HardwareComponentDto)value, dest);
                 break;
 
             case 77:
-                ApplyPatientRecord((HardwareComponentSlimDto)value, dest);
+                ForwardWriteHardwareComponentSlim((HardwareComponentSlimDto)value, dest);
                 break;
 
             case 78:
@@ -367,7 +367,7 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 79:
-                ApplyPatientDetails((DeviceDto)value, dest);
+                ForwardWriteDevice((DeviceDto)value, dest);
                 break;
 
             case 80:
@@ -375,15 +375,15 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 81:
-                ApplyDeviceSort((HardwareSetHardwareComponentRelationshipDto)value, dest);
+                ForwardSerializeHardwareSetHardwareComponentRelationship((HardwareSetHardwareComponentRelationshipDto)value, dest);
                 break;
 
             case 82:
-                ApplyPatientContact((HardwareSetSlimDto)value, dest);
+                ForwardSerializeHardwareSetSlimDto((HardwareSetSlimDto)value, dest);
                 break;
 
             case 83:
-                ApplyMediaOutsourcing((MediaBaseSlimDto)value, dest);
+                ForwardWriteDtoStandardFields((MediaBaseSlimDto)value, dest);
                 break;
 
             case 84:
@@ -391,19 +391,19 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 85:
-                ApplyPatientInsurance((QualityCheckSlimDto)value, dest);
+                ForwardWriteQualityCheckSlimDto((QualityCheckSlimDto)value, dest);
                 break;
 
             case 86:
-                ApplyDeviceGroup((MediaBaseDescriptorLocalizationDto)value, dest);
+                ForwardSerializeMediaBaseDescriptorLocalization((MediaBaseDescriptorLocalizationDto)value, dest);
                 break;
 
             case 87:
-                ApplyDeviceLimit((MediaBaseQualityCheckRelationshipDto)value, dest);
+                ForwardSerializeMediaBaseQualityCheckRelationship((MediaBaseQualityCheckRelationshipDto)value, dest);
                 break;
 
             case 88:
-                ApplyMediaCategory((MediaFrameDto)value, dest);
+                ForwardSerializeMediaFrame((MediaFrameDto)value, dest);
                 break;
 
             case 89:
@@ -411,11 +411,11 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 90:
-                ApplyMediaDescriptor((MediaWorkspaceDto)value, dest);
+                ForwardWriteMediaWorkspace((MediaWorkspaceDto)value, dest);
                 break;
 
             case 91:
-                ApplyMediaFlags((OrderDto)value, dest);
+                ForwardWriteOrderDto((OrderDto)value, dest);
                 break;
 
             case 92:
@@ -423,15 +423,15 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 93:
-                ApplyPatientSchedule((QualityCheckDto)value, dest);
+                ForwardWriteQualityCheck((QualityCheckDto)value, dest);
                 break;
 
             case 94:
-                WriteFieldSix((QualityCheckStandardDto)value, dest);
+                ForwardWriteQualityCheckStandard((QualityCheckStandardDto)value, dest);
                 break;
 
             case 95:
-                ApplyMediaHardware((QualityCheckSummaryDto)value, dest);
+                ForwardSerializeQualityCheckSummary((QualityCheckSummaryDto)value, dest);
                 break;
 
             case 96:
@@ -452,7 +452,7 @@ public sealed partial class OwsTypeModel : TypeModel
             // The non-generic QueryElementSurrogate has its own key, kept apart from the generic
             // wrappers on keys 0 to 67.
             case 99:
-                ApplyOrderByTarget((QueryElementSurrogate)value, dest);
+                ForwardWriteOrderBySurrogate((QueryElementSurrogate)value, dest);
                 break;
 
             // Keys 100 to 105 write the enums themselves as values, as opposed to the query
@@ -493,22 +493,22 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 108:
-                WriteFieldSeven((OrderBy)value, dest);
+                ForwardWriteOrderBy((OrderBy)value, dest);
                 break;
 
             // OrderBy and its surrogate, and QueryList and its surrogate (keys 106 and 110), each
             // have their own key, so a record and its surrogate are written separately and never
             // through one shared writer.
             case 109:
-                WriteFieldEight((OrderBySurrogate)value, dest);
+                ForwardWriteOrderBy2((OrderBySurrogate)value, dest);
                 break;
 
             case 110:
-                ProcessQueryList((QueryListSurrogate)value, dest);
+                ForwardWriteQueryList2((QueryListSurrogate)value, dest);
                 break;
 
             case 111:
-                ApplyOrderByValue((OrderByElement)value, dest);
+                ForwardWriteOrderByElement((OrderByElement)value, dest);
                 break;
 
             case 112:
@@ -516,7 +516,7 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 113:
-                WriteFieldNine((PatientImagePathInfoDto)value, dest);
+                ForwardWriteNestedObject((PatientImagePathInfoDto)value, dest);
                 break;
 
             case 114:
@@ -528,11 +528,11 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 116:
-                WriteFieldTen((PatientSliderData)value, dest);
+                ForwardWriteTypedObject((PatientSliderData)value, dest);
                 break;
 
             case 117:
-                WriteFieldEleven((XGVolumeInfoDto)value, dest);
+                ForwardWriteXGVolumeInfoDto((XGVolumeInfoDto)value, dest);
                 break;
 
             case 118:
@@ -540,7 +540,7 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 119:
-                WriteFieldTwelve((Rect)value, dest);
+                ForwardSerializeRect((Rect)value, dest);
                 break;
 
             case 120:
@@ -552,11 +552,11 @@ public sealed partial class OwsTypeModel : TypeModel
                 break;
 
             case 122:
-                WriteFieldThirteen((ViewsetDto)value, dest);
+                ForwardWriteViewsetFields((ViewsetDto)value, dest);
                 break;
 
             case 123:
-                WriteFieldFourteen((ViewsetTemplateConfiguration)value, dest);
+                ForwardWriteTemplateConfiguration((ViewsetTemplateConfiguration)value, dest);
                 break;
 
             case 124:

@@ -57,7 +57,7 @@ public sealed partial class OwsTypeModel : TypeModel {
                     // The token ties the length prefix to this sub-item. Every Start must be
                     // matched by its End, or the length prefix and the stream go out of step.
                     SubItemToken token = StartWriterSubItem(role, writer);
-                    ApplyMediaBaseValue(role, writer);
+                    ForwardWriteDtoBase(role, writer);
                     EndWriterSubItem(token, writer);
                 }
             } finally {
@@ -202,7 +202,7 @@ public sealed partial class OwsTypeModel : TypeModel {
                             SubItemToken token = StartReaderSubItem(reader);
                             // Passing null asks for a fresh RoleDto per entry rather than merging
                             // into an existing one.
-                            VelnoLin.Data.Dto.RoleDto role = (VelnoLin.Data.Dto.RoleDto)ResolveMediaDescriptor(null, reader);
+                            VelnoLin.Data.Dto.RoleDto role = (VelnoLin.Data.Dto.RoleDto)ForwardReadDtoBase(null, reader);
                             ProtoBuf.ProtoReader.EndSubItem(token, (ProtoBuf.ProtoReader)reader);
                             collection.Add(role);
                         } while (((ProtoBuf.ProtoReader)reader).TryReadFieldHeader(roleFieldNumber));

@@ -34,7 +34,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                 VelnoLin.Data.Dto.MediaBaseDescriptorDto mediaBaseDescriptorDto = (VelnoLin.Data.Dto.MediaBaseDescriptorDto)value;
                 WriteFieldHeader(502, WireType.String, writer);
                 token = StartWriterSubItem((object)null, writer);
-                ApplyDeviceFilter((object)mediaBaseDescriptorDto, writer);
+                ForwardWriteMediaDescriptor((object)mediaBaseDescriptorDto, writer);
                 ProtoWriter.EndSubItem(token, (ProtoWriter)writer);
             }
             else if (value is global::VelnoLin.Data.Dto.HardwareSetHardwareComponentRelationshipDto)
@@ -42,7 +42,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                 VelnoLin.Data.Dto.HardwareSetHardwareComponentRelationshipDto hardwareSetHardwareComponentRelationshipDto = (VelnoLin.Data.Dto.HardwareSetHardwareComponentRelationshipDto)value;
                 ProtoWriter.WriteFieldHeader(503, WireType.String, (ProtoWriter)writer);
                 token = StartWriterSubItem((object)null, writer);
-                ApplyDeviceSort((object)hardwareSetHardwareComponentRelationshipDto, writer);
+                ForwardSerializeHardwareSetHardwareComponentRelationship((object)hardwareSetHardwareComponentRelationshipDto, writer);
                 ProtoWriter.EndSubItem(token, (ProtoWriter)writer);
             }
             else if (value is global::VelnoLin.Data.Dto.MediaBaseDescriptorLocalizationDto)
@@ -50,7 +50,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                 VelnoLin.Data.Dto.MediaBaseDescriptorLocalizationDto mediaBaseDescriptorLocalizationDto = (VelnoLin.Data.Dto.MediaBaseDescriptorLocalizationDto)value;
                 WriteFieldHeader(504, WireType.String, writer);
                 token = ProtoWriter.StartSubItem((object)null, (ProtoWriter)writer);
-                ApplyDeviceGroup((object)mediaBaseDescriptorLocalizationDto, writer);
+                ForwardSerializeMediaBaseDescriptorLocalization((object)mediaBaseDescriptorLocalizationDto, writer);
                 EndWriterSubItem(token, writer);
             }
             else if (value is global::VelnoLin.Data.Dto.MediaBaseQualityCheckRelationshipDto)
@@ -58,7 +58,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                 VelnoLin.Data.Dto.MediaBaseQualityCheckRelationshipDto mediaBaseQualityCheckRelationshipDto = (VelnoLin.Data.Dto.MediaBaseQualityCheckRelationshipDto)value;
                 WriteFieldHeader(505, WireType.String, writer);
                 token = ProtoWriter.StartSubItem((object)null, (ProtoWriter)writer);
-                ApplyDeviceLimit((object)mediaBaseQualityCheckRelationshipDto, writer);
+                ForwardSerializeMediaBaseQualityCheckRelationship((object)mediaBaseQualityCheckRelationshipDto, writer);
                 EndWriterSubItem(token, writer);
             }
             else if (value.GetType() != GetTypeFromHandle(typeof(global::VelnoLin.Data.Dto.Base.DtoBase).TypeHandle))
@@ -141,7 +141,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                             }
                             VelnoLin.Data.Dto.MediaBaseDescriptorDto descriptor = (VelnoLin.Data.Dto.MediaBaseDescriptorDto)value;
                             SubItemToken token = StartReaderSubItem(reader);
-                            object result = ResolveHardwareFilter((object)descriptor, reader);
+                            object result = ForwardDeserializeMediaBaseDescriptor((object)descriptor, reader);
                             EndReaderSubItem(token, reader);
                             value = result;
                             break;
@@ -157,7 +157,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                             }
                             VelnoLin.Data.Dto.HardwareSetHardwareComponentRelationshipDto relationship = (VelnoLin.Data.Dto.HardwareSetHardwareComponentRelationshipDto)value;
                             SubItemToken token = StartReaderSubItem(reader);
-                            object result = ResolveHardwareSort((object)relationship, reader);
+                            object result = ForwardDeserializeHardwareSetHardwareComponentRelationship((object)relationship, reader);
                             ProtoReader.EndSubItem(token, (ProtoReader)reader);
                             value = result;
                             break;
@@ -173,7 +173,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                             }
                             VelnoLin.Data.Dto.MediaBaseDescriptorLocalizationDto localization = (VelnoLin.Data.Dto.MediaBaseDescriptorLocalizationDto)value;
                             SubItemToken token = ProtoReader.StartSubItem((ProtoReader)reader);
-                            object result = ResolveHardwareGroup((object)localization, reader);
+                            object result = ForwardDeserializeMediaBaseDescriptorLocalization((object)localization, reader);
                             ProtoReader.EndSubItem(token, (ProtoReader)reader);
                             value = result;
                             break;

@@ -34,7 +34,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                 // Passing null starts a length-prefixed nested message whose length is filled in
                 // when the block is closed.
                 token = StartWriterSubItem(null, dest);
-                ApplyMediaFile(patientDto, dest);
+                ForwardWritePatientFields(patientDto, dest);
                 EndWriterSubItem(token, dest);
             }
             else
@@ -57,7 +57,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                     {
                         ProtoWriter.WriteFieldHeader(503, WireType.String, (ProtoWriter)dest);
                         token = StartWriterSubItem(null, dest);
-                        ApplyMediaPreview(mediaBaseDto, dest);
+                        ForwardWriteMediaBaseDto(mediaBaseDto, dest);
                         EndWriterSubItem(token, dest);
                     }
                     else
@@ -79,7 +79,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                             {
                                 WriteFieldHeader(505, WireType.String, dest);
                                 token = StartWriterSubItem(null, dest);
-                                ApplyMediaOutsourcing(mediaBaseSlimDto, dest);
+                                ForwardWriteDtoStandardFields(mediaBaseSlimDto, dest);
                                 EndWriterSubItem(token, dest);
                             }
                             else
@@ -99,7 +99,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                                     {
                                         WriteFieldHeader(507, WireType.String, dest);
                                         token = StartWriterSubItem(null, dest);
-                                        ApplyMediaCategory(mediaFrameDto, dest);
+                                        ForwardSerializeMediaFrame(mediaFrameDto, dest);
                                         ProtoWriter.EndSubItem(token, (ProtoWriter)dest);
                                     }
                                     else
@@ -109,7 +109,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                                         {
                                             WriteFieldHeader(508, WireType.String, dest);
                                             token = StartWriterSubItem(null, dest);
-                                            ApplyMediaClassification(mediaSessionDto, dest);
+                                            ForwardSerializeMediaSessionDto(mediaSessionDto, dest);
                                             EndWriterSubItem(token, dest);
                                         }
                                         else
@@ -119,7 +119,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                                             {
                                                 WriteFieldHeader(509, WireType.String, dest);
                                                 token = ProtoWriter.StartSubItem(null, (ProtoWriter)dest);
-                                                ApplyMediaDescriptor(mediaWorkspaceDto, dest);
+                                                ForwardWriteMediaWorkspace(mediaWorkspaceDto, dest);
                                                 EndWriterSubItem(token, dest);
                                             }
                                             else
@@ -129,7 +129,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                                                 {
                                                     WriteFieldHeader(510, WireType.String, dest);
                                                     token = StartWriterSubItem(null, dest);
-                                                    ApplyMediaState(userDto, dest);
+                                                    ForwardWriteUserDto(userDto, dest);
                                                     EndWriterSubItem(token, dest);
                                                 }
                                                 else
@@ -139,7 +139,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                                                     {
                                                         WriteFieldHeader(511, WireType.String, dest);
                                                         token = StartWriterSubItem(null, dest);
-                                                        ApplyMediaFlags(orderDto, dest);
+                                                        ForwardWriteOrderDto(orderDto, dest);
                                                         EndWriterSubItem(token, dest);
                                                     }
                                                     else
@@ -149,7 +149,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                                                         {
                                                             WriteFieldHeader(512, WireType.String, dest);
                                                             token = ProtoWriter.StartSubItem(null, (ProtoWriter)dest);
-                                                            ApplyMediaHardware(qualityCheckSummaryDto, dest);
+                                                            ForwardSerializeQualityCheckSummary(qualityCheckSummaryDto, dest);
                                                             EndWriterSubItem(token, dest);
                                                         }
                                                         else

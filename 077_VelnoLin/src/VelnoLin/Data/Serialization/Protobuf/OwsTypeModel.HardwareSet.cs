@@ -71,7 +71,7 @@ public sealed partial class OwsTypeModel : TypeModel
                     do
                     {
                         SubItemToken componentToken = ProtoReader.StartSubItem((ProtoReader)reader);
-                        HardwareComponentDto component = (HardwareComponentDto)ResolveMediaDescriptor(null, reader);
+                        HardwareComponentDto component = (HardwareComponentDto)ForwardReadDtoBase(null, reader);
                         EndReaderSubItem(componentToken, reader);
                         components.Add(component);
                     }
@@ -99,7 +99,7 @@ public sealed partial class OwsTypeModel : TypeModel
                     do
                     {
                         SubItemToken qualityCheckToken = StartReaderSubItem(reader);
-                        QualityCheckDto qualityCheck = (QualityCheckDto)ResolveMediaDescriptor(null, reader);
+                        QualityCheckDto qualityCheck = (QualityCheckDto)ForwardReadDtoBase(null, reader);
                         ProtoReader.EndSubItem(qualityCheckToken, (ProtoReader)reader);
                         qualityChecks.Add(qualityCheck);
                     }
@@ -199,7 +199,7 @@ public sealed partial class OwsTypeModel : TypeModel
                     HardwareSetDto hardwareSet = enumerator.Current;
                     WriteFieldHeader(3, WireType.String, writer);
                     SubItemToken token = StartWriterSubItem(hardwareSet, writer);
-                    ApplyMediaBaseValue(hardwareSet, writer);
+                    ForwardWriteDtoBase(hardwareSet, writer);
                     ProtoWriter.EndSubItem(token, (ProtoWriter)writer);
                 }
             }

@@ -46,32 +46,32 @@ namespace VelnoLin.Data.Serialization.Protobuf
             ((UserDefinedInformation)o).Value = (string)@as;
         }
 
-        internal static void WriteFieldOne(object o, object @as)
+        internal static void ForwardWriteAndQueryList(object o, object @as)
         {
             WriteAndQueryList(o, @as);
         }
 
-        internal static void WriteFieldTwo(object o, object @as)
+        internal static void ForwardThrowUnexpectedOrQueryListSubtype(object o, object @as)
         {
             ThrowUnexpectedOrQueryListSubtype(o, @as);
         }
 
-        internal static void WriteFieldThree(object o, object @as)
+        internal static void ForwardWriteDtoPolymorphic(object o, object @as)
         {
             WriteDtoPolymorphic(o, @as);
         }
 
-        internal static void WriteFieldFour(object o, object @as)
+        internal static void ForwardWriteDto(object o, object @as)
         {
             WriteDto(o, @as);
         }
 
-        internal static void WriteFieldFive(object o, object @as)
+        internal static void ForwardWriteFindingDto(object o, object @as)
         {
             WriteFindingDto(o, @as);
         }
 
-        internal static void WriteFieldSix(object o, object @as)
+        internal static void ForwardWriteQualityCheckStandard(object o, object @as)
         {
             WriteQualityCheckStandard(o, @as);
         }
@@ -115,12 +115,12 @@ namespace VelnoLin.Data.Serialization.Protobuf
             Write(o, @as);
         }
 
-        internal static void WriteFieldSeven(object o, object @as)
+        internal static void ForwardWriteOrderBy(object o, object @as)
         {
             WriteOrderBy(o, @as);
         }
 
-        internal static void WriteFieldEight(object o, object @as)
+        internal static void ForwardWriteOrderBy2(object o, object @as)
         {
             WriteOrderBy2(o, @as);
         }
@@ -130,7 +130,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
             Write(o, @as);
         }
 
-        internal static void WriteFieldNine(object o, object @as)
+        internal static void ForwardWriteNestedObject(object o, object @as)
         {
             WriteNestedObject(o, @as);
         }
@@ -140,27 +140,27 @@ namespace VelnoLin.Data.Serialization.Protobuf
             Write(o, @as);
         }
 
-        internal static void WriteFieldTen(object o, object @as)
+        internal static void ForwardWriteTypedObject(object o, object @as)
         {
             WriteTypedObject(o, @as);
         }
 
-        internal static void WriteFieldEleven(object o, object @as)
+        internal static void ForwardWriteXGVolumeInfoDto(object o, object @as)
         {
             WriteXGVolumeInfoDto(o, @as);
         }
 
-        internal static void WriteFieldTwelve(object o, object @as)
+        internal static void ForwardSerializeRect(object o, object @as)
         {
             SerializeRect(o, @as);
         }
 
-        internal static void WriteFieldThirteen(object o, object @as)
+        internal static void ForwardWriteViewsetFields(object o, object @as)
         {
             WriteViewsetFields(o, @as);
         }
 
-        internal static void WriteFieldFourteen(object o, object @as)
+        internal static void ForwardWriteTemplateConfiguration(object o, object @as)
         {
             WriteTemplateConfiguration(o, @as);
         }
@@ -175,102 +175,102 @@ namespace VelnoLin.Data.Serialization.Protobuf
         /// the matching read or write routine. Each keeps a fixed signature so it can be bound as a
         /// delegate target.
         /// </summary>
-        internal static object ReadFieldOne(object o, object @as)
+        internal static object ForwardReadOrQueryList(object o, object @as)
         {
             return ReadOrQueryList(o, @as);
         }
 
-        internal static object ReadFieldTwo(object o, object @as)
+        internal static object ForwardReadDto(object o, object @as)
         {
             return ReadDto(o, @as);
         }
 
-        internal static object ReadFieldThree(object o, object @as)
+        internal static object ForwardReadHardwareComponent(object o, object @as)
         {
             return ReadHardwareComponent(o, @as);
         }
 
-        internal static object ReadFieldFour(object o, object @as)
+        internal static object ForwardReadQualityCheckSlimDto(object o, object @as)
         {
             return ReadQualityCheckSlimDto(o, @as);
         }
 
-        internal static object ReadFieldFive(object o, object @as)
+        internal static object ForwardDeserializeMediaBaseQualityCheckRelationship(object o, object @as)
         {
             return DeserializeMediaBaseQualityCheckRelationship(o, @as);
         }
 
-        internal static object ReadFieldSix(object o, object @as)
+        internal static object ForwardReadQualityCheckDto(object o, object @as)
         {
             return ReadQualityCheckDto(o, @as);
         }
 
-        internal static object ReadFieldSeven(object o, object @as)
+        internal static object ForwardDeserializeQualityCheckStandard(object o, object @as)
         {
             return DeserializeQualityCheckStandard(o, @as);
         }
 
-        internal static object ReadFieldEight(object o, object @as)
+        internal static object ForwardReadRoleDto(object o, object @as)
         {
             return ReadRoleDto(o, @as);
         }
 
-        internal static object ReadFieldNine(object o, object @as)
+        internal static object ForwardReadQueryElement(object o, object @as)
         {
             return Read(o, @as);
         }
 
-        internal static object ReadFieldTen(object o, object @as)
+        internal static object ForwardReadQueryList(object o, object @as)
         {
             return ReadQueryList(o, @as);
         }
 
-        internal static object ReadFieldEleven(object o, object @as)
+        internal static object ForwardReadOrderBy(object o, object @as)
         {
             return ReadOrderBy(o, @as);
         }
 
-        internal static object ReadFieldTwelve(object o, object @as)
+        internal static object ForwardReadPatientImagePathInfo(object o, object @as)
         {
             return ReadPatientImagePathInfo(o, @as);
         }
 
-        internal static object ReadFieldThirteen(object o, object @as)
+        internal static object ForwardReadPatientSliderData(object o, object @as)
         {
             return ReadPatientSliderData(o, @as);
         }
 
-        internal static object ReadFieldFourteen(object o, object @as)
+        internal static object ForwardReadXGVolumeInfoDto(object o, object @as)
         {
             return ReadXGVolumeInfoDto(o, @as);
         }
 
-        internal static object ReadFieldFifteen(object o, object @as)
+        internal static object ForwardDeserializeViewset(object o, object @as)
         {
             return DeserializeViewset(o, @as);
         }
 
-        internal static object ReadFieldSixteen(object o, object @as)
+        internal static object ForwardReadViewsetTemplateConfiguration(object o, object @as)
         {
             return ReadViewsetTemplateConfiguration(o, @as);
         }
 
-        internal static object ReadFieldSeventeen(object o, object @as)
+        internal static object ForwardReadImpediment(object o, object @as)
         {
             return ReadImpediment(o, @as);
         }
 
-        internal static object ReadFieldEighteen(object o, object @as)
+        internal static object ForwardReadPatientPDataPathOperationResult(object o, object @as)
         {
             return ReadPatientPDataPathOperationResult(o, @as);
         }
 
-        internal static object ReadFieldNineteen(object o, object @as)
+        internal static object ForwardDeserializeDeviceInfo(object o, object @as)
         {
             return DeserializeDeviceInfo(o, @as);
         }
 
-        internal static object ReadFieldTwenty(object o, object @as)
+        internal static object ForwardReadUserDefinedInformation(object o, object @as)
         {
             return ReadUserDefinedInformation(o, @as);
         }

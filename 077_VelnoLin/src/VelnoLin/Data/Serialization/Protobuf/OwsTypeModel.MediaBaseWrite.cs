@@ -94,7 +94,7 @@ namespace VelnoLin.Data.Serialization.Protobuf {
                 // StartWriterSubItem must be passed to EndSubItem, or the length prefix for field
                 // 12 stays unresolved.
                 SubItemToken token = StartWriterSubItem(descriptor, dest);
-                ApplyMediaBaseValue(descriptor, dest);
+                ForwardWriteDtoBase(descriptor, dest);
                 ProtoWriter.EndSubItem(token, (ProtoWriter)dest);
             }
 

@@ -71,7 +71,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
 						do
 						{
 							SubItemToken token = StartReaderSubItem(reader);
-							MediaBaseDto item = (MediaBaseDto)ResolveMediaDescriptor(null, reader);
+							MediaBaseDto item = (MediaBaseDto)ForwardReadDtoBase(null, reader);
 							EndReaderSubItem(token, reader);
 							media.Add(item);
 						}
@@ -100,7 +100,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
 						do
 						{
 							SubItemToken token = StartReaderSubItem(reader);
-							QualityCheckDto child = (QualityCheckDto)ResolveMediaDescriptor(null, reader);
+							QualityCheckDto child = (QualityCheckDto)ForwardReadDtoBase(null, reader);
 							EndReaderSubItem(token, reader);
 							children.Add(child);
 						}
@@ -126,7 +126,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
 						SubItemToken token = ProtoReader.StartSubItem((ProtoReader)reader);
 						// The existing standard is passed in so the sub-message merges into it
 						// instead of replacing it.
-						QualityCheckStandardDto standard = (QualityCheckStandardDto)ResolveMediaDescriptor(existingStandard, reader);
+						QualityCheckStandardDto standard = (QualityCheckStandardDto)ForwardReadDtoBase(existingStandard, reader);
 						ProtoReader.EndSubItem(token, (ProtoReader)reader);
 						if (standard != null)
 						{

@@ -168,7 +168,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                         // keeping list order on the wire.
                         WriteFieldHeader(3, WireType.String, writer);
                         SubItemToken token = ProtoWriter.StartSubItem(current, (ProtoWriter)writer);
-                        ApplyMediaBaseValue(current, writer);
+                        ForwardWriteDtoBase(current, writer);
                         // The token from StartSubItem must close the same item; closing out of
                         // order would corrupt the length prefixes.
                         EndWriterSubItem(token, writer);

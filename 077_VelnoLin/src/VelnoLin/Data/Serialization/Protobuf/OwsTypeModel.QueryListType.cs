@@ -121,7 +121,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                         do
                         {
                             var token = StartReaderSubItem(@as);
-                            var element = ResolveQueryOrder(null, @as);
+                            var element = ForwardReadQueryElementSurrogate(null, @as);
                             EndReaderSubItem(token, @as);
                             list.Add((QueryElementSurrogate)element);
                         } while (TryReadFieldHeader2(@as, fieldNumber));
@@ -148,7 +148,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                         do
                         {
                             var token = global::ProtoBuf.ProtoReader.StartSubItem(reader);
-                            var item = ResolveQueryListValue(null, @as);
+                            var item = ForwardReadQueryListSurrogate(null, @as);
                             EndReaderSubItem(token, @as);
                             list.Add((QueryListSurrogate)item);
                         } while (TryReadFieldHeader2(@as, fieldNumber));
@@ -225,7 +225,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
                     // repeated-header loop used when reading.
                     ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.String, (ProtoBuf.ProtoWriter) @as);
                     var token = ProtoBuf.ProtoWriter.StartSubItem(item, (ProtoBuf.ProtoWriter) @as);
-                    ApplyOrderByValue(item, @as);
+                    ForwardWriteOrderByElement(item, @as);
                     ProtoBuf.ProtoWriter.EndSubItem(token, (ProtoBuf.ProtoWriter) @as);
                 }
             }

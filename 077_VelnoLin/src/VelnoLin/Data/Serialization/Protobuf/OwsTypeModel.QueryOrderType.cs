@@ -141,28 +141,28 @@ namespace VelnoLin.Data.Serialization.Protobuf
             {
                 WriteFieldHeader(501, WireType.String, @as);
                 by = ProtoWriter.StartSubItem((object)null, (ProtoWriter)@as);
-                ApplyPatientSnapshot(o, @as);
+                ForwardWriteHardwareComponent(o, @as);
                 ProtoWriter.EndSubItem(by, (ProtoWriter)@as);
             }
             else if (o is HardwareComponentSlimDto)
             {
                 ProtoWriter.WriteFieldHeader(502, WireType.String, (ProtoWriter)@as);
                 by = ProtoWriter.StartSubItem((object)null, (ProtoWriter)@as);
-                ApplyPatientRecord(o, @as);
+                ForwardWriteHardwareComponentSlim(o, @as);
                 EndWriterSubItem(by, @as);
             }
             else if (o is DeviceDto)
             {
                 ProtoWriter.WriteFieldHeader(503, WireType.String, (ProtoWriter)@as);
                 by = StartWriterSubItem((object)null, @as);
-                ApplyPatientDetails(o, @as);
+                ForwardWriteDevice(o, @as);
                 EndWriterSubItem(by, @as);
             }
             else if (o is HardwareSetDto)
             {
                 ProtoWriter.WriteFieldHeader(504, WireType.String, (ProtoWriter)@as);
                 by = StartWriterSubItem((object)null, @as);
-                ApplyPatientIdentity(o, @as);
+                ForwardSerializeHardwareSetDto(o, @as);
                 EndWriterSubItem(by, @as);
             }
             else if (o is DeviceSlimDto)
@@ -176,14 +176,14 @@ namespace VelnoLin.Data.Serialization.Protobuf
             {
                 ProtoWriter.WriteFieldHeader(506, WireType.String, (ProtoWriter)@as);
                 by = StartWriterSubItem((object)null, @as);
-                ApplyPatientContact(o, @as);
+                ForwardSerializeHardwareSetSlimDto(o, @as);
                 EndWriterSubItem(by, @as);
             }
             else if (o is QualityCheckSlimDto)
             {
                 ProtoWriter.WriteFieldHeader(507, WireType.String, (ProtoWriter)@as);
                 by = StartWriterSubItem((object)null, @as);
-                ApplyPatientInsurance(o, @as);
+                ForwardWriteQualityCheckSlimDto(o, @as);
                 ProtoWriter.EndSubItem(by, (ProtoWriter)@as);
             }
             else if (o is QualityCheckStandardDto)
@@ -197,7 +197,7 @@ namespace VelnoLin.Data.Serialization.Protobuf
             {
                 ProtoWriter.WriteFieldHeader(509, WireType.String, (ProtoWriter)@as);
                 by = ProtoWriter.StartSubItem((object)null, (ProtoWriter)@as);
-                ApplyPatientSchedule(o, @as);
+                ForwardWriteQualityCheck(o, @as);
                 ProtoWriter.EndSubItem(by, (ProtoWriter)@as);
             }
             else if (o.GetType() != typeof(ActiveDtoStandardBase))

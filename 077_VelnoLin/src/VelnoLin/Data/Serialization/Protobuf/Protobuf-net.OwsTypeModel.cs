@@ -129,7 +129,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
 					}
 					HardwareComponentSlimDto obj = (HardwareComponentSlimDto)value;
 					ProtoBuf.SubItemToken token = StartReaderSubItem(source);
-					object value2 = ApplyDtoHierarchyA(obj, source);
+					object value2 = ForwardDeserializeHardwareComponentSlimDto(obj, source);
 					EndReaderSubItem(token, source);
 					value = value2;
 					break;
@@ -144,7 +144,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
 					}
 					DeviceDto obj = (DeviceDto)value;
 					ProtoBuf.SubItemToken token = StartReaderSubItem(source);
-					object value2 = ApplyDtoHierarchyB(obj, source);
+					object value2 = ForwardReadDeviceDto(obj, source);
 					EndReaderSubItem(token, source);
 					value = value2;
 					break;
@@ -159,7 +159,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
 					}
 					HardwareSetDto obj = (HardwareSetDto)value;
 					ProtoBuf.SubItemToken token = StartReaderSubItem(source);
-					object value2 = ApplyDtoHierarchyC(obj, source);
+					object value2 = ForwardReadHardwareSet(obj, source);
 					EndReaderSubItem(token, source);
 					value = value2;
 					break;
@@ -174,7 +174,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
 					}
 					DeviceSlimDto obj = (DeviceSlimDto)value;
 					ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem((ProtoBuf.ProtoReader)source);
-					object value2 = ApplyDtoHierarchyD(obj, source);
+					object value2 = ForwardDeserializeDeviceSlimDto(obj, source);
 					ProtoBuf.ProtoReader.EndSubItem(token, (ProtoBuf.ProtoReader)source);
 					value = value2;
 					break;
@@ -189,7 +189,7 @@ public sealed partial class OwsTypeModel : ProtoBuf.Meta.TypeModel
 					}
 					HardwareSetSlimDto obj = (HardwareSetSlimDto)value;
 					ProtoBuf.SubItemToken token = ProtoBuf.ProtoReader.StartSubItem((ProtoBuf.ProtoReader)source);
-					object value2 = ApplyDtoHierarchyE(obj, source);
+					object value2 = ForwardReadHardwareSetSlimDto(obj, source);
 					ProtoBuf.ProtoReader.EndSubItem(token, (ProtoBuf.ProtoReader)source);
 					value = value2;
 					break;
