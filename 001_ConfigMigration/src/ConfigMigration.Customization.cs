@@ -206,30 +206,30 @@ namespace ConfigMigration
                 // The child order DISPLAYNAME, ID, HELPTEXT, CMDLINE, ICON is kept as appended.
                 // The new item goes last under /ITEMS, which must exist or the AppendChild call
                 // throws.
-                var xmlElementItem = (XmlElement)ngmgmXml.CreateElement("ITEM");
+                var xmlElementItem = ngmgmXml.CreateElement("ITEM");
                 var xmlAttributeCategory = ngmgmXml.CreateAttribute("category");
                 xmlAttributeCategory.Value = "device";
                 xmlElementItem.Attributes.Append(xmlAttributeCategory);
 
-                var xmlElementDisplayName = (XmlElement)ngmgmXml.CreateElement("DISPLAYNAME");
+                var xmlElementDisplayName = ngmgmXml.CreateElement("DISPLAYNAME");
                 xmlElementDisplayName.InnerText = "SiConst";
                 xmlElementItem.AppendChild(xmlElementDisplayName);
 
-                var xmlElementId = (XmlElement)ngmgmXml.CreateElement("ID");
+                var xmlElementId = ngmgmXml.CreateElement("ID");
                 xmlElementId.InnerText = itemId;
                 xmlElementItem.AppendChild(xmlElementId);
 
-                var xmlElementHelpText = (XmlElement)ngmgmXml.CreateElement("HELPTEXT");
+                var xmlElementHelpText = ngmgmXml.CreateElement("HELPTEXT");
                 xmlElementHelpText.InnerText = "Konstanzprüfung";
                 xmlElementHelpText.SetAttribute("tattle_id", "1102");
                 xmlElementHelpText.SetAttribute("tattle_module", "Sidexis");
                 xmlElementItem.AppendChild(xmlElementHelpText);
 
-                var xmlElementCommandLine = (XmlElement)ngmgmXml.CreateElement("CMDLINE");
+                var xmlElementCommandLine = ngmgmXml.CreateElement("CMDLINE");
                 xmlElementCommandLine.InnerText = "..\\..\\SiConst\\SIDEXIS.exe -restart=1";
                 xmlElementItem.AppendChild(xmlElementCommandLine);
 
-                var xmlElementIcon = (XmlElement)ngmgmXml.CreateElement("ICON");
+                var xmlElementIcon = ngmgmXml.CreateElement("ICON");
                 xmlElementIcon.InnerText = "SIDEXIS.png";
                 xmlElementItem.AppendChild(xmlElementIcon);
 

@@ -262,8 +262,7 @@ namespace ConfigMigration
             var partnerSection = ReadCompleteSectionWithDefault(documentSifileDbIni, partnerName, string.Empty);
             // Unlike the OfficeManagement split, empty lines are kept here. A missing partner
             // section yields a list with one empty string, not an empty list.
-            var retVal         = partnerSection.Split('\n').ToList();
-            return retVal;
+            return partnerSection.Split('\n').ToList();
         }
         
         private static SiFileDbPartnerSettings GetPartnerSettingsWithDefaultValues(string partnerName, string mailboxFileName)

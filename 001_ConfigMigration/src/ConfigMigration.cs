@@ -104,14 +104,11 @@ namespace ConfigMigration
             // reset the out parameters
             cmdLineArgNewSidexisPath = cmdLineArgOldSidexisPath = cmdLineArgMasterStation = cmdLineArgPDataPath = string.Empty;
 
-            var argsLocal = args;
-
             // Exactly four arguments are required; a null or empty array, or any other count, is
             // logged and rejected before the keys are parsed.
-            if (args.IsNullOrEmpty() || argsLocal.Count() != 4)
+            if (args.IsNullOrEmpty() || args.Count() != 4)
             {
-                argsLocal = args;
-                foreach (var arg in argsLocal)
+                foreach (var arg in args)
                 {
                     Logger.Info($"[Run] arg = '{arg}'");
                 }
@@ -121,20 +118,17 @@ namespace ConfigMigration
 
             {   // output the arguments that were retrieved
                 Logger.Info("[Run] The following commandline arguments were received:");
-                argsLocal = args;
-                foreach (var arg in argsLocal)
+                foreach (var arg in args)
                 {
                     Logger.Info($"[Run] arg = '{arg}'");
                 }
             }
 
-            argsLocal = args;
-
-            for (var argsIndex = 0; argsIndex < argsLocal.Length; argsIndex++)
+            for (var argsIndex = 0; argsIndex < args.Length; argsIndex++)
             {
                 // Surrounding whitespace and double quotes are removed, so "-pdatapath=D:\PDATA"
                 // and -pdatapath=D:\PDATA give the same value.
-                var arg = argsLocal[argsIndex].Trim().Trim('\"');
+                var arg = args[argsIndex].Trim().Trim('\"');
                 // The key is matched anywhere in the argument and every occurrence of it is
                 // removed, not just a leading one. If a key appears twice, the later argument
                 // wins.
