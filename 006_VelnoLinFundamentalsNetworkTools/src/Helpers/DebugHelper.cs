@@ -37,8 +37,7 @@ namespace VelnoLin.Fundamentals.NetworkTools.Helpers
                 }
 
                 var type = instance.GetType();
-                var nm = type.Name;
-                sb.AppendLine(nm);
+                sb.AppendLine(type.Name);
 
                 // Only public instance properties are listed, one per line as "type, tab, name,
                 // tab, value".
@@ -52,10 +51,10 @@ namespace VelnoLin.Fundamentals.NetworkTools.Helpers
                     }
                     else if (objectType.IsArray)
                     {
-                        var things = (Array)info.GetValue(instance, null);
-                        foreach (var o in things)
+                        var elements = (Array)info.GetValue(instance, null);
+                        foreach (var element in elements)
                         {
-                            sb.AppendLine(o.UnrollObjectToString(level++));
+                            sb.AppendLine(element.UnrollObjectToString(level++));
                         }
 
                         continue;
@@ -69,8 +68,8 @@ namespace VelnoLin.Fundamentals.NetworkTools.Helpers
                         continue;
                     }
 
-                    var val = info.GetValue(instance, null);
-                    sb.AppendLine($"{objectType}\t{info.Name}\t{val}");
+                    var propertyValue = info.GetValue(instance, null);
+                    sb.AppendLine($"{objectType}\t{info.Name}\t{propertyValue}");
                 }
 
                 return sb.ToString();
