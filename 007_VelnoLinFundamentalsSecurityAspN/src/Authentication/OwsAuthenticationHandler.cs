@@ -62,12 +62,11 @@ namespace VelnoLin.Fundamentals.Security.AspNetCore.Authentication
             }
         }
 
-        private static string GetIdentityReferenceToken(object request, string scheme = "Bearer")
+        private static string GetIdentityReferenceToken(Microsoft.AspNetCore.Http.HttpRequest request, string scheme = "Bearer")
         {
             string result;
-            // Only the first Authorization value is read. The cast throws if the argument is not
-            // an HttpRequest.
-            var authorization = ((Microsoft.AspNetCore.Http.HttpRequest)request).Headers["Authorization"].FirstOrDefault();
+            // Only the first Authorization value is read.
+            var authorization = request.Headers["Authorization"].FirstOrDefault();
             if (string.IsNullOrEmpty(authorization))
                 return null;
             // Matching ignores case and needs a space after the scheme, so "bearer  abc " yields

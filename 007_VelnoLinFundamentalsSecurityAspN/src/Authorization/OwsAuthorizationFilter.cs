@@ -36,8 +36,7 @@ public class OwsAuthorizationFilter : IAuthorizationFilter
             return;
         }
 
-        var isAuthenticated = principal.Identity.IsAuthenticated;
-        if (!isAuthenticated)
+        if (!principal.Identity.IsAuthenticated)
         {
             context.Result = new ForbidResult();
             return;
@@ -51,9 +50,8 @@ public class OwsAuthorizationFilter : IAuthorizationFilter
         }
 
         bool hasRequiredPermissions;
-        OwsPermissionGrantMode grantMode = _grantMode;
 
-        switch (grantMode)
+        switch (_grantMode)
         {
             case OwsPermissionGrantMode.All:
                 hasRequiredPermissions = _requiredPermissions.All(principal.HasPermission);
