@@ -224,16 +224,13 @@ namespace Evvovik.Presentation.MediaCompare
             var newViews = new List<CompareItemContainer>();
             foreach (var mediaFrame in mediaFrameViewModels)
             {
-                var mediaFrame1 = mediaFrame;
                 // Skips frames that already have a container, so a refresh never creates
                 // duplicates.
-                if (viewsToPreserve.Any(container => container.Content == mediaFrame1))
+                if (viewsToPreserve.Any(container => container.Content == mediaFrame))
                 {
                     continue;
                 }
 
-                // Copied into its own local so the close lambda keeps this frame.
-                var mediaFrame2 = mediaFrame;
                 var contentPresenter = new CompareItemContainer
                 {
                     ContentTemplateSelector = _templateSelector,
@@ -243,7 +240,7 @@ namespace Evvovik.Presentation.MediaCompare
                         {
                             // Closing removes the frame from the model; the container itself is
                             // removed later by the refresh that follows MediaFramesChanged.
-                            _viewModel.Model.Remove(new List<IMediaFrameModel>() { mediaFrame2.Model });
+                            _viewModel.Model.Remove(new List<IMediaFrameModel>() { mediaFrame.Model });
                         }, e => true)
                 };
 
@@ -256,13 +253,13 @@ namespace Evvovik.Presentation.MediaCompare
 
                 // OneWayToSource pushes the container's observed position into the frame view
                 // model's X and Y, measured relative to FramesContainer.
-                var binding = new Binding("X") { Source = mediaFrame, Mode = BindingMode.OneWayToSource };
-                var binding1 = new Binding("Y") { Source = mediaFrame, Mode = BindingMode.OneWayToSource };
+                var xBinding = new Binding("X") { Source = mediaFrame, Mode = BindingMode.OneWayToSource };
+                var yBinding = new Binding("Y") { Source = mediaFrame, Mode = BindingMode.OneWayToSource };
 
                 BindingOperations.SetBinding(positionObserverBehavior, PositionObserverBehavior.ObservedXProperty,
-                    binding);
+                    xBinding);
                 BindingOperations.SetBinding(positionObserverBehavior, PositionObserverBehavior.ObservedYProperty,
-                    binding1);
+                    yBinding);
                 Interaction.GetBehaviors(contentPresenter).Add(positionObserverBehavior);
 
                 var frame = mediaFrame.Model as IMediaFrameRasterImageModel;

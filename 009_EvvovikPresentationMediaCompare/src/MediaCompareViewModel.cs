@@ -145,7 +145,7 @@ namespace Evvovik.Presentation.MediaCompare
 
                 // Out-of-memory is caught before the general OwsBaseException handler, so the user
                 // gets the dedicated message instead of the generic one.
-                _eventAggregator.GetEvent<ConfirmMessageEvent>().Publish((ConfirmMessage)new NotEnoughMemoryToOpenMediaMessage());
+                _eventAggregator.GetEvent<ConfirmMessageEvent>().Publish(new NotEnoughMemoryToOpenMediaMessage());
             }
             catch (LockException e)
             {
@@ -196,17 +196,17 @@ namespace Evvovik.Presentation.MediaCompare
             OnMediaFrameViewModelModelsChanged();
         }
 
-        private void RotateCurrentFrame(double param)
+        private void RotateCurrentFrame(double angle)
         {
-            (CurrentMediaFrame as IRotatableViewAspect)?.RotateCommand.Execute(param);
+            (CurrentMediaFrame as IRotatableViewAspect)?.RotateCommand.Execute(angle);
         }
 
-        private bool CanRotateCurrentFrame(double arg)
+        private bool CanRotateCurrentFrame(double angle)
         {
             // Rotation is enabled only when the current frame supports rotation and its own rotate
             // command accepts the angle.
             return CurrentMediaFrame is IRotatableViewAspect && CurrentMediaFrame is IRotatableViewAspect target &&
-                   target.RotateCommand.CanExecute(arg);
+                   target.RotateCommand.CanExecute(angle);
         }
 
         private IMediaFrameViewModel ElementViewModelConstructFunc(IMediaFrameModel model)
@@ -249,7 +249,7 @@ namespace Evvovik.Presentation.MediaCompare
             return roi;
         }
 
-        private void ExecuteRemoveMeasurement(OwsSourceContextUICommandArg<IMediaCompareViewModel> obj)
+        private void ExecuteRemoveMeasurement(OwsSourceContextUICommandArg<IMediaCompareViewModel> commandArg)
         {
             // First throws when no anchored annotation is selected, so this relies on
             // CanExecuteRemoveMeasurement having returned true.
@@ -262,7 +262,7 @@ namespace Evvovik.Presentation.MediaCompare
             }
         }
 
-        private bool CanExecuteRemoveMeasurement(OwsSourceContextUICommandArg<IMediaCompareViewModel> obj)
+        private bool CanExecuteRemoveMeasurement(OwsSourceContextUICommandArg<IMediaCompareViewModel> commandArg)
         {
             var matchingMeasurements = Model?.CurrentMediaFrame?.Annotations;
 
