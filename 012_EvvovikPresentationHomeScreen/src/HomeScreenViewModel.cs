@@ -188,7 +188,7 @@ namespace Evvovik.Presentation.HomeScreen
             base.Dispose(isDisposing);
         }
 
-        private void OnReminderUpdated(ReminderUpdatedNotification obj)
+        private void OnReminderUpdated(ReminderUpdatedNotification notification)
         {
             // Invoke blocks the notifying thread until the bound reminder list is rebuilt on the
             // UI thread.

@@ -22,14 +22,14 @@ namespace Evvovik.Presentation.HomeScreen
         /// </summary>
         public int Compare(object x, object y)
         {
-            IOrderViewModel def1 = x as IOrderViewModel;
-            IOrderViewModel def2 = y as IOrderViewModel;
-            if (def1 == null || def2 == null)
+            IOrderViewModel firstOrder = x as IOrderViewModel;
+            IOrderViewModel secondOrder = y as IOrderViewModel;
+            if (firstOrder == null || secondOrder == null)
                 return 0;
             // DeltaTimeTicks is the order's age, so ascending order puts the newest orders first.
-            if (def1.DeltaTimeTicks == def2.DeltaTimeTicks)
+            if (firstOrder.DeltaTimeTicks == secondOrder.DeltaTimeTicks)
                 return 0;
-            if (def1.DeltaTimeTicks > def2.DeltaTimeTicks)
+            if (firstOrder.DeltaTimeTicks > secondOrder.DeltaTimeTicks)
                 return _sortDirection == ListSortDirection.Ascending ? 1 : -1;
             return _sortDirection == ListSortDirection.Ascending ? -1 : 1;
         }

@@ -67,8 +67,7 @@ namespace Evvovik.Presentation.HomeScreen
             // command is already disabled during the call and repeated clicks are ignored.
             _deletedPending = true;
             DeleteOrderCommand.RaiseCanExecuteChanged();
-            bool deleted = _orderManager.TryDeleteOrder(OrderModel);
-            if (!deleted)
+            if (!_orderManager.TryDeleteOrder(OrderModel))
             {
                 _deletedPending = false;
                 DeleteOrderCommand.RaiseCanExecuteChanged();
