@@ -150,8 +150,7 @@ namespace VelnoLin.Data.ChunkManagement.WebApi
 
 			try
 			{
-				string virtualPath = _virtualStorageLocationProvider.GetMediaVirtualStorageLocation(dto);
-				return virtualPath;
+				return _virtualStorageLocationProvider.GetMediaVirtualStorageLocation(dto);
 			}
 			catch (Exception e)
 			{
