@@ -215,12 +215,12 @@ namespace Evvovik.Api.Common.V2.Internal.Acquisition
 
             // The variable parts use the current encoding, so multi-byte characters can be cut
             // mid-sequence when the text is truncated.
-            var e = EncodingHelper.GetCurrentEncoding();
+            var encoding = EncodingHelper.GetCurrentEncoding();
 
             var xRayParams = CommonLoadSaveTools.BuildXRayParams(acquisitionInfo);
             if (!string.IsNullOrWhiteSpace(xRayParams))
             {
-                var xRayParamsInBytes = e.GetBytes(xRayParams);
+                var xRayParamsInBytes = encoding.GetBytes(xRayParams);
                 supplementalData.SzXRayParam = CreateLimitedZeroTerminatedBuffer(xRayParamsInBytes, 196);
             }
 
@@ -230,13 +230,13 @@ namespace Evvovik.Api.Common.V2.Internal.Acquisition
                 // becomes "C,19".
                 var resMicrometer = acquisitionInfo.AutoCal.Value * 1000;
                 var szAutoCorr = $"V,1 C,{resMicrometer:F0}";
-                var szAutoCorrInBytes = e.GetBytes(szAutoCorr);
+                var szAutoCorrInBytes = encoding.GetBytes(szAutoCorr);
                 supplementalData.SzAutoCorr = CreateLimitedZeroTerminatedBuffer(szAutoCorrInBytes, 96);
             }
 
             if (!string.IsNullOrWhiteSpace(acquisitionInfo.TakeType))
             {
-                var szTakeTypeInBytes = e.GetBytes(acquisitionInfo.TakeType);
+                var szTakeTypeInBytes = encoding.GetBytes(acquisitionInfo.TakeType);
                 supplementalData.SzTakeType = CreateLimitedZeroTerminatedBuffer(szTakeTypeInBytes, 5);
             }
 

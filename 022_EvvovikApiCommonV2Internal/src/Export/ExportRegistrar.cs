@@ -31,10 +31,9 @@ namespace Evvovik.Api.Common.V2.Internal.Export
             foreach (var exportPlugin in _exportPlugins)
             {
                 // Each registration's initializer captures its own configuration.
-                var closureCopy = exportPlugin;
                 _exportPluginsFactory.RegisterExportPlugin<WrappingExportPlugin>(
                     exportPlugin.Name, 
-                    plugin => plugin.Initialize(closureCopy));
+                    plugin => plugin.Initialize(exportPlugin));
             }
         }
     }

@@ -25,7 +25,7 @@ namespace Evvovik.Api.Common.V2.Internal.Finding
         /// ToList converts every finding once, at call time, so callers never enumerate back into
         /// the finding manager.
         /// </summary>
-        public IEnumerable<global::Evvovik.Api.Common.V2.Finding.Finding> GetFindingsForMediaGuid(Guid mediaGuid)
+        public IEnumerable<Evvovik.Api.Common.V2.Finding.Finding> GetFindingsForMediaGuid(Guid mediaGuid)
         {
             var mediaModel = _mediaManager.GetMediaModel<VelnoLin.Business.MediaManagement.Contracts.MediaBase.IMediaBaseModel>(mediaGuid);
             var findingModels = _findingManager.GetFindingsOfMedia(mediaModel);
@@ -60,13 +60,13 @@ namespace Evvovik.Api.Common.V2.Internal.Finding
             }
         }
 
-        private global::Evvovik.Api.Common.V2.Finding.Finding CreateApiFinding(IFindingModel findingModel)
+        private Evvovik.Api.Common.V2.Finding.Finding CreateApiFinding(IFindingModel findingModel)
         {
             // ResponsibleDoctor must not be null, because the UserSummary constructor reads its
             // fields.
             var user = new Internal.DomainModel.UserSummary(findingModel.ResponsibleDoctor);
 
-            return new global::Evvovik.Api.Common.V2.Finding.Finding(
+            return new Evvovik.Api.Common.V2.Finding.Finding(
                 ((IIdentifyable)findingModel).Guid,
                 user,
                 findingModel.Title,
