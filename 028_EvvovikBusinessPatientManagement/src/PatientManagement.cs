@@ -108,8 +108,7 @@ namespace Evvovik.Business.PatientManagement
             }
 
             // This path goes on to device selection instead of media selection.
-            var canPerformStep = _workflowManager.CanPerformWorkflowStep<DeviceSelectionWorkflowStep>();
-            if (!canPerformStep)
+            if (!_workflowManager.CanPerformWorkflowStep<DeviceSelectionWorkflowStep>())
             {
                 return;
             }
