@@ -118,9 +118,9 @@ namespace Evvovik.Business.MediaDisplay.MediaTemplate
             List<List<IMediaFrameModel>> sequences = mediaCollection.Sequences.GenerateAnatomicRegionGroups();
             if (sequences.Count > 0)
             {
-                foreach (List<IMediaFrameModel> list1 in sequences)
+                foreach (List<IMediaFrameModel> sequence in sequences)
                 {
-                    LayoutItemsRow(list1, zoneVerticalPosition, subzoneHeight, size.Width);
+                    LayoutItemsRow(sequence, zoneVerticalPosition, subzoneHeight, size.Width);
                     zoneVerticalPosition += subzoneHeight;
                 }
             }
