@@ -91,8 +91,7 @@ namespace Evvovik.Business.MediaDisplay
 
                 // Copies of the frames are added, not the frames passed in.
                 var copiedFrames = this.CopyFrames(framesToAdd);
-                var addedFrames = this.AddCopiedFrames(copiedFrames, enforceLayout);
-                return addedFrames;
+                return this.AddCopiedFrames(copiedFrames, enforceLayout);
             }
         }
 

@@ -527,8 +527,7 @@ namespace Evvovik.Business.MediaDisplay
         {
             // A null template fails here, before the lock is taken.
             Assertion.NotNull(layoutTemplate, () => layoutTemplate);
-            ILightDeskLayoutTemplate temp1 = layoutTemplate;
-            ExecuteWithProcessLock(data => LayoutTemplate = temp1);
+            ExecuteWithProcessLock(data => LayoutTemplate = layoutTemplate);
         }
 
         /// <inheritdoc />

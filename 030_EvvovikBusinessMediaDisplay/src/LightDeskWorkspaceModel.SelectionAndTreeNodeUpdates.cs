@@ -41,15 +41,13 @@ namespace Evvovik.Business.MediaDisplay
             // remaining index.
             var removingIndices = itemsToRemove.Select(item =>
                 {
-                    var itemIndex = allItems.IndexOf(item);
-                    return itemIndex;
+                    return allItems.IndexOf(item);
                 }).Where(item => 0 <= item).ToList();
             // Indices come from IndexOf, so duplicate items collapse to their first index and the
             // later copies are never candidates.
             var remainingIndices = allItems.Select(item =>
                 {
-                    var itemIndex = allItems.IndexOf(item);
-                    return itemIndex;
+                    return allItems.IndexOf(item);
                 })
                 .Where(item => !removingIndices.Contains(item)).ToList();
 

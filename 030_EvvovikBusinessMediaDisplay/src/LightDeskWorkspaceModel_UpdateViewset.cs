@@ -124,7 +124,7 @@ namespace Evvovik.Business.MediaDisplay
             }
 
             // Both collections batch their change notifications until the end of this block.
-            using (((IBulkChangeCapable) MediaFramesInternal).BeginBulkChange())
+            using (MediaFramesInternal.BeginBulkChange())
             using (ProtectedPlaceholders.BeginBulkChange())
             {
                 treeNodesToRemove = new List<TreeNode<LightDeskMediaData>>();
