@@ -397,9 +397,9 @@ namespace Evvovik.Presentation.Imaging3D.Layouts
         {
             // The rectangles in the 3D view are found by the Guid of each slice model. Any of them
             // may be missing, hence the null-conditional calls.
-            var annotationAxial = ((IMediaFrameViewModel)Endo3DVolume).Annotations.OfType<RectangleAndAxisAnnotationModel>().FirstOrDefault(annotation => annotation.MediaFrameSliceGuid == ((IMediaFrameViewModelVolSliceProjection)AxialEndoSliceVolume).Model.Guid);
-            var annotationKoronal = ((IMediaFrameViewModel)Endo3DVolume).Annotations.OfType<RectangleAndAxisAnnotationModel>().FirstOrDefault(annotation => annotation.MediaFrameSliceGuid == ((IMediaFrameViewModelVolSliceProjection)CoronalSliceVolume).Model.Guid);
-            var annotationSagittal = ((IMediaFrameViewModel)Endo3DVolume).Annotations.OfType<RectangleAndAxisAnnotationModel>().FirstOrDefault(annotation => annotation.MediaFrameSliceGuid == ((IMediaFrameViewModelVolSliceProjection)SagittalSliceVolume).Model.Guid);
+            var annotationAxial = Endo3DVolume.Annotations.OfType<RectangleAndAxisAnnotationModel>().FirstOrDefault(annotation => annotation.MediaFrameSliceGuid == ((IMediaFrameViewModelVolSliceProjection)AxialEndoSliceVolume).Model.Guid);
+            var annotationKoronal = Endo3DVolume.Annotations.OfType<RectangleAndAxisAnnotationModel>().FirstOrDefault(annotation => annotation.MediaFrameSliceGuid == ((IMediaFrameViewModelVolSliceProjection)CoronalSliceVolume).Model.Guid);
+            var annotationSagittal = Endo3DVolume.Annotations.OfType<RectangleAndAxisAnnotationModel>().FirstOrDefault(annotation => annotation.MediaFrameSliceGuid == ((IMediaFrameViewModelVolSliceProjection)SagittalSliceVolume).Model.Guid);
 
             // Rectangles of the non-current slices are switched off first, and the current one is
             // switched on at the end.
@@ -426,7 +426,7 @@ namespace Evvovik.Presentation.Imaging3D.Layouts
                 return;
             }
 
-            var annotation3DView = ((IMediaFrameViewModel)Endo3DVolume).Annotations.OfType<RectangleAndAxisAnnotationModel>().FirstOrDefault(annotation => annotation.MediaFrameSliceGuid == ((IViewModel<IMediaFrameModel>)CurrentMediaFrame).Model.Guid);
+            var annotation3DView = Endo3DVolume.Annotations.OfType<RectangleAndAxisAnnotationModel>().FirstOrDefault(annotation => annotation.MediaFrameSliceGuid == ((IViewModel<IMediaFrameModel>)CurrentMediaFrame).Model.Guid);
             annotation3DView?.HighlightRectangle(true);
         }
 

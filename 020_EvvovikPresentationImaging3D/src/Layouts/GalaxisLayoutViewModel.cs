@@ -166,11 +166,11 @@ namespace Evvovik.Presentation.Imaging3D.Layouts
         private void UpdateAnnotations(IAnchoredAnnotationModel coronalAnnotation,
             IAnchoredAnnotationModel panoramAnnotation, IAnchoredAnnotationModel axialPanoramaAnnotation, double thickness)
         {
-            var std = Model.DefaultSplineComputation.CreateFreehandAnnotationPoints(LsaVolume.FocusPoint.RoiPosition);
+            var coronalPoints = Model.DefaultSplineComputation.CreateFreehandAnnotationPoints(LsaVolume.FocusPoint.RoiPosition);
             // The coronal annotation follows the LSA focus point, while both hull annotations are
             // placed at the axial slice's Z.
             var hullPoints = Model.DefaultSplineComputation.CreatePointsForSplineHull(thickness, AxialSliceVolume.FocusPoint.RoiPosition.Z);
-            UpdateFreeHandAnnotationPoints(coronalAnnotation, std);
+            UpdateFreeHandAnnotationPoints(coronalAnnotation, coronalPoints);
             UpdateFreeHandAnnotationPoints(panoramAnnotation, hullPoints);
             UpdateFreeHandAnnotationPoints(axialPanoramaAnnotation, hullPoints);
         }
