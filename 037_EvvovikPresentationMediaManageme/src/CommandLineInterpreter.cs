@@ -40,7 +40,7 @@ namespace Evvovik.Presentation.MediaManagement
         var guids = _mediaManager.GetGuidsByKeys(mediaKeys);
         var mediaSummarySet = _mediaSummaryGateway.GetSummarySet(guids);
         var mediaSummaryContainers = _mediaSummaryContainerBuilder.BuildContainer(mediaSummarySet, true).ToList();
-        var displayMediaPayload = new global::Evvovik.Sidexis.Business.Common.Contracts.Workflow.DisplayMediaPayload(mediaSummaryContainers);
+        var displayMediaPayload = new Evvovik.Sidexis.Business.Common.Contracts.Workflow.DisplayMediaPayload(mediaSummaryContainers);
 
         // The workflow may refuse the payload; in that case nothing is shown and no error is
         // raised.

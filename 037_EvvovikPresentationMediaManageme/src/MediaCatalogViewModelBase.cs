@@ -82,7 +82,7 @@ namespace Evvovik.Presentation.MediaManagement
     /// Clearing the items and then asking the view to reset the selection keeps selections from the
     /// previous patient from surviving.
     /// </summary>
-    internal virtual void OnPatientChanged(OwsValueChangedEventArgs<IPatientModel> obj)
+    internal virtual void OnPatientChanged(OwsValueChangedEventArgs<IPatientModel> eventArgs)
     {
       _timelineItems.Clear();
       OnResetSelectionRequired();

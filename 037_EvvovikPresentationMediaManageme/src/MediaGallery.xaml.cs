@@ -67,7 +67,7 @@ namespace Evvovik.Presentation.MediaManagement
     {
       get
       {
-        return global::Evvovik.MediaManagement.Resources.Properties.Resources.MediaGalleryDockTitle;
+        return Evvovik.MediaManagement.Resources.Properties.Resources.MediaGalleryDockTitle;
       }
     }
 

@@ -27,7 +27,7 @@ namespace Evvovik.Presentation.MediaManagement
         public override bool RemainVisibleInFullscreenMode => true;
         public override ScrollBarVisibility VerticalScrollBarVisibility => ScrollBarVisibility.Disabled;
 
-        public override string ViewTitle => global::Evvovik.MediaManagement.Resources.Properties.Resources.SessionGalleryDockTitle;
+        public override string ViewTitle => Evvovik.MediaManagement.Resources.Properties.Resources.SessionGalleryDockTitle;
 
         /// <summary>
         /// Reading PreviewUri always throws, so callers must not query it for this view.

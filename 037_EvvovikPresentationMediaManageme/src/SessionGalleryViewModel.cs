@@ -316,7 +316,7 @@ namespace Evvovik.Presentation.MediaManagement
             // view.
             if (_dispatcherContext.IsDispatchRequired)
             {
-                _dispatcherContext.BeginInvoke((Action) (() => Model.UpdateSessions()));
+                _dispatcherContext.BeginInvoke(() => Model.UpdateSessions());
             }
             else
             {
@@ -324,9 +324,9 @@ namespace Evvovik.Presentation.MediaManagement
             }
         }
 
-        private void HandleChange(MediaFramePropertyChangedEventEventArgs obj)
+        private void HandleChange(MediaFramePropertyChangedEventEventArgs eventArgs)
         {
-            HandleChange(this, new PropertyChangedEventArgs(obj?.PropertyName ?? string.Empty));
+            HandleChange(this, new PropertyChangedEventArgs(eventArgs?.PropertyName ?? string.Empty));
         }
 
         private void HandleChange(object sender, PropertyChangedEventArgs eventArgs)
@@ -387,9 +387,9 @@ namespace Evvovik.Presentation.MediaManagement
         /// <summary>
         /// Entries with a blank name are hidden, which includes anonymous or unnamed sessions.
         /// </summary>
-        private bool HandleSessionFilter(object obj)
+        private bool HandleSessionFilter(object item)
         {
-            var sessionSummaryDisplayViewModel = obj as SessionSummaryDisplayViewModel;
+            var sessionSummaryDisplayViewModel = item as SessionSummaryDisplayViewModel;
             return !string.IsNullOrWhiteSpace(sessionSummaryDisplayViewModel?.SessionName);
         }
 
@@ -431,7 +431,7 @@ namespace Evvovik.Presentation.MediaManagement
             SessionsView.Refresh();
         }
 
-        private void HandleCurrentWorkspaceChanged(CurrentMediaWorkspaceChangedEventArgs obj)
+        private void HandleCurrentWorkspaceChanged(CurrentMediaWorkspaceChangedEventArgs eventArgs)
         {
             if (CurrentSessionModel == null || CurrentSession == null)
             {
@@ -724,11 +724,11 @@ namespace Evvovik.Presentation.MediaManagement
             if (!string.IsNullOrEmpty(currentDisplayTitle))
             {
                 // Checks for max number of letters. If max number is reached, cut off letters from string to make > space for suffix.
-                var woi = RemoveTrailingNumber(CurrentSession.SessionName);
+                var titleWithoutNumber = RemoveTrailingNumber(CurrentSession.SessionName);
                 // The copy marker is detected on the title with its trailing number removed, so
                 // that copying a copy renews the number rather than appending "-Copy" again.
                 var suffix = $"-{Sidexis.Common.Resources.Properties.Resources.Title_Session_Copy}";
-                CurrentSession.SessionName = woi.EndsWith(Sidexis.Common.Resources.Properties.Resources.Title_Session_Copy)
+                CurrentSession.SessionName = titleWithoutNumber.EndsWith(Sidexis.Common.Resources.Properties.Resources.Title_Session_Copy)
                     ? GetValidMaxLengthSessionName(CurrentSession.SessionName, string.Empty)
                     : GetValidMaxLengthSessionName(CurrentSession.SessionName, suffix);
             }

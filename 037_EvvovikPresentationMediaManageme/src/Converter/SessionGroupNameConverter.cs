@@ -13,8 +13,8 @@ namespace Evvovik.Presentation.MediaManagement.Converter
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var ssdvm = value as SessionSummaryDisplayViewModel;
-            if (ssdvm == null)
+            var sessionSummary = value as SessionSummaryDisplayViewModel;
+            if (sessionSummary == null)
             {
                 // A null result lets the binding show nothing for items that are not session
                 // summaries.
@@ -23,11 +23,11 @@ namespace Evvovik.Presentation.MediaManagement.Converter
 
             // Defaults to the last change time; with UseLastChanged false, the creation time is
             // used instead.
-            var time = ssdvm.LastChanged;
+            var time = sessionSummary.LastChanged;
 
             if (!UseLastChanged)
             {
-                time = ssdvm.CreationTime;
+                time = sessionSummary.CreationTime;
             }
 
             // The group name is the period between the chosen time and now, so groups shift as
