@@ -106,7 +106,7 @@ namespace Evvovik.Business.Reporting
                 // example, frames at (0,0,100,50) and (100,0,100,80) give (0,0)-(200,80). With no
                 // frames it falls back to a unit rect, which keeps the divisions below away from
                 // zero.
-                var sor = settings.ROI ?? (frameClones.Any()
+                var region = settings.ROI ?? (frameClones.Any()
                     ? new Rect(
                     new Point(frameClones.Min(frame => frame.X), frameClones.Min(frame => frame.Y)),
                     new Point(frameClones.Max(frame => frame.X + frame.Width), frameClones.Max(frame => frame.Y + frame.Height)))
@@ -117,7 +117,7 @@ namespace Evvovik.Business.Reporting
                 {
                     // A taller region gets the portrait layout, and a square or wider one gets
                     // landscape. This writes the choice back into the caller's settings.
-                    settings.LayoutFormat = sor.Width < sor.Height
+                    settings.LayoutFormat = region.Width < region.Height
                         ? ReportLayoutFormats.Portrait // portrait 2x1
                         : ReportLayoutFormats.Landscape; // landscape 1x2
                 }
@@ -127,7 +127,7 @@ namespace Evvovik.Business.Reporting
                 var imageItems =
                     frameClones.Select(frame => _mediaFrameInfoProvider.CreateReportItem(frame,
                         new WorkspaceImageProvider(
-                            new Size(frame.Width / sor.Width, frame.Height / sor.Height),
+                            new Size(frame.Width / region.Width, frame.Height / region.Height),
                             (actualSize, availableWorkspaceSize, innerPosition) =>
                             {
                                 if (!settings.Center)
@@ -137,10 +137,10 @@ namespace Evvovik.Business.Reporting
                                 // Scales the region to output pixels using this frame's own ratio.
                                 // For example, a 100-wide frame drawn 300 wide triples it. The
                                 // leftover space is then split evenly on both sides.
-                                var sorSizeLocalInActualSize = sor.Size.Multiply(actualSize.Width / frame.Width);
+                                var regionSizeInActualSize = region.Size.Multiply(actualSize.Width / frame.Width);
                                 innerPosition.Offset(
-                                    (availableWorkspaceSize.Width - sorSizeLocalInActualSize.Width) / 2,
-                                    (availableWorkspaceSize.Height - sorSizeLocalInActualSize.Height) / 2);
+                                    (availableWorkspaceSize.Width - regionSizeInActualSize.Width) / 2,
+                                    (availableWorkspaceSize.Height - regionSizeInActualSize.Height) / 2);
 
                                 return innerPosition;
                             },
@@ -153,8 +153,8 @@ namespace Evvovik.Business.Reporting
                                 positioningFunc: (mediaFrame, actualSize) =>
                                 {
                                     var scaleFactor = actualSize.Width / mediaFrame.Width;
-                                    return new Point((mediaFrame.X - sor.X) * scaleFactor,
-                                        (mediaFrame.Y - sor.Y) * scaleFactor);
+                                    return new Point((mediaFrame.X - region.X) * scaleFactor,
+                                        (mediaFrame.Y - region.Y) * scaleFactor);
                                 }))
                         , settings.ImageTitleFormat, settings.ShowFindings, _layoutManager.CurrentWorkspace.View as IZIndexProvider)).ToList();
 

@@ -492,7 +492,7 @@ namespace Evvovik.Business.Reporting
             // The smaller axis of the page resolution is used for printing, for example 600 x 1200
             // gives 600 DPI.
             var minXy = Math.Min(pageResolution.X, pageResolution.Y);
-            var settings = new ReportBuildSettings
+            return new ReportBuildSettings
             {
                 AnonymizePatient = IsPatientInfoAnonymized,
                 TargetDPI = preview ? 192.0 : minXy,
@@ -500,7 +500,6 @@ namespace Evvovik.Business.Reporting
                 LayoutFormat = _printService.CurrentPrinter.PageOrientation.ToReportLayoutFormat(),
                 ShowFindings = true
             };
-            return settings;
         }
 
         private void OnHipaaConfigChanged(object payload)
@@ -528,10 +527,9 @@ namespace Evvovik.Business.Reporting
         private void DispatchActionUsingOverlay(Action<IDisposable> action)
         {
             var overlay = _userInputController.LockWithProgress();
-            var handOver = overlay;
             try
             {
-                Task.Factory.StartNew(() => DispatchUserInterfaceAction(action, handOver));
+                Task.Factory.StartNew(() => DispatchUserInterfaceAction(action, overlay));
             }
             catch
             {
@@ -633,7 +631,7 @@ namespace Evvovik.Business.Reporting
             // Print orientation comes from the layout of the built report, not from the model's
             // selected orientation. Anything other than landscape, or a paginator with no
             // IReportDocument source, prints as portrait.
-            var xpsDocument = (XpsDocument)_reportXpsDocumentCreator.CreateReport(documentPaginator);
+            var xpsDocument = _reportXpsDocumentCreator.CreateReport(documentPaginator);
             var reportDocument = documentPaginator?.Source as IReportDocument;
             var printer = _printService.CurrentPrinter;
             if (reportDocument != null)
