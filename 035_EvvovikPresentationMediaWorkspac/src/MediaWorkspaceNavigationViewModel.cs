@@ -203,7 +203,7 @@ namespace Evvovik.Presentation.MediaWorkspaceNavigation
             RaisePropertyChanged("Title");
         }
 
-        private void OnSessionSave(object objectParam)
+        private void OnSessionSave(object commandParameter)
         {
             Model.TrySaveCurrentSession(false);
         }
