@@ -59,9 +59,9 @@ namespace Evvovik.Business.MediaManagement
         {
             // Finds the view's closed IView<> interface so its view model type can be used as a
             // generic argument below.
-            var myType = layoutableView.View.GetType().GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IView<>));
+            var viewInterface = layoutableView.View.GetType().GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IView<>));
             // Views without IView<> never show the gallery, and the shortcut command is removed.
-            if (myType == null)
+            if (viewInterface == null)
             {
                 var commands = _commandManager.GetRegisteredCommands(Guid.Empty);
 
@@ -79,7 +79,7 @@ namespace Evvovik.Business.MediaManagement
                 this,
                 GenericExtensions.GetMethodName<MediaGalleryVisibilityController>(this, i => GetViewModel<object>(null)),
                 new object[] { layoutableView },
-                myType.GetGenericArguments()) != null;
+                viewInterface.GetGenericArguments()) != null;
 
             var registeredCommands = _commandManager.GetRegisteredCommands(Guid.Empty);
 
