@@ -96,9 +96,9 @@ namespace Evvovik.Business.MediaRelocation.Server
                         var descriptor = _sidexisRepository.Search<MediaBaseDescriptorDto>(queryDescriptor).FirstOrDefault();
                         if (descriptor == null)
                         {
-                            var m2 = $"Migrate: No media descriptor with Logicalname {"Scan"} found.";
-                            _logger.Error(m2);
-                            throw new OwsReadException(m2);
+                            var message = $"Migrate: No media descriptor with Logicalname {"Scan"} found.";
+                            _logger.Error(message);
+                            throw new OwsReadException(message);
                         }
 
                         // The root keeps its key and GUID and only its descriptor changes;
@@ -1368,13 +1368,13 @@ namespace Evvovik.Business.MediaRelocation.Server
         {
             // XDocument.Load throws when desc.xml is missing; nothing here catches that.
             var filename = Path.Combine(path, DESCRIPTION_XML_FILENAME);
-            var docTest = XDocument.Load(filename);
-            if (docTest.Root == null)
+            var descriptionDocument = XDocument.Load(filename);
+            if (descriptionDocument.Root == null)
             {
                 return false;
             }
 
-            foreach (var attribute in docTest.Root.Attributes())
+            foreach (var attribute in descriptionDocument.Root.Attributes())
             {
                 var attributeName = attribute.Name.LocalName;
                 switch (attributeName)
@@ -1396,10 +1396,10 @@ namespace Evvovik.Business.MediaRelocation.Server
                     case "id":
                         // An id that cannot be parsed leaves the new GUID made in GetVolumeDto in
                         // place.
-                        Guid.TryParse(attribute.Value, out var result3);
-                        if (result3 != Guid.Empty)
+                        Guid.TryParse(attribute.Value, out var parsedGuid);
+                        if (parsedGuid != Guid.Empty)
                         {
-                            volumeDto.Guid = result3;
+                            volumeDto.Guid = parsedGuid;
                         }
 
                         break;
@@ -1435,11 +1435,11 @@ namespace Evvovik.Business.MediaRelocation.Server
                 {
                     foreach (var fileInfo in directoryInfo.GetFiles(PROPERTIES_XML_FILENAME))
                     {
-                        var docTest = XDocument.Load(fileInfo.FullName);
-                        if (docTest.Root != null)
+                        var propertiesDocument = XDocument.Load(fileInfo.FullName);
+                        if (propertiesDocument.Root != null)
                         {
                             // date and time of Volume known. 
-                            var ngDateInfoString = docTest.Root.Descendants("PROPERTIES")
+                            var ngDateInfoString = propertiesDocument.Root.Descendants("PROPERTIES")
                                 .Descendants("PROPERTY")
                                 .Where(node => node.Attribute("name").Value.Equals("NGDataDescription"))
                                 .Select(node => node.Attribute("value").Value)
@@ -1474,7 +1474,7 @@ namespace Evvovik.Business.MediaRelocation.Server
                                 }
                             }
 
-                            var ngVolumeName = docTest.Root.Descendants("PROPERTIES")
+                            var ngVolumeName = propertiesDocument.Root.Descendants("PROPERTIES")
                                 .Descendants("PROPERTY")
                                 .Where(node => node.Attribute("name").Value.Equals("NGVolumeName"))
                                 .Select(node => node.Attribute("value").Value)
@@ -1531,7 +1531,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
                         // FS.Scan is the only type linked directly to the root; the others take
                         // Parent from their own properties.
-                        var mediaBaseDto1 = new MediaBaseDto
+                        var scanDto = new MediaBaseDto
                         {
                             Guid = Guid.NewGuid(),
                             Parent = rootGuid
@@ -1543,27 +1543,27 @@ namespace Evvovik.Business.MediaRelocation.Server
                             switch (name)
                             {
                                 case "Name":
-                                    mediaBaseDto1.Name = element.Attribute("value").Value;
+                                    scanDto.Name = element.Attribute("value").Value;
                                     break;
                                 case  "CreationTimeStamp":
-                                    if (DateTime.TryParse(element.Attribute("value").Value, out var result1))
+                                    if (DateTime.TryParse(element.Attribute("value").Value, out var creationTimeStamp))
                                     {
-                                        mediaBaseDto1.CreationTimeStamp = result1;
+                                        scanDto.CreationTimeStamp = creationTimeStamp;
                                     }
 
                                     break;
                             }
                         }
 
-                        mediaBaseDto1.Descriptor =
+                        scanDto.Descriptor =
                             this._mediaBaseDescriptorDtos.FirstOrDefault(x => x.LogicalName.Equals("FS.Scan"));
-                        mediaBaseDto1.FilePath = string.Empty;
+                        scanDto.FilePath = string.Empty;
 
                         // keepXgGuid is true, so the GUID from desc.xml is kept even if it is in
                         // use; FindHiddenData settles that clash later.
-                        SetXgMediaGuidFromXml(fi.Directory, mediaBaseDto1, keepXgGuid: true); // Polyclinic 2.0.2 does not write xg1 files for facescan anymore
+                        SetXgMediaGuidFromXml(fi.Directory, scanDto, keepXgGuid: true); // Polyclinic 2.0.2 does not write xg1 files for facescan anymore
 
-                        return mediaBaseDto1;
+                        return scanDto;
                     }
 
                     case "FS.Reco":
@@ -1576,7 +1576,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
                         result.AppendInfo(message);
 
-                        var mediaBaseDto2 = new MediaBaseDto
+                        var recoDto = new MediaBaseDto
                         {
                             Guid = Guid.NewGuid()
                         };
@@ -1587,20 +1587,20 @@ namespace Evvovik.Business.MediaRelocation.Server
                             switch (name)
                             {
                                 case "Name":
-                                    mediaBaseDto2.Name = element.Attribute("value").Value;
+                                    recoDto.Name = element.Attribute("value").Value;
                                     break;
                                 case "CreationTimeStamp":
-                                    if (!DateTime.TryParse(element.Attribute("value").Value, out var result1))
+                                    if (!DateTime.TryParse(element.Attribute("value").Value, out var creationTimeStamp))
                                     {
                                         break;
                                     }
 
-                                    mediaBaseDto2.CreationTimeStamp = result1;
+                                    recoDto.CreationTimeStamp = creationTimeStamp;
                                     break;
                                 case "Parent":
-                                    if (Guid.TryParse(element.Attribute("value").Value, out var result2))
+                                    if (Guid.TryParse(element.Attribute("value").Value, out var parentGuid))
                                     {
-                                        mediaBaseDto2.Parent = result2;
+                                        recoDto.Parent = parentGuid;
                                     }
 
                                     break;
@@ -1609,14 +1609,14 @@ namespace Evvovik.Business.MediaRelocation.Server
 
                         // Properties named FS.Reco are stored with the FS.Surface descriptor,
                         // while a file named FS.Surface becomes FS.Mesh below.
-                        mediaBaseDto2.Descriptor = this._mediaBaseDescriptorDtos.FirstOrDefault(x => x.LogicalName.Equals("FS.Surface"));
-                        mediaBaseDto2.FilePath = string.Empty;
-                        mediaBaseDto2.FileType = string.Empty;
+                        recoDto.Descriptor = this._mediaBaseDescriptorDtos.FirstOrDefault(x => x.LogicalName.Equals("FS.Surface"));
+                        recoDto.FilePath = string.Empty;
+                        recoDto.FileType = string.Empty;
 
-                        SetXgMediaGuidFromXml(fi.Directory, mediaBaseDto2, keepXgGuid: true);
+                        SetXgMediaGuidFromXml(fi.Directory, recoDto, keepXgGuid: true);
 
                         message =
-                            $"FS.Reco Guid: {mediaBaseDto2.Guid} - Name: {mediaBaseDto2.Name} added. Parent: {mediaBaseDto2.Parent}";
+                            $"FS.Reco Guid: {recoDto.Guid} - Name: {recoDto.Name} added. Parent: {recoDto.Parent}";
                         if (!InMigrationMode)
                         {
                             _logger.Info(message);
@@ -1624,7 +1624,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
                         result.AppendInfo(message);
 
-                        return mediaBaseDto2;
+                        return recoDto;
                     }
 
                     case "FS.Surface":
@@ -1637,7 +1637,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
                         result.AppendInfo(message);
 
-                        var mediaBaseDto3 = new MediaBaseDto
+                        var surfaceDto = new MediaBaseDto
                         {
                             Guid = Guid.NewGuid()
                         };
@@ -1647,34 +1647,34 @@ namespace Evvovik.Business.MediaRelocation.Server
                             switch (name)
                             {
                                 case "Name":
-                                    mediaBaseDto3.Name = element.Attribute("value").Value;
+                                    surfaceDto.Name = element.Attribute("value").Value;
                                     break;
                                 case "CreationTimeStamp":
-                                    if (!DateTime.TryParse(element.Attribute("value").Value, out var result1))
+                                    if (!DateTime.TryParse(element.Attribute("value").Value, out var creationTimeStamp))
                                     {
                                         break;
                                     }
 
-                                    mediaBaseDto3.CreationTimeStamp = result1;
+                                    surfaceDto.CreationTimeStamp = creationTimeStamp;
                                     break;
                                 case "Parent":
-                                    if (Guid.TryParse(element.Attribute("value").Value, out var result2))
+                                    if (Guid.TryParse(element.Attribute("value").Value, out var parentGuid))
                                     {
-                                        mediaBaseDto3.Parent = result2;
+                                        surfaceDto.Parent = parentGuid;
                                     }
 
                                     break;
                             }
                         }
 
-                        mediaBaseDto3.Descriptor = _mediaBaseDescriptorDtos.FirstOrDefault(x => x.LogicalName.Equals("FS.Mesh"));
-                        SetXgMediaGuidFromXml(fi.Directory, mediaBaseDto3, keepXgGuid: true); // Polyclinic 2.0.2 does not write xg1 files for facescan anymore
+                        surfaceDto.Descriptor = _mediaBaseDescriptorDtos.FirstOrDefault(x => x.LogicalName.Equals("FS.Mesh"));
+                        SetXgMediaGuidFromXml(fi.Directory, surfaceDto, keepXgGuid: true); // Polyclinic 2.0.2 does not write xg1 files for facescan anymore
                         // The file path is found from component folders and made relative to
                         // pdata; it is empty if nothing is found.
-                        mediaBaseDto3.FilePath = LocateFaceScanBlobs(fi.Directory);
-                        mediaBaseDto3.FileType = "OBJ.Mesh";
+                        surfaceDto.FilePath = LocateFaceScanBlobs(fi.Directory);
+                        surfaceDto.FileType = "OBJ.Mesh";
 
-                        message = $"FS.Surface Guid: {mediaBaseDto3.Guid} - Name: {mediaBaseDto3.Name} added. Parent: {mediaBaseDto3.Parent}";
+                        message = $"FS.Surface Guid: {surfaceDto.Guid} - Name: {surfaceDto.Name} added. Parent: {surfaceDto.Parent}";
                         if (!InMigrationMode)
                         {
                             _logger.Info(message);
@@ -1682,7 +1682,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
                         result.AppendInfo(message);
 
-                        return mediaBaseDto3;
+                        return surfaceDto;
                     }
 
                     case "FS.TextureSequence":
@@ -1695,7 +1695,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
                         result.AppendInfo(message);
 
-                        var mediaBaseDto4 = new MediaBaseDto
+                        var textureSequenceDto = new MediaBaseDto
                         {
                             Guid = Guid.NewGuid()
                         };
@@ -1705,32 +1705,32 @@ namespace Evvovik.Business.MediaRelocation.Server
                             switch (name)
                             {
                                 case "Name":
-                                    mediaBaseDto4.Name = element.Attribute("value").Value;
+                                    textureSequenceDto.Name = element.Attribute("value").Value;
                                     break;
                                 case "CreationTimeStamp":
-                                    if (!DateTime.TryParse(element.Attribute("value").Value, out var result1))
+                                    if (!DateTime.TryParse(element.Attribute("value").Value, out var creationTimeStamp))
                                     {
                                         break;
                                     }
 
-                                    mediaBaseDto4.CreationTimeStamp = result1;
+                                    textureSequenceDto.CreationTimeStamp = creationTimeStamp;
                                     break;
                                 case "Parent":
-                                    if (Guid.TryParse(element.Attribute("value").Value, out var result2))
+                                    if (Guid.TryParse(element.Attribute("value").Value, out var parentGuid))
                                     {
-                                        mediaBaseDto4.Parent = result2;
+                                        textureSequenceDto.Parent = parentGuid;
                                     }
 
                                     break;
                             }
                         }
 
-                        mediaBaseDto4.Descriptor = _mediaBaseDescriptorDtos.FirstOrDefault(x => x.LogicalName.Equals("FS.TextureSequence"));
-                        SetXgMediaGuidFromXml(fi.Directory, mediaBaseDto4, keepXgGuid: true); // Polyclinic 2.0.2 does not write xg1 files for facescan anymore
-                        mediaBaseDto4.FilePath = LocateFaceScanBlobs(fi.Directory);
-                        mediaBaseDto4.FileType = "XG.Texture";
+                        textureSequenceDto.Descriptor = _mediaBaseDescriptorDtos.FirstOrDefault(x => x.LogicalName.Equals("FS.TextureSequence"));
+                        SetXgMediaGuidFromXml(fi.Directory, textureSequenceDto, keepXgGuid: true); // Polyclinic 2.0.2 does not write xg1 files for facescan anymore
+                        textureSequenceDto.FilePath = LocateFaceScanBlobs(fi.Directory);
+                        textureSequenceDto.FileType = "XG.Texture";
 
-                        message = $"FS.TextureSequence Guid: {mediaBaseDto4.Guid} - Name: {mediaBaseDto4.Name} added. Parent: {mediaBaseDto4.Parent}";
+                        message = $"FS.TextureSequence Guid: {textureSequenceDto.Guid} - Name: {textureSequenceDto.Name} added. Parent: {textureSequenceDto.Parent}";
                         if (!InMigrationMode)
                         {
                             _logger.Info(message);
@@ -1738,7 +1738,7 @@ namespace Evvovik.Business.MediaRelocation.Server
 
                         result.AppendInfo(message);
 
-                        return mediaBaseDto4;
+                        return textureSequenceDto;
                     }
                 }
             }
@@ -1851,21 +1851,21 @@ namespace Evvovik.Business.MediaRelocation.Server
                             }
 
                             var filesDescInCompDir = blobDir.GetFiles(DESCRIPTION_XML_FILENAME);
-                            foreach (var fileInfo2 in filesDescInCompDir)
+                            foreach (var blobDescriptionFile in filesDescInCompDir)
                             {
-                                var xDocumentBlobs = XDocument.Load(fileInfo2.FullName);
+                                var xDocumentBlobs = XDocument.Load(blobDescriptionFile.FullName);
                                 if (xDocumentBlobs.Root != null)
                                 {
                                     var filename = xDocumentBlobs.Root.Elements("BLOBs").Elements("BLOB").Attributes("FILENAME").Select(el => el.Value).FirstOrDefault();
                                     if (filename is object)
                                     {
-                                        if (fileInfo2.DirectoryName != null)
+                                        if (blobDescriptionFile.DirectoryName != null)
                                         {
                                             // The blob folder is made relative to pdata by cutting
                                             // off the pdata prefix and any leading backslash; for
                                             // example pdata "D:\\P" and folder "D:\\P\\A\\B" give
                                             // "A\\B".
-                                            var dbFilePath = fileInfo2.DirectoryName.Substring(_pdataPath.Length);
+                                            var dbFilePath = blobDescriptionFile.DirectoryName.Substring(_pdataPath.Length);
                                             if (dbFilePath.StartsWith("\\"))
                                             {
                                                 dbFilePath = dbFilePath.TrimStart(new char[] { '\\' });
@@ -1876,7 +1876,7 @@ namespace Evvovik.Business.MediaRelocation.Server
                                             return dbFilePath + "\\" + filename;
                                         }
 
-                                        _logger.Error($"Could not create relative path. No directory name found: {fileInfo2.FullName}");
+                                        _logger.Error($"Could not create relative path. No directory name found: {blobDescriptionFile.FullName}");
                                     }
                                 }
                             }
@@ -1898,8 +1898,7 @@ namespace Evvovik.Business.MediaRelocation.Server
             var findingsQuery = new AndQueryList().AddQueryEntry("AssociatedMediaId", mediaBaseDto.Key, QueryOperator.Equal);
 
 
-            var findings = _sidexisRepository.Search<FindingDto>(findingsQuery);
-            return findings;
+            return _sidexisRepository.Search<FindingDto>(findingsQuery);
         }
 
         /// <summary>
@@ -1966,8 +1965,7 @@ namespace Evvovik.Business.MediaRelocation.Server
         {
             var queryMb = new AndQueryList().AddQueryEntry("PatientKey", patientId);
 
-            var mediaBaseDtos = _sidexisRepository.Search<MediaBaseDto>(queryMb);
-            return mediaBaseDtos;
+            return _sidexisRepository.Search<MediaBaseDto>(queryMb);
         }
 
         /// <summary>
@@ -2510,9 +2508,7 @@ namespace Evvovik.Business.MediaRelocation.Server
             }
 
             var pathDir = new DirectoryInfo(pathOfXgScanNode);
-            var result = FindSeriesId(pathDir);
-
-            return result;
+            return FindSeriesId(pathDir);
         }
 
         private List<int> FindSeriesId(DirectoryInfo root)
