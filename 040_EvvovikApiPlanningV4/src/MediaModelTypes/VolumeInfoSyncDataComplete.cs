@@ -93,9 +93,9 @@ namespace Evvovik.Api.Planning.V4.MediaModelTypes
             // point count.
             for (var i = 0; i < this.PanoramaCurveControlPoints.Count; i++)
             {
-                var p1 = this.PanoramaCurveControlPoints.ElementAt(i);
-                var p2 = other.PanoramaCurveControlPoints.ElementAt(i);
-                if (!p1.Equals(p2))
+                var controlPoint = this.PanoramaCurveControlPoints.ElementAt(i);
+                var otherControlPoint = other.PanoramaCurveControlPoints.ElementAt(i);
+                if (!controlPoint.Equals(otherControlPoint))
                 {
                     return false;
                 }

@@ -58,13 +58,13 @@ namespace Evvovik.Api.Planning.V4.Internal.Framework
             {
                 return volumeModel.ToMediaInfo();
             }
-            if (mediaBaseModel is IExtensionMediaModel extensionMediaModel && extensionMediaModel.ParentNode is IVolumeModel parentVolume)
+            if (mediaBaseModel is IExtensionMediaModel extensionMediaModel && extensionMediaModel.ParentNode is IVolumeModel)
             {
                 return extensionMediaModel.ToMediaInfo();
             }
             // A raster image under a volume is reported as a projection, not as a raster image.
             // The cast in the projection mapper depends on this parent check.
-            if (mediaBaseModel is IRasterImageModel rasterImageModel && rasterImageModel.ParentNode is IVolumeModel parentVolume2)
+            if (mediaBaseModel is IRasterImageModel rasterImageModel && rasterImageModel.ParentNode is IVolumeModel)
             {
                 return rasterImageModel.ToMediaInfo();
             }

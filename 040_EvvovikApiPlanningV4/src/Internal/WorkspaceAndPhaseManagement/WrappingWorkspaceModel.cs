@@ -117,13 +117,13 @@ namespace Evvovik.Api.Planning.V4.Internal.WorkspaceAndPhaseManagement
     {
       DoAdd(() =>
       {
-        var enumerable = media.ToList();
+        var mediaList = media.ToList();
         // The list is materialised once, so the memory check and AddMedia see the same items.
-        if (!IsEnoughMemoryAvailableToOpenMedia(enumerable))
+        if (!IsEnoughMemoryAvailableToOpenMedia(mediaList))
         {
-          throw new OwsInsufficientMemoryException("Not enough memory available to add media to the workspace (" + LogicalTypeName + "): " + string.Join<IMediaSummaryContainer>(", ", enumerable));
+          throw new OwsInsufficientMemoryException("Not enough memory available to add media to the workspace (" + LogicalTypeName + "): " + string.Join<IMediaSummaryContainer>(", ", mediaList));
         }
-        _workspaceConfiguration.AddMedia(_mediaFactory, _workspaceView, enumerable.ToMediaInfo());
+        _workspaceConfiguration.AddMedia(_mediaFactory, _workspaceView, mediaList.ToMediaInfo());
       }
       );
       frames = Enumerable.Empty<IMediaFrameModel>();
@@ -133,13 +133,13 @@ namespace Evvovik.Api.Planning.V4.Internal.WorkspaceAndPhaseManagement
     {
       DoAdd(() =>
       {
-        var frames1 = addFramesContext.Frames;
-        var mediaBaseModels = frames1.Select(mediaFrameModel => mediaFrameModel.MediaRoot).ToList();
+        var framesToAdd = addFramesContext.Frames;
+        var mediaBaseModels = framesToAdd.Select(mediaFrameModel => mediaFrameModel.MediaRoot).ToList();
         if (!IsEnoughMemoryAvailableToOpenMedia(mediaBaseModels))
         {
           throw new OwsInsufficientMemoryException("Not enough memory available to add media to the workspace (" + LogicalTypeName + "): " + string.Join<IMediaBaseModel>(", ", mediaBaseModels));
         }
-        _workspaceConfiguration.AddMedia(_mediaFactory, _workspaceView, frames1.ToMediaInfo(addFramesContext.TryGetSourceWorkspace()));
+        _workspaceConfiguration.AddMedia(_mediaFactory, _workspaceView, framesToAdd.ToMediaInfo(addFramesContext.TryGetSourceWorkspace()));
       }
       );
       frames = Enumerable.Empty<IMediaFrameModel>();
