@@ -93,8 +93,8 @@ namespace Evvovik.Business.MediaWorkspaceNavigation
       if (string.Equals(e.PropertyName, @"Media"))
       {
         // Throws KeyNotFoundException if the sender has no registered callback.
-        var tuple = this._callbacks[sender];
-        tuple.Item2(tuple.Item1, e);
+        var registration = this._callbacks[sender];
+        registration.Item2(registration.Item1, e);
       }
     }
     #endregion
