@@ -229,15 +229,14 @@ namespace Evvovik.Business.Import.Contracts
             var containersToDisplay = new List<IMediaSummaryContainer>();
             foreach (var containerWithThisPatient in containersWithThisPatient)
             {
-                // Despite its name, this holds the media summary of the context root, or null when
-                // there is no root.
-                var guid = ((ITreeNode<TypedMediaSummary>)containerWithThisPatient.ContainerContext.ContextRoot)?.MediaSummary;
+                // The media summary of the context root, or null when there is no root.
+                var rootMediaSummary = ((ITreeNode<TypedMediaSummary>)containerWithThisPatient.ContainerContext.ContextRoot)?.MediaSummary;
                 // Extension containers are never offered on their own.
                 if (containerWithThisPatient is IExtensionContainer)
                 {
                     continue;
                 }
-                if (guid is XRay2DScanMediaSummary)
+                if (rootMediaSummary is XRay2DScanMediaSummary)
                 {
                     IOrderModel orderModel = _orderManager.TryGetOrderModelFromMediaGuid(((ITreeNode<TypedMediaSummary>)containerWithThisPatient.ContainerContext.ContextRoot).MediaSummary.Guid);
                     // Scans and raster images that belong to an order with a parent are left out;
@@ -247,7 +246,7 @@ namespace Evvovik.Business.Import.Contracts
                         containersToDisplay.Add(containerWithThisPatient);
                     }
                 }
-                else if (guid is RasterImageMediaSummary)
+                else if (rootMediaSummary is RasterImageMediaSummary)
                 {
                     IOrderModel parentModel = _orderManager.TryGetOrderModelFromMediaGuid(containerWithThisPatient.Info.Guid);
                     if (parentModel == null || !parentModel.Parent.HasValue)
