@@ -61,7 +61,7 @@ namespace Evvovik.Api.AppServicesTools.Framework
 
         public static Exception BadRequestException(this ApiController apiController, params string[] parameterNames)
         {
-            return BadRequestException((IEnumerable<string>)parameterNames);
+            return BadRequestException(parameterNames);
         }
 
         /// <summary>
