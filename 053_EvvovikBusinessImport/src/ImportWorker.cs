@@ -48,9 +48,9 @@ namespace Evvovik.Business.Import
 
         public void QueueForGatherAndStorage(IEnumerable<string> files, IPatientModel patientModel, bool deleteFilesAfterImport, bool wrapAndGoHack, bool importDuplicates, Action<IImportResult> finishedCallback)
         {
-            Func<object, IImportResult> gatherAndStore = par =>
+            Func<object, IImportResult> gatherAndStore = state =>
             {
-                CancellationToken token = (CancellationToken)par;
+                CancellationToken token = (CancellationToken)state;
                 token.ThrowIfCancellationRequested();
 
                 var streamProviders = files.BuildStreamProviders().ToArray();
@@ -101,21 +101,21 @@ namespace Evvovik.Business.Import
 
                 // Items with NoDuplication go under key true and are stored; all other items go
                 // under key false and are only reported back as not imported.
-                var dict = mediaImportItemArray.ToLookup(item => item.MediaDuplicationType ==
+                var itemsByNoDuplication = mediaImportItemArray.ToLookup(item => item.MediaDuplicationType ==
                                                                  MediaDuplicationType.NoDuplication);
 
-                var notImportedDuplicates = dict[false].Select(mediaImportItem => mediaImportItem.MediaInfo.Filepath);
+                var notImportedDuplicates = itemsByNoDuplication[false].Select(mediaImportItem => mediaImportItem.MediaInfo.Filepath);
 
                 IImportResult result;
                 // When every item is a duplicate, the processor is not called and an empty result
                 // is returned, which still carries the duplicate paths.
-                if (dict[true].Any())
+                if (itemsByNoDuplication[true].Any())
                 {
-                    result = _mediaImportItemProcessor.StoreMediaImportItems(dict[true].ToList(), importDuplicates: false, storeDuplicationHash: true);
+                    result = _mediaImportItemProcessor.StoreMediaImportItems(itemsByNoDuplication[true].ToList(), importDuplicates: false, storeDuplicationHash: true);
 
                     if (deleteFilesAfterImport)
                     {
-                        DeleteItems(dict[true], result);
+                        DeleteItems(itemsByNoDuplication[true], result);
                     }
                 }
                 else
