@@ -98,10 +98,10 @@ namespace Evvovik.Business.Imaging3D
             annotableMediaFrames.ForEach(i => TryAddAnnotation(i, annotationProvider()));
         }
 
-        private static bool EqualDouble(double double1, double double2)
+        private static bool EqualDouble(double first, double second)
         {
             // Compares magnitudes, so -1.0 and 1.0 count as equal.
-            return (System.Math.Abs(System.Math.Abs(double1) - System.Math.Abs(double2)) < THICKNESS_EPSILON);
+            return (System.Math.Abs(System.Math.Abs(first) - System.Math.Abs(second)) < THICKNESS_EPSILON);
         }
 
         protected RectangleAnnotationModel CreateRectangleAnnotationModel(
