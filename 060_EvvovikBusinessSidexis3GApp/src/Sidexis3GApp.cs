@@ -265,7 +265,7 @@ public class Sidexis3GApp : OwsModuleBase, ISidexis3GAppModel
         }
     }
 
-    private void OnF1HelpCommand(object obj)
+    private void OnF1HelpCommand(object parameter)
     {
         // The help shown for F1 is chosen by the description of the current workspace.
         _helpManager.ShowContextHelpItem(_layoutManager.CurrentWorkspace.Description);
