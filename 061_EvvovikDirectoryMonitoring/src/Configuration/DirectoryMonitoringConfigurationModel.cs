@@ -155,8 +155,7 @@ namespace Evvovik.DirectoryMonitoring.Configuration
                         if (number.IsNullOrEmpty()) continue;
                         // The digits are not limited in length, so a run beyond the range of int
                         // makes int.Parse throw.
-                        var num = int.Parse(number);
-                        numbers.Add(num);
+                        numbers.Add(int.Parse(number));
                     }
                 }
             }

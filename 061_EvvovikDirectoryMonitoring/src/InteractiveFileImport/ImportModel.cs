@@ -220,11 +220,11 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
         {
             StartInteraction(deleteOverride);
 
-            Func<object, IImportResult> function = par =>
+            Func<object, IImportResult> function = state =>
             {
                 // Checked before and after gathering so a cancel from ResetInteractionState stops
                 // the work before patients are assigned or items are published.
-                var token = (CancellationToken)par;
+                var token = (CancellationToken)state;
                 token.ThrowIfCancellationRequested();
                 // Providers are materialized here, on the task runner, so the lazy file checks run
                 // off the caller's thread.

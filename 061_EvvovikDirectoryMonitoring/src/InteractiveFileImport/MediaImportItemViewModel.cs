@@ -84,11 +84,11 @@ namespace Evvovik.DirectoryMonitoring.InteractiveFileImport
             }
 
             ToggleImportCommand = new OwsUICommand(
-                obj =>
+                parameter =>
                 {
                     DoImport = !DoImport;
                 },
-                obj => CanImport && NotAnEffectiveDuplicate(importViewModel));
+                parameter => CanImport && NotAnEffectiveDuplicate(importViewModel));
         }
 
         /// <summary>
