@@ -429,8 +429,7 @@ namespace Evvovik.Business.MediaCompare
                         !_autoAdjustmentValidTranslationRange.ContainsValue(r.Item2.X) ||
                         !_autoAdjustmentValidTranslationRange.ContainsValue(r.Item2.Y) ||
                         !_autoAdjustmentValidTranslationRange.ContainsValue(r.Item2.Z)).ToList();
-                    var anyBadPoses = invalidPoses.Any();
-                    if (anyBadPoses)
+                    if (invalidPoses.Any())
                     {
                         Logger.Warn("The frame registration algorithm returned implausible values, registration result will not be used.");
                         _eventAggregator.GetEvent<ConfirmMessageEvent>().
