@@ -73,14 +73,11 @@ namespace Evvovik.Api.AppServices.V2.Internal.Client.AttachHelper
         /// Attaches a raster image...
         /// </summary>
         /// <param name="scanGuid">Guid of the scan where the image shall be attached</param>
-        /// <param name="rasterImageAcquisitionInfo">Acquisition info of the new raster image</param>
+        /// <param name="rasterImageAttachInfo">Acquisition info of the new raster image</param>
         /// <param name="pixelData">The data of the raw image</param>
         /// <returns>Information about the acquired raster image</returns>
-        private RasterImageAcquiredInfo Attach(Guid scanGuid, RasterImageAttachInfo rasterImageAcquisitionInfo, byte[] pixelData)
+        private RasterImageAcquiredInfo Attach(Guid scanGuid, RasterImageAttachInfo rasterImageAttachInfo, byte[] pixelData)
         {
-            // localize so we don't run into lock conflicts through async evaluations
-            var rasterImageAttachInfo = rasterImageAcquisitionInfo;
-
             // The tree is loaded so that the scan's existing children can be checked and the new
             // image can be added under it.
             var scanModel = _mediaManager.LoadTree(_mediaManager.GetMediaModel<IScanModel>(scanGuid));
