@@ -540,7 +540,7 @@ namespace Evvovik.Presentation.SiteManagement
         private void OnSelectedUserPropertyChanged(object sender, PropertyChangedEventArgs args)
         {
             Model.Content.IsModified = true;
-            ((IContent) Model.Content).IsRestartRequired = true;
+            Model.Content.IsRestartRequired = true;
 
             Model.Content.ValidationError = ValidateSelectedUser();
 
@@ -723,7 +723,7 @@ namespace Evvovik.Presentation.SiteManagement
             AvailableRoles.Remove(role);
 
             Model.Content.IsModified = true;
-            ((IContent) Model.Content).IsRestartRequired = true;
+            Model.Content.IsRestartRequired = true;
             Model.Content.ValidationError = ValidateSelectedUser();
 
             SetIsDefaultOnAllStationsEnabled();
@@ -748,7 +748,7 @@ namespace Evvovik.Presentation.SiteManagement
 
             AvailableRoles.Clear();
             Model.Content.IsModified = true;
-            ((IContent) Model.Content).IsRestartRequired = true;
+            Model.Content.IsRestartRequired = true;
             Model.Content.ValidationError = ValidateSelectedUser();
 
             SetIsDefaultOnAllStationsEnabled();
@@ -790,7 +790,7 @@ namespace Evvovik.Presentation.SiteManagement
             AvailableRoles.Add(role);
 
             Model.Content.IsModified = true;
-            ((IContent) Model.Content).IsRestartRequired = true;
+            Model.Content.IsRestartRequired = true;
             Model.Content.ValidationError = ValidateSelectedUser();
 
             SetIsDefaultOnAllStationsEnabled();
@@ -842,7 +842,7 @@ namespace Evvovik.Presentation.SiteManagement
             AssignedRoles.Clear();
 
             Model.Content.IsModified = true;
-            ((IContent) Model.Content).IsRestartRequired = true;
+            Model.Content.IsRestartRequired = true;
             Model.Content.ValidationError = ValidateSelectedUser();
 
             SetIsDefaultOnAllStationsEnabled();
