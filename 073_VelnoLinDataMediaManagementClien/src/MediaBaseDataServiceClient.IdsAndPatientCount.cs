@@ -33,9 +33,7 @@ namespace VelnoLin.Data.MediaManagement.Client
                 {
                     // The content is read and deserialized inside the using block, so it is
                     // finished before the response and request are disposed.
-                    var result = await response.GetContentResultAsync<IEnumerable<int>>(Serializer).ConfigureAwait(false);
-
-                    return result;
+                    return await response.GetContentResultAsync<IEnumerable<int>>(Serializer).ConfigureAwait(false);
                 }
             }
         }
@@ -59,9 +57,7 @@ namespace VelnoLin.Data.MediaManagement.Client
                 {
                     // The reply is read as a single integer count, awaited before the response is
                     // disposed.
-                    var result = await response.GetContentResultAsync<int>(Serializer).ConfigureAwait(false);
-
-                    return result;
+                    return await response.GetContentResultAsync<int>(Serializer).ConfigureAwait(false);
                 }
             }
         }

@@ -26,7 +26,7 @@ namespace VelnoLin.Data.MediaManagement.Client
             int pageSize,
             CancellationToken cancellationToken = default)
         {
-            Assertion.NotNull((object) queryList, nameof (queryList));
+            Assertion.NotNull(queryList, nameof (queryList));
             // Zero passes both checks. Negative values throw before any request is built.
             ArgumentAssert.InRange(pageIndex >= 0, pageIndex, nameof (pageIndex), "Invalid page index");
             ArgumentAssert.InRange(pageSize >= 0, pageSize, nameof (pageSize), "Invalid page size");
@@ -43,19 +43,18 @@ namespace VelnoLin.Data.MediaManagement.Client
             };
             // The paging values travel in the query string and are URL-encoded, e.g. ServiceName
             // "Media", pageSize 20, pageIndex 0 gives "Media/Search?pageSize=20&pageIndex=0".
-            string url = QueryHelpers.AddQueryString(this.ServiceName + "/Search", (IDictionary<string, string>) values);
+            string url = QueryHelpers.AddQueryString(this.ServiceName + "/Search", values);
             using (HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Post, url))
             {
                 // The query list itself goes in the POST body, so its size is not limited by URL
                 // length.
-                req.Content = (HttpContent) this.Serializer.SerializeToStreamContent<QueryList>(queryList);
+                req.Content = this.Serializer.SerializeToStreamContent<QueryList>(queryList);
                 // ResponseContentRead buffers the whole body before SendAsync completes, so the
                 // response can be disposed right after deserialization. ConfigureAwait(false)
                 // keeps continuations off any captured context.
                 using (HttpResponseMessage response = await this.HttpClient.SendAsync(req, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false))
                 {
-                    List<MediaBaseDto> list = await response.GetContentResultAsync<List<MediaBaseDto>>(this.Serializer).ConfigureAwait(false);
-                    return (IList<MediaBaseDto>) list;
+                    return await response.GetContentResultAsync<List<MediaBaseDto>>(this.Serializer).ConfigureAwait(false);
                 }
             }
         }
@@ -67,11 +66,10 @@ namespace VelnoLin.Data.MediaManagement.Client
             // The route is sent exactly as spelled here, so the server must expose the same path.
             using (HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Post, this.ServiceName + "/SearchByOderIds"))
             {
-                req.Content = (HttpContent) this.Serializer.SerializeToStreamContent<IList<int>>(orderKeys);
+                req.Content = this.Serializer.SerializeToStreamContent<IList<int>>(orderKeys);
                 using (HttpResponseMessage response = await this.HttpClient.SendAsync(req, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false))
                 {
-                    List<MediaBaseDto> list = await response.GetContentResultAsync<List<MediaBaseDto>>(this.Serializer).ConfigureAwait(false);
-                    return (IList<MediaBaseDto>) list;
+                    return await response.GetContentResultAsync<List<MediaBaseDto>>(this.Serializer).ConfigureAwait(false);
                 }
             }
         }

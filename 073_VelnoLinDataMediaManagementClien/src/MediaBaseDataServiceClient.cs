@@ -59,9 +59,7 @@ namespace VelnoLin.Data.MediaManagement.Client
 
 		public bool DoesMediumExist(QueryList predicate)
 		{
-			var result = AsyncExtensions.CallSynchronous<QueryList, bool>(DoesMediumExistAsync, predicate, default);
-
-			return result;
+			return AsyncExtensions.CallSynchronous<QueryList, bool>(DoesMediumExistAsync, predicate, default);
 		}
 
 		public Task<bool> DoesMediumExistAsync(QueryList predicate, CancellationToken cancellationToken = default)
@@ -69,9 +67,7 @@ namespace VelnoLin.Data.MediaManagement.Client
 
 		public IEnumerable<Guid> GetGuids(QueryList predicate)
 		{
-			var result = AsyncExtensions.CallSynchronous<QueryList, IEnumerable<Guid>>(GetGuidsAsync, predicate, default);
-
-			return result;
+			return AsyncExtensions.CallSynchronous<QueryList, IEnumerable<Guid>>(GetGuidsAsync, predicate, default);
 		}
 
 		public Task<IEnumerable<Guid>> GetGuidsAsync(QueryList predicate, CancellationToken cancellationToken = default)
@@ -79,9 +75,7 @@ namespace VelnoLin.Data.MediaManagement.Client
 
 		public IEnumerable<int> GetIds(QueryList predicate)
 		{
-			var result = AsyncExtensions.CallSynchronous<QueryList, IEnumerable<int>>(GetIdsAsync, predicate, default);
-
-			return result;
+			return AsyncExtensions.CallSynchronous<QueryList, IEnumerable<int>>(GetIdsAsync, predicate, default);
 		}
 
 		public Task<IEnumerable<int>> GetIdsAsync(QueryList predicate, CancellationToken cancellationToken = default)
@@ -92,9 +86,7 @@ namespace VelnoLin.Data.MediaManagement.Client
 
 		public int GetPatientMediaCount(int patientId)
 		{
-			var result = AsyncExtensions.CallSynchronous<int, int>(GetPatientMediaCountAsync, patientId, default);
-
-			return result;
+			return AsyncExtensions.CallSynchronous<int, int>(GetPatientMediaCountAsync, patientId, default);
 		}
 
 		public void RemoveDeletionTag(int mediumId)
@@ -125,9 +117,7 @@ namespace VelnoLin.Data.MediaManagement.Client
 
 		public IList<MediaBaseDto> SearchMediaByOrderIds(IList<int> orderKeys)
 		{
-			var result = AsyncExtensions.CallSynchronous<IList<int>, IList<MediaBaseDto>>(SearchMediaByOrderIdsAsync, orderKeys, default);
-
-			return result;
+			return AsyncExtensions.CallSynchronous<IList<int>, IList<MediaBaseDto>>(SearchMediaByOrderIdsAsync, orderKeys, default);
 		}
 
 		public Task<IList<MediaBaseDto>> SearchMediaByOrderIdsAsync(IList<int> orderKeys, CancellationToken cancellationToken)
@@ -135,9 +125,7 @@ namespace VelnoLin.Data.MediaManagement.Client
 
 		public int? TryGetOrderIdByGuid(Guid mediumGuid)
 		{
-			var result = AsyncExtensions.CallSynchronous<Guid, int?>(TryGetOrderIdByGuidAsync, mediumGuid, default);
-
-			return result;
+			return AsyncExtensions.CallSynchronous<Guid, int?>(TryGetOrderIdByGuidAsync, mediumGuid, default);
 		}
 
 		public Task<int?> TryGetOrderIdByGuidAsync(Guid mediumGuid, CancellationToken cancellationToken = default)

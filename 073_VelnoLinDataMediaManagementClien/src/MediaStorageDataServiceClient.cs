@@ -52,8 +52,7 @@ namespace VelnoLin.Data.MediaManagement.Client
             // ResponseContentRead buffers the whole response body before returning, so the
             // response can be disposed right after the result is read.
             using var httpResponse = await HttpClient.SendAsync(httpRequest, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
-            var result = await httpResponse.GetContentResultAsync<MediaBaseDto>(Serializer).ConfigureAwait(false);
-            return result;
+            return await httpResponse.GetContentResultAsync<MediaBaseDto>(Serializer).ConfigureAwait(false);
         }
 
         /// <inheritdoc />
@@ -76,8 +75,7 @@ namespace VelnoLin.Data.MediaManagement.Client
             httpRequest.Content = previewImageStream.CreateStreamContent();
 
             using var response = await HttpClient.SendAsync(httpRequest, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
-            var result = await response.GetContentResultAsync<string>(Serializer).ConfigureAwait(false);
-            return result;
+            return await response.GetContentResultAsync<string>(Serializer).ConfigureAwait(false);
         }
 
         /// <summary>
