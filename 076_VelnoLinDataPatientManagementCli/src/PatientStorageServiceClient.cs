@@ -76,9 +76,7 @@ public class PatientStorageServiceClient
         // The whole body is read before GetContentResultAsync deserializes it, so the response can
         // be disposed as soon as this method returns.
         using var response = await HttpClient.SendAsync(httpRequest, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
-        var result = await response.GetContentResultAsync<PatientPDataPathOperationResultDto>(Serializer).ConfigureAwait(false);
-
-        return result;
+        return await response.GetContentResultAsync<PatientPDataPathOperationResultDto>(Serializer).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -98,9 +96,7 @@ public class PatientStorageServiceClient
         httpRequest.Content = Serializer.SerializeToStreamContent(patientDto);
 
         using var response = await HttpClient.SendAsync(httpRequest, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
-        var result = await response.GetContentResultAsync<PatientCompactOperationResultDto>(Serializer).ConfigureAwait(false);
-
-        return result;
+        return await response.GetContentResultAsync<PatientCompactOperationResultDto>(Serializer).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -144,9 +140,7 @@ public class PatientStorageServiceClient
         using var httpRequest = new HttpRequestMessage(HttpMethod.Put, requestPath);
 
         using var response = await HttpClient.SendAsync(httpRequest, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
-        var result = await response.GetContentResultAsync<PatientCompactOperationResultDto>(Serializer).ConfigureAwait(false);
-
-        return result;
+        return await response.GetContentResultAsync<PatientCompactOperationResultDto>(Serializer).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -164,9 +158,7 @@ public class PatientStorageServiceClient
         using var httpRequest = new HttpRequestMessage(HttpMethod.Put, requestPath);
 
         using var response = await HttpClient.SendAsync(httpRequest, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
-        var result = await response.GetContentResultAsync<PatientCompactOperationResultDto>(Serializer).ConfigureAwait(false);
-
-        return result;
+        return await response.GetContentResultAsync<PatientCompactOperationResultDto>(Serializer).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -186,9 +178,7 @@ public class PatientStorageServiceClient
         using var response = await HttpClient.SendAsync(httpRequest, HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false);
         // The return type is nullable, but this line does not turn an empty body into null.
         // Whatever GetContentResultAsync returns on failure is passed through unchanged.
-        var result = await response.GetContentResultAsync<PatientImagePathInfoDto>(Serializer).ConfigureAwait(false);
-
-        return result;
+        return await response.GetContentResultAsync<PatientImagePathInfoDto>(Serializer).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -212,8 +202,7 @@ public class PatientStorageServiceClient
         // so a failed load does not leak the connection.
         try
         {
-            var result = await response.GetContentStreamAsync(Serializer).ConfigureAwait(false);
-            return result;
+            return await response.GetContentStreamAsync(Serializer).ConfigureAwait(false);
         }
         catch (WebApiException)
         {
