@@ -354,44 +354,44 @@ namespace VelnoLin.Fundamentals.ApplicationManagement
             using (var stream = new MemoryStream(encoding))
                 document.Load(stream);
 
-            var publicNamespace = new XmlNamespaceManager(document.NameTable);
-            publicNamespace.AddNamespace("bindings", "urn:schemas-microsoft-com:asm.v1");
+            var namespaceManager = new XmlNamespaceManager(document.NameTable);
+            namespaceManager.AddNamespace("bindings", "urn:schemas-microsoft-com:asm.v1");
 
             // Elements from assemblyBinding downwards are in the asm.v1 namespace. Without the
             // prefix registered above, these paths would match nothing.
-            var enumerable = document.DocumentElement?.SelectNodes("/configuration/runtime/bindings:assemblyBinding/bindings:dependentAssembly", publicNamespace);
+            var dependentAssemblies = document.DocumentElement?.SelectNodes("/configuration/runtime/bindings:assemblyBinding/bindings:dependentAssembly", namespaceManager);
 
-            if (enumerable == null)
+            if (dependentAssemblies == null)
                 yield break;
 
             IEnumerator enumerator = null;
 
             try
             {
-                enumerator = enumerable.GetEnumerator();
+                enumerator = dependentAssemblies.GetEnumerator();
 
                 while (enumerator.MoveNext())
                 {
-                    var single = (XmlNode)enumerator.Current;
-                    var node = single.SelectSingleNode("bindings:assemblyIdentity", publicNamespace)
+                    var dependentAssembly = (XmlNode)enumerator.Current;
+                    var assemblyIdentity = dependentAssembly.SelectSingleNode("bindings:assemblyIdentity", namespaceManager)
                                ?? throw new InvalidOperationException("The assemblyIdentity node is missing in the dependentAssembly tag.");
-                    var attribute1 = node.SelectSingleNode("@name")
+                    var nameAttribute = assemblyIdentity.SelectSingleNode("@name")
                                      ?? throw new InvalidOperationException("The name attribute is missing in the assemblyIdentity node.");
-                    var attribute2 = node.SelectSingleNode("@publicKeyToken")
+                    var publicKeyTokenAttribute = assemblyIdentity.SelectSingleNode("@publicKeyToken")
                                      ?? throw new InvalidOperationException("The publicKeyToken attribute is missing in the assemblyIdentity node.");
-                    var attribute3 = node.SelectSingleNode("@culture");
-                    var attr = attribute3 is not null
-                                   ? attribute3.Value
+                    var cultureAttribute = assemblyIdentity.SelectSingleNode("@culture");
+                    var culture = cultureAttribute is not null
+                                   ? cultureAttribute.Value
                                    : string.Empty;
 
-                    var singleNode = single.SelectSingleNode("bindings:bindingRedirect", publicNamespace)
+                    var bindingRedirect = dependentAssembly.SelectSingleNode("bindings:bindingRedirect", namespaceManager)
                                      ?? throw new InvalidOperationException("The bindingRedirect node is missing in the dependentAssembly tag.");
-                    var childNode = singleNode.SelectSingleNode("@newVersion")
+                    var newVersionAttribute = bindingRedirect.SelectSingleNode("@newVersion")
                                     ?? throw new InvalidOperationException("The newVersion Attribute is missing for the bindingRedirectNode");
-                    var attribute4 = singleNode.SelectSingleNode("@oldVersion")
+                    var oldVersionAttribute = bindingRedirect.SelectSingleNode("@oldVersion")
                                      ?? throw new InvalidOperationException("The oldVersion Attribute is missing for the bindingRedirectNode");
 
-                    var oldVersions = attribute4.Value.Split('-');
+                    var oldVersions = oldVersionAttribute.Value.Split('-');
 
                     Version oldVersion;
 
@@ -400,11 +400,11 @@ namespace VelnoLin.Fundamentals.ApplicationManagement
                         case 2:
                             oldVersion = Version.Parse(oldVersions[0]);
                             var toVersion = Version.Parse(oldVersions[1]);
-                            yield return new AssemblyBindingRedirect(attribute1.Value, attribute2.Value, attr, oldVersion, toVersion, Version.Parse(childNode.Value));
+                            yield return new AssemblyBindingRedirect(nameAttribute.Value, publicKeyTokenAttribute.Value, culture, oldVersion, toVersion, Version.Parse(newVersionAttribute.Value));
                             break;
                         case 1:
                             oldVersion = Version.Parse(oldVersions[0]);
-                            yield return new AssemblyBindingRedirect(attribute1.Value, attribute2.Value, attr, oldVersion, oldVersion, Version.Parse(childNode.Value));
+                            yield return new AssemblyBindingRedirect(nameAttribute.Value, publicKeyTokenAttribute.Value, culture, oldVersion, oldVersion, Version.Parse(newVersionAttribute.Value));
                             break;
                         default:
                             throw new InvalidOperationException("The value of oldVersion attribute must be of the form 1.2.3.4 or 1.0.0.0-3.0.3.0");

@@ -292,9 +292,9 @@ namespace VelnoLin.Fundamentals.ApplicationManagement.Debug
             }
         }
 
-        static IEnumerable<string> GetLines(object str)
+        static IEnumerable<string> GetLines(string text)
         {
-            using (var reader = new StringReader((string)str))
+            using (var reader = new StringReader(text))
             {
                 string line;
                 while ((line = reader.ReadLine()) != null)
@@ -304,7 +304,7 @@ namespace VelnoLin.Fundamentals.ApplicationManagement.Debug
             }
         }
 
-        static void Log(object prefix, object text)
+        static void Log(string prefix, object text)
         {
             // Each entry is stamped with the local time followed by the level prefix, for example
             // a date and time then "warn: ".
@@ -320,7 +320,7 @@ namespace VelnoLin.Fundamentals.ApplicationManagement.Debug
                 // the file, since each line is appended separately.
                 lock (_LogLocker)
                 {
-                    File.AppendAllText(resolvedPath, (string)prefix);
+                    File.AppendAllText(resolvedPath, prefix);
                     using (var reader = new StringReader(Convert.ToString(text)))
                     {
                         // The first line goes on the same line as the prefix written above; an
@@ -333,7 +333,7 @@ namespace VelnoLin.Fundamentals.ApplicationManagement.Debug
                         {
                             // Continuation lines are indented by the width of the timestamped
                             // prefix so a multi-line entry lines up under its first line.
-                            File.AppendAllLines(resolvedPath, new[] { new string(' ', ((string)prefix).Length) + line });
+                            File.AppendAllLines(resolvedPath, new[] { new string(' ', prefix.Length) + line });
                         }
                     }
                 }
