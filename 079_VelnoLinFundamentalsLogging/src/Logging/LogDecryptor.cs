@@ -121,18 +121,18 @@ public abstract class LogDecryptor
         }
     }
 
-    private static string GetVacantDestinationFilePath(object destinationFilePath)
+    private static string GetVacantDestinationFilePath(string destinationFilePath)
     {
         var index = 1;
         string vacantFilePath;
 
         while (true)
         {
-            var extension = Path.GetExtension((string)destinationFilePath);
+            var extension = Path.GetExtension(destinationFilePath);
 
             // A number goes in before the extension, so "log.txt" becomes "log (1).txt", then "log
             // (2).txt", until a free name is found.
-            vacantFilePath = ((string)destinationFilePath).Substring(0, ((string)destinationFilePath).Length - extension.Length) + $" ({index})" + extension;
+            vacantFilePath = destinationFilePath.Substring(0, destinationFilePath.Length - extension.Length) + $" ({index})" + extension;
 
             if (!File.Exists(vacantFilePath))
             {
