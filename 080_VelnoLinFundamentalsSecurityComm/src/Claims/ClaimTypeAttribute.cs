@@ -1,4 +1,4 @@
-using global::System;
+using System;
 
 namespace VelnoLin.Fundamentals.Security.Common.Claims
 {

@@ -1,5 +1,5 @@
-using global::System.Collections.Generic;
-using global::System.Security.Claims;
+using System.Collections.Generic;
+using System.Security.Claims;
 
 namespace VelnoLin.Fundamentals.Security.Common.Claims
 {

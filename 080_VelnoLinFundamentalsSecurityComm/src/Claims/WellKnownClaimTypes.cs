@@ -57,7 +57,7 @@ namespace VelnoLin.Fundamentals.Security.Common.Claims
             {
                 // Keys are field names and values the claim strings, e.g. "Permission" maps to
                 // "perm"; a null value becomes an empty string.
-                return fields.ToDictionary(x => x.Name, x => (string)x.GetValue(type)?.ToString() ?? "");
+                return fields.ToDictionary(x => x.Name, x => x.GetValue(type)?.ToString() ?? "");
             }
 
             // Reached only when no public static fields exist, returning an empty dictionary.

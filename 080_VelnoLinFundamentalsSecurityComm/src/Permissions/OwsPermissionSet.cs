@@ -60,18 +60,18 @@ namespace VelnoLin.Fundamentals.Security.Common.Permissions
             if (Count == 0)
                 return false;
 
-            bool ret = true;
-            foreach (var val in this)
+            bool isGranted = true;
+            foreach (var grant in this)
             {
                 // Every grant mode must pass; the loop stops at the first mode the principal
                 // fails, so the result is true only if all modes validate.
-                ret = OwsSecurityContext.Validate(principal, val.Key, val.Value.ToArray());
+                isGranted = OwsSecurityContext.Validate(principal, grant.Key, grant.Value.ToArray());
 
-                if(!ret)
+                if(!isGranted)
                     break;
             }
 
-            return ret;
+            return isGranted;
         }
 
         public static OwsPermissionSet From(Delegate @delegate, bool nullIfEmpty = false)
