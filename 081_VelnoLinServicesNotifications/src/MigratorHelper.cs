@@ -19,12 +19,12 @@ public static class MigratorHelper
             if (loadedTypes.Any())
             {
                 notificationTypes.AddRange(loadedTypes);
-				foreach (var ltype in loadedTypes)
+				foreach (var loadedType in loadedTypes)
 				{
-	                var o = typeof(IMigrator).IsAssignableFrom(ltype) ? ((IMigrator)Activator.CreateInstance(ltype)) : null;
-	                if (o != null)
+	                var migrator = typeof(IMigrator).IsAssignableFrom(loadedType) ? ((IMigrator)Activator.CreateInstance(loadedType)) : null;
+	                if (migrator != null)
 	                {
-	                    migrators.Add(o);
+	                    migrators.Add(migrator);
 	                }
 				}
 			}
@@ -39,9 +39,9 @@ public static class MigratorHelper
             var loadedTypes = loadedAssembly.GetTypes().Where(type => (typeof(INotification).IsAssignableFrom(type) || type.IsInterface) && !type.IsInterface && !type.IsAbstract).ToList();
             if (loadedTypes.Any())
             {
-				foreach (var ltype in loadedTypes)
+				foreach (var loadedType in loadedTypes)
 				{
-	                var migrator = typeof(IMigrator).IsAssignableFrom(ltype) ? (IMigrator)Activator.CreateInstance(ltype) : null;
+	                var migrator = typeof(IMigrator).IsAssignableFrom(loadedType) ? (IMigrator)Activator.CreateInstance(loadedType) : null;
 	                if (migrator != null)
 	                {
 	                    migrators.Add(migrator);

@@ -13,8 +13,8 @@ internal class MigratorNotificationSubscription(NotificationContext context, Typ
     private readonly bool _forAllCategories = forAllCategories;
     private readonly List<string> _categories = categories.ToList();
     private readonly Guid? _patientGuid = patientGuid;
-    private readonly object _migrator = migrator;
-    private readonly object _notificationRegistry = notificationRegistry;
+    private readonly IMigrator _migrator = migrator;
+    private readonly NotificationRegistry _notificationRegistry = notificationRegistry;
     internal override Type Type => _notificationType;
     internal override bool ForAllCategories => _forAllCategories;
     /// <summary>
@@ -50,8 +50,8 @@ internal class MigratorNotificationSubscription(NotificationContext context, Typ
     /// </summary>
     internal override void Invoke(object sender, string? category, INotification message, Guid? trackingId, string? clientIdSender)
     {
-        var message2 = ((IMigrator)_migrator).Convert(message);
-        ((NotificationRegistry)_notificationRegistry).ProcessMessage(sender, category, message2, trackingId, clientIdSender);
+        var convertedMessage = _migrator.Convert(message);
+        _notificationRegistry.ProcessMessage(sender, category, convertedMessage, trackingId, clientIdSender);
     }
     /// <summary>
     /// Returns the internal list itself, so callers that change it change this subscription.

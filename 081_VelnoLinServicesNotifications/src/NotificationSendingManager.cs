@@ -102,9 +102,7 @@ namespace VelnoLin.Services.Notifications
                 _notificationManager.RegisterNotificationType(notificationType);
             }
 
-            var task = _publisher.PublishAsync(request, cancellationToken).ConfigureAwait(false);
-
-            await task;
+            await _publisher.PublishAsync(request, cancellationToken).ConfigureAwait(false);
         }
 
         /// <summary>

@@ -44,8 +44,8 @@ namespace VelnoLin.Services.Notifications
             {
                 // Categories are compared by their ToString form, so the incoming category string
                 // must match an enum member name or the value's text exactly, case included.
-                var testCategories = Categories.Select(cat1 => cat1.ToString()).ToList();
-                if (testCategories.All(cat2 => cat2 != category))
+                var testCategories = Categories.Select(categoryValue => categoryValue.ToString()).ToList();
+                if (testCategories.All(categoryName => categoryName != category))
                 {
                     return;
                 }
@@ -88,8 +88,8 @@ namespace VelnoLin.Services.Notifications
                 allCategories = true;
             else
             {
-                var cats2 = Categories.Select(category => category.ToString()).ToList();
-                subscribedCategories.AddRange(cats2);
+                var categoryNames = Categories.Select(category => category.ToString()).ToList();
+                subscribedCategories.AddRange(categoryNames);
             }
 
             // Once any subscription has no patient filter, patients are no longer collected, since

@@ -59,10 +59,10 @@ namespace VelnoLin.Services.Notifications
                 case true when allPatients:
                 {
                     var sub = GetConnectorSubscriptionLocked(
-                        sub1 => context == sub1.Context &&
-                                subscriptionType == sub1.SubscriptionType &&
-                                sub1.ForAllCategories &&
-                                !sub1.PatientGuid.HasValue);
+                        candidate => context == candidate.Context &&
+                                subscriptionType == candidate.SubscriptionType &&
+                                candidate.ForAllCategories &&
+                                !candidate.PatientGuid.HasValue);
 
                     if (sub == null)
                     {
@@ -82,13 +82,13 @@ namespace VelnoLin.Services.Notifications
                     // this context and type never drops during a change. A notification may reach
                     // listeners twice for a short time, but it is not lost. Each entry is disposed
                     // before it leaves the list.
-                    foreach (var sub1 in subsToRemove)
+                    foreach (var subToRemove in subsToRemove)
                     {
                         // Invoke subscription disposal
-                        sub1.Dispose();
+                        subToRemove.Dispose();
 
                         // Remove subscription
-                        RemoveConnectorSubscriptionLocked(sub1);
+                        RemoveConnectorSubscriptionLocked(subToRemove);
                     }
 
                     break;
@@ -105,10 +105,10 @@ namespace VelnoLin.Services.Notifications
                     foreach (var patientGuid in distinctPatientGuids)
                     {
                         var sub = GetConnectorSubscriptionLocked(
-                            sub1 => context == sub1.Context &&
-                                    subscriptionType == sub1.SubscriptionType &&
-                                    sub1.ForAllCategories &&
-                                    sub1.PatientGuid == patientGuid);
+                            candidate => context == candidate.Context &&
+                                    subscriptionType == candidate.SubscriptionType &&
+                                    candidate.ForAllCategories &&
+                                    candidate.PatientGuid == patientGuid);
 
                         if (sub != null)
                         {
@@ -137,13 +137,13 @@ namespace VelnoLin.Services.Notifications
                     // categories, patient B}, and the request is for patients {B, C}. C is added
                     // first, and then the subscription for A is disposed and removed. B is kept
                     // unchanged.
-                    foreach (var sub1 in subsToRemove)
+                    foreach (var subToRemove in subsToRemove)
                     {
                         // Invoke subscription disposal
-                        sub1.Dispose();
+                        subToRemove.Dispose();
 
                         // Remove subscription
-                        RemoveConnectorSubscriptionLocked(sub1);
+                        RemoveConnectorSubscriptionLocked(subToRemove);
                     }
 
                     break;
@@ -164,11 +164,11 @@ namespace VelnoLin.Services.Notifications
                                 // case-sensitive. "Lab" and "lab" therefore count as two separate
                                 // subscriptions.
                                 var sub = GetConnectorSubscriptionLocked(
-                                    sub1 => context == sub1.Context &&
-                                            subscriptionType == sub1.SubscriptionType &&
-                                            sub1.ForAllCategories == false &&
-                                            sub1.Category == category &&
-                                            sub1.PatientGuid == null);
+                                    candidate => context == candidate.Context &&
+                                            subscriptionType == candidate.SubscriptionType &&
+                                            candidate.ForAllCategories == false &&
+                                            candidate.Category == category &&
+                                            candidate.PatientGuid == null);
 
                                 if (sub != null)
                                 {
@@ -219,11 +219,11 @@ namespace VelnoLin.Services.Notifications
                                     // {category, all patients} entry does not count as cover and
                                     // is removed below.
                                     var sub = GetConnectorSubscriptionLocked(
-                                        sub1 => context == sub1.Context &&
-                                                subscriptionType == sub1.SubscriptionType &&
-                                                sub1.ForAllCategories == false &&
-                                                sub1.Category == category &&
-                                                sub1.PatientGuid == patientGuid);
+                                        candidate => context == candidate.Context &&
+                                                subscriptionType == candidate.SubscriptionType &&
+                                                candidate.ForAllCategories == false &&
+                                                candidate.Category == category &&
+                                                candidate.PatientGuid == patientGuid);
 
                                     if (sub != null)
                                     {
@@ -289,10 +289,10 @@ namespace VelnoLin.Services.Notifications
                 case true when allPatients:
                 {
                     var sub = GetConnectorSubscriptionLocked(
-                        sub1 => context == sub1.Context &&
-                                subscriptionType == sub1.SubscriptionType &&
-                                sub1.ForAllCategories &&
-                                !sub1.PatientGuid.HasValue);
+                        candidate => context == candidate.Context &&
+                                subscriptionType == candidate.SubscriptionType &&
+                                candidate.ForAllCategories &&
+                                !candidate.PatientGuid.HasValue);
 
                     if (sub == null)
                     {
@@ -309,13 +309,13 @@ namespace VelnoLin.Services.Notifications
                     // Removal runs after the subscription for everything exists, so messages keep
                     // arriving during the switch. Each entry is disposed and then removed from the
                     // list.
-                    foreach (var sub1 in subsToRemove)
+                    foreach (var subToRemove in subsToRemove)
                     {
                         // Invoke subscription disposal
-                        sub1.Dispose();
+                        subToRemove.Dispose();
 
                         // Remove subscription
-                        RemoveConnectorSubscriptionLocked(sub1);
+                        RemoveConnectorSubscriptionLocked(subToRemove);
                     }
 
                     break;
@@ -328,10 +328,10 @@ namespace VelnoLin.Services.Notifications
                     foreach (var patientGuid in distinctPatientGuids)
                     {
                         var sub = GetConnectorSubscriptionLocked(
-                            sub1 => context == sub1.Context &&
-                                    subscriptionType == sub1.SubscriptionType &&
-                                    sub1.ForAllCategories &&
-                                    sub1.PatientGuid == patientGuid);
+                            candidate => context == candidate.Context &&
+                                    subscriptionType == candidate.SubscriptionType &&
+                                    candidate.ForAllCategories &&
+                                    candidate.PatientGuid == patientGuid);
 
                         if (sub != null)
                         {
@@ -356,13 +356,13 @@ namespace VelnoLin.Services.Notifications
                     // The list returned by GetConnectorSubscriptionsLocked is a copy, so removing
                     // from _connectorSubscriptions inside this loop does not disturb the
                     // enumeration.
-                    foreach (var sub1 in subsToRemove)
+                    foreach (var subToRemove in subsToRemove)
                     {
                         // Invoke subscription disposal
-                        sub1.Dispose();
+                        subToRemove.Dispose();
 
                         // Remove subscription
-                        RemoveConnectorSubscriptionLocked(sub1);
+                        RemoveConnectorSubscriptionLocked(subToRemove);
                     }
 
                     break;
@@ -379,11 +379,11 @@ namespace VelnoLin.Services.Notifications
                             foreach (var category in distinctCategories)
                             {
                                 var sub = GetConnectorSubscriptionLocked(
-                                    sub1 => context == sub1.Context &&
-                                            subscriptionType == sub1.SubscriptionType &&
-                                            sub1.ForAllCategories == false &&
-                                            sub1.Category == category &&
-                                            sub1.PatientGuid == null);
+                                    candidate => context == candidate.Context &&
+                                            subscriptionType == candidate.SubscriptionType &&
+                                            candidate.ForAllCategories == false &&
+                                            candidate.Category == category &&
+                                            candidate.PatientGuid == null);
 
                                 if (sub != null)
                                 {
@@ -428,11 +428,11 @@ namespace VelnoLin.Services.Notifications
                                 foreach (var category in distinctCategories)
                                 {
                                     var sub = GetConnectorSubscriptionLocked(
-                                        sub1 => context == sub1.Context &&
-                                                subscriptionType == sub1.SubscriptionType &&
-                                                sub1.ForAllCategories == false &&
-                                                sub1.Category == category &&
-                                                sub1.PatientGuid == patientGuid);
+                                        candidate => context == candidate.Context &&
+                                                subscriptionType == candidate.SubscriptionType &&
+                                                candidate.ForAllCategories == false &&
+                                                candidate.Category == category &&
+                                                candidate.PatientGuid == patientGuid);
 
                                     if (sub != null)
                                     {

@@ -109,7 +109,7 @@ namespace VelnoLin.Services.Notifications
         /// For further details:
         /// https://www.red-gate.com/simple-talk/dotnet/net-development/using-c-to-check-if-a-dll-is-a-net-assembly-or-not/
         /// </remarks>
-        internal static bool IsDotNetAssembly(this object peFile)
+        internal static bool IsDotNetAssembly(this string peFile)
         {
             uint peHeader;
             ushort machineUint;
@@ -120,7 +120,7 @@ namespace VelnoLin.Services.Notifications
 
             // Read in the DLL or EXE and get the timestamp.
             using var stream = new FileStream(
-                (string)peFile,
+                peFile,
                 FileMode.Open,
                 FileAccess.Read);
             var reader = new BinaryReader(stream);
