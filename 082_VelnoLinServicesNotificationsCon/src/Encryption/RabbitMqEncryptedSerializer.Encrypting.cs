@@ -24,8 +24,8 @@ public class RabbitMqEncryptedSerializer : ISerializer
     {
         // Inverse of MessageToBytes: decrypt first, then parse the JSON. Any bytes that this
         // encryptor did not produce, or a mismatched encryptor, fail here before deserialization.
-        var json = _encryptor.Decrypt(bytes);
-        return _serializer.BytesToMessage(messageType, json);
+        var jsonBytes = _encryptor.Decrypt(bytes);
+        return _serializer.BytesToMessage(messageType, jsonBytes);
     }
 
     /// <inheritdoc />
@@ -33,8 +33,7 @@ public class RabbitMqEncryptedSerializer : ISerializer
     {
         // Serialize before encrypting so the queue only ever carries ciphertext; both sides must
         // share the same encryptor.
-        var json = _serializer.MessageToBytes(messageType, message);
-        var encryptedBytes = _encryptor.Encrypt(json);
-        return encryptedBytes;
+        var jsonBytes = _serializer.MessageToBytes(messageType, message);
+        return _encryptor.Encrypt(jsonBytes);
     }
 }
