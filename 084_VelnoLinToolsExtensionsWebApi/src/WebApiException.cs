@@ -42,24 +42,24 @@ public class WebApiException :
     /// Lists only the non-blank fields, one per line; a null value gives an empty string, so the
     /// message still ends in "Content: ".
     /// </summary>
-    private static string FormatProblemDetails(object problemDetails)
+    private static string FormatProblemDetails(ProblemDetails problemDetails)
     {
         StringBuilder stringbuilder;
         if (problemDetails != null)
         {
             stringbuilder = new StringBuilder();
-            if (!string.IsNullOrWhiteSpace(((ProblemDetails)problemDetails).Type))
-                stringbuilder.AppendLine("Type: " + (string)((ProblemDetails)problemDetails).Type);
+            if (!string.IsNullOrWhiteSpace(problemDetails.Type))
+                stringbuilder.AppendLine("Type: " + problemDetails.Type);
 
-            if (!string.IsNullOrWhiteSpace(((ProblemDetails)problemDetails).Title))
-                stringbuilder.AppendLine("Title: " + ((ProblemDetails)problemDetails).Title);
+            if (!string.IsNullOrWhiteSpace(problemDetails.Title))
+                stringbuilder.AppendLine("Title: " + problemDetails.Title);
 
-            if (!string.IsNullOrWhiteSpace(((ProblemDetails)problemDetails).Instance))
-                stringbuilder.AppendLine("Instance: " + ((ProblemDetails)problemDetails).Instance);
+            if (!string.IsNullOrWhiteSpace(problemDetails.Instance))
+                stringbuilder.AppendLine("Instance: " + problemDetails.Instance);
 
-            if (!string.IsNullOrWhiteSpace(((ProblemDetails)problemDetails).Detail))
+            if (!string.IsNullOrWhiteSpace(problemDetails.Detail))
             {
-                stringbuilder.AppendLine("Detail: " + ((ProblemDetails)problemDetails).Detail);
+                stringbuilder.AppendLine("Detail: " + problemDetails.Detail);
                 // Marks where the detail text ends.
                 stringbuilder.AppendLine("========== End Detail ==========");
             }
@@ -94,7 +94,7 @@ public class WebApiException :
             ProblemDetails problemDetails,
             Exception innerException
         )
-        : base(string.Format(message + Environment.NewLine + "Status: {0}; Reason: {1}; Content: {2}", (object)statusCode, (object)reasonPhrase, FormatProblemDetails((object)problemDetails)), innerException)
+        : base(string.Format(message + Environment.NewLine + "Status: {0}; Reason: {1}; Content: {2}", (object)statusCode, (object)reasonPhrase, FormatProblemDetails(problemDetails)), innerException)
     {
         this.statusCode = statusCode;
         this.reasonPhrase = reasonPhrase;
