@@ -93,9 +93,9 @@ namespace Evvovik.Api.Planning.Progress
             return AppDomain.CreateDomain("LoadNorvalinAppDomain");
         }
 
-        private static Assembly DsDomain_AssemblyResolve(object sender, object args)
+        private static Assembly DsDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
-            return ExternalAssemblyResolver.Instance.OnAssemblyResolve(sender, (ResolveEventArgs)args);
+            return ExternalAssemblyResolver.Instance.OnAssemblyResolve(sender, args);
         }
         
         /// <summary>
