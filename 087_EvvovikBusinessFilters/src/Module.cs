@@ -75,41 +75,41 @@ namespace Evvovik.Business.Filters
             }
         }
 
-        private static void RegisterFilter(object container)
+        private static void RegisterFilter(IOwsContainer container)
         {
-            ((IOwsContainer)container).Register<IOwsViewFilter, CLAHEFilter>(nameof(CLAHEFilter));
-            ((IOwsContainer)container).Register<IOwsViewFilter, DAKFilter>(nameof(DAKFilter));
-            ((IOwsContainer)container).Register<IOwsViewFilter, LowPassFilter>(typeof(LowPassFilter).Name);
-            ((IOwsContainer)container).Register<IOwsViewFilter, MedianFilter>(nameof(MedianFilter));
-            ((IOwsContainer)container).Register<IOwsViewFilter, ReliefFilter>(nameof(ReliefFilter));
-            ((IOwsContainer)container).Register<IOwsViewFilter, UnsharpFilter>(nameof(UnsharpFilter));
-            ((IOwsContainer)container).Register<IOwsViewFilter, InversionFilter>(nameof(InversionFilter));
+            container.Register<IOwsViewFilter, CLAHEFilter>(nameof(CLAHEFilter));
+            container.Register<IOwsViewFilter, DAKFilter>(nameof(DAKFilter));
+            container.Register<IOwsViewFilter, LowPassFilter>(typeof(LowPassFilter).Name);
+            container.Register<IOwsViewFilter, MedianFilter>(nameof(MedianFilter));
+            container.Register<IOwsViewFilter, ReliefFilter>(nameof(ReliefFilter));
+            container.Register<IOwsViewFilter, UnsharpFilter>(nameof(UnsharpFilter));
+            container.Register<IOwsViewFilter, InversionFilter>(nameof(InversionFilter));
         }
 
-        private static void RegisterFilterFactories(object container)
+        private static void RegisterFilterFactories(IOwsContainer container)
         {
-            ((IOwsContainer)container).Register<IOwsFilterFactory<IOwsViewFilter>, UnsharpFilterFactory>(Guid.NewGuid().ToString());
-            ((IOwsContainer)container).Register<IOwsFilterFactory<IOwsViewFilter>, MedianFilterFactory>(Guid.NewGuid().ToString());
-            ((IOwsContainer)container).Register<IOwsFilterFactory<IOwsViewFilter>, CLAHEFilterFactory>(Guid.NewGuid().ToString());
-            ((IOwsContainer)container).Register<IOwsFilterFactory<IOwsViewFilter>, ReliefFilterFactory>(Guid.NewGuid().ToString());
-            ((IOwsContainer)container).Register<IOwsFilterFactory<IOwsViewFilter>, LowPassFilterFactory>(Guid.NewGuid().ToString());
-            ((IOwsContainer)container).Register<IOwsFilterFactory<IOwsViewFilter>, InversionFilterFactory>(Guid.NewGuid().ToString());
+            container.Register<IOwsFilterFactory<IOwsViewFilter>, UnsharpFilterFactory>(Guid.NewGuid().ToString());
+            container.Register<IOwsFilterFactory<IOwsViewFilter>, MedianFilterFactory>(Guid.NewGuid().ToString());
+            container.Register<IOwsFilterFactory<IOwsViewFilter>, CLAHEFilterFactory>(Guid.NewGuid().ToString());
+            container.Register<IOwsFilterFactory<IOwsViewFilter>, ReliefFilterFactory>(Guid.NewGuid().ToString());
+            container.Register<IOwsFilterFactory<IOwsViewFilter>, LowPassFilterFactory>(Guid.NewGuid().ToString());
+            container.Register<IOwsFilterFactory<IOwsViewFilter>, InversionFilterFactory>(Guid.NewGuid().ToString());
         }
 
         /// <summary>
         /// Every button joins the "AnalysisGroupFilter" group in all examination workspaces. Pseudo
         /// colors is registered as a toggle, while the others are plain commands.
         /// </summary>
-        private static void RegisterWidgets(object container)
+        private static void RegisterWidgets(IOwsContainer container)
         {
-            ((IOwsContainer)container).RegisterCommandWidget<ResetFilterCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_ResetFilterCommandWidget, "UIControls_IconResetFilter", WidgetResources.ToolTip_EnabledResetFilterCommandWidget, WidgetResources.ToolTip_NoFilterApplied_DisabledResetFilterCommandWidget, "AnalysisGroupFilter");
-            ((IOwsContainer)container).RegisterCommandWidget<ReliefCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_ReliefCommandWidget, "UIControls_IconReliefFilter", WidgetResources.ToolTip_EnabledReliefCommandWidget, WidgetResources.ToolTip_DisabledReliefCommandWidget, "AnalysisGroupFilter");
-            ((IOwsContainer)container).RegisterCommandWidget<SharpenCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_SharpenCommandWidget, "UIControls_IconSharpenFilter", WidgetResources.ToolTip_EnabledSharpenCommandWidget, WidgetResources.ToolTip_DisabledSharpenCommandWidget, "AnalysisGroupFilter");
-            ((IOwsContainer)container).RegisterCommandWidget<NoiseReductionCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_NoiseReductionCommandWidget, "UIControls_IconNoiseReductionFilter", WidgetResources.ToolTip_EnabledNoiseReductionCommandWidget, WidgetResources.ToolTip_DisabledNoiseReductionCommandWidget, "AnalysisGroupFilter");
-            ((IOwsContainer)container).RegisterCommandWidget<OptimizationContrastCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_OptimizationContrastCommandWidget, "UIControls_IconOptimizationContrastFilter", WidgetResources.ToolTip_EnabledOptimizationContrastCommandWidget, WidgetResources.ToolTip_DisabledOptimizationContrastCommandWidget, "AnalysisGroupFilter");
-            ((IOwsContainer)container).RegisterCommandWidget<LowpassFilterCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_GaussianBlurCommandWidget, "UIControls_IconBlurFilter", WidgetResources.ToolTip_EnabledLowpassCommandWidget, WidgetResources.ToolTip_DisabledLowpassCommandWidget, "AnalysisGroupFilter");
-            ((IOwsContainer)container).RegisterCommandWidget<InversionFilterCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_InversionCommandWidget, "UIControls_IconInversionFilter", WidgetResources.ToolTip_EnabledInversionCommandWidget, WidgetResources.ToolTip_DisabledInversionCommandWidget, "AnalysisGroupFilter");
-            ((IOwsContainer)container).RegisterToggleCommandWidget<PseudoColorsFilterCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_PseudoColorsCommandWidget, "UIControls_IconPseudoColorsFilter", WidgetResources.ToolTip_EnabledPseudoColorsCommandWidget, WidgetResources.ToolTip_DisabledPseudoColorsCommandWidget, "AnalysisGroupFilter");
+            container.RegisterCommandWidget<ResetFilterCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_ResetFilterCommandWidget, "UIControls_IconResetFilter", WidgetResources.ToolTip_EnabledResetFilterCommandWidget, WidgetResources.ToolTip_NoFilterApplied_DisabledResetFilterCommandWidget, "AnalysisGroupFilter");
+            container.RegisterCommandWidget<ReliefCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_ReliefCommandWidget, "UIControls_IconReliefFilter", WidgetResources.ToolTip_EnabledReliefCommandWidget, WidgetResources.ToolTip_DisabledReliefCommandWidget, "AnalysisGroupFilter");
+            container.RegisterCommandWidget<SharpenCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_SharpenCommandWidget, "UIControls_IconSharpenFilter", WidgetResources.ToolTip_EnabledSharpenCommandWidget, WidgetResources.ToolTip_DisabledSharpenCommandWidget, "AnalysisGroupFilter");
+            container.RegisterCommandWidget<NoiseReductionCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_NoiseReductionCommandWidget, "UIControls_IconNoiseReductionFilter", WidgetResources.ToolTip_EnabledNoiseReductionCommandWidget, WidgetResources.ToolTip_DisabledNoiseReductionCommandWidget, "AnalysisGroupFilter");
+            container.RegisterCommandWidget<OptimizationContrastCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_OptimizationContrastCommandWidget, "UIControls_IconOptimizationContrastFilter", WidgetResources.ToolTip_EnabledOptimizationContrastCommandWidget, WidgetResources.ToolTip_DisabledOptimizationContrastCommandWidget, "AnalysisGroupFilter");
+            container.RegisterCommandWidget<LowpassFilterCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_GaussianBlurCommandWidget, "UIControls_IconBlurFilter", WidgetResources.ToolTip_EnabledLowpassCommandWidget, WidgetResources.ToolTip_DisabledLowpassCommandWidget, "AnalysisGroupFilter");
+            container.RegisterCommandWidget<InversionFilterCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_InversionCommandWidget, "UIControls_IconInversionFilter", WidgetResources.ToolTip_EnabledInversionCommandWidget, WidgetResources.ToolTip_DisabledInversionCommandWidget, "AnalysisGroupFilter");
+            container.RegisterToggleCommandWidget<PseudoColorsFilterCommandWidget>(ToolbarRegistrationCategory.AllExaminationWorkspaces, VelnoLin.Shell.Widgets.Contracts.WidgetCategories.DentalCareMode, WidgetIcons.Icon_PseudoColorsCommandWidget, "UIControls_IconPseudoColorsFilter", WidgetResources.ToolTip_EnabledPseudoColorsCommandWidget, WidgetResources.ToolTip_DisabledPseudoColorsCommandWidget, "AnalysisGroupFilter");
         }
     }
 
