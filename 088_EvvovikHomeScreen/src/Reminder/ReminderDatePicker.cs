@@ -140,11 +140,11 @@ namespace Evvovik.HomeScreen.Reminder
             }
         }
 
-        private static bool TryParse(object inputText, out DateTime result)
+        private static bool TryParse(string inputText, out DateTime result)
         {
             // Lengths under 6 and exactly 7 cannot split into a two- or four-digit year plus
             // two-digit day and month, so they fail before any Insert can throw.
-            if (inputText == null || ((string)inputText).Length < 6 || ((string)inputText).Length == 7)
+            if (inputText == null || inputText.Length < 6 || inputText.Length == 7)
             {
                 result = DateTime.MaxValue;
                 return false;
@@ -153,7 +153,7 @@ namespace Evvovik.HomeScreen.Reminder
             string separator = ".";
             string format = "dd.mm.yyyy";
             var culture = CultureInfo.CurrentCulture;
-            int pos, pos1, pos2;
+            int yearPosition, firstSeparatorPosition, secondSeparatorPosition;
 
             if (culture.DateTimeFormat != null)
             {
@@ -170,18 +170,18 @@ namespace Evvovik.HomeScreen.Reminder
                 }
             }
 
-            pos = format.IndexOf('y');
-            pos1 = format.IndexOf(separator, StringComparison.Ordinal);
-            // If the pattern has no separator, pos1 is -1 and the search starts at index 0, so
-            // pos2 falls back to the first separator.
-            pos2 = format.IndexOf(separator, pos1 + 1, StringComparison.Ordinal);
+            yearPosition = format.IndexOf('y');
+            firstSeparatorPosition = format.IndexOf(separator, StringComparison.Ordinal);
+            // If the pattern has no separator, firstSeparatorPosition is -1 and the search starts at
+            // index 0, so secondSeparatorPosition falls back to the first separator.
+            secondSeparatorPosition = format.IndexOf(separator, firstSeparatorPosition + 1, StringComparison.Ordinal);
 
             // Date has no separator (ddMMyyyy)
-            string inputDate = (string)inputText;
+            string inputDate = inputText;
 
             // Digits only reach here: yyMMdd/yyyyMMdd when the year comes first in the short
             // pattern, e.g. "250317" becomes "2025" + separator + "03" + separator + "17".
-            if (pos < pos1)
+            if (yearPosition < firstSeparatorPosition)
             {
                 if (inputDate.Length < 8)
                 {
@@ -191,7 +191,7 @@ namespace Evvovik.HomeScreen.Reminder
                 inputDate = inputDate.Insert(4, separator);
                 inputDate = inputDate.Insert(7, separator);
             }
-            else if (pos < pos2)
+            else if (yearPosition < secondSeparatorPosition)
             {
                 if (inputDate.Length < 8)
                 {

@@ -207,7 +207,7 @@ namespace Evvovik.HomeScreen.Reminder
         {
             DateTime otherDateTime;
             // If either date fails to parse, the pair counts as equal.
-            if (!DateTime.TryParse((string)other.Date, out otherDateTime))
+            if (!DateTime.TryParse(other.Date, out otherDateTime))
             {
                 return 0;
             }
