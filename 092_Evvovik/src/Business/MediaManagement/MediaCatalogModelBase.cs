@@ -246,7 +246,7 @@ public abstract partial class MediaCatalogModelBase : NotifyPropertyChangedBase
             _patientRegistrationManager.PatientRegistrationChanged += OnPatientRegistrationChanged;
         });
 
-    private void OnPatientRegistrationChanged(PatientRegistrationChangedEventArgs obj)
+    private void OnPatientRegistrationChanged(PatientRegistrationChangedEventArgs args)
     {
         // It is important that MediaGuidList is cleared on patient closing, never if the current
         // patient changes to null. Otherwise the media items are removed in the middle of closing
@@ -257,12 +257,12 @@ public abstract partial class MediaCatalogModelBase : NotifyPropertyChangedBase
         // and causes a fault.
         // The media content will be cleared, when a new patient registered.
 
-        if (obj.Current != null)
+        if (args.Current != null)
         {
             _logger.Info("OnPatientRegistrationChanged - RegisterForPatientRelatedNotificationsAndEventsAsync");
             // Subscriptions for the new patient are set up before the list is reloaded for that
             // patient.
-            RegisterForPatientRelatedNotificationsAndEventsAsync(obj.Current);
+            RegisterForPatientRelatedNotificationsAndEventsAsync(args.Current);
             TryUpdateItems();
         }
         else

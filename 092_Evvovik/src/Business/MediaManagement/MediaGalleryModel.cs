@@ -46,10 +46,10 @@ namespace Evvovik.Business.MediaManagement
         {
             // Materialises the sequence once so CanAdd and DoDisplayMedia see the same items and a
             // lazy source is not enumerated twice.
-            IList<IMediaSummaryContainer> c = media as IList<IMediaSummaryContainer> ?? media.ToList();
+            IList<IMediaSummaryContainer> mediaList = media as IList<IMediaSummaryContainer> ?? media.ToList();
             // The view is cast directly, so calling this without CanDisplayMedia returning true
             // can fail on a view that is not a data target.
-            if (!((IDataTarget<IMediaSummaryContainer>)(object)_layoutManager.CurrentWorkspace.View).CanAdd(c))
+            if (!((IDataTarget<IMediaSummaryContainer>)_layoutManager.CurrentWorkspace.View).CanAdd(mediaList))
             {
                 return;
             }
@@ -57,7 +57,7 @@ namespace Evvovik.Business.MediaManagement
             // Cleared before displaying so focus state does not carry over from earlier gallery
             // interaction.
             IsFocusWithin = false;
-            DoDisplayMedia(c, null);
+            DoDisplayMedia(mediaList, null);
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace Evvovik.MediaManagement.Automation
 
         private class ValueProvider : IValueProvider
         {
-            private object _owner;
+            private MediaManagementView _owner;
 
             public ValueProvider(MediaManagementView owner)
             {
@@ -69,46 +69,46 @@ namespace Evvovik.MediaManagement.Automation
                         // command runs.
                         if (selectMediaParam.IsCtrlKeyPushed)
                         {
-                            ((MediaManagementView)_owner).Timeline.SelectCtrlCommand.Execute(selectMediaParam.ScrollMouseDelta);
+                            _owner.Timeline.SelectCtrlCommand.Execute(selectMediaParam.ScrollMouseDelta);
                             return;
                         }
                         if( selectMediaParam.IsShiftKeyPushed)
                         {
-                            ((MediaManagementView)_owner).Timeline.SelectShiftCommand.Execute(selectMediaParam.ScrollMouseDelta);
+                            _owner.Timeline.SelectShiftCommand.Execute(selectMediaParam.ScrollMouseDelta);
                             return;
                         }
-                        ((MediaManagementView)_owner).Timeline.SelectCommand.Execute(selectMediaParam.ScrollMouseDelta);
+                        _owner.Timeline.SelectCommand.Execute(selectMediaParam.ScrollMouseDelta);
                         return;
 
                     case MediaManagementCommandId.NavigateVertical:
                         var verticalNavParam = JsonConvert.DeserializeObject<MediaManagementCommandDto<KeyboardMouseParameterDto>>(value).Parameter;
                         if (verticalNavParam.IsCtrlKeyPushed)
                         {
-                            ((MediaManagementView)_owner).Timeline.NavigateVerticalCtrlCommand.Execute(verticalNavParam.ScrollMouseDelta);
+                            _owner.Timeline.NavigateVerticalCtrlCommand.Execute(verticalNavParam.ScrollMouseDelta);
                             return;
                         }
                         if (verticalNavParam.IsShiftKeyPushed)
                         {
-                            ((MediaManagementView)_owner).Timeline.NavigateVerticalShiftCommand.Execute(verticalNavParam.ScrollMouseDelta);
+                            _owner.Timeline.NavigateVerticalShiftCommand.Execute(verticalNavParam.ScrollMouseDelta);
                             return;
                         }
-                        ((MediaManagementView)_owner).Timeline.NavigateVerticalCommand.Execute(verticalNavParam.ScrollMouseDelta);
+                        _owner.Timeline.NavigateVerticalCommand.Execute(verticalNavParam.ScrollMouseDelta);
                         return;
 
                     case MediaManagementCommandId.NavigateHorizontal:
                         var horizontalNavParam = JsonConvert.DeserializeObject<MediaManagementCommandDto<KeyboardMouseParameterDto>>(value).Parameter;
                         if (horizontalNavParam.IsCtrlKeyPushed)
                         {
-                            ((MediaManagementView)_owner).Timeline.NavigationHorizontalCtrlCommand.Execute(horizontalNavParam.ScrollMouseDelta);
+                            _owner.Timeline.NavigationHorizontalCtrlCommand.Execute(horizontalNavParam.ScrollMouseDelta);
                             return;
                         }
                         if (horizontalNavParam.IsShiftKeyPushed)
                         {
-                            ((MediaManagementView)_owner).Timeline.NavigationHorizontalShiftCommand.Execute(horizontalNavParam.ScrollMouseDelta);
+                            _owner.Timeline.NavigationHorizontalShiftCommand.Execute(horizontalNavParam.ScrollMouseDelta);
                             return;
                         }
 
-                        ((MediaManagementView)_owner).Timeline.NavigationHorizontalCommand.Execute(horizontalNavParam.ScrollMouseDelta);
+                        _owner.Timeline.NavigationHorizontalCommand.Execute(horizontalNavParam.ScrollMouseDelta);
                         return;
 
                     // Unknown command ids are ignored silently, so a mistyped command does not
@@ -122,7 +122,7 @@ namespace Evvovik.MediaManagement.Automation
             {
                 get
                 {
-                    var owner = (MediaManagementView)_owner;
+                    var owner = _owner;
                     // Before the view model is attached there is no state to report, so clients
                     // receive null instead of JSON.
                     if (owner.ViewModel == null)

@@ -210,12 +210,12 @@ namespace Evvovik.Presentation.MediaManagement
         {
         }
 
-        private void OnTimelineMediaSelectedItemsCollectionChanged(object obj, NotifyCollectionChangedEventArgs eventArg)
+        private void OnTimelineMediaSelectedItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs eventArg)
         {
             OnSelectedItemsChanged();
         }
 
-        private void OnTimelineSessionSelectedItemsCollectionChanged(object obj, NotifyCollectionChangedEventArgs eventArg)
+        private void OnTimelineSessionSelectedItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs eventArg)
         {
             OnSelectedItemsChanged();
         }

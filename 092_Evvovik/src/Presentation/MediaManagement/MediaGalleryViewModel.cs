@@ -300,7 +300,7 @@ public class MediaGalleryViewModel
         return true;
     }
 
-    private void ExecuteImportCommand(object obj)
+    private void ExecuteImportCommand(object parameter)
     {
         // In patient session mode nothing is imported, matching CanExecuteImportCommand.
         if (TimelineViewModel.ShowsPatientSessions)
@@ -321,7 +321,7 @@ public class MediaGalleryViewModel
     /// Checks run left to right and stop early: in patient session mode neither the model nor the
     /// workspace is asked.
     /// </summary>
-    private bool CanExecuteImportCommand(object obj) =>
+    private bool CanExecuteImportCommand(object parameter) =>
         !TimelineViewModel.ShowsPatientSessions &&
         Model.CanDisplayMedia() &&
         TimelineHasSelectedItemsSupportedByDataTarget();
@@ -354,10 +354,10 @@ public class MediaGalleryViewModel
     /// <summary>
     /// Called on double click on a media item.
     /// </summary>
-    /// <param name="obj">Media item. Must be of type <see cref="TimelineMediaItemViewModel"></see>.</param>
-    private void HandleDoubleClickCommand(object obj)
+    /// <param name="parameter">Media item. Must be of type <see cref="TimelineMediaItemViewModel"></see>.</param>
+    private void HandleDoubleClickCommand(object parameter)
     {
-        if (obj is not TimelineMediaItemViewModel doubleClickedItem)
+        if (parameter is not TimelineMediaItemViewModel doubleClickedItem)
         {
             return;
         }

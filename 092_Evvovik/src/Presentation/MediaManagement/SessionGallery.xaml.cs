@@ -38,7 +38,7 @@ namespace Evvovik.Presentation.MediaManagement
 
     public override string ViewTitle
     {
-      get { return global::Evvovik.MediaManagement.Resources.Properties.Resources.SessionGalleryDockTitle; }
+      get { return Evvovik.MediaManagement.Resources.Properties.Resources.SessionGalleryDockTitle; }
     }
 
     public override Uri PreviewUri

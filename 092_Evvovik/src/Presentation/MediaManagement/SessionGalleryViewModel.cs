@@ -487,12 +487,12 @@ namespace Evvovik.Presentation.MediaManagement
             return null;
         }
 
-        private void OnMediaWorkspaceClosed(MediaWorkspaceClosedEventArgs obj)
+        private void OnMediaWorkspaceClosed(MediaWorkspaceClosedEventArgs args)
         {
             this.UpdateModificationStateIfValid();
         }
 
-        private void OnMediaFrameProjectionChanged(CurrentMediaFrameChangedEventArgs obj)
+        private void OnMediaFrameProjectionChanged(CurrentMediaFrameChangedEventArgs args)
         {
             this.UpdateModificationStateIfValid();
         }
@@ -558,13 +558,13 @@ namespace Evvovik.Presentation.MediaManagement
                 .ConfigureAwait(false);
         }
 
-        private void OnSessionTitleChanged(SessionTitleChangedArgs obj)
+        private void OnSessionTitleChanged(SessionTitleChangedArgs args)
         {
             // The title is updated in place on the matching entry, without reloading the list.
-            var css = this.Sessions.FirstOrDefault(sessionSummaryDisplayViewModel => sessionSummaryDisplayViewModel.MediaSessionSummary.Guid == obj.SessionGuid);
-            if (css != null)
+            var sessionDisplay = this.Sessions.FirstOrDefault(sessionSummaryDisplayViewModel => sessionSummaryDisplayViewModel.MediaSessionSummary.Guid == args.SessionGuid);
+            if (sessionDisplay != null)
             {
-                css.SessionName = obj.NewSessionTitle;
+                sessionDisplay.SessionName = args.NewSessionTitle;
             }
         }
 
@@ -673,11 +673,11 @@ namespace Evvovik.Presentation.MediaManagement
         /// <summary>
         /// Handles change event to track changes that are done in current session.
         /// </summary>
-        /// <param name="obj">The args instance containing the event data.</param>
-        private void HandleChange(MediaFramePropertyChangedEventEventArgs obj)
+        /// <param name="args">The args instance containing the event data.</param>
+        private void HandleChange(MediaFramePropertyChangedEventEventArgs args)
         {
             // A null event gives an empty property name, which counts as a modification.
-            this.HandleChange(this, new PropertyChangedEventArgs(obj?.PropertyName ?? string.Empty));
+            this.HandleChange(this, new PropertyChangedEventArgs(args?.PropertyName ?? string.Empty));
         }
 
         /// <summary>
@@ -753,9 +753,9 @@ namespace Evvovik.Presentation.MediaManagement
 
         #region Workloads
 
-        private bool HandleSessionFilter(object obj)
+        private bool HandleSessionFilter(object item)
         {
-            var session = obj as SessionSummaryDisplayViewModel;
+            var session = item as SessionSummaryDisplayViewModel;
 
             var sessionName = session?.SessionName;
 
@@ -764,13 +764,13 @@ namespace Evvovik.Presentation.MediaManagement
 
         private void HandleSortChanged()
         {
-            var prop = new SortDescription();
-            prop.PropertyName = this.SelectedSortItem;
+            var sortDescription = new SortDescription();
+            sortDescription.PropertyName = this.SelectedSortItem;
             // Descending, so the newest sessions come first for either sort property.
-            prop.Direction = ListSortDirection.Descending;
+            sortDescription.Direction = ListSortDirection.Descending;
 
             this.SessionsView.SortDescriptions.Clear();
-            this.SessionsView.SortDescriptions.Add(prop);
+            this.SessionsView.SortDescriptions.Add(sortDescription);
 
             // Groups are built from the last-changed time only when sorting by it; otherwise the
             // converter works in its other mode.
@@ -780,7 +780,7 @@ namespace Evvovik.Presentation.MediaManagement
             this.SessionsView.Refresh();
         }
 
-        private void HandleCurrentWorkspaceChanged(CurrentMediaWorkspaceChangedEventArgs obj)
+        private void HandleCurrentWorkspaceChanged(CurrentMediaWorkspaceChangedEventArgs args)
         {
             if (this.CurrentSessionModel == null)
             {

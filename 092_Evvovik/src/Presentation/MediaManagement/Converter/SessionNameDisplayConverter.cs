@@ -17,10 +17,10 @@ namespace Evvovik.Presentation.MediaManagement.Converter
       object parameter,
       CultureInfo culture)
     {
-      string s = value as string;
+      string sessionName = value as string;
       // Non-empty names pass through unchanged. Null, empty or non-string values show the
       // localized untitled caption.
-      return !string.IsNullOrEmpty(s) ? value : Resources.Title_Untitled;
+      return !string.IsNullOrEmpty(sessionName) ? value : Resources.Title_Untitled;
     }
 
     public object ConvertBack(
