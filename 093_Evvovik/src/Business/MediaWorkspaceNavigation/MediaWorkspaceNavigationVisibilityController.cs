@@ -27,14 +27,14 @@ public partial class MediaWorkspaceNavigationVisibilityController : DockableView
 		MainWorkflowPhases? mainWorkflowPhases = _mainWorkflowPhaseModel.ActiveMainWorkflowPhase;
 		// Snapshot the commands registered under the empty scope, so registering below cannot
 		// register a command twice.
-		IOwsCommand[] array = _owsCommandManager.GetRegisteredCommands(Guid.Empty).ToArray();
+		IOwsCommand[] registeredCommands = _owsCommandManager.GetRegisteredCommands(Guid.Empty).ToArray();
 		if (mainWorkflowPhases == MainWorkflowPhases.EXAMINATION_PHASE)
 		{
-			if (array.All((IOwsCommand c) => c != _saveMediaSessionAsCommand))
+			if (registeredCommands.All((IOwsCommand c) => c != _saveMediaSessionAsCommand))
 			{
 				_owsCommandManager.RegisterCommand(_saveMediaSessionAsCommand, Guid.Empty);
 			}
-			if (array.All((IOwsCommand c) => c != _saveMediaSessionCommand))
+			if (registeredCommands.All((IOwsCommand c) => c != _saveMediaSessionCommand))
 			{
 				_owsCommandManager.RegisterCommand(_saveMediaSessionCommand, Guid.Empty);
 			}
@@ -42,11 +42,11 @@ public partial class MediaWorkspaceNavigationVisibilityController : DockableView
 		}
 		// Outside Examination, unregister by key only those commands found registered, leaving
 		// absent ones untouched.
-		if (array.Any((IOwsCommand c) => c == _saveMediaSessionAsCommand))
+		if (registeredCommands.Any((IOwsCommand c) => c == _saveMediaSessionAsCommand))
 		{
 			_owsCommandManager.UnregisterCommand(_saveMediaSessionAsCommand.Key, Guid.Empty);
 		}
-		if (array.Any((IOwsCommand c) => c == _saveMediaSessionCommand))
+		if (registeredCommands.Any((IOwsCommand c) => c == _saveMediaSessionCommand))
 		{
 			_owsCommandManager.UnregisterCommand(_saveMediaSessionCommand.Key, Guid.Empty);
 		}

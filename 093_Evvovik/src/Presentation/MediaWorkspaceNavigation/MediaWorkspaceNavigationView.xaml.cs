@@ -26,7 +26,7 @@ namespace Evvovik.Presentation.MediaWorkspaceNavigation
 
             InitializeComponent();
 
-            ((ItemContainerGenerator)lbxWorkspaces.ItemContainerGenerator).ItemsChanged += HandleItemsChanged;
+            lbxWorkspaces.ItemContainerGenerator.ItemsChanged += HandleItemsChanged;
         }
 
         public override bool RemainVisibleInFullscreenMode => true;

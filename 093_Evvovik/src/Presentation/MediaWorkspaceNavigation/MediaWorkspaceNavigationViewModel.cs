@@ -553,7 +553,7 @@ namespace Evvovik.Presentation.MediaWorkspaceNavigation
                 this._logger.Error(e);
             }
         }
-        private void OnSessionTitleChanged(SessionTitleChangedArgs obj)
+        private void OnSessionTitleChanged(SessionTitleChangedArgs args)
         {
             this.RaisePropertyChanged(nameof(this.Title));
         }
