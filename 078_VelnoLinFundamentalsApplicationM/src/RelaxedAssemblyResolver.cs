@@ -259,38 +259,38 @@ namespace VelnoLin.Fundamentals.ApplicationManagement
 
         private static void AddToCache(string name, Assembly assembly)
         {
-            var @lock = false;
+            var lockTaken = false;
 
             try
             {
                 // Enter with a ref flag lets the finally block release the lock only if it was
                 // actually taken.
-                Monitor.Enter(_Cache, ref @lock);
+                Monitor.Enter(_Cache, ref lockTaken);
 
                 if (_Cache.ContainsKey(name) is false)
                     _Cache.Add(name, assembly);
             }
             finally
             {
-                if (@lock)
+                if (lockTaken)
                     Monitor.Exit(_Cache);
             }
         }
 
         private static bool TryGetFromCache(string name, out Assembly assembly)
         {
-            var kvp = _Cache;
-            var @lock = false;
+            var cache = _Cache;
+            var lockTaken = false;
 
             try
             {
-                Monitor.Enter(kvp, ref @lock);
+                Monitor.Enter(cache, ref lockTaken);
                 return _Cache.TryGetValue(name, out assembly);
             }
             finally
             {
-                if (@lock)
-                    Monitor.Exit(kvp);
+                if (lockTaken)
+                    Monitor.Exit(cache);
             }
         }
 

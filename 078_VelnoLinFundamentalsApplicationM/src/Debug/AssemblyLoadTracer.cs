@@ -165,12 +165,12 @@ namespace VelnoLin.Fundamentals.ApplicationManagement.Debug
                        triggerMethod = null;
 
             var stackTrace = new StackTrace();
-            var sf = stackTrace.GetFrames();
+            var frames = stackTrace.GetFrames();
 
             // Look for an assembly resolve callback
-            for (int i = 0; i < sf?.Length - 1; i++)
+            for (int i = 0; i < frames?.Length - 1; i++)
             {
-                var method = sf[i].GetMethod();
+                var method = frames[i].GetMethod();
                 if (method.DeclaringType == typeof(AppDomain) &&
                     method.Name == "OnAssemblyResolveEvent")
                 {
@@ -178,8 +178,8 @@ namespace VelnoLin.Fundamentals.ApplicationManagement.Debug
                     // that requested the assembly one frame below; the loop stops before the last
                     // frame so i + 1 stays in range, but i - 1 is read without a check when the
                     // match is at frame 0.
-                    resolverMethod = sf[i - 1].GetMethod();
-                    triggerMethod = sf[i + 1].GetMethod();
+                    resolverMethod = frames[i - 1].GetMethod();
+                    triggerMethod = frames[i + 1].GetMethod();
                     break;
                 }
             }
@@ -187,16 +187,16 @@ namespace VelnoLin.Fundamentals.ApplicationManagement.Debug
             // Otherwise look for an explicit Load, LoadFrom or LoadFile call
             if (resolverMethod == null && triggerMethod == null)
             {
-                for (int i = 0; i < sf?.Length - 1; i++)
+                for (int i = 0; i < frames?.Length - 1; i++)
                 {
-                    var method = sf[i].GetMethod();
+                    var method = frames[i].GetMethod();
                     if ((method.DeclaringType == typeof(AppDomain) || method.DeclaringType == typeof(Assembly)) &&
                         (method.Name == "Load" || method.Name == "LoadFrom" || method.Name == "LoadFile"))
                     {
                         // The Load, LoadFrom or LoadFile frame itself is reported as the resolver
                         // and its caller as the trigger.
                         resolverMethod = method;
-                        triggerMethod = sf[i + 1].GetMethod();
+                        triggerMethod = frames[i + 1].GetMethod();
                         break;
                     }
                 }
@@ -205,16 +205,16 @@ namespace VelnoLin.Fundamentals.ApplicationManagement.Debug
             // Failed to identify a trigger method, use the caller of the load event
             if (resolverMethod == null && triggerMethod == null)
             {
-                for (int i = 0; i < sf?.Length - 1; i++)
+                for (int i = 0; i < frames?.Length - 1; i++)
                 {
-                    var method = sf[i].GetMethod();
+                    var method = frames[i].GetMethod();
                     if (method.DeclaringType == typeof(AppDomain) &&
                         method.Name == "OnAssemblyLoadEvent")
                     {
                         // Without a resolver or explicit load call, the caller of
                         // OnAssemblyLoadEvent is the best available trigger and the resolver stays
                         // unknown.
-                        triggerMethod = sf[i + 1].GetMethod();
+                        triggerMethod = frames[i + 1].GetMethod();
                         break;
                     }
                 }
@@ -248,11 +248,11 @@ namespace VelnoLin.Fundamentals.ApplicationManagement.Debug
             if (ShowStackTrace.HasFlag(TraceLevelFlags.OnMessage) ||
                 (isForeignResolver && ShowStackTrace.HasFlag(TraceLevelFlags.OnInformation)))
             {
-                if (sf != null)
+                if (frames != null)
                 {
                     builder.AppendLine("--> StackTrace:");
 
-                    foreach (var item in sf)
+                    foreach (var item in frames)
                     {
                         var method = item.GetMethod();
 
