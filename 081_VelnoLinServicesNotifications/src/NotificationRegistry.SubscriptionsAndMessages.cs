@@ -175,15 +175,15 @@ namespace VelnoLin.Services.Notifications
                 {
                     // Categories are deduplicated because several subscribers may name the same
                     // one.
-                    var distinctly = subscribedCategories.Distinct().ToList();
+                    var distinctCategories = subscribedCategories.Distinct().ToList();
                     // The count check only short-circuits the full membership test; the loop
                     // decides whether all registered categories are covered.
-                    if (distinctly.Count >= registeredCategories.Count)
+                    if (distinctCategories.Count >= registeredCategories.Count)
                     {
                         bool allSubscribed = true;
                         foreach (var category in registeredCategories)
                         {
-                            allSubscribed &= distinctly.Contains(category);
+                            allSubscribed &= distinctCategories.Contains(category);
                         }
                         subscribedToAllCategories = allSubscribed;
                         // Clears the list whenever the count threshold is reached, even if one
@@ -387,11 +387,11 @@ namespace VelnoLin.Services.Notifications
             {
                 // Iterates a copy so a subscriber can subscribe or unsubscribe during delivery
                 // without breaking the loop. The copy is taken under the lock.
-                foreach (var subconstract in subscriptionsCopy)
+                foreach (var subscription in subscriptionsCopy)
                 {
                     try
                     {
-                        subconstract.Invoke(sender, category, message, trackingId, clientIdSender);
+                        subscription.Invoke(sender, category, message, trackingId, clientIdSender);
                     }
                     catch (Exception exception)
                     {

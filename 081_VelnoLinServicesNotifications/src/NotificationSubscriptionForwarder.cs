@@ -185,7 +185,7 @@ namespace VelnoLin.Services.Notifications
                             }
 
                             // Remove all subscriptions that are not for a requested category and all patients
-                            var subsToRemove2 =
+                            var subsToRemove =
                                 GetConnectorSubscriptionsLocked(sub =>
                                     subscriptionType == sub.SubscriptionType &&
                                     context == sub.Context &&
@@ -195,7 +195,7 @@ namespace VelnoLin.Services.Notifications
                             // Any subscription for all categories is also dropped. After this step
                             // only {requested category, all patients} entries remain for this
                             // context and type.
-                            foreach (var sub in subsToRemove2)
+                            foreach (var sub in subsToRemove)
                             {
                                 // Invoke subscription disposal
                                 sub.Dispose();
@@ -239,7 +239,7 @@ namespace VelnoLin.Services.Notifications
                             }
 
                             // Remove subscriptions for all categories, for patients not in the set or with invalid categories
-                            var subsToRemove3 =
+                            var subsToRemove =
                                 GetConnectorSubscriptionsLocked(sub =>
                                         subscriptionType == sub.SubscriptionType &&
                                         context == sub.Context &&
@@ -251,7 +251,7 @@ namespace VelnoLin.Services.Notifications
                             // Anything outside the requested grid is removed. That includes
                             // subscriptions for all categories, subscriptions for all patients,
                             // and any category or patient that was not requested.
-                            foreach (var sub in subsToRemove3)
+                            foreach (var sub in subsToRemove)
                             {
                                 // Invoke subscription disposal
                                 sub.Dispose();
@@ -398,7 +398,7 @@ namespace VelnoLin.Services.Notifications
                             }
 
                             // Remove all subscriptions that are not for a requested category and all patients
-                            var subsToRemove2 =
+                            var subsToRemove =
                                 GetConnectorSubscriptionsLocked(sub =>
                                     subscriptionType == sub.SubscriptionType &&
                                     context == sub.Context &&
@@ -407,7 +407,7 @@ namespace VelnoLin.Services.Notifications
 
                             // Keeps only {requested category, all patients}. Any subscription for
                             // all categories or for a single patient is disposed.
-                            foreach (var sub in subsToRemove2)
+                            foreach (var sub in subsToRemove)
                             {
                                 // Invoke subscription disposal
                                 sub.Dispose();
@@ -449,7 +449,7 @@ namespace VelnoLin.Services.Notifications
                             }
 
                             // Remove subscriptions for all categories, for patients not in the set or with invalid categories
-                            var subsToRemove3 =
+                            var subsToRemove =
                                 GetConnectorSubscriptionsLocked(sub =>
                                         subscriptionType == sub.SubscriptionType &&
                                         context == sub.Context &&
@@ -460,7 +460,7 @@ namespace VelnoLin.Services.Notifications
 
                             // Removes every entry outside the requested patient × category grid
                             // for this context and type.
-                            foreach (var sub in subsToRemove3)
+                            foreach (var sub in subsToRemove)
                             {
                                 // Invoke subscription disposal
                                 sub.Dispose();

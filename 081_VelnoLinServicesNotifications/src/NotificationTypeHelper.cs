@@ -26,11 +26,11 @@ namespace VelnoLin.Services.Notifications
         {
             // GetTypes runs only when the caller first enumerates the result, because this method
             // is an iterator. Abstract classes pass the filter; only interfaces are excluded.
-            var xTypes = assembly
+            var notificationTypes = assembly
                 .GetTypes()
                 .Where(type =>
                     typeof(INotification).IsAssignableFrom(type) && !type.IsInterface);
-            foreach (var type in xTypes)
+            foreach (var type in notificationTypes)
             {
                 yield return type;
             }
@@ -50,11 +50,11 @@ namespace VelnoLin.Services.Notifications
             {
                 // A type that implements INotification through several interfaces still appears
                 // once per assembly, since the filter tests each type exactly once.
-                var xTypes = assembly
+                var notificationTypes = assembly
                     .GetTypes()
                     .Where(type =>
                         typeof(INotification).IsAssignableFrom(type) && !type.IsInterface);
-                types.AddRange(xTypes);
+                types.AddRange(notificationTypes);
             }
 
             // Unlike the single-assembly overload, this list is built eagerly, so every loaded
