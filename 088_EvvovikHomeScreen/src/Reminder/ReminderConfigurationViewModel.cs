@@ -494,13 +494,13 @@ namespace Evvovik.HomeScreen.Reminder
             {
                 if (reminder.Name.StartsWith(reminderName))
                 {
-                    var tempEnd = reminder.Name.Substring(reminderName.Length);
+                    var suffix = reminder.Name.Substring(reminderName.Length);
 
                     // int.TryParse does not throw on bad input, so this catch is not reached by
                     // parsing.
                     try
                     {
-                        int.TryParse(tempEnd, out int number);
+                        int.TryParse(suffix, out int number);
                         if (number >= uniqueID)
                         {
                             uniqueID = number + 1;

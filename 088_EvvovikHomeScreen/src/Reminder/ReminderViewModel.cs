@@ -277,7 +277,7 @@ namespace Evvovik.HomeScreen.Reminder
             return !this.Model.AutomaticallySetToDone;
         }
 
-        private void HandleDoneCommand(object o)
+        private void HandleDoneCommand(object parameter)
         {
             this.SetToDone();
         }
