@@ -292,7 +292,7 @@ namespace Evvovik.Presentation.MediaManagement
         /// Handles the end of the odontogram fade-out. It hides vwbxMediaFilter, the same element
         /// the media-filter handler hides, so both completions give the same result.
         /// </summary>
-        private void OnOdontogramOpacityAnimationCompleted( object o, EventArgs eventArgs )
+        private void OnOdontogramOpacityAnimationCompleted( object sender, EventArgs eventArgs )
         {
             this.vwbxMediaFilter.Visibility = Visibility.Hidden;
         }
