@@ -66,8 +66,7 @@ namespace Evvovik.Business.Filters
 			InputModel.Stride = OutputModel.Stride;
 			OutputModel.Format = InputModel.Format;
 
-            PixelColorFormat pixelColorFormat = InputModel.Format;
-			switch (pixelColorFormat)
+			switch (InputModel.Format)
             {
                 // The native routine works directly on the shared buffer and uses the output's
                 // width, height and stride.

@@ -65,8 +65,7 @@ namespace Evvovik.Business.Filters
 			InputModel.Stride = OutputModel.Stride;
 		    OutputModel.Format = InputModel.Format;
 
-            PixelColorFormat pixelColorFormat = InputModel.Format;
-            switch (pixelColorFormat)
+            switch (InputModel.Format)
             {
 				case PixelColorFormat.Gray8:
 					// The input's MaxGrayValue is passed as the upper gray level for the relief
