@@ -58,9 +58,7 @@ namespace Evvovik.Business.MediaManagement
 				this.RaiseNotifyListChanged(NotifyListChangedAction.Remove, null, mediaSummary.AsList());
 			}
 
-			List<Guid> affectedGuids = previewImageChangedArgs.MediaGuid.AsList();
-			Guid patientGuid = previewImageChangedArgs.PatientGuid.Value;
-			this.UpdateMediaGuids(affectedGuids, patientGuid);
+			this.UpdateMediaGuids(previewImageChangedArgs.MediaGuid.AsList(), previewImageChangedArgs.PatientGuid.Value);
 		}
 
 		private void OnMediaInsourced(MediumEventArgument mediumEventArgs)
@@ -92,8 +90,8 @@ namespace Evvovik.Business.MediaManagement
 				return;
 			}
 
-			IMediaSummary existingGuid = this.MediaGuidList.FirstOrDefault(m => m.Guid == mediumEventArgs.Guid);
-			if (existingGuid == null)
+			IMediaSummary existingSummary = this.MediaGuidList.FirstOrDefault(m => m.Guid == mediumEventArgs.Guid);
+			if (existingSummary == null)
 			{
 				return;
 			}
@@ -104,8 +102,8 @@ namespace Evvovik.Business.MediaManagement
 			lock (this._mediaGuidListLock)
 			{
 				// Update for existing media.
-				List<IMediaSummary> removedSummaries = new List<IMediaSummary>() { existingGuid };
-				this._mediaGuidList.Remove(existingGuid);
+				List<IMediaSummary> removedSummaries = new List<IMediaSummary>() { existingSummary };
+				this._mediaGuidList.Remove(existingSummary);
 				// AddRangeUnique keeps the list free of duplicate entries if a returned summary is
 				// already present. The Reset carries both the new summaries and the removed entry,
 				// so listeners can swap one for the other.
@@ -151,15 +149,11 @@ namespace Evvovik.Business.MediaManagement
 						return;
 					}
 
-					var guids = mediaEventArgs.MediaGuids;
-					Guid patientGuid1 = mediaEventArgs.PatientGuid.Value;
 					// Removing and then updating the same guids forces listeners to drop the old
 					// entries before any reloaded ones arrive.
-					this.RemoveMediaGuids(guids, patientGuid1);
+					this.RemoveMediaGuids(mediaEventArgs.MediaGuids, mediaEventArgs.PatientGuid.Value);
 
-					var updatedGuids = mediaEventArgs.MediaGuids;
-					Guid patientGuid2 = mediaEventArgs.PatientGuid.Value;
-					this.UpdateMediaGuids(updatedGuids, patientGuid2);
+					this.UpdateMediaGuids(mediaEventArgs.MediaGuids, mediaEventArgs.PatientGuid.Value);
 				}
 			}
 		}
@@ -168,15 +162,11 @@ namespace Evvovik.Business.MediaManagement
 		{
 			if (this.IsCurrentPatientAffected(mediaEventArgs.PatientGuid))
 			{
-				var guids = mediaEventArgs.MediaGuids;
-				Guid patientGuid = mediaEventArgs.PatientGuid.Value;
 				// The media are removed and then passed to UpdateMediaGuids, the same sequence as
 				// for a delete.
-				this.RemoveMediaGuids(guids, patientGuid);
+				this.RemoveMediaGuids(mediaEventArgs.MediaGuids, mediaEventArgs.PatientGuid.Value);
 
-				var updatedGuids = mediaEventArgs.MediaGuids;
-				Guid updatedPatientGuid = mediaEventArgs.PatientGuid.Value;
-				this.UpdateMediaGuids(updatedGuids, updatedPatientGuid);
+				this.UpdateMediaGuids(mediaEventArgs.MediaGuids, mediaEventArgs.PatientGuid.Value);
 			}
 		}
 
@@ -204,8 +194,7 @@ namespace Evvovik.Business.MediaManagement
 						return;
 					}
 
-					Guid patientGuid = mediaImportInfo.PatientGuid.Value;
-					this.UpdateMediaGuids(affectingMediaGuids, patientGuid);
+					this.UpdateMediaGuids(affectingMediaGuids, mediaImportInfo.PatientGuid.Value);
 				}
 			}
 			else
