@@ -280,7 +280,7 @@ namespace VelnoLin.Fundamentals.Logging.Log4net.Extensions
 
         private class AsyncErrorHandler : IErrorHandler
         {
-            private readonly object _asyncLogger;
+            private readonly AsyncForwardingAppenderHotSwap _asyncLogger;
 
             public AsyncErrorHandler(AsyncForwardingAppenderHotSwap asyncLogger)
             {
@@ -290,27 +290,27 @@ namespace VelnoLin.Fundamentals.Logging.Log4net.Extensions
             public void Error(string message, Exception e, ErrorCode errorCode)
             {
                 // Writing an error to parent logging machine
-                ((AsyncForwardingAppenderHotSwap)_asyncLogger).AppendInternal(
+                _asyncLogger.AppendInternal(
                     new LoggingEvent(typeof(AsyncForwardingAppenderHotSwap), null,
-                    ((AsyncForwardingAppenderHotSwap)_asyncLogger).Name, Level.Error, message, e),
+                    _asyncLogger.Name, Level.Error, message, e),
                     true);
             }
 
             public void Error(string message, Exception e)
             {
                 // Writing an error to parent logging machine
-                ((AsyncForwardingAppenderHotSwap)_asyncLogger).AppendInternal(
+                _asyncLogger.AppendInternal(
                     new LoggingEvent(typeof(AsyncForwardingAppenderHotSwap), null,
-                    ((AsyncForwardingAppenderHotSwap)_asyncLogger).Name, Level.Error, message, e),
+                    _asyncLogger.Name, Level.Error, message, e),
                     true);
             }
 
             public void Error(string message)
             {
                 // Writing an error to parent logging machine
-                ((AsyncForwardingAppenderHotSwap)_asyncLogger).AppendInternal(
+                _asyncLogger.AppendInternal(
                     new LoggingEvent(typeof(AsyncForwardingAppenderHotSwap), null,
-                    ((AsyncForwardingAppenderHotSwap)_asyncLogger).Name, Level.Error, message, null),
+                    _asyncLogger.Name, Level.Error, message, null),
                     true);
             }
         }
