@@ -106,10 +106,10 @@ namespace VelnoLin.Fundamentals.Security.Common.Permissions
                 throw new AuthorizationException("Wrong permission type");
             }
 
-            var targetOp = (OwsPermissionBase)target;
+            var targetPermission = (OwsPermissionBase)target;
             // ToArray takes a snapshot so the result no longer depends on either source sequence.
             // For example, {a,b} intersected with {b,c} gives {b}.
-            return New(_permissions.Intersect(targetOp._permissions).ToArray());
+            return New(_permissions.Intersect(targetPermission._permissions).ToArray());
         }
 
         /// <summary>
@@ -128,8 +128,8 @@ namespace VelnoLin.Fundamentals.Security.Common.Permissions
                 throw new AuthorizationException("Wrong permission type");
             }
 
-            var targetOp = (OwsPermissionBase)target;
-            return _permissions.All(permission => targetOp._permissions.Contains(permission));
+            var targetPermission = (OwsPermissionBase)target;
+            return _permissions.All(permission => targetPermission._permissions.Contains(permission));
         }
 
         /// <summary>
@@ -152,9 +152,9 @@ namespace VelnoLin.Fundamentals.Security.Common.Permissions
                 throw new AuthorizationException("Wrong permission type");
             }
 
-            var targetOp = (OwsPermissionBase)target;
+            var targetPermission = (OwsPermissionBase)target;
             // LINQ Union drops duplicates, so {a,b} with {b,c} gives {a,b,c}.
-            return New(_permissions.Union(targetOp._permissions).ToArray());
+            return New(_permissions.Union(targetPermission._permissions).ToArray());
         }
 
         public object Clone()
