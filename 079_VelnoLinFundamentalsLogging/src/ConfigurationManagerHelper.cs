@@ -28,14 +28,14 @@ namespace VelnoLin.Fundamentals.Logging
 
         }
 
-        private static bool TryGetConfigSection<TSection>(object sectionCollection, out TSection configSection) where TSection : ConfigurationSection
+        private static bool TryGetConfigSection<TSection>(NameObjectCollectionBase sectionCollection, out TSection configSection) where TSection : ConfigurationSection
         {
             configSection = null;
 
             if (sectionCollection == null)
                 return false;
 
-            foreach (ConfigurationSection configurationSection in (NameObjectCollectionBase)sectionCollection)
+            foreach (ConfigurationSection configurationSection in sectionCollection)
             {
                 if (configurationSection == null ||
                     configurationSection.SectionInformation == null ||
