@@ -24,20 +24,20 @@ namespace VelnoLin.Services.Notifications
 
 				matchingSubscriptionParameters = new List<SubscriptionChangedEventArg>();
 
-				foreach (var dictionaryItem in _subscriptions)
+				foreach (var typeSubscriptions in _subscriptions)
 				{
-					foreach (var notificationContextgroup in dictionaryItem.Value.GroupBy(x => x.Context))
+					foreach (var contextGroup in typeSubscriptions.Value.GroupBy(x => x.Context))
 					{
-						var registration = _registeredNotificationTypes.FirstOrDefault(registration => registration.Context == notificationContextgroup.Key &&
-								registration.NotificationType == dictionaryItem.Key);
+						var registration = _registeredNotificationTypes.FirstOrDefault(registration => registration.Context == contextGroup.Key &&
+								registration.NotificationType == typeSubscriptions.Key);
 
 						// Context groups with no matching registration are skipped without
 						// notifying.
 						if (registration == null)
 							continue;
 
-						matchingSubscriptionParameters.AddRange(GetSubscriptionParameters(notificationContextgroup.Key, dictionaryItem.Key,
-							notificationContextgroup.ToList(), registration.Categories.ToList()));
+						matchingSubscriptionParameters.AddRange(GetSubscriptionParameters(contextGroup.Key, typeSubscriptions.Key,
+							contextGroup.ToList(), registration.Categories.ToList()));
 					}
 				}
 			}
