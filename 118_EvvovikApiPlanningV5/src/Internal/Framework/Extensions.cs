@@ -307,9 +307,9 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
 		/// true so it can be used inline; false throws. The name object is concatenated into the
 		/// message, so a null name leaves the message starting with " can only be called once."
 		/// </summary>
-		public static bool AssertCalledOnce(this bool flag, object operationName)
+		public static bool AssertCalledOnce(this bool notYetCalled, object operationName)
 		{
-			if (flag)
+			if (notYetCalled)
 			{
 				return true;
 			}

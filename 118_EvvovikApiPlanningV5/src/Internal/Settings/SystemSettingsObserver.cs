@@ -30,7 +30,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
             // Both subscriptions are made in the constructor, so a handler can run as soon as the
             // constructor returns. Their tokens are kept so that Dispose can remove exactly these
             // subscriptions.
-            _siteConfigSubscriptionToken = ((OwsCompositePresentationEvent<ConfigurationChangedArgs>)_eventAggregator.GetEvent<SiteConfigurationChangedEvent>()).Subscribe(new Action<ConfigurationChangedArgs>(OnSiteConfigurationChanged), OwsThreadOption.PublisherThread);
+            _siteConfigSubscriptionToken = _eventAggregator.GetEvent<SiteConfigurationChangedEvent>().Subscribe(new Action<ConfigurationChangedArgs>(OnSiteConfigurationChanged), OwsThreadOption.PublisherThread);
             _hipaaConfigSubscriptionToken = _eventAggregator.GetEvent<ConfigurationSaveEvents.HipaaConfigurationChangedEvent>().Subscribe(configuration => OnHipaaConfigurationChanged(new HipaaConfigurationChangedEventArgs(configuration)), OwsThreadOption.PublisherThread);
         }
         
@@ -45,8 +45,8 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
             // Repeated Dispose calls return here and never unsubscribe or notify twice.
             if (_isDisposed)
                 return;
-            ((OwsEventBase)_eventAggregator.GetEvent<SiteConfigurationChangedEvent>()).Unsubscribe(_siteConfigSubscriptionToken);
-            ((OwsEventBase)_eventAggregator.GetEvent<ConfigurationSaveEvents.HipaaConfigurationChangedEvent>()).Unsubscribe(_hipaaConfigSubscriptionToken);
+            _eventAggregator.GetEvent<SiteConfigurationChangedEvent>().Unsubscribe(_siteConfigSubscriptionToken);
+            _eventAggregator.GetEvent<ConfigurationSaveEvents.HipaaConfigurationChangedEvent>().Unsubscribe(_hipaaConfigSubscriptionToken);
             // Exceptions from the disposal listener are swallowed, so disposal still completes and
             // the observer is marked disposed.
             try
@@ -65,7 +65,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
         /// The event arguments are ignored. Each change hands the callback a new settings object,
         /// not the one it had before.
         /// </summary>
-        private void OnHipaaConfigurationChanged(HipaaConfigurationChangedEventArgs obj)
+        private void OnHipaaConfigurationChanged(HipaaConfigurationChangedEventArgs eventArgs)
         {
             _callback(_systemSettingsFactory());
         }
@@ -74,7 +74,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Settings
         /// Same as the privacy handler. A site change also rebuilds the whole settings object
         /// through the factory.
         /// </summary>
-        private void OnSiteConfigurationChanged(ConfigurationChangedArgs obj)
+        private void OnSiteConfigurationChanged(ConfigurationChangedArgs eventArgs)
         {
             _callback(_systemSettingsFactory());
         }

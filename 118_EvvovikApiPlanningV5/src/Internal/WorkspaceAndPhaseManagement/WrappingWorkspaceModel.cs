@@ -200,7 +200,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
 
         public override IEnumerable<QueryObjection> CanCloseQuery()
         {
-            var outcome = _workspaceConfiguration.CanCloseWorkspace(_workspaceContext, (UIElement)_workspaceView);
+            var outcome = _workspaceConfiguration.CanCloseWorkspace(_workspaceContext, _workspaceView);
             if (!outcome.IsAllowedToClose)
             {
                 return new QueryObjection(outcome.GetLocalizedObjectionMessage()).AsEnumerable();
@@ -237,14 +237,14 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
             if (_isActive)
             {
                 _isActive = false;
-                _workspaceConfiguration.WorkspaceDeactivated(_workspaceContext, (UIElement)_workspaceView);
+                _workspaceConfiguration.WorkspaceDeactivated(_workspaceContext, _workspaceView);
             }
 
             var media = MediaInternal.ToList();
             var mediaGuids = media.Select(medium => medium.Guid).Distinct();
             var mediaAndDescendantGuids = media.SelectMany(MediaBaseModelExtensions.MeAndDescendants).Select(medium => medium.Guid).Distinct();
 
-            _workspaceConfiguration.WorkspaceClosed(_workspaceContext, (UIElement)_workspaceView);
+            _workspaceConfiguration.WorkspaceClosed(_workspaceContext, _workspaceView);
 
             _lockController.ReleaseLocks(Guid, mediaGuids, mediaAndDescendantGuids);
 
@@ -285,7 +285,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
 
         public UIElement TryGetWorkspaceView()
         {
-            return (UIElement) _workspaceView;
+            return _workspaceView;
         }
 
         public override bool ShouldBePersisted()
@@ -295,7 +295,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
                 return false;
             }
 
-            return _workspaceConfiguration.SessionPersistenceConfiguration.ShouldBeSaved(_workspaceContext, (UIElement)_workspaceView);
+            return _workspaceConfiguration.SessionPersistenceConfiguration.ShouldBeSaved(_workspaceContext, _workspaceView);
         }
 
         [MapperInitialization]
@@ -311,7 +311,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
                 return;
             }
 
-            var data = _workspaceConfiguration.SessionPersistenceConfiguration.SaveWorkspace(_workspaceContext, (UIElement)_workspaceView);
+            var data = _workspaceConfiguration.SessionPersistenceConfiguration.SaveWorkspace(_workspaceContext, _workspaceView);
 
             if (data is null)
             {
@@ -339,7 +339,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
                 return;
             }
 
-            persistenceConfiguration.RestoreWorkspace(_workspaceContext, (UIElement)_workspaceView, _workspacePersistenceDto.Data);
+            persistenceConfiguration.RestoreWorkspace(_workspaceContext, _workspaceView, _workspacePersistenceDto.Data);
         }
 
         private static void DefineMapV1()
@@ -408,7 +408,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
 
                 TryActivateToolbox();
 
-                _workspaceConfiguration.WorkspaceActivated(_workspaceContext, (UIElement)_workspaceView);
+                _workspaceConfiguration.WorkspaceActivated(_workspaceContext, _workspaceView);
 
                 _workflowManager.PerformWorkflowStep<PlanAndTreatWorkflowStep>();
             }
@@ -423,7 +423,7 @@ namespace Evvovik.Api.Planning.V5.Internal.WorkspaceAndPhaseManagement
 
                 TryDeactivateToolbox();
 
-                _workspaceConfiguration.WorkspaceDeactivated(_workspaceContext, (UIElement)_workspaceView);
+                _workspaceConfiguration.WorkspaceDeactivated(_workspaceContext, _workspaceView);
             }
         }
 
