@@ -154,14 +154,14 @@ namespace Evvovik.Quatato.Domain
       // the last control point starts no segment, so for it only the previous segment is updated.
       if (controlPointIndex < this.TransferFunctionLUTElements.Count)
       {
-        TransferFuncElementColorLinear elementColorLinear1 = this.TransferFunctionLUTElements[controlPointIndex] as TransferFuncElementColorLinear;
-        Assertion.Assert(elementColorLinear1 != null, "UpdateOnSingleControlPointChanged called on control point which is not of type TransferFuncElementColorLinear!");
+        TransferFuncElementColorLinear currentSegment = this.TransferFunctionLUTElements[controlPointIndex] as TransferFuncElementColorLinear;
+        Assertion.Assert(currentSegment != null, "UpdateOnSingleControlPointChanged called on control point which is not of type TransferFuncElementColorLinear!");
         // The edited point becomes the start of its own segment: new MinInput is the point's
         // position, MaxInput and EndColor are kept, so only the left end moves.
-        this.TransferFunctionLUTElements[controlPointIndex] = (TransferFuncElementColor) new TransferFuncElementColorLinear(changedControlPoint.PosX, elementColorLinear1.MaxInput)
+        this.TransferFunctionLUTElements[controlPointIndex] = new TransferFuncElementColorLinear(changedControlPoint.PosX, currentSegment.MaxInput)
         {
           StartColor = changedControlPoint.Color,
-          EndColor = elementColorLinear1.EndColor,
+          EndColor = currentSegment.EndColor,
           OutOfRangeValue = new ArgbColor((byte) 0, (byte) 0, (byte) 0, (byte) 0),
           AggregatorFunc = TransferFuncAggregators.AggregateLinear
         };
@@ -172,11 +172,11 @@ namespace Evvovik.Quatato.Domain
       if (controlPointIndex > 0)
       {
         int previousIndex = controlPointIndex - 1;
-        TransferFuncElementColorLinear elementColorLinear2 = this.TransferFunctionLUTElements[previousIndex] as TransferFuncElementColorLinear;
-        Assertion.Assert(elementColorLinear2 != null, "UpdateOnSingleControlPointChanged called on control point which is not of type TransferFuncElementColorLinear!");
-        this.TransferFunctionLUTElements[previousIndex] = (TransferFuncElementColor) new TransferFuncElementColorLinear(elementColorLinear2.MinInput, changedControlPoint.PosX)
+        TransferFuncElementColorLinear previousSegment = this.TransferFunctionLUTElements[previousIndex] as TransferFuncElementColorLinear;
+        Assertion.Assert(previousSegment != null, "UpdateOnSingleControlPointChanged called on control point which is not of type TransferFuncElementColorLinear!");
+        this.TransferFunctionLUTElements[previousIndex] = new TransferFuncElementColorLinear(previousSegment.MinInput, changedControlPoint.PosX)
         {
-          StartColor = elementColorLinear2.StartColor,
+          StartColor = previousSegment.StartColor,
           EndColor = changedControlPoint.Color,
           OutOfRangeValue = new ArgbColor((byte) 0, (byte) 0, (byte) 0, (byte) 0),
           AggregatorFunc = TransferFuncAggregators.AggregateLinear
@@ -204,12 +204,12 @@ namespace Evvovik.Quatato.Domain
       // leaves the list empty. Points are used in list order, so they are expected sorted by PosX.
       for (int index = 0; index < this.Points.Count - 1; ++index)
       {
-        TFControlPoint tfControlPoint1 = this.Points[index];
-        TFControlPoint tfControlPoint2 = this.Points[index + 1];
-        this.TransferFunctionLUTElements.Add((TransferFuncElementColor) new TransferFuncElementColorLinear(tfControlPoint1.PosX, tfControlPoint2.PosX)
+        TFControlPoint startPoint = this.Points[index];
+        TFControlPoint endPoint = this.Points[index + 1];
+        this.TransferFunctionLUTElements.Add(new TransferFuncElementColorLinear(startPoint.PosX, endPoint.PosX)
         {
-          StartColor = tfControlPoint1.Color,
-          EndColor = tfControlPoint2.Color,
+          StartColor = startPoint.Color,
+          EndColor = endPoint.Color,
           OutOfRangeValue = new ArgbColor((byte) 0, (byte) 0, (byte) 0, (byte) 0),
           AggregatorFunc = TransferFuncAggregators.AggregateLinear
         });
@@ -221,13 +221,13 @@ namespace Evvovik.Quatato.Domain
       this.TransferFunctionLUTElements.Clear();
       // Bone gray value normalised to 0..1; e.g. 1200 of a maximum 4095 gives about 0.293. A zero
       // MaxGrayValue yields infinity or NaN, not an exception.
-      double val1 = (double) this._volumeProperties.BoneGrayValue / (double) this._volumeProperties.MaxGrayValue;
+      double normalizedBoneGrayValue = (double) this._volumeProperties.BoneGrayValue / (double) this._volumeProperties.MaxGrayValue;
       if (this.BoneVisible)
       {
         // Alpha-only ramp from the bone threshold to the top of the range: opacity rises from
         // LowerOpacity to UpperOpacity while RGB stays black, so colour comes from the Gauss peaks
         // aggregated after it.
-        TransferFuncElementColorLinear elementColorLinear = new TransferFuncElementColorLinear(val1, 1.0)
+        TransferFuncElementColorLinear elementColorLinear = new TransferFuncElementColorLinear(normalizedBoneGrayValue, 1.0)
         {
           StartColor = new ArgbColor(this.LowerOpacity, (byte) 0, (byte) 0, (byte) 0),
           EndColor = new ArgbColor(this.UpperOpacity, (byte) 0, (byte) 0, (byte) 0),
@@ -236,19 +236,19 @@ namespace Evvovik.Quatato.Domain
         // Peaks are placed relative to the bone threshold, so the offsets stay meaningful across
         // volumes with different gray ranges; e.g. threshold 0.293 with offset 0.05 centres the
         // peak at 0.343.
-        TransferFuncElementColorGauss softBoneGauss = new TransferFuncElementColorGauss(val1 + this.SoftBoneCenterOffset, this.SoftBoneRadius)
+        TransferFuncElementColorGauss softBoneGauss = new TransferFuncElementColorGauss(normalizedBoneGrayValue + this.SoftBoneCenterOffset, this.SoftBoneRadius)
         {
           CenterColor = this.SoftBoneColor,
           AggregatorFunc = TransferFuncAggregators.MaxRgbDiscardSecondA,
           OutOfRangeValue = new ArgbColor((byte) 0, (byte) 0, (byte) 0, (byte) 0)
         };
-        TransferFuncElementColorGauss hardBoneGauss = new TransferFuncElementColorGauss(val1 + this.HardBoneCenterOffset, this.HardBoneRadius)
+        TransferFuncElementColorGauss hardBoneGauss = new TransferFuncElementColorGauss(normalizedBoneGrayValue + this.HardBoneCenterOffset, this.HardBoneRadius)
         {
           CenterColor = this.HardBoneColor,
           AggregatorFunc = TransferFuncAggregators.MaxRgbDiscardSecondA,
           OutOfRangeValue = new ArgbColor((byte) 0, (byte) 0, (byte) 0, (byte) 0)
         };
-        TransferFuncElementColorGauss hardToothGauss = new TransferFuncElementColorGauss(val1 + this.HardToothCenterOffset, this.HardToothRadius)
+        TransferFuncElementColorGauss hardToothGauss = new TransferFuncElementColorGauss(normalizedBoneGrayValue + this.HardToothCenterOffset, this.HardToothRadius)
         {
           CenterColor = this.HardToothColor,
           AggregatorFunc = TransferFuncAggregators.MaxRgbDiscardSecondA,
@@ -256,10 +256,10 @@ namespace Evvovik.Quatato.Domain
         };
         // Order matters: the ramp must come first because the peaks' aggregator keeps the alpha
         // already present and contributes only RGB.
-        this.TransferFunctionLUTElements.Add((TransferFuncElementColor) elementColorLinear);
-        this.TransferFunctionLUTElements.Add((TransferFuncElementColor) softBoneGauss);
-        this.TransferFunctionLUTElements.Add((TransferFuncElementColor) hardBoneGauss);
-        this.TransferFunctionLUTElements.Add((TransferFuncElementColor) hardToothGauss);
+        this.TransferFunctionLUTElements.Add(elementColorLinear);
+        this.TransferFunctionLUTElements.Add(softBoneGauss);
+        this.TransferFunctionLUTElements.Add(hardBoneGauss);
+        this.TransferFunctionLUTElements.Add(hardToothGauss);
       }
       // With both flags off the list stays empty.
       if (!this.SoftTissueVisible)
@@ -272,12 +272,11 @@ namespace Evvovik.Quatato.Domain
       };
       // Unlike the bone peaks, the centre is absolute, not relative to the bone threshold, and Max
       // aggregation lets it add opacity where no bone ramp exists.
-      TransferFuncElementColorGauss elementColorGauss3 = new TransferFuncElementColorGauss(this.SoftTissueCenter, this.SoftTissueRadius);
-      elementColorGauss3.CenterColor = argbColor;
-      elementColorGauss3.OutOfRangeValue = new ArgbColor((byte) 0, (byte) 0, (byte) 0, (byte) 0);
-      elementColorGauss3.AggregatorFunc = TransferFuncAggregators.Max;
-      TransferFuncElementColorGauss elementColorGauss4 = elementColorGauss3;
-      this.TransferFunctionLUTElements.Add((TransferFuncElementColor) elementColorGauss4);
+      TransferFuncElementColorGauss softTissueGauss = new TransferFuncElementColorGauss(this.SoftTissueCenter, this.SoftTissueRadius);
+      softTissueGauss.CenterColor = argbColor;
+      softTissueGauss.OutOfRangeValue = new ArgbColor((byte) 0, (byte) 0, (byte) 0, (byte) 0);
+      softTissueGauss.AggregatorFunc = TransferFuncAggregators.Max;
+      this.TransferFunctionLUTElements.Add(softTissueGauss);
     }
 
     public enum Mode

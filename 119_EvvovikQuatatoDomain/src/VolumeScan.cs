@@ -141,7 +141,7 @@ namespace Evvovik.Quatato.Domain
         private void DisposeTask(Task[] tasks)
         {
             Trace.WriteLine("Calling VolumeSupplier.ReleaseData()");
-            ((IExternalDataSupplier)this.VolumeSupplier).ReleaseData();
+            this.VolumeSupplier.ReleaseData();
         }
         private VolumeDataProperties _dataProperties;
         private Guid _originalId;
