@@ -113,8 +113,8 @@ namespace Evvovik.Quatato.Visualization.DX
             unsafe
             {
                 var nativeObject = (SliceImage3DUChar*)volume.NativeObject;
-                var nativeObject1 = (SliceImage3DUInt*)gradientVolume.NativeObject;
-                SetData(nativeObject, nativeObject1);
+                var gradientNativeObject = (SliceImage3DUInt*)gradientVolume.NativeObject;
+                SetData(nativeObject, gradientNativeObject);
             }
         }
 
@@ -127,8 +127,8 @@ namespace Evvovik.Quatato.Visualization.DX
             { throw new ArgumentException("Texture format mismatch: SliceImage3DUCharCli should use TextureFormatType.ColorAlpha format"); }
 
             var nativeObject = (SliceImage3DUChar*)volume.NativeObject;
-            var nativeObject1 = (SliceImage3DUInt*)gradientVolume.NativeObject;
-            SetData(nativeObject, nativeObject1, bricks, paddedSize);
+            var gradientNativeObject = (SliceImage3DUInt*)gradientVolume.NativeObject;
+            SetData(nativeObject, gradientNativeObject, bricks, paddedSize);
         }
 
         /// <summary>
@@ -144,8 +144,8 @@ namespace Evvovik.Quatato.Visualization.DX
             { throw new ArgumentException("Texture format mismatch: SliceImage3DUCharCli should use TextureFormatType.ColorAlpha format"); }
 
             var nativeObject = (SliceImage3DUChar*)volume.NativeObject;
-            var nativeObject1 = (SliceImage3DUInt*)gradientVolume.NativeObject;
-            SetData(nativeObject, nativeObject1, bricksPerAxis, slicesCount, paddedSize);
+            var gradientNativeObject = (SliceImage3DUInt*)gradientVolume.NativeObject;
+            SetData(nativeObject, gradientNativeObject, bricksPerAxis, slicesCount, paddedSize);
         }
 
         /// <summary>
