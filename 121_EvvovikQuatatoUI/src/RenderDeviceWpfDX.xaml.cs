@@ -380,11 +380,11 @@ namespace Evvovik.Quatato.UI
                 // Exclusive engine access spans the whole swap-render-restore sequence. Without
                 // it, an on-screen frame could render with the snapshot's zoom, panning and buffer
                 // size.
-                using (var singleRender1 = this.Engine.GetExclusiveAccess())
+                using (var singleRender = this.Engine.GetExclusiveAccess())
                 {
                     RenderDeviceDimensions oldRendertimeDims;
                     double oldZoomFactor;
-                    Vector oldScenePanning1;
+                    Vector oldScenePanning;
 
                     // The current dimensions are captured and the snapshot values applied under
                     // one lock. Readers of RendertimeDimensions or CurrentDimensions then never
@@ -394,7 +394,7 @@ namespace Evvovik.Quatato.UI
                         oldRendertimeDims = this.RendertimeDimensions;
 
                         oldZoomFactor = this.Engine.Scene.ZoomFactor;
-                        oldScenePanning1 = this.Engine.Scene.Panning;
+                        oldScenePanning = this.Engine.Scene.Panning;
 
                         // render next offscreen image to backbuffer
                         this.Engine.Scene.ZoomFactor = zoom;
@@ -405,7 +405,7 @@ namespace Evvovik.Quatato.UI
                         this.FramebufferDimension = new Dimension(dim.X, dim.Y);
                         this.RendertimeCanvasDimension = new Size(width, height);
 
-                        this.Engine.OnSetupCamera(singleRender1, camera);
+                        this.Engine.OnSetupCamera(singleRender, camera);
                     }
 
                     // bring scene projection into sync
@@ -414,7 +414,7 @@ namespace Evvovik.Quatato.UI
                     // update camera
                     this.InvalidateProperty(CameraProperty);
 
-                    resultingBitmap = this.Engine.RenderToBitmapSource(singleRender1, screenOffset);
+                    resultingBitmap = this.Engine.RenderToBitmapSource(singleRender, screenOffset);
 
                     // The callback runs while exclusive access is still held and before the old
                     // view is restored. It therefore sees the snapshot state, and an exception
@@ -438,9 +438,9 @@ namespace Evvovik.Quatato.UI
 
                         // restore standard camera and dimensions
                         this.Engine.Scene.ZoomFactor = oldZoomFactor;
-                        this.Engine.Scene.Panning = oldScenePanning1;
+                        this.Engine.Scene.Panning = oldScenePanning;
 
-                        this.Engine.OnSetupCamera(singleRender1, this.Camera);
+                        this.Engine.OnSetupCamera(singleRender, this.Camera);
                     }
 
                     // bring scene projection into sync
