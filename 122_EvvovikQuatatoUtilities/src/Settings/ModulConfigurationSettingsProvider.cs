@@ -187,9 +187,9 @@ namespace Evvovik.Quatato.Utilities.Settings
 			// that one setting.
 			if (string.Empty.Equals(specialSettingsName))
 			{
-				foreach (string allSettingName in SettingsManager.GetAllSettingNames())
+				foreach (string settingName in SettingsManager.GetAllSettingNames())
 				{
-					SettingsManager.SetSettingValue(allSettingName, null);
+					SettingsManager.SetSettingValue(settingName, null);
 				}
 			}
 			else
@@ -201,10 +201,10 @@ namespace Evvovik.Quatato.Utilities.Settings
 
 		private void Upgrade(string filePath, SettingsContext context, SettingsPropertyCollection properties)
 		{
-			string text = Path.GetDirectoryName(filePath);
+			string currentDirectory = Path.GetDirectoryName(filePath);
 			// Picks the sibling folder with the highest version below the current one. If there
 			// is none, the check below stops the upgrade.
-			DirectoryInfo previousDirectory = SettingsPropertyUtil.GetPreviousVersionDirectory(text);
+			DirectoryInfo previousDirectory = SettingsPropertyUtil.GetPreviousVersionDirectory(currentDirectory);
 			if (previousDirectory == null)
 			{
 				return;
@@ -212,14 +212,14 @@ namespace Evvovik.Quatato.Utilities.Settings
 			// Values are read from the file in the chosen folder that has the same name as the
 			// current settings file.
 			SettingsManager.Load(Path.Combine(previousDirectory.FullName, Path.GetFileName(filePath)), context["GroupName"].ToString());
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			Dictionary<string, string> previousValues = new Dictionary<string, string>();
 			foreach (string settingName in SettingsManager.GetAllSettingNames())
 			{
 				// Duplicate names from GetAllSettingNames would make Add throw.
-				dictionary.Add(settingName, (string)SettingsManager.GetSettingValue(settingName));
+				previousValues.Add(settingName, (string)SettingsManager.GetSettingValue(settingName));
 			}
 			SettingsManager.Load(filePath, context["GroupName"].ToString());
-			foreach (string key in dictionary.Keys)
+			foreach (string key in previousValues.Keys)
 			{
 				IEnumerable<string> matchingNames = from prop in properties.Cast<SettingsProperty>()
 						where prop.Name == key
@@ -228,7 +228,7 @@ namespace Evvovik.Quatato.Utilities.Settings
 				// renamed settings are not carried over.
 				if (matchingNames.Count() != 0)
 				{
-					SettingsManager.SetSettingValue(matchingNames.First(), dictionary[key]);
+					SettingsManager.SetSettingValue(matchingNames.First(), previousValues[key]);
 				}
 			}
 			SettingsManager.Save();

@@ -36,12 +36,12 @@ namespace Evvovik.Quatato.Utilities.Settings
 
         public static bool AttributeExists(SettingsProperty property, Type type)
         {
-            IDictionaryEnumerator enumerator = property.Attributes.GetEnumerator();
+            IDictionaryEnumerator attributeEnumerator = property.Attributes.GetEnumerator();
             try
             {
-                while (enumerator.MoveNext())
+                while (attributeEnumerator.MoveNext())
                 {
-                    DictionaryEntry entry = (DictionaryEntry) enumerator.Current;
+                    DictionaryEntry entry = (DictionaryEntry) attributeEnumerator.Current;
                     // Matches the exact runtime type only, so a subclass of the requested
                     // attribute type does not count; a non-Attribute value would throw here.
                     if (((Attribute) entry.Value).GetType() == type)
@@ -54,7 +54,7 @@ namespace Evvovik.Quatato.Utilities.Settings
             {
                 // The dictionary enumerator need not be disposable, so disposal happens only when
                 // it is, even after an early return.
-                IDisposable disposable = enumerator as IDisposable;
+                IDisposable disposable = attributeEnumerator as IDisposable;
                 if (disposable != null)
                 {
                     disposable.Dispose();
