@@ -30,25 +30,25 @@ namespace Evvovik.Quatato.Visualization
                 streamWriter.WriteLine("Control Points");
                 // Each section is a header line, a count line, then one ToString line per element,
                 // which lets a reader split the sections.
-                streamWriter.WriteLine(((ICollection<System.Windows.Media.Media3D.Point3D>)spline.ControlPoints).Count.ToString());
-                using (IEnumerator<System.Windows.Media.Media3D.Point3D> enumerator = spline.ControlPoints.GetEnumerator())
+                streamWriter.WriteLine(spline.ControlPoints.Count.ToString());
+                using (IEnumerator<System.Windows.Media.Media3D.Point3D> controlPointEnumerator = spline.ControlPoints.GetEnumerator())
                 {
-                    while (enumerator.MoveNext())
-                        streamWriter.WriteLine(enumerator.Current);
+                    while (controlPointEnumerator.MoveNext())
+                        streamWriter.WriteLine(controlPointEnumerator.Current);
                 }
                 streamWriter.WriteLine("SampledPoints");
-                streamWriter.WriteLine(((ICollection<System.Windows.Media.Media3D.Point3D>)spline.SampledPoints).Count.ToString());
-                using (IEnumerator<System.Windows.Media.Media3D.Point3D> enumerator = spline.SampledPoints.GetEnumerator())
+                streamWriter.WriteLine(spline.SampledPoints.Count.ToString());
+                using (IEnumerator<System.Windows.Media.Media3D.Point3D> sampledPointEnumerator = spline.SampledPoints.GetEnumerator())
                 {
-                    while (enumerator.MoveNext())
-                        streamWriter.WriteLine(enumerator.Current);
+                    while (sampledPointEnumerator.MoveNext())
+                        streamWriter.WriteLine(sampledPointEnumerator.Current);
                 }
                 streamWriter.WriteLine("SampledNormals");
-                streamWriter.WriteLine(((ICollection<System.Windows.Media.Media3D.Vector3D>)spline.SampledNormals).Count.ToString());
-                using (IEnumerator<System.Windows.Media.Media3D.Vector3D> enumerator = spline.SampledNormals.GetEnumerator())
+                streamWriter.WriteLine(spline.SampledNormals.Count.ToString());
+                using (IEnumerator<System.Windows.Media.Media3D.Vector3D> sampledNormalEnumerator = spline.SampledNormals.GetEnumerator())
                 {
-                    while (enumerator.MoveNext())
-                        streamWriter.WriteLine(enumerator.Current);
+                    while (sampledNormalEnumerator.MoveNext())
+                        streamWriter.WriteLine(sampledNormalEnumerator.Current);
                 }
                 streamWriter.Flush();
                 streamWriter.Close();
@@ -66,20 +66,20 @@ namespace Evvovik.Quatato.Visualization
                 FileStream fileStream = new FileStream(path, FileMode.Create);
                 // Header is two Int32 values, width then height, in machine byte order, followed
                 // by Width*Height ushorts. No stride padding is written.
-                byte[] bytes1 = BitConverter.GetBytes(image.Width);
-                fileStream.Write(bytes1, 0, bytes1.Length);
-                byte[] bytes2 = BitConverter.GetBytes(image.Height);
-                fileStream.Write(bytes2, 0, bytes2.Length);
+                byte[] widthBytes = BitConverter.GetBytes(image.Width);
+                fileStream.Write(widthBytes, 0, widthBytes.Length);
+                byte[] heightBytes = BitConverter.GetBytes(image.Height);
+                fileStream.Write(heightBytes, 0, heightBytes.Length);
                 // Two bytes per pixel; the source is read as a packed Width*Height ushort array.
                 byte[] buffer = new byte[image.Width * image.Height * 2];
                 IntPtr imageDataPtr = image.ImageDataPtr;
                 ushort* numPtr = (ushort*)imageDataPtr.ToPointer();
-                int index1 = 0;
-                for (; index1 < image.Width * image.Height; ++index1)
+                int pixelIndex = 0;
+                for (; pixelIndex < image.Width * image.Height; ++pixelIndex)
                 {
-                    byte[] bytes3 = BitConverter.GetBytes(numPtr[index1]);
-                    buffer[index1 * 2] = bytes3[0];
-                    buffer[index1 * 2 + 1] = bytes3[1];
+                    byte[] pixelBytes = BitConverter.GetBytes(numPtr[pixelIndex]);
+                    buffer[pixelIndex * 2] = pixelBytes[0];
+                    buffer[pixelIndex * 2 + 1] = pixelBytes[1];
                 }
                 fileStream.Write(buffer, 0, buffer.Length);
                 fileStream.Flush();
@@ -188,32 +188,32 @@ namespace Evvovik.Quatato.Visualization
                 differences = 1;
                 return null;
             }
-            Image2DUShortCli image2Ds = new Image2DUShortCli(candidate.Width, candidate.Height);
-            IntPtr imageDataPtr1 = image2Ds.ImageDataPtr;
-            ushort* numPtr1 = (ushort*)imageDataPtr1.ToPointer();
-            IntPtr imageDataPtr2 = candidate.ImageDataPtr;
-            ushort* numPtr2 = (ushort*)imageDataPtr2.ToPointer();
-            IntPtr imageDataPtr3 = correctResult.ImageDataPtr;
-            ushort* numPtr3 = (ushort*)imageDataPtr3.ToPointer();
-            int num = candidate.Width * candidate.Height;
+            Image2DUShortCli differenceMask = new Image2DUShortCli(candidate.Width, candidate.Height);
+            IntPtr maskDataPtr = differenceMask.ImageDataPtr;
+            ushort* maskPixels = (ushort*)maskDataPtr.ToPointer();
+            IntPtr candidateDataPtr = candidate.ImageDataPtr;
+            ushort* candidatePixels = (ushort*)candidateDataPtr.ToPointer();
+            IntPtr correctDataPtr = correctResult.ImageDataPtr;
+            ushort* correctPixels = (ushort*)correctDataPtr.ToPointer();
+            int pixelCount = candidate.Width * candidate.Height;
             differences = 0;
-            for (int index = 0; index < num; ++index)
+            for (int index = 0; index < pixelCount; ++index)
             {
                 // Every mask pixel is written, so the mask holds 0 where the images match and
                 // 65535 where they differ.
-                numPtr1[index] = 0;
-                ushort* numPtr5 = numPtr2 + index;
-                ushort* numPtr6 = numPtr3 + index;
-                if (*numPtr5 != *numPtr6)
+                maskPixels[index] = 0;
+                ushort* candidatePixel = candidatePixels + index;
+                ushort* correctPixel = correctPixels + index;
+                if (*candidatePixel != *correctPixel)
                 {
                     // Logs one line per differing pixel, so output grows with the number of
                     // differences.
-                    Console.WriteLine("!Difference at {0}: Candidate val {1}, true val {2}", index, *numPtr5, *numPtr6);
-                    numPtr1[index] = ushort.MaxValue;
+                    Console.WriteLine("!Difference at {0}: Candidate val {1}, true val {2}", index, *candidatePixel, *correctPixel);
+                    maskPixels[index] = ushort.MaxValue;
                     ++differences;
                 }
             }
-            return image2Ds;
+            return differenceMask;
         }
 
         public static BitmapSource ToBitmap(Image2DUShortCli image)

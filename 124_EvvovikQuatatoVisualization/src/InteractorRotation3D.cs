@@ -16,17 +16,17 @@ namespace Evvovik.Quatato.Visualization
 
         public InteractorRotation3D(PriorityInfo priority, Scene3D scene) : base(priority, scene)
         {
-            InteractionState interactionState = CreateState(Visualization.Cursors.CustomCursors.Arrow, InteractorResponse.CursorChange);
+            InteractionState idleState = CreateState(Visualization.Cursors.CustomCursors.Arrow, InteractorResponse.CursorChange);
             // Pressed and dragging states both capture interaction interrupts.
-            InteractionState interactionState1 = CreateState(Visualization.Cursors.CustomCursors.Rotate3D,
+            InteractionState pressedState = CreateState(Visualization.Cursors.CustomCursors.Rotate3D,
                 InteractorResponse.CursorChange | InteractorResponse.Responsible);
-            InteractionState interactionState2 = CreateState(Visualization.Cursors.CustomCursors.Rotate3D,
+            InteractionState rotatingState = CreateState(Visualization.Cursors.CustomCursors.Rotate3D,
                 InteractorResponse.CursorChange | InteractorResponse.Responsible);
-            SetInitialState(InteractionContexts.SelectContext, interactionState);
+            SetInitialState(InteractionContexts.SelectContext, idleState);
             // set initial vars
             LowerResolutionDuringInteraction = true;
             //# transitions
-            this.CreateTransition<MouseEvent>(interactionState, interactionState1, delegate(MouseEvent e)
+            this.CreateTransition<MouseEvent>(idleState, pressedState, delegate(MouseEvent e)
             {
                 if (e.Type == MouseEventType.Down)
                     if (e.Button == MouseButtonType.Left)
@@ -35,16 +35,16 @@ namespace Evvovik.Quatato.Visualization
             }, Start);
             // Rotation and the lower resolution begin only with the first left-button move away
             // from the press position.
-            this.CreateTransition<MouseEvent>(interactionState1, interactionState2, IsMoveFromLastPosition, StartRotation);
-            this.CreateTransition<MouseEvent>(interactionState2, interactionState2,
+            this.CreateTransition<MouseEvent>(pressedState, rotatingState, IsMoveFromLastPosition, StartRotation);
+            this.CreateTransition<MouseEvent>(rotatingState, rotatingState,
                 delegate(MouseEvent e) { return e.Type == MouseEventType.Move && e.Button == MouseButtonType.Left; },
                 Rotate);
-            this.CreateTransition<MouseEvent>(interactionState2, interactionState,
+            this.CreateTransition<MouseEvent>(rotatingState, idleState,
                 delegate(MouseEvent e) { return e.Type == MouseEventType.Up && e.Button == MouseButtonType.Left; },
                 Finish);
             // A press and release without movement ends here, so the render size is never lowered
             // yet is still reset and the scene drawn again.
-            this.CreateTransition<MouseEvent>(interactionState1, interactionState,
+            this.CreateTransition<MouseEvent>(pressedState, idleState,
                 delegate(MouseEvent e) { return e.Type == MouseEventType.Up && e.Button == MouseButtonType.Left; },
                 Finish);
         }

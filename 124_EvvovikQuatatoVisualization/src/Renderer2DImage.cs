@@ -29,7 +29,7 @@ namespace Evvovik.Quatato.Visualization
         /// </summary>
         public override void Render()
         {
-            Image2DUShortCli image = (Image2DUShortCli)_sceneModel.GetImage();
+            Image2DUShortCli image = _sceneModel.GetImage();
             if (image == null)
                 return;
             // Skips only when both sides are zero or less. A zero width with a positive height

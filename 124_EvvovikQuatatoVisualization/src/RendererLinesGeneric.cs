@@ -92,10 +92,10 @@ namespace Evvovik.Quatato.Visualization
     /// </summary>
     private void RenderColoredHorizontalAndVerticalLines()
     {
-      // points1 gathers horizontal endpoints and points2 vertical ones; only Line2D entries are
+      // horizontalPoints gathers horizontal endpoints and verticalPoints vertical ones; only Line2D entries are
       // kept, so 3D lines never appear in this coloured mode.
-      var points1 = new List<Point>();
-      var points2 = new List<Point>();
+      var horizontalPoints = new List<Point>();
+      var verticalPoints = new List<Point>();
 
       // Determine the nature of all lines, i.e. wether they are vertical or horizontal.
       ArgbColor horizontalColor;
@@ -113,8 +113,8 @@ namespace Evvovik.Quatato.Visualization
         var line2D = line as Line2D;
         if (line2D != null)
         {
-          points1.Add(line2D.Start);
-          points1.Add(line2D.End);
+          horizontalPoints.Add(line2D.Start);
+          horizontalPoints.Add(line2D.End);
         }
       }
 
@@ -127,8 +127,8 @@ namespace Evvovik.Quatato.Visualization
         var line2D = line as Line2D;
         if (line2D != null)
         {
-          points2.Add(line2D.Start);
-          points2.Add(line2D.End);
+          verticalPoints.Add(line2D.Start);
+          verticalPoints.Add(line2D.End);
         }
       }
 
@@ -139,13 +139,13 @@ namespace Evvovik.Quatato.Visualization
       // The vertical lines are rendered first, using their own color.
       pen.Color = verticalColor;
 
-      if (points2.Any())
-        m_Device.Engine.RenderLines(points2, _sceneModel.LineRenderMode, pen);
+      if (verticalPoints.Any())
+        m_Device.Engine.RenderLines(verticalPoints, _sceneModel.LineRenderMode, pen);
 
       pen.Color = horizontalColor;
 
-      if (points1.Any())
-        m_Device.Engine.RenderLines(points1, _sceneModel.LineRenderMode, pen);
+      if (horizontalPoints.Any())
+        m_Device.Engine.RenderLines(horizontalPoints, _sceneModel.LineRenderMode, pen);
     }
     #endregion
 

@@ -54,7 +54,7 @@ namespace Evvovik.Quatato.Visualization
 			// The rotation is about the screen Z axis and centred on the projected anchor, so the
 			// label turns in place around that point.
 			RotateTransform3D matrix = new RotateTransform3D(new AxisAngleRotation3D(new Vector3D(0, 0, 1), rotation), point.X, point.Y, 0);
-			RenderEngine engine = (RenderEngine)m_Device.Engine;
+			RenderEngine engine = m_Device.Engine;
 
 			if (_useShadow)
 			{

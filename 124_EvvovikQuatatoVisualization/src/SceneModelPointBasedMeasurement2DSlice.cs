@@ -54,15 +54,15 @@ namespace Evvovik.Quatato.Visualization
             };
 
             //Point Factory
-            _sceneModelConfigFactory = new SceneModelConfigFactory<Scene>((Scene)config.Scene, 2, 2);
+            _sceneModelConfigFactory = new SceneModelConfigFactory<Scene>(config.Scene, 2, 2);
 
             //create some infrastructure
             PointList = new List<SceneModelPoint>(Measurement.Select(CreateSceneModelPoint));
 
             //create text
-            var sceneModelConfig1 = new SceneModelConfig<Scene>((Scene)config.Scene, new PriorityInfo(1),
+            var textConfig = new SceneModelConfig<Scene>(config.Scene, new PriorityInfo(1),
                 new PriorityInfo(measurement.MaxControlPoints + 1));
-            _sceneModelAnchoredText = new SceneModelAnchoredText(sceneModelConfig1, this)
+            _sceneModelAnchoredText = new SceneModelAnchoredText(textConfig, this)
             {
                 Alignment = CornerPosition.Right,
                 AlignmentMargin = new Thickness(3, 3, 3, 3)
@@ -76,12 +76,12 @@ namespace Evvovik.Quatato.Visualization
 
 
             //create line.
-            var sceneModelConfig2 = new SceneModelConfig<Scene>((Scene)config.Scene,
+            var lineConfig = new SceneModelConfig<Scene>(config.Scene,
             new PriorityInfo(measurement.MaxControlPoints + 1),
                 new PriorityInfo(1));
             // The line is given this model as both owner and point source; it reads Points, so it
             // must exist before rendering starts but after PointList is built.
-            Line = new SceneModelLine(sceneModelConfig2, this, this);
+            Line = new SceneModelLine(lineConfig, this, this);
 
 
             IsVisible = true;

@@ -88,7 +88,7 @@ namespace Evvovik.Quatato.Visualization
 
         private ParallelProjectionData CreateProjectionData()
         {
-            var imageCopy = (SliceImage3DUShortCli)this.VolumeData;
+            var imageCopy = this.VolumeData;
             var sliceToWorld = Scene.ProjectionPlane.GetToWorldTransformation();
 
             // The extent corners cut by the plane are moved through the region-of-interest

@@ -51,7 +51,7 @@ namespace Evvovik.Quatato.Visualization
 
       public override Scene SceneBase
       {
-         get { return ((Scene)this.Scene); }
+         get { return this.Scene; }
       }
 
       public override OrientedRectangle RenderRectangle
@@ -60,13 +60,13 @@ namespace Evvovik.Quatato.Visualization
          {
             OrientedRectangle finalViewRectangle = new OrientedRectangle();
 
-            double length = this.Scene.ViewRectangle.U.Length;
-            double length2 = this.Scene.ViewRectangle.V.Length;
+            double uLength = this.Scene.ViewRectangle.U.Length;
+            double vLength = this.Scene.ViewRectangle.V.Length;
             // The origin is centred on the view size, shifted by panning, and placed at 0.5, just
             // below the 0/0/0 coordinate; the depth is also 0.5, as its comment says.
-            finalViewRectangle.P = new Point3D(-length / 2 + this.Scene.Panning.X, -length2 / 2 + this.Scene.Panning.Y, 0.5);  // note that the display is set to 0.5 pixels lower than the actual 0/0/0 coordinate
-            finalViewRectangle.U = new Vector3D(length, 0, 0);
-            finalViewRectangle.V = new Vector3D(0, length2, 0);
+            finalViewRectangle.P = new Point3D(-uLength / 2 + this.Scene.Panning.X, -vLength / 2 + this.Scene.Panning.Y, 0.5);  // note that the display is set to 0.5 pixels lower than the actual 0/0/0 coordinate
+            finalViewRectangle.U = new Vector3D(uLength, 0, 0);
+            finalViewRectangle.V = new Vector3D(0, vLength, 0);
 
             return finalViewRectangle;
          }
@@ -89,7 +89,7 @@ namespace Evvovik.Quatato.Visualization
 
          // The inverse of the volume transform maps view coordinates into volume coordinates
          // before slicing.
-         Matrix3D m = ((VolumeScan)this.Volume).CurrentTransform.Matrix;
+         Matrix3D m = this.Volume.CurrentTransform.Matrix;
          m.Invert();
          bool averageSlices = this.AverageThreeSlices;
 
@@ -99,7 +99,7 @@ namespace Evvovik.Quatato.Visualization
          bool unchanged = _previousViewRectangle.U == this.Scene.ViewRectangle.U
             && _previousViewRectangle.V == this.Scene.ViewRectangle.V
             && _previousViewRectangle.P == this.Scene.ViewRectangle.P
-            && _previousResolution.Equals(((Scene)this.Scene).Resolution)
+            && _previousResolution.Equals(this.Scene.Resolution)
             && _previousMatrix == m
             && _previousAverageThreeSlices == averageSlices;
 
@@ -112,9 +112,9 @@ namespace Evvovik.Quatato.Visualization
 
          ForceProjectionImageGeneration = false;
 
-         double res = ((Scene)this.Scene).Resolution;
+         double res = this.Scene.Resolution;
          Vector targetResolution = new Vector(res, res);
-         VolumeProcessingCLI processCLI = new VolumeProcessingCLI((SliceImage3DUShortCli)this.VolumeData);
+         VolumeProcessingCLI processCLI = new VolumeProcessingCLI(this.VolumeData);
 
          OrientedRectangle viewRect = this.Scene.ViewRectangle;
          Point3D point3D = m.Transform(viewRect.P);
@@ -127,7 +127,7 @@ namespace Evvovik.Quatato.Visualization
             // The neighbouring slices sit one smallest voxel edge above and below along the view
             // normal, so for voxels of 0.2 x 0.2 x 0.5 the offset is 0.2 on each side.
             Vector3D normal = viewRect.Normal();
-            Size3D voxelSize = ((VolumeScan)this.Volume).VoxelSize;
+            Size3D voxelSize = this.Volume.VoxelSize;
             double minVoxelSize = Math.Min(voxelSize.Z, Math.Min(voxelSize.Y, voxelSize.X));
 
             Point3D originAbove = m.Transform(viewRect.P + normal * minVoxelSize);
@@ -184,7 +184,7 @@ namespace Evvovik.Quatato.Visualization
          {
             // The filter works on the image's own pixel buffer with the volume's maximum gray
             // value as the range, so its changes become part of the cached slice.
-            QuatatoFilterData quatatoFilterData = new QuatatoFilterData(image.ImageDataPtr, (uint)((VolumeDataProperties)((VolumeScan)Volume).DataProperties).MaxGrayValue, image.Stride, image.Width, image.Height, PixelFormats.Gray16);
+            QuatatoFilterData quatatoFilterData = new QuatatoFilterData(image.ImageDataPtr, (uint)Volume.DataProperties.MaxGrayValue, image.Stride, image.Width, image.Height, PixelFormats.Gray16);
             FilterFunction(quatatoFilterData);
          }
 
@@ -195,7 +195,7 @@ namespace Evvovik.Quatato.Visualization
          _previousResolution = res;
          _previousMatrix = m;
          _previousAverageThreeSlices = averageSlices;
-         ((Scene)this.Scene).RenderScene();
+         this.Scene.RenderScene();
 
          return _volumeSlice;
       }
