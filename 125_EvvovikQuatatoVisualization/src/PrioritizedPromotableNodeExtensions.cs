@@ -48,9 +48,8 @@ namespace Evvovik.Quatato.Visualization
             var promotedLeaves = new List<TLeaf>();
             var otherLeaves = new List<TLeaf>();
             node.CollateLeaves(ref promotedLeaves,ref otherLeaves);
-            var list = promotedLeaves;
-            list.AddRange(otherLeaves);
-            return list;
+            promotedLeaves.AddRange(otherLeaves);
+            return promotedLeaves;
         }
 
         /// <summary>
@@ -64,9 +63,9 @@ namespace Evvovik.Quatato.Visualization
             {
                 return;
             }
-            foreach (var item1 in promotableNode.Children)
+            foreach (var child in promotableNode.Children)
             {
-                item1.SetPromotionCheckHandler(promotionCheckHandler);
+                child.SetPromotionCheckHandler(promotionCheckHandler);
             }
         }
 

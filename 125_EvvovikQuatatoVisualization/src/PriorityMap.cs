@@ -69,9 +69,9 @@ namespace Evvovik.Quatato.Visualization
 			_mPriorities = newPrios;
 			// Copying the handler first keeps a listener that unsubscribes on another thread from
 			// causing a null call.
-			var x = PrioritiesUpdatedEvent;
-			if (x != null)
-				x(this, EventArgs.Empty);
+			var handler = PrioritiesUpdatedEvent;
+			if (handler != null)
+				handler(this, EventArgs.Empty);
 		}
 
 		/// <summary>

@@ -132,25 +132,25 @@ namespace Evvovik.Quatato.Visualization
             {
                 // The compare-exchange loop adds a handler without a lock; it retries if another
                 // thread changed the delegate in between.
-                EventHandler eventHandler = m_SceneChangedEvent;
-                EventHandler eventHandler2;
+                EventHandler currentHandler = m_SceneChangedEvent;
+                EventHandler expectedHandler;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    var value2 = (EventHandler) Delegate.Combine(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref m_SceneChangedEvent, value2, eventHandler2);
-                } while (eventHandler != eventHandler2);
+                    expectedHandler = currentHandler;
+                    var newHandler = (EventHandler) Delegate.Combine(expectedHandler, value);
+                    currentHandler = Interlocked.CompareExchange(ref m_SceneChangedEvent, newHandler, expectedHandler);
+                } while (currentHandler != expectedHandler);
             }
             remove
             {
-                EventHandler eventHandler = m_SceneChangedEvent;
-                EventHandler eventHandler2;
+                EventHandler currentHandler = m_SceneChangedEvent;
+                EventHandler expectedHandler;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    var value2 = (EventHandler) Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref m_SceneChangedEvent, value2, eventHandler2);
-                } while (eventHandler != eventHandler2);
+                    expectedHandler = currentHandler;
+                    var newHandler = (EventHandler) Delegate.Remove(expectedHandler, value);
+                    currentHandler = Interlocked.CompareExchange(ref m_SceneChangedEvent, newHandler, expectedHandler);
+                } while (currentHandler != expectedHandler);
             }
         }
 
@@ -158,27 +158,27 @@ namespace Evvovik.Quatato.Visualization
         {
             add
             {
-                EventHandler<RenderingStateChangingEventArgs> eventHandler = s_RenderingStateChanging;
-                EventHandler<RenderingStateChangingEventArgs> eventHandler2;
+                EventHandler<RenderingStateChangingEventArgs> currentHandler = s_RenderingStateChanging;
+                EventHandler<RenderingStateChangingEventArgs> expectedHandler;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    var value2 = (EventHandler<RenderingStateChangingEventArgs>) Delegate.Combine(eventHandler2, value);
-                    eventHandler =
-                        Interlocked.CompareExchange(ref s_RenderingStateChanging, value2, eventHandler2);
-                } while (eventHandler != eventHandler2);
+                    expectedHandler = currentHandler;
+                    var newHandler = (EventHandler<RenderingStateChangingEventArgs>) Delegate.Combine(expectedHandler, value);
+                    currentHandler =
+                        Interlocked.CompareExchange(ref s_RenderingStateChanging, newHandler, expectedHandler);
+                } while (currentHandler != expectedHandler);
             }
             remove
             {
-                EventHandler<RenderingStateChangingEventArgs> eventHandler = s_RenderingStateChanging;
-                EventHandler<RenderingStateChangingEventArgs> eventHandler2;
+                EventHandler<RenderingStateChangingEventArgs> currentHandler = s_RenderingStateChanging;
+                EventHandler<RenderingStateChangingEventArgs> expectedHandler;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    var value2 =
-                        (EventHandler<RenderingStateChangingEventArgs>) Delegate.Remove(eventHandler2, value);
-                    eventHandler = Interlocked.CompareExchange(ref s_RenderingStateChanging, value2, eventHandler2);
-                } while (eventHandler != eventHandler2);
+                    expectedHandler = currentHandler;
+                    var newHandler =
+                        (EventHandler<RenderingStateChangingEventArgs>) Delegate.Remove(expectedHandler, value);
+                    currentHandler = Interlocked.CompareExchange(ref s_RenderingStateChanging, newHandler, expectedHandler);
+                } while (currentHandler != expectedHandler);
             }
         }
 
@@ -697,11 +697,11 @@ namespace Evvovik.Quatato.Visualization
 
             if (disposeManaged)
             {
-                Scene s = m_Scene;
+                Scene scene = m_Scene;
 
-                if (null != s)
+                if (null != scene)
                 {
-                    RenderingController rc = s.Rendering;
+                    RenderingController rc = scene.Rendering;
 
                     if (rc != null)
                     {

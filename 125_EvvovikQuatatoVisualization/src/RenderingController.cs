@@ -41,9 +41,9 @@ namespace Evvovik.Quatato.Visualization
                 return;
             // Copying the delegate to a local first means a handler removed on another thread
             // between the null check and the call cannot cause a null dereference.
-            EventHandler local = BeginRenderingEvent;
-            if (local != null)
-                local(this, EventArgs.Empty);
+            EventHandler handler = BeginRenderingEvent;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
             // Listeners hear of the rendering start before the base initialization runs.
             base.Initialize();
         }

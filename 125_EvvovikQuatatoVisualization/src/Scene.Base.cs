@@ -83,24 +83,24 @@ namespace Evvovik.Quatato.Visualization
             add
             {
                 PropertyChangedEventHandler handler;
-                PropertyChangedEventHandler handler2;
+                PropertyChangedEventHandler newHandler;
                 do
                 {
                     handler = _propertyChanged;
-                    handler2 = (PropertyChangedEventHandler)Delegate.Combine(handler, value);
+                    newHandler = (PropertyChangedEventHandler)Delegate.Combine(handler, value);
                 } 
-                while (Interlocked.CompareExchange(ref _propertyChanged, handler2, handler) != handler);
+                while (Interlocked.CompareExchange(ref _propertyChanged, newHandler, handler) != handler);
             }
             remove
             {
                 PropertyChangedEventHandler handler;
-                PropertyChangedEventHandler handler2;
+                PropertyChangedEventHandler newHandler;
                 do
                 {
                     handler = _propertyChanged;
-                    handler2 = (PropertyChangedEventHandler)Delegate.Remove(handler, value);
+                    newHandler = (PropertyChangedEventHandler)Delegate.Remove(handler, value);
                 } 
-                while (Interlocked.CompareExchange(ref _propertyChanged, handler2, handler) != handler);
+                while (Interlocked.CompareExchange(ref _propertyChanged, newHandler, handler) != handler);
             }
         }
         #endregion

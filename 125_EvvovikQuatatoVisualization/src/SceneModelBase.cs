@@ -143,9 +143,9 @@ namespace Evvovik.Quatato.Visualization
 		{
 			// Walks backwards because RemoveRenderer removes from m_Renderers; index 0 is reached
 			// last and the list ends empty.
-			for (int num = m_Renderers.Count - 1; num >= 0; num--)
+			for (int index = m_Renderers.Count - 1; index >= 0; index--)
 			{
-				RemoveRenderer(m_Renderers[num]);
+				RemoveRenderer(m_Renderers[index]);
 			}
 		}
 
