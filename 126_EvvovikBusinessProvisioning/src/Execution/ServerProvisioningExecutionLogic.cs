@@ -54,11 +54,11 @@ namespace Evvovik.Business.Provisioning.Execution
 
             wvm.SetStateData(acquireStateData());
 
-            var response2 = new Response { Succeeded = true };
+            var successResponse = new Response { Succeeded = true };
 
-            ctx.WizardLocalizedInfoProvider.NotifyWhenWizardStepEntered(sourceStepDescriptor, wvm, response2);
+            ctx.WizardLocalizedInfoProvider.NotifyWhenWizardStepEntered(sourceStepDescriptor, wvm, successResponse);
 
-            return response2;
+            return successResponse;
         }
 
         /// <summary>
