@@ -178,17 +178,17 @@ namespace Evvovik.CadCamEditor.ViewModels
             set
             {
                 _otherCounter = value;
-                var str = GetLabelStringForDescriptor(CadCamModelType);
+                var label = GetLabelStringForDescriptor(CadCamModelType);
 
                 // Only append numbers to the model name for the second and further meshes
                 if (_otherCounter <= 1)
                 {
-                    Name = str;
+                    Name = label;
                     return;
                 }
 
                 // For example, a label "Other" with counter 3 gives the name "Other3".
-                Name = str + _otherCounter;
+                Name = label + _otherCounter;
             }
         }
 
@@ -288,10 +288,10 @@ namespace Evvovik.CadCamEditor.ViewModels
                 // LABEL_CHANGE receive the previous descriptor.
                 var annotationModelType = _cadCamMeshDescriptor;
                 _cadCamMeshDescriptor = value;
-                var str = GetLabelStringForDescriptor(CadCamModelType);
+                var label = GetLabelStringForDescriptor(CadCamModelType);
                 // A type change always replaces the name with the new type's label, discarding any
                 // name the user typed.
-                Name = str;
+                Name = label;
                 RaisePropertyChanged("CadCamModelType");
                 // Validity is recomputed before LABEL_CHANGE is raised, so listeners see any
                 // VALIDITY_CHANGE first.
