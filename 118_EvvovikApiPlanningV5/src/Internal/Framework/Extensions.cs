@@ -112,7 +112,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
                 extensionContainer.Anchor.MediaDescriptor.LogicalName,
                 extensionContainer.Anchor.AnatomicRegions,
                 extensionContainer.Anchor.PatientGuid ?? Guid.Empty);
-            MediaInfo dto = new ExtensionMediaInfo(
+            return new ExtensionMediaInfo(
 				parentInfo,
                 extensionContainer.Info.Guid,
 				extensionContainer.Info.Name,
@@ -120,19 +120,17 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
                 extensionContainer.Info.MediaDescriptor.LogicalName,
 				extensionContainer.Info.AnatomicRegions,
 				extensionContainer.Info.PatientGuid ?? Guid.Empty);
-			return (ExtensionMediaInfo)dto;
 		}
 
 		public static VolumeMediaInfo ToSummaryInfo(this IVolumeContainer volumeContainer)
 		{
-			var dto = new VolumeMediaInfo(
+			return new VolumeMediaInfo(
 				volumeContainer.Info.Guid, 
 				volumeContainer.Info.Name, 
 				volumeContainer.Info.CreationTimeStamp, 
                 volumeContainer.Info.MediaDescriptor.LogicalName,
 				volumeContainer.Info.AnatomicRegions, 
 				volumeContainer.Info.PatientGuid ?? Guid.Empty);
-			return dto;
 		}
 
         /// <summary>
@@ -217,7 +215,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
 			// The parent comes from ParentLink's own ToSummaryInfo overload, which is resolved at
 			// compile time from that property's type.
 			var parentInfo = ((IVolumeContainer)projectionContainer.ParentLink).ToSummaryInfo();
-			var dto = new ProjectionMediaInfo(
+			return new ProjectionMediaInfo(
 				parentInfo, 
 				projectionContainer.Info.Guid, 
 				projectionContainer.Info.Name, 
@@ -225,19 +223,17 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
 				projectionContainer.Info.MediaDescriptor.LogicalName, 
 				projectionContainer.Info.AnatomicRegions, 
 				projectionContainer.Info.PatientGuid ?? Guid.Empty);
-			return dto;
 		}
 
 		private static RasterImageMediaInfo ToSummaryInfo(this IRasterImageContainer rasterImageContainer)
 		{
-			var dto = new RasterImageMediaInfo(
+			return new RasterImageMediaInfo(
 				rasterImageContainer.Info.Guid, 
 				rasterImageContainer.Info.Name, 
 				rasterImageContainer.Info.CreationTimeStamp, 
                 rasterImageContainer.Info.MediaDescriptor.LogicalName, 
 				rasterImageContainer.Info.AnatomicRegions, 
 				rasterImageContainer.Info.PatientGuid ?? Guid.Empty);
-			return dto;
 		}
 
 		private static CadCamCaseInfo ToSummaryInfo(this ICadCamCaseCerecContainer cadcamContainer)
@@ -265,7 +261,7 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
 			var isCerecFile = false;
 
 			var scanRegions = new List<ScanRegion>();
-			var dto = new CadCamCaseInfo(
+			return new CadCamCaseInfo(
 				isCerecFile,
 				scanRegions,
 				cadcamContainer.CadCamCase.Guid,
@@ -274,7 +270,6 @@ namespace Evvovik.Api.Planning.V5.Internal.Framework
                 cadcamContainer.CadCamCase.MediaDescriptor.LogicalName,
 				cadcamContainer.CadCamCase.AnatomicRegions,
 				cadcamContainer.CadCamCase.PatientGuid ?? Guid.Empty);
-			return dto;
 		}
 
 
