@@ -107,7 +107,7 @@ namespace Evvovik.Quatato.Visualization
                 pixels[index * 2] = bytes[0];
                 pixels[index * 2 + 1] = bytes[1];
             }
-            WriteableBitmap writeableBitmap = new WriteableBitmap(image.Width, image.Height, 96.0, 96.0, PixelFormats.Gray16, (BitmapPalette)null);
+            WriteableBitmap writeableBitmap = new WriteableBitmap(image.Width, image.Height, 96.0, 96.0, PixelFormats.Gray16, null);
             // Packed Gray16 row size in bytes, e.g. width 300 gives (300*16+7)/8 = 600. It is the
             // float image's Stride that sizes the pixel buffer, not this value.
             int stride = (image.Width * PixelFormats.Gray16.BitsPerPixel + 7) / 8;
@@ -222,7 +222,7 @@ namespace Evvovik.Quatato.Visualization
             // Copies Stride*Height bytes straight from native memory, so any row padding is kept
             // and the same Stride is passed to WritePixels.
             Marshal.Copy(image.ImageDataPtr, pixels, 0, pixels.Length);
-            WriteableBitmap writeableBitmap = new WriteableBitmap(image.Width, image.Height, 96.0, 96.0, PixelFormats.Gray16, (BitmapPalette)null);
+            WriteableBitmap writeableBitmap = new WriteableBitmap(image.Width, image.Height, 96.0, 96.0, PixelFormats.Gray16, null);
             writeableBitmap.WritePixels(new Int32Rect(0, 0, image.Width, image.Height), pixels, image.Stride, 0);
             return writeableBitmap;
         }

@@ -58,8 +58,7 @@ namespace Evvovik.Quatato.Visualization
             var offsetBounded = objectBoundsAabb.MoveWithinBounds(offset, boundsRoi);
             var offsetCorrected = offsetBounded.TopLeft - objectBoundsAabb.TopLeft;
 
-            var ret = ref2D + offsetCorrected;
-            return ret;
+            return ref2D + offsetCorrected;
         }
     }
 }

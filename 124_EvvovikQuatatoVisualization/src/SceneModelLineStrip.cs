@@ -103,8 +103,7 @@ namespace Evvovik.Quatato.Visualization
 
 			// Maps each patient-space point onto the 2D projection so the renderer draws in
 			// projection coordinates.
-			var result = Points.Select(point => Scene.PatientToProjection(point)).ToList();
-			return result;
+			return Points.Select(point => Scene.PatientToProjection(point)).ToList();
 		}
 
 		private bool IsLineVisible()
