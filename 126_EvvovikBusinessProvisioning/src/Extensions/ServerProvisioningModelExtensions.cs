@@ -249,7 +249,7 @@ namespace Evvovik.Business.Provisioning.Extensions
 
             // This is the mirror of CopyTo. A property added to the model must be written here and
             // read back there, or it does not survive a restart.
-            var restartDto = new ServerProvisioningRestartDto
+            return new ServerProvisioningRestartDto
             {
                 AppServiceUriSslPort = sourceModel.AppServiceUriSslPort,
                 CerecFolderFound = sourceModel.CerecFolderFound,
@@ -316,7 +316,6 @@ namespace Evvovik.Business.Provisioning.Extensions
                 DuplicatePatients = sourceModel.DuplicatePatients.ToDuplicatePatientsRestartDto(),
                 IsPopulateRemoteMediaShareNeeded = sourceModel.IsPopulateRemoteMediaShareNeeded
             };
-            return restartDto;
         }
 
         /// <summary>

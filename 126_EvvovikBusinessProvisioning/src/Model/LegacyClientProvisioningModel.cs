@@ -672,8 +672,7 @@ namespace Evvovik.Business.Provisioning.Model
                         })
             };                        
 
-            var request = new ModifyXmlConfigurationFilesRequest(configurationFileList);
-            return request;
+            return new ModifyXmlConfigurationFilesRequest(configurationFileList);
         }
 
         public DeployViewerSetupRequest GetDeployViewerSetupRequest()
@@ -690,8 +689,7 @@ namespace Evvovik.Business.Provisioning.Model
                     "Media", "1033", "SIDEXIS XG Tutorial GB.exe")
             };
 
-            var request = new DeployViewerSetupRequest(setup_source_root, setup_target_root, setupFileList);
-            return request;
+            return new DeployViewerSetupRequest(setup_source_root, setup_target_root, setupFileList);
         }
 
         public FileAndFolderPermissionRequest GetInstallLocationX32PermissionRequest()
@@ -769,27 +767,23 @@ namespace Evvovik.Business.Provisioning.Model
                 SecurePDataPath = SecurePDataPath,
             };
 
-            var request = new PersistJobDataRequest(DataServicesRootUrl, VersionInfo.TargetVersionDescriptor.PackageId, VersionInfo.TargetVersionDescriptor.VersionId, clientProvisioningJobDescriptor);
-            return request;
+            return new PersistJobDataRequest(DataServicesRootUrl, VersionInfo.TargetVersionDescriptor.PackageId, VersionInfo.TargetVersionDescriptor.VersionId, clientProvisioningJobDescriptor);
         }
 
         public RabbitMQClientConfigurationRequest GetRabbitMqClientConfigurationRequest()
         {
-            var request = new RabbitMQClientConfigurationRequest(Path.Combine(InstallLocation, "Sidexis4.exe"),
+            return new RabbitMQClientConfigurationRequest(Path.Combine(InstallLocation, "Sidexis4.exe"),
                 ApplicationServer);
-            return request;
         }
 
         public RegisterLegacyStationRequest GetRegisterLegacyStationRequest()
         {
-            var request = new RegisterLegacyStationRequest(LegacyDatabaseDescriptor, Environment.MachineName, PdataPath, null);
-            return request;
+            return new RegisterLegacyStationRequest(LegacyDatabaseDescriptor, Environment.MachineName, PdataPath, null);
         }
 
         public RestoreLegacyFolderRequest GetRestoreLegacyFolderRequest()
         {
-            var request = new RestoreLegacyFolderRequest(InstallLocation);
-            return request;
+            return new RestoreLegacyFolderRequest(InstallLocation);
         }
 
         public RetrieveClientPrerequisitesRequest GetRetrieveClientPrerequisitesRequest(IStateData stateData, WizardStepDescriptor wizardStepDescriptor)
@@ -808,16 +802,14 @@ namespace Evvovik.Business.Provisioning.Model
 
         public XgClientConfigurationMigrationRequest GetXgClientConfigurationMigrationRequest()
         {
-            var request = new XgClientConfigurationMigrationRequest(InstallLocation, Path.Combine(InstallLocation, "XG"),
+            return new XgClientConfigurationMigrationRequest(InstallLocation, Path.Combine(InstallLocation, "XG"),
                 InstalledXg.InstallLocation, PdataPath, LegacyDatabaseDescriptor);
-            return request;
         }
 
         public XgVirtualizationRequest GetXgVirtualizationRequest()
         {
-            var request = new XgVirtualizationRequest(new List<string>() { InstalledXg.InstallLocation},
+            return new XgVirtualizationRequest(new List<string>() { InstalledXg.InstallLocation},
                 Path.Combine(PdataPath, "Setup", "Sidexis4", "Tools", "SidexisProxy"));
-            return request;
         }
 
         public SummaryStateData GetSummaryStateData()

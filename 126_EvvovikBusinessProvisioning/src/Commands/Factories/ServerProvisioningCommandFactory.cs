@@ -1195,7 +1195,7 @@ namespace Evvovik.Business.Provisioning.Commands.Factories
         /// </summary>
         private static ProvisioningJobDescriptor CreateProvisioningJobDescriptor(ServerProvisioningModel serverModel)
         {
-            var provisioningJobDescriptor = new ProvisioningJobDescriptor
+            return new ProvisioningJobDescriptor
             {
                 Id = serverModel.ServerJobId,
                 PackageId = serverModel.VersionInfo.TargetVersionDescriptor.PackageId,
@@ -1232,7 +1232,6 @@ namespace Evvovik.Business.Provisioning.Commands.Factories
                 DbBackupShare = serverModel.DbBackupShare,
                 SecurePDataPath = serverModel.SecureMediaShare.UncPath.ToString()
             };
-            return provisioningJobDescriptor;
         }
     }
 }
