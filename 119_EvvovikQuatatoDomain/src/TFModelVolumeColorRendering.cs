@@ -227,7 +227,7 @@ namespace Evvovik.Quatato.Domain
         // Alpha-only ramp from the bone threshold to the top of the range: opacity rises from
         // LowerOpacity to UpperOpacity while RGB stays black, so colour comes from the Gauss peaks
         // aggregated after it.
-        TransferFuncElementColorLinear elementColorLinear = new TransferFuncElementColorLinear(normalizedBoneGrayValue, 1.0)
+        TransferFuncElementColorLinear boneRamp = new TransferFuncElementColorLinear(normalizedBoneGrayValue, 1.0)
         {
           StartColor = new ArgbColor(this.LowerOpacity, (byte) 0, (byte) 0, (byte) 0),
           EndColor = new ArgbColor(this.UpperOpacity, (byte) 0, (byte) 0, (byte) 0),
@@ -256,7 +256,7 @@ namespace Evvovik.Quatato.Domain
         };
         // Order matters: the ramp must come first because the peaks' aggregator keeps the alpha
         // already present and contributes only RGB.
-        this.TransferFunctionLUTElements.Add(elementColorLinear);
+        this.TransferFunctionLUTElements.Add(boneRamp);
         this.TransferFunctionLUTElements.Add(softBoneGauss);
         this.TransferFunctionLUTElements.Add(hardBoneGauss);
         this.TransferFunctionLUTElements.Add(hardToothGauss);
@@ -266,14 +266,14 @@ namespace Evvovik.Quatato.Domain
         return;
       // The soft tissue peak takes its alpha from SoftTissueTransparency instead of the colour's
       // own alpha.
-      ArgbColor argbColor = this.SoftTissueColor with
+      ArgbColor softTissueColor = this.SoftTissueColor with
       {
         A = this.SoftTissueTransparency
       };
       // Unlike the bone peaks, the centre is absolute, not relative to the bone threshold, and Max
       // aggregation lets it add opacity where no bone ramp exists.
       TransferFuncElementColorGauss softTissueGauss = new TransferFuncElementColorGauss(this.SoftTissueCenter, this.SoftTissueRadius);
-      softTissueGauss.CenterColor = argbColor;
+      softTissueGauss.CenterColor = softTissueColor;
       softTissueGauss.OutOfRangeValue = new ArgbColor((byte) 0, (byte) 0, (byte) 0, (byte) 0);
       softTissueGauss.AggregatorFunc = TransferFuncAggregators.Max;
       this.TransferFunctionLUTElements.Add(softTissueGauss);
