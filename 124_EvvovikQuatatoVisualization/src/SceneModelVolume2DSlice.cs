@@ -117,10 +117,10 @@ namespace Evvovik.Quatato.Visualization
          VolumeProcessingCLI processCLI = new VolumeProcessingCLI(this.VolumeData);
 
          OrientedRectangle viewRect = this.Scene.ViewRectangle;
-         Point3D point3D = m.Transform(viewRect.P);
-         Vector3D vector3D = m.Transform(viewRect.U);
-         Vector3D target = m.Transform(viewRect.V);
-         Image2DUShortCli image = processCLI.ComputeSlice(point3D, vector3D, target, targetResolution);
+         Point3D origin = m.Transform(viewRect.P);
+         Vector3D uDirection = m.Transform(viewRect.U);
+         Vector3D vDirection = m.Transform(viewRect.V);
+         Image2DUShortCli image = processCLI.ComputeSlice(origin, uDirection, vDirection, targetResolution);
 
          if (averageSlices)
          {
@@ -131,22 +131,22 @@ namespace Evvovik.Quatato.Visualization
             double minVoxelSize = Math.Min(voxelSize.Z, Math.Min(voxelSize.Y, voxelSize.X));
 
             Point3D originAbove = m.Transform(viewRect.P + normal * minVoxelSize);
-            Image2DUShortCli imageAbove = processCLI.ComputeSlice(originAbove, vector3D, target, targetResolution);
+            Image2DUShortCli imageAbove = processCLI.ComputeSlice(originAbove, uDirection, vDirection, targetResolution);
             // Handles on the three images are held for the duration of the average; averaging runs
             // only when all three are allocated.
             GCHandle handleAbove = GCHandle.Alloc(imageAbove);
 
             Point3D originBelow = m.Transform(viewRect.P - normal * minVoxelSize);
-            Image2DUShortCli imageBelow = processCLI.ComputeSlice(originBelow, vector3D, target, targetResolution);
+            Image2DUShortCli imageBelow = processCLI.ComputeSlice(originBelow, uDirection, vDirection, targetResolution);
             GCHandle handleBelow = GCHandle.Alloc(imageBelow);
 
             // The handle for the main image is freed in finally even when averaging throws, and a
             // failure leaves the unaveraged slice in use instead of aborting the render.
-            GCHandle gCHandle = default(GCHandle);
+            GCHandle handle = default(GCHandle);
             try
             {
-               gCHandle = GCHandle.Alloc(image);
-               if (gCHandle.IsAllocated && handleAbove.IsAllocated && handleBelow.IsAllocated)
+               handle = GCHandle.Alloc(image);
+               if (handle.IsAllocated && handleAbove.IsAllocated && handleBelow.IsAllocated)
                {
                   SliceUtils.ComputeAverage(image, imageAbove, imageBelow);
                }
@@ -161,9 +161,9 @@ namespace Evvovik.Quatato.Visualization
             }
             finally
             {
-               if (gCHandle.IsAllocated)
+               if (handle.IsAllocated)
                {
-                  gCHandle.Free();
+                  handle.Free();
                }
             }
 
