@@ -52,7 +52,7 @@ namespace Evvovik.CadCamEditor.ViewModels
             _otherCounter = 0;
             _errors = new Dictionary<string, List<string>>();
 
-            ObservableCollection<ComboBoxItemMeshDescriptor> observableCollection = new ObservableCollection<ComboBoxItemMeshDescriptor>
+            ObservableCollection<ComboBoxItemMeshDescriptor> modelTypes = new ObservableCollection<ComboBoxItemMeshDescriptor>
             {
                 // Add other modelTypes here as they are needed
                 new ComboBoxItemMeshDescriptor() {MeshDescriptor = CadCamMeshDescriptor.LowerJaw, MeshLabelText = _lowerJawText},
@@ -67,7 +67,7 @@ namespace Evvovik.CadCamEditor.ViewModels
             // events through the setter.
             _acceptForImport = true;
 
-            ModelTypes = observableCollection;
+            ModelTypes = modelTypes;
         }
 
         public delegate void MeshPropertySyncHandler(SingleMeshViewModel sender, MeshChangeType changeType, CadCamMeshDescriptor previousLabel);
