@@ -68,19 +68,19 @@ namespace Evvovik.Quatato.Utilities
         return false;
       }
 
-      OrientedRectangle orientedViewInfo = (OrientedRectangle) obj;
+      OrientedRectangle other = (OrientedRectangle) obj;
       // Exact component comparison, so rounding differences make rectangles unequal.
-      if (!P.Equals(orientedViewInfo.P))
+      if (!P.Equals(other.P))
       {
         return false;
       }
 
-      if (!U.Equals(orientedViewInfo.U))
+      if (!U.Equals(other.U))
       {
         return false;
       }
 
-      return V.Equals(orientedViewInfo.V);
+      return V.Equals(other.V);
     }
 
     public override int GetHashCode()
