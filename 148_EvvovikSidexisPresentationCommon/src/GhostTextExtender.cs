@@ -86,14 +86,14 @@ namespace Evvovik.Sidexis.Presentation.Common
         /// Removes the decorator from the AdornerLayer.
         /// </summary>
         /// <param name="textBox">TextBox of which decorator will be removed.</param>
-        private static void HideGhostText(object textBox)
+        private static void HideGhostText(TextBox textBox)
         {
-            var adornerLayer = AdornerLayer.GetAdornerLayer(textBox as Visual);
+            var adornerLayer = AdornerLayer.GetAdornerLayer(textBox);
 
             if (adornerLayer == null)
                 return;
 
-            var adorners = adornerLayer.GetAdorners(textBox as UIElement);
+            var adorners = adornerLayer.GetAdorners(textBox);
 
             if (adorners == null)
                 return;
@@ -111,12 +111,12 @@ namespace Evvovik.Sidexis.Presentation.Common
         /// Shows the adorner if AdornerLayer can be found.
         /// </summary>
         /// <param name="textBox">System.Windows.Controls.TextBox to show decoration.</param>
-        private static void ShowGhostText(object textBox)
+        private static void ShowGhostText(TextBox textBox)
         {
             // Before the box is in a visual tree with an AdornerLayer, this returns null and the
             // hint is skipped. The Loaded and IsVisibleChanged handlers give it another chance
             // later.
-            var adornerLayer = AdornerLayer.GetAdornerLayer(textBox as Visual);
+            var adornerLayer = AdornerLayer.GetAdornerLayer(textBox);
 
             if (adornerLayer == null)
                 return;
@@ -124,7 +124,7 @@ namespace Evvovik.Sidexis.Presentation.Common
             // Any existing ghost adorner is removed before a new one is added, so at most one is
             // shown and it always carries the current hint.
             HideGhostText(textBox);
-            adornerLayer.Add(new GhostTextAdorner(textBox as UIElement, GetGhostText(textBox as TextBox)));
+            adornerLayer.Add(new GhostTextAdorner(textBox, GetGhostText(textBox)));
         }
 
         /// <summary>
@@ -170,14 +170,14 @@ namespace Evvovik.Sidexis.Presentation.Common
         /// Performs to handle whenever ghost text should be shown or hidden.
         /// </summary>
         /// <param name="textBox">System.Windows.Controls.TextBox to show decoration.</param>
-        private static void PerformGhostTextHandling(object textBox, bool show)
+        private static void PerformGhostTextHandling(TextBox textBox, bool show)
         {
             if (textBox == null)
                 return;
 
             // Whitespace-only text counts as empty, so "   " still shows the hint. Focus always
             // wins: a focused box never shows it, even when it is empty.
-            if (show && string.IsNullOrWhiteSpace((textBox as TextBox).Text) && !(textBox as TextBox).IsFocused)
+            if (show && string.IsNullOrWhiteSpace(textBox.Text) && !textBox.IsFocused)
                 ShowGhostText(textBox);
             else
                 HideGhostText(textBox);

@@ -21,11 +21,11 @@ namespace Evvovik.Sidexis.Presentation.Common.Converters
                 return Binding.DoNothing;
             }
 
-            double num = (double)values[0] - (((Thickness)values[1]).Left + ((Thickness)values[1]).Right);
+            double contentWidth = (double)values[0] - (((Thickness)values[1]).Left + ((Thickness)values[1]).Right);
             // If the margins exceed the width the original width is kept: 100 with margins 10 and
             // 10 gives 80, while 15 with the same margins gives 15.
-            return (double)Math.Sign(value: num) != -1.0
-                ? (object)num
+            return (double)Math.Sign(value: contentWidth) != -1.0
+                ? (object)contentWidth
                 : values[0];
         }
 

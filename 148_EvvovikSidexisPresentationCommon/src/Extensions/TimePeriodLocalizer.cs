@@ -67,13 +67,13 @@ namespace Evvovik.Sidexis.Presentation.Common.Extensions
             {
                 // Remainder of exactly 11 months: 11 months gives 1 year and 35 months gives 3
                 // years.
-                int num = monthDifference / 12 + 1;
-                string format2 = num switch
+                int years = monthDifference / 12 + 1;
+                string format = years switch
                 {
                     1 => TimePeriodResources.SingleYearText,
                     _ => TimePeriodResources.YearsText,
                 };
-                result = string.Format(format: format2, arg0: num.ToString(provider: CultureInfo.InvariantCulture));
+                result = string.Format(format: format, arg0: years.ToString(provider: CultureInfo.InvariantCulture));
             }
             return result;
         }

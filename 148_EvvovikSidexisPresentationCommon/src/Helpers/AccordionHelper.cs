@@ -76,24 +76,24 @@ namespace Evvovik.Sidexis.Presentation.Common.Helpers
         /// Builds a fresh configuration from the items and saves it. Does nothing when no keeper is
         /// attached.
         /// </summary>
-        private static void TryPersistState(object accordion)
+        private static void TryPersistState(Accordion accordion)
         {
-            if (GetAccordionStateKeeper((DependencyObject)accordion) is not { } keeper) 
+            if (GetAccordionStateKeeper(accordion) is not { } keeper) 
                 return;
 
             TryPersistState(accordion, keeper);
         }
 
-        private static void TryPersistState(object accordion, IAccordionStateKeeper keeper)
+        private static void TryPersistState(Accordion accordion, IAccordionStateKeeper keeper)
         {
             var config = keeper.GetNewConfiguration();
 
-            foreach (var element in ((Accordion)accordion).Items)
+            foreach (var element in accordion.Items)
             {
                 // Items without an id, or without a generated container yet, are left out, so the
                 // saved list can be shorter than Items.
                 if (element is IAccordionItemId item &&
-                    ((Accordion)accordion).ItemContainerGenerator.ContainerFromItem(item) is AccordionItemContainer container)
+                    accordion.ItemContainerGenerator.ContainerFromItem(item) is AccordionItemContainer container)
                 {
                     config.Configuration.Add(new AccordionItemConfiguration(item.GetItemId(), container.IsSelected));
                 }
@@ -102,11 +102,11 @@ namespace Evvovik.Sidexis.Presentation.Common.Helpers
             keeper.SaveConfiguration(config);
         }
 
-        private static void TryRestoreState(object accordion)
+        private static void TryRestoreState(Accordion accordion)
         {
             // A missing keeper or a null configuration skips the merge, but the visual states are
             // still refreshed.
-            var config = GetAccordionStateKeeper((DependencyObject)accordion)?.LoadConfiguration();
+            var config = GetAccordionStateKeeper(accordion)?.LoadConfiguration();
 
             if (config != null)
             {
@@ -126,7 +126,7 @@ namespace Evvovik.Sidexis.Presentation.Common.Helpers
                 }
             }
 
-            ((Accordion)accordion).UpdateSelectedVisualStates();
+            accordion.UpdateSelectedVisualStates();
         }
     }
 }

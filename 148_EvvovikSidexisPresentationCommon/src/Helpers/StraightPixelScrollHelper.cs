@@ -63,10 +63,10 @@ namespace Evvovik.Sidexis.Presentation.Common.Helpers
                 }
 
                 // Math.Round uses banker's rounding here, so 2.5 becomes 2 and 3.5 becomes 4.
-                double num = Math.Round(a: verticalOffset);
-                if (verticalOffset != num)
+                double roundedOffset = Math.Round(a: verticalOffset);
+                if (verticalOffset != roundedOffset)
                 {
-                    scrollViewer.ScrollToVerticalOffset(offset: num);
+                    scrollViewer.ScrollToVerticalOffset(offset: roundedOffset);
                 }
             }
         }

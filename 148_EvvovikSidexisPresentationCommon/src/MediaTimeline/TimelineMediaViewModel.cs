@@ -854,9 +854,9 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             }
         }
 
-        private void OnFindingDeletedEventReceived(FindingEventArgument obj)
+        private void OnFindingDeletedEventReceived(FindingEventArgument eventArgument)
         {
-            OnFindingEventReceived(obj);
+            OnFindingEventReceived(eventArgument);
         }
 
         /// <summary>

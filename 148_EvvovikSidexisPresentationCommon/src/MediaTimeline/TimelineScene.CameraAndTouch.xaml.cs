@@ -226,20 +226,20 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
         private void MoveToCoverflowUsingTouchPositions()
         {
-            object obj;
+            object adjacentCoverflow;
             if (!GetTouchDirection())
             {
                 // A swipe upward steps to the previous group (-1) and a swipe downward to the next
                 // one (+1). A result that is not a group, such as at either end, leaves everything
                 // unchanged and keeps the stored touch points.
-                obj = _viewModel.Current.TryGetCoverflowRelativeTo(_currentCoverflowsContainer.CurrentCoverflow, -1);
+                adjacentCoverflow = _viewModel.Current.TryGetCoverflowRelativeTo(_currentCoverflowsContainer.CurrentCoverflow, -1);
             }
             else
             {
-                obj = _viewModel.Current.TryGetCoverflowRelativeTo(_currentCoverflowsContainer.CurrentCoverflow, 1);
+                adjacentCoverflow = _viewModel.Current.TryGetCoverflowRelativeTo(_currentCoverflowsContainer.CurrentCoverflow, 1);
             }
 
-            if (!(obj is ICoverflowViewModel coverflowViewModel))
+            if (!(adjacentCoverflow is ICoverflowViewModel coverflowViewModel))
             {
                 return;
             }

@@ -281,14 +281,14 @@ namespace Evvovik.Sidexis.Presentation.Common.PatientSession
             this.CancelCommand = new OwsUICommand(this.ExecuteCancelCommand);
             this.CancelRestoreCommand = new OwsUICommand(this.ExecuteCancelRestoreCommand);
 
-            this._overWriteString = global::Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_Overwrite;
-            this._saveString = global::Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_Save;
-            this._overwriteHint = global::Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_OverwriteHint;
-            this._savedOnOtherStationHint = global::Evvovik.Sidexis.Common.Resources.Properties.Resources.ToolTip_SessionCannotBeSavedDueToSaveAtOtherStation;
-            this._overwriteExistingHint = global::Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_OverwriteHintLock;
-            this._longTextHint = global::Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_LongTextHint;
-            this._noTextHint = global::Evvovik.Sidexis.Common.Resources.Properties.Resources.SaveSession_NoSessionNameHint;
-            this._cancelRestoreString = global::Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_CancelRestore;
+            this._overWriteString = Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_Overwrite;
+            this._saveString = Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_Save;
+            this._overwriteHint = Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_OverwriteHint;
+            this._savedOnOtherStationHint = Evvovik.Sidexis.Common.Resources.Properties.Resources.ToolTip_SessionCannotBeSavedDueToSaveAtOtherStation;
+            this._overwriteExistingHint = Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_OverwriteHintLock;
+            this._longTextHint = Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_LongTextHint;
+            this._noTextHint = Evvovik.Sidexis.Common.Resources.Properties.Resources.SaveSession_NoSessionNameHint;
+            this._cancelRestoreString = Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_CancelRestore;
             // A null title becomes empty, so Title.Length and the whitespace checks never see
             // null.
             this._originalTitle = currentTitle ?? string.Empty;
@@ -317,7 +317,7 @@ namespace Evvovik.Sidexis.Presentation.Common.PatientSession
             switch (dialogMode)
             {
                 case SaveSessionDialogMode.OnAppCloseDialog:
-                    this.CancelButtonString = global::Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_Discard;
+                    this.CancelButtonString = Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_Discard;
                     this.CancelRestoreVisibility = Visibility.Collapsed;
                     // TryFindResource returns null when the key is absent, and without an
                     // Application the brush stays null; the cancel button then shows no icon.
@@ -325,17 +325,17 @@ namespace Evvovik.Sidexis.Presentation.Common.PatientSession
                     break;
                 // Only the revert mode shows the cancel-restore button.
                 case SaveSessionDialogMode.OnRevertDialog:
-                    this.CancelButtonString = global::Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_Discard;
+                    this.CancelButtonString = Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_Discard;
                     this.CancelRestoreVisibility = Visibility.Visible;
                     this.IconBrushCancelButton = Application.Current?.TryFindResource("UIControls_IconDelete") as DrawingBrush;
                     break;
                 case SaveSessionDialogMode.NormalRenameDialog:
-                    this.CancelButtonString = global::Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_Cancel;
+                    this.CancelButtonString = Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_Cancel;
                     this.CancelRestoreVisibility = Visibility.Collapsed;
                     this.IconBrushCancelButton = Application.Current?.TryFindResource("UIControls_IconCancel") as DrawingBrush;
                     break;
                 default:
-                    this.CancelButtonString = global::Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_Cancel;
+                    this.CancelButtonString = Evvovik.Sidexis.Common.Resources.Properties.Resources.Label_Cancel;
                     this.CancelRestoreVisibility = Visibility.Collapsed;
                     this.IconBrushCancelButton = Application.Current?.TryFindResource("UIControls_IconCancel") as DrawingBrush;
                     break;

@@ -33,16 +33,16 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
 
                     // The lambda reads doc.ReferencePaperHeight each time it is called, not once,
                     // so scaling follows the template's current reference height.
-                    SingleImagePaginator paginator0 = new SingleImagePaginator(doc, new ReportScaling(() => doc.ReferencePaperHeight ));
-                    paginator0.PageSize = layout.PageSize;
+                    SingleImagePaginator singleImagePaginator = new SingleImagePaginator(doc, new ReportScaling(() => doc.ReferencePaperHeight ));
+                    singleImagePaginator.PageSize = layout.PageSize;
                     // Settings go on the document the paginator exposes as Source, because that is
                     // the document it paginates.
-                    sourceDoc = paginator0.Source as ReportDocument;
+                    sourceDoc = singleImagePaginator.Source as ReportDocument;
                     sourceDoc.LayoutFormat = layout.PageOrientation;   
                     sourceDoc.HeaderFooterData = headerFooterData;
                     sourceDoc.DataContext = reportData;
                     sourceDoc.DisableHeaderFooter = layout.DisableHeaderFooter;
-                    token.OnSuccess(new ReportResult(paginator0));
+                    token.OnSuccess(new ReportResult(singleImagePaginator));
 
                     break;
 
@@ -50,14 +50,14 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
                 case ReportTypes.WorkspaceReport:
                     #region WorkspaceReport
 
-                    WorkspacePaginator paginator1 = new WorkspacePaginator(doc, new ReportScaling(() => doc.ReferencePaperHeight ));
-                    paginator1.PageSize = layout.PageSize;
-                    sourceDoc = paginator1.Source as ReportDocument;
+                    WorkspacePaginator workspacePaginator = new WorkspacePaginator(doc, new ReportScaling(() => doc.ReferencePaperHeight ));
+                    workspacePaginator.PageSize = layout.PageSize;
+                    sourceDoc = workspacePaginator.Source as ReportDocument;
                     sourceDoc.LayoutFormat = layout.PageOrientation;      
                     sourceDoc.HeaderFooterData = headerFooterData;
                     sourceDoc.DataContext = reportData;
                     sourceDoc.DisableHeaderFooter = layout.DisableHeaderFooter;
-                    token.OnSuccess(new ReportResult(paginator1));
+                    token.OnSuccess(new ReportResult(workspacePaginator));
 
                     break;
 
@@ -65,14 +65,14 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
                 // Same steps as the workspace case, so unlisted report types get a workspace
                 // report.
                 default:
-                    WorkspacePaginator paginator3 = new WorkspacePaginator(doc, new ReportScaling(() => doc.ReferencePaperHeight ));
-                    paginator3.PageSize = layout.PageSize;
-                    sourceDoc = paginator3.Source as ReportDocument;
+                    WorkspacePaginator fallbackPaginator = new WorkspacePaginator(doc, new ReportScaling(() => doc.ReferencePaperHeight ));
+                    fallbackPaginator.PageSize = layout.PageSize;
+                    sourceDoc = fallbackPaginator.Source as ReportDocument;
                     sourceDoc.LayoutFormat = layout.PageOrientation ;   
                     sourceDoc.HeaderFooterData = headerFooterData;
                     sourceDoc.DataContext = reportData;
                     sourceDoc.DisableHeaderFooter = layout.DisableHeaderFooter;
-                    token.OnSuccess(new ReportResult(paginator3));
+                    token.OnSuccess(new ReportResult(fallbackPaginator));
                     break;
             }
 

@@ -75,15 +75,15 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
 			// Header fonts are refreshed before the view models are built, so the header and
 			// footer settings reflect the current size.
 			this.RefreshHeaderFontSizes();
-			HeaderFooterViewModel data = base.CreateHeaderFooterViewModel(this.ReportDocument.Header, pageNumber, this.PageCount);
-			HeaderFooterViewModel data2 = base.CreateHeaderFooterViewModel(this.ReportDocument.Footer, pageNumber, this.PageCount);
+			HeaderFooterViewModel headerData = base.CreateHeaderFooterViewModel(this.ReportDocument.Header, pageNumber, this.PageCount);
+			HeaderFooterViewModel footerData = base.CreateHeaderFooterViewModel(this.ReportDocument.Footer, pageNumber, this.PageCount);
 			//Set the data context of flow documents header to its page representation
-			this.Header.DataContext = data;
+			this.Header.DataContext = headerData;
 			//Set the data context of flow documents footer to its page representation
-			this.Footer.DataContext = data2;
+			this.Footer.DataContext = footerData;
 			//Collapse header/footer rows if they are disabled
-			this.HeaderRowDefinition.Height = new GridLength(this.ReportDocument.DisableHeaderFooter ? 0.0 : data.Settings.Height);
-			this.FooterRowDefinition.Height = new GridLength(this.ReportDocument.DisableHeaderFooter ? 0.0 : data2.Settings.Height);
+			this.HeaderRowDefinition.Height = new GridLength(this.ReportDocument.DisableHeaderFooter ? 0.0 : headerData.Settings.Height);
+			this.FooterRowDefinition.Height = new GridLength(this.ReportDocument.DisableHeaderFooter ? 0.0 : footerData.Settings.Height);
 			//Set the page's width and height
 			this.Visual.Width = this.PageSize.Width;
 			this.Visual.Height = this.PageSize.Height;
@@ -98,19 +98,19 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
 		private void UpdatePageOrientation()
 		{
 			//Desired page size with currently set orientation
-			Size pageSize = new Size((double)Math.Min(
+			Size portraitPageSize = new Size(Math.Min(
 				this.PageSize.Width, 
 				this.PageSize.Height),
-				(double)Math.Max(
+				Math.Max(
 				this.PageSize.Width,
 				this.PageSize.Height)
 			);
 			//Page size with opposing orientation
-			Size pageSize2 = new Size(pageSize.Height, pageSize.Width);
+			Size landscapePageSize = new Size(portraitPageSize.Height, portraitPageSize.Width);
 			//Desired content size, used for text layout checks
-			Size size = this.PageSizeToContentSize(pageSize);
+			Size portraitContentSize = this.PageSizeToContentSize(portraitPageSize);
 			//Content size with opposing orientation, used for text layout checks
-			Size size2 = this.PageSizeToContentSize(pageSize2);
+			Size landscapeContentSize = this.PageSizeToContentSize(landscapePageSize);
 			//Get report layout format selection by user
 			ReportLayoutFormats layoutFormat = this.ReportDocument.LayoutFormat;
 			if (layoutFormat != ReportLayoutFormats.Portrait)
@@ -120,26 +120,26 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
 					FrameworkElement content = this.ReportDocument.Content;
 					//Temporarily switch portrait/landscape orientation and check if the text layout changes...
 					//Assign data context for portrait size content (font scaled by the page size, as when rendered)
-					this.SetContentContext(pageSize);
+					this.SetContentContext(portraitPageSize);
 					// Measure runs right after each context swap so DesiredSize reflects the font
 					// scale of that orientation.
-					content.Measure(size);
-					Size desiredSize = content.DesiredSize;
+					content.Measure(portraitContentSize);
+					Size portraitDesiredSize = content.DesiredSize;
 					//Assign data context for landscape size content
-					this.SetContentContext(pageSize2);
-					content.Measure(size2);
-					Size desiredSize2 = content.DesiredSize;
+					this.SetContentContext(landscapePageSize);
+					content.Measure(landscapeContentSize);
+					Size landscapeDesiredSize = content.DesiredSize;
 					//If portrait size yields larger text surface: Use that. Otherwise use landscape.
-					this.PageSize = ((desiredSize.Width * desiredSize.Height > desiredSize2.Width * desiredSize2.Height) ? pageSize : pageSize2);
+					this.PageSize = ((portraitDesiredSize.Width * portraitDesiredSize.Height > landscapeDesiredSize.Width * landscapeDesiredSize.Height) ? portraitPageSize : landscapePageSize);
 				}
 				else
 				{
-					this.PageSize = pageSize2;
+					this.PageSize = landscapePageSize;
 				}
 			}//Landscape
 			else
 			{
-				this.PageSize = pageSize;
+				this.PageSize = portraitPageSize;
 			}//Portrait
 		}//UpdatePageOrientation
 
@@ -180,30 +180,28 @@ namespace Evvovik.Sidexis.Presentation.Common.Reporting
 		{
 			//Apply page padding
 			Thickness pagePadding = this.ReportDocument.PagePadding;
-			double num;
+			double headerHeight;
 			if (!this.ReportDocument.DisableHeaderFooter)
 			{
-				num = this.ScalingStrategy.Scale(this.ReportDocument.Header, desiredPageSize).Height;
+				headerHeight = this.ScalingStrategy.Scale(this.ReportDocument.Header, desiredPageSize).Height;
 			}
 			else
 			{
-				num = 0.0;
+				headerHeight = 0.0;
 			}
-			double num2 = num;
-			double num3;
+			double footerHeight;
 			if (!this.ReportDocument.DisableHeaderFooter)
 			{
-				num3 = this.ScalingStrategy.Scale(this.ReportDocument.Footer, desiredPageSize).Height;
+				footerHeight = this.ScalingStrategy.Scale(this.ReportDocument.Footer, desiredPageSize).Height;
 			}
 			else
 			{
-				num3 = 0.0;
+				footerHeight = 0.0;
 			}
-			double num4 = num3;
 			double width = pagePadding.Left + pagePadding.Right;
 			// Header and footer only take vertical space; width reserves horizontal padding alone.
 			// E.g. padding 20 on each side with a 40 header and 30 footer reserves 40x110.
-			double height = pagePadding.Top + pagePadding.Bottom + num2 + num4;
+			double height = pagePadding.Top + pagePadding.Bottom + headerHeight + footerHeight;
 
 			return new Size(width, height);
 		}//GetReservedPageSpace

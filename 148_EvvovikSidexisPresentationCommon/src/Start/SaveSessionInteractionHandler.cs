@@ -63,7 +63,7 @@ namespace Evvovik.Sidexis.Presentation.Common.PatientSession
 
             var view = new SaveSessionUserDialog(dialogMode, originalTitle, currentSessionTitle, isSaveAs,
                 preCheckIsSessionTitleUnique, isSessionTitleUnique, isSessionSavedByOtherStation, isSessionLockedOnAnotherStation);
-            var dialog = _dialogService.CreateModalDialog(view, global::Evvovik.Sidexis.Common.Resources.Properties.Resources.Title_Session);
+            var dialog = _dialogService.CreateModalDialog(view, Evvovik.Sidexis.Common.Resources.Properties.Resources.Title_Session);
             view.SetCloseDialogAction(dialog.Close);
             dialog.Show();
 

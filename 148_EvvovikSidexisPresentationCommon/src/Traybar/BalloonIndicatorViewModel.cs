@@ -70,7 +70,7 @@ namespace Evvovik.Sidexis.Presentation.Common.Traybar
 
     #region Methods =========================================================
 
-    private void HandleCloseIndicator(object obj)
+    private void HandleCloseIndicator(object parameter)
     {
       // The command parameter is ignored. Closing only clears IsOpen; the model stays assigned.
       IsOpen = false;

@@ -40,7 +40,7 @@ namespace Evvovik.Sidexis.Presentation.Common.Traybar
           // The icon is applied before the content, so a model with both ends up showing its
           // Content. If both are null, the previous Content is kept.
           _model.Icon.InvokeOnInstanceIfNotNull<System.Windows.Media.Imaging.BitmapSource, object>(CreateImage);
-          ((object)_model.Content).InvokeOnInstanceIfNotNull<object, object>(SelectContent);
+          _model.Content.InvokeOnInstanceIfNotNull<object, object>(SelectContent);
         }
       }
     }

@@ -218,7 +218,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
         protected override Dictionary<DateTime, List<TimelineItemViewModelBase>> GetFilteredItems()
         {
-            Dictionary<DateTime, List<TimelineItemViewModelBase>> dictionary = new Dictionary<DateTime, List<TimelineItemViewModelBase>>();
+            Dictionary<DateTime, List<TimelineItemViewModelBase>> filteredItems = new Dictionary<DateTime, List<TimelineItemViewModelBase>>();
             foreach (List<TimelineItemViewModelBase> value in ItemsDataStructure.Values)
             {
                 foreach (TimelineItemViewModelBase item in value)
@@ -240,17 +240,17 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                     {
                         timelineSessionItemViewModel.SetDateTimeToSortByToCreationTimeStamp();
                     }
-                    if (dictionary.ContainsKey(item.DateTimeToSortBy.Date))
+                    if (filteredItems.ContainsKey(item.DateTimeToSortBy.Date))
                     {
-                        dictionary[item.DateTimeToSortBy.Date].Add(item);
+                        filteredItems[item.DateTimeToSortBy.Date].Add(item);
                     }
                     else
                     {
-                        dictionary.Add(item.DateTimeToSortBy.Date, new List<TimelineItemViewModelBase>() { item });
+                        filteredItems.Add(item.DateTimeToSortBy.Date, new List<TimelineItemViewModelBase>() { item });
                     }
                 }
             }
-            return dictionary;
+            return filteredItems;
         }
 
         /// <summary>
@@ -291,12 +291,12 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             _subscriptionTitleChanged = await ((OwsSelectiveCompositePresentationEvent<SessionTitleChangedArgs>)base.EventAggregator.GetEvent<SessionEvents.MediaSessionTitleChangedEvent>()).SubscribeAsync(OnSessionTitleChanged, OwsThreadOption.UIThread, false, patient.Guid).ConfigureAwait(false);
         }
 
-        private void OnSessionTitleChanged(SessionTitleChangedArgs obj)
+        private void OnSessionTitleChanged(SessionTitleChangedArgs args)
         {
             GenerateDataStructure();
         }
 
-        private void OnSessionPersistanceChanged(SessionPersistanceChangedArgs obj)
+        private void OnSessionPersistanceChanged(SessionPersistanceChangedArgs args)
         {
             GenerateDataStructure();
         }
@@ -328,31 +328,31 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
         private ISet<Guid> RemoveAllTimelineItems()
         {
-            HashSet<Guid> hashSet = new HashSet<Guid>();
+            HashSet<Guid> deselectedGuids = new HashSet<Guid>();
             // Walks days and items from the end backwards, because items and emptied days are
             // removed inside the loops; counting forward would skip entries after each removal.
-            for (int num = ItemsDataStructure.Count - 1; num >= 0; num--)
+            for (int dayIndex = ItemsDataStructure.Count - 1; dayIndex >= 0; dayIndex--)
             {
-                KeyValuePair<DateTime, List<TimelineItemViewModelBase>> keyValuePair = ItemsDataStructure.ElementAt(num);
-                for (int num2 = keyValuePair.Value.Count - 1; num2 >= 0; num2--)
+                KeyValuePair<DateTime, List<TimelineItemViewModelBase>> dayEntry = ItemsDataStructure.ElementAt(dayIndex);
+                for (int itemIndex = dayEntry.Value.Count - 1; itemIndex >= 0; itemIndex--)
                 {
-                    TimelineItemViewModelBase timelineItemViewModelBase = keyValuePair.Value[num2];
+                    TimelineItemViewModelBase timelineItemViewModelBase = dayEntry.Value[itemIndex];
                     if (timelineItemViewModelBase.IsSelected)
                     {
-                        hashSet.Add(timelineItemViewModelBase.AttachedDataGuid);
+                        deselectedGuids.Add(timelineItemViewModelBase.AttachedDataGuid);
                         timelineItemViewModelBase.IsSelected = false;
                     }
                     timelineItemViewModelBase.ItemRightClickedEvent -= OnItemRightClickedEvent;
                     timelineItemViewModelBase.TotalSelectionResetRequiredEvent -= OnImagePresenterTotalSelectionResetRequired;
                     timelineItemViewModelBase.ItemSelectedEvent -= OnItemSelectionChanged;
-                    keyValuePair.Value.Remove(timelineItemViewModelBase);
+                    dayEntry.Value.Remove(timelineItemViewModelBase);
                 }
-                if (keyValuePair.Value.Count == 0)
+                if (dayEntry.Value.Count == 0)
                 {
-                    ItemsDataStructure.Remove(keyValuePair.Key);
+                    ItemsDataStructure.Remove(dayEntry.Key);
                 }
             }
-            return hashSet;
+            return deselectedGuids;
         }
 
         private void OnItemRightClickedEvent(object sender, OwsValueEventArgs<TimelineItemViewModelBase> eventArgs)
@@ -367,13 +367,13 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 // The session that is open right now cannot be deleted from the menu. Its item
                 // stays visible but disabled, and the tooltip is shown even while it is disabled
                 // to give the reason.
-                bool flag = item.MediaSessionSummary.Guid == _mediaSessionManager.CurrentMediaSession.Guid;
+                bool isCurrentSession = item.MediaSessionSummary.Guid == _mediaSessionManager.CurrentMediaSession.Guid;
                 ContextMenu contextMenu = new ContextMenu();
                 MenuItem menuItem = new MenuItem();
                 menuItem.Header = Evvovik.Sidexis.Common.Resources.Properties.Resources.MenuItem_DeleteSession;
                 menuItem.Click += (object sendingObject, RoutedEventArgs routedEventArgs) => DeleteSession(item.MediaSessionSummary);
-                menuItem.IsEnabled = !flag;
-                menuItem.ToolTip = (flag ? Evvovik.Sidexis.Common.Resources.Properties.Resources.ToolTip_DeleteCurrentSession : null);
+                menuItem.IsEnabled = !isCurrentSession;
+                menuItem.ToolTip = (isCurrentSession ? Evvovik.Sidexis.Common.Resources.Properties.Resources.ToolTip_DeleteCurrentSession : null);
                 menuItem.SetValue(ToolTipService.ShowOnDisabledProperty, true);
                 contextMenu.Items.Add(menuItem);
                 contextMenu.Placement = System.Windows.Controls.Primitives.PlacementMode.Mouse;
