@@ -93,8 +93,8 @@ namespace Evvovik.ToolsArea.Client
         private bool IsAnyToolRegistered =>
             _toolsAreaRepository.GetTools().Any();
 
-        private static ToolsAreaControllerScope CreateNewScope(object view, object closeHandle)
-            => new ToolsAreaControllerScope((ToolsAreaView) view, (IDisposable) closeHandle);
+        private static ToolsAreaControllerScope CreateNewScope(ToolsAreaView view, IDisposable closeHandle)
+            => new ToolsAreaControllerScope(view, closeHandle);
 
         private void OnModulesInitialized(ModulesInitializedEventArgs args)
         {

@@ -106,14 +106,13 @@ namespace Evvovik.ToolsArea.Client
     // A section with no tools is still stored, but the early return skips the icon update and both
     // notifications.
     _selectedSection = value;
-    SectionViewModel sectionViewModel = _selectedSection;
-    ToolViewModel toolViewModel = sectionViewModel?.Tools?.FirstOrDefault();
+    ToolViewModel toolViewModel = _selectedSection?.Tools?.FirstOrDefault();
     if (toolViewModel == null)
     {
      return;
     }
     _selectedSection.SelectedTool = toolViewModel;
-    ToolIcon = (Uri)toolViewModel.Icon;
+    ToolIcon = toolViewModel.Icon;
     RaisePropertyChanged("Title");
     RaisePropertyChanged("SelectedSection");
    }
@@ -163,22 +162,22 @@ namespace Evvovik.ToolsArea.Client
   /// <summary>
   /// A null tool means no view is open, so closing is allowed.
   /// </summary>
-  private static bool CanCloseTool(object tool)
+  private static bool CanCloseTool(ToolInfoUIElementPair tool)
   {
    if (tool == null)
    {
     return true;
    }
-   return ((ToolInfoUIElementPair)tool).Tool.CanCloseView((UIElement)((ToolInfoUIElementPair)tool).CurrentView);
+   return tool.Tool.CanCloseView(tool.CurrentView);
   }
 
-  private static void CloseTool(object tool)
+  private static void CloseTool(ToolInfoUIElementPair tool)
   {
    if (tool == null)
    {
     return;
    }
-   ((ToolInfoUIElementPair)tool).Tool.CloseView((UIElement)((ToolInfoUIElementPair)tool).CurrentView);
+   tool.Tool.CloseView(tool.CurrentView);
   }
 
   /// <summary>
@@ -197,9 +196,9 @@ namespace Evvovik.ToolsArea.Client
    ToolInfoUIElementPair toolInfoUIElementPair = _currentTool;
    // The tool is asked first, and it is closed only if it agrees. A refusal leaves the current
    // view in place.
-   bool flag = CanCloseTool(toolInfoUIElementPair);
-   IsAccordionEnabled = flag;
-   if (!flag)
+   bool canClose = CanCloseTool(toolInfoUIElementPair);
+   IsAccordionEnabled = canClose;
+   if (!canClose)
    {
     return false;
    }
