@@ -58,8 +58,8 @@ namespace VelnoLin.Common.Registration.BootstrapperConfigurations
 
         public BootstrapperApiConfiguration(ModuleExecutionContext executionContext, IEnumerable<Assembly> assemblies)
         {
-            var list = assemblies.ToList();
-            _findStubTypes = () => OwsFacadeStub.FindStubTypes(list, executionContext);
+            var assemblyList = assemblies.ToList();
+            _findStubTypes = () => OwsFacadeStub.FindStubTypes(assemblyList, executionContext);
         }
 
         public override void ConfigureContainer(IOwsContainer container)
