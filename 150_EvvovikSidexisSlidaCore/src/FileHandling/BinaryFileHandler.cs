@@ -88,9 +88,9 @@ namespace Evvovik.Sidexis.SlidaCore.FileHandling
         private void AddWriteRightsToEveryone()
         {
             FileSystemAccessRule fileSystemAccessRule = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.Write, System.Security.AccessControl.AccessControlType.Allow);
-            FileSecurity s = File.GetAccessControl(fullFileName);
-            s.AddAccessRule(fileSystemAccessRule);
-            File.SetAccessControl(fullFileName, s);
+            FileSecurity fileSecurity = File.GetAccessControl(fullFileName);
+            fileSecurity.AddAccessRule(fileSystemAccessRule);
+            File.SetAccessControl(fullFileName, fileSecurity);
         }
 
         public void Dispose()

@@ -79,15 +79,15 @@ namespace Evvovik.Sidexis.SlidaCore.SerializationProtocols
             return new ArraySegment<byte>(content, 2, 1).ToArray();
         }
 
-        private static int GetLength(object content)
+        private static int GetLength(byte[] content)
         {
-            if (((Array) content).Length < 2)
+            if (content.Length < 2)
                 throw new SlidaInvalidDataException(string.Format("The passed token content is too short {0}",
-                    ((Array) content).Length));
+                    content.Length));
 
             // BitConverter uses machine byte order, which is little-endian on .NET Framework
             // targets.
-            return BitConverter.ToUInt16((byte[]) content, 0);
+            return BitConverter.ToUInt16(content, 0);
         }
     }
 }

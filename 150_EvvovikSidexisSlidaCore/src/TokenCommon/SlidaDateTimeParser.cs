@@ -74,11 +74,11 @@ namespace Evvovik.Sidexis.SlidaCore.TokenCommon
         return TryParseDateTimeInternal($"{dateString} {timeString}", out dateTime);
       }
 
-      private static bool TryParseDateTimeInternal(object dateTimeString, out DateTime dateTime)
+      private static bool TryParseDateTimeInternal(string dateTimeString, out DateTime dateTime)
       {
         // DateTimeStyles.None means leading or trailing whitespace is not allowed, and the result
         // has DateTimeKind.Unspecified.
-        return DateTime.TryParseExact((string) dateTimeString, _validBirthDayFormats, _deCultureInfo, DateTimeStyles.None, out dateTime);
+        return DateTime.TryParseExact(dateTimeString, _validBirthDayFormats, _deCultureInfo, DateTimeStyles.None, out dateTime);
       }
     }
 }

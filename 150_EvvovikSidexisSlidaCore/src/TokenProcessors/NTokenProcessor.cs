@@ -220,18 +220,18 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
         }
 
         /// <summary>
-        /// The second argument must be a PatientWithToken[]; it is cast, and First throws if no
+        /// The second argument holds the incoming entries; First throws if no
         /// entry has the result's Guid, so every result patient must share its Guid with one of the
         /// incoming entries.
         /// </summary>
-        private static IEnumerable<TokenProcessResult> CreateTokenProcessResults(IEnumerable<PatientSaveResult> patientSaveResults, object originalPatientsAndTheirTokens)
+        private static IEnumerable<TokenProcessResult> CreateTokenProcessResults(IEnumerable<PatientSaveResult> patientSaveResults, PatientWithToken[] originalPatientsAndTheirTokens)
         {
             foreach (var patientSaveResult in patientSaveResults)
             {
                 var result = new TokenProcessResult
                 {
                     Success = patientSaveResult.ValidationResult.Success,
-                    Token = ((PatientWithToken[]) originalPatientsAndTheirTokens).First(ptc => ptc.Patient.Guid == patientSaveResult.Patient.Guid).Token,
+                    Token = originalPatientsAndTheirTokens.First(ptc => ptc.Patient.Guid == patientSaveResult.Patient.Guid).Token,
                     Message = patientSaveResult.ValidationResult.ToString(),
                 };
 

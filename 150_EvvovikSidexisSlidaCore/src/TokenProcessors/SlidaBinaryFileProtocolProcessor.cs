@@ -103,7 +103,7 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
                     // Validation runs before duplicate filtering, so invalid X tokens never reach
                     // the order-number lookup. Migration is applied only to entries that passed
                     // validation.
-                    var validationResult = BinaryTokenValidator.IsValid((ISlidaToken)entry.Token);
+                    var validationResult = BinaryTokenValidator.IsValid(entry.Token);
                     if (!validationResult.IsValid)
                     {
                         _tokenProcessingContext.Logger.LogWarn($"Discarded invalid token. {validationResult.ValidationMessage}. Affected token: {entry.Token}");
@@ -180,7 +180,7 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
             for (var i = 0; i < countOfBulks; i++)
             {
                 var tokensEntry = GetBulkOfTokensEntries(specificTokensEntries, i);
-                foreach (var defectToken in GetDefectTokens(_slidaTokenProcessor.Process(tokensEntry.Select(b => (ISlidaToken)b.Token))))
+                foreach (var defectToken in GetDefectTokens(_slidaTokenProcessor.Process(tokensEntry.Select(b => b.Token))))
                 {
                     // The defect is matched to its entry by token reference. First throws if the
                     // processor returns a token object that is not from this batch.
@@ -202,14 +202,14 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessors
             return tokenProcessResult.Where(r => !r.Success).Select(r => new DefectToken(r.Token, r.Message));
         }
 
-        private static IEnumerable<TokenEntry> GetBulkOfTokensEntries(object specificTokensEntries, int bulkNumber)
+        private static IEnumerable<TokenEntry> GetBulkOfTokensEntries(IEnumerable<TokenEntry> specificTokensEntries, int bulkNumber)
         {
-            return ((IEnumerable<TokenEntry>)specificTokensEntries).Skip(bulkNumber * 500).Take(500);
+            return specificTokensEntries.Skip(bulkNumber * 500).Take(500);
         }
 
-        private static int CalculateNumberOfBulks(object specificTokensEntries)
+        private static int CalculateNumberOfBulks(IEnumerable<TokenEntry> specificTokensEntries)
         {
-            return (int)Math.Ceiling(((IEnumerable<TokenEntry>)specificTokensEntries).Count() / Convert.ToDouble(500));
+            return (int)Math.Ceiling(specificTokensEntries.Count() / Convert.ToDouble(500));
         }
 
         /// <summary>
