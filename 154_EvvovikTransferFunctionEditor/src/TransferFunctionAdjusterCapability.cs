@@ -318,10 +318,10 @@ namespace Evvovik.TransferFunctionEditor
         /// </summary>
         /// <param name="mediaWorkspace">Instance for searching the MediaframeVol3D</param>
         /// <returns>Instance of the MediaframeVol3D or null of not matching mediaframe is found</returns>
-        private static IMediaFrameVol3DModel TryGetFittingMediaFrameFromWorkspace(object mediaWorkspace)
+        private static IMediaFrameVol3DModel TryGetFittingMediaFrameFromWorkspace(IMediaWorkspaceModel mediaWorkspace)
         {
             // Find e.g. VR MediaFrames
-            var mediaFrameVol3D = ((IMediaWorkspaceModel)mediaWorkspace).CurrentMediaFrame as IMediaFrameVol3DModel;
+            var mediaFrameVol3D = mediaWorkspace.CurrentMediaFrame as IMediaFrameVol3DModel;
 
             // If not in current frame search the possible frames and search for a frame with a valid volume
             if (mediaFrameVol3D == null)
@@ -329,12 +329,12 @@ namespace Evvovik.TransferFunctionEditor
                 // The current frame is not a 3D frame, so its projected volume is used to find a
                 // 3D frame showing the same volume. Matching is by volume Guid, not by reference.
                 // If the current frame has no volume, the result is null.
-                if ((((IMediaWorkspaceModel)mediaWorkspace).CurrentMediaFrame as IMediaFrameVolProjection)?.Volume is {} currentVolume)
+                if ((mediaWorkspace.CurrentMediaFrame as IMediaFrameVolProjection)?.Volume is {} currentVolume)
                 {
                     // Frames that are 3D models but not projections are skipped by the filter
                     // below. If there are several matches, the first one in MediaFrames order
                     // wins.
-                    var mediaFrameVol3Ds = ((IMediaWorkspaceModel)mediaWorkspace).MediaFrames.OfType<IMediaFrameVol3DModel>()
+                    var mediaFrameVol3Ds = mediaWorkspace.MediaFrames.OfType<IMediaFrameVol3DModel>()
                         .ToArray();
 
                     if (mediaFrameVol3Ds.Length > 0)

@@ -199,9 +199,8 @@ namespace Evvovik.TransferFunctionEditor.Utility
         /// <summary>
         /// Looks up existing presets that start with the same phrase as Entry title
         /// </summary>
-        private static int GenerateCopyNumber(object prefix, IList<string> existingPresetNames)
+        private static int GenerateCopyNumber(string testPrefix, IList<string> existingPresetNames)
         {
-            string testPrefix = (string) prefix;
             // Plain culture-sensitive StartsWith. Any name beginning with the prefix counts,
             // including names with other suffixes.
             List<string> usedCopies = existingPresetNames.Where(name => name.StartsWith(testPrefix)).ToList();

@@ -512,13 +512,13 @@ namespace Evvovik.TransferFunctionEditor.Views
         {
             // The brightness is recombined with the stored full-brightness selection, and the
             // wheel is redrawn to the new value.
-            var value = (double)_valueSlider.Value / 255;
+            var value = _valueSlider.Value / 255;
 
             //Update color box in the middle of the color wheel.
             UpdatePickedColorValue(ColorPickViewModel.SelectionColor, value);
 
             //Update color wheel.
-            UpdateColorWheelForHSVValue((int)ColorPickerCanvas.Width, (double)value);
+            UpdateColorWheelForHSVValue((int)ColorPickerCanvas.Width, value);
         }
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace Evvovik.TransferFunctionEditor.Views
             // Pixel sizes and DPI are truncated to int, so an element that is not yet laid out
             // (ActualWidth or ActualHeight 0) gives a zero pixel size, which RenderTargetBitmap
             // rejects.
-            RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap((int)(element.ActualWidth * xPos / 96.0), (int)(element.ActualHeight * yPos / 96.0), (double)(int)xPos, (double)(int)yPos, PixelFormats.Pbgra32);
+            RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap((int)(element.ActualWidth * xPos / 96.0), (int)(element.ActualHeight * yPos / 96.0), (int)xPos, (int)yPos, PixelFormats.Pbgra32);
             DrawingVisual drawingVisual = new DrawingVisual();
             using (DrawingContext drawingContext = drawingVisual.RenderOpen())
             {

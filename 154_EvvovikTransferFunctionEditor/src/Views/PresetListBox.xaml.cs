@@ -76,7 +76,7 @@ namespace Evvovik.TransferFunctionEditor.Views
         /// </summary>
         /// <param name="element">The element.</param>
         /// <param name="type">The type.</param>
-        private static Visual GetDescendantByType(object element, Type type)
+        private static Visual GetDescendantByType(Visual element, Type type)
         {
             if (element == null)
             {
@@ -86,7 +86,7 @@ namespace Evvovik.TransferFunctionEditor.Views
             // Only an exact type match counts; subclasses of the requested type are not found.
             if (element.GetType() == type)
             {
-                return element as Visual;
+                return element;
             }
 
             Visual foundElement = null;
@@ -99,11 +99,11 @@ namespace Evvovik.TransferFunctionEditor.Views
             }
 
             for (int i = 0;
-                i < VisualTreeHelper.GetChildrenCount(element as Visual);
+                i < VisualTreeHelper.GetChildrenCount(element);
                 i++)
             {
-                foundElement = GetDescendantByType(VisualTreeHelper.GetChild(element as Visual, i)
-                    as Visual, type) as Visual;
+                foundElement = GetDescendantByType(VisualTreeHelper.GetChild(element, i)
+                    as Visual, type);
                 if (foundElement != null)
                 {
                     break;
