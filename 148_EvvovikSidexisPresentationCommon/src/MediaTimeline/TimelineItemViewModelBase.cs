@@ -315,14 +315,12 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
         private void OnOpacityChanged()
         {
-            Action action = UpdateBrushOpacity;
-            action?.Invoke();
+            UpdateBrushOpacity?.Invoke();
         }
 
         private void OnIsSelectedChanged()
         {
-            EventHandler<OwsItemSelectionChangedArgs<ITimelineItemViewModelBase>> eventHandler = ItemSelectedEvent;
-            eventHandler?.Invoke(this, new OwsItemSelectionChangedArgs<ITimelineItemViewModelBase>(this, _isSelected));
+            ItemSelectedEvent?.Invoke(this, new OwsItemSelectionChangedArgs<ITimelineItemViewModelBase>(this, _isSelected));
         }
 
         public event EventHandler<OwsValueEventArgs<TimelineItemViewModelBase>> ItemRightClickedEvent;

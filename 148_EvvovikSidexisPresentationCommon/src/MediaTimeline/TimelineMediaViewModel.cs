@@ -212,8 +212,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 var currentPatient = _patientRegistrationManager.RegisteredPatient;
                 if (currentPatient == null || currentPatient.Key != eventDto.PatientId) return;
 
-                var lockObject = _mediaUpdateLock;
-                lock (lockObject)
+                lock (_mediaUpdateLock)
                 {
                     _logger.Debug(string.Format("Received not empty finding '{0}': {1}.", eventDto.Title, eventDto));
                     _mediaIdToUpdate.Add(eventDto.AssociatedMediaId.Value);
@@ -438,8 +437,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 var guidSet = new HashSet<Guid>(mediaGuids);
                 if (guidSet.Count <= 0) return;
 
-                var lockObject = _mediaUpdateLock;
-                lock (lockObject)
+                lock (_mediaUpdateLock)
                 {
                     // originalData is dereferenced here inside the try, so a null would be traced
                     // as an exception rather than crash the handler.
@@ -463,8 +461,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
         {
             try
             {
-                var lockObject = _mediaUpdateLock;
-                lock (lockObject)
+                lock (_mediaUpdateLock)
                 {
                     var ignoredMediaGuids = _itemsSinceLastRefresh.Select(container => container.Info.Guid);
                     _mediaGuidsToUpdate.AddRange(ignoredMediaGuids);
@@ -508,8 +505,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 List<Guid> mediaGuidsToUpdate;
                 List<Guid> guidsToRemove;
 
-                var lockObject = _mediaUpdateLock;
-                lock (lockObject)
+                lock (_mediaUpdateLock)
                 {
                     mediaIdToUpdate = _mediaIdToUpdate.ToList();
                     mediaGuidsToUpdate = _mediaGuidsToUpdate.ToList();
@@ -830,8 +826,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
                 var performUpdate = false;
 
-                var lockObject = _mediaUpdateLock;
-                lock (lockObject)
+                lock (_mediaUpdateLock)
                 {
                     if (currentPatient.Guid == moveArgs.PreviousPatient)
                     {

@@ -444,10 +444,9 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
     /// </summary>
     protected void RaiseCoverflowStructureChanged()
     {
-      // The handler is copied first so a subscriber removed at the same moment does not cause a
+      // The handler is read once, so a subscriber removed at the same moment does not cause a
       // null call. The event starts with an empty handler in any case.
-      Action handler = CoverflowStructureChanged;
-      handler?.Invoke();
+      CoverflowStructureChanged?.Invoke();
     }
 
     /// <summary>
@@ -626,8 +625,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
     private void OnCoverflowsChanged()
     {
-      Action handler = CoverflowStructureChanged;
-      handler?.Invoke();
+      CoverflowStructureChanged?.Invoke();
     }
     private OpenMediaViewModel _openMediaViewModel;
     private readonly ObservableCollection<ITimelineItemViewModelBase> _selectedItems;

@@ -422,10 +422,9 @@ namespace Evvovik.Sidexis.Presentation.Common.PatientSession
         private void ConfirmExecution(bool overwrite = false)
         {
             this.Result = new SaveSessionDialogResult(true, false, this.Title, overwrite);
-            // The close action is copied to a local first and may be null if SetCloseDialogAction
-            // was never called. In that case Result is still set but the dialog stays open.
-            var temp = this._closeDialog;
-            temp?.Invoke();
+            // The close action may be null if SetCloseDialogAction was never called. In that case
+            // Result is still set but the dialog stays open.
+            this._closeDialog?.Invoke();
         }
 
         /// <summary>
@@ -436,8 +435,7 @@ namespace Evvovik.Sidexis.Presentation.Common.PatientSession
             // Every negative result has no title and no overwrite. Only the cancel-restore path
             // sets the cancellation request.
             this.Result = new SaveSessionDialogResult(false, setCancellationRequest, null, false);
-            var temp = this._closeDialog;
-            temp?.Invoke();
+            this._closeDialog?.Invoke();
         }
 
         /// <summary>
