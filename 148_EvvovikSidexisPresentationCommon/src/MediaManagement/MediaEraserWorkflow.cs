@@ -160,7 +160,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaManagement
       if (!suppressUserMessage)
       {
         List<IMediaBaseModel> mediaList = new List<IMediaBaseModel>();
-        mediaList.AddRange(((IMediaBaseModel)mediaBaseModel.RootNode).GetSelfAndAllChildrenModels());
+        mediaList.AddRange(mediaBaseModel.RootNode.GetSelfAndAllChildrenModels());
         // The dialog text switches to the plural form when the whole tree, from the root down,
         // holds more than one displayable medium; for example a root with two displayable images
         // gives a count of 2.
@@ -209,7 +209,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaManagement
         // count as deleted and could not be told apart from the other members.
         IScanModel scanModel = TryDeleteViewsetIfNecessary(mediaBaseModel as IMediaBaseModelRoot, out viewsetMediaGuids);
         IReadOnlyCollection<Guid> deletedMediaGuids;
-        _mediaManagerInternal.DeleteMedia((IMediaBaseModel)mediaBaseModel.RootNode, out deletedMediaGuids);
+        _mediaManagerInternal.DeleteMedia(mediaBaseModel.RootNode, out deletedMediaGuids);
         // Runs on its own thread and is not awaited, so deletion returns before the preview is
         // rendered. A null scan model is accepted and only logged by the rendering thread.
         CreateViewsetPreviewImageAsync(_logger, scanModel);
@@ -322,7 +322,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaManagement
         return null;
       }
 
-      IScanModel scanModel = (IScanModel)_viewsetQueryService.TryGetViewsetScanModel(_orderManager.GetOrderModel(orderGuid.Value));
+      IScanModel scanModel = _viewsetQueryService.TryGetViewsetScanModel(_orderManager.GetOrderModel(orderGuid.Value));
       if (scanModel == null)
       {
         return null;
@@ -331,7 +331,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaManagement
       // Every other scan model and image of this viewset is checked; if any besides the scan model
       // and the medium being deleted is still not deleted, the viewset stays and only its preview
       // is refreshed.
-      if (_viewsetQueryService.GetAllScanModelAndImageGuidsFromViewset((IMediaBaseModel)medium.RootNode).Where(guid => guid != scanModel.Guid).Select((Func<Guid, IMediaBaseModel>)(guid => _mediaManager.GetMediaModel<IMediaBaseModel>(guid))).Any(mediaModel => !mediaModel.IsDeleted && mediaModel.Guid != medium.Guid))
+      if (_viewsetQueryService.GetAllScanModelAndImageGuidsFromViewset(medium.RootNode).Where(guid => guid != scanModel.Guid).Select(guid => _mediaManager.GetMediaModel<IMediaBaseModel>(guid)).Any(mediaModel => !mediaModel.IsDeleted && mediaModel.Guid != medium.Guid))
       {
         return scanModel;
       }

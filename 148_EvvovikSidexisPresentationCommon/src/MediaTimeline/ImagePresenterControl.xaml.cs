@@ -172,7 +172,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             // subscribed, so Dispose has nothing to detach.
             if (DesignerProperties.GetIsInDesignMode(this))
             {
-                SetImageBrushes((Brush)Data.BrushWithoutBorder, (Brush)Data.MirrorBrushWithoutBorder);
+                SetImageBrushes(Data.BrushWithoutBorder, Data.MirrorBrushWithoutBorder);
                 return;
             }
 
@@ -450,8 +450,8 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
             // Each tile gets its own copies so that setting the opacity here does not change the
             // brushes held by the view model, which other tiles may also use.
-            Material.Brush = (Brush)imageBrush.Clone();
-            _mirrorControl.MirrorMaterial.Brush = (Brush)mirrorBrush.Clone();
+            Material.Brush = imageBrush.Clone();
+            _mirrorControl.MirrorMaterial.Brush = mirrorBrush.Clone();
             OnUpdateBrushOpacity();
         }
 
@@ -463,15 +463,15 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 // frozen brush therefore keeps its own opacity.
                 if (!Material.Brush.IsFrozen)
                 {
-                    ((Brush)Material.Brush).Opacity = Data.Opacity;
+                    Material.Brush.Opacity = Data.Opacity;
                 }
             }
 
             if (_mirrorControl.MirrorMaterial.Brush != null)
             {
-                if (!((Brush)_mirrorControl.MirrorMaterial.Brush).IsFrozen)
+                if (!_mirrorControl.MirrorMaterial.Brush.IsFrozen)
                 {
-                    ((Brush)_mirrorControl.MirrorMaterial.Brush).Opacity = Data.Opacity;
+                    _mirrorControl.MirrorMaterial.Brush.Opacity = Data.Opacity;
                 }
             }
         }
@@ -484,7 +484,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             // Priority order: selected border beats previewed border, which beats no border.
             if (IsSelected)
             {
-                Dispatcher.BeginInvoke(new Action(() => { SetImageBrushes((Brush)Data.BrushWithSelectedBorder, (Brush)Data.MirrorBrushWithSelectedBorder); }));
+                Dispatcher.BeginInvoke(new Action(() => { SetImageBrushes(Data.BrushWithSelectedBorder, Data.MirrorBrushWithSelectedBorder); }));
                 return;
             }
 
@@ -493,11 +493,11 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 // The previewed brush is applied synchronously, while the selected and default
                 // brushes are queued. A queued update that was posted earlier can still run after
                 // this one and overwrite it.
-                Dispatcher.Invoke(() => { SetImageBrushes((Brush)Data.BrushWithPreviewedBorder, (Brush)Data.MirrorBrushWithPreviewedBorder); });
+                Dispatcher.Invoke(() => { SetImageBrushes(Data.BrushWithPreviewedBorder, Data.MirrorBrushWithPreviewedBorder); });
                 return;
             }
 
-            Dispatcher.BeginInvoke(new Action(() => { SetImageBrushes((Brush)Data.BrushWithoutBorder, (Brush)Data.MirrorBrushWithoutBorder); }));
+            Dispatcher.BeginInvoke(new Action(() => { SetImageBrushes(Data.BrushWithoutBorder, Data.MirrorBrushWithoutBorder); }));
         }
 
 

@@ -30,7 +30,7 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
       _progressMessages = new BlockingCollection<ProgressMessageData>();
       _layoutmanager = layoutManager;
       this._eventAggregator = eventAggregator;
-      _progresses = (IList<IProgressModel>) new List<IProgressModel>();
+      _progresses = new List<IProgressModel>();
       // The lowest priority and background flag keep this consumer from competing with the UI and
       // let the process exit without waiting for it.
       this._thread = new Thread(new ThreadStart(this.TriggerProgressMessagesProcessing))
@@ -52,7 +52,7 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
       PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
       if (propertyChanged == null)
         return;
-      propertyChanged((object) this, new PropertyChangedEventArgs(propName));
+      propertyChanged(this, new PropertyChangedEventArgs(propName));
     }
 
     public IList<IProgressModel> GetCurrentProgressesCopy()
@@ -60,7 +60,7 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
       // Returns a snapshot so callers can enumerate while the worker thread keeps changing the
       // list.
       lock (this._progresses)
-        return (IList<IProgressModel>) this._progresses.ToList<IProgressModel>();
+        return this._progresses.ToList<IProgressModel>();
     }
 
     private void SubscribeToEvents()
@@ -75,7 +75,7 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
       // A null token is dropped here, before it can reach the worker thread, which reads its Id.
       if (progress == null)
         return;
-      lock ((object) this._progressMessages)
+      lock (this._progressMessages)
         this._progressMessages.Add(new ProgressMessageData(progress, ProgressMessageType.ProgressStart));
     }
 
@@ -83,7 +83,7 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
     {
       if (progress == null)
         return;
-      lock ((object) this._progressMessages)
+      lock (this._progressMessages)
         this._progressMessages.Add(new ProgressMessageData(progress, ProgressMessageType.ProgressEnd));
     }
 
@@ -91,14 +91,14 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
     {
       if (progress == null)
         return;
-      lock ((object) this._progressMessages)
+      lock (this._progressMessages)
         this._progressMessages.Add(new ProgressMessageData(progress, ProgressMessageType.ProgressChanged));
     }
 
     private IProgressModel GetExistingProgress(Guid id)
     {
-      lock ((object) this._progresses)
-        return this._progresses.FirstOrDefault<IProgressModel>((System.Func<IProgressModel, bool>) (currentProgress => id == currentProgress.Id));
+      lock (this._progresses)
+        return this._progresses.FirstOrDefault<IProgressModel>(currentProgress => id == currentProgress.Id);
     }
 
     private void TriggerProgressMessagesProcessing()
@@ -120,16 +120,16 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
       switch (progressMessage.MessageType)
       {
         case ProgressMessageType.ProgressStart:
-          lock ((object) this._progresses)
+          lock (this._progresses)
           {
             // A repeated start for an id already in the list is ignored, so each id appears at
             // most once.
             if (this.GetExistingProgress(progressMessage.Progress.Id) == null)
-              this._progresses.Add((IProgressModel) new ProgressModel((IProgressToken) progressMessage.Progress));
+              this._progresses.Add(new ProgressModel(progressMessage.Progress));
             return;
           }
         case ProgressMessageType.ProgressEnd:
-          lock ((object) this._progresses)
+          lock (this._progresses)
           {
             IProgressModel existingProgress = this.GetExistingProgress(progressMessage.Progress.Id);
             // An end for an id that was never started or is already removed does nothing.
@@ -139,7 +139,7 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
             return;
           }
         case ProgressMessageType.ProgressChanged:
-          lock ((object) this._progresses)
+          lock (this._progresses)
           {
             // GetExistingProgress takes the same lock again; Monitor locks are re-entrant on one
             // thread, so this does not deadlock.
@@ -148,7 +148,7 @@ namespace Evvovik.Sidexis.Presentation.Common.ProgressMessages
             {
               // A status for an unknown id adds the operation, so an update that arrives without a
               // prior start still shows up.
-              this._progresses.Add((IProgressModel) new ProgressModel((IProgressToken) progressMessage.Progress));
+              this._progresses.Add(new ProgressModel(progressMessage.Progress));
             }
             else
             {

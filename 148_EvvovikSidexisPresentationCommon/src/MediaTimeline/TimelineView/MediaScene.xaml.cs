@@ -74,7 +74,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline.TimelineView
 
             // This assumes TimelineMediaViewModel derives from TimelineViewModelBase; any other
             // type throws an InvalidCastException here.
-            _sync.Synchronize(((TimelineViewModelBase)TimelineViewModel.TimelineMediaViewModel).SelectedItems);
+            _sync.Synchronize(TimelineViewModel.TimelineMediaViewModel.SelectedItems);
         }
 
         public TimelineViewModel TimelineViewModel
@@ -441,7 +441,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline.TimelineView
             // item drags only that item.
             if (viewmodelOfItemOnWhichUserClicked.IsSelected)
             {
-                _imageDataToDrag.AddRange(((TimelineViewModelBase)TimelineViewModel.TimelineMediaViewModel).SelectedItems);
+                _imageDataToDrag.AddRange(TimelineViewModel.TimelineMediaViewModel.SelectedItems);
             }
             else
             {
