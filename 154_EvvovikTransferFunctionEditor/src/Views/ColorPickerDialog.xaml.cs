@@ -279,7 +279,7 @@ namespace Evvovik.TransferFunctionEditor.Views
             }
             else
             {
-                saturation = ((double)(max - min)) / max;
+                saturation = (max - min) / max;
             }
 
             // For greys colorSpan is 0, so the hue is fixed at 0 instead of dividing by it.

@@ -90,7 +90,7 @@ namespace Evvovik.TransferFunctionEditor.Views
             // PointToScreen returns device pixels, so dividing by the main window's device
             // transform gives device-independent units for the menu; with 150% scaling a device X
             // of 300 becomes 200.
-            var presentationSource = (PresentationSource)PresentationSource.FromVisual(Application.Current.MainWindow);
+            var presentationSource = PresentationSource.FromVisual(Application.Current.MainWindow);
             var dpi                = presentationSource.CompositionTarget.TransformToDevice;
             var x = pointToScreen.X / dpi.M11;
             var y = pointToScreen.Y / dpi.M22;
