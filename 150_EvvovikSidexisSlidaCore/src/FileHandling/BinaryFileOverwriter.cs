@@ -25,18 +25,18 @@ namespace Evvovik.Sidexis.SlidaCore.FileHandling
         /// </summary>
         public List<byte[]> ReadByteLines()
         {
-            List<byte[]> res;
+            List<byte[]> byteLines;
 
             using (var binaryReader = new BinaryReader(fileStream, encoding, true))
             {
                 var fileInfo = new FileInfo(fullFileName);
                 var length = fileInfo.Length;
-                res = binaryReader
+                byteLines = binaryReader
                     .ReadBytes((int) length)
                     .Split(encoding.GetBytes(Environment.NewLine),ArrayExtensions.ArraySplitOptions.PreserveDelimiter);
             }
 
-            return res;
+            return byteLines;
         }
 
         /// <summary>
