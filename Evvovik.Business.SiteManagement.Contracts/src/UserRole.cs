@@ -21,8 +21,7 @@ namespace Evvovik.Business.SiteManagement.Contracts
             get
             {
                 // The name comes from the enum value's ToString(), so it follows RoleModel.
-                RoleNames roleName = RoleModel;
-                return roleName.ToString();
+                return RoleModel.ToString();
             }
         }
 
