@@ -297,8 +297,7 @@ namespace Evvovik.TransferFunctionEditor.Views
             }
             else if (mousePositionInsideListbox.X > lbxPresets.ActualWidth - listElementWidth)
             {
-                var scrollViewer = ScrollViewer;
-                scrollViewer?.LineRight();
+                ScrollViewer?.LineRight();
             }
         }
 
