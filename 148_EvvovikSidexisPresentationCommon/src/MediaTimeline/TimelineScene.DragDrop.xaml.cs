@@ -194,9 +194,8 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 return;
             }
 
-            TimelineViewMode viewMode = ViewMode;
             {
-                if (viewMode.Equals(TimelineViewMode.MEDIA_VIEW))
+                if (ViewMode.Equals(TimelineViewMode.MEDIA_VIEW))
                 {
                     this.InitializeImageDragging(presenter);
                 }

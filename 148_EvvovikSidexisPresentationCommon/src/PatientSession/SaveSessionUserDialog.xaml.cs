@@ -501,8 +501,7 @@ namespace Evvovik.Sidexis.Presentation.Common.PatientSession
         /// <param name="propertyName">Property that is changed.</param>
         private void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string? propertyName = null)
         {
-            var handler = this.PropertyChanged;
-            handler?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

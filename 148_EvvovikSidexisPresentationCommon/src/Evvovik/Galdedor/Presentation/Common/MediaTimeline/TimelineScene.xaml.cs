@@ -52,10 +52,9 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
 		private void OnSelectedItemsCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs notifyCollectionChangedEventArgs)
 		{
-			var viewMode = ViewMode;
 			// Workstation selection is synchronized only in media view; in session view changes to
 			// the selected items are ignored here.
-			if(!viewMode.Equals(TimelineViewMode.MEDIA_VIEW))
+			if(!ViewMode.Equals(TimelineViewMode.MEDIA_VIEW))
 			{
 				return;
 			}
@@ -277,8 +276,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 				return;
 			}
 			StartChangingViewModeAction?.Invoke();
-			var viewMode = ViewMode;
-			if (viewMode.Equals(TimelineViewMode.MEDIA_VIEW))
+			if (ViewMode.Equals(TimelineViewMode.MEDIA_VIEW))
 			{
 				// The animation plays reversed when leaving media view and forward when leaving
 				// session view.
