@@ -174,59 +174,59 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             this._contentLoaded = true;
         }
 
-        private void NavigateVerticalAction(int e)
+        private void NavigateVerticalAction(int direction)
         {
-            NavigateVertical(e, KeyModifiers.None);
+            NavigateVertical(direction, KeyModifiers.None);
         }
 
-        private void NavigateHorizontalAction(int e)
+        private void NavigateHorizontalAction(int direction)
         {
-            NavigateHorizontal(e, KeyModifiers.None);
+            NavigateHorizontal(direction, KeyModifiers.None);
         }
 
-        private void NavigateVerticalWithCtrlAction(int e)
+        private void NavigateVerticalWithCtrlAction(int direction)
         {
-            NavigateVertical(e, KeyModifiers.Ctrl);
+            NavigateVertical(direction, KeyModifiers.Ctrl);
         }
 
-        private void NavigateHorizontalWithCtrlAction(int e)
+        private void NavigateHorizontalWithCtrlAction(int direction)
         {
-            NavigateHorizontal(e, KeyModifiers.Ctrl);
+            NavigateHorizontal(direction, KeyModifiers.Ctrl);
         }
 
-        private void NavigateVerticalWithShiftAction(int e)
+        private void NavigateVerticalWithShiftAction(int direction)
         {
-            NavigateVertical(e, KeyModifiers.Shift);
+            NavigateVertical(direction, KeyModifiers.Shift);
         }
 
-        private void NavigateHorizontalWithShiftAction(int e)
+        private void NavigateHorizontalWithShiftAction(int direction)
         {
-            NavigateHorizontal(e, KeyModifiers.Shift);
+            NavigateHorizontal(direction, KeyModifiers.Shift);
         }
 
-        private void SelectActivatedItemAction(object e)
+        private void SelectActivatedItemAction(object parameter)
         {
             SelectActivatedItem(KeyModifiers.None);
         }
 
-        private void SelectActivatedItemWithCtrlAction(object e)
+        private void SelectActivatedItemWithCtrlAction(object parameter)
         {
             SelectActivatedItem(KeyModifiers.Ctrl);
         }
 
-        private void SelectActivatedItemWithShiftAction(object e)
+        private void SelectActivatedItemWithShiftAction(object parameter)
         {
             SelectActivatedItem(KeyModifiers.Shift);
         }
 
-        private void DeleteCurrentCoverflowOrItemAction(object e)
+        private void DeleteCurrentCoverflowOrItemAction(object parameter)
         {
             DeleteItem();
         }
 
-        private bool IsCurrentCoverflowControl(CoverflowControl e)
+        private bool IsCurrentCoverflowControl(CoverflowControl coverflowControl)
         {
-            return e.Coverflow == _currentCoverflowsContainer.CurrentCoverflow;
+            return coverflowControl.Coverflow == _currentCoverflowsContainer.CurrentCoverflow;
         }
 
         private bool ViewModelSubscribsMouseEventsFilter(Visual3D visual3D)
