@@ -40,7 +40,7 @@ namespace VelnoLin.Tools.Weak
 
         public static OwsWeakEventHandler<TTarget, TEventArgs> Create(EventHandler<TEventArgs> handler)
         {
-            return Create(handler, (Action<OwsWeakEventHandler<TTarget, TEventArgs>>)null);
+            return Create(handler, null);
         }
 
         public static OwsWeakEventHandler<TTarget, TEventArgs> Create(EventHandler<TEventArgs> handler, Action<OwsWeakEventHandler<TTarget, TEventArgs>> unregister)
