@@ -93,7 +93,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
     {
       // This returns at once. The work runs on a thread-pool thread, and completion is reported
       // through DisplayPayload.Signal.
-      ThreadPool.QueueUserWorkItem(new WaitCallback(this.Perform), (object) displayPayload);
+      ThreadPool.QueueUserWorkItem(new WaitCallback(this.Perform), displayPayload);
     }
 
     public void OnTerminated()
@@ -110,18 +110,18 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
         return false;
       // The relocation client is required only in the ServiceProvider role when refreshed media is
       // outsourced. In every other case its absence does not block.
-      if (!this._moduleInitializationService.IsModuleLoaded(MEDIA_RELOCATION_CLIENT_MODULE_NAME) && RestRoleProvider.Role == OwsRestRole.OwsRestRoles.ServiceProvider && this.GetUpdatedMediaSummaryContainers((IReadOnlyCollection<IMediaSummaryContainer>) displayPayload.MediaToDisplay.ToList<IMediaSummaryContainer>()).Any<IMediaSummaryContainer>((Func<IMediaSummaryContainer, bool>) (mediaSummaryContainer => mediaSummaryContainer.Info.IsOutsourced)))
+      if (!this._moduleInitializationService.IsModuleLoaded(MEDIA_RELOCATION_CLIENT_MODULE_NAME) && RestRoleProvider.Role == OwsRestRole.OwsRestRoles.ServiceProvider && this.GetUpdatedMediaSummaryContainers(displayPayload.MediaToDisplay.ToList<IMediaSummaryContainer>()).Any<IMediaSummaryContainer>(mediaSummaryContainer => mediaSummaryContainer.Info.IsOutsourced))
       {
-        this._logger.Debug((object) "CanPerform: MediaRelocationModule is not loaded yet!");
+        this._logger.Debug("CanPerform: MediaRelocationModule is not loaded yet!");
         return false;
       }
       // The patient check runs on the payload as given, not on refreshed containers. Perform
       // repeats it on refreshed data because assignments can change in between.
-      if (this._patientRegistrationManager.RegisteredPatient != null && this.IsMediaToDisplayAssignedToCurrentPatient(this._patientRegistrationManager.RegisteredPatient.Guid, (IEnumerable<IMediaSummaryContainer>) displayPayload.MediaToDisplay))
+      if (this._patientRegistrationManager.RegisteredPatient != null && this.IsMediaToDisplayAssignedToCurrentPatient(this._patientRegistrationManager.RegisteredPatient.Guid, displayPayload.MediaToDisplay))
         return true;
       // This warning is shown as a side effect of CanPerform, both when no patient is registered
       // and when the media does not belong to that patient.
-      this._confirmMessageController.Show(new ConfirmMessage(Resources.Warning_MediaHasMoved, (string) null, false));
+      this._confirmMessageController.Show(new ConfirmMessage(Resources.Warning_MediaHasMoved, null, false));
       return false;
     }
 
@@ -131,7 +131,7 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
       // PatientGuid forms its own group, so mixing null with a Guid gives two groups and returns
       // false.
       if (displayPayload.MediaToDisplay.Any<IMediaSummaryContainer>())
-        return displayPayload.MediaToDisplay.GroupBy<IMediaSummaryContainer, Guid?>((Func<IMediaSummaryContainer, Guid?>) (mediaSummaryContainer => mediaSummaryContainer.Info.PatientGuid)).Count<IGrouping<Guid?, IMediaSummaryContainer>>() == 1;
+        return displayPayload.MediaToDisplay.GroupBy<IMediaSummaryContainer, Guid?>(mediaSummaryContainer => mediaSummaryContainer.Info.PatientGuid).Count<IGrouping<Guid?, IMediaSummaryContainer>>() == 1;
       return false;
     }
 
@@ -157,12 +157,12 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
       Action<object, EventArgs> canPerformChanged = this.CanPerformChanged;
       if (canPerformChanged == null)
         return;
-      canPerformChanged((object) this, new EventArgs());
+      canPerformChanged(this, new EventArgs());
     }
 
     private void Perform(object state)
     {
-      DisplayPayload displayPayload = (DisplayPayload) null;
+      DisplayPayload displayPayload = null;
       try
       {
         // The cast sits inside the try so a wrong state type is reported through
@@ -172,12 +172,12 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
         // returns and the handled exceptions below it.
         using (this._userInputController.LockWithProgress())
         {
-          List<IMediaSummaryContainer> containers = this.GetUpdatedMediaSummaryContainers((IReadOnlyCollection<IMediaSummaryContainer>) displayPayload.MediaToDisplay.ToList<IMediaSummaryContainer>());
+          List<IMediaSummaryContainer> containers = this.GetUpdatedMediaSummaryContainers(displayPayload.MediaToDisplay.ToList<IMediaSummaryContainer>());
           // The check uses freshly loaded containers so that media moved to another patient after
           // selection is refused.
-          if (!this.IsMediaToDisplayAssignedToCurrentPatient(this._patientRegistrationManager.RegisteredPatient.Guid, (IEnumerable<IMediaSummaryContainer>) containers))
+          if (!this.IsMediaToDisplayAssignedToCurrentPatient(this._patientRegistrationManager.RegisteredPatient.Guid, containers))
           {
-            this._confirmMessageController.Show(new ConfirmMessage(Resources.Warning_MediaHasMoved, (string) null, false));
+            this._confirmMessageController.Show(new ConfirmMessage(Resources.Warning_MediaHasMoved, null, false));
             return;
           }
           try
@@ -189,25 +189,25 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
           }
           catch (MissingMbmException ex)
           {
-            this._logger.Error((object) "Could not add media to the current session.", (Exception) ex);
-            this._confirmMessageController.Show(new ConfirmMessage(Resources.Warning_OpenMediaFailed, (string) null, false));
+            this._logger.Error("Could not add media to the current session.", ex);
+            this._confirmMessageController.Show(new ConfirmMessage(Resources.Warning_OpenMediaFailed, null, false));
             return;
           }
           catch (LockException ex)
           {
-            this._logger.Error((object) "Could not add media to the current session as it cannot be locked.", (Exception) ex);
-            this._confirmMessageController.Show(new ConfirmMessage(LockerDefinitions.CreateLockFailedMessage(ex.LockerValidationState, (IReadOnlyCollection<BlockingLockInfo>) ex.BlockingLockInfos), VelnoLin.Resources.Properties.BasicResources.InfoMessageTitle, false));
+            this._logger.Error("Could not add media to the current session as it cannot be locked.", ex);
+            this._confirmMessageController.Show(new ConfirmMessage(LockerDefinitions.CreateLockFailedMessage(ex.LockerValidationState, ex.BlockingLockInfos), VelnoLin.Resources.Properties.BasicResources.InfoMessageTitle, false));
             return;
           }
         }
       }
       catch (ThreadAbortException ex)
       {
-        this._logger.Error((object) ("An exception of type " + ex.GetType().FullName + " occurred during execution of a DisplayMediaWorkflowStep"), (Exception) ex);
+        this._logger.Error("An exception of type " + ex.GetType().FullName + " occurred during execution of a DisplayMediaWorkflowStep", ex);
         // ResetAbort cancels the pending abort, so this pool thread goes on to show the message
         // and run the finally block instead of ending.
         Thread.ResetAbort();
-        this._confirmMessageController.Show(new ConfirmMessage(Resources.Warning_OpenMediaFailed, (string) null, false));
+        this._confirmMessageController.Show(new ConfirmMessage(Resources.Warning_OpenMediaFailed, null, false));
       }
       catch (Exception ex)
       {
@@ -226,12 +226,12 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
     {
       // Only outsourced media is considered. Distinct passes each context root once even when
       // several containers share it.
-      List<IRootTreeNode<TypedMediaSummary>> list = sourceContainer.Where<IMediaSummaryContainer>((Func<IMediaSummaryContainer, bool>) (mediaSummaryContainer => mediaSummaryContainer.Info.IsOutsourced)).Select<IMediaSummaryContainer, IRootTreeNode<TypedMediaSummary>>((Func<IMediaSummaryContainer, IRootTreeNode<TypedMediaSummary>>) (mediaSummaryContainer => mediaSummaryContainer.ContainerContext.ContextRoot)).Distinct<IRootTreeNode<TypedMediaSummary>>().ToList<IRootTreeNode<TypedMediaSummary>>();
+      List<IRootTreeNode<TypedMediaSummary>> outsourcedRoots = sourceContainer.Where<IMediaSummaryContainer>(mediaSummaryContainer => mediaSummaryContainer.Info.IsOutsourced).Select<IMediaSummaryContainer, IRootTreeNode<TypedMediaSummary>>(mediaSummaryContainer => mediaSummaryContainer.ContainerContext.ContextRoot).Distinct<IRootTreeNode<TypedMediaSummary>>().ToList<IRootTreeNode<TypedMediaSummary>>();
       // With nothing outsourced, the relocation workflow is never created and the input list is
       // returned as is.
-      if (!list.Any<IRootTreeNode<TypedMediaSummary>>())
-        return (IReadOnlyCollection<IMediaSummaryContainer>) sourceContainer;
-      return this._mediaRelocationWorkflow().TryMakeMediaAccessible((IReadOnlyCollection<IMediaSummaryContainer>) sourceContainer, (IReadOnlyCollection<IRootTreeNode<TypedMediaSummary>>) list);
+      if (!outsourcedRoots.Any<IRootTreeNode<TypedMediaSummary>>())
+        return sourceContainer;
+      return this._mediaRelocationWorkflow().TryMakeMediaAccessible(sourceContainer, outsourcedRoots);
     }
 
     private bool IsMediaToDisplayAssignedToCurrentPatient(
@@ -240,21 +240,20 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
     {
       // Media assigned to another patient rejects the whole payload at once. Media without a
       // patient is then checked against that patient's current summary set.
-      if (mediaToDisplay.Where<IMediaSummaryContainer>((Func<IMediaSummaryContainer, bool>) (mediaSummaryContainer =>
+      if (mediaToDisplay.Where<IMediaSummaryContainer>(mediaSummaryContainer =>
       {
-        Guid? patientGuid1 = mediaSummaryContainer.Info.PatientGuid;
-        Guid guid = patientGuid;
-        return patientGuid1.HasValue && patientGuid1.GetValueOrDefault() != guid;
-      })).Any<IMediaSummaryContainer>())
+        Guid? mediaPatientGuid = mediaSummaryContainer.Info.PatientGuid;
+        return mediaPatientGuid.HasValue && mediaPatientGuid.GetValueOrDefault() != patientGuid;
+      }).Any<IMediaSummaryContainer>())
         return false;
       // These are the media with no PatientGuid. For example, two unassigned items pass only if
       // both Guids appear in GetSummarySetByPatientGuid. When none are unassigned, the gateway is
       // not queried.
-      List<Guid> list = mediaToDisplay.Where<IMediaSummaryContainer>((Func<IMediaSummaryContainer, bool>) (mediaSummaryContainer => !mediaSummaryContainer.Info.PatientGuid.HasValue)).Select<IMediaSummaryContainer, Guid>((Func<IMediaSummaryContainer, Guid>) (mediaSummaryContainer => mediaSummaryContainer.Info.Guid)).ToList<Guid>();
-      if (!list.Any<Guid>())
+      List<Guid> unassignedMediaGuids = mediaToDisplay.Where<IMediaSummaryContainer>(mediaSummaryContainer => !mediaSummaryContainer.Info.PatientGuid.HasValue).Select<IMediaSummaryContainer, Guid>(mediaSummaryContainer => mediaSummaryContainer.Info.Guid).ToList<Guid>();
+      if (!unassignedMediaGuids.Any<Guid>())
         return true;
-      IEnumerable<Guid> currentMediaOfPatientGuids = this._mediaSummaryGateway.GetSummarySetByPatientGuid(patientGuid).Summaries.Select<IMediaSummary, Guid>((Func<IMediaSummary, Guid>) (mediaSummary => mediaSummary.Guid));
-      return list.All<Guid>((Func<Guid, bool>) (guid => currentMediaOfPatientGuids.Contains<Guid>(guid)));
+      IEnumerable<Guid> currentMediaOfPatientGuids = this._mediaSummaryGateway.GetSummarySetByPatientGuid(patientGuid).Summaries.Select<IMediaSummary, Guid>(mediaSummary => mediaSummary.Guid);
+      return unassignedMediaGuids.All<Guid>(guid => currentMediaOfPatientGuids.Contains<Guid>(guid));
     }
 
     private void AddPayloadToSession(
@@ -263,40 +262,40 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
     {
       // When the payload sets no strategy, OpenThenCatalog is used.
       IMediaWorkspaceSelectionStrategy selectionStrategy = displayPayload.WorkspaceSelectionStrategy ?? this._selectionStrategies.OpenThenCatalog;
-      IMediaSessionModel andCreateCurrentMediaSession = this._mediaSessionManager.GetOrCreateCurrentMediaSession();
+      IMediaSessionModel mediaSession = this._mediaSessionManager.GetOrCreateCurrentMediaSession();
       IMediaWorkspaceModel mediaWorkspaceModel;
-      bool flag;
+      bool added;
       if (displayPayload is DisplayFramePayload displayFramePayload)
       {
         // Frame payloads add their own AddFramesContext and ignore accessibleMedia.
-        flag = andCreateCurrentMediaSession.TryAddFrames(selectionStrategy, displayFramePayload.AddFramesContext, out mediaWorkspaceModel);
+        added = mediaSession.TryAddFrames(selectionStrategy, displayFramePayload.AddFramesContext, out mediaWorkspaceModel);
       }
       else
       {
         IEnumerable<IMediaFrameModel> addedFrames;
-        flag = andCreateCurrentMediaSession.TryAddMedia(selectionStrategy, (IEnumerable<IMediaSummaryContainer>) accessibleMedia, out mediaWorkspaceModel, out addedFrames);
+        added = mediaSession.TryAddMedia(selectionStrategy, accessibleMedia, out mediaWorkspaceModel, out addedFrames);
       }
       // When adding fails, the current workspace is left unchanged and no workspace is shown.
-      if (!flag)
+      if (!added)
         return;
-      andCreateCurrentMediaSession.CurrentMediaWorkspace = mediaWorkspaceModel;
+      mediaSession.CurrentMediaWorkspace = mediaWorkspaceModel;
       this._showCurrentWorkspaceWorkflow.TryExecute();
     }
 
     private List<IMediaSummaryContainer> GetUpdatedMediaSummaryContainers(
       IReadOnlyCollection<IMediaSummaryContainer> mediaSummaryContainers)
     {
-      List<IMediaSummaryContainer> list = mediaSummaryContainers.ToList<IMediaSummaryContainer>();
+      List<IMediaSummaryContainer> containers = mediaSummaryContainers.ToList<IMediaSummaryContainer>();
       // Summaries are reloaded by the Guids of every summary contained in the given containers, so
       // current patient and outsourcing state is used.
-      IMediaSummarySet mediaSummarySet = this._mediaSummaryGateway.GetSummarySet(list.SelectMany<IMediaSummaryContainer, IMediaSummary>((Func<IMediaSummaryContainer, IEnumerable<IMediaSummary>>) (mediaSummaryContainer => mediaSummaryContainer.GetContainingSummaries())).Select<IMediaSummary, Guid>((Func<IMediaSummary, Guid>) (mediaSummary => mediaSummary.Guid)));
+      IMediaSummarySet mediaSummarySet = this._mediaSummaryGateway.GetSummarySet(containers.SelectMany<IMediaSummaryContainer, IMediaSummary>(mediaSummaryContainer => mediaSummaryContainer.GetContainingSummaries()).Select<IMediaSummary, Guid>(mediaSummary => mediaSummary.Guid));
       List<IMediaSummaryContainer> newContainer = this._mediaSummaryContainerBuilder.BuildContainer(mediaSummarySet, false).ToList<IMediaSummaryContainer>();
       // Each original container is replaced by the rebuilt one with the same Info.Hash. Single
       // throws if a hash matches none or more than one rebuilt container. If the builder returns
       // nothing, the original containers are kept unchanged.
       if (newContainer.Count > 0)
-        list = list.Select<IMediaSummaryContainer, IMediaSummaryContainer>((Func<IMediaSummaryContainer, IMediaSummaryContainer>) (mediaSummaryContainer => newContainer.Single<IMediaSummaryContainer>((Func<IMediaSummaryContainer, bool>) (summaryContainer => summaryContainer.Info.Hash == mediaSummaryContainer.Info.Hash)))).ToList<IMediaSummaryContainer>();
-      return list;
+        containers = containers.Select<IMediaSummaryContainer, IMediaSummaryContainer>(mediaSummaryContainer => newContainer.Single<IMediaSummaryContainer>(summaryContainer => summaryContainer.Info.Hash == mediaSummaryContainer.Info.Hash)).ToList<IMediaSummaryContainer>();
+      return containers;
     }
 
     private void HandleExecutionException(Exception exception)
@@ -306,14 +305,14 @@ namespace Evvovik.Sidexis.Business.Common.Contracts.Workflow
       Exception innerException = exception.InnerException;
       while (innerException != null && !(innerException is LockException))
         innerException = innerException.InnerException;
-      this._logger.Error((object) ("An exception of type " + exception.GetType().FullName + " occurred during execution of a DisplayMediaWorkflowStep"), exception);
+      this._logger.Error("An exception of type " + exception.GetType().FullName + " occurred during execution of a DisplayMediaWorkflowStep", exception);
       if (innerException is LockException ex)
       {
-        this._logger.Warn((object) "A lock exception occurred while performing a DisplayMediaWorkflowStep.", (Exception) ex);
-        this._confirmMessageController.Show(new ConfirmMessage(LockerDefinitions.CreateLockFailedMessage(ex.LockerValidationState, (IReadOnlyCollection<BlockingLockInfo>) ex.BlockingLockInfos), VelnoLin.Resources.Properties.BasicResources.InfoMessageTitle, false));
+        this._logger.Warn("A lock exception occurred while performing a DisplayMediaWorkflowStep.", ex);
+        this._confirmMessageController.Show(new ConfirmMessage(LockerDefinitions.CreateLockFailedMessage(ex.LockerValidationState, ex.BlockingLockInfos), VelnoLin.Resources.Properties.BasicResources.InfoMessageTitle, false));
       }
       else
-        this._confirmMessageController.Show(new ConfirmMessage(Resources.Warning_OpenMediaFailed, (string) null, false));
+        this._confirmMessageController.Show(new ConfirmMessage(Resources.Warning_OpenMediaFailed, null, false));
     }
   }
 }
