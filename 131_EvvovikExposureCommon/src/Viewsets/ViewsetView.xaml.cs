@@ -19,7 +19,7 @@
      public IRenderingViewModel ViewModel
      {
        get => this.DataContext as IRenderingViewModel;
-       set => this.DataContext = (object) value;
+       set => this.DataContext = value;
      }
 
      public ViewsetView()
@@ -40,7 +40,7 @@
        IRenderingViewModel viewModel = this.ViewModel;
        if (viewModel == null)
          return;
-       viewModel.StopMove((ListBoxItem) sender, (IRenderingItemViewModel) ((FrameworkElement) sender).DataContext, (object) e);
+       viewModel.StopMove((ListBoxItem) sender, (IRenderingItemViewModel) ((FrameworkElement) sender).DataContext, e);
      }
 
      private void HandleItemPreviewMouseDown(object sender, MouseButtonEventArgs e)
@@ -49,7 +49,7 @@
        IRenderingViewModel viewModel = this.ViewModel;
        if (viewModel == null)
          return;
-       viewModel.StartMove((ListBoxItem) sender, (IRenderingItemViewModel) ((FrameworkElement) sender).DataContext, (object) e);
+       viewModel.StartMove((ListBoxItem) sender, (IRenderingItemViewModel) ((FrameworkElement) sender).DataContext, e);
      }
 
      [DebuggerNonUserCode]
