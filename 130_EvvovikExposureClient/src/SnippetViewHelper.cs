@@ -64,43 +64,43 @@ namespace Evvovik.Exposure.Client
 			MoreTextSnippets.View.Refresh();
 		}
 
-		private static ButtonViewModel BuildButtonViewModel( IndicationText textTemplate, object realIndicationViewModel )
+		private static ButtonViewModel BuildButtonViewModel( IndicationText textTemplate, RealIndicationViewModel realIndicationViewModel )
 		{
 			var content = string.IsNullOrWhiteSpace( textTemplate.ShortText ) ? string.Empty : textTemplate.ShortText;
 
 			return new ButtonViewModel( content, new OwsUICommand( () => ExecuteButtonCommand( textTemplate, realIndicationViewModel ), () => CanExecuteButtonCommand( textTemplate, realIndicationViewModel ) ) );
 		}
 
-		private static string CreateNewIndicationText( object indication, object textToAdd )
+		private static string CreateNewIndicationText( string indication, string textToAdd )
 		{
 			// A null or blank indication is replaced rather than joined, so no leading "; "
 			// appears.
-			return indication == null || string.IsNullOrWhiteSpace( ( (string) indication ).Trim() )
-				? (string) textToAdd
+			return indication == null || string.IsNullOrWhiteSpace( indication.Trim() )
+				? textToAdd
 				: indication + "; " + textToAdd;
 		}
 
-		private static void ExecuteButtonCommand( IndicationText textTemplate, object realIndicationViewModel )
+		private static void ExecuteButtonCommand( IndicationText textTemplate, RealIndicationViewModel realIndicationViewModel )
 		{
 			if ( realIndicationViewModel == null )
 				return;
 
-			( (RealIndicationViewModel) realIndicationViewModel ).MorePopupIsOpen = false;
+			realIndicationViewModel.MorePopupIsOpen = false;
 
 			if ( string.IsNullOrWhiteSpace( textTemplate.LongText ) )
 			{
 				return;
 			}
 
-			var completeIndicationText = CreateNewIndicationText( ( (RealIndicationViewModel) realIndicationViewModel ).Indication, textTemplate.LongText );
+			var completeIndicationText = CreateNewIndicationText( realIndicationViewModel.Indication, textTemplate.LongText );
 			// The result is cut to MaximumLengthIndication, and a negative maximum counts as 0 so
 			// Substring gets no negative length.
-			var substringLength = Math.Min( completeIndicationText.Length, Math.Max( ( (RealIndicationViewModel) realIndicationViewModel ).MaximumLengthIndication, 0 ) );
+			var substringLength = Math.Min( completeIndicationText.Length, Math.Max( realIndicationViewModel.MaximumLengthIndication, 0 ) );
 
-			( (RealIndicationViewModel) realIndicationViewModel ).Indication = completeIndicationText.Substring( 0, substringLength );
+			realIndicationViewModel.Indication = completeIndicationText.Substring( 0, substringLength );
 		}
 
-		private static bool CanExecuteButtonCommand( IndicationText textTemplate, object realIndicationViewModel )
+		private static bool CanExecuteButtonCommand( IndicationText textTemplate, RealIndicationViewModel realIndicationViewModel )
 		{
 			if ( realIndicationViewModel == null )
 				return false;
@@ -108,19 +108,19 @@ namespace Evvovik.Exposure.Client
 			if ( string.IsNullOrWhiteSpace( textTemplate.LongText ) )
 				return false;
 
-			var completeIndicationText = CreateNewIndicationText( ( (RealIndicationViewModel) realIndicationViewModel ).Indication, textTemplate.LongText );
+			var completeIndicationText = CreateNewIndicationText( realIndicationViewModel.Indication, textTemplate.LongText );
 
 			// The button is disabled when appending would exceed the maximum, so executing it
 			// normally never needs to cut.
-			return completeIndicationText.Length <= ( (RealIndicationViewModel) realIndicationViewModel ).MaximumLengthIndication;
+			return completeIndicationText.Length <= realIndicationViewModel.MaximumLengthIndication;
 		}
 
-		private static void ExecuteMoreButtonCommand( object realIndicationViewModel )
+		private static void ExecuteMoreButtonCommand( RealIndicationViewModel realIndicationViewModel )
 		{
 			if ( realIndicationViewModel == null )
 				return;
 
-			( (RealIndicationViewModel) realIndicationViewModel ).MorePopupIsOpen = true;
+			realIndicationViewModel.MorePopupIsOpen = true;
 		}
 
 		private static bool CanExecuteMoreButtonCommand( IEnumerable<ButtonViewModel> textSnippets )
