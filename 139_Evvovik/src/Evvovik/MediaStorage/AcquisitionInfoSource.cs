@@ -87,41 +87,39 @@ namespace Evvovik.MediaStorage
         /// The header must be a SerializableRasterImageHeader, or the casts throw. PixelFormat is
         /// stored as its string name and parsed back here.
         /// </summary>
-        private static RasterImageHeader Convert(object header)
+        private static RasterImageHeader Convert(SerializableRasterImageHeader header)
         {
-            object pixelFormat = null;
-
-            pixelFormat = new PixelFormatConverter().ConvertFromString(((SerializableRasterImageHeader) header).PixelFormat);
+            object pixelFormat = new PixelFormatConverter().ConvertFromString(header.PixelFormat);
             
-            return new RasterImageHeader(((SerializableRasterImageHeader)header).PixelWidth,
-                                                         ((SerializableRasterImageHeader)header).PixelHeight,
+            return new RasterImageHeader(header.PixelWidth,
+                                                         header.PixelHeight,
                                                          (PixelFormat)pixelFormat, 
-                                                         ((SerializableRasterImageHeader)header).PhysicalPixelSizeX,
-                                                         ((SerializableRasterImageHeader) header).PhysicalPixelSizeY,
-                                                         ((SerializableRasterImageHeader)header).Stride);
+                                                         header.PhysicalPixelSizeX,
+                                                         header.PhysicalPixelSizeY,
+                                                         header.Stride);
         }
 
         /// <summary>
         /// Returns null unless there is at least one view filter, every filter is known to the
         /// locator, and the patch carries both pixels and a header.
         /// </summary>
-        private static OwsRasterImage TryGetUnfilteredImage(object acquisitionInfo, object filterLocator,
-            object patch)
+        private static OwsRasterImage TryGetUnfilteredImage(IAcquisitionInfo acquisitionInfo, IFilterLocator filterLocator,
+            AcquisitionInfoPatch patch)
         {
-            var filterHandles = ((IAcquisitionInfo) acquisitionInfo).MediaFrameConfiguration.ViewFilterParameter
+            var filterHandles = acquisitionInfo.MediaFrameConfiguration.ViewFilterParameter
                 .ToList();
 
             if (!filterHandles.Any()) return null;
-            if (!filterHandles.All(((IFilterLocator) filterLocator).HasFilter)) return null;
-            if (((AcquisitionInfoPatch) patch)?.Pixels == null) return null;
-            if (((AcquisitionInfoPatch) patch).Header == null) return null;
+            if (!filterHandles.All(filterLocator.HasFilter)) return null;
+            if (patch?.Pixels == null) return null;
+            if (patch.Header == null) return null;
 
             // Pixels must be a MemoryStream, or this cast throws. ToArray copies the whole buffer
             // whatever the stream position.
-            var unpackedStream = (MemoryStream) (Stream) ((AcquisitionInfoPatch) patch).Pixels;
+            var unpackedStream = (MemoryStream) (Stream) patch.Pixels;
 
             return new OwsRasterImage(
-                Convert(((AcquisitionInfoPatch) patch).Header),
+                Convert(patch.Header),
                 unpackedStream.ToArray());
         }
     }

@@ -71,15 +71,10 @@ namespace Evvovik.MediaStorage
             };
         }
 
-        /// <summary>
-        /// The property name arrives as object and is cast to string, so passing a non-string name
-        /// throws.
-        /// </summary>
-        private static string ExtractFromProperty(IEnumerable<XElement> properties, object elementName)
+        private static string ExtractFromProperty(IEnumerable<XElement> properties, string elementName)
         {
-            var elementNameString = (string)elementName;
             return properties
-                .Where(xElement => (string)xElement.Attribute("name") == elementNameString)
+                .Where(xElement => (string)xElement.Attribute("name") == elementName)
                 .Select(xElement => (string)xElement.Attribute("value"))
                 .SingleOrDefault()?.DecodeXgLineBreaks();
         }
@@ -110,13 +105,9 @@ namespace Evvovik.MediaStorage
             };
         }
 
-        /// <summary>
-        /// Both arguments are typed object; the first must be an XContainer and the second a
-        /// string, or the casts throw.
-        /// </summary>
-        private static string ExtractFromElement(object extensionTag, object elementName)
+        private static string ExtractFromElement(XContainer extensionTag, string elementName)
         {
-            var element = ((XContainer)extensionTag).Element((string)elementName);
+            var element = extensionTag.Element(elementName);
             // An element without a data attribute also yields null, so absence and a missing
             // attribute look the same to callers.
             return element == null ? null : (string)element.Attribute("data");

@@ -132,25 +132,23 @@ public static class DicomReaderExtensions
     return new VolumeHeader?();
   }
 
-  private static int GetVoxelCountZ(int numberOfElements, object imaging)
+  private static int GetVoxelCountZ(int numberOfElements, DicomImagingGroup imaging)
   {
     // More than one element means one slice per element; with one or fewer, the slice is treated
     // as multi-frame and its frame count gives the depth.
     if (numberOfElements > 1)
       return numberOfElements;
-    DicomImagingGroup dicomImagingGroup = (DicomImagingGroup) imaging;
-    int? numberOfFrames = dicomImagingGroup.NumberOfFrames;
+    int? numberOfFrames = imaging.NumberOfFrames;
     if (!numberOfFrames.HasValue)
       throw new OwsReadException("InputEntityNoReadableDataStream");
-    numberOfFrames = dicomImagingGroup.NumberOfFrames;
+    numberOfFrames = imaging.NumberOfFrames;
     return numberOfFrames.Value;
   }
 
-  private static VolumeHeader MapToHeader(object dicomReader, int voxelCountZ)
+  private static VolumeHeader MapToHeader(DicomReader dicomReader, int voxelCountZ)
   {
-    DicomReader reader = (DicomReader) dicomReader;
-    double[] voxelSize = reader.GetVoxelSize();
-    DicomImagingGroup dicomImagingGroup = reader.DicomImaging;
+    double[] voxelSize = dicomReader.GetVoxelSize();
+    DicomImagingGroup dicomImagingGroup = dicomReader.DicomImaging;
     // Columns, Rows, BitsAllocated and BitsStored must all be set; a missing one throws, and the
     // callers turn that into a read error or null.
     ushort columns = dicomImagingGroup.Columns.Value;

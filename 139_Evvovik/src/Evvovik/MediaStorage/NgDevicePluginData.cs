@@ -128,7 +128,7 @@ namespace Evvovik.MediaStorage
         /// </summary>
         /// <param name="abbr">Abbreviation to map.</param>
         /// <returns>Proper value.</returns>
-        private static string MapNgDevicePluginDataImageTagAbbreviations(object abbr) => (string)abbr switch
+        private static string MapNgDevicePluginDataImageTagAbbreviations(string abbr) => abbr switch
         {
             "tripodposition" => "TripodPosition",
             "xrayduration" => "ExposureTime",
@@ -203,11 +203,11 @@ namespace Evvovik.MediaStorage
         /// </summary>
         /// <param name="valueToParse">Value to parse as int.</param>
         /// <returns>Correctly parsed double value in string or null if parsing fails.</returns>
-        private static string GetParsedIntValue(object valueToParse)
+        private static string GetParsedIntValue(string valueToParse)
         {
             // A value that isn't a plain integer (for example "12.5") fails to parse, and the
             // caller keeps the original string.
-            if (int.TryParse((string)valueToParse, out int parsedInt))
+            if (int.TryParse(valueToParse, out int parsedInt))
             {
                 // Integer division drops the remainder before formatting, so "1234" becomes 12 and
                 // is returned as "12.00", never "12.34".
@@ -223,12 +223,12 @@ namespace Evvovik.MediaStorage
         /// </summary>
         /// <param name="valueToParse">Value to parse as double.</param>
         /// <returns>Correctly parsed double value in string or null if parsing fails.</returns>
-        private static string GetParsedDoubleValue(object valueToParse)
+        private static string GetParsedDoubleValue(string valueToParse)
         {
             // AllowDecimalPoint alone rejects signs, exponents and thousands separators, so "-700"
             // or "1,000" fail and keep their original text. "7000" becomes 70 and is returned as
             // "70.00".
-            if (double.TryParse((string)valueToParse, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out double parsedDouble))
+            if (double.TryParse(valueToParse, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out double parsedDouble))
             {
                 parsedDouble /= 100;
                 return $"{parsedDouble:0.00}";

@@ -56,9 +56,9 @@ namespace Evvovik.MediaStorage
 		/// <summary>
 		///     From the given root model, recursively grab all children. Filter them for volumes and raster images.
 		/// </summary>
-		private static List<IMediaBaseModel> GetExportableModels(object rootModel)
+		private static List<IMediaBaseModel> GetExportableModels(IMediaBaseModel rootModel)
 		{
-			var allMedia = ((IMediaBaseModel)rootModel).GetSelfAndAllChildrenModels().ToList();
+			var allMedia = rootModel.GetSelfAndAllChildrenModels().ToList();
 			// Volumes that do not fit in one continuous buffer are dropped here, so the throwing
 			// branch in BuildDicomStream is not reached from this path.
 			var exportVolumes = allMedia.OfType<IVolumeModel>().Where(VolumeExtensions.VolumeFitsInContinuousBuffer);
@@ -71,12 +71,12 @@ namespace Evvovik.MediaStorage
 		/// <summary>
 		///     Get/create root export folder
 		/// </summary>
-		private static string GetOrCreateExportFolder(object destinationFolder, object rootModel)
+		private static string GetOrCreateExportFolder(string destinationFolder, IMediaBaseModelRoot rootModel)
 		{
 			// The folder name depends only on the patient key, so two studies of one patient share
 			// a folder.
-			var patientNr = $"RescueExport_PatientNr_{((IMediaBaseModelRoot)rootModel).Patient.Key}";
-			var exportFolder = Path.Combine((string)destinationFolder, patientNr);
+			var patientNr = $"RescueExport_PatientNr_{rootModel.Patient.Key}";
+			var exportFolder = Path.Combine(destinationFolder, patientNr);
 
 			if (!Directory.Exists(exportFolder)) {
 				Directory.CreateDirectory(exportFolder);

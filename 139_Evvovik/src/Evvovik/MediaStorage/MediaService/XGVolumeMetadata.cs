@@ -42,11 +42,11 @@ namespace Evvovik.MediaStorage.MediaService
             
             return new VolumeHeader(X, Y, Z, dx, dy, dz, bitsallocated, bitsstored);
         }
-        private static string GetStringValue(object xpath, object docProperties)
+        private static string GetStringValue(string xpath, XPathDocument docProperties)
         {
            
             // Returns the first match only; later duplicates of the same element are ignored.
-            XPathNavigator node = ((XPathDocument)docProperties).CreateNavigator().SelectSingleNode((string)xpath);
+            XPathNavigator node = docProperties.CreateNavigator().SelectSingleNode(xpath);
             if (node != null)
             {
                 // InnerXml returns the raw markup of the node, so element content with child
@@ -57,14 +57,14 @@ namespace Evvovik.MediaStorage.MediaService
             return null;
         }
 
-        private static double? GetDoubleValue(object xpath, object docProperties)
+        private static double? GetDoubleValue(string xpath, XPathDocument docProperties)
         {
             // Invariant culture keeps "0.125" readable on servers whose culture uses a comma as
             // the decimal separator.
             return double.TryParse(GetStringValue(xpath, docProperties), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out var ret) ? ret : (double?)null;
         }
 
-        private static int? GetIntValue(object xpath, object docProperties)
+        private static int? GetIntValue(string xpath, XPathDocument docProperties)
         {
             // NumberStyles.Any also admits thousands separators, so "1,024" parses as 1024.
             return int.TryParse(GetStringValue(xpath, docProperties), System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out var ret) ? ret : (int?)null;

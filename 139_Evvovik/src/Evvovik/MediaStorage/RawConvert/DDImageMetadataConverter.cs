@@ -39,9 +39,8 @@ namespace Evvovik.MediaStorage.RawConvert
       return null;
     }
 
-    private static DDImageMetadata PatchData(object rawData, IMediaBaseModel mediaBaseModel)
+    private static DDImageMetadata PatchData(DDImageMetadata data, IMediaBaseModel mediaBaseModel)
     {
-      var data = (DDImageMetadata)rawData;
       // This overwrites every Regio set by the raw-source builders, so the model's EffectiveRegion
       // always wins. The region derived from the take type, the header or the acquisition data
       // survives only inside the builders.

@@ -66,9 +66,9 @@ namespace Evvovik.MediaStorage.RawConvert
             return result;
         }
 
-        private static VolumeSpecificAcquisitionInfo? TryGetVolumeSpecificAcquisitionInformation(object compositeXml)
+        private static VolumeSpecificAcquisitionInfo? TryGetVolumeSpecificAcquisitionInformation(XDocument compositeXml)
         {
-            var scanBlobs = new CombiFaceScanBlobs((XDocument)compositeXml);
+            var scanBlobs = new CombiFaceScanBlobs(compositeXml);
             // Only records with a volume node carry spatial information; any other record gets no
             // volume section.
             if (!scanBlobs.HasVolume)

@@ -272,7 +272,7 @@ namespace Evvovik.MediaStorage.RawConvert
             return new MediaFrameConfiguration((IEnumerable<IFilterHandle>) null, lUT, brightness, contrast, false, false, hasManualPostprocessing);
         }
 
-        private static Vector3D? TryGetVector3D(object libParams, object keyX, object keyY, object keyZ)
+        private static Vector3D? TryGetVector3D(XContainer libParams, string keyX, string keyY, string keyZ)
         {
             var x = TryGetDouble(libParams, keyX);
             var y = TryGetDouble(libParams, keyY);
@@ -290,9 +290,9 @@ namespace Evvovik.MediaStorage.RawConvert
             return vector;
         }
 
-        private static double? TryGetDouble(object allAttributes, object name)
+        private static double? TryGetDouble(XContainer allAttributes, string name)
         {
-            var element = ((XContainer)allAttributes).Element((string)name);
+            var element = allAttributes.Element(name);
 
             if (element != null && double.TryParse(element.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var result))
             {
@@ -302,11 +302,11 @@ namespace Evvovik.MediaStorage.RawConvert
             return null;
         }
 
-        private static double? GetParsedDoubleValue(object valueToParse)
+        private static double? GetParsedDoubleValue(string valueToParse)
         {
             // Commas become dots so that both "12,5" and "12.5" parse as 12.5. AllowDecimalPoint
             // admits no sign, exponent or thousands separator, so such input yields null.
-            if (double.TryParse(((string)valueToParse).Replace(',', '.'), NumberStyles.AllowDecimalPoint,
+            if (double.TryParse(valueToParse.Replace(',', '.'), NumberStyles.AllowDecimalPoint,
                 CultureInfo.InvariantCulture, out var result))
             {
                 return result;
@@ -341,10 +341,10 @@ namespace Evvovik.MediaStorage.RawConvert
             return filtersHandles;
         }
 
-        private static string GetFilterClass(object elem, object name)
+        private static string GetFilterClass(XContainer elem, string name)
         {
             XElement filterClassElement;
-            if ((filterClassElement = ((XContainer)elem).Element((string)name)) != null)
+            if ((filterClassElement = elem.Element(name)) != null)
             {
                 // Unknown codes give null, and these entries are filtered out of the active filter
                 // names.

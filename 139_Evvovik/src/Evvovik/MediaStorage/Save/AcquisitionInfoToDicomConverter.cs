@@ -118,9 +118,9 @@ namespace Evvovik.MediaStorage.Save
             return dicomRawInfo;
         }
 
-        private static string GetImageType(object mbm)
+        private static string GetImageType(IMediaBaseModel mbm)
         {
-            bool? wasCreated = ((IMediaBaseModel) mbm).WasCreatedOnSite;
+            bool? wasCreated = mbm.WasCreatedOnSite;
 
             // Only an explicit true counts as created on site. False and null both give
             // DERIVED\SECONDARY.
@@ -200,10 +200,10 @@ namespace Evvovik.MediaStorage.Save
             dicomWriter.DicomMediaInfo.DetectorType = "SCINTILLATOR";
         }
 
-        private static void SetAdditionalS4BasedMetadata(DicomWriter dicomWriter, object acquisitionInfoS42,
+        private static void SetAdditionalS4BasedMetadata(DicomWriter dicomWriter, AcquisitionInfoS42 acquisitionInfoS42,
             RasterImageHeader rasterImageHeader)
         {
-            dicomWriter.DicomRadiation.SoftwareVersions = ((AcquisitionInfoS42)acquisitionInfoS42).AcquisitionDriver;
+            dicomWriter.DicomRadiation.SoftwareVersions = acquisitionInfoS42.AcquisitionDriver;
 
             bool hasHeader = rasterImageHeader != null;
 
@@ -216,13 +216,13 @@ namespace Evvovik.MediaStorage.Save
             {
                 // Each missing exposure value is written as an empty string, so the tag is still
                 // present. Numbers use the invariant culture, so a decimal point is always '.'.
-                dicomWriter.SetStringValue(0x0018, 0x0060, ((AcquisitionInfoS42)acquisitionInfoS42).XRayTubeVoltage?.ToString(CultureInfo.InvariantCulture) ?? string.Empty);
+                dicomWriter.SetStringValue(0x0018, 0x0060, acquisitionInfoS42.XRayTubeVoltage?.ToString(CultureInfo.InvariantCulture) ?? string.Empty);
 
-                dicomWriter.SetStringValue(0x0018, 0x1151, ((AcquisitionInfoS42)acquisitionInfoS42).XRayTubeCurrent?.ToString(CultureInfo.InvariantCulture) ?? string.Empty);
+                dicomWriter.SetStringValue(0x0018, 0x1151, acquisitionInfoS42.XRayTubeCurrent?.ToString(CultureInfo.InvariantCulture) ?? string.Empty);
 
-                dicomWriter.SetStringValue(0x0018, 0x1150, ((AcquisitionInfoS42)acquisitionInfoS42).ExposureTime?.ToString(CultureInfo.InvariantCulture) ?? string.Empty);
+                dicomWriter.SetStringValue(0x0018, 0x1150, acquisitionInfoS42.ExposureTime?.ToString(CultureInfo.InvariantCulture) ?? string.Empty);
 
-                dicomWriter.SetStringValue(0x18, 0x115e, ((AcquisitionInfoS42)acquisitionInfoS42).ImageAreaDoseProduct?.ToString(CultureInfo.InvariantCulture) ?? string.Empty);
+                dicomWriter.SetStringValue(0x18, 0x115e, acquisitionInfoS42.ImageAreaDoseProduct?.ToString(CultureInfo.InvariantCulture) ?? string.Empty);
             }
 
             if (hasHeader)
@@ -240,13 +240,13 @@ namespace Evvovik.MediaStorage.Save
             }
 
             dicomWriter.DicomRadiation.DeviceSerialNumber =
-                ((AcquisitionInfoS42)acquisitionInfoS42).CameraSerial ?? string.Empty;
+                acquisitionInfoS42.CameraSerial ?? string.Empty;
         }
 
-        private static void SetAdditionalDDBasedMetadata(DicomWriter dicomWriter, object rasterImageHeader,
-            object image)
+        private static void SetAdditionalDDBasedMetadata(DicomWriter dicomWriter, RasterImageHeader rasterImageHeader,
+            DDImageMetadata image)
         {
-            XGSoftwareString xgSoftwareString = new XGSoftwareString(((DDImageMetadata)image).SW);
+            XGSoftwareString xgSoftwareString = new XGSoftwareString(image.SW);
 
             // Software versions are written as logo and version separated by one space.
             dicomWriter.DicomRadiation.SoftwareVersions =
@@ -255,16 +255,16 @@ namespace Evvovik.MediaStorage.Save
             var collectTagsFromAllDDSources = CollectTagsFromAllDDSources(image);
 
             DicomModuleWriterUtils.SetXRayAcquisitionModuleAttributes(dicomWriter,
-                collectTagsFromAllDDSources, (RasterImageHeader)rasterImageHeader);
+                collectTagsFromAllDDSources, rasterImageHeader);
         }
 
-        private static Dictionary<string, string> CollectTagsFromAllDDSources(object image)
+        private static Dictionary<string, string> CollectTagsFromAllDDSources(DDImageMetadata image)
         {
-            var xParamTags = ((DDImageMetadata)image).XRayParam.GetDicomTagData();
-            var ngDevicePluginTags = ((DDImageMetadata)image).NGDevicePluginData.ToNgDevicePluginDataObject().GetDicomTagData();
+            var xParamTags = image.XRayParam.GetDicomTagData();
+            var ngDevicePluginTags = image.NGDevicePluginData.ToNgDevicePluginDataObject().GetDicomTagData();
 
             var doseTag =
-                ((DDImageMetadata)image).NGDoseValues.TryGetDap();
+                image.NGDoseValues.TryGetDap();
 
             // The union compares keys only, so on a duplicate key the X-ray parameter value wins
             // over the device plugin value. ToDictionary cannot then throw on a repeated key.
@@ -281,11 +281,11 @@ namespace Evvovik.MediaStorage.Save
             return union;
         }
 
-        private static string FillNGDoseValues(object mediaBaseModel, object ngDoseValuesOld)
+        private static string FillNGDoseValues(IMediaBaseModel mediaBaseModel, string ngDoseValuesOld)
         {
-            var root = XDocumentUtil.SaveElement(XDocumentUtil.SaveParse((string)ngDoseValuesOld), "DOSEVALUES");
+            var root = XDocumentUtil.SaveElement(XDocumentUtil.SaveParse(ngDoseValuesOld), "DOSEVALUES");
 
-            return ConvertTools.FillNgDoseValuesXml((IMediaBaseModel)mediaBaseModel, root);
+            return ConvertTools.FillNgDoseValuesXml(mediaBaseModel, root);
         }
     }
 }

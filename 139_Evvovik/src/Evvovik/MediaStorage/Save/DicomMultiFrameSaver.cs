@@ -42,16 +42,16 @@ namespace Evvovik.MediaStorage.Save
             _volumeService.SaveVolume(volumeUploadMessage);
         }
         
-        private static Stream GetVoxelStream(object volumeModel)
+        private static Stream GetVoxelStream(IVolumeModel volumeModel)
         {
-            byte[][] chunkBuffers = ((IVolumeModel)volumeModel).GetChunkBuffers();
+            byte[][] chunkBuffers = volumeModel.GetChunkBuffers();
 
             // A single chunk is wrapped directly in a read-only stream, so its buffer is not
             // copied; more chunks are read in sequence through one stream.
             if (chunkBuffers.Length == 1)
                 return new MemoryStream(chunkBuffers.Single(), 0, chunkBuffers.Single().Length, writable: false, publiclyVisible: true);
 
-            return new MultiBufferStream((IList<byte[]>)chunkBuffers);
+            return new MultiBufferStream(chunkBuffers);
         }
 
         public MemoryStream BuildMultiFrameStreamFromVolume(IVolumeModel volumeModel, bool isRescue)

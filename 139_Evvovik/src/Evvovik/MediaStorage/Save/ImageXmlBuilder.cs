@@ -35,16 +35,16 @@ namespace Evvovik.MediaStorage.Save
 
         private static void SetMedicalData(XElement image, DDImageMetadata md)
         {
-            image.Add(new XAttribute((XName)"ts", RemoveInvalidXmlChars(md.TimeStamp)));
-            image.Add(new XAttribute((XName)"make", RemoveInvalidXmlChars(md.Make)));
-            image.Add(new XAttribute((XName)"hw", RemoveInvalidXmlChars(md.HW)));
-            image.Add(new XAttribute((XName)"type", RemoveInvalidXmlChars(md.Type)));
-            image.Add(new XAttribute((XName)"regio", RemoveInvalidXmlChars(md.Regio)));
-            image.Add(new XAttribute((XName)"sw", RemoveInvalidXmlChars(md.SW)));
-            image.Add(new XAttribute((XName)"xrayp", RemoveInvalidXmlChars(md.XRayParam)));
-            image.Add(new XAttribute((XName)"autcr", RemoveInvalidXmlChars(md.AutoCorr)));
-            image.Add(new XAttribute((XName)"site", RemoveInvalidXmlChars(md.Site)));
-            image.Add(new XAttribute((XName)"title", RemoveInvalidXmlChars(md.Title)));
+            image.Add(new XAttribute("ts", RemoveInvalidXmlChars(md.TimeStamp)));
+            image.Add(new XAttribute("make", RemoveInvalidXmlChars(md.Make)));
+            image.Add(new XAttribute("hw", RemoveInvalidXmlChars(md.HW)));
+            image.Add(new XAttribute("type", RemoveInvalidXmlChars(md.Type)));
+            image.Add(new XAttribute("regio", RemoveInvalidXmlChars(md.Regio)));
+            image.Add(new XAttribute("sw", RemoveInvalidXmlChars(md.SW)));
+            image.Add(new XAttribute("xrayp", RemoveInvalidXmlChars(md.XRayParam)));
+            image.Add(new XAttribute("autcr", RemoveInvalidXmlChars(md.AutoCorr)));
+            image.Add(new XAttribute("site", RemoveInvalidXmlChars(md.Site)));
+            image.Add(new XAttribute("title", RemoveInvalidXmlChars(md.Title)));
         }
 
         /// <summary>
@@ -97,15 +97,15 @@ namespace Evvovik.MediaStorage.Save
 
             // Brightness is formatted with the invariant culture so the value does not depend on
             // the machine's locale.
-            image.Add(new XAttribute((XName)"brig", brightness.ToString(CultureInfo.InvariantCulture)));
-            image.Add(new XAttribute((XName)"contr", contrast));
-            image.Add(new XAttribute((XName)"XPelsPerMeter", resX));
-            image.Add(new XAttribute((XName)"YPelsPerMeter", resY));
-            image.Add(new XAttribute((XName)"width", width));
-            image.Add(new XAttribute((XName)"height", height));
+            image.Add(new XAttribute("brig", brightness.ToString(CultureInfo.InvariantCulture)));
+            image.Add(new XAttribute("contr", contrast));
+            image.Add(new XAttribute("XPelsPerMeter", resX));
+            image.Add(new XAttribute("YPelsPerMeter", resY));
+            image.Add(new XAttribute("width", width));
+            image.Add(new XAttribute("height", height));
             // The view size always equals the pixel size.
-            image.Add(new XAttribute((XName)"vWidth", width));
-            image.Add(new XAttribute((XName)"vHeight", height));
+            image.Add(new XAttribute("vWidth", width));
+            image.Add(new XAttribute("vHeight", height));
         }
 
         /// <summary>
@@ -114,15 +114,15 @@ namespace Evvovik.MediaStorage.Save
         private static void SetConstants(XElement image)
         {
             image.Add(new XAttribute("x", "0"));
-            image.Add(new XAttribute((XName)"y", "0"));
-            image.Add(new XAttribute((XName)"vx", "0"));
-            image.Add(new XAttribute((XName)"vy", "0"));
-            image.Add(new XAttribute((XName)"rot", "0"));
-            image.Add(new XAttribute((XName)"inv", "0"));
-            image.Add(new XAttribute((XName)"flphrz", "0"));
-            image.Add(new XAttribute((XName)"flpvrt", "0"));
-            image.Add(new XAttribute((XName)"cal", "0"));
-            image.Add(new XAttribute((XName)"calfac", "0"));
+            image.Add(new XAttribute("y", "0"));
+            image.Add(new XAttribute("vx", "0"));
+            image.Add(new XAttribute("vy", "0"));
+            image.Add(new XAttribute("rot", "0"));
+            image.Add(new XAttribute("inv", "0"));
+            image.Add(new XAttribute("flphrz", "0"));
+            image.Add(new XAttribute("flpvrt", "0"));
+            image.Add(new XAttribute("cal", "0"));
+            image.Add(new XAttribute("calfac", "0"));
         }
 
         private static void AddElementIfValueNotNull(XElement image, string key, object value)
@@ -131,7 +131,7 @@ namespace Evvovik.MediaStorage.Save
             // with an empty value.
             if (value == null) { return; }
             value = RemoveInvalidXmlChars(value);
-            image.Add(new XElement((XName)"PROPERTY", new XAttribute((XName)"name", key), new XAttribute((XName)"value", value)));
+            image.Add(new XElement("PROPERTY", new XAttribute("name", key), new XAttribute("value", value)));
         }
 
         private static void AddFindings(XElement image, IEnumerable<IFindingModel> findingList)

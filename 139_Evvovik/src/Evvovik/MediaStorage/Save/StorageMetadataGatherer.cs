@@ -44,36 +44,35 @@ namespace Evvovik.MediaStorage.Save
             return new DDImageMetadata { Make = "Evvovik" };
         }
 
-        private static DDImageMetadata GatherFromAcquisitionInfoS42(object acquisitionInfoS42)
+        private static DDImageMetadata GatherFromAcquisitionInfoS42(AcquisitionInfoS42 acquisitionInfoS42)
         {
             var ddMeta = new DDImageMetadata();
             ddMeta.Make = "Evvovik";
-            ddMeta.HW = ((AcquisitionInfoS42)acquisitionInfoS42).Hardware;
-            ddMeta.Regio = ((AcquisitionInfoS42)acquisitionInfoS42).Region;
-            ddMeta.Type = ((AcquisitionInfoS42)acquisitionInfoS42).TakeType;
+            ddMeta.HW = acquisitionInfoS42.Hardware;
+            ddMeta.Regio = acquisitionInfoS42.Region;
+            ddMeta.Type = acquisitionInfoS42.TakeType;
             return ddMeta;
         }
 
-        private static DDImageMetadata GatherFromAcquisitionRawInfo(object acquisitionRawInfo)
+        private static DDImageMetadata GatherFromAcquisitionRawInfo(AcquisitionRawInfo acquisitionRawInfo)
         {
             var ddMeta = new DDImageMetadata();
             ddMeta.Title = null;
-            ddMeta.TimeStamp = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "TimeStamp");
-            ddMeta.SW = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "SW");
-            ddMeta.Regio = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "Regio");
-            ddMeta.Type = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "Type");
-            ddMeta.Make = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "Make");
-            ddMeta.HW = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "HW");
-            // Site is assigned without a cast because the lookup already returns a string. A
-            // missing "Site" key yields an empty string here, not null.
+            ddMeta.TimeStamp = GetAcquisitionRawDataProperty(acquisitionRawInfo, "TimeStamp");
+            ddMeta.SW = GetAcquisitionRawDataProperty(acquisitionRawInfo, "SW");
+            ddMeta.Regio = GetAcquisitionRawDataProperty(acquisitionRawInfo, "Regio");
+            ddMeta.Type = GetAcquisitionRawDataProperty(acquisitionRawInfo, "Type");
+            ddMeta.Make = GetAcquisitionRawDataProperty(acquisitionRawInfo, "Make");
+            ddMeta.HW = GetAcquisitionRawDataProperty(acquisitionRawInfo, "HW");
+            // A missing "Site" key yields an empty string here, not null.
             ddMeta.Site = GetAcquisitionRawDataProperty(acquisitionRawInfo, "Site");
-            ddMeta.XRayParam = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "XRayParam");
-            ddMeta.AutoCorr = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "AutoCorr");
-            ddMeta.NGResponsible = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "NGResponsible");
-            ddMeta.NGTypeVerbose = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "NGTypeVerbose");
-            ddMeta.NGDevicePluginData = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "NGDevicePluginData");
-            ddMeta.NGDoseValues = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "NGDoseValues");
-            ddMeta.NGPostProcessing = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "NGPostProcessing");
+            ddMeta.XRayParam = GetAcquisitionRawDataProperty(acquisitionRawInfo, "XRayParam");
+            ddMeta.AutoCorr = GetAcquisitionRawDataProperty(acquisitionRawInfo, "AutoCorr");
+            ddMeta.NGResponsible = GetAcquisitionRawDataProperty(acquisitionRawInfo, "NGResponsible");
+            ddMeta.NGTypeVerbose = GetAcquisitionRawDataProperty(acquisitionRawInfo, "NGTypeVerbose");
+            ddMeta.NGDevicePluginData = GetAcquisitionRawDataProperty(acquisitionRawInfo, "NGDevicePluginData");
+            ddMeta.NGDoseValues = GetAcquisitionRawDataProperty(acquisitionRawInfo, "NGDoseValues");
+            ddMeta.NGPostProcessing = GetAcquisitionRawDataProperty(acquisitionRawInfo, "NGPostProcessing");
             // Raw acquisition data does not supply pregnancy or request values. These fields are
             // set to empty strings rather than left null.
             ddMeta.NGPregnant = "";
@@ -82,16 +81,16 @@ namespace Evvovik.MediaStorage.Save
             return ddMeta;
         }
 
-        private static DDImageMetadata GatherFromEvvovikRawTiff(object evvovikTiffRawInfo)
+        private static DDImageMetadata GatherFromEvvovikRawTiff(EvvovikTiffRawInfo evvovikTiffRawInfo)
         {
             var ddMeta = new DDImageMetadata();
             ddMeta.Title = Find(evvovikTiffRawInfo, "PageName");
-            ddMeta.XRayParam = CommonLoadSaveTools.GetCleanStringFromRawBytes(((EvvovikTiffRawInfo) evvovikTiffRawInfo)
+            ddMeta.XRayParam = CommonLoadSaveTools.GetCleanStringFromRawBytes(evvovikTiffRawInfo
                 .EvvovikSupplemental.SzXRayParam);
             ddMeta.AutoCorr =
                 CommonLoadSaveTools.GetCleanStringFromRawBytes(
-                    ((EvvovikTiffRawInfo) evvovikTiffRawInfo).EvvovikSupplemental.SzAutoCorr);
-            var takeType = CommonLoadSaveTools.GetCleanStringFromRawBytes(((EvvovikTiffRawInfo) evvovikTiffRawInfo)
+                    evvovikTiffRawInfo.EvvovikSupplemental.SzAutoCorr);
+            var takeType = CommonLoadSaveTools.GetCleanStringFromRawBytes(evvovikTiffRawInfo
                 .EvvovikSupplemental.SzTakeType);
             // Region and type are both derived from the one combined take-type string stored in
             // the supplemental block.
@@ -107,7 +106,7 @@ namespace Evvovik.MediaStorage.Save
                 NumberFormatInfo.InvariantInfo, DateTimeStyles.None, out var dtm)
                 ? dtm.ToString("s")
                 : null;
-            var ngp = ConvertTools.GetNgProperties(((EvvovikTiffRawInfo) evvovikTiffRawInfo).TiffTags);
+            var ngp = ConvertTools.GetNgProperties(evvovikTiffRawInfo.TiffTags);
             ddMeta.NGResponsible = ngp.NgResponsible;
             ddMeta.NGTypeVerbose = ngp.NgTypeVerbose;
             ddMeta.NGDevicePluginData = ngp.NgDevicePluginData;
@@ -120,53 +119,50 @@ namespace Evvovik.MediaStorage.Save
             return ddMeta;
         }
 
-        private static string Find(object evvovikTiffRawInfo, object key)
+        private static string Find(EvvovikTiffRawInfo evvovikTiffRawInfo, string key)
         {
-            key = (string) key;
             // List.Find returns the default for a missing tag. If the element type is a class, an
             // absent tag key makes the TagValue access throw instead of returning null.
-            return ((EvvovikTiffRawInfo) evvovikTiffRawInfo).TiffTags
-                .Find(tag => tag.TagKey == (string) key)
+            return evvovikTiffRawInfo.TiffTags
+                .Find(tag => tag.TagKey == key)
                 .TagValue;
         }
 
-        private static string GetAcquisitionRawDataProperty(object acquisitionRawInfo, object key)
+        private static string GetAcquisitionRawDataProperty(AcquisitionRawInfo acquisitionRawInfo, string key)
         {
-            key = (string) key;
-            string siteValue;
+            string value;
             // Duplicate keys resolve to the first matching entry. A missing key and a present key
             // with a null or empty value both give an empty string, never null.
-            var siteTuple = ((AcquisitionRawInfo) acquisitionRawInfo).AcquisitionData
-                .Find(d => d.Item1 == (string) key);
-            if (siteTuple == null)
+            var entry = acquisitionRawInfo.AcquisitionData
+                .Find(d => d.Item1 == key);
+            if (entry == null)
             {
-                siteValue = string.Empty;
+                value = string.Empty;
             }
             else
             {
-                siteValue = siteTuple.Item2;
+                value = entry.Item2;
             }
 
-            var site = siteValue;
-            if (string.IsNullOrEmpty(site))
+            if (string.IsNullOrEmpty(value))
             {
                 // Only "IndicatingDoctor" falls back, and it falls back to "RadiologyTech". That
                 // lookup is not in the list, so the recursion stops after one step.
-                if (new[] {"IndicatingDoctor"}.Contains((string) key))
+                if (new[] {"IndicatingDoctor"}.Contains(key))
                 {
-                    site = (string) GetAcquisitionRawDataProperty(acquisitionRawInfo, "RadiologyTech");
+                    value = GetAcquisitionRawDataProperty(acquisitionRawInfo, "RadiologyTech");
                 }
             }
 
-            return site ?? string.Empty;
+            return value ?? string.Empty;
         }
 
-        private static DDImageMetadata GatherFromDicomRawInfo(object dicomRawInfo)
+        private static DDImageMetadata GatherFromDicomRawInfo(DicomRawInfo dicomRawInfo)
         {
             var image = new DDImageMetadata();
             // The header bytes are wrapped in a new stream that the reader owns for the duration
             // of the using block.
-            using (var dr = new DicomReader(new MemoryStream(((DicomRawInfo) dicomRawInfo).DicomHeader)))
+            using (var dr = new DicomReader(new MemoryStream(dicomRawInfo.DicomHeader)))
             {
                 var imageXml = dr.ImageXml();
                 SetFromImageXml(imageXml, "sw", value => image.SW = value);
@@ -181,7 +177,7 @@ namespace Evvovik.MediaStorage.Save
                 // modality and anatomy fallbacks below.
                 if (CommonLoadSaveTools.HasEvvovikManufacturer(dr))
                 {
-                    var derivationDescription = ((DicomMediaInfoGroup) dr.DicomMediaInfo).DerivationDescription;
+                    var derivationDescription = dr.DicomMediaInfo.DerivationDescription;
                     // A non-empty DerivationDescription takes precedence over the XML attributes.
                     // In that case the attributes are never read, even if the helper yields
                     // nothing.
@@ -251,10 +247,9 @@ namespace Evvovik.MediaStorage.Save
             return image;
         }
 
-        private static void SetFromImageXml(object imageXml, object attributeName, Action<string> setter)
+        private static void SetFromImageXml(XElement imageXml, string attributeName, Action<string> setter)
         {
-            attributeName = (string) attributeName;
-            var s = (string) ((XElement) imageXml).Attribute((string) attributeName);
+            var s = (string) imageXml.Attribute(attributeName);
             // A missing attribute leaves the target property untouched, which keeps any value set
             // earlier. An empty attribute value still overwrites it.
             if (s != null)

@@ -498,14 +498,13 @@ namespace Evvovik.MediaStorage.Tools
         }
 
         /// <summary>
-        /// Builds one key/value item for a code sequence; both arguments must be strings or the
-        /// casts throw.
+        /// Builds one key/value item for a code sequence.
         /// </summary>
-        private static DicomFileWrapper.DicomTag Tag(object key, object value)
+        private static DicomFileWrapper.DicomTag Tag(string key, string value)
         {
             var tag = new DicomFileWrapper.DicomTag();
-            tag.Key = (string) key;
-            tag.Value = (string) value;
+            tag.Key = key;
+            tag.Value = value;
             return tag;
         }
 

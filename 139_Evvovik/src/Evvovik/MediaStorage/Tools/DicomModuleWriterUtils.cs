@@ -102,9 +102,9 @@ namespace Evvovik.MediaStorage.Tools
         /// A missing key yields an empty string, never null, so callers always get a value to
         /// write.
         /// </summary>
-        private static string Find(Dictionary<string, string> dicomTags, object key)
+        private static string Find(Dictionary<string, string> dicomTags, string key)
         {
-            return dicomTags.ContainsKey((string)key) ? dicomTags[(string)key] : string.Empty;
+            return dicomTags.ContainsKey(key) ? dicomTags[key] : string.Empty;
         }
     }
 }
