@@ -379,10 +379,10 @@ namespace Evvovik.MediaImExport
             return new MediaLoadResult(scanRoot, null, null);
         }
 
-        private static string TryGetTakeTypeFromImageXml(object imageElement)
+        private static string TryGetTakeTypeFromImageXml(XElement imageElement)
         {
-            var takeType = ((XElement)imageElement).Attribute("type")?.Value;
-            var region = ((XElement)imageElement).Attribute("regio")?.Value;
+            var takeType = imageElement.Attribute("type")?.Value;
+            var region = imageElement.Attribute("regio")?.Value;
 
             // Without a take type there is nothing to combine, even if a region is present.
             if (takeType == null) return null;

@@ -40,14 +40,14 @@ namespace Evvovik.MediaImExport
             };
         }
 
-        private static DicomPerson GetDicomPerson(object dicomPersonString)
+        private static DicomPerson GetDicomPerson(string dicomPersonString)
         {
             // Only the first '='-separated group (the alphabetic form) is used; ideographic and
             // phonetic groups are dropped. Each '^' component is trimmed of spaces and slashes, so
             // "Doe^John^^Dr." yields family "Doe", given "John", empty middle, prefix "Dr.".
-            var components = ((string)dicomPersonString).Split('=')[0]
+            var components = dicomPersonString.Split('=')[0]
                 .Split('^')
-                .Select(token => ((string)token).Trim('/', ' '))
+                .Select(token => token.Trim('/', ' '))
                 .ToArray();
 
             var person = new DicomPerson();
@@ -67,9 +67,9 @@ namespace Evvovik.MediaImExport
         /// Returns the part with one leading space, or empty when blank, so joining never leaves a
         /// trailing or double space.
         /// </summary>
-        private static string PadNonempty(object part)
+        private static string PadNonempty(string part)
         {
-            return string.IsNullOrWhiteSpace((string)part) ? string.Empty : " " + (string)part;
+            return string.IsNullOrWhiteSpace(part) ? string.Empty : " " + part;
         }
 
         internal struct PatientName

@@ -87,23 +87,23 @@ internal class MultiMediaInfoSource : IMediaInfoSource
     /// <summary>
     ///     Tries to retrieve a viewset-scangroup guid.
     /// </summary>
-    private static Guid? TryGetMediaByViewsetScanGuid(object x)
+    private static Guid? TryGetMediaByViewsetScanGuid(ExaminedStream examinedStream)
     {
-        if (((ExaminedStream)x).MediaInfo.TopLevelGuid is not { } topLevelGuid)
+        if (examinedStream.MediaInfo.TopLevelGuid is not { } topLevelGuid)
             return null;
 
         // If the media has no order import info of its own, the lookup is retried with its parent
         // media. This lets members nested one level below be grouped too.
-        var materialAndPart = ((ExaminedStream)x).ImportDataSource.TryGetOrderImportInfoByMedia(topLevelGuid);
-        if (materialAndPart is null && ((ExaminedStream)x).ImportDataSource.TryGetMbmImExport(topLevelGuid).Parent is { } parent)
-            materialAndPart = ((ExaminedStream)x).ImportDataSource.TryGetOrderImportInfoByMedia(parent);
+        var materialAndPart = examinedStream.ImportDataSource.TryGetOrderImportInfoByMedia(topLevelGuid);
+        if (materialAndPart is null && examinedStream.ImportDataSource.TryGetMbmImExport(topLevelGuid).Parent is { } parent)
+            materialAndPart = examinedStream.ImportDataSource.TryGetOrderImportInfoByMedia(parent);
 
         if (materialAndPart?.ParentGuid is not { } orderGuid)
             return null;
 
         // Only orders whose descriptor is a viewset count. Anything else returns null, and the
         // stream falls through to volume detection.
-        if (((ExaminedStream)x).ImportDataSource.TryGetOrderImportInfoByOrder(orderGuid) is not
+        if (examinedStream.ImportDataSource.TryGetOrderImportInfoByOrder(orderGuid) is not
                 { } order || !ViewsetHandlingSupporter.IsViewsetLogicalName(order.MediaBaseDescriptorLogicalName))
             return default;
 
@@ -113,22 +113,22 @@ internal class MultiMediaInfoSource : IMediaInfoSource
     /// <summary>
     ///     Tries to determine whether the given media is validly the volume representative of the found group.
     /// </summary>
-    private static bool IsNotVolumeRepresentative(object mediaInfo, object foundParent)
+    private static bool IsNotVolumeRepresentative(MediaInfo mediaInfo, MediaInfo foundParent)
     {
-        if (((MediaInfo)mediaInfo).TopLevelGuid is not { } topLevelGuid)
+        if (mediaInfo.TopLevelGuid is not { } topLevelGuid)
             return true;
 
-        return !((MediaInfo)foundParent).ContainedGuids.Contains(topLevelGuid);
+        return !foundParent.ContainedGuids.Contains(topLevelGuid);
     }
 
     /// <summary>
     ///     Tries to create a new <see cref="MediaInfo" /> instance to represent an Ff-Pan pair.
     /// </summary>
-    private static MediaInfo? TryGenerateFfp(object importDataSource, IEnumerable<ExaminedStream> examinedStreams)
+    private static MediaInfo? TryGenerateFfp(ImportDataSource importDataSource, IEnumerable<ExaminedStream> examinedStreams)
     {
         var mediaInfos = examinedStreams.Select(x => x.MediaInfo).ToList();
         var ids = mediaInfos.Where(x => x.TopLevelGuid.HasValue).Select(x => x.TopLevelGuid!.Value).ToList();
-        if (VolumeTreeGuidUtils.TryGetFfpTreeGuids((ImportDataSource)importDataSource, ids) is
+        if (VolumeTreeGuidUtils.TryGetFfpTreeGuids(importDataSource, ids) is
             {} ffpTreeGuids)
             return TryGenerateFfpScan(importDataSource, mediaInfos!, ffpTreeGuids);
         return default;
@@ -137,19 +137,19 @@ internal class MultiMediaInfoSource : IMediaInfoSource
     /// <summary>
     ///     Tries to create a new <see cref="MediaInfo" /> instance to represent an Ff-Pan pair with known ffp-tree-guids.
     /// </summary>
-    private static MediaInfo? TryGenerateFfpScan(object importDataSource, IReadOnlyCollection<MediaInfo> panInfos, object ffpTreeGuids)
+    private static MediaInfo? TryGenerateFfpScan(ImportDataSource importDataSource, IReadOnlyCollection<MediaInfo> panInfos, FfpTreeGuids ffpTreeGuids)
     {
         // Single throws unless exactly one member's top-level guid equals the initial ffp-tree
         // guid.
-        var ffp = panInfos.Single(mediaInfo => mediaInfo.TopLevelGuid.HasValue && ((FfpTreeGuids)ffpTreeGuids).Initial == mediaInfo.TopLevelGuid);
+        var ffp = panInfos.Single(mediaInfo => mediaInfo.TopLevelGuid.HasValue && ffpTreeGuids.Initial == mediaInfo.TopLevelGuid);
         var fp = new MediaInfo(
             (mediaFactory, _, _) => VolumeTreeGuidUtils.CreateFfpScan(
-                                   (ImportDataSource)importDataSource, mediaFactory, ((FfpTreeGuids)ffpTreeGuids).Parent), ffp.Filepath,
+                                   importDataSource, mediaFactory, ffpTreeGuids.Parent), ffp.Filepath,
             "FF.Scan", ffp.CreationDate, panInfos.Aggregate(0L, (l, r) => l + r.CalculatedMemorySize), default,
             ffp.MediaPreviewImage, ffp.PatientInfo, false)
         {
-            TopLevelGuid = ((FfpTreeGuids)ffpTreeGuids).Parent,
-            Identifier = $"{((FfpTreeGuids)ffpTreeGuids).Parent}",
+            TopLevelGuid = ffpTreeGuids.Parent,
+            Identifier = $"{ffpTreeGuids.Parent}",
             ContainedGuids = panInfos.Select(x => x.TopLevelGuid).BoilDownToExistingValues().ToList(),
         };
         fp.Children.AddRange(panInfos);

@@ -309,7 +309,7 @@ namespace Evvovik.MediaImExport
             }
         }
         
-        private static string GetEffectiveChunkPath(object currentPath, IDictionary<Guid, IMediaBaseModel> mbmsByOldGuid, IReadOnlyCollection<ExtensionMediaImportInfo> extensionMedia)
+        private static string GetEffectiveChunkPath(string currentPath, IDictionary<Guid, IMediaBaseModel> mbmsByOldGuid, IReadOnlyCollection<ExtensionMediaImportInfo> extensionMedia)
         {
             // Candidates are all media base models followed by extension media that already
             // received a new GUID. The first pair whose old GUID appears in the path wins. A path
@@ -319,15 +319,15 @@ namespace Evvovik.MediaImExport
 
             // EffectiveChunkPath returns null when the old GUID is absent, so FirstOrDefault stops
             // at the first match. The cost per chunk grows with the number of models.
-            return tuplesForReplacement.Select(guidPair => (string) EffectiveChunkPath(currentPath, guidPair.OldGuid, guidPair.NewGuid))
-                .FirstOrDefault(chunkPath => chunkPath != null) ?? (string) currentPath;
+            return tuplesForReplacement.Select(guidPair => EffectiveChunkPath(currentPath, guidPair.OldGuid, guidPair.NewGuid))
+                .FirstOrDefault(chunkPath => chunkPath != null) ?? currentPath;
         }
 
-        private static string EffectiveChunkPath(object currentPath, Guid oldGuid, Guid newGuid)
+        private static string EffectiveChunkPath(string currentPath, Guid oldGuid, Guid newGuid)
         {
             string oldGuidString = oldGuid.ToString();
 
-            if (((string) currentPath).Contains(oldGuidString))
+            if (currentPath.Contains(oldGuidString))
             {
                 string newGuidString = newGuid.ToString();
                 // The first replacement swaps the full old GUID text for the new one. The second
@@ -335,7 +335,7 @@ namespace Evvovik.MediaImExport
                 // move with it. Example: old "1a2b3c4d-..." becomes new "9f8e7d6c-...", so a
                 // segment "1a2b" becomes "9f8e". The prefix replace also hits any other occurrence
                 // of those four characters in the path.
-                return ((string) currentPath).Replace(oldGuidString, newGuidString)
+                return currentPath.Replace(oldGuidString, newGuidString)
                     .Replace(oldGuidString.Substring(0, 4), newGuidString.Substring(0, 4));
             }
 
@@ -356,70 +356,70 @@ namespace Evvovik.MediaImExport
             };
         }
 
-        private static VelnoLin.Data.Dto.Viewsets.Size Convert(object viewsetImportInfo)
+        private static VelnoLin.Data.Dto.Viewsets.Size Convert(ViewsetImportInfo viewsetImportInfo)
         {
             var size = new VelnoLin.Data.Dto.Viewsets.Size();
-            size.Height = ((ViewsetImportInfo) viewsetImportInfo).TotalSize.Height;
-            size.Width = ((ViewsetImportInfo) viewsetImportInfo).TotalSize.Width;
+            size.Height = viewsetImportInfo.TotalSize.Height;
+            size.Width = viewsetImportInfo.TotalSize.Width;
             return size;
         }
 
-        private static ViewBoxDto Convert(object viewboxImportInfo, Guid? newGuid)
+        private static ViewBoxDto Convert(ViewboxImportInfo viewboxImportInfo, Guid? newGuid)
         {
             var viewboxDto = new ViewBoxDto
             {
-                AnatomicRegion = ((ViewboxImportInfo) viewboxImportInfo).AnatomicRegion,
+                AnatomicRegion = viewboxImportInfo.AnatomicRegion,
                 AssociatedImageGuid = newGuid ?? Guid.Empty,
-                Frame = ConvertRect(((ViewboxImportInfo) viewboxImportInfo).Frame),
-                MediaDescriptorLogicalName = ((ViewboxImportInfo) viewboxImportInfo).MediaDescriptorLogicalName,
-                OrderPosition = ((ViewboxImportInfo) viewboxImportInfo).OrderPosition,
-                SensorRotation = ((ViewboxImportInfo) viewboxImportInfo).SensorRotation
+                Frame = ConvertRect(viewboxImportInfo.Frame),
+                MediaDescriptorLogicalName = viewboxImportInfo.MediaDescriptorLogicalName,
+                OrderPosition = viewboxImportInfo.OrderPosition,
+                SensorRotation = viewboxImportInfo.SensorRotation
             };
 
             return viewboxDto;
         }
 
-        private static VelnoLin.Data.Dto.Viewsets.Rect ConvertRect(object viewboxRectImportInfo)
+        private static VelnoLin.Data.Dto.Viewsets.Rect ConvertRect(ViewboxRectImportInfo viewboxRectImportInfo)
         {
             var rect = new VelnoLin.Data.Dto.Viewsets.Rect
             {
-                Width = ((ViewboxRectImportInfo) viewboxRectImportInfo).Width,
-                Height = ((ViewboxRectImportInfo) viewboxRectImportInfo).Height,
+                Width = viewboxRectImportInfo.Width,
+                Height = viewboxRectImportInfo.Height,
             };
-            rect.X =((ViewboxRectImportInfo) viewboxRectImportInfo).X;
-            rect.Y = ((ViewboxRectImportInfo) viewboxRectImportInfo).Y;
+            rect.X =viewboxRectImportInfo.X;
+            rect.Y = viewboxRectImportInfo.Y;
 
             return rect;
         }
 
-        private static AcquisitionInfoPatch ConvertAcquisitionInfoPatch(object info)
+        private static AcquisitionInfoPatch ConvertAcquisitionInfoPatch(AcquisitionInfoPatchImportInfo info)
         {
             var patch = new AcquisitionInfoPatch()
             {
-                OrientationMarkersBurnedIn = ((AcquisitionInfoPatchImportInfo)info).OrientationMarkersBurnedIn
+                OrientationMarkersBurnedIn = info.OrientationMarkersBurnedIn
             };
 
             // Pixels and header are copied only as a pair. If either one is missing, only the
             // orientation flag is patched.
-            if (((AcquisitionInfoPatchImportInfo)info).Header != null && ((AcquisitionInfoPatchImportInfo)info).Pixels != null)
+            if (info.Header != null && info.Pixels != null)
             {
-                patch.Pixels = (SerializableStream)new MemoryStream(((AcquisitionInfoPatchImportInfo) info).Pixels);
-                patch.Header = ConvertRasterImageHeader(((AcquisitionInfoPatchImportInfo)info).Header);
+                patch.Pixels = (SerializableStream)new MemoryStream(info.Pixels);
+                patch.Header = ConvertRasterImageHeader(info.Header);
             }
             
             return patch;
         }
 
-        private static SerializableRasterImageHeader ConvertRasterImageHeader(object dto)
+        private static SerializableRasterImageHeader ConvertRasterImageHeader(RasterImageHeader dto)
         {
             var header = new SerializableRasterImageHeader
             {
-                PixelWidth = ((RasterImageHeader)dto).PixelWidth,
-                PixelHeight = ((RasterImageHeader)dto).PixelHeight,
-                PixelFormat = ((RasterImageHeader)dto).Format.ToString(),
-                Stride = ((RasterImageHeader)dto).Stride,
-                PhysicalPixelSizeX = ((RasterImageHeader)dto).PhysicalPixelSizeX,
-                PhysicalPixelSizeY = ((RasterImageHeader)dto).PhysicalPixelSizeY
+                PixelWidth = dto.PixelWidth,
+                PixelHeight = dto.PixelHeight,
+                PixelFormat = dto.Format.ToString(),
+                Stride = dto.Stride,
+                PhysicalPixelSizeX = dto.PhysicalPixelSizeX,
+                PhysicalPixelSizeY = dto.PhysicalPixelSizeY
             };
 
             return header;

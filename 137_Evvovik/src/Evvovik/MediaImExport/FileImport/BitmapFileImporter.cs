@@ -37,9 +37,9 @@ namespace Evvovik.MediaImExport.FileImport
             return new SingleMediaInfoSource(mediaInfo);
         }
 
-        private static MediaInfo TryGetMediaInfo(object streamProvider)
+        private static MediaInfo TryGetMediaInfo(IStreamProvider streamProvider)
         {
-            using var stream = ((IStreamProvider)streamProvider).ProvideStream();
+            using var stream = streamProvider.ProvideStream();
             // The provider stream is copied into memory so the format can be sniffed and the raw
             // buffer handed to the TIFF tag reader.
             using var ms = StreamTools.LoadIntoMemoryStream(stream);
@@ -89,7 +89,7 @@ namespace Evvovik.MediaImExport.FileImport
                     result = new MediaInfo(
                         new MediaInfo.CreateImportedMediaModel(
                             (manager, progressSequenceFactory, parent) => ImportFactory(streamProvider, manager, descriptorLogicalName)),
-                        ((IStreamProvider)streamProvider).Filepath,
+                        streamProvider.Filepath,
                         descriptorLogicalName,
                         null,
                         sizeHashAndPreview.Item1,
@@ -106,18 +106,18 @@ namespace Evvovik.MediaImExport.FileImport
         }
 
         private static MediaLoadResult ImportFactory(
-            object streamprovider,
-            object mediaFactory,
-            object descriptorLogicalName)
+            IStreamProvider streamprovider,
+            IMediaFactory mediaFactory,
+            string descriptorLogicalName)
         {
             // A fresh stream is used because the one from gathering was disposed when that method
             // returned.
-            using var stream = ((IStreamProvider)streamprovider).ProvideStream();
+            using var stream = streamprovider.ProvideStream();
             using var bm = new FreeImageBitmap(stream);
 
             FreeImageWriter.SetImageOrientationToTopLeft(bm, FreeImageReader.GetOrientation(bm));
             var o = FreeImageReader.LoadRasterImageDataAndHeader(bm);
-            var m = ((IMediaFactory)mediaFactory).CreateMediaModel<IRasterImageModel>((string)descriptorLogicalName);
+            var m = mediaFactory.CreateMediaModel<IRasterImageModel>(descriptorLogicalName);
             ((IMediaBaseModel)m).IsInitial = true;
 
             // import

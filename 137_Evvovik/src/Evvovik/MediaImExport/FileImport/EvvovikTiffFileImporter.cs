@@ -72,11 +72,9 @@ public class EvvovikTiffFileImporter : IMediaFileImporter
         return new SingleMediaInfoSource(mediaInfo);
     }
 
-    private static MediaInfo? GetMediaInfo(object streamProvider)
+    private static MediaInfo? GetMediaInfo(IStreamProvider streamProvider)
     {
-        var streamProvider2 = (IStreamProvider)streamProvider;
-
-        using var inputTiff = streamProvider2.ProvideStream();
+        using var inputTiff = streamProvider.ProvideStream();
         using var inputTiffMemory = StreamTools.LoadIntoMemoryStream(inputTiff);
 
         // Returning null for anything that is not a TIFF makes this importer decline the file.
@@ -85,7 +83,7 @@ public class EvvovikTiffFileImporter : IMediaFileImporter
 
         var tiffData = CommonLoadSaveTools.GetFixedBitmap(inputTiffMemory, false);
 
-        var filepath = streamProvider2.Filepath;
+        var filepath = streamProvider.Filepath;
 
         var bitmap = tiffData.Image;
         var destinationColorOptions = bitmap.Header;
@@ -124,11 +122,11 @@ public class EvvovikTiffFileImporter : IMediaFileImporter
         return mediaImportInfo;
     }
 
-    private static MediaLoadResult? ImportFactory(object streamprovider, object mediaFactory, bool isImport)
+    private static MediaLoadResult? ImportFactory(IStreamProvider streamprovider, IMediaFactory mediaFactory, bool isImport)
     {
         // The stream is decoded a second time. Orientation must be handled exactly as in
         // GetMediaInfo, or the stored pixels will differ from the hash and the preview.
-        using var inputTiff = ((IStreamProvider)streamprovider).ProvideStream();
+        using var inputTiff = streamprovider.ProvideStream();
         using var inputTiffMemory = StreamTools.LoadIntoMemoryStream(inputTiff);
 
         var tiffData = CommonLoadSaveTools.GetFixedBitmap(inputTiffMemory, false);
@@ -140,7 +138,7 @@ public class EvvovikTiffFileImporter : IMediaFileImporter
             destinationColorOptions,
             GetEvvovikTiffImportOrientation(tiffData.Tags));
 
-        var media = ((IMediaFactory)mediaFactory).CreateMediaModel<IRasterImageModel>(tiffData.Descriptor);
+        var media = mediaFactory.CreateMediaModel<IRasterImageModel>(tiffData.Descriptor);
         media.IsInitial = true;
 
         media.Import(arr, destinationColorOptions, tiffData.RawInfo, isImport);
@@ -158,12 +156,9 @@ public class EvvovikTiffFileImporter : IMediaFileImporter
         return mediaLoadResult;
     }
 
-    private static string[]? TryGetTeethFromClassicTakeType(object classicTakeType)
+    private static string[]? TryGetTeethFromClassicTakeType(string takeTypeText)
     {
-        // A null take type gives null here and then null from the method. A non-string value makes
-        // the cast throw.
-        var takeTypeText = (string)classicTakeType;
-
+        // A null take type gives null here and then null from the method.
         if (string.IsNullOrWhiteSpace(takeTypeText))
         {
             return null;

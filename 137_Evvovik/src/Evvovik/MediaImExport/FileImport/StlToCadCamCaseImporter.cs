@@ -46,7 +46,7 @@ namespace Evvovik.MediaImExport.FileImport
         streamProvider.Filepath
       };
       MediaInfo mediaInfo = CreateContainerFromSingleFiles(filePaths);
-      return mediaInfo != null ? (IMediaInfoSource) new SingleMediaInfoSource(mediaInfo) : (IMediaInfoSource) null;
+      return mediaInfo != null ? new SingleMediaInfoSource(mediaInfo) : null;
     }
 
     /// <summary>Gets a value indicating whether this import plugin can be used for directory monitoring.</summary>
@@ -74,8 +74,8 @@ namespace Evvovik.MediaImExport.FileImport
       {
         // Any single invalid path rejects the whole set and null signals the format is not
         // supported.
-        if (!IsValidPath((object) filePaths[index]))
-          return (MediaInfo) null;
+        if (!IsValidPath(filePaths[index]))
+          return null;
       }
       // filePaths[0] is read only after the loop; an empty array passes the loop and throws here.
       return new MediaInfo(new MediaInfo.CreateImportedMediaModel((manager, progressSequenceFactory, parent) => this.ImportFactory(filePaths, manager)), filePaths[0], "CADCAM.CadCamCase", new DateTime?(), 5242880L, (string) null, (PreviewImageImportInfo) null, new PatientImportInfo?(), false)
@@ -94,13 +94,13 @@ namespace Evvovik.MediaImExport.FileImport
       };
     }
 
-    private static bool IsValidPath(object path)
+    private static bool IsValidPath(string path)
     {
       // Only non-empty paths ending in ".stl" in any casing that exist on disk count as valid.
-      if (!string.IsNullOrEmpty((string) path))
+      if (!string.IsNullOrEmpty(path))
       {
-        if (((string) path).EndsWith(".stl", StringComparison.OrdinalIgnoreCase))
-          return File.Exists((string) path);
+        if (path.EndsWith(".stl", StringComparison.OrdinalIgnoreCase))
+          return File.Exists(path);
       }
       return false;
     }
@@ -113,16 +113,16 @@ namespace Evvovik.MediaImExport.FileImport
     {
       foreach (string[] key in this._cadCamCaseSettingsPerImportItem.Keys)
       {
-        int? nullable1 = key != null ? new int?(key.Length) : new int?();
+        int? keyLength = key != null ? new int?(key.Length) : new int?();
         int length = stlFilePaths.Length;
         // The length check runs first so AreEquals is only reached for arrays of matching size.
-        if (nullable1.GetValueOrDefault() == length & nullable1.HasValue && stlFilePaths.AreEquals<string[]>(key))
+        if (keyLength.GetValueOrDefault() == length & keyLength.HasValue && stlFilePaths.AreEquals<string[]>(key))
         {
           resultSettings = this._cadCamCaseSettingsPerImportItem[key];
           return true;
         }
       }
-      resultSettings = (ICadCamEditorResult) null;
+      resultSettings = null;
       return false;
     }
 
@@ -141,7 +141,7 @@ namespace Evvovik.MediaImExport.FileImport
       List<ICadCamMeshSetting> acceptedOrderedMeshSettings = new List<ICadCamMeshSetting>();
       // When adjusted, acceptedOrderedMeshSettings is filled in file order with only the accepted
       // meshes, so its entries line up one to one with the returned stl contents.
-      List<StlReaderOutput> stlContents = StlToCadCamCaseImporter.ReadStlDataFromFiles(( object ) filePaths, alreadyAdjusted, ( object ) adjustmentSettings, acceptedOrderedMeshSettings);
+      List<StlReaderOutput> stlContents = StlToCadCamCaseImporter.ReadStlDataFromFiles(filePaths, alreadyAdjusted, adjustmentSettings, acceptedOrderedMeshSettings);
       double segmentationThreshold;
       List<ISurfaceModel> surfaces = StlReader.BuildSurfaces(mediaFactory, stlContents, alreadyAdjusted, acceptedOrderedMeshSettings, out segmentationThreshold);
       cadCamCaseModel.LoadSurfaces(surfaces, segmentationThreshold);
@@ -149,32 +149,32 @@ namespace Evvovik.MediaImExport.FileImport
     }
 
     private static List<StlReaderOutput> ReadStlDataFromFiles(
-      object filePaths,
+      string[] filePaths,
       bool stlDataAlreadyAdjusted,
-      object adjustmentSettings,
+      ICadCamEditorResult adjustmentSettings,
       List<ICadCamMeshSetting> acceptedOrderedMeshSettings)
     {
       List<StlReaderOutput> stlReaderOutputList = new List<StlReaderOutput>(3);
-      for (int index = 0; index < ((Array) filePaths).Length; ++index)
+      for (int index = 0; index < filePaths.Length; ++index)
       {
-        bool flag = true;
+        bool acceptedForImport = true;
         if (stlDataAlreadyAdjusted)
         {
-          Assertion.IsTrue(( ( ICadCamEditorResult ) adjustmentSettings ).MeshSettings != null);
+          Assertion.IsTrue(adjustmentSettings.MeshSettings != null);
           // Mesh settings are indexed by file position, so there must be exactly one per file.
-          Assertion.IsTrue(( ( ICadCamEditorResult ) adjustmentSettings ).MeshSettings.Count == ( ( Array ) filePaths ).Length);
+          Assertion.IsTrue(adjustmentSettings.MeshSettings.Count == filePaths.Length);
           // A mesh the user rejected is neither read nor added to the accepted settings; e.g.
           // three files with the second rejected yield two outputs and two settings.
-          if (!( ( ICadCamEditorResult ) adjustmentSettings ).MeshSettings[index].AcceptForImport)
-            flag = false;
+          if (!adjustmentSettings.MeshSettings[index].AcceptForImport)
+            acceptedForImport = false;
           else
-            acceptedOrderedMeshSettings.Add(( ( ICadCamEditorResult ) adjustmentSettings ).MeshSettings[index]);
+            acceptedOrderedMeshSettings.Add(adjustmentSettings.MeshSettings[index]);
         }
-        if (flag)
+        if (acceptedForImport)
         {
           // Loaded with the identity matrix; any stored transform is applied to the whole case
           // model instead of each mesh.
-          StlReaderOutput stlReaderOutput = StlReader.Load(( (object[]) filePaths)[index] as string, Matrix3D.Identity);
+          StlReaderOutput stlReaderOutput = StlReader.Load(filePaths[index], Matrix3D.Identity);
           stlReaderOutputList.Add(stlReaderOutput);
         }
       }

@@ -248,9 +248,9 @@ namespace Evvovik.MediaImExport.GenericImExport
             return data;
         }
 
-        private static GenericImExportData Deserialize(object value)
+        private static GenericImExportData Deserialize(string value)
         {
-            using (var reader = new StringReader((string)value))
+            using (var reader = new StringReader(value))
             {
                 try
                 {
@@ -265,7 +265,7 @@ namespace Evvovik.MediaImExport.GenericImExport
                 {
                     // Every failure is rethrown as OwsInvalidDataException with the original as
                     // inner exception, so callers deal with one exception type. This includes a
-                    // null or non-string value hitting the cast and malformed XML.
+                    // null value and malformed XML.
                     throw new OwsInvalidDataException("The given data cannot be serialized", ex);
                 }
             }

@@ -129,11 +129,11 @@ namespace Evvovik.MediaImExport.GenericImExport
             return model;
         }
 
-        private static Guid? TryGetGuid(IEnumerable<MediaBaseModelImExport> treeModels, object descriptorName)
+        private static Guid? TryGetGuid(IEnumerable<MediaBaseModelImExport> treeModels, string descriptorName)
         {
             // Throws if the tree holds more than one model with this descriptor. Returns null if
             // it holds none.
-            return treeModels.SingleOrDefault(baseModelImExport => baseModelImExport.DescriptorLogicalName == (string)descriptorName)?.Guid;
+            return treeModels.SingleOrDefault(baseModelImExport => baseModelImExport.DescriptorLogicalName == descriptorName)?.Guid;
         }
 
         /// <summary>

@@ -216,13 +216,12 @@ namespace Evvovik.MediaImExport.FileExport.EvvovikTiff
         }
 
         /// <summary>
-        /// Every tag is written as ASCII. Name and value are cast to string, so a value of any
-        /// other type throws here.
+        /// Every tag is written as ASCII.
         /// </summary>
-        private static void AddTag(ICollection<FreeImageTiffTag> tiffTags, ushort tagId, object tagName, object tagValue)
+        private static void AddTag(ICollection<FreeImageTiffTag> tiffTags, ushort tagId, string tagName, string tagValue)
         {
             tiffTags.Add(
-                new FreeImageTiffTag(tagId, (string)tagName, FreeImageTiffTag.FI_TagType.FIDT_ASCII, (string)tagValue));
+                new FreeImageTiffTag(tagId, tagName, FreeImageTiffTag.FI_TagType.FIDT_ASCII, tagValue));
         }
     }
 }

@@ -55,12 +55,12 @@ namespace Evvovik.MediaImExport.FileImport.DicomDir
         /// </summary>
         /// <param name="fallBackComment">The image comments string.</param>
         /// <returns></returns>
-        private static List<Tuple<string, string>> GetFromFallback(object fallBackComment)
+        private static List<Tuple<string, string>> GetFromFallback(string fallBackComment)
         {
             // A blank or whitespace-only comment counts as no finding, so the caller can return
             // null.
-            if(!string.IsNullOrWhiteSpace((string)fallBackComment))
-                return new List<Tuple<string, string>>() { Tuple.Create((string)fallBackComment, string.Empty) };
+            if(!string.IsNullOrWhiteSpace(fallBackComment))
+                return new List<Tuple<string, string>>() { Tuple.Create(fallBackComment, string.Empty) };
 
             return null;
         }
@@ -70,11 +70,11 @@ namespace Evvovik.MediaImExport.FileImport.DicomDir
         /// </summary>
         /// <param name="xmlElement">The xml element.</param>
         /// <returns></returns>
-        private static List<Tuple<string, string>> RetrieveDiagnosisText(object xmlElement)
+        private static List<Tuple<string, string>> RetrieveDiagnosisText(XContainer xmlElement)
         {
             var result = new List<Tuple<string, string>>();
 
-            foreach (var diagnosisElement in ( (XContainer)xmlElement ).Elements("DIAGNOSIS"))
+            foreach (var diagnosisElement in xmlElement.Elements("DIAGNOSIS"))
             {
                 // This value is read before the inner content is parsed, so a diagnosis that is
                 // skipped later still pays for the lookup.
@@ -112,13 +112,13 @@ namespace Evvovik.MediaImExport.FileImport.DicomDir
         /// <param name="mediaBaseModelGuid">The media base model guid.</param>
         /// <param name="doctor">The responsible doctor.</param>
         /// <returns></returns>
-        private static FindingImportInfo CreateFinding(object findingString, object anatomicRegionString, UserImportInfo doctor, Guid mediaBaseModelGuid)
+        private static FindingImportInfo CreateFinding(string findingString, string anatomicRegionString, UserImportInfo doctor, Guid mediaBaseModelGuid)
         {
             // The creation time is local time taken at import, not a time read from the image.
             return new FindingImportInfo()
             {
-                Description = (string)findingString,
-                AnatomicRegions = (string)anatomicRegionString,
+                Description = findingString,
+                AnatomicRegions = anatomicRegionString,
                 ResponsibleDoctor = doctor,
                 AssociatedMedia = mediaBaseModelGuid,
                 CreationTimeStamp = DateTime.Now

@@ -56,7 +56,7 @@ namespace Evvovik.MediaImExport.FileImport.DicomDir
 
         #region blobUtilities
 
-        private static ITextureSequenceModel BuildTexture(object mediaFactory, object textureGuid, object mediaDirectory, Guid guid)
+        private static ITextureSequenceModel BuildTexture(IMediaFactory mediaFactory, string? textureGuid, SeriesPathsHolder mediaDirectory, Guid guid)
         {
             using MemoryStream imgMs = new MemoryStream(LoadBlob(mediaDirectory, textureGuid));
             using FreeImageBitmap rawFreeImage = new(imgMs);
@@ -73,17 +73,17 @@ namespace Evvovik.MediaImExport.FileImport.DicomDir
             t.Height = rasterImage.Header.PixelHeight;
             t.Orientation = TextureOrientation.TopLeft;
 
-            ITextureSequenceModel _TextureModel = ((IMediaFactory)mediaFactory).CreateMediaModel<ITextureSequenceModel>("FS.TextureSequence");
+            ITextureSequenceModel _TextureModel = mediaFactory.CreateMediaModel<ITextureSequenceModel>("FS.TextureSequence");
             ((IMediaBaseModelInternal)_TextureModel).Guid = guid;
             _TextureModel.Import(t);
 
             return _TextureModel;
         }
 
-        private static IMeshModel BuildMesh(object mediaFactory, Matrix3D transformation, object? meshGuid, object mediaDirectory, Guid guid)
+        private static IMeshModel BuildMesh(IMediaFactory mediaFactory, Matrix3D transformation, string? meshGuid, SeriesPathsHolder mediaDirectory, Guid guid)
         {
             (List<Triangle> vl, List<Vertex> normalsVertices) = ObjReader.Load(new MemoryStream(LoadBlob(mediaDirectory, meshGuid)), transformation);
-            IMeshModel _MeshModel = ((IMediaFactory)mediaFactory).CreateMediaModel<IMeshModel>("FS.Mesh");
+            IMeshModel _MeshModel = mediaFactory.CreateMediaModel<IMeshModel>("FS.Mesh");
             ((IMediaBaseModelInternal)_MeshModel).Guid = guid;
             _MeshModel.Import(vl, normalsVertices);
 
@@ -94,15 +94,12 @@ namespace Evvovik.MediaImExport.FileImport.DicomDir
         /// Reads the private raw data element of the DICOM file that the composite identifier
         /// resolves to within the series paths.
         /// </summary>
-        private static byte[] LoadBlob(object seriesPathsHolder, object compositeGUID)
+        private static byte[] LoadBlob(SeriesPathsHolder seriesPathsHolder, string? compositeGUID)
         {
-            byte[] retVal = null;
-            using var reader = new DicomReader((string)DicomDirTools.GetPath((SeriesPathsHolder)seriesPathsHolder, (string)compositeGUID));
+            using var reader = new DicomReader(DicomDirTools.GetPath(seriesPathsHolder, compositeGUID));
             // A file without that raw data is rejected with InvalidDataException instead of
             // returning null.
-            retVal = reader.PrivRawDataArray() ?? throw new InvalidDataException();
-
-            return retVal;
+            return reader.PrivRawDataArray() ?? throw new InvalidDataException();
         }
 
         #endregion blobUtilities
