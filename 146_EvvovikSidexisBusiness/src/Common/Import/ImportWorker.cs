@@ -540,27 +540,25 @@ namespace Evvovik.Sidexis.Business.Common.Import
     /// <summary>
     /// Top-level and contained GUIDs of the item and all its children, with repeats removed.
     /// </summary>
-    private static IReadOnlyCollection<Guid> GetAllGuidsRecursive(object mediaImportItem)
+    private static IReadOnlyCollection<Guid> GetAllGuidsRecursive(IMediaImportItem mediaImportItem)
     {
       var topLevelIds = GetTopLevelGuidsRecursive(mediaImportItem);
       var containedIds = GetTreeContainedGuids(mediaImportItem);
       return topLevelIds.Concat(containedIds).Distinct().ToList();
     }
 
-    private static IReadOnlyCollection<Guid> GetTopLevelGuidsRecursive(object mediaImportItem)
+    private static IReadOnlyCollection<Guid> GetTopLevelGuidsRecursive(IMediaImportItem mediaImportItem)
     {
-      var it = (IMediaImportItem)mediaImportItem;
-      return it.MediaInfo.GetSelfAndAllChildren()
-               .Where(it1 => it1.TopLevelGuid != null)
-               .Select(it1 => it1.TopLevelGuid.Value)
+      return mediaImportItem.MediaInfo.GetSelfAndAllChildren()
+               .Where(mediaInfo => mediaInfo.TopLevelGuid != null)
+               .Select(mediaInfo => mediaInfo.TopLevelGuid.Value)
                .ToList();
     }
 
-    private static IReadOnlyCollection<Guid> GetTreeContainedGuids(object mediaImportItem)
+    private static IReadOnlyCollection<Guid> GetTreeContainedGuids(IMediaImportItem mediaImportItem)
     {
-      var it = (IMediaImportItem)mediaImportItem;
-      return it.MediaInfo.GetSelfAndAllChildren()
-               .SelectMany(it1 => it1.ContainedGuids)
+      return mediaImportItem.MediaInfo.GetSelfAndAllChildren()
+               .SelectMany(mediaInfo => mediaInfo.ContainedGuids)
                .ToList();
     }
 

@@ -404,8 +404,8 @@ namespace Evvovik.Sidexis.Business.Common.MediaFrame
         /// </summary>
         private void CheckObliqueSliceState(Vector3D originalNormal, Vector3D currentNormal)
         {
-            var num = Vector3D.DotProduct(originalNormal, currentNormal);
-            Title = num < _sin45Degrees
+            var cosineOfTilt = Vector3D.DotProduct(originalNormal, currentNormal);
+            Title = cosineOfTilt < _sin45Degrees
                 ? _isObliqueText
                 : MFTypeExtensions.ToTextResource(MFTypeExtensions.GetMFType(this));
         }

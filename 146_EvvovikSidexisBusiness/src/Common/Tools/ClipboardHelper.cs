@@ -79,18 +79,16 @@ namespace Evvovik.Sidexis.Business.Common.Tools
         /// <param name="startIndex">The start offset.</param>
         /// <param name="bytes">The number of bytes to write.</param>
         /// <param name="value">The value to write.</param>
-        private static void WriteIntToByteArray(object data, uint startIndex, int bytes, uint value)
+        private static void WriteIntToByteArray(byte[] data, uint startIndex, int bytes, uint value)
         {
-            var array = (byte[])data;
-
-            if (array.Length < startIndex + bytes)
+            if (data.Length < startIndex + bytes)
                 throw new ArgumentOutOfRangeException(nameof(startIndex),
                     string.Format("Data array is too small to write a {0}-byte value at offset {1}.", bytes, startIndex));
 
             // Bytes are written least significant first (little-endian) as the DIB format
             // requires, whatever the platform order. 40 becomes 28 00 00 00.
             for (var i = 0; i < bytes; i++)
-                array[startIndex + i] = (byte)((value >> 8 * i) & 0xFF);
+                data[startIndex + i] = (byte)((value >> 8 * i) & 0xFF);
         }
 
         #endregion
