@@ -91,29 +91,27 @@ namespace Evvovik.Exposure.Common.Viewsets
             viewsetRenderData.RenderedImage = new BitmapImage();
             viewsetRenderData.RenderedImage.Freeze();
 
-            return (BitmapSource)Render(viewsetRenderData);
+            return Render(viewsetRenderData);
         }
 
-        private static IRenderingItemViewModel TransformRenderingItem(object viewboxRenderStrategy, object viewBoxDto, bool renderIcon, bool renderPreview)
+        private static IRenderingItemViewModel TransformRenderingItem(IViewboxRenderStrategy viewboxRenderStrategy, ViewBoxDto viewBoxDto, bool renderIcon, bool renderPreview)
         {
             // An empty image Guid skips the strategy call and leaves the item without rendered
             // content.
-            var result = new RenderingItemViewModel(((ViewBoxDto)viewBoxDto).MediaDescriptorLogicalName,
-                ((ViewBoxDto)viewBoxDto).SensorRotation.TransformSensorOrientation(),
-                ((ViewBoxDto)viewBoxDto).Frame.TransformRectangle(),
-                ((ViewBoxDto)viewBoxDto).OrderPosition,
-                ((ViewBoxDto)viewBoxDto).AssociatedImageGuid,
-                ((ViewBoxDto)viewBoxDto).AssociatedImageGuid == Guid.Empty ? null : ((IViewboxRenderStrategy)viewboxRenderStrategy).TryToRender(((ViewBoxDto)viewBoxDto).AssociatedImageGuid),
-                ClassicRegionCollection.SafeDeserialize((string)((ViewBoxDto)viewBoxDto).AnatomicRegion).ToAnatomicRegions(IsDentalChartFdi))
+            return new RenderingItemViewModel(viewBoxDto.MediaDescriptorLogicalName,
+                viewBoxDto.SensorRotation.TransformSensorOrientation(),
+                viewBoxDto.Frame.TransformRectangle(),
+                viewBoxDto.OrderPosition,
+                viewBoxDto.AssociatedImageGuid,
+                viewBoxDto.AssociatedImageGuid == Guid.Empty ? null : viewboxRenderStrategy.TryToRender(viewBoxDto.AssociatedImageGuid),
+                ClassicRegionCollection.SafeDeserialize(viewBoxDto.AnatomicRegion).ToAnatomicRegions(IsDentalChartFdi))
             {
                 IsIconRendering = renderIcon,
                 IsPreviewRendering = renderPreview
             };
-
-            return result;
         }
 
-        private static BitmapSource Render(object viewsetRenderData)
+        private static BitmapSource Render(ViewsetRenderData viewsetRenderData)
         {
             BitmapSource result = null;
 
@@ -174,13 +172,13 @@ namespace Evvovik.Exposure.Common.Viewsets
         /// Never returns null: a missing data object or missing image becomes a frozen empty
         /// bitmap.
         /// </summary>
-        private static BitmapSource EnsureValidInstance(object viewsetRenderData)
+        private static BitmapSource EnsureValidInstance(ViewsetRenderData viewsetRenderData)
         {
             BitmapSource renderedImage = null;
 
             if (viewsetRenderData != null)
             {
-                renderedImage = ((ViewsetRenderData)viewsetRenderData).RenderedImage;
+                renderedImage = viewsetRenderData.RenderedImage;
             }
 
             if (renderedImage is null)
@@ -227,9 +225,8 @@ namespace Evvovik.Exposure.Common.Viewsets
             }
         }
 
-        private static void PeformRendering(object viewsetRenderData)
+        private static void PeformRendering(ViewsetRenderData rdt)
         {
-            var rdt = (ViewsetRenderData)viewsetRenderData;
             // An icon request is dropped when a preview is also requested, so preview always wins
             // over icon.
             rdt.RenderAsIcon = rdt.RenderAsIcon && !rdt.RenderAsPreview;

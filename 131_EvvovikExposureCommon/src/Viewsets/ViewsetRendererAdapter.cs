@@ -13,8 +13,8 @@ namespace Evvovik.Exposure.Common.Viewsets
     /// </summary>
     internal partial class ViewsetRendererAdapter : IRenderer
     {
-        private readonly object _viewsetRenderer;
-        private readonly object _viewsetDto;
+        private readonly IViewsetRenderer _viewsetRenderer;
+        private readonly ViewsetDto _viewsetDto;
 
         /// <summary>
         /// Rendering runs on an STA thread because WPF bitmap creation requires one; only the width
@@ -23,7 +23,7 @@ namespace Evvovik.Exposure.Common.Viewsets
         public BitmapSource Render(System.Windows.Size limitSize)
         {
             return StaThreadHelper.StaInvoke(() =>
-                (BitmapSource) ((IViewsetRenderer) _viewsetRenderer).Render((ViewsetDto) _viewsetDto,
+                _viewsetRenderer.Render(_viewsetDto,
                     limitSize.Width));
         }
 
