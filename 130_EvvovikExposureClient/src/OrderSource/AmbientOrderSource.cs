@@ -1,8 +1,8 @@
 namespace Evvovik.Exposure.Client.OrderSource;
 
 using VelnoLin.Utils;
-using global::Evvovik.Sidexis.Business.Common.Contracts;
-using global::Evvovik.Sidexis.Business.Common.Contracts.Exposure;
+using Evvovik.Sidexis.Business.Common.Contracts;
+using Evvovik.Sidexis.Business.Common.Contracts.Exposure;
 using VelnoLin.Business.DeviceManagement.Contracts;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Business.OrderManagement.Contracts;

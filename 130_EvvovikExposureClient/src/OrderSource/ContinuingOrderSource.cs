@@ -1,6 +1,6 @@
 namespace Evvovik.Exposure.Client.OrderSource;
 
-using global::Evvovik.Sidexis.Business.Common.Contracts.Exposure;
+using Evvovik.Sidexis.Business.Common.Contracts.Exposure;
 using VelnoLin.Business.DeviceManagement.Contracts;
 using VelnoLin.Business.Model.Contracts.MediaBaseDescriptor;
 using VelnoLin.Business.OrderManagement.Contracts;

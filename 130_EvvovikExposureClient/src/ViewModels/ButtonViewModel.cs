@@ -1,6 +1,6 @@
 namespace Evvovik.Exposure.Client.ViewModels
 {
-    using global::Evvovik.Exposure.Resources;
+    using Evvovik.Exposure.Resources;
     using VelnoLin.Presentation.Common.Contracts;
 
     /// <summary>
