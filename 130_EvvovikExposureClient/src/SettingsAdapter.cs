@@ -386,12 +386,12 @@ namespace Evvovik.Exposure.Client
       /// location has no folder, the path is relative to the working directory. Returns null
       /// instead of throwing when the file does not exist.
       /// </summary>
-      private static BitmapImage TryGetImage(object fileName)
+      private static BitmapImage TryGetImage(string fileName)
       {
          var assemblyFolder = Path.GetDirectoryName(typeof(SettingsAdapter).Assembly.Location);
          var path = !string.IsNullOrWhiteSpace(assemblyFolder)
-            ? Path.Combine(assemblyFolder, "Resources\\", (string)fileName)
-            : Path.Combine(string.Empty, "Resources\\", (string)fileName);
+            ? Path.Combine(assemblyFolder, "Resources\\", fileName)
+            : Path.Combine(string.Empty, "Resources\\", fileName);
 
          return !File.Exists(path)
             ? null
@@ -402,10 +402,10 @@ namespace Evvovik.Exposure.Client
       /// <summary>
       /// The sender is null because the properties are static.
       /// </summary>
-      private static void RaiseStaticPropertyChanged(object propertyName)
+      private static void RaiseStaticPropertyChanged(string propertyName)
       {
          var handler = StaticPropertyChanged;
-         handler?.Invoke((object)null, new PropertyChangedEventArgs((string)propertyName));
+         handler?.Invoke(null, new PropertyChangedEventArgs(propertyName));
       }
 
       /// <summary>
@@ -413,10 +413,9 @@ namespace Evvovik.Exposure.Client
       /// under it. An invalid countdown is replaced by the last valid one before saving, so the
       /// stored configuration always holds a value from 1 to 999.
       /// </summary>
-      private static void SaveViewsetTemplates(object viewsetDataService)
+      private static void SaveViewsetTemplates(IViewsetDataService viewsetDataService)
       {
-         var dataService = (IViewsetDataService)viewsetDataService;
-         var templates = dataService.GetTemplateConfiguration().Templates;
+         var templates = viewsetDataService.GetTemplateConfiguration().Templates;
 
          bool isValid;
          ViewsetTemplateConfiguration configuration;
@@ -444,7 +443,7 @@ namespace Evvovik.Exposure.Client
          }
 
          // Saving happens outside the lock, using the snapshot taken under it.
-         dataService.SaveTemplateConfiguration(configuration);
+         viewsetDataService.SaveTemplateConfiguration(configuration);
 
          // The edited countdown was reverted above, so bound views are told to re-read it.
          if (!isValid)

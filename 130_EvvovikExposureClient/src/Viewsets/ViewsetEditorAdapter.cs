@@ -253,16 +253,12 @@ namespace Evvovik.Exposure.Client.Viewsets
             return id;
         }
 
-        private static ITemplateViewModel GetAssociatedViewModel(IEnumerable<ITemplateViewModel> templateViewModels, object templateDto)
+        private static ITemplateViewModel GetAssociatedViewModel(IEnumerable<ITemplateViewModel> templateViewModels, ViewsetTemplateDto templateDto)
         {
-            // The parameter is typed as object but is cast directly, so any argument other than a
-            // ViewsetTemplateDto throws InvalidCastException.
-            var templateDtoCasted = (ViewsetTemplateDto)templateDto;
-
             // Single throws when no view model, or more than one, has the DTO's descriptor name,
             // so each saved template needs a unique descriptor name that matches exactly one view
             // model.
-            return templateViewModels.Single(item => item.AssociatedMediaDescriptorName == templateDtoCasted.AssociatedMediaDescriptorName);
+            return templateViewModels.Single(item => item.AssociatedMediaDescriptorName == templateDto.AssociatedMediaDescriptorName);
         }
 
         private void UpdateTemplateDto(IEnumerable<ITemplateViewModel> templates, ViewsetTemplateDto templateDto)

@@ -343,7 +343,7 @@ namespace Evvovik.Exposure.Client.Viewsets.ViewModels
         /// Builds one rotate entry. The path is bound rather than assigned directly, so the menu
         /// item follows the command of whatever source object it is given.
         /// </summary>
-        private static MenuItem GenerateMenuItem(object bindingSource, object path, bool rotateCounterClockwise)
+        private static MenuItem GenerateMenuItem(object bindingSource, string path, bool rotateCounterClockwise)
         {
             var mi = new MenuItem
             {
@@ -355,9 +355,7 @@ namespace Evvovik.Exposure.Client.Viewsets.ViewModels
                               : BasicResources.FrameRotateCommandCW90Tooltip
             };
 
-            // The path argument is typed object but must be a property name string, or the cast
-            // throws InvalidCastException.
-            var b = new Binding { Source = bindingSource, Path = new PropertyPath((string)path) };
+            var b = new Binding { Source = bindingSource, Path = new PropertyPath(path) };
             // The icon is scaled to 20 units tall with uniform stretch, so the aspect ratio of the
             // packed image is kept.
             var imgIcon = new Image

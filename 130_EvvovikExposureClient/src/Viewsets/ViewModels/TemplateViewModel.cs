@@ -265,13 +265,12 @@ namespace Evvovik.Exposure.Client.Viewsets.ViewModels {
             viewsetItem.Frame = new Rect(CalculateSnapPosition(viewsetItem), viewsetItem.Frame.Size);
         }
 
-        private static string EnsureValidStringInput(object value) {
+        private static string EnsureValidStringInput(string value) {
             string input;
 
-            // The cast means a non-string value throws InvalidCastException; null gives an empty
-            // string.
-            if (!string.IsNullOrWhiteSpace((string)value)) {
-                input = ((string)value).Trim();
+            // Null gives an empty string.
+            if (!string.IsNullOrWhiteSpace(value)) {
+                input = value.Trim();
             }
             else {
                 input = string.Empty;
@@ -290,8 +289,8 @@ namespace Evvovik.Exposure.Client.Viewsets.ViewModels {
         /// </summary>
         /// <param name="viewsetItem">The irre viewset item.</param>
         /// <returns>The snapped Point.</returns>
-        private static Point CalculateSnapPosition(object viewsetItem) {
-            var frame = ((IRenderingItemViewModel)viewsetItem).Frame;
+        private static Point CalculateSnapPosition(IRenderingItemViewModel viewsetItem) {
+            var frame = viewsetItem.Frame;
             // Floor of (cell index + Precision / 2) rounds to a nearby cell edge instead of always
             // truncating. Rounding to NumberOfDigits afterwards removes floating-point noise from
             // the multiply.
@@ -299,8 +298,7 @@ namespace Evvovik.Exposure.Client.Viewsets.ViewModels {
             snappingX = Math.Round(snappingX, ViewsetDefinitions.NumberOfDigits, MidpointRounding.AwayFromZero);
             var snappingY = Math.Floor(frame.Y / ViewsetDefinitions.GridCellHeight + ViewsetDefinitions.Precision / 2) * ViewsetDefinitions.GridCellHeight;
             snappingY = Math.Round(snappingY, ViewsetDefinitions.NumberOfDigits, MidpointRounding.AwayFromZero);
-            var result = new Point(snappingX, snappingY);
-            return result;
+            return new Point(snappingX, snappingY);
         }
 
         protected override void ReactOnSubmodeChanged() {

@@ -139,7 +139,7 @@ namespace Evvovik.Exposure.Client.Viewsets.Editor.ViewModels
             IsModified = false;
         }
 
-        private void OnDefineShortcut(object obj)
+        private void OnDefineShortcut(object parameter)
         {
             IsShortcutDefinitionVisible = true;
             IsModified = IsShortcutDefined && (SelectedDeviceViewModel?.Name != _initialDeviceViewModel?.Name &&
