@@ -42,13 +42,13 @@ namespace Evvovik.Presentation.Diagnosis
 
         private static void UnsubscribeCurrentMediaBaseModelChanged(IDiagnosisModel model, EventHandler handler) => model.CurrentMediaBaseModelChanged -= handler;
 
-        private static void StopOdontogramSync(object odontogramHelper) => ((OdontogramHelper)odontogramHelper).StopSync();
+        private static void StopOdontogramSync(OdontogramHelper odontogramHelper) => odontogramHelper.StopSync();
 
         /// <summary>
         /// Treats the finding's regions as reset, so the chart selection is filled from them.
         /// </summary>
-        private static void RaiseOdontogramResetNotification(object odontogramHelper, ObservableCollection<IAnatomicRegion> anatomicRegions) =>
-            ((OdontogramHelper)odontogramHelper).RaiseNotifyCollectionChangedActionResetOn(anatomicRegions);
+        private static void RaiseOdontogramResetNotification(OdontogramHelper odontogramHelper, ObservableCollection<IAnatomicRegion> anatomicRegions) =>
+            odontogramHelper.RaiseNotifyCollectionChangedActionResetOn(anatomicRegions);
 
         private static bool GetIsTextModifiedLocally(IFindingViewModel findingViewModel) => findingViewModel.IsTextModifiedLocally;
 

@@ -70,7 +70,7 @@ namespace Evvovik.Presentation.Diagnosis
                         // new finding's regions alone.
                         _selectedRegions.Clear();
                         _odontogramHelper = new OdontogramHelper(_selectedRegions, value.AnatomicRegions, _uiDispatcher);
-                        ((OdontogramHelper)_odontogramHelper).StartSync();
+                        _odontogramHelper.StartSync();
                         RaiseOdontogramResetNotification(_odontogramHelper, value.AnatomicRegions);
                     }
                 }

@@ -34,14 +34,14 @@ namespace Evvovik.Presentation.Diagnosis
         /// scope, or null when the object is null or has no such lock. A null object means no
         /// medium is loaded, so editing stays enabled.
         /// </summary>
-        private static ILockInfo TryGetWriteLockHeldByOthers(object locker, object identifiableObject)
+        private static ILockInfo TryGetWriteLockHeldByOthers(ILocker locker, IIdentifyable identifiableObject)
         {
             if (identifiableObject == null)
             {
                 return null;
             }
 
-            return ((ILocker)locker).GetHeldLocks([((IIdentifyable)identifiableObject).Guid], LockOwnerScope.UserSession).FirstOrDefault(lockInfo => lockInfo.Level >= LockLevel.Write);
+            return locker.GetHeldLocks([identifiableObject.Guid], LockOwnerScope.UserSession).FirstOrDefault(lockInfo => lockInfo.Level >= LockLevel.Write);
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace Evvovik.Presentation.Diagnosis
 		private IDiagnosisModel _model;
 		private IFindingViewModel _selectedFinding;
 		private IUserModel _selectedDoctor;
-		private object _odontogramHelper;
+		private Evvovik.Exposure.Client.OdontogramHelper _odontogramHelper;
 		private ILockContainer _writeLockSelectedItem;
 		private IPatientRegistrationManager _patientRegistrationManager;
 		private readonly OwsWeakEventSubscriptionManager _patientRelatedSubscriptions;

@@ -101,7 +101,7 @@ namespace Evvovik.Presentation.Diagnosis
 
         public ObservableCollection<TextSnippetViewModel> MoreTextSnippets => _moreTextSnippets;
 
-        private static TextSnippet BuildTextSnippet(DictionaryEntry resource, object resourceSet)
+        private static TextSnippet BuildTextSnippet(DictionaryEntry resource, ResourceSet resourceSet)
         {
             // The suffix must be an integer, or int.Parse throws and the constructor fails.
             var indexString = resource.Key.ToString().Substring("Button_TextSnippet_".Length);
@@ -111,30 +111,29 @@ namespace Evvovik.Presentation.Diagnosis
                 AutomationId = resource.Key.ToString(),
                 Index = int.Parse(indexString),
                 Title = (string)resource.Value,
-                Description = ((ResourceSet)resourceSet).GetString($"TextSnippet_{indexString}"),
+                Description = resourceSet.GetString($"TextSnippet_{indexString}"),
             };
 
             return textSnippet;
         }
 
-        private static ResourceSet GetResourceSet(object desiredCultureInfo)
+        private static ResourceSet GetResourceSet(CultureInfo desiredCultureInfo)
         {
-            ResourceSet resourceSet = null;
             ResourceManager resourceManager = Resources.ResourceManager;
             // tryParents lets a specific culture such as de-AT fall back to de and then to the
             // neutral resources.
-            resourceSet = resourceManager.GetResourceSet((CultureInfo)desiredCultureInfo, createIfNotExists: true, tryParents: true);
+            ResourceSet resourceSet = resourceManager.GetResourceSet(desiredCultureInfo, createIfNotExists: true, tryParents: true);
 
             return ContainsFindingTextSnippets(resourceSet)
                 ? resourceSet
                 : null;
         }
 
-        private static bool ContainsFindingTextSnippets(object resourceSet)
+        private static bool ContainsFindingTextSnippets(ResourceSet resourceSet)
         {
            // Only snippet keys count, so a set holding only other strings is passed over in favour
            // of the next culture.
-           return ((IEnumerable)resourceSet).Cast<DictionaryEntry>().Count(x => x.Key.ToString().StartsWith("Button_TextSnippet_")) > 0;
+           return resourceSet.Cast<DictionaryEntry>().Count(x => x.Key.ToString().StartsWith("Button_TextSnippet_")) > 0;
         }
 
         private void ExecuteMoreTextSnippetsCommand()
