@@ -265,8 +265,7 @@ namespace Evvovik.ImportModule
         {
             // The comparison ignores case, so both ".STL" and ".stl" match. A null path throws
             // here.
-            var isSTL = filePath.ToLowerInvariant().EndsWith(".stl");
-            return isSTL;
+            return filePath.ToLowerInvariant().EndsWith(".stl");
         }
         public void AddItems(IEnumerable<IStreamProvider> streamProviders, bool? deleteOverride)
         {
@@ -645,8 +644,7 @@ namespace Evvovik.ImportModule
                     case Sex.Female: uriSource = new Uri(@"pack://application:,,,/Evvovik.Sidexis.Common.Resources;component/Resources/Big/IconFemale.png", UriKind.Absolute); break;
                 }
 
-                var imageSource = ImageHelper.LoadFromUri(uriSource);
-                return imageSource;
+                return ImageHelper.LoadFromUri(uriSource);
             }
         }
     }

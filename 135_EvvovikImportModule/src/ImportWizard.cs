@@ -337,31 +337,29 @@ namespace Evvovik.ImportModule
         /// The filter is a ';' list with spaces removed, for example "*.dcm; .png" gives ".dcm" and
         /// ".png". An empty or missing filter passes every file.
         /// </summary>
-        private static IEnumerable<string> GetFilteredFiles(IEnumerable<string> filepaths, object combinedFileFilters)
+        private static IEnumerable<string> GetFilteredFiles(IEnumerable<string> filepaths, string combinedFileFilters)
         {
-            if (string.IsNullOrEmpty(combinedFileFilters as string))
+            if (string.IsNullOrEmpty(combinedFileFilters))
             {
                 return filepaths;
             }
 
-            var singleFilters = ((string)combinedFileFilters).Replace(" ", "").Replace("*", "").Split(new char[] { ';' });
-            var result = filepaths.Where(filepath => PassesFilefilter(filepath, singleFilters));
-
-            return result;
+            var singleFilters = combinedFileFilters.Replace(" ", "").Replace("*", "").Split(new char[] { ';' });
+            return filepaths.Where(filepath => PassesFilefilter(filepath, singleFilters));
         }
 
         /// <summary>
         /// A file without an extension passes only when ".dcm" is selected. Otherwise it passes
         /// when an entry matches its extension or its whole file name, ignoring case.
         /// </summary>
-        private static bool PassesFilefilter(string filepath, object selectedExtensions)
+        private static bool PassesFilefilter(string filepath, IEnumerable<string> selectedExtensions)
         {
             if (!Path.HasExtension(filepath))
             {
-                return ((IEnumerable<string>)selectedExtensions).Any(x => x.Equals(".dcm", StringComparison.InvariantCultureIgnoreCase));
+                return selectedExtensions.Any(x => x.Equals(".dcm", StringComparison.InvariantCultureIgnoreCase));
             }
 
-            return ((IEnumerable<string>)selectedExtensions).Any(x => x.Equals(Path.GetExtension(filepath), StringComparison.InvariantCultureIgnoreCase)
+            return selectedExtensions.Any(x => x.Equals(Path.GetExtension(filepath), StringComparison.InvariantCultureIgnoreCase)
                                                                    || x.Equals(Path.GetFileName(filepath), StringComparison.InvariantCultureIgnoreCase));
         }
 

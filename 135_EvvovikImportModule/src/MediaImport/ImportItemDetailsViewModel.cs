@@ -287,17 +287,17 @@ namespace Evvovik.ImportModule.MediaImport
                 {
                     return true;
                 }
-                DateTime? birthDate = loggedInPatient.BirthDate;
-                DateTime? birthDate2 = value.BirthDate;
+                DateTime? loggedInBirthDate = loggedInPatient.BirthDate;
+                DateTime? newBirthDate = value.BirthDate;
                 // Two missing birth dates count as equal. Only one missing birth date counts as
                 // different.
-                if (birthDate.HasValue == birthDate2.HasValue)
+                if (loggedInBirthDate.HasValue == newBirthDate.HasValue)
                 {
-                    if (birthDate.HasValue)
+                    if (loggedInBirthDate.HasValue)
                     {
-                        DateTime valueOrDefault = birthDate.GetValueOrDefault();
-                        DateTime value2 = birthDate2.GetValueOrDefault();
-                        return valueOrDefault != value2;
+                        DateTime loggedInDate = loggedInBirthDate.GetValueOrDefault();
+                        DateTime newDate = newBirthDate.GetValueOrDefault();
+                        return loggedInDate != newDate;
                     }
                     return false;
                 }
@@ -420,8 +420,7 @@ namespace Evvovik.ImportModule.MediaImport
                 // RealOriginalPatient.
                 if (patientInfo.HasValue && patientInfo.Value.IsValid())
                 {
-                    PatientImportInfo valueOrDefault = patientInfo.GetValueOrDefault();
-                    return valueOrDefault;
+                    return patientInfo.GetValueOrDefault();
                 }
                 return null;
             }
@@ -462,7 +461,7 @@ namespace Evvovik.ImportModule.MediaImport
             {
                 IEnumerable<MediaInfo> selfAndAllChildren = ImportContractsChecker.GetSelfAndAllChildren(MediaImportItemOriginal.MediaInfo);
                 // Looks at this media info and all of its descendants, not only the top item.
-                return selfAndAllChildren.Any((MediaInfo it) => (string)it.DescriptorLogicalName == "XRay3D.Volume.3rdParty");
+                return selfAndAllChildren.Any((MediaInfo it) => it.DescriptorLogicalName == "XRay3D.Volume.3rdParty");
             }
         }
 
@@ -538,10 +537,10 @@ namespace Evvovik.ImportModule.MediaImport
             CurrentImportItemIssues = currentIssues;
             // Only the low ten flag bits block import. A flag outside this mask, such as one that
             // only shows a hint, can be set without stopping the import.
-            int num = (int)currentIssues & 0x3FF;
+            int blockingIssues = (int)currentIssues & 0x3FF;
             // Import is switched on only by a manual override and only with no blocking issue.
             // Each recompute sets DoImport anew, so an earlier user choice is not kept.
-            DoImport = (_manualImportStateOverride && num == 0);
+            DoImport = (_manualImportStateOverride && blockingIssues == 0);
             UpdateIssueSummary();
             RaisePropertyChanged("Status");
             // The parent list is refreshed last, so it sees the final flags, DoImport and summary.
@@ -555,46 +554,46 @@ namespace Evvovik.ImportModule.MediaImport
 
         private void UpdateIssueSummary()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            StringBuilder stringBuilder2 = new StringBuilder();
+            StringBuilder summary = new StringBuilder();
+            StringBuilder details = new StringBuilder();
             // Detail lines are added only if the item started with issues or a duplicate hint and
             // still has blocking issues. Once all issues are resolved, only the headline remains.
             bool hasCurrentIssues = (HasInitialIssues || InitialImportItemIssues.HasFlag(ImportItemIssues.ShowDuplicateHint)) && HasCurrentIssues;
-            stringBuilder.AppendLine(DoImport ? ImportResources.ImportPossible : (HasCurrentIssues ? ImportResources.CantImportHint : ImportResources.DontImportHint));
-            stringBuilder.AppendLine();
+            summary.AppendLine(DoImport ? ImportResources.ImportPossible : (HasCurrentIssues ? ImportResources.CantImportHint : ImportResources.DontImportHint));
+            summary.AppendLine();
             if (HasInitialIssues || InitialImportItemIssues.HasFlag(ImportItemIssues.ShowDuplicateHint))
             {
-                stringBuilder2.AppendLine(ImportResources.MediumStatusProblemTitle);
+                details.AppendLine(ImportResources.MediumStatusProblemTitle);
             }
             if (InitialImportItemIssues.HasFlag(ImportItemIssues.ShowDuplicateHint))
             {
-                stringBuilder2.AppendLine("- " + ImportResources.DuplicateHint);
+                details.AppendLine("- " + ImportResources.DuplicateHint);
             }
             if (HasCurrentIssues)
             {
                 if (CurrentImportItemIssues.HasFlag(ImportItemIssues.InvalidFileFormat))
                 {
-                    stringBuilder2.AppendLine("- " + ImportResources.InvalidFileFormat);
+                    details.AppendLine("- " + ImportResources.InvalidFileFormat);
                 }
                 if (CurrentImportItemIssues.HasFlag(ImportItemIssues.HasDifferentOriginalPatient))
                 {
-                    stringBuilder2.AppendLine("- " + ImportResources.HasDifferentOriginalPatient);
+                    details.AppendLine("- " + ImportResources.HasDifferentOriginalPatient);
                 }
                 if (CurrentImportItemIssues.HasFlag(ImportItemIssues.IsDuplicate))
                 {
-                    stringBuilder2.AppendLine("- " + ImportResources.IsDuplicate);
+                    details.AppendLine("- " + ImportResources.IsDuplicate);
                 }
                 // This line checks the initial flags, not the current ones, so it stays listed
                 // while other current issues remain.
                 if (InitialImportItemIssues.HasFlag(ImportItemIssues.IsSTLImportAdjustmentNecessary))
                 {
-                    stringBuilder2.AppendLine("- " + ImportResources.STLAdjustmentNeccessary);
+                    details.AppendLine("- " + ImportResources.STLAdjustmentNeccessary);
                 }
             }
-            IssueSummary = stringBuilder.ToString();
+            IssueSummary = summary.ToString();
             if (hasCurrentIssues)
             {
-                IssueSummary += stringBuilder2.ToString();
+                IssueSummary += details.ToString();
             }
         }
 
@@ -712,7 +711,7 @@ namespace Evvovik.ImportModule.MediaImport
             {
                 // Falls back to the icon embedded in the descriptor when the repository has no big
                 // icon. Invalid media gets no type icon.
-                imageSource = _imageRepository.TryGetBigDescriptorIcon((string)_currentMediaInfo.DescriptorLogicalName);
+                imageSource = _imageRepository.TryGetBigDescriptorIcon(_currentMediaInfo.DescriptorLogicalName);
                 if (imageSource == null)
                 {
                     imageSource = TryGetDescriptorIconFromGenx(_currentMediaInfo);
@@ -752,7 +751,7 @@ namespace Evvovik.ImportModule.MediaImport
             {
                 // If valid media has no preview stream, null is cached, so it is tried again the
                 // next time this index is shown.
-                Stream stream = (Stream)_currentMediaInfo?.MediaPreviewImage?.MediaPreviewImage;
+                Stream stream = _currentMediaInfo?.MediaPreviewImage?.MediaPreviewImage;
                 if (stream != null)
                 {
                     displayImage = stream.ToBitmapImage();
@@ -783,7 +782,7 @@ namespace Evvovik.ImportModule.MediaImport
             }
             // A missing descriptor name counts as empty, so only container, FF.Scan and Viewset
             // entries are hidden.
-            string descriptorLogicalName = (string)mediaInfo.DescriptorLogicalName ?? "";
+            string descriptorLogicalName = mediaInfo.DescriptorLogicalName ?? "";
             if (descriptorLogicalName == "FF.Scan")
             {
                 return false;

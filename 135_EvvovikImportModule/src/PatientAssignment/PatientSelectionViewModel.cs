@@ -353,9 +353,9 @@ namespace Evvovik.ImportModule.PatientAssignment
 			ResetAllInternalStates();
 		}
 
-		private void DoCreatePatient(object obj)
+		private void DoCreatePatient(object commandParameter)
 		{
-			if (obj is PatientImportInfo importInfo)
+			if (commandParameter is PatientImportInfo importInfo)
 			{
 				PatientEditorViewModel.LastName = importInfo.LastName;
 				PatientEditorViewModel.FirstName = importInfo.FirstName;
