@@ -57,14 +57,13 @@ namespace Evvovik.GrayScaleEditor.Widgets
 
         /// <summary>
         /// Returns the first write or exclusive lock held on the object's Guid within instance
-        /// scope, or null when the object is null or no such lock exists. The object is cast to
-        /// IIdentifyable, so it must implement that interface.
+        /// scope, or null when the object is null or no such lock exists.
         /// </summary>
-        private static ILockInfo TryGetWriteLockHeldByOthers(ILocker locker, object identifiableObject)
+        private static ILockInfo TryGetWriteLockHeldByOthers(ILocker locker, IIdentifyable identifiableObject)
         {
             if (identifiableObject != null)
             {
-                return locker.GetHeldLocks(new List<Guid> { ((IIdentifyable)identifiableObject).Guid }, LockOwnerScope.Instance)
+                return locker.GetHeldLocks(new List<Guid> { identifiableObject.Guid }, LockOwnerScope.Instance)
                     .FirstOrDefault(lockInfo => lockInfo.Level == LockLevel.Write || lockInfo.Level == LockLevel.Exclusive);
             }
 
