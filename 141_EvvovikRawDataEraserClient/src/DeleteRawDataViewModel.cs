@@ -487,7 +487,7 @@ namespace Evvovik.RawDataEraser.Client
             ModuleCategories.AddRange(categories);
 
             // Show activation tab
-            var activationSettings = (ActivationSettingsDatagram)_eraserOverview.ActivationSettings;
+            var activationSettings = _eraserOverview.ActivationSettings;
 
             // Backing fields are set directly so that loading does not mark the screen modified or
             // validate half-loaded state. Frequency is read back from the same field in the switch
@@ -911,7 +911,7 @@ namespace Evvovik.RawDataEraser.Client
             return string.IsNullOrEmpty(Error);
         }
 
-        private async void OnUnlock(object obj)
+        private async void OnUnlock(object parameter)
         {
             // When editing is already on, the command locks again without asking for a password.
             if (IsEditEnabled)

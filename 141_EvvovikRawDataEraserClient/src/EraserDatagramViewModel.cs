@@ -230,7 +230,7 @@ namespace Evvovik.RawDataEraser.Client
         /// Only categories reporting HasError contribute, one message each, in collection order.
         /// </summary>
         public IList<string> Errors => RawDataCategories.Where(datagramViewModel => datagramViewModel.HasError)
-            .Select(datagramViewModel => (string)datagramViewModel.Error).ToList();
+            .Select(datagramViewModel => datagramViewModel.Error).ToList();
 
         #endregion
 
