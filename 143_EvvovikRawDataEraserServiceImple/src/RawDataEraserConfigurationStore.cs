@@ -56,13 +56,13 @@ namespace Evvovik.RawDataEraser.ServiceImplementation
 
             try
             {
-                using (var fileStream = (FileStream)File.OpenRead(_path))
+                using (var fileStream = File.OpenRead(_path))
                 {
                     // Elements the serializer does not recognise are passed to
                     // ReadEffectivePeriodInDays. That handler picks up the misspelled older
                     // element "EffectivePeroidInDays".
                     _xmlSerializer.UnknownElement += new XmlElementEventHandler(ReadEffectivePeriodInDays);
-                    categories = (EraserOverviewDatagram)_xmlSerializer.Deserialize((Stream)fileStream);
+                    categories = (EraserOverviewDatagram)_xmlSerializer.Deserialize(fileStream);
                 }
                 // If the older element was found, the file is written back, so it then holds the
                 // value under the current element name.
