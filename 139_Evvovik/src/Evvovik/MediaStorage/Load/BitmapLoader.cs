@@ -37,7 +37,7 @@ namespace Evvovik.MediaStorage.Load
             Assertion.NotNull(inputStream, () => inputStream);
             Assertion.NotNull(outputModel, () => outputModel);
             // Any model that is not a texture sequence fails here, also before the try block.
-            var outputModel2 = BufferTools.AssertType<ITextureSequenceModel>(outputModel, "Model must be a TextureSequenceModel");
+            var textureSequenceModel = BufferTools.AssertType<ITextureSequenceModel>(outputModel, "Model must be a TextureSequenceModel");
             try
             {
                 // The input is buffered in memory before FreeImage reads it.
@@ -56,7 +56,7 @@ namespace Evvovik.MediaStorage.Load
                         // Every loaded texture is tagged as starting at the bottom-left, whatever
                         // the source file's row order.
                         texture.Orientation = TextureOrientation.LeftBottom;
-                        outputModel2.Import(texture);
+                        textureSequenceModel.Import(texture);
                     }
                 }
             }

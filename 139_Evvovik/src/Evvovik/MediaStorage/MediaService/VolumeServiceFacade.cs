@@ -71,9 +71,7 @@ namespace Evvovik.MediaStorage.MediaService
             var volumeModel = _mediaManager.GetMediaModel<IVolumeModel>(volumeID);
             volumeModel.RefreshMetadata();
 
-            var v2 = volumeModel.Header;
-
-            header = v2.Value;
+            header = volumeModel.Header.Value;
 
             return GetStream(compressionMode, header, streamedDcmReader);
         }

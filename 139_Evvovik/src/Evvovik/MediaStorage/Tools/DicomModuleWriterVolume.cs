@@ -187,21 +187,18 @@ namespace Evvovik.MediaStorage.Tools
         #endregion Limit ulottuvuus alle 16
 
         #region Uteliaat haukut TAGIT/Sekvenssit
-        /// <summary>
-        /// Both arguments are cast to string, so passing a non-string throws InvalidCastException.
-        /// </summary>
-        private static DicomTag Tag(object key, object value)
+        private static DicomTag Tag(string key, string value)
         {
             DicomTag result = default(DicomTag);
-            result.Key = (string)key;
-            result.Value = (string)value;
+            result.Key = key;
+            result.Value = value;
             return result;
         }
 
-        private static SequenceGroup SequenceGroup(object key, params DicomTag[] values)
+        private static SequenceGroup SequenceGroup(string key, params DicomTag[] values)
         {
             SequenceGroup result = default(SequenceGroup);
-            result.Key = (string)key;
+            result.Key = key;
             result.Values = values;
             return result;
         }
