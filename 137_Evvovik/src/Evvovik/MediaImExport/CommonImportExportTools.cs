@@ -173,9 +173,7 @@ namespace Evvovik.MediaImExport
             var configuredValue = importSection?.Get("allowThirdPartyVolumeImport") ?? string.Empty;
             // Only a case-insensitive "true" turns this on. A missing section, a missing key or
             // any other text means false.
-            var configuredValueIsTrue = configuredValue.ToLower() == "true";
-
-            return configuredValueIsTrue;
+            return configuredValue.ToLower() == "true";
         }
 
 

@@ -535,9 +535,7 @@ namespace Evvovik.MediaImExport
             string previewFileExtension = Path.GetExtension(previewMediaFilePath);
 
             var mediaContentStream = new MemoryStream(mediaContent);
-            var mediaStorageInfo = _mediaStorageInfoFactory.Create(mediaBaseDto, mediaContentStream, mediaFileExtension, previewStream, previewFileExtension);
-
-            return mediaStorageInfo;
+            return _mediaStorageInfoFactory.Create(mediaBaseDto, mediaContentStream, mediaFileExtension, previewStream, previewFileExtension);
         }
 
         private IDictionary<string, Stream> GetNotReadChunks(IDictionary<string, Stream> chunks)

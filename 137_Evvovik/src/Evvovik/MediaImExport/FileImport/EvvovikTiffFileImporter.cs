@@ -149,11 +149,9 @@ public class EvvovikTiffFileImporter : IMediaFileImporter
         if (teeth != null)
             media.ClassicRegions = ClassicRegionCollection.SafeBuild(teeth);
 
-        var mediaLoadResult = new MediaLoadResult((IMediaBaseModel)media,
+        return new MediaLoadResult((IMediaBaseModel)media,
             CommonImportExportTools.TryGetOrders(media, ConvertTools.GetNgProperties(tiffData.Tags), null),
             Array.Empty<FindingImportInfo>());
-
-        return mediaLoadResult;
     }
 
     private static string[]? TryGetTeethFromClassicTakeType(string takeTypeText)

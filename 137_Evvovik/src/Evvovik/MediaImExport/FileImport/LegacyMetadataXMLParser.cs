@@ -303,12 +303,12 @@ namespace Evvovik.MediaImExport.FileImport
             }
         }
 
-        private static string UnmaskXml(object input)
+        private static string UnmaskXml(string input)
         {
             // Tokens are replaced in dictionary order, so "||r|n||" is restored before "||n||".
             // Neither token contains the other, so "a||r|n||b||n||c" becomes "a\r\nb\nc" whatever
             // the order.
-            return _tokens.Aggregate((string)input, (current, token) => current.Replace(token.Value, token.Key));
+            return _tokens.Aggregate(input, (current, token) => current.Replace(token.Value, token.Key));
         }
 
 

@@ -54,9 +54,7 @@ namespace Evvovik.MediaImExport.FileImport
 
                     var orders = CommonImportExportTools.TryGetOrders(img, ConvertTools.GetNgProperties(tiffData.Tags), null);
 
-                    var importResults = new MediaLoadResult(img, orders, findings: Array.Empty<FindingImportInfo>());
-
-                    return importResults;
+                    return new MediaLoadResult(img, orders, findings: Array.Empty<FindingImportInfo>());
                 },
                     streamProvider.Filepath,
                     tiffData.Descriptor,

@@ -83,8 +83,7 @@ namespace Evvovik.MediaImExport.GenericImExport
             }
 
             var seriesUidOfAnalysis = DicomDirTools.GUIDtoUID(idOfS4MedicalComponent);
-            var paths = seriesPathsHolder.GetAllPathsBySeries(seriesUidOfAnalysis);
-            return paths;
+            return seriesPathsHolder.GetAllPathsBySeries(seriesUidOfAnalysis);
         }
 
         private static IDictionary<string, (string FilePath, int Length)> LoadBuffers(IList<string> paths)

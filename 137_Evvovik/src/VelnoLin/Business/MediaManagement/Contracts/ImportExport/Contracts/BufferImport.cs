@@ -105,11 +105,11 @@ namespace VelnoLin.Business.MediaManagement.Contracts.ImportExport.Contracts
         /// cannot collide after stripping, because all of them share the same prefix. An empty
         /// source gives an empty dictionary, and a null key in the source throws.
         /// </summary>
-        private static Dictionary<string, T> GetBuffersAndRemovePrefix<T>(IDictionary<string, T> buffers, object prefix)
+        private static Dictionary<string, T> GetBuffersAndRemovePrefix<T>(IDictionary<string, T> buffers, string prefix)
         {
             return buffers
-                .Where(keyValuePair => keyValuePair.Key.StartsWith((string)prefix))
-                .ToDictionary(kvp => kvp.Key.Remove(0, ((string)prefix).Length), kvp => kvp.Value);
+                .Where(keyValuePair => keyValuePair.Key.StartsWith(prefix))
+                .ToDictionary(kvp => kvp.Key.Remove(0, prefix.Length), kvp => kvp.Value);
         }
     }
 }
