@@ -107,7 +107,7 @@ namespace Evvovik.Exposure.Common.Viewsets
             // shipped one is replaced by the shipped version. Shipped templates with no stored
             // counterpart are not added here. SingleOrDefault throws if two shipped templates
             // share a descriptor name.
-            var list = existingConfig.Templates.Select(x =>
+            var containers = existingConfig.Templates.Select(x =>
                 new ExistingDefaultTemplatePair
                 {
                     ExistingTemplate = x,
@@ -120,7 +120,7 @@ namespace Evvovik.Exposure.Common.Viewsets
                 Template = x.DefaultTemplate ?? x.ExistingTemplate
             }).ToList();
 
-            foreach (var container in list)
+            foreach (var container in containers)
             {
                 // This writes the flag onto the shipped DTO instances themselves, which are also
                 // the objects held by the default configuration.
@@ -133,7 +133,7 @@ namespace Evvovik.Exposure.Common.Viewsets
             mergedConfig.ExposureCountdownInSeconds = existingConfig.ExposureCountdownInSeconds;
             mergedConfig.ShowGuidanceImage = existingConfig.ShowGuidanceImage;
             mergedConfig.SensorHolderSystem = existingConfig.SensorHolderSystem;
-            mergedConfig.Templates = list.Select(x => x.Template).ToList();
+            mergedConfig.Templates = containers.Select(x => x.Template).ToList();
             return mergedConfig;
         }
     }

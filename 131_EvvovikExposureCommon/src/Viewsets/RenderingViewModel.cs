@@ -69,7 +69,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 			// Items are added before CollectionChanged is subscribed, so building the view model
 			// does not set IsModified.
 			Items.AddRange((IEnumerable<Interfaces.IRenderingItemViewModel>)viewsetItems);
-			Roi = ViewsetDefinitions.FitToRoi((IEnumerable<Rect>)Items.Select((Interfaces.IRenderingItemViewModel item) => item.Frame));
+			Roi = ViewsetDefinitions.FitToRoi(Items.Select((Interfaces.IRenderingItemViewModel item) => item.Frame));
 			// With fit-to-ROI on, each item is shifted by the negated ROI origin so the enclosing
 			// region starts at 0,0; e.g. an ROI at (120, 40) gives an offset of (-120, -40). Off,
 			// items keep their own coordinates.
@@ -94,7 +94,7 @@ public class RenderingViewModel : ViewModelBase, Interfaces.IRenderingViewModel,
 	private void HandleNotifyCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 	{
 		IsModified = true;
-		Roi = ViewsetDefinitions.FitToRoi((IEnumerable<Rect>)Items.Select((Interfaces.IRenderingItemViewModel item) => item.Frame));
+		Roi = ViewsetDefinitions.FitToRoi(Items.Select((Interfaces.IRenderingItemViewModel item) => item.Frame));
 		Vector visualOffset = (IsFitToRoiEnabled ? new Vector(0.0 - Roi.X, 0.0 - Roi.Y) : default(Vector));
 		foreach (Interfaces.IRenderingItemViewModel item in Items)
 		{
