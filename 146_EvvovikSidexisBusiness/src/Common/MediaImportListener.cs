@@ -438,8 +438,8 @@ public class MediaImportListener : IMediaImportListener
             // The direct cast throws when ContextRoot is not an ITreeNode<TypedMediaSummary>. A
             // null root only leaves mediaSummaryType null, and such containers are kept by the
             // final Add.
-            var htreeNode = (ITreeNode<TypedMediaSummary>)mediaSummaryContainer.ContainerContext.ContextRoot;
-            var mediaSummaryType = htreeNode?.MediaSummary;
+            var treeNode = (ITreeNode<TypedMediaSummary>)mediaSummaryContainer.ContainerContext.ContextRoot;
+            var mediaSummaryType = treeNode?.MediaSummary;
 
             // Extension containers are never offered in the dialog.
             if (mediaSummaryContainer is IExtensionContainer)

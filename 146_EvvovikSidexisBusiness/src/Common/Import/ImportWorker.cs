@@ -76,9 +76,9 @@ namespace Evvovik.Sidexis.Business.Common.Import
     {
       // Runs on the serial store runner, which passes the cancellation token as an object, so it
       // is cast back before use.
-      Func<object, IImportResult> bgw = _ =>
+      Func<object, IImportResult> bgw = state =>
       {
-      var token = (CancellationToken)_;
+      var token = (CancellationToken)state;
 
       token.ThrowIfCancellationRequested();
 

@@ -123,11 +123,9 @@ namespace Evvovik.Exposure.Common.Viewsets
         // ReSharper disable once ParameterTypeCanBeEnumerable.Local
         private static AnatomicRegionName[] GetExclusionList(params AnatomicRegionName[] anatomicRegionNames)
         {
-            var list = _anatomicRegionNames;
-
             // Returns every known region name except the given ones, or null when the static list
             // is null.
-            return list?.Where(item => !anatomicRegionNames.Contains(item)).ToArray();
+            return _anatomicRegionNames?.Where(item => !anatomicRegionNames.Contains(item)).ToArray();
         }
     }
 }
