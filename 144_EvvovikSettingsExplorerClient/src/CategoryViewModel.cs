@@ -113,13 +113,13 @@ namespace Evvovik.SettingsExplorer.Client
 		{
 			// Always a new list of only the pages that exist, in fixed order; may be empty, and
 			// then every page-wide call does nothing.
-			var list = new[] { _category.StationSpecificContent, _category.GlobalContent, _category.UndefinedContent }.Where(c => c != null).ToList();
+			var contents = new[] { _category.StationSpecificContent, _category.GlobalContent, _category.UndefinedContent }.Where(c => c != null).ToList();
 
 			if (action != null)
-				foreach (var content in list)
+				foreach (var content in contents)
 					action(content);
 
-			return list;
+			return contents;
 		}
 
         public void LazyInitialize()
