@@ -56,11 +56,11 @@ namespace Evvovik.MediaStorage.Load
                         model.Load(rasterImageData.PixelData, rasterImageData.Header, acquisitionInfoSource);
                 }
 
-                private static void FixPre412TiffOrientation(object pixelData, object rasterImageHeader, object acquisitionInfoSource)
+                private static void FixPre412TiffOrientation(byte[] pixelData, RasterImageHeader rasterImageHeader, IAcquisitionInfoSource acquisitionInfoSource)
                 {
                         // Returns early unless the acquisition source carries Evvovik TIFF raw
                         // info, so plain DICOM files keep their pixels untouched.
-                        var tiffRawInfo = (acquisitionInfoSource as IAcquisitionInfoSource)?.RawAcquisitionInfo as EvvovikTiffRawInfo;
+                        var tiffRawInfo = acquisitionInfoSource?.RawAcquisitionInfo as EvvovikTiffRawInfo;
 
                         if (tiffRawInfo == null)
                                 return;
@@ -79,9 +79,8 @@ namespace Evvovik.MediaStorage.Load
 
                         var imageOrientation = FreeImageReader.OrientationCodeToEnum(orientationCode);
 
-                        // Rewrites the pixel buffer in place so that it ends up top-left oriented;
-                        // the casts assume byte pixel data and a RasterImageHeader.
-                        BufferTools.SetImageOrientationToTopLeft((byte[])pixelData, (RasterImageHeader)rasterImageHeader, imageOrientation);
+                        // Rewrites the pixel buffer in place so that it ends up top-left oriented.
+                        BufferTools.SetImageOrientationToTopLeft(pixelData, rasterImageHeader, imageOrientation);
                 }
         }
 }

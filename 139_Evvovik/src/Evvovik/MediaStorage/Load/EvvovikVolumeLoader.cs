@@ -123,7 +123,7 @@ namespace Evvovik.MediaStorage.Load
         /// </summary>
         /// <param name="compressionMode"></param>
         /// <param name="serverStream"></param>
-        private static Stream GetStream(CompressionMode compressionMode, object serverStream)
+        private static Stream GetStream(CompressionMode compressionMode, Stream serverStream)
         {
             // The mode passed here must be the same value handed to LoadXGVolume, so the stream is
             // unpacked with the scheme it was packed with. Reading the configuration twice could
@@ -132,23 +132,23 @@ namespace Evvovik.MediaStorage.Load
             {
                 case CompressionMode.DontAggregateData:
                     {
-                        return (Stream)serverStream;
+                        return serverStream;
                     }
                 case CompressionMode.DeflateStream:
                     {
                         // DeflateStream is unpacked by ShiftEraseZeroesDecompressionStrategy, not
                         // by a strategy named after deflate.
-                        return new CompressionStream.Streams.DecompressVolumeStream(new ShiftEraseZeroesDecompressionStrategy((Stream)serverStream));
+                        return new CompressionStream.Streams.DecompressVolumeStream(new ShiftEraseZeroesDecompressionStrategy(serverStream));
                     }
                 case CompressionMode.WmpStreamStreamMemoryCollection:
                     {
-                        return new CompressionStream.Streams.DecompressVolumeStream(new WmpBitmapDecoderStrategy((Stream)serverStream));
+                        return new CompressionStream.Streams.DecompressVolumeStream(new WmpBitmapDecoderStrategy(serverStream));
                     }
                 // An unrecognised mode hands back the server stream unchanged, the same as
                 // DontAggregateData.
                 default:
                     {
-                        return (Stream)serverStream;
+                        return serverStream;
                     }
             }
         }
