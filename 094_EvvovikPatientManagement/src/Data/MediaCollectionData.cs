@@ -4,8 +4,8 @@ namespace Evvovik.PatientManagement.Data
 	using System.Collections.ObjectModel;
 	using System.ComponentModel;
 
-	using global::Evvovik.PatientManagement.Contracts;
-	using global::Evvovik.PatientManagement.ViewModel;
+	using Evvovik.PatientManagement.Contracts;
+	using Evvovik.PatientManagement.ViewModel;
 
 	using VelnoLin.Business.PatientManagement.Contracts;
 

@@ -52,39 +52,39 @@ namespace Evvovik.PatientManagement.Internal
         /// Collects the root and every child, because a workspace may show a child of the moved
         /// medium rather than the root itself.
         /// </summary>
-        private static IEnumerable<Guid> GetAllTreeGuids(object mediaRoot)
+        private static IEnumerable<Guid> GetAllTreeGuids(IMediaBaseModel mediaRoot)
         {
-            return ((IMediaBaseModel)mediaRoot).GetSelfAndAllChildrenModels()
+            return mediaRoot.GetSelfAndAllChildrenModels()
                 .Select(mediaBaseModel => mediaBaseModel.Guid)
                 .ToList();
         }
 
-        private static IEnumerable<IMediaWorkspaceModel> GetWorkspacesWithMovedMedia(object currentSession, object mediaRoot)
+        private static IEnumerable<IMediaWorkspaceModel> GetWorkspacesWithMovedMedia(IMediaSessionModel currentSession, IMediaBaseModel mediaRoot)
         {
             var allMediaGuids = GetAllTreeGuids(mediaRoot);
             // The result is materialized with ToList so that workspaces can be removed from the
             // session while the result is being iterated.
-            return ((IMediaSessionModel)currentSession).OpenMediaWorkspaces.Where(
+            return currentSession.OpenMediaWorkspaces.Where(
                     workspaceModel => workspaceModel.Media.Any(mediaBaseModel => allMediaGuids.Contains(mediaBaseModel.Guid)))
                 .ToList();
         }
 
-        private static void GuardAtLeastOneWsOpen(object selectionStrategies, object showCurrentWorkspaceWorkflow, object currentSession)
+        private static void GuardAtLeastOneWsOpen(IMediaWorkspaceSelectionStrategies selectionStrategies, ShowCurrentWorkspaceWorkflow showCurrentWorkspaceWorkflow, IMediaSessionModel currentSession)
         {
             IMediaWorkspaceModel selectedWorkspace;
             // If any workspace is still open, nothing is reopened.
-            if (((IMediaSessionModel)currentSession).OpenMediaWorkspaces.Any())
+            if (currentSession.OpenMediaWorkspaces.Any())
                 return;
 
             // An empty media list is passed, so this only opens a workspace by the OpenThenCatalog
             // strategy; if that fails, the session is left without a workspace.
-            if (!((IMediaSessionModel)currentSession).TryAddMedia(
-                    ((IMediaWorkspaceSelectionStrategies)selectionStrategies).OpenThenCatalog, new List<IMediaSummaryContainer>(), out selectedWorkspace,
+            if (!currentSession.TryAddMedia(
+                    selectionStrategies.OpenThenCatalog, new List<IMediaSummaryContainer>(), out selectedWorkspace,
                     out _))
                 return;
 
-            ((IMediaSessionModel)currentSession).CurrentMediaWorkspace = selectedWorkspace;
-            ((ShowCurrentWorkspaceWorkflow)showCurrentWorkspaceWorkflow).TryExecute();
+            currentSession.CurrentMediaWorkspace = selectedWorkspace;
+            showCurrentWorkspaceWorkflow.TryExecute();
         }
 
 

@@ -348,21 +348,21 @@ namespace Evvovik.PatientManagement.Model
             return message;
         }
 
-        private static string ConvertTextToUserInterfaceConformConditionalUnknownText(object text)
+        private static string ConvertTextToUserInterfaceConformConditionalUnknownText(string text)
         {
             return ConvertTextToUserInterfaceConformConditionallyReplacedText(text, BasicResources.Unknown.ToLower());
         }
 
-        private static string ConvertTextToUserInterfaceConformConditionallyReplacedText(object text, object replacementContent)
+        private static string ConvertTextToUserInterfaceConformConditionallyReplacedText(string text, object replacementContent)
         {
-            // The cast throws InvalidCastException if a non-string is passed; null or whitespace
-            // strings are replaced with the bracketed placeholder, for example "<unknown>".
-            if (string.IsNullOrWhiteSpace((string) text))
+            // Null or whitespace strings are replaced with the bracketed placeholder, for example
+            // "<unknown>".
+            if (string.IsNullOrWhiteSpace(text))
             {
                 return $"<{replacementContent}>";
             }
 
-            return (string) text;
+            return text;
         }
 
         private static string ConvertDateTimeToUserInterfaceConformShortDate(DateTime? dateTime)
@@ -372,7 +372,7 @@ namespace Evvovik.PatientManagement.Model
             return dateTime?.ToShortDateString() ?? $"<{BasicResources.Unknown.ToLower()}>";
         }
 
-        private static string ConvertTextToUserInterfaceConformConditionalNotAvailableText(object text)
+        private static string ConvertTextToUserInterfaceConformConditionalNotAvailableText(string text)
         {
             return ConvertTextToUserInterfaceConformConditionallyReplacedText(text, BasicResources.NotAvailable.ToLower());
         }

@@ -86,25 +86,25 @@ namespace Evvovik.PatientManagement.View
     /// <summary>
     /// Called when [gender property changed].
     /// </summary>
-    /// <param name="obj">The obj.</param>
+    /// <param name="dependencyObject">The presenter whose property changed.</param>
     /// <param name="args">The <see cref="System.Windows.DependencyPropertyChangedEventArgs">RoutedPropertyChangedEventArgs</see> instance containing the event data.</param>
-    public static void OnGenderPropertyChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
+    public static void OnGenderPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
     {
       // The cast holds because this callback is registered only in this type's metadata.
-      GenderImagePresenter thispatImagePresenter = (GenderImagePresenter)obj;
+      GenderImagePresenter thispatImagePresenter = (GenderImagePresenter)dependencyObject;
       thispatImagePresenter.SetGenderImage();
     }
 
     /// <summary>
     /// Called when [toggled useSmallImage].
     /// </summary>
-    /// <param name="obj">The obj.</param>
+    /// <param name="dependencyObject">The presenter whose property changed.</param>
     /// <param name="args">The <see cref="System.Windows.DependencyPropertyChangedEventArgs">RoutedPropertyChangedEventArgs</see> instance containing the event data.</param>
-    public static void OnUseSmallImagePropertyChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
+    public static void OnUseSmallImagePropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
     {
       // Switching size alone must refresh the picture, because the gender callback does not fire
       // when only UseSmallImage changes.
-      GenderImagePresenter thispatImagePresenter = (GenderImagePresenter)obj;
+      GenderImagePresenter thispatImagePresenter = (GenderImagePresenter)dependencyObject;
       thispatImagePresenter.SetGenderImage();
     }
 

@@ -52,9 +52,9 @@ namespace Evvovik.PatientManagement.View
         /// Bindings are rebuilt when ValuePath changes. With the default empty string no
         /// callback fires, so the constructor sets the initial bindings.
         /// </summary>
-        private static void OnValuePathChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
+        private static void OnValuePathChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
         {
-            ((LabeledValueBox)obj).SetValuePathBindings((string) args.NewValue);
+            ((LabeledValueBox)dependencyObject).SetValuePathBindings((string) args.NewValue);
         }
 
         private void SetValuePathBindings(string valuePath)

@@ -150,7 +150,7 @@ namespace Evvovik.PatientManagement.ViewModel
             return _imageList.Count > currentImageIndex + 1;
         }
 
-        private void OnExecuteNextImageCommand(object obj)
+        private void OnExecuteNextImageCommand(object parameter)
         {
             var currentImageIndex = _imageList.IndexOf(CurrentImage);
             // Relies on the CanExecute check above; executing past the last image throws
@@ -165,7 +165,7 @@ namespace Evvovik.PatientManagement.ViewModel
             return _imageList.IndexOf(CurrentImage) > 0;
         }
 
-        private void OnExecutePreviousImageCommand(object obj)
+        private void OnExecutePreviousImageCommand(object parameter)
         {
             var currentImageIndex = _imageList.IndexOf(CurrentImage);
             CurrentImage = _imageList[currentImageIndex - 1];

@@ -269,7 +269,7 @@ namespace Evvovik.PatientManagement.ViewModel
 
 		#region Command-Methods
 
-		private void OnExecuteNextStep(object obj)
+		private void OnExecuteNextStep(object parameter)
 		{
 			_uiInteractionService.ExecuteProtected(() =>
 			{
@@ -301,7 +301,7 @@ namespace Evvovik.PatientManagement.ViewModel
 			}, null);
 		}
 
-		private void OnClose(object obj)
+		private void OnClose(object parameter)
 		{
 			// Locks are released before the close action runs, so other stations can use both
 			// patients as soon as the dialog goes away.

@@ -58,8 +58,7 @@ namespace Evvovik.PatientManagement.ViewModel
                 () =>
                 {
                     // the referring doctor model is guaranteed to be in the editor model.
-                    var userEditModel = _userEditModels.First(x => x.Guid == model?.Guid);
-                    return userEditModel;
+                    return _userEditModels.First(x => x.Guid == model?.Guid);
                 });
         }
 
