@@ -174,9 +174,9 @@ namespace Evvovik.Sidexis.Security.NetworkDevices
 
         }
 
-        private static void InitializeClientCertificate(object clientCertificateName)
+        private static void InitializeClientCertificate(string clientCertificateName)
         {
-            _clientCertificate = OwsCertificateStore.GetInstance().TryGetCertificate(((string)clientCertificateName));
+            _clientCertificate = OwsCertificateStore.GetInstance().TryGetCertificate(clientCertificateName);
             if (_clientCertificate == null)
             {
                 _logger.Warn("No client certificate configured for the network device HTTP client. Reason: No certificate '" + clientCertificateName + "' found.");
