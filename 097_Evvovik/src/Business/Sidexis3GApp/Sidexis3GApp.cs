@@ -392,7 +392,7 @@ namespace Evvovik.Business.Sidexis3GApp
             container.RegisterSingletonInstance<IMainWorkflowPhaseControl, MainWorkflowPhaseModel>();
         }
 
-        private void OnF1HelpCommand(object obj)
+        private void OnF1HelpCommand(object parameter)
         {
             _helpManager.ShowContextHelpItem(_layoutManager.CurrentWorkspace.Description, "");
         }
@@ -528,9 +528,9 @@ namespace Evvovik.Business.Sidexis3GApp
 
         // Only a HelpItem parameter does anything; any other argument, including null, is ignored
         // without publishing HelpOpenedEvent.
-        private void OnHelpCommand(object obj)
+        private void OnHelpCommand(object parameter)
         {
-            switch (obj)
+            switch (parameter)
             {
                 case HelpItem hi:
                     if(_helpManager == null)
@@ -543,7 +543,7 @@ namespace Evvovik.Business.Sidexis3GApp
 
         // Flips the stored flag and publishes it; subscribers of WindowModeChangeEvent decide what
         // the window does.
-        private void OnToggleWindowModeCommand(object o)
+        private void OnToggleWindowModeCommand(object parameter)
         {
             _isInWindowMode = !_isInWindowMode;
             _eventAggregator.GetEvent<WindowModeChangeEvent>().Publish(_isInWindowMode);

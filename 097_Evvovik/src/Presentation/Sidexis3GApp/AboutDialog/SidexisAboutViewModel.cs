@@ -197,19 +197,19 @@ namespace Evvovik.Presentation.Sidexis3GApp.AboutDialog
       }
     }
 
-    private void HandleHyperlinkCommand(object obj)
+    private void HandleHyperlinkCommand(object hyperlink)
     {
-      if (obj != null)
+      if (hyperlink != null)
       {
         // A parameter whose text form is empty is ignored, since there is nothing to start.
-        if (String.IsNullOrEmpty(obj.ToString()))
+        if (String.IsNullOrEmpty(hyperlink.ToString()))
           return;
 
         try
         {
           // The parameter's text is handed to the shell as is, so the registered default program
           // for that link or file type opens it.
-          Process.Start(obj.ToString());
+          Process.Start(hyperlink.ToString());
         }
         catch (Exception e)
         {

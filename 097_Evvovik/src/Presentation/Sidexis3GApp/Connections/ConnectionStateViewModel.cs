@@ -282,12 +282,12 @@ namespace Evvovik.Presentation.Sidexis3GApp.Connections
             return null;
         }
 
-        private void OnButtonClicked(object obj)
+        private void OnButtonClicked(object parameter)
         {
             _onButtonClickAction?.Invoke();
         }
 
-        private void HandleToggleNotificationVisibility(object obj)
+        private void HandleToggleNotificationVisibility(object parameter)
         {
             // Toggle notification visibility
             IsNotificationVisible = !IsNotificationVisible;
@@ -296,7 +296,7 @@ namespace Evvovik.Presentation.Sidexis3GApp.Connections
         /// <summary>
         /// Closing only hides the pop-up. A running re-show timer can still set it visible again.
         /// </summary>
-        private void HandleToggleWarningVisibility(object obj)
+        private void HandleToggleWarningVisibility(object parameter)
         {
             // Hide warning
             IsWarningVisible = false;

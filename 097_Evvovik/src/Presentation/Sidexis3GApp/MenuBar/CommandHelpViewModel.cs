@@ -65,7 +65,7 @@ namespace Evvovik.Presentation.Sidexis3GApp.MenuBar
         /// </summary>
         public bool DisplayRemoteTools => RestRoleProvider.Role != OwsRestRole.OwsRestRoles.Client;
 
-        private void OnGlobalHelpListChanged(object obj)
+        private void OnGlobalHelpListChanged(object payload)
         {
             RefreshHelpEntries();
         }

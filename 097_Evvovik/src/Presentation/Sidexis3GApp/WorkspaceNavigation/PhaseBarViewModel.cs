@@ -249,7 +249,7 @@ namespace Evvovik.Presentation.Sidexis3GApp.WorkspaceNavigation
             currentPhase.IsEnabled = enabled;
         }
 
-        private void WorkflowStepAdded(object arg1, WorkflowStepAddedEventArgs arg2)
+        private void WorkflowStepAdded(object sender, WorkflowStepAddedEventArgs e)
         {
             // Adds the plan phase when its step appears after the commands were built; unrelated
             // step additions repeat the lookup as well.
