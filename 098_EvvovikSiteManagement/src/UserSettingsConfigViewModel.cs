@@ -680,7 +680,7 @@ namespace Evvovik.SiteManagement
 
             foreach (var role in AvailableRoles)
             {
-                if ((string)role.RoleName == SelectedRoleFromAllRoles.RoleName)
+                if (role.RoleName == SelectedRoleFromAllRoles.RoleName)
                 {
                     return true;
                 }
@@ -698,7 +698,7 @@ namespace Evvovik.SiteManagement
             UserRole role = null;
             foreach (var r in AvailableRoles)
             {
-                if ((string)r.RoleName == SelectedRoleFromAllRoles.RoleName)
+                if (r.RoleName == SelectedRoleFromAllRoles.RoleName)
                 {
                     role = r;
                     break;
