@@ -59,16 +59,16 @@ namespace Evvovik.SystemHealth.Common
         /// Stops at the last postfix, so 5000000000000 gives "5000gb" rather than running past the
         /// array.
         /// </summary>
-        private static bool CanHaveNextPostfix(object str, int counter, int maxcounter)
+        private static bool CanHaveNextPostfix(string str, int counter, int maxcounter)
         {
-            if (((string)str).Length <= 3)
+            if (str.Length <= 3)
             {
                 return false;
             }
 
             // A negative number keeps its sign in the string, so the three-digit check still sees
             // only its trailing digits.
-            if (((string)str).Substring(((string)str).Length-3, 3) != "000")
+            if (str.Substring(str.Length-3, 3) != "000")
             {
                 return false;
             }

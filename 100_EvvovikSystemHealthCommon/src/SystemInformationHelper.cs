@@ -403,11 +403,11 @@ namespace Evvovik.SystemHealth.Common
         /// <returns></returns>
         public static string GetLastWinUpdateInfo()
         {
-            object execResult = ExecuteWmicCmd("qfe list full /format:csv");
+            string execResult = ExecuteWmicCmd("qfe list full /format:csv");
 
             var winUpdateInfoList = new List<WinUpdateInfo>();
             // The first non-empty line is the CSV header and is skipped.
-            foreach (var line in ((string)execResult).Trim().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Skip(1))
+            foreach (var line in execResult.Trim().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Skip(1))
             {
                 var split = line.Trim().Split(',');
                 // Rows are kept only if they have exactly 12 fields, which matches the column
@@ -558,7 +558,7 @@ namespace Evvovik.SystemHealth.Common
             // wmic output is piped through find, so only lines containing "Product=" are returned,
             // in the form "Product=<value>".
             var query = @"baseboard list full | find ""Product=""";
-            var queryExecResult = (string)ExecuteWmicCmd(query);
+            var queryExecResult = ExecuteWmicCmd(query);
             var qeTrimmed = queryExecResult.Trim();
             var split = qeTrimmed.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             for (var i = 0; i < split.Length; i++)
