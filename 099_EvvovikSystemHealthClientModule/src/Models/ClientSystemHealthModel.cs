@@ -12,14 +12,12 @@ namespace Evvovik.SystemHealth.ClientModule.Models
         {
             // Task.Run checks the token only before the work starts; once GetSystemInformation is
             // running it runs to completion, so cancelling later does not stop it.
-            var result = await Task.Run(GetSystemInformation, cancellationToken);
-            return result;
+            return await Task.Run(GetSystemInformation, cancellationToken);
         }
 
         public async Task<ClientSystemInformation> GetWinUpdatesInformationAsync(CancellationToken cancellationToken)
         {
-            var result = await Task.Run(GetWinUpdatesInformation, cancellationToken);
-            return result;
+            return await Task.Run(GetWinUpdatesInformation, cancellationToken);
         }
 
         private ClientSystemInformation GetSystemInformation()
@@ -73,7 +71,7 @@ namespace Evvovik.SystemHealth.ClientModule.Models
             // this result with GetSystemInformation's.
             var systemInformation = new ClientSystemInformation()
             {
-                OsLastUpdate = (string)lastUpdateInfo
+                OsLastUpdate = lastUpdateInfo
             };
 
             return systemInformation;

@@ -30,9 +30,9 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
             Dictionary <string, string > dbInfo;
             // The database request starts only after the first one finishes. Its values are
             // written onto the object from the first call.
-            using (HttpResponseMessage responseMessage2 = await this.HttpClient.GetAsync($"{this.ServiceName}/GetDatabaseInfo", HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false))
+            using (HttpResponseMessage dbInfoResponse = await this.HttpClient.GetAsync($"{this.ServiceName}/GetDatabaseInfo", HttpCompletionOption.ResponseContentRead, cancellationToken).ConfigureAwait(false))
             {
-                dbInfo = (await responseMessage2.GetContentResultAsync<Dictionary<string, string>>(this.Serializer).ConfigureAwait(false));
+                dbInfo = (await dbInfoResponse.GetContentResultAsync<Dictionary<string, string>>(this.Serializer).ConfigureAwait(false));
             }
 
             // Keys are the enum member names as strings, so renaming a member of

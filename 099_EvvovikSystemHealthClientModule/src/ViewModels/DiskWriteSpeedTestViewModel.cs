@@ -43,16 +43,14 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels
         {
             // CancellationToken.None means this request is not cut short by the token once it has
             // been sent.
-            var measurementResult = await client.RunDiskWriteSpeedTest(measurement, CancellationToken.None).ConfigureAwait(true);
-            return measurementResult;
+            return await client.RunDiskWriteSpeedTest(measurement, CancellationToken.None).ConfigureAwait(true);
         }
 
         private async Task<bool> PrepareHealthTestBuffers(SystemHealthClient client)
         {
             // Returns whether the server prepared the test buffers; no token is passed, so the
             // request is not cancelled through one.
-            var result = await client.PrepareHealthTestBuffers(CancellationToken.None).ConfigureAwait(true);
-            return result;
+            return await client.PrepareHealthTestBuffers(CancellationToken.None).ConfigureAwait(true);
         }
 
         private Task RunDiskWriteSpeedTest()

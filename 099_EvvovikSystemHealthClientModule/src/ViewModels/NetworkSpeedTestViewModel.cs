@@ -34,21 +34,18 @@ namespace Evvovik.SystemHealth.ClientModule.ViewModels
         /// <param name="client">The rest client</param>
         /// <param name="measurement">Measurement config</param>
         /// <returns>Task</returns>
-        private static async Task<PerformanceInfo> GetNetworkSpeedMeasurement(object client, object measurement)
+        private static async Task<PerformanceInfo> GetNetworkSpeedMeasurement(SystemHealthClient client, TestConfiguration measurement)
         {
-            // The client and measurement arrive as object and are cast here, so passing any other
-            // type throws InvalidCastException. The token is None, so cancelling through
-            // StartCancelableTests does not reach this request.
-            var data = await ((SystemHealthClient)client).RunNetworkSpeedTest((TestConfiguration)measurement, CancellationToken.None).ConfigureAwait(true);
-            return data;
+            // The token is None, so cancelling through StartCancelableTests does not reach this
+            // request.
+            return await client.RunNetworkSpeedTest(measurement, CancellationToken.None).ConfigureAwait(true);
         }
 
         private async Task<bool> PrepareHealthTestBuffers(SystemHealthClient client)
         {
             // Prepares the buffers on the health service before any measurement reads them; this
             // call is likewise not cancelable.
-            var result = await client.PrepareHealthTestBuffers(CancellationToken.None).ConfigureAwait(true);
-            return result;
+            return await client.PrepareHealthTestBuffers(CancellationToken.None).ConfigureAwait(true);
         } 
         
         /// <summary>
