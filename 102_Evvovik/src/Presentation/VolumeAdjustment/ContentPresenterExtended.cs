@@ -20,25 +20,25 @@ namespace Evvovik.Presentation.VolumeAdjustment
             // between, so concurrent subscriptions are not lost.
             add
             {
-                Action action2;
+                Action expected;
                 var current = _templateApplied;
                 do
                 {
-                    action2 = current;
-                    var action3 = (Action) Delegate.Combine(action2, value);
-                    current = System.Threading.Interlocked.CompareExchange(ref _templateApplied, action3, action2);
-                } while (current != action2);
+                    expected = current;
+                    var combined = (Action) Delegate.Combine(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref _templateApplied, combined, expected);
+                } while (current != expected);
             }
             remove
             {
-                Action action2;
+                Action expected;
                 var current = _templateApplied;
                 do
                 {
-                    action2 = current;
-                    var action3 = (Action) Delegate.Remove(action2, value);
-                    current = System.Threading.Interlocked.CompareExchange(ref _templateApplied, action3, action2);
-                } while (current != action2);
+                    expected = current;
+                    var remaining = (Action) Delegate.Remove(expected, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref _templateApplied, remaining, expected);
+                } while (current != expected);
             }
         }
 

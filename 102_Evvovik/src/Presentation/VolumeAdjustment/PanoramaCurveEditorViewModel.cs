@@ -368,16 +368,16 @@ namespace Evvovik.Presentation.VolumeAdjustment
 			List<Point3D> positiveThicknessPoints = new List<Point3D>(_splineComputation.SampledPoints.Count);
 			List<Point3D> negativeThicknessPoints = new List<Point3D>(_splineComputation.SampledPoints.Count);
 
-			Vector3D tmp;
+			Vector3D offset;
 			for (var i = 0; i < _splineComputation.SampledPoints.Count; i++)
 			{
-				tmp = _splineComputation.SampledNormals[i] * PanoramaCurveThickness * thicknessFactor;
+				offset = _splineComputation.SampledNormals[i] * PanoramaCurveThickness * thicknessFactor;
 
 				// Each sampled centre point is pushed half the thickness along its normal to
 				// either side, so the two edges lie one full thickness apart. Example: thickness
 				// 10 and a unit normal (1,0) give edge points at x-5 and x+5.
-				negativeThicknessPoints.Add(new Point3D(_splineComputation.SampledPoints[i].X - tmp.X, _splineComputation.SampledPoints[i].Y - tmp.Y, 0));
-				positiveThicknessPoints.Add(new Point3D(_splineComputation.SampledPoints[i].X + tmp.X, _splineComputation.SampledPoints[i].Y + tmp.Y, 0));
+				negativeThicknessPoints.Add(new Point3D(_splineComputation.SampledPoints[i].X - offset.X, _splineComputation.SampledPoints[i].Y - offset.Y, 0));
+				positiveThicknessPoints.Add(new Point3D(_splineComputation.SampledPoints[i].X + offset.X, _splineComputation.SampledPoints[i].Y + offset.Y, 0));
 			}
 
 			// The positive edge is appended in reverse so the outline runs out along one side and

@@ -160,7 +160,7 @@ namespace Evvovik.Presentation.VolumeAdjustment
     /// <summary>
     /// A change of patient registration removes the screen from the layout.
     /// </summary>
-    private void EventAggregatorOnEvent(PatientRegistrationChangedEventArgs obj)
+    private void EventAggregatorOnEvent(PatientRegistrationChangedEventArgs args)
     {
       TryUnregisterView();
     }

@@ -120,10 +120,10 @@ namespace Evvovik.Presentation.VolumeAdjustment
         /// Both arguments must be castable to the factory and slice projection interfaces,
         /// otherwise the casts throw InvalidCastException.
         /// </summary>
-        private static IMediaFrameVolThickSliceViewModel CreateMediaFrameVolThickSliceViewModel(object mediaFrameViewModelFactory, object model)
+        private static IMediaFrameVolThickSliceViewModel CreateMediaFrameVolThickSliceViewModel(IMediaFrameViewModelFactory mediaFrameViewModelFactory, IMediaFrameVolSliceProjection model)
         {
-            var result = ((IMediaFrameViewModelFactory)mediaFrameViewModelFactory).CreateViewModel<IMediaFrameVolThickSliceViewModel>();
-            ((IMediaFrameViewModel)result).Model = (IMediaFrameVolSliceProjection)model;
+            var result = mediaFrameViewModelFactory.CreateViewModel<IMediaFrameVolThickSliceViewModel>();
+            ((IMediaFrameViewModel)result).Model = model;
             return result;
         }
 

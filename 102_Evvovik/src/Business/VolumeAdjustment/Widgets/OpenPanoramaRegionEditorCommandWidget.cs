@@ -77,8 +77,7 @@ namespace Evvovik.Business.VolumeAdjustment.Widgets
             var lockInfos    = locker.GetHeldLocks(new List<Guid> { identifiableObject.Guid }, LockOwnerScope.AnyOther);
             // Both a plain write lock and a save lock held elsewhere count as blocking; the first
             // match is returned, and null means the volume may be edited.
-            var writeLockInfo = lockInfos.FirstOrDefault(lockInfo => lockInfo.Level is LockLevel.WriteLock or LockLevel.Save);
-            return writeLockInfo;
+            return lockInfos.FirstOrDefault(lockInfo => lockInfo.Level is LockLevel.WriteLock or LockLevel.Save);
         }
 
         private void OnCancellation()
