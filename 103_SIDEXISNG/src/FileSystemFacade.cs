@@ -115,18 +115,18 @@ namespace SIDEXISNG
             return null;
         }
 
-        private static string CreatePluginPath(object path, object clsid)
+        private static string CreatePluginPath(string path, string clsid)
         {
-            Directory.CreateDirectory((string)path);
+            Directory.CreateDirectory(path);
 
             var iniDocument = new IniDocument();
-            iniDocument.WriteSingleValue("Identification", "Clsid", (string)clsid);
+            iniDocument.WriteSingleValue("Identification", "Clsid", clsid);
             // The path is built with a backslash separator, so the ident file lands inside the new
             // folder on Windows.
             var identIniFile = new FilePath(path + "\\ident.ini");
             iniDocument.Save(identIniFile.CompletePath);
 
-            return (string)path;
+            return path;
         }
 
         private Action CreateInitializeAction(SpecialNameRepository specialNameRepository)

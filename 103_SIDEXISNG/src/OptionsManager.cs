@@ -12,7 +12,7 @@ namespace SIDEXISNG
 {
     [ClassInterface(ClassInterfaceType.None)]
     [Guid("A18DA11D-3CBC-4614-8D64-955818822CAF")]
-    [global::System.Runtime.InteropServices.ComVisible(true)]
+    [System.Runtime.InteropServices.ComVisible(true)]
     public class OptionsManager : ReferenceCountedObject, IOptionsManager
     {
         private readonly FileSystemFacade _fileSystemFacade;
@@ -57,7 +57,7 @@ namespace SIDEXISNG
         }
 
         [ComRegisterFunction]
-        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public static void Register(Type type)
         {
             try
@@ -74,7 +74,7 @@ namespace SIDEXISNG
         }
 
         [ComUnregisterFunction]
-        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public static void Unregister(Type type)
         {
             try

@@ -82,8 +82,7 @@ namespace SIDEXISNG
         {
             // Uses the stored text unparsed, e.g. Descriptor "A4" with 2480 by 3508 gives "A4 --
             // 2480x3508 pixels"; a null Descriptor prints as empty.
-            string result = Descriptor + " -- " + Width + "x" + Height + " pixels";
-            return result;
+            return Descriptor + " -- " + Width + "x" + Height + " pixels";
         }
     }
 }

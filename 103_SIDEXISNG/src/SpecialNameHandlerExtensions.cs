@@ -108,20 +108,15 @@ namespace SIDEXISNG
 			    {"SyncSLIDASettingsToSidexis4", specialActionRepository.SyncSLIDASettingsToSidexis4}
 		    };
 	    }
-	    /// <summary>
-	    /// Takes object so that any repository property type can be passed; a value that is not a
-	    /// string throws on the cast.
-	    /// </summary>
-	    private static string CreatePathIfItIsNotExisting(object path)
+	    private static string CreatePathIfItIsNotExisting(string path)
         {
-            var p = (string) path;
             // Directory.CreateDirectory also builds any missing parent folders, and does nothing
             // if the folder already exists.
-            if (!Directory.Exists(p))
+            if (!Directory.Exists(path))
             {
-                Directory.CreateDirectory(p);
+                Directory.CreateDirectory(path);
             }
-            return p;
+            return path;
         }
 
         /// <summary>

@@ -244,8 +244,7 @@ namespace SIDEXISNG
                 var logoName = optmanSettings?["SidexisLogoFile"];
                 if (logoName != null)
                 {
-                    var fileName = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "XG", logoName);
-                    return fileName;
+                    return Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "XG", logoName);
                 }
 
                 return string.Empty;
@@ -310,10 +309,10 @@ namespace SIDEXISNG
         /// inside the legacy attribute and XML strings. A null input throws here, so callers pass
         /// GetValueOrDefault(..., string.Empty).
         /// </summary>
-        private static string ChangeBadChar(object input)
+        private static string ChangeBadChar(string input)
         {
             var badChar = new Dictionary<string, string>() { { "\'", " " }, { "<", " " }, { ">", " " }, { "\"", " " } };
-            return badChar.Aggregate((string)input, (current, token) => current.Replace(token.Key, token.Value));
+            return badChar.Aggregate(input, (current, token) => current.Replace(token.Key, token.Value));
         }
 
         /// <summary>
@@ -593,19 +592,19 @@ namespace SIDEXISNG
         /// </summary>
         /// <param name="attribute">The attribute.</param>
         /// <returns></returns>
-        private static bool CheckIfAttributeIsSet(object attribute)
+        private static bool CheckIfAttributeIsSet(string attribute)
         {
-            if (string.IsNullOrEmpty((string)attribute))
+            if (string.IsNullOrEmpty(attribute))
             {
                 return false;
             }
 
-            if ((string)attribute == "NONE")
+            if (attribute == "NONE")
             {
                 return false;
             }
 
-            if (((string)attribute).Equals("NOACCESS"))
+            if (attribute.Equals("NOACCESS"))
             {
                 return false;
             }
@@ -618,14 +617,14 @@ namespace SIDEXISNG
         /// </summary>
         /// <param name="folderName">Name of the folder.</param>
         /// <returns></returns>
-        private static string NormalizeFolderName(object folderName)
+        private static string NormalizeFolderName(string folderName)
         {
-            if (string.IsNullOrWhiteSpace((string)folderName))
+            if (string.IsNullOrWhiteSpace(folderName))
             {
                 return string.Empty;
             }
 
-            var returner = ((string)folderName).Trim();
+            var returner = folderName.Trim();
             if (returner.EndsWith("\\"))
             {
                 return returner;

@@ -205,13 +205,11 @@ namespace SIDEXISNG.OptMan.SpecialNames
         }
 
         /// <summary>
-        /// Both parameters are cast to their concrete types, so passing anything else throws
-        /// InvalidCastException. Find returns null when no name matches, which the caller treats as
-        /// a new partner.
+        /// Find returns null when no name matches, which the caller treats as a new partner.
         /// </summary>
-        private static OrderProductionConfigurationItem TryFindExistingS4ItemByPartnerName(object orderProductionConfiguration, object itemFromSifileDbIni)
+        private static OrderProductionConfigurationItem TryFindExistingS4ItemByPartnerName(OrderProductionConfiguration orderProductionConfiguration, OrderProductionConfigurationItem itemFromSifileDbIni)
         {
-            return ((OrderProductionConfiguration) orderProductionConfiguration).OrderProductionConfigurationItems.Find(item => item.PartnerName.Equals(((OrderProductionConfigurationItem)itemFromSifileDbIni).PartnerName, StringComparison.OrdinalIgnoreCase));
+            return orderProductionConfiguration.OrderProductionConfigurationItems.Find(item => item.PartnerName.Equals(itemFromSifileDbIni.PartnerName, StringComparison.OrdinalIgnoreCase));
         }
 
         private OrderProductionConfigurationItem CreateOrderProductConfigurationItem(string offManNameEntry, IniDocument documentSifileDbIni)
@@ -254,7 +252,7 @@ namespace SIDEXISNG.OptMan.SpecialNames
 
                 // No default is used here. A missing partner section throws, the catch below turns
                 // that into null, and the partner is skipped.
-                var partnerSectionContent = (string)documentSifileDbIni.ReadCompleteSection(offManNameParts);
+                var partnerSectionContent = documentSifileDbIni.ReadCompleteSection(offManNameParts);
                 var partnerKeyValuePairs = partnerSectionContent.Split(new[] {'\n'}).ToList();
 
                 var makesMoney = "0";
@@ -408,7 +406,7 @@ namespace SIDEXISNG.OptMan.SpecialNames
                 var toStationRefInIni = $"ToStation{ExtractNumberFromOffManName(offManName)}";
                 // If the section or key cannot be read, the exception is caught below and the
                 // empty string is returned. The caller treats that as an error.
-                returnValue = (string)documentSifileDbIni.ReadSingleValue(toStationRefInIni, "File");
+                returnValue = documentSifileDbIni.ReadSingleValue(toStationRefInIni, "File");
                 _logger.Debug("[GetSlidaFileNameFromOffManNameEntry] Exit end");
             }
             catch (Exception ex)
