@@ -29,8 +29,7 @@ namespace VelnoLin.Services.NotificationService.Contracts
 
             _logger?.Debug(msg.ToString());
 
-            var result = base.BuildIncoming(invoke);
-            return result;
+            return base.BuildIncoming(invoke);
         }
 
         /// <summary>
@@ -41,8 +40,7 @@ namespace VelnoLin.Services.NotificationService.Contracts
             var msg = "Outgoing";
             _logger?.Debug(msg);
 
-            var result = base.BuildOutgoing(send);
-            return result;
+            return base.BuildOutgoing(send);
         }
     }
 }
