@@ -41,8 +41,8 @@ namespace Sidexis3G
             {
                 // Masking with 65520 clears the low four bits of wParam, so the comparison ignores
                 // whatever those bits carry.
-                var num = 65520 & wParam.ToInt32();
-                if (num == 61536)
+                var systemCommand = 65520 & wParam.ToInt32();
+                if (systemCommand == 61536)
                 {
                     // The workflow runs on a pool thread so the message loop is not blocked while
                     // it executes; marking the message handled keeps default processing from

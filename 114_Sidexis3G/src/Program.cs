@@ -32,7 +32,7 @@ namespace Sidexis3G
     /// Stops SIDIIN server process by connecting to it
     /// in 'sidexispipe' and then killing remaining processes.
     /// </summary>
-    private static void StopSidiinProcesses(object logger)
+    private static void StopSidiinProcesses(ILogger logger)
     {
       try
       {
@@ -49,11 +49,11 @@ namespace Sidexis3G
       }
       catch (TimeoutException)
       {
-        ((ILogger)logger).Info("[StopSidiinProcesses] Reached timeout while trying to connect to SIDIIN server.");
+        logger.Info("[StopSidiinProcesses] Reached timeout while trying to connect to SIDIIN server.");
       }
       catch (Exception e)
       {
-        ((ILogger)logger).Warn("[StopSidiinProcesses] An exception was caught while stopping SIDIIN server.", e);
+        logger.Warn("[StopSidiinProcesses] An exception was caught while stopping SIDIIN server.", e);
       }
       // Always reached, so leftover processes are killed even when the pipe signal failed.
       StopSidiinProcessesHarshly(logger);
@@ -62,21 +62,21 @@ namespace Sidexis3G
     /// <summary>
     /// Stops the SIDIIN server process by killing it without waiting.
     /// </summary>
-    private static void StopSidiinProcessesHarshly(object logger)
+    private static void StopSidiinProcessesHarshly(ILogger logger)
     {
       StopProcessesWithName("Sidiin", logger);
       StopProcessesWithName("SidiinServer", logger);
     }
 
-    private static void StopProcessesWithName(object processName, object logger)
+    private static void StopProcessesWithName(string processName, ILogger logger)
     {
       // Process names are given without the ".exe" extension; when none match, the array is empty
       // and nothing is logged.
-      var remainingSidiinProcesses = Process.GetProcessesByName((string)processName);
+      var remainingSidiinProcesses = Process.GetProcessesByName(processName);
       for (int i = 0; i < remainingSidiinProcesses.Length; i++)
       {
         var sidiinProcess = remainingSidiinProcesses[i];
-        ((ILogger)logger).Warn($"[StopSidiinProcesses] A remaining '{processName}' process was stopped during Sidexis4 client start.");
+        logger.Warn($"[StopSidiinProcesses] A remaining '{processName}' process was stopped during Sidexis4 client start.");
         try
         {
           // Each kill failure is caught on its own, so one process that cannot be stopped does not
@@ -85,7 +85,7 @@ namespace Sidexis3G
         }
         catch (Exception e)
         {
-          ((ILogger)logger).Error($"[StopSidiinProcesses] An exception was caught while stopping remaining '{processName}' processes", e);
+          logger.Error($"[StopSidiinProcesses] An exception was caught while stopping remaining '{processName}' processes", e);
         }
       }
     }

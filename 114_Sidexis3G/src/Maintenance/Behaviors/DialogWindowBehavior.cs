@@ -70,8 +70,8 @@ namespace Sidexis3G.Maintenance.Behaviors {
         [System.Windows.AttachedPropertyBrowsableForType(typeof(System.Windows.Window))]
         public static void SetactivateDialogWindow(Window window, bool value) => window.SetValue(activateDialogWindowProperty, value);
 
-        private static void HandleActivateDialogWindowPropertyChanged(object obj, DependencyPropertyChangedEventArgs args) {
-            if (obj is not Window window) return;
+        private static void HandleActivateDialogWindowPropertyChanged(object dependencyObject, DependencyPropertyChangedEventArgs args) {
+            if (dependencyObject is not Window window) return;
 
             var newValue = (bool?) args.NewValue;
             if (newValue == true) {
@@ -84,13 +84,13 @@ namespace Sidexis3G.Maintenance.Behaviors {
             }
         }
 
-        private static void SetActiveWindow(object window) => ((Window) window).Activate();
+        private static void SetActiveWindow(Window window) => window.Activate();
 
         [System.Windows.AttachedPropertyBrowsableForType(typeof(System.Windows.Window))]
-        public static bool GethideCloseButton(Window obj) => (bool)obj.GetValue(hideCloseButtonProperty);
+        public static bool GethideCloseButton(Window window) => (bool)window.GetValue(hideCloseButtonProperty);
 
         [System.Windows.AttachedPropertyBrowsableForType(typeof(System.Windows.Window))]
-        public static void SethideCloseButton(Window obj, bool value) => obj.SetValue(hideCloseButtonProperty, value);
+        public static void SethideCloseButton(Window window, bool value) => window.SetValue(hideCloseButtonProperty, value);
 
         private static void HideCloseButtonChangedCallback(object d, DependencyPropertyChangedEventArgs e) {
             if (d is not Window { } window) return;
@@ -127,20 +127,20 @@ namespace Sidexis3G.Maintenance.Behaviors {
             }
         }
 
-        private static void HideCloseButton(object w) {
+        private static void HideCloseButton(Window window) {
             // Only WS_SYSMENU is cleared or set. All other style bits are read back and kept.
-            var hwnd = new WindowInteropHelper((Window)w).Handle;
+            var hwnd = new WindowInteropHelper(window).Handle;
             SetWindowLong(hwnd, GWL_STYLE, GetWindowLong(hwnd, GWL_STYLE) & ~WS_SYSMENU);
         }
 
-        private static void ShowCloseButton(object w) {
-            var hwnd = new WindowInteropHelper((Window)w).Handle;
+        private static void ShowCloseButton(Window window) {
+            var hwnd = new WindowInteropHelper(window).Handle;
             SetWindowLong(hwnd, GWL_STYLE, GetWindowLong(hwnd, GWL_STYLE) | WS_SYSMENU);
         }
 
         [System.Windows.AttachedPropertyBrowsableForType(typeof(System.Windows.Window))]
-        public static bool GetIsHiddenCloseButton(Window obj) => (bool)obj.GetValue(IsHiddenCloseButtonProperty);
-        private static void SetIsHiddenCloseButton(object obj, bool value) => ((DependencyObject)obj).SetValue(IsHiddenCloseButtonKey, value);
+        public static bool GetIsHiddenCloseButton(Window window) => (bool)window.GetValue(IsHiddenCloseButtonProperty);
+        private static void SetIsHiddenCloseButton(Window window, bool value) => window.SetValue(IsHiddenCloseButtonKey, value);
 
         [DllImport("user32.dll", SetLastError = true)]
         static extern int GetWindowLong(IntPtr hWnd, int nIndex);

@@ -95,12 +95,12 @@ namespace Sidexis3G.Maintenance.CompatibilityChecker
             return new VersionCompareResult(versionCompare, clientVersionString, serverVersionString);
         }
 
-        private static VersionCompare EvaluateVersionCompare(object clientVersionString, object serverVersionString)
+        private static VersionCompare EvaluateVersionCompare(string clientVersionString, string serverVersionString)
         {
             // Version.TryParse needs at least major.minor, so "5", empty or null fail; the server
             // string is not parsed when the client string already fails.
-            if (Version.TryParse((string)clientVersionString, out var clientVersion) &&
-                Version.TryParse((string)serverVersionString, out var serverVersion))
+            if (Version.TryParse(clientVersionString, out var clientVersion) &&
+                Version.TryParse(serverVersionString, out var serverVersion))
             {
                 var compareResult = clientVersion.CompareToGiven(serverVersion,
                     VersionCompare.ServerIsNewer,

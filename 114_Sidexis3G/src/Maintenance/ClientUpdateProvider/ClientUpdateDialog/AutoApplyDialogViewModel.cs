@@ -206,7 +206,7 @@ namespace Sidexis3G.Maintenance.ClientUpdateProvider.ClientUpdateDialog
 			}
 		}
 
-		private void ConfirmImpl(object o)
+		private void ConfirmImpl(object parameter)
 		{
 			DialogResult = true;
 		}
