@@ -403,13 +403,13 @@ namespace VelnoLin.Fundamentals.UI.Controls
 
             WeakEventManager<ItemContainerGenerator, EventArgs>.RemoveHandler(generator, "StatusChanged", HandleItemContainerGeneratorStatusChanged);
 
-            using (var enumerator = generator.Items.GetEnumerator())
+            using (var itemEnumerator = generator.Items.GetEnumerator())
             {
                 AccordionItemContainer container = null;
 
-                while (enumerator.MoveNext())
+                while (itemEnumerator.MoveNext())
                 {
-                    var value = enumerator.Current;
+                    var value = itemEnumerator.Current;
                     container = generator.ContainerFromItem(value) as AccordionItemContainer;
 
                     if (container == null)

@@ -137,11 +137,11 @@ namespace VelnoLin.Fundamentals.UI.Controls
             }
         }
 
-        private static bool TryParse(object inputText, out DateTime result)
+        private static bool TryParse(string inputText, out DateTime result)
         {
             // Only 6-digit or 8-or-more-character inputs are expanded; 7 characters has no
             // unambiguous split.
-            if(inputText == null || ((string)inputText).Length < 6 || ((string)inputText).Length == 7)
+            if(inputText == null || inputText.Length < 6 || inputText.Length == 7)
             {
                 result = DateTime.MaxValue;
                 return false;
@@ -165,8 +165,8 @@ namespace VelnoLin.Fundamentals.UI.Controls
                 }
             }
 
-            string input = (string)inputText;
-            if (((string)inputText).Length == 6)
+            string input = inputText;
+            if (inputText.Length == 6)
             {
                 // Six characters are read as two-digit groups, e.g. "311224" becomes "31.12.24"
                 // with a "." separator.

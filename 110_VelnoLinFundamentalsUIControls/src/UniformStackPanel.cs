@@ -145,9 +145,9 @@ namespace VelnoLin.Fundamentals.UI.Controls
             return this.SizeToFullChild(finalSize);
         }
 
-        private static void SetLogicalPosition(object dependencyObject, int value)
+        private static void SetLogicalPosition(DependencyObject dependencyObject, int value)
         {
-            ((DependencyObject)dependencyObject).SetValue(LogicalPositionPropertyKey, value);
+            dependencyObject.SetValue(LogicalPositionPropertyKey, value);
         }
 
         private static void ShowOnlyFullChildPropertyChanged(object d, DependencyPropertyChangedEventArgs e)

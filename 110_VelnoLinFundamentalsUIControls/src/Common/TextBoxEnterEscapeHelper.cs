@@ -52,14 +52,14 @@ namespace VelnoLin.Fundamentals.UI.Controls.Common
             return (bool)element.GetValue(CatchEnterEnabledProperty);
         }
 
-        private static void SetBackupValueForEscape(object element, object value)
+        private static void SetBackupValueForEscape(DependencyObject element, object value)
         {
-            ((DependencyObject)element).SetValue(BackupValueForEscapeProperty, value);
+            element.SetValue(BackupValueForEscapeProperty, value);
         }
 
-        private static string GetBackupValueForEscape(object element)
+        private static string GetBackupValueForEscape(DependencyObject element)
         {
-            return (string)((DependencyObject)element).GetValue(BackupValueForEscapeProperty);
+            return (string)element.GetValue(BackupValueForEscapeProperty);
         }
 
         static TextBoxEnterEscapeHelper()

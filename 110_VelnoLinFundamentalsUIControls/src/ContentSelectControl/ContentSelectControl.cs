@@ -82,9 +82,9 @@ namespace VelnoLin.Fundamentals.UI.Controls.ContentSelectControl
             Content = newContent ?? DefaultContent;
         }
 
-        private static void HandleContentChanged(object obj, DependencyPropertyChangedEventArgs args)
+        private static void HandleContentChanged(object dependencyObject, DependencyPropertyChangedEventArgs args)
         {
-            if (obj is ContentSelectControl control)
+            if (dependencyObject is ContentSelectControl control)
             {
                 // SelectedContent wins over DefaultContent; with both null, Content becomes null.
                 control.Content = control.SelectedContent ?? control.DefaultContent;

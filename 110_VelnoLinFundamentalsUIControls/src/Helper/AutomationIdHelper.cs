@@ -87,19 +87,19 @@ namespace VelnoLin.Fundamentals.UI.Controls.Helper
             }
         }
 
-        private static DependencyObject FindParentWithAutomationId(object obj)
+        private static DependencyObject FindParentWithAutomationId(object element)
         {
-            if (obj == null)
+            if (element == null)
             {
                 return null;
             }
 
             // The visual parent is tried first, then the logical parent; FrameworkElement.Parent
             // is the last resort.
-            DependencyObject parent = TryGetParent(obj);
+            DependencyObject parent = TryGetParent(element);
             if (parent == null)
             {
-                var frameworkElement = obj as FrameworkElement;
+                var frameworkElement = element as FrameworkElement;
                 if (frameworkElement == null)
                 {
                     return null;
@@ -123,7 +123,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Helper
             return parent;
         }
 
-        private static DependencyObject TryGetParent(object obj)
+        private static DependencyObject TryGetParent(object element)
         {
             DependencyObject parent = null;
 
@@ -133,7 +133,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Helper
                 {
                     // A cast or lookup failure, for example on a non-visual object, is swallowed
                     // so that the logical tree is still tried.
-                    parent = VisualTreeHelper.GetParent((DependencyObject)obj);
+                    parent = VisualTreeHelper.GetParent((DependencyObject)element);
                 }
                 catch (Exception)
                 {
@@ -145,7 +145,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Helper
             {
                 try
                 {
-                    parent = LogicalTreeHelper.GetParent((DependencyObject)obj);
+                    parent = LogicalTreeHelper.GetParent((DependencyObject)element);
                 }
                 catch (Exception)
                 {

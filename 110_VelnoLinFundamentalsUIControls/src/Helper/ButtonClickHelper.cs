@@ -40,24 +40,24 @@ namespace VelnoLin.Fundamentals.UI.Controls.Helper
 
             if (source.IsMouseOver)
             {
-                RepeatButton button1 = source as RepeatButton;
-                if (button1 == null)
+                RepeatButton repeatButton = source as RepeatButton;
+                if (repeatButton == null)
                 {
                     ExecuteButton(source);
                     return;
                 }
                 // Guards against a duplicate timer if the value turns true again while this
                 // button's timer still runs.
-                if (LookUpTable.ContainsValue(button1))
+                if (LookUpTable.ContainsValue(repeatButton))
                     return;
                 DispatcherTimer key = new DispatcherTimer();
                 key.Tick += new EventHandler(OnTimeout);
                 // Interval is in milliseconds, e.g. 100 gives ten ticks a second; the first
                 // command runs only after one interval.
-                key.Interval = TimeSpan.FromMilliseconds((double)button1.Interval);
-                LookUpTable.Add(key, button1);
+                key.Interval = TimeSpan.FromMilliseconds(repeatButton.Interval);
+                LookUpTable.Add(key, repeatButton);
                 key.Start();
-                button1.Focus();
+                repeatButton.Focus();
             }
             else
             {
@@ -99,14 +99,14 @@ namespace VelnoLin.Fundamentals.UI.Controls.Helper
             LookUpTable.Remove(key);
         }
 
-        private static void ExecuteButton(object button)
+        private static void ExecuteButton(ButtonBase button)
         {
             // Runs nothing when there is no command or it refuses; the button itself is the
             // command parameter.
-            if (button == null || ((ButtonBase)button).Command == null || !((ButtonBase)button).Command.CanExecute((object)button))
+            if (button == null || button.Command == null || !button.Command.CanExecute(button))
                 return;
-            var param = ((ButtonBase)button).Command;
-            param.Execute((object)button);
+            var param = button.Command;
+            param.Execute(button);
         }
     }
 }

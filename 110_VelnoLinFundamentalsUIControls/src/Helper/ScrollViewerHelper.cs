@@ -110,22 +110,22 @@ namespace VelnoLin.Fundamentals.UI.Controls.Helper
         /// <param name="scrollViewer">ScrollViewer instance for check.</param>
         /// <param name="delta">Scroll value for check.</param>
         /// <returns>True if ScrollViewer can be scrolled with specified value, otherwise false.</returns>
-        private static bool CanScroll(object scrollViewer, int delta)
+        private static bool CanScroll(ScrollViewer scrollViewer, int delta)
         {
             // When the viewport equals the extent, there is no content to scroll.
-            if (((ScrollViewer)scrollViewer).ViewportHeight == ((ScrollViewer)scrollViewer).ExtentHeight)
+            if (scrollViewer.ViewportHeight == scrollViewer.ExtentHeight)
                 return false;
 
             // A positive delta scrolls up, which is impossible at the top. A zero delta also stops
             // here when at the top.
-            if (delta >= 0 && ((ScrollViewer)scrollViewer).VerticalOffset == 0)
+            if (delta >= 0 && scrollViewer.VerticalOffset == 0)
                 return false;
 
             // The 0.5 tolerance absorbs fractional layout sizes. For example, an extent of 300.2,
             // a viewport of 100 and an offset of 200 leave 0.2, which counts as the bottom, so
             // scrolling down is refused.
-            if (((ScrollViewer)scrollViewer).ExtentHeight - ((ScrollViewer)scrollViewer).ViewportHeight -
-                ((ScrollViewer)scrollViewer).VerticalOffset < 0.5 && delta <= 0)
+            if (scrollViewer.ExtentHeight - scrollViewer.ViewportHeight -
+                scrollViewer.VerticalOffset < 0.5 && delta <= 0)
                 return false;
 
             return true;

@@ -79,10 +79,10 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
 			}
 		}
 
-		private static void SetSaturationForSelectedItem(object element)
+		private static void SetSaturationForSelectedItem(UIElement element)
 		{
 			double value = 1.0;
-			NameValueCollection nameValueCollection = (NameValueCollection)GetOdontogramConfiguration((DependencyObject)element);
+			NameValueCollection nameValueCollection = GetOdontogramConfiguration(element);
 			if (nameValueCollection != null)
 			{
 				string format = nameValueCollection.Get("SaturationSelectedItem");
@@ -94,12 +94,12 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
 			SetDesaturation(value, element);
 		}
 
-		private static void SetSaturationForUnSelectedItem(object element)
+		private static void SetSaturationForUnSelectedItem(UIElement element)
 		{
 			// Default factor for an unchecked button when no setting is given or it fails to
 			// parse.
 			double value = 0.4;
-			NameValueCollection nameValueCollection = (NameValueCollection)GetOdontogramConfiguration((DependencyObject)element);
+			NameValueCollection nameValueCollection = GetOdontogramConfiguration(element);
 			if (nameValueCollection != null)
 			{
 				string s = nameValueCollection.Get("SaturationUnselectedItem");
@@ -109,7 +109,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
 			SetDesaturation(value, element);
 		}
 
-		private static void SetDesaturation(double value, object element)
+		private static void SetDesaturation(double value, UIElement element)
 		{
 			// An existing GrayscaleEffect is reused so repeated events change one instance instead
 			// of replacing the effect each time.
@@ -117,13 +117,13 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
 			if (grayscaleEffect == null)
 				grayscaleEffect = new GrayscaleEffect();
 			grayscaleEffect.DesaturationFactor = value;
-			((UIElement)element).Effect = grayscaleEffect;
+			element.Effect = grayscaleEffect;
 		}
 
 		private static void OnCheckedChanged(object sender, object args)
 		{
 			var element = sender as ToggleButton;
-			if (element == null || !GetIsEnabled((DependencyObject)element))
+			if (element == null || !GetIsEnabled(element))
 				return;
 			bool? isChecked = element.IsChecked;
 			if (!isChecked.HasValue)

@@ -762,7 +762,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog
             }
         }
 
-        private void DoAddUncPath(object obj)
+        private void DoAddUncPath(object parameter)
         {
             // Connects before anything is added. On failure the message is shown and the entered
             // address and credentials are kept for correction.
@@ -794,7 +794,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog
             Items.Add(uncRoot);
         }
 
-        private void DoShowAddUncPath(object obj)
+        private void DoShowAddUncPath(object parameter)
         {
             // Toggles between Visible and Collapsed. Hidden also becomes Visible.
             NetworkPathVisible = NetworkPathVisible == Visibility.Visible
@@ -925,22 +925,22 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog
             Open();
         }
 
-        private bool CanOpen(object o)
+        private bool CanOpen(object parameter)
         {
             int count = _selectedFiles.Count;
-            int num;
+            int maximumSelectionCount;
             if (IsDirectoryChooser)
             {
-                num = _maximumSelectionCountFolders;
+                maximumSelectionCount = _maximumSelectionCountFolders;
             }
             else
             {
-                num = _maximumSelectionCountFiles;
+                maximumSelectionCount = _maximumSelectionCountFiles;
             }
 
             // Both limits stay 0 until the Set methods are called, so by default only an empty
             // selection can be opened.
-            return count <= num;
+            return count <= maximumSelectionCount;
         }
 
         private void DoCancel(object param)

@@ -153,8 +153,8 @@ namespace VelnoLin.Fundamentals.UI.Controls.PotiButton
 
         private static void HandleValueChanged(object d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is CircleSegment obj)
-                obj.OnHandleValueChange();
+            if (d is CircleSegment segment)
+                segment.OnHandleValueChange();
         }
 
         private void OnHandleValueChange()

@@ -10,8 +10,8 @@ namespace VelnoLin.Fundamentals.UI.Controls.PotiButton
     {
         internal static double CalculateDisplayValue(double maximumValue, double defaultValue, double minimumValue, double currentValue)
         {
-            double num;
-            double num2;
+            double upperRange;
+            double lowerRange;
             if (double.IsNaN(maximumValue))
             {
                 minimumValue = 0.0;
@@ -46,22 +46,22 @@ namespace VelnoLin.Fundamentals.UI.Controls.PotiButton
             }
             // Each half is measured on its own and floored at zero, so a default outside
             // minimum..maximum gives an empty half.
-            num = Math.Max(maximumValue - defaultValue, 0.0);
-            num2 = Math.Max(defaultValue - minimumValue, 0.0);
+            upperRange = Math.Max(maximumValue - defaultValue, 0.0);
+            lowerRange = Math.Max(defaultValue - minimumValue, 0.0);
             // For minimum 0, default 10, maximum 110 and current 60, the upper half spans 100, so
             // (60 - 10) / 100 * 50 + 50 = 75 percent.
             if (currentValue < defaultValue)
             {
-                return CalculatePercent(num2, currentValue - minimumValue);
+                return CalculatePercent(lowerRange, currentValue - minimumValue);
             }
             // The default itself always shows as 50 percent.
-            return CalculatePercent(num, currentValue - defaultValue) + 50.0;
+            return CalculatePercent(upperRange, currentValue - defaultValue) + 50.0;
         }
 
         internal static double CalculateFromDisplayValue(double maximumValue, double defaultValue, double minimumValue, double percent)
         {
-            double num;
-            double num2;
+            double upperRange;
+            double lowerRange;
             if (double.IsNaN(maximumValue))
             {
                 minimumValue = 0.0;
@@ -94,23 +94,23 @@ namespace VelnoLin.Fundamentals.UI.Controls.PotiButton
             {
                 minimumValue = 0.0;
             }
-            num = Math.Max(maximumValue - defaultValue, 0.0);
-            num2 = Math.Max(defaultValue - minimumValue, 0.0);
+            upperRange = Math.Max(maximumValue - defaultValue, 0.0);
+            lowerRange = Math.Max(defaultValue - minimumValue, 0.0);
             // This inverts CalculateDisplayValue, so 75 percent with minimum 0, default 10 and
             // maximum 110 gives 10 + 0.5 * 100 = 60.
             if (percent < 50.0)
             {
                 // CalculateFromPercent clamps, so a percent outside 0..100 is held to the matching
                 // half.
-                return minimumValue + CalculateFromPercent(num2, percent / 50.0);
+                return minimumValue + CalculateFromPercent(lowerRange, percent / 50.0);
             }
-            return defaultValue + CalculateFromPercent(num, (percent - 50.0) / 50.0);
+            return defaultValue + CalculateFromPercent(upperRange, (percent - 50.0) / 50.0);
         }
 
         internal static double CalculateAngele(double maximumValue, double defaultValue, double minimumValue, double currentValue)
         {
-            double num;
-            double num2;
+            double upperRange;
+            double lowerRange;
             if (double.IsNaN(maximumValue))
             {
                 minimumValue = 0.0;
@@ -152,21 +152,21 @@ namespace VelnoLin.Fundamentals.UI.Controls.PotiButton
             {
                 return 0.0;
             }
-            num = Math.Max(maximumValue - defaultValue, 0.0);
-            num2 = Math.Max(defaultValue - minimumValue, 0.0);
+            upperRange = Math.Max(maximumValue - defaultValue, 0.0);
+            lowerRange = Math.Max(defaultValue - minimumValue, 0.0);
             if (currentValue < defaultValue)
             {
-                return CalculateAngle(num2, currentValue - minimumValue);
+                return CalculateAngle(lowerRange, currentValue - minimumValue);
             }
             // The default sits at 180 degrees, so 60 with minimum 0, default 10 and maximum 110
             // gives 50 * 180 / 100 + 180 = 270.
-            return CalculateAngle(num, currentValue - defaultValue) + 180.0;
+            return CalculateAngle(upperRange, currentValue - defaultValue) + 180.0;
         }
 
         internal static double CalculateValue(double maximumValue, double defaultValue, double minimumValue, double angle)
         {
-            double num;
-            double num2;
+            double upperRange;
+            double lowerRange;
             if (double.IsNaN(maximumValue))
             {
                 minimumValue = 0.0;
@@ -191,15 +191,15 @@ namespace VelnoLin.Fundamentals.UI.Controls.PotiButton
             {
                 minimumValue = 0.0;
             }
-            num = Math.Max(maximumValue - defaultValue, 0.0);
-            num2 = Math.Max(defaultValue - minimumValue, 0.0);
+            upperRange = Math.Max(maximumValue - defaultValue, 0.0);
+            lowerRange = Math.Max(defaultValue - minimumValue, 0.0);
             // The angle is not clamped here, so an angle beyond 0..360 gives a value beyond
             // minimum..maximum.
             if (angle < 180.0)
             {
-                return minimumValue + angle * num2 / 180.0;
+                return minimumValue + angle * lowerRange / 180.0;
             }
-            return defaultValue + (angle - 180.0) * num / 180.0;
+            return defaultValue + (angle - 180.0) * upperRange / 180.0;
         }
 
         private static double CalculateAngle(double range, double value)
@@ -215,27 +215,27 @@ namespace VelnoLin.Fundamentals.UI.Controls.PotiButton
 
         private static double CalculateFromPercent(double range, double percent)
         {
-            double num;
-            num = percent * range;
+            double value;
+            value = percent * range;
             // Clamping keeps the result within 0..range even for a fraction outside 0..1.
-            num = Math.Max(0.0, num);
-            return Math.Min(range, num);
+            value = Math.Max(0.0, value);
+            return Math.Min(range, value);
         }
 
         private static double CalculatePercent(double range, double currentValue)
         {
-            double num;
+            double percent;
             range = Math.Max(range, 0.0);
             // An empty half reads as 0 percent, which avoids dividing by zero.
             if (range.Equals(0.0))
             {
                 return 0.0;
             }
-            num = currentValue / range;
-            num = 50.0 * num;
+            percent = currentValue / range;
+            percent = 50.0 * percent;
             // This keeps each half within 0..50, so the two halves together never leave 0..100.
-            num = Math.Max(num, 0.0);
-            return Math.Min(50.0, num);
+            percent = Math.Max(percent, 0.0);
+            return Math.Min(50.0, percent);
         }
     }
 }

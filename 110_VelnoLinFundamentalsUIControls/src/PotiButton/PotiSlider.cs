@@ -390,14 +390,14 @@ public class PotiSlider : RangeBase
     {
         if (!(dependencyObject is PotiSlider)) return "0";
         if (string.IsNullOrEmpty(value as string)) return string.Empty;
-        double val;
-        if (!double.TryParse(value as string, out val))
+        double parsedValue;
+        if (!double.TryParse(value as string, out parsedValue))
             return string.Empty;
-        if (double.IsNegativeInfinity(val)) val = double.MinValue;
-        else if (double.IsPositiveInfinity(val)) val = double.MaxValue;
-        else if (double.IsNaN(val)) return string.Empty;
+        if (double.IsNegativeInfinity(parsedValue)) parsedValue = double.MinValue;
+        else if (double.IsPositiveInfinity(parsedValue)) parsedValue = double.MaxValue;
+        else if (double.IsNaN(parsedValue)) return string.Empty;
         else return value;
-        return val.ToString(CultureInfo.CurrentCulture);
+        return parsedValue.ToString(CultureInfo.CurrentCulture);
     }
 
     private static void HandleDisplayValueChanged(object dependencyObject, DependencyPropertyChangedEventArgs args)
@@ -497,13 +497,13 @@ public class PotiSlider : RangeBase
 
         // If the new text does not parse, the previous text is parsed instead, so a bad entry
         // restores the last value rather than moving the knob. If the previous text also fails,
-        // num stays 0.
-        double num;
-        if (!double.TryParse(DisplayValue, out num))
-            double.TryParse(args.OldValue as string, out num);
+        // parsedValue stays 0.
+        double parsedValue;
+        if (!double.TryParse(DisplayValue, out parsedValue))
+            double.TryParse(args.OldValue as string, out parsedValue);
         var d = ShowPercentage
-            ? PotiButtonCalculationHelper.CalculateFromDisplayValue(Maximum, DefaultValue, Minimum, num)
-            : num;
+            ? PotiButtonCalculationHelper.CalculateFromDisplayValue(Maximum, DefaultValue, Minimum, parsedValue)
+            : parsedValue;
         // Value is only written when it differs, and the result is clamped to the range.
         if (!d.AlmostEqual(Value))
             Value = Math.Min(Maximum, Math.Max(Minimum, d));
@@ -522,31 +522,31 @@ public class PotiSlider : RangeBase
         if (Math.Abs(Maximum - Minimum) < 0.000001)
             DisplayValue = 0d.ToString(DisplayStringFormat);
 
-        double num;
+        double displayNumber;
         if (ShowPercentage)
         {
-            num = PotiButtonCalculationHelper.CalculateDisplayValue(Maximum, DefaultValue, Minimum, Value);
+            displayNumber = PotiButtonCalculationHelper.CalculateDisplayValue(Maximum, DefaultValue, Minimum, Value);
         }
         else
         {
-            num = Value;
+            displayNumber = Value;
         }
 
         // Compares the formatted string, not the raw number. A change that formats the same, such
         // as 42.1 to 42.3 under "F0", leaves DisplayValue untouched, so its change handler does
         // not fire.
-        if (DisplayValue.Equals(num.ToString(DisplayStringFormat)))
+        if (DisplayValue.Equals(displayNumber.ToString(DisplayStringFormat)))
         {
-            if (!VirtualValue.AlmostEqual(num))
-                VirtualValue = num;
+            if (!VirtualValue.AlmostEqual(displayNumber))
+                VirtualValue = displayNumber;
             IsDefaultValue = Value.AlmostEqual(DefaultValue);
             return;
         }
 
-        if (Math.Abs(VirtualValue - num) > double.Epsilon)
-            VirtualValue = num;
-        if (DisplayValue != num.ToString(DisplayStringFormat))
-            DisplayValue = num.ToString(DisplayStringFormat);
+        if (Math.Abs(VirtualValue - displayNumber) > double.Epsilon)
+            VirtualValue = displayNumber;
+        if (DisplayValue != displayNumber.ToString(DisplayStringFormat))
+            DisplayValue = displayNumber.ToString(DisplayStringFormat);
         IsDefaultValue = Value.AlmostEqual(DefaultValue);
     }
 

@@ -106,14 +106,14 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             return GetImage("imageres.dll", 202, large);
         }
 
-        private static ImageSource GetImage(object file, int index, bool large)
+        private static ImageSource GetImage(string file, int index, bool large)
         {
             IntPtr hLarge = IntPtr.Zero;
             IntPtr hSmall = IntPtr.Zero;
             ImageSource imageSource = null;
             // Both sizes of one icon are extracted. Only the requested one is converted, and it is
             // converted before both handles are destroyed.
-            Win32.ExtractIconEx((string)file, index, ref hLarge, ref hSmall, 1);
+            Win32.ExtractIconEx(file, index, ref hLarge, ref hSmall, 1);
             if (large)
             {
                 imageSource = GetImage(hLarge);
@@ -127,26 +127,26 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             return imageSource;
         }
 
-        internal static ImageSource GetSmallImage(object filename, bool useCache)
+        internal static ImageSource GetSmallImage(string filename, bool useCache)
         {
             Shfileinfo shinfo = new Shfileinfo();
             ImageSource imageSource = null;
             // Lower-casing lets "A.TXT" and "b.txt" share the ".txt" entry. Path keys are still
             // compared case-sensitively.
-            string key = Path.GetExtension((string)filename).ToLower();
+            string key = Path.GetExtension(filename).ToLower();
             if (useCache)
             {
                 // Lookups go by path first, then by extension, then by the folder check.
                 // File.GetAttributes throws if the path does not exist.
-                if (_cache.ContainsKey((string)filename))
+                if (_cache.ContainsKey(filename))
                 {
-                    return _cache[(string)filename];
+                    return _cache[filename];
                 }
                 if (_cache.ContainsKey(key))
                 {
                     return _cache[key];
                 }
-                if ((File.GetAttributes((string)filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut((string)filename))
+                if ((File.GetAttributes(filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut(filename))
                 {
                     if (_cache.ContainsKey("!!!"))
                     {
@@ -160,7 +160,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             shinfo = default(Shfileinfo);
             // 273 is SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | SHGFI_SMALLICON, with attribute 128
             // (FILE_ATTRIBUTE_NORMAL), so the shell chooses the icon from the name and attributes.
-            IntPtr hImgSmall = Win32.SHGetFileInfo((string)filename, 128u, ref shinfo, (uint)Marshal.SizeOf(shinfo), 273u);
+            IntPtr hImgSmall = Win32.SHGetFileInfo(filename, 128u, ref shinfo, (uint)Marshal.SizeOf(shinfo), 273u);
             imageSource = GetImage(shinfo.hIcon);
             Win32.DestroyIcon(shinfo.hIcon);
             if (useCache)
@@ -168,9 +168,9 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
                 // Programs, icon files, names without an extension and shortcuts are keyed by full
                 // path, since their icons can differ per file. All other files share one entry per
                 // extension.
-                if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut((string)filename))
+                if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut(filename))
                 {
-                    _cache.Add((string)filename, imageSource);
+                    _cache.Add(filename, imageSource);
                 }
                 else
                 {
@@ -180,23 +180,23 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             return imageSource;
         }
 
-        internal static ImageSource GetLargeImage(object filename, bool useCache)
+        internal static ImageSource GetLargeImage(string filename, bool useCache)
         {
             Shfileinfo shinfo = new Shfileinfo();
             ImageSource imageSource = null;
-            string key = Path.GetExtension((string)filename).ToLower();
+            string key = Path.GetExtension(filename).ToLower();
             if (useCache)
             {
                 // Same lookup order and keys as GetSmallImage.
-                if (_cache.ContainsKey((string)filename))
+                if (_cache.ContainsKey(filename))
                 {
-                    return _cache[(string)filename];
+                    return _cache[filename];
                 }
                 if (_cache.ContainsKey(key))
                 {
                     return _cache[key];
                 }
-                if ((File.GetAttributes((string)filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut((string)filename))
+                if ((File.GetAttributes(filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut(filename))
                 {
                     if (_cache.ContainsKey("!!!"))
                     {
@@ -210,14 +210,14 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             shinfo = default(Shfileinfo);
             // 272 is the same request as the small version without SHGFI_SMALLICON, so the large
             // icon is returned.
-            IntPtr hImgLarge = Win32.SHGetFileInfo((string)filename, 128u, ref shinfo, (uint)Marshal.SizeOf((object)shinfo), 272u);
+            IntPtr hImgLarge = Win32.SHGetFileInfo(filename, 128u, ref shinfo, (uint)Marshal.SizeOf((object)shinfo), 272u);
             imageSource = GetImage(shinfo.hIcon);
             Win32.DestroyIcon(shinfo.hIcon);
             if (useCache)
             {
-                if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut((string)filename))
+                if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut(filename))
                 {
-                    _cache.Add((string)filename, imageSource);
+                    _cache.Add(filename, imageSource);
                 }
                 else
                 {
@@ -244,47 +244,47 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             return imageSource;
         }
 
-        internal static ImageSource GetImage(object filename, bool useCache)
+        internal static ImageSource GetImage(string filename, bool useCache)
         {
             Shfileinfo shinfo = new Shfileinfo();
             ImageSource imageSource = null;
-            ImageSource imageSource2 = null;
-            string key = Path.GetExtension((string)filename).ToLower();
+            ImageSource folderImage = null;
+            string key = Path.GetExtension(filename).ToLower();
             if (useCache)
             {
                 // Same lookup order and keys as GetSmallImage.
-                if (_cache.ContainsKey((string)filename))
+                if (_cache.ContainsKey(filename))
                 {
-                    return _cache[(string)filename];
+                    return _cache[filename];
                 }
                 if (_cache.ContainsKey(key))
                 {
                     return _cache[key];
                 }
-                if ((File.GetAttributes((string)filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut((string)filename))
+                if ((File.GetAttributes(filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut(filename))
                 {
                     if (_cache.ContainsKey("!!!"))
                     {
                         return _cache["!!!"];
                     }
-                    imageSource2 = GetFolderImage(false);
-                    _cache["!!!"] = imageSource2;
-                    return imageSource2;
+                    folderImage = GetFolderImage(false);
+                    _cache["!!!"] = folderImage;
+                    return folderImage;
                 }
             }
             shinfo = default(Shfileinfo);
             // 16401 asks for the system image list and the small-icon index instead of an icon
             // handle. The icon is then taken from that list with flag 1 (ILD_TRANSPARENT).
-            IntPtr imageList = Win32.SHGetFileInfo((string)filename, 128u, ref shinfo, (uint)Marshal.SizeOf(shinfo), 16401u);
+            IntPtr imageList = Win32.SHGetFileInfo(filename, 128u, ref shinfo, (uint)Marshal.SizeOf(shinfo), 16401u);
             IntPtr icon = Win32.ImageList_GetIcon(imageList, shinfo.iIcon, 1);
             imageSource = GetImage(icon);
             Win32.DestroyIcon(icon);
             Win32.DestroyIcon(imageList);
             if (useCache)
             {
-                if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut((string)filename))
+                if (key == ".exe" || key == ".ico" || key == string.Empty || ShortcutHelper.IsShortcut(filename))
                 {
-                    _cache.Add((string)filename, imageSource);
+                    _cache.Add(filename, imageSource);
                 }
                 else
                 {
@@ -294,12 +294,12 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             return imageSource;
         }
 
-        internal static string GetFileType(object filename)
+        internal static string GetFileType(string filename)
         {
             Shfileinfo structure = new Shfileinfo();
             // 1040 is SHGFI_TYPENAME | SHGFI_USEFILEATTRIBUTES, so szTypeName is filled from the
             // name and normal-file attributes.
-            Win32.SHGetFileInfo((string)filename, 128u, ref structure, (uint)Marshal.SizeOf(structure), 1040u);
+            Win32.SHGetFileInfo(filename, 128u, ref structure, (uint)Marshal.SizeOf(structure), 1040u);
             return structure.szTypeName;
         }
     }
