@@ -123,8 +123,7 @@ namespace Evvovik.PatientManagement.ViewModel
 
                 // Photo events for other patients are ignored; the patient is read once under the
                 // lock so the check and reload use the same model.
-                var patientGuid = patient.Guid;
-                if (patientGuid == eventArgs.PatientGuid)
+                if (patient.Guid == eventArgs.PatientGuid)
                 {
                     UpdatePatientImage(patient);
                 }
