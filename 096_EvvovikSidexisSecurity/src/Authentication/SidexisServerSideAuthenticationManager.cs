@@ -304,8 +304,7 @@ namespace Evvovik.Sidexis.Security.Authentication
                 // dictionary during enumeration.
                 var keys = _authentications.Where(kvp =>
                     {
-                        var entry = kvp.Value;
-                        return entry.Expiration.IsExpired;
+                        return kvp.Value.Expiration.IsExpired;
                     }).ToArray();
                 for (var i = 0; i < keys.Length; i++)
                 {
