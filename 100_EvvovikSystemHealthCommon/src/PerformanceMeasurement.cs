@@ -107,8 +107,7 @@ namespace Evvovik.SystemHealth.Common
                 return false;
             }
 
-            var cancelationToken = _cancellationToken;
-            if (cancelationToken.IsCancellationRequested)
+            if (_cancellationToken.IsCancellationRequested)
             {
                _stopWatch.Stop();
                _errorMsg = "Cancelled by user";
