@@ -198,19 +198,15 @@ public class SystemHealthViewModel : ViewModelBase, ITestCoordinator
 
     /// <summary>
     /// Rows are matched on category, so a category appears at most once and row order is fixed by
-    /// first insertion. Later calls only replace Info. The key and value are cast to string, so a
-    /// non-string argument throws InvalidCastException. A null value is stored as a null Info.
+    /// first insertion. Later calls only replace Info. A null value is stored as a null Info.
     /// </summary>
-    private static void AddOrUpdateDisplayItem(ObservableCollection<SystemHealthDisplayItemViewModel> items, object key, object value)
+    private static void AddOrUpdateDisplayItem(ObservableCollection<SystemHealthDisplayItemViewModel> items, string category, string value)
     {
-        // The key is cast before the lookup, so a non-string key fails even when a matching row
-        // exists.
-        var category = (string)key;
         var displayItem = items.FirstOrDefault(item => item.Category == category);
         if (displayItem == null)
-            items.Add(new SystemHealthDisplayItemViewModel(category, SystemInformationHelper.GetDescription(category), (string)value, Visibility.Hidden, System.Windows.Media.Brushes.Transparent));
+            items.Add(new SystemHealthDisplayItemViewModel(category, SystemInformationHelper.GetDescription(category), value, Visibility.Hidden, System.Windows.Media.Brushes.Transparent));
         else
-            displayItem.Info = (string)value;
+            displayItem.Info = value;
     }
 
     /// <summary>
