@@ -31,7 +31,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
 
             set
             {
-                SetValue((DependencyProperty) PasswordInvalidProperty, value);
+                SetValue(PasswordInvalidProperty, value);
             }
         }
 
@@ -44,7 +44,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
 
             set
             {
-                SetValue((DependencyProperty) PasswordProperty, value);
+                SetValue(PasswordProperty, value);
             }
         }
 
@@ -67,7 +67,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
 
             set
             {
-                SetValue((DependencyProperty) PasswordToggleToolTipProperty, value);
+                SetValue(PasswordToggleToolTipProperty, value);
             }
         }
 
@@ -114,7 +114,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
             _clearText.Text = string.Empty;
             _maskedText.Password = string.Empty;
             // SetCurrentValue keeps any binding on PasswordInvalid while resetting the flag.
-            SetCurrentValue((DependencyProperty) PasswordInvalidProperty, false);
+            SetCurrentValue(PasswordInvalidProperty, false);
         }
 
         //Event handler for masked text entry change in secure mode
@@ -146,7 +146,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
             // SetCurrentValue keeps any binding on Password, where SetValue would replace it with
             // a local value. Data flows only from the fields into Password, so setting Password
             // from outside does not update the fields.
-            SetCurrentValue((DependencyProperty) PasswordProperty, passwordValue);
+            SetCurrentValue(PasswordProperty, passwordValue);
         }
 
         //Event handler for masked password toggle state
