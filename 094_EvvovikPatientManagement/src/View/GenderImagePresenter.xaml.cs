@@ -91,8 +91,8 @@ namespace Evvovik.PatientManagement.View
     public static void OnGenderPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)
     {
       // The cast holds because this callback is registered only in this type's metadata.
-      GenderImagePresenter thispatImagePresenter = (GenderImagePresenter)dependencyObject;
-      thispatImagePresenter.SetGenderImage();
+      GenderImagePresenter presenter = (GenderImagePresenter)dependencyObject;
+      presenter.SetGenderImage();
     }
 
     /// <summary>
@@ -104,8 +104,8 @@ namespace Evvovik.PatientManagement.View
     {
       // Switching size alone must refresh the picture, because the gender callback does not fire
       // when only UseSmallImage changes.
-      GenderImagePresenter thispatImagePresenter = (GenderImagePresenter)dependencyObject;
-      thispatImagePresenter.SetGenderImage();
+      GenderImagePresenter presenter = (GenderImagePresenter)dependencyObject;
+      presenter.SetGenderImage();
     }
 
     /// <summary>
