@@ -108,14 +108,14 @@ namespace VelnoLin.Data.DeviceManagement.V3
                     throw Extensions.HttpException(this, HttpStatusCode.ExpectationFailed, "A hardware set with UId '" + hardwareSetInfo.HardwareSetUId + "' is already present.");
             }
 
-            var sethwDtoToUpdate = GetByGuid<HardwareSetSlimDto>(hardwareSetGuid);
+            var hardwareSetDtoToUpdate = GetByGuid<HardwareSetSlimDto>(hardwareSetGuid);
 
-            sethwDtoToUpdate.Name = hardwareSetInfo.Name;
+            hardwareSetDtoToUpdate.Name = hardwareSetInfo.Name;
 
-            sethwDtoToUpdate.HardwareSetUId = hardwareSetInfo.HardwareSetUId;
-            sethwDtoToUpdate.HardwareSetType = hardwareSetInfo.HardwareSetType;
+            hardwareSetDtoToUpdate.HardwareSetUId = hardwareSetInfo.HardwareSetUId;
+            hardwareSetDtoToUpdate.HardwareSetType = hardwareSetInfo.HardwareSetType;
 
-            _dataRepository.Save(sethwDtoToUpdate);
+            _dataRepository.Save(hardwareSetDtoToUpdate);
         }
 
         /// <inheritdoc/>
