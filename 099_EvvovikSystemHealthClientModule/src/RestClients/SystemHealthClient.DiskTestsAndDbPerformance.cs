@@ -92,9 +92,7 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
 
             // The service does the rating for database measurements, so the list is returned as
             // received.
-            var result = await httpResult.GetContentResultAsync<List<PerformanceInfo>>(this.Serializer).ConfigureAwait(false);
-
-            return  result;
+            return await httpResult.GetContentResultAsync<List<PerformanceInfo>>(this.Serializer).ConfigureAwait(false);
         }
         public async Task<List<PerformanceInfo>> MeasureDBPerformance(EnumMeasurementType measurementTypes, bool executeTests, CancellationToken cancellationToken)
         {
@@ -111,9 +109,7 @@ namespace Evvovik.SystemHealth.ClientModule.RestClients
             }
             using var httpResult = await this.HttpClient.GetAsync(url, HttpCompletionOption.ResponseContentRead, cancellationToken);
 
-            var result = await httpResult.GetContentResultAsync<List<PerformanceInfo>>(this.Serializer);
-
-            return result;
+            return await httpResult.GetContentResultAsync<List<PerformanceInfo>>(this.Serializer);
         }
     }
 }
