@@ -314,17 +314,13 @@ namespace SIDEXISNG
                         if (splitted.Length == 2)
                         {
                             var iniDoc = fileStream.LoadIniDocument();
-                            var sectionDict = iniDoc.ReadCompleteSection(splitted[1]);
-
-                            return sectionDict;
+                            return iniDoc.ReadCompleteSection(splitted[1]);
                         }
 
                         if (splitted.Length == 3)
                         {
                             var iniDoc = fileStream.LoadIniDocument();
-                            var iniValue = iniDoc.ReadSingleValue(splitted[1], splitted[2]);
-
-                            return iniValue;
+                            return iniDoc.ReadSingleValue(splitted[1], splitted[2]);
                         }
 
                         throw new ArgumentException($"Number of options must be 2 or 3 - given length {splitted.Length}", "keyPath");
