@@ -86,9 +86,7 @@ namespace VelnoLin.Data.Dto.Protobuf.Contracts
         {
             // Each parameter reads arguments[index] and casts it to its declared type; a wrong
             // type or a short array fails when the delegate runs.
-            var expressions = constructor.GetParameters().Select((parameter, index) => Expression.Convert(Expression.ArrayIndex(argumentsParameter, Expression.Constant(index)), parameter.ParameterType)).ToArray();
-
-            return expressions;
+            return constructor.GetParameters().Select((parameter, index) => Expression.Convert(Expression.ArrayIndex(argumentsParameter, Expression.Constant(index)), parameter.ParameterType)).ToArray();
         }
 
         /// <summary>
