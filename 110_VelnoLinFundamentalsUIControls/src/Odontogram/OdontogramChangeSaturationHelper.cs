@@ -102,8 +102,8 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
 			NameValueCollection nameValueCollection = GetOdontogramConfiguration(element);
 			if (nameValueCollection != null)
 			{
-				string s = nameValueCollection.Get("SaturationUnselectedItem");
-				if (!Double.TryParse(s, NumberStyles.Any, CultureInfo.InvariantCulture, out value))
+				string setting = nameValueCollection.Get("SaturationUnselectedItem");
+				if (!Double.TryParse(setting, NumberStyles.Any, CultureInfo.InvariantCulture, out value))
 					value = 0.4;
 			}
 			SetDesaturation(value, element);

@@ -501,12 +501,12 @@ public class PotiSlider : RangeBase
         double parsedValue;
         if (!double.TryParse(DisplayValue, out parsedValue))
             double.TryParse(args.OldValue as string, out parsedValue);
-        var d = ShowPercentage
+        var newValue = ShowPercentage
             ? PotiButtonCalculationHelper.CalculateFromDisplayValue(Maximum, DefaultValue, Minimum, parsedValue)
             : parsedValue;
         // Value is only written when it differs, and the result is clamped to the range.
-        if (!d.AlmostEqual(Value))
-            Value = Math.Min(Maximum, Math.Max(Minimum, d));
+        if (!newValue.AlmostEqual(Value))
+            Value = Math.Min(Maximum, Math.Max(Minimum, newValue));
 
         // Runs even when Value did not change, so the text is reformatted. Typing "42.7" with the
         // "F0" format, for example, comes back as "43".
