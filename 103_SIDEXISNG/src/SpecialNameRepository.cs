@@ -369,7 +369,7 @@ namespace SIDEXISNG
         /// </summary>
         private string GetValueForDisplayNodeOrDefault(ISiteModel siteConfiguration)
         {
-            var tmp = new
+            var placeholders = new
             {
                 pairs = new Dictionary<string, string>()
             };
@@ -377,22 +377,22 @@ namespace SIDEXISNG
             // Each placeholder is added only when its site value is not null, so a placeholder
             // whose value is null stays in the output unchanged, for example "[FAX]" remains
             // literally in the text.
-            siteConfiguration.Name.InvokeOnInstanceIfNotNull(i => tmp.pairs.Add("[NAME]", i));
-            siteConfiguration.AdditionalInfo.InvokeOnInstanceIfNotNull(i => tmp.pairs.Add("[ADDNAME]", i));
-            siteConfiguration.Street.InvokeOnInstanceIfNotNull(i => tmp.pairs.Add("[STREET]", i));
-            siteConfiguration.Zip.InvokeOnInstanceIfNotNull(i => tmp.pairs.Add("[ZIP]", i));
-            siteConfiguration.City.InvokeOnInstanceIfNotNull(i => tmp.pairs.Add("[CITY]", i));
-            siteConfiguration.Country.InvokeOnInstanceIfNotNull(i => tmp.pairs.Add("[COUNTRY]", i));
+            siteConfiguration.Name.InvokeOnInstanceIfNotNull(i => placeholders.pairs.Add("[NAME]", i));
+            siteConfiguration.AdditionalInfo.InvokeOnInstanceIfNotNull(i => placeholders.pairs.Add("[ADDNAME]", i));
+            siteConfiguration.Street.InvokeOnInstanceIfNotNull(i => placeholders.pairs.Add("[STREET]", i));
+            siteConfiguration.Zip.InvokeOnInstanceIfNotNull(i => placeholders.pairs.Add("[ZIP]", i));
+            siteConfiguration.City.InvokeOnInstanceIfNotNull(i => placeholders.pairs.Add("[CITY]", i));
+            siteConfiguration.Country.InvokeOnInstanceIfNotNull(i => placeholders.pairs.Add("[COUNTRY]", i));
 
-            siteConfiguration.Phone.InvokeOnInstanceIfNotNull(i => tmp.pairs.Add("[TELEPHONE]", i));
-            siteConfiguration.Fax.InvokeOnInstanceIfNotNull(i => tmp.pairs.Add("[FAX]", i));
-            siteConfiguration.EMail.InvokeOnInstanceIfNotNull(i => tmp.pairs.Add("[EMAIL]", i));
-            siteConfiguration.WebAddress.InvokeOnInstanceIfNotNull(i => tmp.pairs.Add("[WEB]", i));
+            siteConfiguration.Phone.InvokeOnInstanceIfNotNull(i => placeholders.pairs.Add("[TELEPHONE]", i));
+            siteConfiguration.Fax.InvokeOnInstanceIfNotNull(i => placeholders.pairs.Add("[FAX]", i));
+            siteConfiguration.EMail.InvokeOnInstanceIfNotNull(i => placeholders.pairs.Add("[EMAIL]", i));
+            siteConfiguration.WebAddress.InvokeOnInstanceIfNotNull(i => placeholders.pairs.Add("[WEB]", i));
 
             // [CRLF] is always added, so it is expanded even when every site field is null. The
             // replacement order follows the dictionary, and a site value that itself contains a
             // placeholder such as "[CITY]" may be replaced again by a later pair.
-            tmp.pairs.Add("[CRLF]", "\r\n");
+            placeholders.pairs.Add("[CRLF]", "\r\n");
             var returner = siteConfiguration.Format;
             // An empty or null Format gives an empty DISPLAY, even though the individual fields
             // may be set.
@@ -401,7 +401,7 @@ namespace SIDEXISNG
                 return string.Empty;
             }
 
-            foreach (var pair in tmp.pairs)
+            foreach (var pair in placeholders.pairs)
             {
                 returner = returner.Replace(pair.Key, pair.Value);
             }
