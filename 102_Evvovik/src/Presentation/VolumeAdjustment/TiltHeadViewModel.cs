@@ -117,8 +117,7 @@ namespace Evvovik.Presentation.VolumeAdjustment
         public IMediaFrameViewModel CoronalViewModel { get; private set; }
 
         /// <summary>
-        /// Both arguments must be castable to the factory and slice projection interfaces,
-        /// otherwise the casts throw InvalidCastException.
+        /// Creates a thick slice view model from the factory and sets the slice projection as its model.
         /// </summary>
         private static IMediaFrameVolThickSliceViewModel CreateMediaFrameVolThickSliceViewModel(IMediaFrameViewModelFactory mediaFrameViewModelFactory, IMediaFrameVolSliceProjection model)
         {

@@ -84,8 +84,7 @@ namespace Evvovik.MediaStorage
         public IAcquisitionInfo AcquisitionInfo => _acquisitionInfo;
         
         /// <summary>
-        /// The header must be a SerializableRasterImageHeader, or the casts throw. PixelFormat is
-        /// stored as its string name and parsed back here.
+        /// PixelFormat is stored as its string name and parsed back here.
         /// </summary>
         private static RasterImageHeader Convert(SerializableRasterImageHeader header)
         {
