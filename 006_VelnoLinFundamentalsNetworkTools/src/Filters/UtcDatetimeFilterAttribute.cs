@@ -32,9 +32,9 @@ namespace VelnoLin.Fundamentals.NetworkTools.Filters
                     {
                         var item = dateTimeTypedParameters[i];
 
-                        // Each date moves forward one year and keeps its Kind; AddYears clamps, so
-                        // February 29 becomes February 28.
-                        actionContext.ActionArguments[item.Key] = ((DateTime)item.Value).AddYears(1);
+                        // Each date is converted to UTC; a Local or Unspecified date is taken as
+                        // local time, a Utc date stays as it is.
+                        actionContext.ActionArguments[item.Key] = ((DateTime)item.Value).ToUniversalTime();
                     }
 
                     // check a second time
@@ -50,7 +50,7 @@ namespace VelnoLin.Fundamentals.NetworkTools.Filters
             }
             catch (Exception error)
             {
-                // Errors are only logged. Arguments already moved before a failure stay moved.
+                // Errors are only logged. Arguments already converted before a failure stay converted.
                 Console.WriteLine(error);
             }
         }
