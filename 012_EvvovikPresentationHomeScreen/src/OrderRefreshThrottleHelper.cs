@@ -27,9 +27,10 @@ namespace Evvovik.Presentation.HomeScreen
                     // deadline.
                     if (DateTime.Now > _raiseTime)
                     {
-                        callback();
+                        // Cleared before the callback, so a trigger while it runs stays pending.
                         lock (this)
                             _raiseTime = DateTime.MaxValue;
+                        callback();
                     }
                     Thread.Sleep(100);
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Business.Tests;
 using Evvovik.Business.HomeScreen;
@@ -206,6 +207,30 @@ namespace Presentation.Tests
             Assert.Equal(new object[] { oldest, newest }, orders);
             // Rows that are no orders keep no defined place.
             Assert.Equal(0, new OrderTimeCustomSortLogic().Compare(newest, "no order"));
+        }
+
+        [Fact]
+        public void ARefreshTriggeredWhileTheCallbackRuns_RunsTheCallbackAgain()
+        {
+            var running = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            var calls = 0;
+            using (var throttle = new OrderRefreshThrottleHelper(() =>
+            {
+                if (Interlocked.Increment(ref calls) == 1)
+                {
+                    running.Set();
+                    release.Wait();
+                }
+            }, TimeSpan.FromMilliseconds(50)))
+            {
+                throttle.Trigger();
+                Assert.True(running.Wait(5000));
+                throttle.Trigger();
+                release.Set();
+
+                Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref calls) == 2, 5000));
+            }
         }
     }
 }
