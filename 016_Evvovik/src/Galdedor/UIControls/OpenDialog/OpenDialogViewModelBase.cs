@@ -213,8 +213,8 @@ namespace Evvovik.Galdedor.UIControls.OpenDialog
       // returns before assigning Folder while no folder is selected.
       this.Folder = new List<FileItem>();
       this._fileFilterExtensions = new ObservableCollection<string>();
-      // SelectedFilePaths is initialised on its own because the SelectedFiles setter updates paths
-      // only for a non-empty list.
+      // SelectedFilePaths starts empty; the SelectedFiles setter below sets it again, to the paths
+      // of the selection or to an empty list.
       this.SelectedFilePaths = new List<string>();
       // This must precede the OpenCommand creation and any summary binding, both of which read
       // _selectedFiles.Count without a null check.
