@@ -18,6 +18,7 @@ using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.Model.Contracts.Events;
+using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools.Extensions.Media.Contracts;
 using VelnoLin.Tools.Extensions.NotifyPropertyChanged;
 using VelnoLin.Tools.Extensions.Progress.Contracts;
@@ -170,6 +171,23 @@ namespace Business.Tests
             var exception = Assert.Throws<Exception>(() => CreateEMailExportModel(new FakeExportModel()));
 
             Assert.Equal("Wrong configuration", exception.Message);
+        }
+
+        [Fact]
+        public void ShowExport_WithoutADefaultProfile_ShowsTheViews()
+        {
+            StoreProfiles(new OutputProfile { Key = 3, ProfileType = ProfileType.DataTransfer, ExportFormatGuid = Png.Key });
+            var registered = new List<LayoutableView>();
+            var layoutManager = ProxyFake<ILayoutManager>.Create(
+                ("CreateLayoutableView", args => new LayoutableView(new object())),
+                ("RegisterView", args => { registered.Add((LayoutableView)args[0]); return null; }));
+            var profilesModel = CreateProfilesModel();
+            var model = new EMailExportModel(new FakeExportModel(), _workflowManager, layoutManager,
+                new EMailExportConfigModel(_configuration, profilesModel), profilesModel, new NotifyPropertyChangedListener(), _mapiEmailService);
+
+            model.ShowExport();
+
+            Assert.Equal(2, registered.Count);
         }
 
         private void StoreProfiles(params OutputProfile[] profiles)

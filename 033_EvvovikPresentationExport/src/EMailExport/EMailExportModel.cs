@@ -86,8 +86,8 @@ namespace Evvovik.Presentation.Export.EMailExport
         public void ShowExport()
         {
             // Each opening resets Anonymize to the profile default, dropping any earlier change in
-            // the options view; this throws if no default profile is set.
-            Anonymize = _emailExportConfigModel.EMailExportConfigOptions.DefaultOutputProfile.Anonymize;
+            // the options view; without a default profile it stays as it is.
+            Anonymize = _emailExportConfigModel.EMailExportConfigOptions.DefaultOutputProfile?.Anonymize ?? Anonymize;
             _emailExportView = _layoutManager.CreateLayoutableView<IEMailExportView, IEMailExportViewModel, IEMailExportModel>(ContextCategories.ControlPanelContent, this);
             _emailExportView.RegisterContextHelp(Evvovik.Sidexis.Business.Common.Contracts.Help.Help.HelpFilename, Evvovik.Export.Resources.Properties.Resources.HelpTitle, "");
             _layoutManager.RegisterView(_emailExportView);
