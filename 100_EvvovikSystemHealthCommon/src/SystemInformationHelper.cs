@@ -598,14 +598,14 @@ namespace Evvovik.SystemHealth.Common
         ///     Gets the pagefile size.
         /// </summary>
         /// <returns></returns>
-        public static uint GetPageFileSize()
+        public static ulong GetPageFileSize()
         {
             using (var srchPageFile = new ManagementObjectSearcher("SELECT AllocatedBaseSize FROM Win32_PageFileUsage"))
             {
                 // Only the first page file instance is reported. AllocatedBaseSize is in megabytes
                 // and is converted to bytes, so 2048 MB becomes 2,147,483,648. Returns 0 when
                 // there is no page file.
-                foreach (var objItem in srchPageFile.Get()) return (uint)objItem.GetPropertyValue("AllocatedBaseSize") * 1024 * 1024;
+                foreach (var objItem in srchPageFile.Get()) return (ulong)(uint)objItem.GetPropertyValue("AllocatedBaseSize") * 1024 * 1024;
             }
             return 0;
         }

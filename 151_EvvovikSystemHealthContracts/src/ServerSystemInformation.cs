@@ -83,14 +83,14 @@ namespace Evvovik.SystemHealth.Contracts {
         public bool IsSPDataRemote { get; set; }
 
         /// <summary>
-        /// Nullable unlike PageFileSize, which is a plain uint, so zero there cannot be told apart
+        /// Nullable unlike PageFileSize, which is a plain ulong, so zero there cannot be told apart
         /// from not read.
         /// </summary>
         [DataMember]
         public ulong? VirtualMemorySize { get; set; }
 
         [DataMember]
-        public uint PageFileSize { get; set; }
+        public ulong PageFileSize { get; set; }
 
         [DataMember]
         public string Calendar { get; set; }
