@@ -147,9 +147,6 @@ namespace Evvovik.Presentation.PatientManagement
             }
             private set
             {
-                _patientFirstName = value;
-                // The field is already assigned above, so the compare finds no difference and no
-                // change notification is raised for this property.
                 CompareSetRaiseProperty(ref _patientFirstName, value, () => PatientFirstName);
             }
         }
@@ -165,9 +162,6 @@ namespace Evvovik.Presentation.PatientManagement
             }
             private set
             {
-                _patientLastName = value;
-                // As with the first name, the prior assignment means no change notification is
-                // raised here.
                 CompareSetRaiseProperty(ref _patientLastName, value, () => PatientLastName);
             }
         }
@@ -183,8 +177,6 @@ namespace Evvovik.Presentation.PatientManagement
             }
             private set
             {
-                _patientCardId = value;
-                // The prior assignment means this setter raises no change notification.
                 CompareSetRaiseProperty(ref _patientCardId, value, () => PatientCardId);
             }
         }
@@ -200,8 +192,6 @@ namespace Evvovik.Presentation.PatientManagement
             }
             private set
             {
-                _patientBirthdate = value;
-                // The prior assignment means this setter raises no change notification.
                 CompareSetRaiseProperty(ref _patientBirthdate, value, () => PatientBirthdate);
             }
         }
@@ -217,8 +207,6 @@ namespace Evvovik.Presentation.PatientManagement
             }
             private set
             {
-                _patientImage = value;
-                // The prior assignment means this setter raises no change notification.
                 CompareSetRaiseProperty(ref _patientImage, value, () => PatientImage);
             }
         }
