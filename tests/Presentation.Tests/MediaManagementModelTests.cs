@@ -35,6 +35,7 @@ namespace Presentation.Tests
         private readonly ManualResetEventSlim _progressEnded = new ManualResetEventSlim();
         private readonly OwsEventAggregator _eventAggregator = new OwsEventAggregator();
         private readonly List<Guid> _purgedMedia = new List<Guid>();
+        private readonly List<Guid> _notYetAcquired = new List<Guid>();
 
         [Fact]
         public void TryUpdateItems_ListsTheCompleteMediaOfThePatient_NewestFirst_WithoutDeletedOnes()
@@ -85,12 +86,31 @@ namespace Presentation.Tests
             Assert.Equal(new[] { kept.Guid }, model.MediaGuidList.Select(summary => summary.Guid).ToArray());
         }
 
+        [Fact]
+        public void MediaAcquired_AddsTheAcquiredMediaToTheList()
+        {
+            var loaded = Summary(new DateTime(2020, 1, 1), isDeleted: false);
+            var acquired = Summary(new DateTime(2021, 1, 1), isDeleted: false);
+            _notYetAcquired.Add(acquired.Guid);
+            var model = NewGalleryModel(activeStep: MediaSelectionStep(), summaries: new[] { loaded, acquired });
+
+            _eventAggregator.GetEvent<LayoutEvents.WorkspaceChangedEvent>().PublishAsync(new LayoutableView(new object(), ContextCategory.Workspace)).Wait();
+            Assert.True(_added.Wait(TimeSpan.FromSeconds(10)));
+
+            _added.Reset();
+            _notYetAcquired.Clear();
+            _eventAggregator.GetEvent<AcquisitionCompletedEvent>().Publish(new MediaAcquisitionInfo { MediaInfos = new[] { acquired.Guid }, PatientGuid = PatientGuid }, PatientGuid);
+
+            Assert.True(_added.Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal(new[] { loaded.Guid, acquired.Guid }, model.MediaGuidList.Select(summary => summary.Guid).ToArray());
+        }
+
         private MediaGalleryModel NewGalleryModel(IWorkflowStep activeStep, IMediaSummary[] summaries)
         {
             var patient = ProxyFake<IPatientModel>.Create(("get_Guid", _ => PatientGuid));
             var registration = ProxyFake<IPatientRegistrationManager>.Create(("get_RegisteredPatient", _ => patient));
             var gateway = ProxyFake<IMediaSummaryGateway>.Create(("GetSummarySetByPatientGuid", args =>
-                (Guid)args[0] == PatientGuid ? ProxyFake<IMediaSummarySet>.Create(("get_Summaries", _ => summaries.ToList())) : null),
+                (Guid)args[0] == PatientGuid ? ProxyFake<IMediaSummarySet>.Create(("get_Summaries", _ => summaries.Where(summary => !_notYetAcquired.Contains(summary.Guid)).ToList())) : null),
                 ("GetSummarySet", args => ProxyFake<IMediaSummarySet>.Create(("get_Summaries", _ =>
                     summaries.Where(summary => ((IEnumerable<Guid>)args[0]).Contains(summary.Guid) && !_purgedMedia.Contains(summary.Guid)).ToList()))));
             var workflowManager = ProxyFake<IWorkflowManager>.Create(("get_ActiveWorkflowStep", _ => activeStep));

@@ -29,8 +29,8 @@ namespace Evvovik.Business.MediaManagement
 			this.OnMediaDeleterNotificationSubscribeIfPatientRelated(this.OnMediaDeleted, currentPatient);
 			this.OnMediaHiderNotificationSubscribeIfPatientRelated(this.OnMediaHide, currentPatient);
 			this.OnMediaImporterNotificationSubscribeIfPatientRelated(this.OnMediaImported, currentPatient);
-			this.UnsubscribeAcquiredMediaNotifier(this.OnMediaAcquired);
-			this.UnsubscribeExposureCreatedNotifier(this.OnExposureCreated);
+			this.SubscribeIfPatientRelated<AcquisitionCompletedEvent, MediaAcquisitionInfo>(this.OnMediaAcquired, currentPatient);
+			this.SubscribeIfPatientRelated<ExposureCreatedEvent, ExposureCreatedInfo>(this.OnExposureCreated, currentPatient);
 		}
 
 		private void OnPreviewImageChanged(PreviewImageChangedArgs previewImageChangedArgs)
