@@ -326,7 +326,7 @@ namespace Evvovik.Business.MediaCompare
             {
                 Logger.DebugFormat("Could not restore media frame type from name: '{0}'", info.LastWorkspaceName);
             }
-            else if (CurrentMediaFrame.MediaSummary != workspaceType)
+            else if (((IMediaFrameModel)CurrentMediaFrame).GetMFType() != workspaceType)
             {
                 ChangeMediaFrame(CurrentMediaFrame, workspaceType);
             }
