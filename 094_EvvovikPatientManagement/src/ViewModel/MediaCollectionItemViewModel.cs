@@ -249,7 +249,8 @@ namespace Evvovik.PatientManagement.ViewModel
 			_findingCount = await _findingManager.CountFindingsAsync( Media.Info.Id, cancellationToken ).ConfigureAwait( false );
 
 			// Subscriptions are keyed by the patient's Guid, so findings on any media of that
-			// patient change this item's count, not only findings on this item's media.
+			// patient arrive here. The handlers count only those whose record names this item's
+			// media.
 			await _subscriptions.SubscribeAsync<FindingCreatedEvent, FindingCreatedEventArgument>(
 				OnFindingCreatedEvent,
 				mediaCollection.Patient.Guid,
@@ -357,6 +358,11 @@ namespace Evvovik.PatientManagement.ViewModel
         /// </summary>
         private void OnFindingCreatedEvent( FindingEventArgument args )
         {
+			if( args.FindingDto?.AssociatedMediaId != Media.Info.Id )
+			{
+				return;
+			}
+
 			_findingCount++;
 			RaisePropertyChanged( nameof( HasDiagnosis ) );
 		}
@@ -367,6 +373,11 @@ namespace Evvovik.PatientManagement.ViewModel
 		/// </summary>
 		private void OnFindingDeletedEvent( FindingEventArgument args )
 		{
+			if( args.FindingDto?.AssociatedMediaId != Media.Info.Id )
+			{
+				return;
+			}
+
 			_findingCount--;
 			RaisePropertyChanged( nameof( HasDiagnosis ) );
 		}
