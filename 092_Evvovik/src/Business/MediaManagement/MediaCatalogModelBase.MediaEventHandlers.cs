@@ -288,6 +288,8 @@ namespace Evvovik.Business.MediaManagement
 			this.UnsubscribeMediaChangedNotificationIfPatientRelated(this.OnMediaChanged);
 			this.UnsubscribeMediaMovedNotificationIfPatientRelated(this.OnMediaMoved);
 			this.UnsubscribeMediaDeletedNotifier(this.OnMediaDeleted);
+			this.UnsubscribeAcquiredMediaNotifier(this.OnMediaAcquired);
+			this.UnsubscribeExposureCreatedNotifier(this.OnExposureCreated);
 		}
 	}
 }
