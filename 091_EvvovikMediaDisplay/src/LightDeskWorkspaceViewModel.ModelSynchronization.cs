@@ -235,9 +235,9 @@ namespace Evvovik.MediaDisplay
         private void TryUpdateViewsetPreviewByCurrentFrame(Guid mediaGuid)
         {
             // Only a change to the current frame's media refreshes the preview; events for other
-            // frames are ignored.
-            var frame = CurrentMediaFrame.InnerViewModel.Model;
-            if (frame.MediaRoot.Guid != mediaGuid)
+            // frames, or while no frame is current, are ignored.
+            var frame = CurrentMediaFrame?.InnerViewModel.Model;
+            if (frame == null || frame.MediaRoot.Guid != mediaGuid)
             {
                 return;
             }
