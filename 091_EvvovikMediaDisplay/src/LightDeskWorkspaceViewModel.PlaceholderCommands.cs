@@ -291,9 +291,11 @@ public partial class LightDeskWorkspaceViewModel : DynamicMediaWorkspaceViewMode
         else
         {
             frame = MediaHider.MediaSource.FirstOrDefault(f => f.Model.ContainsContent(mediaFrame));
-            // When the frame is in neither collection, frame is null here and dereferencing
-            // frame.Model throws before the null check below is reached.
-            MediaSessionManager.CurrentMediaSession = MediaViewModelCreator.GetMediaSessionOfMediaFrame(frame.Model.Media);
+            // A frame in neither collection leaves the session as it is and is ignored below.
+            if (frame != null)
+            {
+                MediaSessionManager.CurrentMediaSession = MediaViewModelCreator.GetMediaSessionOfMediaFrame(frame.Model.Media);
+            }
         }
 
         if (frame is not null)
