@@ -50,7 +50,7 @@ namespace Evvovik.MediaDisplay.Model
 				if (expansion == null)
 				{
 					Logger.Warn("The viewset data to be updated is invalid.");
-					return;
+					continue;
 				}
 
 				// Swaps the container's content for the expansion; the result is passed on so the
