@@ -164,13 +164,16 @@ namespace Evvovik.MediaDisplay.Widgets.ObjectBrowser.Annotations
 
 	    /// <summary>
 	    /// Applies the entered length as a ratio to the measured one; e.g. measured 50, entered
-	    /// 100, gives factor 2. Invalid input leaves the parsed value as 0 or out of range, which
-	    /// still reaches Adjust.
+	    /// 100, gives factor 2. Invalid or out-of-range input, or a measured length of 0, leaves
+	    /// the calibration unchanged.
 	    /// </summary>
 	    private void AdjustValue()
 	    {
 	        double adjustedValue;
-	        this.GetAdjustedValueOrDefault(out adjustedValue);
+	        if (!this.GetAdjustedValueOrDefault(out adjustedValue) || _annotation.Length == 0)
+	        {
+	            return;
+	        }
 
 	        _annotation.Adjust(adjustedValue / _annotation.Length);
 	    }
