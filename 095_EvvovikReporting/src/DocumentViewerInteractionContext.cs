@@ -15,8 +15,8 @@ namespace Evvovik.Reporting
             new Dictionary<PrintPreviewAction, Action<DocumentViewer>>
                 {
                     {PrintPreviewAction.FitToWidth, v => v.FitToWidth()},
-                    {PrintPreviewAction.FitToPage, v => v.FitToMaxPagesAcross(1)},
-                    {PrintPreviewAction.Zoom100, v => v.Zoom = 100},
+                    {PrintPreviewAction.FitToWholePage, v => v.FitToMaxPagesAcross(1)},
+                    {PrintPreviewAction.ShowActualSize, v => v.Zoom = 100},
                     {PrintPreviewAction.ZoomIn, v => v.IncreaseZoom()},
                     {PrintPreviewAction.ZoomOut, v => v.DecreaseZoom()}
                 };
@@ -29,8 +29,8 @@ namespace Evvovik.Reporting
             new Dictionary<PrintPreviewAction, Func<DocumentViewer, bool>>
                 {
                     {PrintPreviewAction.FitToWidth, v => true},
-                    {PrintPreviewAction.FitToPage, v => true},
-                    {PrintPreviewAction.Zoom100, v => true},
+                    {PrintPreviewAction.FitToWholePage, v => true},
+                    {PrintPreviewAction.ShowActualSize, v => true},
                     {PrintPreviewAction.ZoomIn, v => v.CanIncreaseZoom},
                     {PrintPreviewAction.ZoomOut, v => v.CanDecreaseZoom}
                 };
