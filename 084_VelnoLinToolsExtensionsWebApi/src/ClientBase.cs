@@ -94,9 +94,8 @@ namespace VelnoLin.Tools.Extensions.WebApi
                 return;
             }
 
-            // This disposes the client owned by the configuration, so disposing one client also
-            // affects any other client sharing that configuration.
-            HttpClient?.Dispose();
+            // The HTTP client is owned by the configuration and shared by every client built from
+            // it, so it is left to the configuration and not disposed here.
         }
 
         #endregion

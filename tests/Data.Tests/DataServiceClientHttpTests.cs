@@ -139,6 +139,21 @@ namespace Data.Tests
             Assert.Equal("No patient", error.ProblemDetails.Title);
         }
 
+        [Fact]
+        public async Task ClientsOfOneConfiguration_OneDisposed_TheOtherStillSends()
+        {
+            var handler = new AnsweringHandler(request => new HttpResponseMessage(HttpStatusCode.OK) { Content = new ByteArrayContent(new byte[] { 7 }) });
+            var configuration = new ClientConfiguration { HttpClient = new HttpClient(handler) { BaseAddress = new Uri("http://patients.test/") }, Serializer = new JsonSerializer() };
+            var other = new PatientStorageServiceClient(configuration, new NullLoggerService());
+
+            new PatientStorageServiceClient(configuration, new NullLoggerService()).Dispose();
+
+            using (var stream = await other.TryLoadPatientImageAsync(Guid.NewGuid(), CancellationToken.None))
+            {
+                Assert.Equal(7, stream.ReadByte());
+            }
+        }
+
         private sealed class AnsweringHandler : HttpMessageHandler
         {
             private readonly Func<HttpRequestMessage, HttpResponseMessage> _answer;
