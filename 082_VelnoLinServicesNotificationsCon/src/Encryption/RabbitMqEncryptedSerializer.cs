@@ -9,8 +9,11 @@ using System;
 
 internal class RabbitMqEncryptedSerializer : ISerializer
 {
+    private readonly IDataEncryptor? _encryptor;
+
     public RabbitMqEncryptedSerializer(IDataEncryptor? encryptor)
     {
+        _encryptor = encryptor;
     }
 
     /// <inheritdoc />
@@ -18,13 +21,15 @@ internal class RabbitMqEncryptedSerializer : ISerializer
     {
         string jsonMessage = JsonConvert.SerializeObject(message);
 
-        return System.Text.Encoding.Unicode.GetBytes(jsonMessage);
+        byte[] buffer = System.Text.Encoding.Unicode.GetBytes(jsonMessage);
+
+        return _encryptor is null ? buffer : _encryptor.Encrypt(buffer);
     }
 
     /// <inheritdoc />
     public object BytesToMessage(Type messageType, byte[] bytes)
     {
-        string messageString = System.Text.Encoding.Unicode.GetString(bytes);
+        string messageString = System.Text.Encoding.Unicode.GetString(_encryptor is null ? bytes : _encryptor.Decrypt(bytes));
 
         var jsonSerializerSettings = new JsonSerializerSettings
         {
