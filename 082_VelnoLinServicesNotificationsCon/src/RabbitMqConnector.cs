@@ -173,7 +173,7 @@ public class RabbitMqConnector : InternalContracts.IConnector, IDisposable
                     return true;
                 }
 
-                if (knownServerCertificates.Contains(cert.Thumbprint))
+                if (knownServerCertificates.Contains(cert.Thumbprint) && DateTime.Now <= cert.NotAfter)
                 {
                     return true;
                 }

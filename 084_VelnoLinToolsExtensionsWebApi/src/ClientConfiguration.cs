@@ -102,10 +102,11 @@ namespace VelnoLin.Tools.Extensions.WebApi
                                                                                                           }
 
                                                                                                           // A thumbprint seen before is accepted without
-                                                                                                          // checking the chain or policy errors again.
+                                                                                                          // checking the chain or policy errors again, while
+                                                                                                          // the certificate is within its validity period.
                                                                                                           lock (knownServerCertificates)
                                                                                                           {
-                                                                                                              if (knownServerCertificates.Contains(serverCertificate.Thumbprint))
+                                                                                                              if (knownServerCertificates.Contains(serverCertificate.Thumbprint) && DateTime.Now <= serverCertificate.NotAfter)
                                                                                                               {
                                                                                                                   return true;
                                                                                                               }

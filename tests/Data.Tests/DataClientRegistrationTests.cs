@@ -4,6 +4,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
+using System.Net.Security;
+using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -22,6 +26,7 @@ using VelnoLin.Data.PatientManagement.Contracts;
 using VelnoLin.Data.UserManagement.Client;
 using VelnoLin.Data.Services.Client.Registration;
 using VelnoLin.Data.UserManagement.Contracts;
+using VelnoLin.Fundamentals.Cryptography.CertificateStore;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Fundamentals.Security.Common.DebugFeatures;
 using VelnoLin.Tools.Extensions.Container;
@@ -156,9 +161,35 @@ namespace Data.Tests
             }
         }
 
+        [Fact]
+        public void ClientConfiguration_ServerCertificateAcceptedOnce_IsRefusedOnceItHasExpired()
+        {
+            EnsureClientConfigurationInitialized();
+            var issuer = OwsCertificateStore.GetInstance().GetCertificate(ClientCertificateName);
+            var builder = new Mono.Security.X509.X509CertificateBuilder(3)
+            {
+                SerialNumber = new byte[] { 1 },
+                IssuerName = issuer.Subject,
+                SubjectName = "CN=localhost",
+                NotBefore = DateTime.UtcNow.AddMinutes(-1),
+                NotAfter = DateTime.UtcNow.AddSeconds(2),
+                SubjectPublicKey = issuer.PublicKey.Key
+            };
+            var serverCertificate = new X509Certificate2(builder.Sign(issuer.PrivateKey));
+            var configuration = new ClientConfiguration();
+            configuration.ConfigureHttpClient(_ => { });
+            var handler = (HttpClientHandler)((DelegatingHandler)typeof(HttpMessageInvoker)
+                .GetField("_handler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(configuration.HttpClient)).InnerHandler;
+
+            Assert.True(handler.ServerCertificateCustomValidationCallback(null, serverCertificate, null, SslPolicyErrors.None));
+            Thread.Sleep(3000);
+            Assert.False(handler.ServerCertificateCustomValidationCallback(null, serverCertificate, null, SslPolicyErrors.None));
+        }
+
         /// <summary>
         /// The program's start initializes the debug features and the clients' certificate once per process; so does
-        /// the first test here, with a certificate file it makes.
+        /// the first test here, with a certificate file it makes, which also stands as the pinned root that test server
+        /// certificates are issued under.
         /// </summary>
         private static void EnsureClientConfigurationInitialized()
         {
@@ -180,7 +211,7 @@ namespace Data.Tests
                 }
 
                 CreateCertificateFile("test-data-client.pfx", "Test Data Client");
-                ClientConfiguration.Initialize(ClientCertificateName, new string[0]);
+                ClientConfiguration.Initialize(ClientCertificateName, new[] { ClientCertificateName });
                 _clientConfigurationInitialized = true;
             }
         }
