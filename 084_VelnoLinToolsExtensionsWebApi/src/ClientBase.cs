@@ -87,13 +87,6 @@ namespace VelnoLin.Tools.Extensions.WebApi
         /// <param name="disposing"><see langword="true"/> to release both managed and unmanaged resources; <see langword="false"/> to release only unmanaged resources.</param>
         protected virtual void Dispose(bool disposing)
         {
-            // Managed objects are released only on an explicit Dispose; a finalizer-driven call
-            // must not touch other managed instances.
-            if (!disposing)
-            {
-                return;
-            }
-
             // The HTTP client is owned by the configuration and shared by every client built from
             // it, so it is left to the configuration and not disposed here.
         }
