@@ -149,16 +149,17 @@ namespace Evvovik.Quatato.Visualization {
 		}
 
 		/// <summary>
-		/// Removes only the last marker, whatever point was removed; nothing is removed once the
-		/// measurement holds fewer than two points.
+		/// Removes the marker at the position of the removed point; events without control point
+		/// args, or with no marker at that position, remove nothing.
 		/// </summary>
 		void Measurement_ControlPointRemovedEvent(object sender, System.EventArgs e) {
-			int lastIndex = 0;
-			if (Measurement.Count >= 2) {
-				lastIndex = PointList.Count - 1;
-				PointList[lastIndex].Deactivate();
-				PointList[lastIndex].Dispose();
-				PointList.RemoveAt(lastIndex);
+			Domain.ControlPointEventArgs args = e as Domain.ControlPointEventArgs;
+			SceneModelPoint point = (args == null) ? null
+				: PointList.FirstOrDefault(p => p.ReferencePoint == args.AddedControlPoint.Position);
+			if (point != null) {
+				point.Deactivate();
+				point.Dispose();
+				PointList.Remove(point);
 			}
 		}
 	}
