@@ -136,15 +136,14 @@ namespace Evvovik.Quatato.Visualization
             {
                 t = (TouchEvent)e;
 
-                // The per-id list is created before the lock is taken, so creation itself is not
-                // guarded by it.
-                if (!_touchEventDict.ContainsKey(t.Id))
-                {
-                    _touchEventDict[t.Id] = new List<TouchEvent>();
-                }
-
                 lock (dict = _touchEventDict)
                 {
+                    // The per-id list is created under the same lock that guards draining.
+                    if (!_touchEventDict.ContainsKey(t.Id))
+                    {
+                        _touchEventDict[t.Id] = new List<TouchEvent>();
+                    }
+
                     // If the last event is a move, replace it.
                     if (t.Action == TouchEvent.TouchAction.Move)
                     {
