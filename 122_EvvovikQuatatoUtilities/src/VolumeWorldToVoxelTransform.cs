@@ -18,12 +18,12 @@ namespace Evvovik.Quatato.Utilities
         /// <param name="voxelSize">Size of the voxel.</param>
         public VolumeWorldToVoxelTransform(Matrix3D modelToWorld, Size3D dimension, Size3D voxelSize)
         {
-            // Default Matrix3D is identity; each call appends, so a voxel is scaled, then shifted
-            // by half the dimension, then mapped by modelToWorld.
-            m_VoxelToWorld.Scale((Vector3D)voxelSize);
-            // Example: voxelSize 2, dimension 10, identity model: voxel 0 maps to -5, voxel 5 to
-            // 5.
+            // Default Matrix3D is identity; each call appends, so a voxel is shifted by half the
+            // dimension (in voxels), then scaled, then mapped by modelToWorld.
             m_VoxelToWorld.Translate(-0.5 * (Vector3D)dimension);
+            // Example: voxelSize 2, dimension 10, identity model: voxel 0 maps to -10, voxel 5 to
+            // 0.
+            m_VoxelToWorld.Scale((Vector3D)voxelSize);
             m_VoxelToWorld.Append(modelToWorld);
             m_WorldToVoxel = m_VoxelToWorld;
             // Invert throws if the matrix is singular, such as with a zero voxel size component.
