@@ -19,6 +19,7 @@ using VelnoLin.Fundamentals.Logging;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Infrastructure.Advanced.WindowsUserManagement;
 using VelnoLin.Infrastructure.Core.Credentials;
+using VelnoLin.Infrastructure.DatabaseManagement.Contracts;
 using VelnoLin.Tools.Extensions.Container;
 using MediaShareFactory = VelnoLin.Business.Provisioning.Model.MediaShareFactory;
 using OperationType = VelnoLin.Business.Provisioning.Model.OperationType;
@@ -99,6 +100,18 @@ namespace Business.Tests
 
             await Assert.ThrowsAnyAsync<Exception>(() => ExecuteServerCleanupAsync(new CleanupDescriptor(source, Path.Combine(blocker, "Log", "MovedMedia.log"))));
             Assert.True(File.Exists(source));
+        }
+
+        [Fact]
+        public void LegacyServerModel_IntegratedSecurity_LoginAdjustmentNamesTheAuthorizedWindowsUsers()
+        {
+            var model = new LegacyServerProvisioningModel();
+            model.DatabaseServerAuthorizatedUsers.Add(@"CLINIC\dr.lee");
+
+            var account = model.GetSqlServerLoginAdjustmentRequest().SqlServerAccounts.First();
+
+            Assert.Equal(SqlServerAccountType.WindowsUserAccount, account.SqlServerAccountType);
+            Assert.Equal(@"CLINIC\dr.lee", account.LoginName);
         }
 
         private static async Task ExecuteServerCleanupAsync(IServerCleanupDescriptor descriptor)

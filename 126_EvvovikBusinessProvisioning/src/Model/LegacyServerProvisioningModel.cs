@@ -1488,6 +1488,7 @@ namespace Evvovik.Business.Provisioning.Model
                 enduranceSqlServerAccounts = this.DatabaseServerAuthorizatedUsers.Select(userName => new SqlServerAccount
                 {
                     SqlServerAccountType = SqlServerAccountType.WindowsUserAccount,
+                    LoginName = userName,
                     Password = null,
                 }).ToList();
             }
