@@ -468,7 +468,7 @@ namespace CustomBootstrapper.ViewModels
                 }));
             }
 
-            if (e.Result == Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Result.Ok || e.Result == Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Result.None)
+            if (Hresult.Succeeded(e.Status) && (e.Result == Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Result.Ok || e.Result == Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Result.None))
             {
                 Log("PlannedAction was: " + ViewerBootstrapperApplication.Model.PlannedAction);
                 // A finished uninstall only closes the window; any other action goes on to start
