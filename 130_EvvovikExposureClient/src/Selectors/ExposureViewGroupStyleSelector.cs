@@ -39,9 +39,8 @@ namespace Evvovik.Exposure.Client.Selectors
                 return DeviceContainerStyle;
             }
 
-            // Index 1 gets the special style, not index 0, so the second container differs from
-            // the rest.
-            return itemsControl.ItemContainerGenerator.IndexFromContainer(container) == 1
+            // Index 0 gets the special style, so the first container differs from the rest.
+            return itemsControl.ItemContainerGenerator.IndexFromContainer(container) == 0
                 ? FirstItemContainerStyle
                 : DeviceContainerStyle;
         }
