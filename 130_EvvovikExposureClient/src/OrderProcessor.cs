@@ -204,17 +204,18 @@ devicePreSelector = null)
             // The order is marked RetakeRequested before the lock is taken and before any check. A
             // failure in a later step leaves this state in place.
             _orderManager.SetOrderState(order, OrderState.RetakeRequested);
+            ILockContainer lockContainer = null;
             try
             {
                 // The lock is exclusive at application level on the scan Guid and scoped to the
                 // patient. It stops a second resume or retake of the same series while this one
                 // runs.
-                ILockContainer lockContainer = _locker.Acquire(new LockRequest(viewsetScan.Guid
+                lockContainer = _locker.Acquire(new LockRequest(viewsetScan.Guid
                     , LockLevel.Application, LockType.Exclusive, viewsetScan.RootNode.Patient.Guid));
                 // The subscription keeps the exclusive lock alive until OnRetakeOrderStateChange
                 // disposes it. It is filtered by the currently registered patient's Guid, so
                 // events for other patients do not release it. If no patient is registered, this
-                // line throws before the lock is handed over.
+                // line throws before the lock is handed over, and the catch below releases it.
                 _orderStateSubscriptionToken = _eventAggregator.GetEvent<OrderStateChangedEvent
                     >()
                     .Subscribe(eventData => OnRetakeOrderStateChange(eventData, lockContainer)
@@ -226,6 +227,11 @@ devicePreSelector = null)
                 // This logs only the stack trace text and then rethrows. By now the order state
                 // has already been set to RetakeRequested.
                 _logger.Warn("Exclusive lock for retake cannot be acquired!" + x.StackTrace);
+                throw;
+            }
+            catch
+            {
+                lockContainer?.Dispose();
                 throw;
             }
             viewsetScan.InvalidatePreviewImage();
