@@ -10,9 +10,9 @@ namespace Evvovik.RawDataEraser.Client.Converter
     {
         public object Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
         {
-            // Zero hides the element but keeps its layout space; any other count, negatives too,
-            // shows it.
-            return ((int)value == 0) ? Visibility.Hidden : Visibility.Visible;
+            // Zero shows the element; any other count, negatives too, hides it but keeps its
+            // layout space.
+            return ((int)value == 0) ? Visibility.Visible : Visibility.Hidden;
         }
 
         public object ConvertBack(object value, System.Type targetType, object parameter, CultureInfo culture)
