@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Evvovik.Business.Import;
 using Evvovik.MediaImExport.GenericImExport.Import;
 using Evvovik.MediaStorage;
 using VelnoLin.Business.MediaManagement.Contracts.Acquisition;
+using VelnoLin.Business.MediaManagement.Contracts.ImportExport.Contracts;
 using VelnoLin.Business.MediaManagement.Contracts.ImportExport.ImportInfos;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.Model.Contracts.ExternalMetadata;
@@ -116,6 +118,18 @@ namespace Business.Tests
             Assert.Equal(MediaClassification.Image, found.Classification);
             Assert.Equal("Cephalometric", found.DescriptorLocalizations["en"].VerboseName);
             Assert.Equal(icon, other.TryGetIconData(found, false));
+        }
+
+        [Fact]
+        public void ExportKeepsTheDescriptorsDefaultAnatomicRegions()
+        {
+            var descriptor = new MediaBaseDescriptorModel(new MediaBaseDescriptorDto { LogicalName = "Ceph", DefaultAnatomicRegions = "Skull" });
+            var toGenx = typeof(ModelImportFactories).Assembly.GetType("Evvovik.MediaImExport.GenericImExport.ExportMappings")
+                .GetMethod("ToGenx", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(IMediaBaseDescriptorModel) }, null);
+
+            var genx = (MediaDescriptorImExport)toGenx.Invoke(null, new object[] { descriptor });
+
+            Assert.Equal("Skull", genx.DefaultAnatomicRegions);
         }
 
         [Fact]

@@ -231,6 +231,7 @@ namespace Business.Tests
             public bool IsXRay => true;
             public bool IsDisplayable => true;
             public string ClassicTakeType => null;
+            public string DefaultAnatomicRegions => null;
             public IReadOnlyDictionary<string, MediaDescriptorLocalization> DescriptorLocalizations { get; } = new Dictionary<string, MediaDescriptorLocalization>();
             public void AddOrUpdateCulture(MediaDescriptorLocalization localization) => throw new NotSupportedException();
         }

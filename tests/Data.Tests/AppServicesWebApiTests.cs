@@ -236,6 +236,7 @@ namespace Data.Tests
         {
             public string LogicalName { get; set; }
             public string ClassicTakeType { get; set; }
+            public string DefaultAnatomicRegions => null;
             public MediaCategory Category => default(MediaCategory);
             public MediaClassification Classification => default(MediaClassification);
             public bool IsXRay => true;

@@ -174,6 +174,7 @@ namespace Framework.Tests
             public bool IsXRay => true;
             public bool IsDisplayable => true;
             public string ClassicTakeType => null;
+            public string DefaultAnatomicRegions => null;
             public IReadOnlyDictionary<string, MediaDescriptorLocalization> DescriptorLocalizations => _localizations;
             public void AddOrUpdateCulture(MediaDescriptorLocalization localization) => _localizations[localization.Culture.Name] = localization;
         }

@@ -24,6 +24,7 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
             IsXRay = dto.IsXRay;
             IsDisplayable = dto.IsDisplayable;
             ClassicTakeType = dto.ClassicTakeType;
+            DefaultAnatomicRegions = dto.DefaultAnatomicRegions;
 
             if (dto.Localizations == null) return;
 
@@ -56,6 +57,8 @@ namespace VelnoLin.Business.MediaManagement.MediaBase
         public bool IsDisplayable { get; }
 
         public string ClassicTakeType { get; }
+
+        public string DefaultAnatomicRegions { get; }
 
         public IReadOnlyDictionary<string, MediaDescriptorLocalization> DescriptorLocalizations => _localizations;
 

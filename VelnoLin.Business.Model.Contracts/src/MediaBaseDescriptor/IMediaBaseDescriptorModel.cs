@@ -24,6 +24,11 @@ namespace VelnoLin.Business.Model.Contracts.MediaBaseDescriptor
         string ClassicTakeType { get; }
 
         /// <summary>
+        /// The anatomic regions a medium of this kind has when none are set on it, or null.
+        /// </summary>
+        string DefaultAnatomicRegions { get; }
+
+        /// <summary>
         /// The localized names, keyed by culture name.
         /// </summary>
         IReadOnlyDictionary<string, MediaDescriptorLocalization> DescriptorLocalizations { get; }

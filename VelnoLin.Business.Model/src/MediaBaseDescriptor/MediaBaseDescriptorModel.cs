@@ -62,6 +62,8 @@ namespace VelnoLin.Business.Model.MediaBaseDescriptor
 
         public string ClassicTakeType => Dto.ClassicTakeType;
 
+        public string DefaultAnatomicRegions => Dto.DefaultAnatomicRegions;
+
         public IReadOnlyDictionary<string, MediaDescriptorLocalization> DescriptorLocalizations => _localizations;
 
         public void AddOrUpdateCulture(MediaDescriptorLocalization localization)

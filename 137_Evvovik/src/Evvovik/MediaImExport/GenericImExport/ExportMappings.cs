@@ -45,8 +45,6 @@ namespace Evvovik.MediaImExport.GenericImExport
         #region MediaBaseDescriptorModel
         internal static MediaDescriptorImExport ToGenx(IMediaBaseDescriptorModel descriptor)
         {
-            // DefaultAnatomicRegions is always exported as an empty string, whatever regions the
-            // descriptor holds.
             var genx = new MediaDescriptorImExport
             {
                 Category = descriptor.Category,
@@ -55,7 +53,7 @@ namespace Evvovik.MediaImExport.GenericImExport
                 IsDisplayable = descriptor.IsDisplayable,
                 IsXRay = descriptor.IsXRay,
                 LogicalName = descriptor.LogicalName,
-                DefaultAnatomicRegions = string.Empty,
+                DefaultAnatomicRegions = descriptor.DefaultAnatomicRegions,
                 DescriptorLocalizations = descriptor.DescriptorLocalizations.Values.Select(ToGenx).ToList(),
             };
 
