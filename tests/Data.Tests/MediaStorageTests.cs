@@ -2,12 +2,14 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
 using CompressionStream.Strategies;
 using CompressionStream.Streams;
 using Evvovik.MediaStorage;
+using Evvovik.MediaStorage.ExternalLegacyMetadata;
 using Evvovik.MediaStorage.RawConvert;
 using Evvovik.MediaStorage.Tools;
 using VelnoLin.Tools.Exceptions;
@@ -117,6 +119,24 @@ namespace Data.Tests
             new DecompressVolumeStream(new ShiftEraseZeroesDecompressionStrategy(compressed)).CopyTo(restored);
 
             Assert.Equal(voxels, restored.ToArray());
+        }
+
+        [Fact]
+        public void Legacy_metadata_property_without_key_reads_back_with_its_nested_properties()
+        {
+            var property = new LegacyMetadataProperty(null, "parent");
+            property.PropProps.Add(new LegacyMetadataProperty("child", "value"));
+            var formatter = new BinaryFormatter();
+            using (var stream = new MemoryStream())
+            {
+                formatter.Serialize(stream, property);
+                stream.Position = 0;
+                var read = (LegacyMetadataProperty)formatter.Deserialize(stream);
+
+                Assert.Null(read.Key);
+                Assert.Equal("parent", read.Value);
+                Assert.Equal("value", read.PropProps.Single().Value);
+            }
         }
 
         [Fact]

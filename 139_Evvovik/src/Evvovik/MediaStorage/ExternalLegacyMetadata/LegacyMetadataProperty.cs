@@ -12,14 +12,24 @@ namespace Evvovik.MediaStorage.ExternalLegacyMetadata
         }
 
         /// <summary>
-        /// Only this constructor creates PropProps; after the parameterless one it stays null until
-        /// assigned.
+        /// Of the public constructors only this one creates PropProps; after the parameterless one it
+        /// stays null until assigned.
         /// </summary>
         public LegacyMetadataProperty(string key, string value)
         {
             Key = key;
             Value = value;
             PropProps = new List<LegacyMetadataProperty>();
+        }
+
+        /// <summary>
+        /// Reads back what <see cref="GetObjectData"/> wrote.
+        /// </summary>
+        protected LegacyMetadataProperty(SerializationInfo info, StreamingContext context)
+        {
+            Key = info.GetString(nameof(Key));
+            Value = info.GetString(nameof(Value));
+            PropProps = (List<LegacyMetadataProperty>)info.GetValue(nameof(PropProps), typeof(List<LegacyMetadataProperty>));
         }
 
         public string Key { get; set; }
@@ -39,10 +49,10 @@ namespace Evvovik.MediaStorage.ExternalLegacyMetadata
                 throw new ArgumentNullException(nameof(LegacyMetadataProperty));
             }
 
-            // Writes the pair under the property's own key, so the serialized form depends on Key
-            // being set and distinct within the same SerializationInfo; PropProps is never
-            // written.
-            info.AddValue(Key, Value);
+            // Writes the key, the value and the nested properties under fixed names.
+            info.AddValue(nameof(Key), Key);
+            info.AddValue(nameof(Value), Value);
+            info.AddValue(nameof(PropProps), PropProps);
         }
     }
 }
