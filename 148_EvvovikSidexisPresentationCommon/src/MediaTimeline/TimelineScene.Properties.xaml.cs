@@ -242,10 +242,11 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
 
         /// <summary>
         /// Passes the new value on to both the patient and the session view models so they use the
-        /// same open media view model; this needs _viewModel to be set.
+        /// same open media view model; before a view model is attached it does nothing.
         /// </summary>
         private static void OpenMediaViewModelChanged(object timelineScene, object oldValue, object newValue)
         {
+            if (((TimelineScene)timelineScene)._viewModel == null) return;
             ((TimelineScene)timelineScene)._viewModel.TimelineMediaViewModel.OpenMediaViewModel = (OpenMediaViewModel)newValue;
             ((TimelineScene)timelineScene)._viewModel.TimelineSessionViewModel.OpenMediaViewModel = (OpenMediaViewModel)newValue;
         }
