@@ -258,7 +258,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
                 _imageDataToDrag.Add((ITimelineItemViewModelBase)presenter.Data);
             }
 
-            MousePositionWhenClickedOnImage = Mouse.GetPosition(presenter);
+            MousePositionWhenClickedOnImage = Mouse.GetPosition(Application.Current.MainWindow);
 
             // Cleared so that the next move past the threshold starts a new drag.
             _isDragging = false;
