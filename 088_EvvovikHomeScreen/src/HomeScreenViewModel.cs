@@ -245,12 +245,13 @@ namespace Evvovik.HomeScreen
         private async void RegisterForNotificationsAndEventsAsync()
         {
             // Because of ConfigureAwait(false), the lines after each await may run off the
-            // dispatcher thread; the tokens are stored there.
-            _orderEventSubscription = await _eventAggregator
+            // dispatcher thread; the tokens are stored there. A held token is kept, so a repeated
+            // activation does not subscribe again.
+            _orderEventSubscription ??= await _eventAggregator
                 .GetEvent<OrderStateChangedEvent>()
                 .SubscribeAsync(OnOrderEventReceived).ConfigureAwait(false);
             
-            _idleEventSubscription = await _eventAggregator
+            _idleEventSubscription ??= await _eventAggregator
                 .GetEvent<UserIdleStateChangedEvent>()
                 .SubscribeAsync(OnUserIdleStateChangedEventReceived).ConfigureAwait(false);
         }

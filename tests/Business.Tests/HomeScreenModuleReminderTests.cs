@@ -3,10 +3,18 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using Evvovik.HomeScreen;
 using Evvovik.HomeScreen.Reminder;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Reminder;
+using Evvovik.Sidexis.Business.Common.Contracts.Workflow;
+using VelnoLin.Business.Model.Contracts.Events;
+using VelnoLin.Business.Model.Contracts.UserIdleStateDetector;
+using VelnoLin.Business.Model.Contracts.Workflow;
+using VelnoLin.Business.OrderManagement.Contracts;
 using VelnoLin.Data.Notifications.Dto.V1.Reminder;
 using VelnoLin.Services.Notifications.Contract;
+using VelnoLin.Shell.Contracts.Layout;
+using VelnoLin.Tools.Extensions.Events;
 using Xunit;
 using HomeScreenTexts = Evvovik.HomeScreen.Resources.Properties.Resources;
 
@@ -91,6 +99,24 @@ namespace Business.Tests
             Assert.InRange(stored.ReminderDate.Value, before.AddDays(7), DateTime.Now.AddDays(7));
             Assert.Equal(new DateTime(2020, 1, 1), other.ReminderDate);
             Assert.Equal(1, configuration.StoreCount);
+        }
+
+        [Fact]
+        public void HomeScreenViewModel_TwoWorkspaceChangesInTheHomePhase_ReloadOnceWhenTheUserComesBack()
+        {
+            var aggregator = new OwsEventAggregator();
+            var loads = 0;
+            var orderManager = ProxyFake<IOrderManager>.Create(("GetOrdersForFrontend", _ => { loads++; return new IOrderModel[0]; }));
+            var phase = ProxyFake<IWorkflowPhaseIndicator>.Create(("GetActiveWorkflowPhase", _ => MainWorkflowPhases.HOME_PHASE));
+            var viewModel = new HomeScreenViewModel(null, aggregator, orderManager, null, null, null, null, null, null, null, null, phase);
+            aggregator.GetEvent<LayoutEvents.WorkspaceChangedEvent>().Publish(null);
+            aggregator.GetEvent<LayoutEvents.WorkspaceChangedEvent>().Publish(null);
+            loads = 0;
+
+            aggregator.GetEvent<UserIdleStateChangedEvent>().Publish(new UserIdleStateChangedEventArgs(UserIdleDetectionState.Inactive, UserIdleDetectionState.Active));
+
+            Assert.Equal(1, loads);
+            viewModel.Dispose();
         }
 
         /// <summary>
