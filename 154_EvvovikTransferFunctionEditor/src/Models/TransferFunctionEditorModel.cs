@@ -446,7 +446,7 @@ namespace Evvovik.TransferFunctionEditor.Models
                 new PresetControlPoint() { Value = 0.5996527777777778, Color = Color.FromArgb(0, 240, 240, 240) },
                 new PresetControlPoint() { Value = 0.7125, Color = Color.FromArgb(255, 131, 127, 123) },
                 new PresetControlPoint() { Value = 0.9041666666666667, Color = Color.FromArgb(255, 131, 127, 123) },
-                new PresetControlPoint() { Value = 0.6166666666666667, Color = Color.FromArgb(0, 0, 0, 0) },
+                new PresetControlPoint() { Value = 1.0, Color = Color.FromArgb(0, 0, 0, 0) },
                 new PresetControlPoint() { Value = 1.0, Color = Color.FromArgb(0, 0, 0, 0) }
             };
 
@@ -506,7 +506,7 @@ namespace Evvovik.TransferFunctionEditor.Models
                 new PresetControlPoint() { Value = 0.7986111111111112, Color = Color.FromArgb(247, 201, 201, 201) },
                 new PresetControlPoint() { Value = 0.8802083333333334, Color = Color.FromArgb(255, 247, 247, 247) },
                 new PresetControlPoint() { Value = 0.9600694444444444, Color = Color.FromArgb(255, 247, 247, 247) },
-                new PresetControlPoint() { Value = 0.8402777777777778, Color = Color.FromArgb(0, 0, 0, 0) },
+                new PresetControlPoint() { Value = 1, Color = Color.FromArgb(0, 0, 0, 0) },
                 new PresetControlPoint() { Value = 1, Color = Color.FromArgb(0, 0, 0, 0) }
             };
 
