@@ -113,8 +113,8 @@ namespace Evvovik.Business.Export
                         progressSequence.PublishProgress(++progressValue);
                     }
 
-                    // When sending directly, export failures are logged but not shown to the user.
-                    if (!exportPayload.SendDirectly && errorExportItems.Any())
+                    // Export failures are shown to the user also when sending directly, as no mail is sent.
+                    if (errorExportItems.Any())
                     {
                         var failedExportsString = $"{Resources.MAIL_ErrorMessage_ExportFailed}\n{Resources.ExportItemErrorText}\n{errorExportItems.Aggregate((string1, string2) => { return string1 + "\n" + string2; })}";
 

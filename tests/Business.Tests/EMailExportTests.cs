@@ -71,7 +71,7 @@ namespace Business.Tests
         }
 
         [Fact]
-        public void SendMail_SentDirectly_LogsExportFailuresWithoutTellingTheUser()
+        public void SendMail_SentDirectly_TellsTheUserOfExportFailures()
         {
             var worker = CreateWorker();
             var payload = new EMailExportPayload(new[] { new UnrenderableItem("scan.png") }, false, Png,
@@ -80,7 +80,7 @@ namespace Business.Tests
             worker.SendMail(payload);
 
             Assert.Empty(_mapiEmailService.WrittenMails);
-            Assert.Empty(_confirmMessages.Shown);
+            Assert.Contains("scan.png", string.Join("\n", Assert.Single(_confirmMessages.Shown).Messages));
             Assert.True(_progress.Ended);
         }
 
