@@ -725,9 +725,10 @@ internal sealed class MediaEraser : Eraser, IMediaEraser
     
     private void KeyValueStoreDeleteAll(Guid anchorGuid, string pdataPath)
     {
-        // Deletes the whole folder named by the first four characters of the Guid, so it also
-        // removes store entries of every other anchor whose Guid shares those four characters.
-        var kvsPath = Path.Combine(pdataPath, @"Metadata.KeyValueStore", anchorGuid.ToString("D").Substring(0, 4));
+        // Deletes the anchor's own folder below the one named by the first four characters of the
+        // Guid; other anchors sharing those four characters keep their entries.
+        var guid = anchorGuid.ToString("D");
+        var kvsPath = Path.Combine(pdataPath, @"Metadata.KeyValueStore", guid.Substring(0, 4), guid);
         if (Directory.Exists(kvsPath))
             Directory.Delete(kvsPath, true);
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
@@ -90,6 +91,24 @@ namespace Services.Tests
             Assert.Empty(_patients.DeletedKeys);
             Assert.True(Directory.Exists(Path.Combine(_pdataPath, "P_7")));
             Assert.Empty(_notifications.Sent);
+        }
+
+        [Fact]
+        public void DeletingAMediumsKeyValueStore_KeepsOtherMediaWhoseGuidSharesItsFirstFourCharacters()
+        {
+            var prefixFolder = Path.Combine(_pdataPath, "Metadata.KeyValueStore", "abcd");
+            var medium = new Guid("abcd0000-0000-0000-0000-000000000001");
+            var otherMedium = Path.Combine(prefixFolder, "abcd0000-0000-0000-0000-000000000002");
+            Directory.CreateDirectory(Path.Combine(prefixFolder, medium.ToString("D")));
+            Directory.CreateDirectory(otherMedium);
+            var mediaEraserType = typeof(EraserServerModule).Assembly.GetType("Evvovik.MediaEraser.ServerModule.MediaEraser", true);
+            var mediaEraser = Activator.CreateInstance(mediaEraserType, new NullLoggerService(), null, new ImmediateScheduler(), null,
+                null, null, null, null, null, null, null, null, null, null);
+
+            mediaEraserType.GetMethod("KeyValueStoreDeleteAll", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mediaEraser, new object[] { medium, _pdataPath });
+
+            Assert.False(Directory.Exists(Path.Combine(prefixFolder, medium.ToString("D"))));
+            Assert.True(Directory.Exists(otherMedium));
         }
 
         private void RunPatientEraser()
