@@ -1,10 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Serialization;
 using System.Security.Claims;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading.Tasks;
 using Evvovik.Sidexis.Business.Common.Contracts.Security;
 using Evvovik.Sidexis.Security.Authentication;
+using Evvovik.Sidexis.Security.NetworkDevices;
 using VelnoLin.Fundamentals.Cryptography.CertificateStore;
 using VelnoLin.Fundamentals.Security.Common;
 using VelnoLin.Fundamentals.Security.Common.Authentication;
@@ -59,6 +65,31 @@ namespace Services.Tests
                 Assert.Equal(AuthenticationFailureReason.ServerError, exception.Reason);
                 Assert.Equal(new[] { root.Thumbprint, root.Thumbprint }, revocation.CheckedThumbprints);
                 Assert.Equal(Tuple.Create("K-7", root.Thumbprint), revocation.CheckedIdentityKey);
+            }
+        }
+
+        [Fact]
+        public async Task ANetworkDeviceTokenStaysValidForTheMinutesTheDeviceGrants()
+        {
+            var portProbe = new TcpListener(IPAddress.Loopback, 0);
+            portProbe.Start();
+            var prefix = $"http://127.0.0.1:{((IPEndPoint)portProbe.LocalEndpoint).Port}/device/";
+            portProbe.Stop();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                // Configure is process-wide and needs the machine's certificates, so the client runs unconfigured over plain HTTP.
+                var client = (HighlySecuredNetworkDeviceHttpClient)FormatterServices.GetUninitializedObject(typeof(HighlySecuredNetworkDeviceHttpClient));
+                var authentication = client.AuthenticateAsync(new Uri(prefix + "auth"), DeviceAuthenticationReason.Unknown);
+
+                var context = await listener.GetContextAsync();
+                var body = Encoding.UTF8.GetBytes("{\"AccessToken\":\"token-1\",\"Expires\":1}");
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+
+                // One minute outlasts the 30 seconds the container keeps in reserve.
+                Assert.True((await authentication).IsAccessTokenValid);
             }
         }
 

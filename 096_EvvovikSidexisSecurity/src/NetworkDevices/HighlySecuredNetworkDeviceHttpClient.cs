@@ -117,7 +117,7 @@ namespace Evvovik.Sidexis.Security.NetworkDevices
             if (authenticationResponse == null || authenticationResponse.AccessToken == null)
                 result = null;
             else
-                result = new SecurityTokenContainer(authenticationResponse.AccessToken, authenticationResponse.Expires * 1000, stopwatch);
+                result = new SecurityTokenContainer(authenticationResponse.AccessToken, authenticationResponse.Expires * 60 * 1000, stopwatch);
 
             return result;
         }
