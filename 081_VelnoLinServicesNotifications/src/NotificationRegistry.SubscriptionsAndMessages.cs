@@ -283,7 +283,7 @@ namespace VelnoLin.Services.Notifications
         }
 
         /// <inheritdoc/>
-        public IEnumerable<INotification>? ProbeNotificationTypes(string filePath)
+        public IEnumerable<Type>? ProbeNotificationTypes(string filePath)
         {
             var assembly = NotificationTypeHelper.FileAsNetAssembly(filePath);
 
@@ -296,9 +296,7 @@ namespace VelnoLin.Services.Notifications
 
             if (types == null) { return null; }
 
-            // Cast on Type objects to INotification throws when enumerated, so a non-empty result
-            // fails at that point.
-            return types.Cast<INotification>();
+            return types;
         }
 
         /// <inheritdoc/>

@@ -49,7 +49,7 @@ namespace VelnoLin.Services.Notifications.Contract
 
         IEnumerable<IMigrator> DiscoverMigrators();
 
-        IEnumerable<INotification> ProbeNotificationTypes(string filePath);
+        IEnumerable<Type> ProbeNotificationTypes(string filePath);
 
         /// <summary>
         /// Hands a received notification to the subscribers of its type.

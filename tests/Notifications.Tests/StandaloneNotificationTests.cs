@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
+using System.Linq;
 using System.Threading.Tasks;
 using VelnoLin.Services.Notifications;
 using VelnoLin.Services.Notifications.Contract;
@@ -104,6 +106,14 @@ namespace Notifications.Tests
             registry.RegisterNotificationType(typeof(StudyChangedNotification));
 
             Assert.Throws<InvalidOperationException>(() => registry.RegisterMigrator(new StudyChangedToItselfMigrator()));
+        }
+
+        [Fact]
+        public void ProbingAnAssemblyFileReturnsItsNotificationTypes()
+        {
+            IEnumerable probed = new NotificationRegistry(_loggerService).ProbeNotificationTypes(typeof(StudyChangedNotification).Assembly.Location);
+
+            Assert.Contains(typeof(StudyChangedNotification).FullName, probed.Cast<Type>().Select(type => type.FullName));
         }
 
         private sealed class StudyChangedToItselfMigrator : IMigrator
