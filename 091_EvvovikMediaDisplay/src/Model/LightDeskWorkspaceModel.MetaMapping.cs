@@ -145,8 +145,8 @@ namespace Evvovik.MediaDisplay.Model
 			MinimumFrameHeight = 20d;
 			MaximumRowCount = 120000;
 			AspectRatioTolerance = 600d;
-			DefaultFrameSize = new System.Windows.Size(ZoomFactorStep, DefaultVisibleHeight);
 			ZoomFactorStep = 800d;
+			DefaultFrameSize = new System.Windows.Size(ZoomFactorStep, DefaultVisibleHeight);
 			MaximumFrameCount = 1;
 
 			// Each version is registered separately with its own number; a new version must be
