@@ -327,10 +327,12 @@ namespace Evvovik.Business.MediaDisplay
           //Calculate order position and insert the frame into the layout grid using the LayoutGridContainer.
           var constraintInfo = PerformOrderPositionRestorationCalculation(viewsetData, node, expandedConstraints);
 
-          // First() relies on the calculation returning at least one entry. That holds for viewset
-          // members only when they have a constraint; a viewset frame with no constraint would
-          // throw here.
-          node.Data.AdditionalData[KeyAdditionalDataOrderPosition] = constraintInfo.First().Key;
+          // The calculation returns at least one entry only for viewset members with a
+          // constraint; a viewset frame with no constraint gets no order position.
+          if (constraintInfo.Any())
+          {
+            node.Data.AdditionalData[KeyAdditionalDataOrderPosition] = constraintInfo.First().Key;
+          }
 
           viewsetContainer.Add(node);
         }
@@ -392,9 +394,9 @@ namespace Evvovik.Business.MediaDisplay
         if (viewsetContainerHasValue && placeholder.ViewsetHostModelGuid == viewsetGuid)
         {
           var constraintInfo = PerformOrderPositionRestorationCalculation(viewsetData, node, expandedConstraints);
-          // As with frames, the first matching slot's key becomes the order position, which
-          // assumes the placeholder has a constraint.
-          node.Data.AdditionalData[KeyAdditionalDataOrderPosition] = constraintInfo.First().Key;
+          // As with frames, the first matching slot's key becomes the order position; without a
+          // constraint the placeholder keeps its saved position.
+          node.Data.AdditionalData[KeyAdditionalDataOrderPosition] = constraintInfo.Any() ? constraintInfo.First().Key : placeholder.OrderPosition;
 
           viewsetContainer.Add(node);
         }

@@ -54,8 +54,7 @@ namespace Evvovik.MediaDisplay.Model
         {
             var constraintsList = new List<KeyValuePair<int, LayoutConstraint>>();
 
-            // A node without a constraint gets an empty result, and the caller's First() will then
-            // throw.
+            // A node without a constraint gets an empty result, and so no restored order position.
             if (treeNode.Data.Constraint is null)
             {
                 return constraintsList;
@@ -148,8 +147,11 @@ namespace Evvovik.MediaDisplay.Model
                         sessionRestoreTreeNodeData.ExpandedConstraints);
 
                     // Only the first matching order position is stored, even when several cells
-                    // share the same box.
-                    treeNode.Data.AdditionalData[KeyAdditionalDataOrderPosition] = restoredOrderPositions.First().Key;
+                    // share the same box; a frame without a stored constraint gets none.
+                    if (restoredOrderPositions.Any())
+                    {
+                        treeNode.Data.AdditionalData[KeyAdditionalDataOrderPosition] = restoredOrderPositions.First().Key;
+                    }
                     sessionRestoreTreeNodeData.ViewsetContainer.Add(treeNode);
                 } 
                 else 
