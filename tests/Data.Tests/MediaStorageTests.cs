@@ -101,7 +101,7 @@ namespace Data.Tests
         }
 
         [Fact]
-        public void Volume_read_from_a_stream_that_returns_short_reads_is_compressed_slice_by_slice()
+        public void Volume_read_from_streams_that_return_short_reads_is_compressed_and_restored_slice_by_slice()
         {
             var header = new VolumeHeader(16, 16, 3, 1, 1, 1, 16, 12);
             var voxels = new byte[header.VolumeSizeInBytes];
@@ -116,7 +116,7 @@ namespace Data.Tests
                 compress.CopyTo(compressed);
             compressed.Position = 0;
             var restored = new MemoryStream();
-            new DecompressVolumeStream(new ShiftEraseZeroesDecompressionStrategy(compressed)).CopyTo(restored);
+            new DecompressVolumeStream(new ShiftEraseZeroesDecompressionStrategy(new ShortReadStream(compressed.ToArray()))).CopyTo(restored);
 
             Assert.Equal(voxels, restored.ToArray());
         }
