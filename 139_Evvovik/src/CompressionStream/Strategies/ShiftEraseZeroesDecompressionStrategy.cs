@@ -16,7 +16,7 @@ namespace CompressionStream.Strategies
         {
             var countBuffer = new byte[4];
 
-            if (ReadFull(countBuffer) == 0)
+            if (_compressedSource.ReadFull(countBuffer) == 0)
             {
                 return null;
             }
@@ -33,7 +33,7 @@ namespace CompressionStream.Strategies
             var otherByteCount = dataSize % 3;
             var compressedBuffer = new byte[dataSize];
 
-            if (ReadFull(compressedBuffer) == 0)
+            if (_compressedSource.ReadFull(compressedBuffer) == 0)
             {
                 return null;
             }
@@ -60,21 +60,6 @@ namespace CompressionStream.Strategies
             uncompressedStream.Write(compressedBuffer, compressedBuffer.Length - otherByteCount, otherByteCount);
             uncompressedStream.Position = 0;
             return uncompressedStream;
-        }
-
-        /// <summary>
-        /// Reads until the buffer is full or the source ends, as a network stream may return fewer
-        /// bytes per read; returns the count read.
-        /// </summary>
-        private int ReadFull(byte[] buffer)
-        {
-            int total = 0, read;
-            while (total < buffer.Length && (read = _compressedSource.Read(buffer, total, buffer.Length - total)) > 0)
-            {
-                total += read;
-            }
-
-            return total;
         }
     }
 }

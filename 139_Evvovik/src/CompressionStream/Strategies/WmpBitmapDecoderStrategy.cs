@@ -17,7 +17,7 @@ namespace CompressionStream.Strategies
         {
             var countBuffer = new byte[8];
 
-            if (_compressedSource.Read(countBuffer, 0, countBuffer.Length) == 0)
+            if (_compressedSource.ReadFull(countBuffer) == 0)
             {
                 return null;
             }
@@ -31,7 +31,7 @@ namespace CompressionStream.Strategies
             }
             var buffer = new byte[byteOffset];
 
-            if (_compressedSource.Read(buffer, 0, buffer.Length) == 0)
+            if (_compressedSource.ReadFull(buffer) == 0)
             {
                 return null;
             }
