@@ -12,6 +12,7 @@ using VelnoLin.Business.MediaManagement.Contracts.Events.MediaEvents;
 using VelnoLin.Business.MediaManagement.Contracts.MediaBase;
 using VelnoLin.Business.MediaManagement.Contracts.MediaSession.WorkspaceSelection;
 using VelnoLin.Business.PatientManagement.Contracts;
+using VelnoLin.Business.PatientManagement.Contracts.Events;
 using VelnoLin.Fundamentals.Logging.Contracts;
 using VelnoLin.Shell.Contracts.Layout;
 using VelnoLin.Tools.Context;
@@ -36,6 +37,10 @@ namespace Presentation.Tests
         private readonly OwsEventAggregator _eventAggregator = new OwsEventAggregator();
         private readonly List<Guid> _purgedMedia = new List<Guid>();
         private readonly List<Guid> _notYetAcquired = new List<Guid>();
+        private IWorkflowStep _activeStep;
+        private IPatientModel _registeredPatient;
+        private Action<PatientRegistrationChangedEventArgs> _registrationChanged;
+        private int _registrationSubscribes;
 
         [Fact]
         public void TryUpdateItems_ListsTheCompleteMediaOfThePatient_NewestFirst_WithoutDeletedOnes()
@@ -105,15 +110,38 @@ namespace Presentation.Tests
             Assert.Equal(new[] { loaded.Guid, acquired.Guid }, model.MediaGuidList.Select(summary => summary.Guid).ToArray());
         }
 
+        [Fact]
+        public void MediaImportWithoutPatient_AfterThePatientClosed_IsNoLongerHandled()
+        {
+            NewGalleryModel(activeStep: MediaSelectionStep(), summaries: new[] { Summary(new DateTime(2020, 1, 1), isDeleted: false) });
+            _eventAggregator.GetEvent<LayoutEvents.WorkspaceChangedEvent>().PublishAsync(new LayoutableView(new object(), ContextCategory.Workspace)).Wait();
+            Assert.True(SpinWait.SpinUntil(() => _registrationSubscribes == 1, TimeSpan.FromSeconds(10)));
+
+            var closed = _registeredPatient;
+            _registeredPatient = null;
+            _registrationChanged(new PatientRegistrationChangedEventArgs(closed, null));
+
+            // With no patient open, the catalog no longer takes media events, so an import without a patient reaches no handler.
+            Assert.Null(Record.Exception(() => _eventAggregator.GetEvent<MediaImportedEvent>().Publish(new MediaImportInfo(false, false, new[] { Guid.NewGuid() }, false, null))));
+        }
+
         private MediaGalleryModel NewGalleryModel(IWorkflowStep activeStep, IMediaSummary[] summaries)
         {
             var patient = ProxyFake<IPatientModel>.Create(("get_Guid", _ => PatientGuid));
-            var registration = ProxyFake<IPatientRegistrationManager>.Create(("get_RegisteredPatient", _ => patient));
+            _registeredPatient = patient;
+            var registration = ProxyFake<IPatientRegistrationManager>.Create(("get_RegisteredPatient", _ => _registeredPatient),
+                ("add_PatientRegistrationChanged", args =>
+                {
+                    _registrationChanged += (Action<PatientRegistrationChangedEventArgs>)args[0];
+                    return Interlocked.Increment(ref _registrationSubscribes);
+                }),
+                ("remove_PatientRegistrationChanged", args => _registrationChanged -= (Action<PatientRegistrationChangedEventArgs>)args[0]));
             var gateway = ProxyFake<IMediaSummaryGateway>.Create(("GetSummarySetByPatientGuid", args =>
                 (Guid)args[0] == PatientGuid ? ProxyFake<IMediaSummarySet>.Create(("get_Summaries", _ => summaries.Where(summary => !_notYetAcquired.Contains(summary.Guid)).ToList())) : null),
                 ("GetSummarySet", args => ProxyFake<IMediaSummarySet>.Create(("get_Summaries", _ =>
                     summaries.Where(summary => ((IEnumerable<Guid>)args[0]).Contains(summary.Guid) && !_purgedMedia.Contains(summary.Guid)).ToList()))));
-            var workflowManager = ProxyFake<IWorkflowManager>.Create(("get_ActiveWorkflowStep", _ => activeStep));
+            _activeStep = activeStep;
+            var workflowManager = ProxyFake<IWorkflowManager>.Create(("get_ActiveWorkflowStep", _ => _activeStep));
             var logger = ProxyFake<ILogger>.Create();
             var loggerService = ProxyFake<ILoggerService>.Create(("GetLogger", _ => logger));
             var progress = ProxyFake<IProgressSequence>.Create(("Dispose", _ =>

@@ -288,6 +288,8 @@ namespace Evvovik.Business.MediaManagement
 			this.UnsubscribeMediaChangedNotificationIfPatientRelated(this.OnMediaChanged);
 			this.UnsubscribeMediaMovedNotificationIfPatientRelated(this.OnMediaMoved);
 			this.UnsubscribeMediaDeletedNotifier(this.OnMediaDeleted);
+			this.Unsubscribe<MediaHideEvent, MediaEventArgument>(this.OnMediaHide);
+			this.Unsubscribe<MediaImportedEvent, MediaImportInfo>(this.OnMediaImported);
 			this.UnsubscribeAcquiredMediaNotifier(this.OnMediaAcquired);
 			this.UnsubscribeExposureCreatedNotifier(this.OnExposureCreated);
 		}
