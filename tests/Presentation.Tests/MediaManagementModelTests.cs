@@ -125,6 +125,33 @@ namespace Presentation.Tests
             Assert.Null(Record.Exception(() => _eventAggregator.GetEvent<MediaImportedEvent>().Publish(new MediaImportInfo(false, false, new[] { Guid.NewGuid() }, false, null))));
         }
 
+        [Fact]
+        public void PatientChange_AfterLeavingAndReenteringTheMediaSteps_ReloadsTheListOnce()
+        {
+            NewGalleryModel(activeStep: MediaSelectionStep(), summaries: new[] { Summary(new DateTime(2020, 1, 1), isDeleted: false) });
+            var workspaceChanged = _eventAggregator.GetEvent<LayoutEvents.WorkspaceChangedEvent>();
+            var view = new LayoutableView(new object(), ContextCategory.Workspace);
+            workspaceChanged.PublishAsync(view).Wait();
+            Assert.True(SpinWait.SpinUntil(() => _registrationSubscribes == 1, TimeSpan.FromSeconds(10)));
+            _activeStep = ProxyFake<IWorkflowStep>.Create();
+            workspaceChanged.PublishAsync(view).Wait();
+            _activeStep = MediaSelectionStep();
+            workspaceChanged.PublishAsync(view).Wait();
+            Assert.True(SpinWait.SpinUntil(() => _registrationSubscribes == 2, TimeSpan.FromSeconds(10)));
+
+            lock (_changes)
+            {
+                _changes.Clear();
+            }
+
+            _registrationChanged(new PatientRegistrationChangedEventArgs(_registeredPatient, _registeredPatient));
+
+            lock (_changes)
+            {
+                Assert.Equal(1, _changes.Count(change => change.Action == NotifyListChangedAction.Clear));
+            }
+        }
+
         private MediaGalleryModel NewGalleryModel(IWorkflowStep activeStep, IMediaSummary[] summaries)
         {
             var patient = ProxyFake<IPatientModel>.Create(("get_Guid", _ => PatientGuid));

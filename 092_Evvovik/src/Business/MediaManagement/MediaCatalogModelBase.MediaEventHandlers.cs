@@ -275,6 +275,7 @@ namespace Evvovik.Business.MediaManagement
 
 		private async void DeregisterFromGlobalNotificationsAndEventsAsync()
 		{
+			this._patientRegistrationManager.PatientRegistrationChanged -= this.OnPatientRegistrationChanged;
 		}
 
 		/// <summary>
