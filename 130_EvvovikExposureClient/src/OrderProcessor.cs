@@ -201,9 +201,19 @@ devicePreSelector = null)
        continueWithRetake)
         {
             IOrderModel order = viewsetScan.TryGetOrderFromTree();
-            // The order is marked RetakeRequested before the lock is taken and before any check. A
-            // failure in a later step leaves this state in place.
-            _orderManager.SetOrderState(order, OrderState.RetakeRequested);
+            // The order is checked before the lock is taken and before its state changes, so a
+            // refused resume leaves both as they were.
+            Assertion.NotNull(order, () => order);
+            if (!ViewsetHandlingSupporter.IsViewsetScanOrder(order))
+            {
+                throw new OwsInvalidDataException(string.Format("The given order is not of appropriate logical name and category. Its logical name  is '{0}'", order.OrderMediaType.LogicalName) + string.Format(" and its categoryis '{0}'.", order.OrderMediaType.Category));
+            }
+            AmbientOrderSource ambientOrderSource = AmbientOrderSource.TryBuild(
+                _mediaDescriptorNameResolver, _orderManager, order, continueWithRetake);
+            if (ambientOrderSource == null)
+            {
+                throw new CannotPerformWorkflowStepException("FmxContinueOrRetakeDeviceSelectionWorkflowStep");
+            }
             ILockContainer lockContainer = null;
             try
             {
@@ -224,8 +234,8 @@ devicePreSelector = null)
             }
             catch (LockException x)
             {
-                // This logs only the stack trace text and then rethrows. By now the order state
-                // has already been set to RetakeRequested.
+                // This logs only the stack trace text and then rethrows, before the order state
+                // is changed.
                 _logger.Warn("Exclusive lock for retake cannot be acquired!" + x.StackTrace);
                 throw;
             }
@@ -235,23 +245,12 @@ devicePreSelector = null)
                 throw;
             }
             viewsetScan.InvalidatePreviewImage();
-            // The null check on the order comes after SetOrderState and the lock have already used
-            // it.
-            Assertion.NotNull(order, () => order);
-            if (!ViewsetHandlingSupporter.IsViewsetScanOrder(order))
-            {
-                throw new OwsInvalidDataException(string.Format("The given order is not of appropriate logical name and category. Its logical name  is '{0}'", order.OrderMediaType.LogicalName) + string.Format(" and its categoryis '{0}'.", order.OrderMediaType.Category));
-            }
-            AmbientOrderSource ambientOrderSource = AmbientOrderSource.TryBuild(
-                _mediaDescriptorNameResolver, _orderManager, order, continueWithRetake);
-            if (ambientOrderSource == null)
-            {
-                throw new CannotPerformWorkflowStepException("FmxContinueOrRetakeDeviceSelectionWorkflowStep");
-            }
             try
             {
-                // The order is accepted before a device is chosen. Any failure up to the end of
-                // the workflow step reaches the catch below, which releases it again.
+                // The order is marked RetakeRequested once the lock is held, and accepted before a
+                // device is chosen. Any failure up to the end of the workflow step reaches the catch
+                // below, which releases it again.
+                _orderManager.SetOrderState(order, OrderState.RetakeRequested);
                 ambientOrderSource.AcceptOrder(null, null);
 
                 List<IDeviceModel> suitableDevices;
@@ -300,8 +299,12 @@ devicePreSelector = null)
             catch
             {
                 // This gives back the order taken by AcceptOrder so it is not left claimed when no
-                // workflow step started. The exception is then rethrown to ResumeViewsetSafe.
+                // workflow step started, and releases the lock and the subscription, which no
+                // state change may come to release. The exception is then rethrown to
+                // ResumeViewsetSafe.
                 ambientOrderSource.ReleaseOrder();
+                lockContainer.Dispose();
+                _eventAggregator.GetEvent<OrderStateChangedEvent>().Unsubscribe(_orderStateSubscriptionToken);
                 throw;
             }
         }
