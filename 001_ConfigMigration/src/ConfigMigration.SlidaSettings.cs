@@ -215,18 +215,18 @@ namespace ConfigMigration
                     throw new InvalidOperationException($"[CreateOrderProductConfigurationItem] The OffManNameEntry '{offManNameEntry}' could not be separated into two parts.");
                 }
 
-                // Get SLIDAFILE from '[FromStation<x>]'
-                var mailboxFileName = GetSlidaFileNameFromOffManNameEntry(singleOffManStrings[0], documentSifileDbIni);
-                if (StringExtensions.IsNullOrEmpty(mailboxFileName))
-                {
-                    throw new InvalidOperationException("[CreateOrderProductConfigurationItem] GetSlidaFileNameFromOffManNameEntry returned with error.");
-                }
-
                 // skip entries for SiRoeCtl
                 if (ExtractNumberFromOffManName(singleOffManStrings[0]) == 36)
                 {
                     Logger.Info("[CreateOrderProductConfigurationItem] Skipping SiRoeCtl partner entry.");
                     return null;
+                }
+
+                // Get SLIDAFILE from '[FromStation<x>]'
+                var mailboxFileName = GetSlidaFileNameFromOffManNameEntry(singleOffManStrings[0], documentSifileDbIni);
+                if (StringExtensions.IsNullOrEmpty(mailboxFileName))
+                {
+                    throw new InvalidOperationException("[CreateOrderProductConfigurationItem] GetSlidaFileNameFromOffManNameEntry returned with error.");
                 }
 
                 // The text right of '=' is used both as the INI section name to read and as the

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using ConfigMigration;
 using Evvovik.Sidexis.Business.Common.Contracts.Configuration.PatientManagement;
+using Evvovik.Sidexis.Business.Common.Contracts.Configuration.Slida;
 using VelnoLin.Business.MediaManagement.Contracts.Configuration.AutoPostprocessing;
 using VelnoLin.Business.Model.Contracts.Configuration;
 using VelnoLin.Business.SiteManagement.Contracts;
@@ -85,6 +86,19 @@ namespace Services.Tests
             sifiledbIni.Load(Path.Combine(NewFolder, "sifiledb.ini"));
             Assert.Equal("OLDSOURCE", sifiledbIni.ReadSingleValue("Location", "ODBCSrc"));
             Assert.Empty(_configuration.StationSpecific.OfType<AutoPostprocessingConfiguration>());
+        }
+
+        [Fact]
+        public void ClientMigration_SkipsTheSiRoeCtlPartnerWithoutMailboxFile_AndMigratesTheOtherPartners()
+        {
+            File.WriteAllText(Path.Combine(OldFolder, "sidexis.ini"), "[INSTALL]\nSite=Praxis\n");
+            File.WriteAllText(Path.Combine(OldFolder, "sifiledb.ini"),
+                "[Location]\nNet=0\n[OfficeManagement]\nOffManName1=Partner1\nOffManName36=SiRoeCtl\n[ToStation1]\nFile=mailbox1.sld\n");
+
+            RunMigration();
+
+            var output = _configuration.StationSpecific.OfType<OrderProductionConfiguration>().Single();
+            Assert.Equal("Partner1", Assert.Single(output.OrderProductionConfigurationItems).PartnerName);
         }
 
         [Fact]
