@@ -112,9 +112,9 @@ namespace ConfigMigration
                     throw new InvalidOperationException("[MigrateSlidaOutputSettings] Could not read section 'OfficeManagement' from sifiledb.ini => Exit");
                 }
 
-                // Empty lines are dropped here, so a trailing newline in the section text does not
-                // produce an entry that would fail the two-part check.
-                var offManNamePartnerEntries = offMansSection.Split('\n').Where(s => !string.IsNullOrEmpty(s)).ToList(); // contains all "OffMan<x>=<noSlidaFileName>,<k=v, ...>" pairs as entries
+                // Only lines beginning with "OffManName" are kept, so a trailing newline or the
+                // OffManConnected line of the same section does not produce an entry that would fail.
+                var offManNamePartnerEntries = offMansSection.Split('\n').Where(s => s.StartsWith("OffManName")).ToList(); // contains all "OffMan<x>=<noSlidaFileName>,<k=v, ...>" pairs as entries
 
                 var orderProductionConfiguration = new OrderProductionConfiguration();
 

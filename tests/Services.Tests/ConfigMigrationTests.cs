@@ -102,6 +102,19 @@ namespace Services.Tests
         }
 
         [Fact]
+        public void ClientMigration_MigratesThePartnersOfAConnectedOfficeManagementSection()
+        {
+            File.WriteAllText(Path.Combine(OldFolder, "sidexis.ini"), "[INSTALL]\nSite=Praxis\n");
+            File.WriteAllText(Path.Combine(OldFolder, "sifiledb.ini"),
+                "[Location]\nNet=0\n[OfficeManagement]\nOffManConnected=1\nOffManName1=Partner1\n[ToStation1]\nFile=mailbox1.sld\n");
+
+            RunMigration();
+
+            var output = _configuration.StationSpecific.OfType<OrderProductionConfiguration>().Single();
+            Assert.Equal("Partner1", Assert.Single(output.OrderProductionConfigurationItems).PartnerName);
+        }
+
+        [Fact]
         public void MenuFileRepair_KeepsTheAccentedCharactersOfASingleByteMenuFile()
         {
             // ngmgm.xml in Latin-1 without a byte-order mark, with an umlaut and the colon form of the stylesheet
