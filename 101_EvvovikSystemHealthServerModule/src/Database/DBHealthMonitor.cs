@@ -138,7 +138,11 @@ namespace Evvovik.SystemHealth.ServerModule.Database
                     {
                         break;
                     }
-                    ReadData(db, clientHandle, key);
+                    // A failed read is recorded, as a failed commit is, and the next key is read.
+                    if (ReadData(db, clientHandle, key) == null)
+                    {
+                        performanceMeasurement.Error("DB read failed");
+                    }
                 }
 
                 performanceMeasurement.StopTimer();

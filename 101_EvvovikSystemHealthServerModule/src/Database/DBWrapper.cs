@@ -169,6 +169,7 @@ namespace Evvovik.SystemHealth.ServerModule.Database
             catch (Exception e)
             {
                 LogException(e);
+                retVal = null;
             }
             return retVal;
         }
