@@ -169,7 +169,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             _isOnRightHalf = false;
 
             // In the designer only the plain brushes are shown and no view-model events are
-            // subscribed, so Dispose has nothing to detach.
+            // subscribed, so Dispose has only the listener to detach.
             if (DesignerProperties.GetIsInDesignMode(this))
             {
                 SetImageBrushes(Data.BrushWithoutBorder, Data.MirrorBrushWithoutBorder);
@@ -195,8 +195,8 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
         #region destructor
 
         /// <summary>
-        /// Only detaches from the view model. The NotifyPropertyChangedListener attached in the
-        /// constructor is left attached.
+        /// Detaches from the view model, including the NotifyPropertyChangedListener attached in
+        /// the constructor.
         /// </summary>
         public void Dispose()
         {
@@ -206,6 +206,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
             _data.MouseEnterBehaviourEvent -= DoMouseEnterBehaviour;
             _data.MouseLeaveBehaviourEvent -= DoMouseLeaveBehaviour;
             _data.FlowStackIfNeededEvent -= OnFlowStackIfNeededEvent;
+            _notifyPropertyChangedListener.Detach(_data);
         }
 
         #endregion destructor
