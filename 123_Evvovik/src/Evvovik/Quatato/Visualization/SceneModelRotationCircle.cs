@@ -150,9 +150,8 @@ namespace Evvovik.Quatato.Visualization
 				m_BoundingSphereRadius = _torusOuterRadius + torusInnerRadius * 2.0;
 
 				_initialTransform = initialTransform;
-				Vector3D color = new Vector3D(1.0, 1.0, 1.0);
-				// This overwrites the TorusColor just set from the initial color, so the torus
-				// color ends up white.
+				Vector3D color = _initialColor;
+				// The torus keeps the initial color that TorusColor was set to above.
 				m_TorusColor = color;
 
 				Matrix3D tempMatrix = new Matrix3D();
