@@ -1099,7 +1099,7 @@ public partial class LightDeskWorkspaceViewModel : DynamicMediaWorkspaceViewMode
                         IMediaFrameModel targetFrame = CurrentMediaFrame
                         .Model.Media.CastTo<SwappingModel>()
                                       .MediaFrames
-                                      .First(x => GetMFType(CurrentMediaFrame.MediaRoot.Media.CastTo<IMediaFrameModel>())
+                                      .First(x => GetMFType(x.CastTo<IMediaFrameModel>())
                                            is MFType.Video)
                                       .CastTo<IMediaFrameModel>();
 
