@@ -124,15 +124,15 @@ namespace Evvovik.MediaDisplay.Model
                 // Keeps only the constraints of media whose frame was created, so a leaf whose
                 // media failed to load gets no constraint.
                 var viewsetConstraints = allFrames
-                    .Join(expandedViewset.MediaConstraints, x => x.Guid, x => x.Key, (x, y) => y.Value)
+                    .Join(expandedViewset.MediaConstraints, x => x.MediaRoot.Guid, x => x.Value.ItemGuid, (x, y) => y.Value)
                     .ToList();
 
                 foreach (var leaf in leaves)
                 {
                     // Frames are matched back to leaves by source media Guid; SingleOrDefault
                     // throws if two created frames share the Guid of one leaf.
-                    leaf.Data.Frame = allFrames.SingleOrDefault(x => leaf.Data.Model.Guid == x.Source.Guid);
-                    leaf.Data.Constraint = viewsetConstraints.SingleOrDefault(x => leaf.Data.Model.Guid == x.MediaGuid);
+                    leaf.Data.Frame = allFrames.SingleOrDefault(x => leaf.Data.Model.Guid == x.MediaRoot.Guid);
+                    leaf.Data.Constraint = viewsetConstraints.SingleOrDefault(x => leaf.Data.Model.Guid == x.ItemGuid);
 
                     if (leaf.Data.Frame != null)
                     {
@@ -156,7 +156,7 @@ namespace Evvovik.MediaDisplay.Model
                 // Each media node is loaded on its own, so it gets its own progress sequence of
                 // one step.
                 var allFrames = CreateFrames(new List<IMediaBaseModel>() { treeNode.Data.Model });
-                treeNode.Data.Frame = allFrames.SingleOrDefault(x => treeNode.Data.Model.Guid == x.Source.Guid);
+                treeNode.Data.Frame = allFrames.SingleOrDefault(x => treeNode.Data.Model.Guid == x.MediaRoot.Guid);
 
                 if (treeNode.Data.Frame != null)
                 {

@@ -177,7 +177,7 @@ namespace Evvovik.MediaDisplay.Model
                         Data = new LightDeskMediaData
                         {
                             Model = base.MediaManager.GetMediaModel<IMediaBaseModel>(keyValuePair.Value.Info.Guid),
-                            Constraint = additionalData.MediaConstraints.Select(c => c.Value).SingleOrDefault(c => c.Guid == keyValuePair.Value.Info.Guid)
+                            Constraint = additionalData.MediaConstraints.Select(c => c.Value).SingleOrDefault(c => c.ItemGuid == keyValuePair.Value.Info.Guid)
                         }
                     };
                     media.Data.AdditionalData[LightDeskWorkspaceModelSupporter.KeyAdditionalDataOrderPosition] = keyValuePair.Key;
