@@ -35,7 +35,7 @@ namespace Evvovik.Reporting.Widgets
                     return PortraitToolTip;
                 case PageOrientation.Landscape: 
                     return LandScapeToolTip;
-                case PageOrientation.AutoImage: 
+                case PageOrientation.Auto: 
                     return AutoImageToolTip;
                 // An unknown orientation yields no tooltip.
                 default:
