@@ -362,13 +362,21 @@ namespace Evvovik.SettingsExplorer.Client
 
     private void CloseSettingsExplorer()
     {
-      // Listeners are told first; then the selected content is closed.
+      // Listeners are told first; then the selected content is closed and the sections are left.
       _closeRequest.Invoke();
       var selectedSection = SelectedSection;
 
       var selectedCategory = selectedSection?.SelectedCategory;
 
       selectedCategory?.SelectedContent?.Close();
+
+      // The settings manager and its sections outlive the dialog: without this, they keep the
+      // closed view model alive and resynchronizing it.
+      System.Windows.WeakEventManager<ISettingsManager, SectionEventArgs>.RemoveHandler(_settingsManager, "SectionRegistered", OnSectionRegistered);
+      foreach (SectionViewModel section in _sections)
+      {
+        ((ISection) section.GetSectionInternal()).CategoriesChanged -= SynchronizeSections;
+      }
     }
 
     private bool IsSaveButtonEnabled()
