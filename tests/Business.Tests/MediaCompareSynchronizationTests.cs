@@ -31,6 +31,8 @@ namespace Business.Tests
                 set { _contrast = value; Raise(); }
             }
 
+            public string Label { get; set; }
+
             private void Raise([CallerMemberName] string name = null) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         }
 
@@ -82,6 +84,21 @@ namespace Business.Tests
             var synchronizer = CreateSynchronizer(first, new Frame());
 
             Assert.Throws<OwsInvalidOperationException>(() => synchronizer.Add(first));
+        }
+
+        [Fact]
+        public void Synchronize_CarriesTheSourcesUnchangedReferenceValueToAnAddedFrame()
+        {
+            var first = new Frame { Label = "first" };
+            var added = new Frame { Label = "added" };
+            var synchronizer = new PropertySynchronizer<Frame>(null);
+            synchronizer.AddSyncProperty(frame => frame.Label);
+            synchronizer.Add(first);
+            synchronizer.Add(added);
+
+            synchronizer.Synchronize(first);
+
+            Assert.Equal("first", added.Label);
         }
     }
 }

@@ -54,6 +54,11 @@ namespace Evvovik.Sidexis.Business.Common.Tools
         /// </summary>
         private readonly List<string> _pausedProperties = new List<string>();
 
+        /// <summary>
+        /// The object <see cref="Synchronize"/> is pushing from; its values spread even where they equal the cached ones.
+        /// </summary>
+        private T _synchronizedSource;
+
         #endregion
 
         #region Properties
@@ -91,9 +96,17 @@ namespace Evvovik.Sidexis.Business.Common.Tools
         /// <param name="source">The object whose property values will be used.</param>
         public void Synchronize(T source)
         {
-            // Raises a change for every registered property on the source. A property only spreads
-            // to the group if its value differs from the cached one for that source, by reference.
-            _syncProperties.ForEach(i => OnFramePropertyChanged(source, new PropertyChangedEventArgs(i.Value.Item1.Name)));
+            // Raises a change for every registered property on the source. Its values spread to the
+            // group even where they equal the cached ones for that source.
+            _synchronizedSource = source;
+            try
+            {
+                _syncProperties.ForEach(i => OnFramePropertyChanged(source, new PropertyChangedEventArgs(i.Value.Item1.Name)));
+            }
+            finally
+            {
+                _synchronizedSource = null;
+            }
         }
 
         /// <summary>
@@ -320,8 +333,8 @@ namespace Evvovik.Sidexis.Business.Common.Tools
 
             // Reference comparison on boxed objects: a value-type property boxes to a new object
             // on every read, so this check only filters out repeats for reference types, or when
-            // the cached and current reads return the same instance.
-            if (newValue == oldValue)
+            // the cached and current reads return the same instance. Synchronize skips it.
+            if (newValue == oldValue && changedFrame != _synchronizedSource)
             {
                 return;
             }
