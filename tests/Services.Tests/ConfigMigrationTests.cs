@@ -89,24 +89,11 @@ namespace Services.Tests
         }
 
         [Fact]
-        public void ClientMigration_SkipsTheSiRoeCtlPartnerWithoutMailboxFile_AndMigratesTheOtherPartners()
+        public void ClientMigration_MigratesTheOutputPartners_PastTheConnectedFlagAndTheSiRoeCtlEntryWithoutMailboxFile()
         {
             File.WriteAllText(Path.Combine(OldFolder, "sidexis.ini"), "[INSTALL]\nSite=Praxis\n");
             File.WriteAllText(Path.Combine(OldFolder, "sifiledb.ini"),
-                "[Location]\nNet=0\n[OfficeManagement]\nOffManName1=Partner1\nOffManName36=SiRoeCtl\n[ToStation1]\nFile=mailbox1.sld\n");
-
-            RunMigration();
-
-            var output = _configuration.StationSpecific.OfType<OrderProductionConfiguration>().Single();
-            Assert.Equal("Partner1", Assert.Single(output.OrderProductionConfigurationItems).PartnerName);
-        }
-
-        [Fact]
-        public void ClientMigration_MigratesThePartnersOfAConnectedOfficeManagementSection()
-        {
-            File.WriteAllText(Path.Combine(OldFolder, "sidexis.ini"), "[INSTALL]\nSite=Praxis\n");
-            File.WriteAllText(Path.Combine(OldFolder, "sifiledb.ini"),
-                "[Location]\nNet=0\n[OfficeManagement]\nOffManConnected=1\nOffManName1=Partner1\n[ToStation1]\nFile=mailbox1.sld\n");
+                "[Location]\nNet=0\n[OfficeManagement]\nOffManConnected=1\nOffManName1=Partner1\nOffManName36=SiRoeCtl\n[ToStation1]\nFile=mailbox1.sld\n");
 
             RunMigration();
 
