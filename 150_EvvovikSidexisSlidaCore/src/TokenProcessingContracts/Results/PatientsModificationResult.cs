@@ -27,15 +27,15 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessingContracts.Results
           yield return patientResult;
       }
 
-      if (PatientsUpdateResult?.UpdatedPatientsResult != null)
+      if (PatientsUpdateResult?.UpdatedPatients != null)
       {
-        foreach (var patientResult in PatientsUpdateResult.UpdatedPatientsResult)
-          yield return patientResult;
+        foreach (var patientUpdate in PatientsUpdateResult.UpdatedPatients)
+          yield return new PatientSaveResult(patientUpdate.NewPatient, new ValidationResult());
       }
 
-      if (PatientsUpdateResult?.NotUpdatedPatientsResult != null)
+      if (PatientsUpdateResult?.NotUpdatedPatientResults != null)
       {
-        foreach (var patientResult in PatientsUpdateResult.NotUpdatedPatientsResult)
+        foreach (var patientResult in PatientsUpdateResult.NotUpdatedPatientResults)
           yield return patientResult;
       }
     }
@@ -58,11 +58,11 @@ namespace Evvovik.Sidexis.SlidaCore.TokenProcessingContracts.Results
     /// </summary>
     public IEnumerable<PatientSaveResult> GetUpdatedProcessResults()
     {
-      if (PatientsUpdateResult?.UpdatedPatientsResult == null)
+      if (PatientsUpdateResult?.UpdatedPatients == null)
         yield break;
 
-      foreach (var patientResult in PatientsUpdateResult.UpdatedPatientsResult)
-        yield return patientResult;
+      foreach (var patientUpdate in PatientsUpdateResult.UpdatedPatients)
+        yield return new PatientSaveResult(patientUpdate.NewPatient, new ValidationResult());
     }
   }
 }
