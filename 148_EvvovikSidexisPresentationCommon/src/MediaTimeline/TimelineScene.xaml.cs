@@ -105,7 +105,7 @@ namespace Evvovik.Sidexis.Presentation.Common.MediaTimeline
         private bool _timelineSwitchAnimationPlaying;
 
         /// <summary>
-        /// Starts as UNKNOWN so the first assignment of either real mode always passes the equality
+        /// Starts as INITIAL so the first assignment of either real mode always passes the equality
         /// check in ViewMode and sets up a container.
         /// </summary>
         private TimelineViewMode _viewMode = TimelineViewMode.INITIAL;
